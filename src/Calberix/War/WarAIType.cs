@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace Calberix.War
+{
+    /// <summary>
+    /// AggresiveFrontliner is 0, the default for an unset AIType field.
+    /// </summary>
+    public enum WarAIType
+    {
+        AggresiveFrontliner,Archers,DefensiveFrontliner,DefensiveArchers,DefensiveBoss,Special,AssaulterFrontliner,SniperArcher,BaseDefender,AssaulterArchers,TerritorialFrontliner,Passive,Evacuating,OffensiveArcher,FirbolgFrontliner,FirbolgWarlock
+    }
+}

@@ -1,0 +1,17 @@
+using Calberix.core;
+using UnityEngine;
+
+namespace Calberix.battle
+{
+    /// <summary>
+    /// Idle is 0, so an unset battler state reads as Idle.
+    /// </summary>
+    public enum BattlerState {
+        Idle, Move, Attack, Skill, Combo, UseItem,Casting,Magic,Guard,Hit,Dead,Status,Revived,Winning,Channeling,Flee,Preview,Combination
+    }
+
+    public enum BattlerType
+    {
+        Player,Enemy
+    }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class DialogueHelperReference : MonoBehaviour 
+{
+	public GameObject helper;
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class ForbiddenObject : MonoBehaviour
+{
+	public GameObject Body;
+	public GameObject Head;
+}

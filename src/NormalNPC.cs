@@ -1,0 +1,7 @@
+/**
+ * For when the NPC is sedentary
+ */
+
+public class NormalNPC : NPCBehaviour
+{
+}

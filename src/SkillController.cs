@@ -1,0 +1,6 @@
+/// <summary>
+/// Empty class; it holds no state or behavior.
+/// </summary>
+public class SkillController
+{
+}
