@@ -44,7 +44,6 @@ public static class AkSoundEngine
     static readonly Dictionary<uint, AkPost> playing = new Dictionary<uint, AkPost>();
     static readonly Dictionary<(uint, GameObject), float> rtpc = new Dictionary<(uint, GameObject), float>();
     static uint lastPlayingId;
-    static int stopAllCount;
 
     /// <summary>
     /// Posts an event on a game object and returns a new playing id for it. Event id 0 names no
@@ -83,7 +82,6 @@ public static class AkSoundEngine
     public static void StopAll()
     {
         playing.Clear();
-        stopAllCount++;
     }
 
     /// <summary>Sets a game parameter for every object.</summary>
@@ -121,9 +119,6 @@ public static class AkSoundEngine
     /// <summary>Every stop of a playing id since the last Forget, oldest first.</summary>
     public static IReadOnlyList<AkStop> Stops => stops;
 
-    /// <summary>How many times StopAll was called since the last Forget.</summary>
-    public static int StopAllCount => stopAllCount;
-
     /// <summary>The posts that still play (not stopped by id or by StopAll).</summary>
     public static IEnumerable<AkPost> Playing => playing.Values;
 
@@ -147,6 +142,5 @@ public static class AkSoundEngine
         stops.Clear();
         playing.Clear();
         rtpc.Clear();
-        stopAllCount = 0;
     }
 }
