@@ -1,0 +1,203 @@
+// Stand-in for the Unity engine's Component, Behaviour, MonoBehaviour, ScriptableObject, coroutines and yield
+// instructions (not Unity itself). The frame loop that drives them is in Engine.cs.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Component : Object
+    {
+        internal GameObject m_GameObject;
+
+        public GameObject gameObject { get { return m_GameObject; } }
+        public Transform transform { get { return m_GameObject?.transform; } }
+        public override string name { get { return m_GameObject != null ? m_GameObject.name : base.name; } set { if (m_GameObject != null) m_GameObject.name = value; else base.name = value; } }
+        public string tag { get { return m_GameObject.tag; } set { m_GameObject.tag = value; } }
+        public bool CompareTag(string tag) { return m_GameObject.CompareTag(tag); }
+
+        public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
+        public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
+        public Component GetComponent(string type) { return m_GameObject.GetComponent(type); }
+        public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
+        public void GetComponents<T>(List<T> results) { m_GameObject.GetComponents(results); }
+        public Component[] GetComponents(Type type) { return m_GameObject.GetComponents(type); }
+        public T GetComponentInChildren<T>() { return m_GameObject.GetComponentInChildren<T>(); }
+        public T GetComponentInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentInChildren<T>(includeInactive); }
+        public Component GetComponentInChildren(Type t) { return m_GameObject.GetComponentInChildren(t); }
+        public Component GetComponentInChildren(Type t, bool includeInactive) { return m_GameObject.GetComponentInChildren(t, includeInactive); }
+        public T[] GetComponentsInChildren<T>() { return m_GameObject.GetComponentsInChildren<T>(); }
+        public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
+        public void GetComponentsInChildren<T>(List<T> results) { m_GameObject.GetComponentsInChildren(results); }
+        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { m_GameObject.GetComponentsInChildren(includeInactive, results); }
+        public Component[] GetComponentsInChildren(Type t) { return m_GameObject.GetComponentsInChildren(t); }
+        public Component[] GetComponentsInChildren(Type t, bool includeInactive) { return m_GameObject.GetComponentsInChildren(t, includeInactive); }
+        public T GetComponentInParent<T>() { return m_GameObject.GetComponentInParent<T>(); }
+        public Component GetComponentInParent(Type t) { return m_GameObject.GetComponentInParent(t); }
+        public T[] GetComponentsInParent<T>() { return m_GameObject.GetComponentsInParent<T>(); }
+        public T[] GetComponentsInParent<T>(bool includeInactive) { return m_GameObject.GetComponentsInParent<T>(includeInactive); }
+        public Component[] GetComponentsInParent(Type t, bool includeInactive = false) { return m_GameObject.GetComponentsInParent(t, includeInactive); }
+
+        public void SendMessage(string methodName) { m_GameObject.SendMessage(methodName); }
+        public void SendMessage(string methodName, object value) { m_GameObject.SendMessage(methodName, value); }
+        public void SendMessage(string methodName, SendMessageOptions options) { m_GameObject.SendMessage(methodName, options); }
+        public void SendMessage(string methodName, object value, SendMessageOptions options) { m_GameObject.SendMessage(methodName, value, options); }
+        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { m_GameObject.SendMessageUpwards(methodName, value, options); }
+        public void BroadcastMessage(string methodName) { m_GameObject.BroadcastMessage(methodName); }
+        public void BroadcastMessage(string methodName, object parameter) { m_GameObject.BroadcastMessage(methodName, parameter); }
+        public void BroadcastMessage(string methodName, SendMessageOptions options) { m_GameObject.BroadcastMessage(methodName, options); }
+        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { m_GameObject.BroadcastMessage(methodName, parameter, options); }
+
+        internal override void DestroyNow()
+        {
+            if (m_Destroyed) return;
+            if (this is Transform) { Debug.LogError("Destroying the transform component is not permitted. Destroy the GameObject instead."); return; }
+            if (this is Behaviour b) Engine.DisableBehaviour(b);
+            if (this is MonoBehaviour mb) { Engine.StopCoroutines(mb); if (mb.m_Awoken) Engine.Call(mb, "OnDestroy"); }
+            m_GameObject?.m_Components.Remove(this);
+            m_Destroyed = true;
+            Engine.Forget(this);
+        }
+    }
+
+    public class Behaviour : Component
+    {
+        internal bool m_Enabled = true;
+        internal bool m_OnEnableSent;
+
+        public bool enabled
+        {
+            get { return m_Enabled; }
+            set
+            {
+                if (m_Enabled == value) return;
+                m_Enabled = value;
+                if (m_GameObject == null || !m_GameObject.m_Registered || !m_GameObject.activeInHierarchy) return;
+                if (value) Engine.ActivateComponent(this); else Engine.DisableBehaviour(this);
+            }
+        }
+        public bool isActiveAndEnabled { get { return !m_Destroyed && m_Enabled && m_GameObject != null && m_GameObject.activeInHierarchy; } }
+        /// <summary>What an engine component (not a script) does when it is enabled or disabled.</summary>
+        internal virtual void InternalEnabled(bool on) { }
+    }
+
+    public class MonoBehaviour : Behaviour
+    {
+        internal bool m_Awoken, m_Started;
+
+        public bool useGUILayout { get; set; } = true;
+        public bool runInEditMode { get; set; }
+
+        public static void print(object message) { Debug.Log(message); }
+
+        public Coroutine StartCoroutine(IEnumerator routine)
+        {
+            if (routine == null) throw new NullReferenceException("routine is null");
+            return Engine.StartCoroutine(this, routine, null);
+        }
+        public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
+        public Coroutine StartCoroutine(string methodName, object value)
+        {
+            var m = Engine.FindMethod(GetType(), methodName, value == null ? 0 : 1);
+            if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
+            var routine = m.Invoke(this, value == null && m.GetParameters().Length == 0 ? null : new[] { value }) as IEnumerator;
+            return routine == null ? null : Engine.StartCoroutine(this, routine, methodName);
+        }
+        public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
+        public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutine(this, c => c.m_Routine == routine); }
+        public void StopCoroutine(Coroutine routine) { Engine.StopCoroutine(this, c => c == routine); }
+        public void StopCoroutine(string methodName) { Engine.StopCoroutine(this, c => c.m_MethodName == methodName); }
+        public void StopAllCoroutines() { Engine.StopCoroutines(this); }
+
+        public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time, -1f); }
+        public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.AddInvoke(this, methodName, time, repeatRate); }
+        public void CancelInvoke() { Engine.CancelInvoke(this, null); }
+        public void CancelInvoke(string methodName) { Engine.CancelInvoke(this, methodName); }
+        public bool IsInvoking() { return Engine.IsInvoking(this, null); }
+        public bool IsInvoking(string methodName) { return Engine.IsInvoking(this, methodName); }
+    }
+
+    public class ScriptableObject : Object
+    {
+        public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
+        public static ScriptableObject CreateInstance(Type type) { var so = CreateInstance(type, true); return so; }
+        public static ScriptableObject CreateInstance(string className)
+        {
+            foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
+                foreach (var t in SafeTypes(asm))
+                    if (t.Name == className && typeof(ScriptableObject).IsAssignableFrom(t)) return CreateInstance(t);
+            return null;
+        }
+        static Type[] SafeTypes(System.Reflection.Assembly a) { try { return a.GetTypes(); } catch (System.Reflection.ReflectionTypeLoadException e) { return Array.FindAll(e.Types, t => t != null); } }
+
+        internal static ScriptableObject CreateInstance(Type type, bool sendMessages)
+        {
+            var so = (ScriptableObject)Activator.CreateInstance(type, true);
+            Engine.TrackAsset(so);
+            if (sendMessages) Created(so);
+            return so;
+        }
+        internal static void Created(ScriptableObject so) { Engine.Call(so, "Awake"); Engine.Call(so, "OnEnable"); }
+        public void SetDirty() { }
+    }
+
+    public class YieldInstruction { }
+
+    public sealed class Coroutine : YieldInstruction
+    {
+        internal MonoBehaviour m_Owner;
+        internal IEnumerator m_Routine;
+        internal string m_MethodName;
+        internal readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
+        internal object m_Wait;
+        internal float m_ResumeTime;
+        internal int m_WaitFrame;
+        internal bool m_Done;
+    }
+
+    public sealed class WaitForSeconds : YieldInstruction
+    {
+        internal float m_Seconds;
+        public WaitForSeconds(float seconds) { m_Seconds = seconds; }
+    }
+    public sealed class WaitForEndOfFrame : YieldInstruction { }
+    public sealed class WaitForFixedUpdate : YieldInstruction { }
+
+    public abstract class CustomYieldInstruction : IEnumerator
+    {
+        public abstract bool keepWaiting { get; }
+        public object Current { get { return null; } }
+        public bool MoveNext() { return keepWaiting; }
+        public virtual void Reset() { }
+    }
+    public sealed class WaitForSecondsRealtime : CustomYieldInstruction
+    {
+        float m_End;
+        public WaitForSecondsRealtime(float time) { m_End = Time.realtimeSinceStartup + time; }
+        public override bool keepWaiting { get { return Time.realtimeSinceStartup < m_End; } }
+    }
+    public sealed class WaitUntil : CustomYieldInstruction
+    {
+        readonly Func<bool> m_Predicate;
+        public WaitUntil(Func<bool> predicate) { m_Predicate = predicate; }
+        public override bool keepWaiting { get { return !m_Predicate(); } }
+    }
+    public sealed class WaitWhile : CustomYieldInstruction
+    {
+        readonly Func<bool> m_Predicate;
+        public WaitWhile(Func<bool> predicate) { m_Predicate = predicate; }
+        public override bool keepWaiting { get { return m_Predicate(); } }
+    }
+
+    public class AsyncOperation : YieldInstruction
+    {
+        internal Action m_Complete;
+        internal bool m_Done;
+        public bool isDone { get { return m_Done; } }
+        public float progress { get { return m_Done ? 1f : (allowSceneActivation ? 0f : 0.9f); } }
+        public int priority { get; set; }
+        public bool allowSceneActivation { get; set; } = true;
+        public event Action<AsyncOperation> completed;
+        internal void Finish() { if (m_Done) return; m_Done = true; m_Complete?.Invoke(); completed?.Invoke(this); }
+    }
+}
