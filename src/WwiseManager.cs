@@ -28,7 +28,7 @@ public partial class WwiseManager : MonoBehaviour
     private uint _BGMusicID;
     public uint LastBGM;
     public uint CurrentBGM;
-    public List<AmbienceFX> CurrentAmbience;
+    public List<AmbienceFX> CurrentAmbience = new List<AmbienceFX>();
     public bool Ready;
 
     #region 다이나믹 사운드 Dictionary
@@ -128,7 +128,6 @@ public partial class WwiseManager : MonoBehaviour
     /// </summary>
     public bool IsAmbiencePlayed(AmbienceFX ambience)
     {
-        // CurrentAmbience is only assigned in StopAll, so this needs StopAll to have run first.
         return CurrentAmbience.Contains(ambience);
     }
 

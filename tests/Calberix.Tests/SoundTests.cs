@@ -140,7 +140,6 @@ public class SoundTests
     public void AmbienceRemovePostsAStopOnlyForAnAddedAmbience()
     {
         var manager = NewManager();
-        manager.StopAll();
 
         manager.AmbienceRemove(WwiseManager.AmbienceFX.Bonfire);
         Assert.Empty(AkSoundEngine.Posts);
