@@ -64,7 +64,7 @@ public class CitymapController : SubAreaController
 
         // Music starts only when BGM isn't disabled, the sub-area has a track, the party isn't in
         // the PREP phase and the area controller is active.
-        if (!AreaController.Instance.DisableBGM && subArea.GetBGM() != ConstKeys.Bgm.NONE && PartyManager.Instance.State.currPhase != ConstGameMode.GamePhase.PREP && AreaController.Instance.active == true)
+        if (!AreaController.Instance.DisableBGM && subArea.GetBGM() != WwiseManager.BGM.NONE && PartyManager.Instance.State.currPhase != ConstGameMode.GamePhase.PREP && AreaController.Instance.active == true)
         {
             WwiseManager.Instance.PlayBG(subArea.GetBGM());
         }

@@ -637,7 +637,7 @@ public partial class WwiseManager : MonoBehaviour {
         Buff
     }
     /// <summary>
-    /// Values run from BEU_ChargeAttack = 0 to BEU_TrapStun = 60. Prefixes group members by
+    /// Values run from BEU_ChargeAttack = 0 to War_Projectile_Impact = 61. Prefixes group members by
     /// minigame, but the groups are not contiguous. For example, BEU_Slash (52) through
     /// BEU_TrapStun (60) follow War_Death (51), so a prefix does not imply a numeric range.
     /// </summary>
@@ -711,7 +711,8 @@ public partial class WwiseManager : MonoBehaviour {
         BEU_TrapSlow,
         BEU_TrapDamage,
         BEU_TrapDarkMagic,
-        BEU_TrapStun
+        BEU_TrapStun,
+        War_Projectile_Impact
     }
 
     /// <summary>

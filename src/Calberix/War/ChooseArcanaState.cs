@@ -103,7 +103,7 @@ namespace Calberix.War
 
             if (GameSettingHandler.Instance.ControlPlayer.GetButtonDown("Cancel"))
             {
-                War.WwiseManager.Instance.PlaySFX(War.WwiseManager.MinigameFX.War_Cancel);
+                WwiseManager.Instance.PlaySFX(WwiseManager.MinigameFX.War_Cancel);
                 ChangeToCommand();
                 return;
             }
@@ -114,7 +114,7 @@ namespace Calberix.War
                 // Without that, the press only plays the cancel sound and nothing is spent.
                 if (GridsWithEnemy.Count > 0 || ArcanaInUse.TargetFriendly)
                 {
-                    War.WwiseManager.Instance.PlaySFX(War.WwiseManager.MinigameFX.War_Confirm);
+                    WwiseManager.Instance.PlaySFX(WwiseManager.MinigameFX.War_Confirm);
                     // AC is spent before the state change. RotateToEnemy reads _currentGrid, which
                     // is still the chosen center at this point.
                     ApplyArcanaAC();
@@ -123,7 +123,7 @@ namespace Calberix.War
                 }
                 else
                 {
-                    War.WwiseManager.Instance.PlaySFX(War.WwiseManager.MinigameFX.War_Cancel);
+                    WwiseManager.Instance.PlaySFX(WwiseManager.MinigameFX.War_Cancel);
                 }
                 return;
             }

@@ -106,7 +106,7 @@ namespace Calberix.War
 
             if (GameSettingHandler.Instance.ControlPlayer.GetButtonDown("Cancel"))
             {
-                War.WwiseManager.Instance.PlaySFX(War.WwiseManager.MinigameFX.War_Cancel);
+                WwiseManager.Instance.PlaySFX(WwiseManager.MinigameFX.War_Cancel);
                 ChangeToCommand();
                 return;
             }
@@ -119,7 +119,7 @@ namespace Calberix.War
                 {
                     if (_currentGrid.GetCharacterInsideGrid()[0].FactionType != WarFaction.Ally)
                     {
-                        War.WwiseManager.Instance.PlaySFX(War.WwiseManager.MinigameFX.War_Confirm);
+                        WwiseManager.Instance.PlaySFX(WwiseManager.MinigameFX.War_Confirm);
                         WaitEndOfFrameToEnd(MoveToCheckDetail);
                     }
                 }
@@ -132,13 +132,13 @@ namespace Calberix.War
                 // any other grid.
                 if (_currentGrid.ID != _currentCharacter.CurrentGrid.ParentGrid.ID && _currentGrid.TryToAttack(_currentCharacter))
                 {
-                    War.WwiseManager.Instance.PlaySFX(War.WwiseManager.MinigameFX.War_Confirm);
+                    WwiseManager.Instance.PlaySFX(WwiseManager.MinigameFX.War_Confirm);
                     RotateToEnemy();
                     ChangeToBattle();
                 }
                 else
                 {
-                    War.WwiseManager.Instance.PlaySFX(War.WwiseManager.MinigameFX.War_Cancel);
+                    WwiseManager.Instance.PlaySFX(WwiseManager.MinigameFX.War_Cancel);
                 }
 
                 return;
@@ -150,7 +150,7 @@ namespace Calberix.War
             {
                 if (AttackableGrids.Count == 0)
                 {
-                    War.WwiseManager.Instance.PlaySFX(War.WwiseManager.MinigameFX.War_Cancel);
+                    WwiseManager.Instance.PlaySFX(WwiseManager.MinigameFX.War_Cancel);
                     return;
                 }
 
@@ -167,7 +167,7 @@ namespace Calberix.War
                     if (lastFocusedGridIdx > AttackableGrids.Count - 1)
                         lastFocusedGridIdx = 0;
                 }
-                War.WwiseManager.Instance.PlaySFX(War.WwiseManager.MinigameFX.War_Cursor);
+                WwiseManager.Instance.PlaySFX(WwiseManager.MinigameFX.War_Cursor);
                 MovePointer(AttackableGrids[lastFocusedGridIdx]);
                 return;
             }
@@ -326,7 +326,7 @@ namespace Calberix.War
 
         private void MovePointer(GridNeighbor neighbourGrid)
         {
-            War.WwiseManager.Instance.PlaySFX(War.WwiseManager.MinigameFX.War_Cursor);
+            WwiseManager.Instance.PlaySFX(WwiseManager.MinigameFX.War_Cursor);
             MovePointer(neighbourGrid.NeighborGrid);
         }
 
