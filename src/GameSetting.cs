@@ -319,7 +319,7 @@ public static class GameSetting
         if (keyboard)
         {
             string actionName = code < 2 ? "Vertical" : "Horizontal";
-            IEnumerable<ActionElementMap> ElementMaps = GameSettingHandler.Instance.ControlPlayer.controllers.maps.ButtonMapsWithAction(ControllerType.Keyboard, actionName, false);
+            IEnumerable<ActionElementMap> ElementMaps = GameSettingHandler.Instance.ControlPlayer.controllers.maps.ButtonMapsWithAction(Rewired.ControllerType.Keyboard, actionName, false);
             bool isPositive = code == 0 || code == 3 ? true : false;
             foreach (ActionElementMap element in ElementMaps)
             {

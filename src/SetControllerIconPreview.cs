@@ -3,7 +3,6 @@ using TeamUtility.IO;
 using UnityEngine;
 using UnityEngine.UI;
 using Calberix.GameSettings;
-using Rewired.Data.Mapping;
 
 /// <summary>
 /// This fills child ControllerIcons with the key or button currently bound to each action in the

@@ -105,7 +105,7 @@ namespace Calberix.GameSettings
                     {
                         return vKey;
                     }
-                    if (bindInfo.inputMode == InputMode.Keyboard)
+                    if (bindInfo.inputMode == InputMode.KeyboardAndMouse)
                     {
                         return vKey;
                     }

@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Rewired;
-using Rewired.Data.Mapping;
-using Rewired.UI;
 using UnityEngine.EventSystems;
 
 namespace Calberix.GameSettings

@@ -102,17 +102,17 @@ namespace Calberix.GameSettings
 
         public string GetBattleKey(int code)
         {
-            return GameSetting.GetBattleController(code, GameplayInputManager.activeController == InputMode.Keyboard ? true : false);
+            return GameSetting.GetBattleController(code, GameplayInputManager.activeController == InputMode.KeyboardAndMouse ? true : false);
         }
 
         public KeyCode GetbattleKeyCode(int code)
         {
-            return GameSetting.GetBattleControllerKeyCode(code, GameplayInputManager.activeController == InputMode.Keyboard ? true : false);
+            return GameSetting.GetBattleControllerKeyCode(code, GameplayInputManager.activeController == InputMode.KeyboardAndMouse ? true : false);
         }
 
         public KeyCode GetArcheryBattleKeyCode(int code)
         {
-            return GameSetting.GetArcheryBattleKeyCode(code, GameplayInputManager.activeController == InputMode.Keyboard ? true : false);
+            return GameSetting.GetArcheryBattleKeyCode(code, GameplayInputManager.activeController == InputMode.KeyboardAndMouse ? true : false);
         }
 
         void Start()
