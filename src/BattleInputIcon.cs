@@ -28,7 +28,7 @@ public class BattleInputIcon : MonoBehaviour
 		ControllerType type = ControllerType.Keyboard;
 		if (Calberix.GameSettings.GameplayInputManager.Instance.activeController == Calberix.GameSettings.InputMode.Gamepad)
 		{
-			type = (TeamUtility.IO.InputAdapter.IsPs4Controller() ? ControllerType.PS4Controller : ControllerType.XBoxController);
+			type = (TeamUtility.IO.InputAdapter.IsPs4Controller() ? ControllerType.PS4Controller : ControllerType.XboxController);
 		}
 		this.SetIcon(new ChangeController(type));
 	}
