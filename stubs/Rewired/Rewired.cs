@@ -80,7 +80,7 @@ namespace Rewired
             float raw;
             if (isAxisElement)
             {
-                raw = previousFrame ? ReInput.PreviousJoystickAxis(elementIndex) : Input.GetAxisRaw(ReInput.JoystickAxisName(elementIndex));
+                raw = previousFrame ? ReInput.PreviousJoystickAxis(elementIndex) : Input.GetAxis(ReInput.JoystickAxisName(elementIndex));
             }
             else
             {
@@ -189,7 +189,7 @@ namespace Rewired
             if (!runner)
             {
                 GameObject go = new GameObject("Rewired Input Manager");
-                go.hideFlags = HideFlags.HideInHierarchy;
+                go.hideFlags = HideFlags.HideAndDontSave;
                 UnityEngine.Object.DontDestroyOnLoad(go);
                 runner = go.AddComponent<ReInputRunner>();
                 runnerMade = true;
@@ -241,7 +241,7 @@ namespace Rewired
             {
                 foreach (int axis in JoystickAxes())
                 {
-                    float now = Input.GetAxisRaw(JoystickAxisName(axis));
+                    float now = Input.GetAxis(JoystickAxisName(axis));
                     if (Math.Abs(now) > 0.5f && Math.Abs(PreviousJoystickAxis(axis)) <= 0.5f)
                     {
                         lastActive = joystick;
@@ -283,7 +283,7 @@ namespace Rewired
             }
             foreach (int axis in JoystickAxes())
             {
-                axesAt[axis] = Input.GetAxisRaw(JoystickAxisName(axis));
+                axesAt[axis] = Input.GetAxis(JoystickAxisName(axis));
             }
         }
 
@@ -297,7 +297,7 @@ namespace Rewired
             {
                 return value;
             }
-            return previous != null ? 0f : Input.GetAxisRaw(JoystickAxisName(axis));
+            return previous != null ? 0f : Input.GetAxis(JoystickAxisName(axis));
         }
     }
 

@@ -121,7 +121,7 @@ namespace TeamUtility.IO
             {
                 foreach (AxisConfiguration axis in config.axes)
                 {
-                    if (axis.type == InputType.AnalogAxis && Input.GetAxisRaw(InputAdapter.AxisName(axis.axis)) != 0f)
+                    if (axis.type == InputType.AnalogAxis && Input.GetAxis(InputAdapter.AxisName(axis.axis)) != 0f)
                     {
                         return true;
                     }
@@ -241,6 +241,7 @@ namespace TeamUtility.IO
             if (!runner)
             {
                 GameObject go = new GameObject("TeamUtility Input Manager");
+                go.hideFlags = HideFlags.HideAndDontSave;
                 UnityEngine.Object.DontDestroyOnLoad(go);
                 runner = go.AddComponent<InputAdapterRunner>();
                 runnerMade = true;
@@ -277,7 +278,7 @@ namespace TeamUtility.IO
             {
                 for (int axis = 0; axis < 10; axis++)
                 {
-                    if (Math.Abs(Input.GetAxisRaw(AxisName(axis))) > 0.5f)
+                    if (Math.Abs(Input.GetAxis(AxisName(axis))) > 0.5f)
                     {
                         device = InputDevice.Joystick;
                     }
