@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using DG.Tweening;
 using Calberix.battle;
 using Calberix.core;
-using Calberix.utility;
 using UnityEngine;
 
 /// <summary>

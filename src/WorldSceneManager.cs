@@ -3,7 +3,6 @@ using System.IO;
 using Calberix;
 using UnityEngine;
 using Calberix.core;
-using Calberix.utility;
 using Calberix.ui;
 using Calberix.battle;
 using Calberix.ui.scene;

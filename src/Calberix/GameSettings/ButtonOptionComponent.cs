@@ -1,5 +1,4 @@
 using System;
-using Calberix.utility;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

@@ -1,5 +1,4 @@
 using Calberix.core;
-using Calberix.utility;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

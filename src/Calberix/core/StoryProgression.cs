@@ -1,4 +1,3 @@
-using Calberix.utility;
 using System.Collections.Generic;
 using System;
 using Utilities.Arrow;
