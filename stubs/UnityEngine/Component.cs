@@ -133,6 +133,7 @@ namespace UnityEngine
         internal static ScriptableObject CreateInstance(Type type, bool sendMessages)
         {
             var so = (ScriptableObject)Activator.CreateInstance(type, true);
+            Cloner.FillSerialized(so, typeof(ScriptableObject));
             Engine.TrackAsset(so);
             if (sendMessages) Created(so);
             return so;

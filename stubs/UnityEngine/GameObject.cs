@@ -117,6 +117,7 @@ namespace UnityEngine
                 foreach (var req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
                     if (req != null && GetComponent(req) == null) AddComponent(req);
             var c = (Component)Activator.CreateInstance(componentType, true);
+            if (c is MonoBehaviour) Cloner.FillSerialized(c, typeof(MonoBehaviour));
             AttachSilently(c);
             if (!m_Registered) return c;
             if (activeInHierarchy) Engine.ActivateComponent(c);

@@ -166,6 +166,32 @@ namespace UnityEngine
             return dst;
         }
 
+        /// <summary>
+        /// What Unity's serializer gives a new script or asset: serialized strings, arrays, lists and serializable
+        /// classes are never null (strings empty, collections empty, classes built, to a depth of 7).
+        /// </summary>
+        internal static void FillSerialized(object target, Type stop, int depth = 0)
+        {
+            if (depth > 7) return;
+            for (var t = target.GetType(); t != null && t != stop && t != typeof(object) && t != typeof(ValueType); t = t.BaseType)
+                foreach (var f in SerializedFields(t))
+                {
+                    var ft = f.FieldType;
+                    var v = f.GetValue(target);
+                    if (v == null)
+                    {
+                        if (ft == typeof(string)) v = "";
+                        else if (ft.IsArray) v = Array.CreateInstance(ft.GetElementType(), 0);
+                        else if (typeof(Object).IsAssignableFrom(ft)) continue;
+                        else if (ft.IsClass && depth < 7 && ft.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+                            v = Activator.CreateInstance(ft, true);
+                        else continue;
+                        if (!ft.IsArray && v.GetType().IsClass && !(v is string) && !(v is IList)) FillSerialized(v, typeof(object), depth + 1);
+                        f.SetValue(target, v);
+                    }
+                }
+        }
+
         internal static void CopyFields(object src, object dst, Dictionary<Object, Object> map, Type stop)
         {
             for (var t = src.GetType(); t != null && t != stop && t != typeof(object); t = t.BaseType)
