@@ -1,0 +1,81 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+/// <summary>
+/// A pop-up window. While open it closes with every PopUpUI.OnEndPopUp; its buttons answer through ChooseYes and
+/// ChooseNo. Closing selects the cancel object, if one was set, and hides or destroys the window by CloseType.
+/// </summary>
+public class PopUpObject : MonoBehaviour
+{
+    public enum ClosePopUpType
+    {
+        Disable,
+        Destroy
+    }
+
+    public ClosePopUpType CloseType = ClosePopUpType.Disable;
+
+    private GameObject _CancelObject;
+
+    protected virtual void OnEnable()
+    {
+        PopUpUI.OnEndPopUp += ClosePopUpObject;
+    }
+
+    /// <summary>
+    /// The object that gets the selection back when this pop-up closes.
+    /// </summary>
+    public void SetCancelObject(GameObject cancelObject)
+    {
+        _CancelObject = cancelObject;
+    }
+
+    public void ChooseYes()
+    {
+        PopUpUI.Answer(true);
+    }
+
+    public void ChooseNo()
+    {
+        PopUpUI.Answer(false);
+    }
+
+    protected virtual void ClosePopUpObject(bool choice = true)
+    {
+        if (CloseType == ClosePopUpType.Destroy)
+        {
+            DestroyThisPopUp(choice);
+        }
+        else
+        {
+            DisableThisPopUp(choice);
+        }
+    }
+
+    public void DisablePopUp()
+    {
+        DisableThisPopUp(false);
+    }
+
+    protected void DisableThisPopUp(bool choice)
+    {
+        Close();
+        gameObject.SetActive(false);
+    }
+
+    protected void DestroyThisPopUp(bool choice)
+    {
+        Close();
+        Destroy(gameObject);
+    }
+
+    private void Close()
+    {
+        PopUpUI.OnEndPopUp -= ClosePopUpObject;
+        if (_CancelObject != null && EventSystem.current != null)
+        {
+            EventSystem.current.SetSelectedGameObject(_CancelObject);
+        }
+        _CancelObject = null;
+    }
+}
