@@ -116,7 +116,7 @@ public class GenerateMagicList : AbsObjectListGenerator {
 	public void UpdateListMagic() {
 		UpdateListMagicButton();
 
-		CalberixUtility.SetButtonsNavigationVertical(_ListButtons, false);
+		CalberixUtility.SetButtonsNavigationVertical(_ListButtons.ToArray(), false);
 
 		// Destroy button after index button and remove them from the button list
 		if(_ListButtons.Count > indexButton) {
