@@ -21,7 +21,7 @@ public class RoamingNPC : NPC
         Talking
     }
 
-    private NPCController Controller;
+    private NPCMovementController Controller;
 
     /// <summary>
     ///     this is world position
@@ -73,7 +73,7 @@ public class RoamingNPC : NPC
     #region MonoBehaviour
     private void Awake()
     {
-        Controller = GetComponent<NPCController>();
+        Controller = GetComponent<NPCMovementController>();
         // Local position is the centre of wandering, so the area follows the parent.
         Central = transform.localPosition;
     }
@@ -92,7 +92,7 @@ public class RoamingNPC : NPC
     {
         if (State == RoamingNPCState.Talking)
         {
-            Controller.Stop();
+            Controller.StopMove();
             // Eases the Euler angles; it can take the long way across 0 and 360 degrees.
             transform.eulerAngles = Vector3.Slerp(transform.eulerAngles, TargetRotation, Time.deltaTime * MoveDuration);
         }
@@ -119,7 +119,7 @@ public class RoamingNPC : NPC
         else if (State == RoamingNPCState.Move)
         {
             // Movement here only stops the controller; this script never starts it.
-            Controller.Stop();
+            Controller.StopMove();
             State = RoamingNPCState.Idle;
         }
     }

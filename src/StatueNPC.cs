@@ -3,7 +3,7 @@ using UnityEngine.UI;
 using Calberix.core;
 using DialogueEvents;
 
-public class StatueNPC : StaticNPC
+public class StatueNPC : NormalNPC
 {
     public bool IsAreaKey;
 
