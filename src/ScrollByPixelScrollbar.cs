@@ -5,7 +5,7 @@ using UnityEngine.UI;
 // bantu ini, bentuknya kaya fake scolbar aja
 // yang di pakai di quest log
 [AddComponentMenu("Layout/Extensions/ScrollByPixelsScrollbar")]
-public class ScrollByPixelScrollbar : MonoBehaviour, IUpdateSelectedHandler
+public class ScrollByPixelScrollbar : MonoBehaviour, UnityEngine.EventSystems.IUpdateSelectedHandler
 {
 
 	/// <summary>

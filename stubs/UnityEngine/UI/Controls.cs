@@ -223,7 +223,6 @@ namespace UnityEngine.UI
         /// <summary>0 is no limit.</summary>
         public int characterLimit { get { return m_CharacterLimit; } set { m_CharacterLimit = Math.Max(0, value); text = m_Text; } }
         public SubmitEvent onEndEdit { get { return m_OnEndEdit; } set { m_OnEndEdit = value; } }
-        public bool isFocused { get { return m_Focused; } }
         /// <summary>Cut to characterLimit and shown in textComponent.</summary>
         public string text
         {

@@ -13,16 +13,12 @@ namespace UnityEngine.UI
     [RequireComponent(typeof(CanvasRenderer))]
     public abstract class Graphic : UIBehaviour
     {
-        [SerializeField] protected Material m_Material;
         [SerializeField] Color m_Color = Color.white;
         Coroutine m_Fade;
 
         public virtual Color color { get { return m_Color; } set { m_Color = value; } }
-        public virtual Material material { get { return m_Material; } set { m_Material = value; } }
         public virtual Texture mainTexture { get { return null; } }
         public RectTransform rectTransform { get { return transform as RectTransform; } }
-        /// <summary>The nearest Canvas at or above this object.</summary>
-        public Canvas canvas { get { return GetComponentInParent<Canvas>(); } }
         public CanvasRenderer canvasRenderer
         {
             get { var r = GetComponent<CanvasRenderer>(); return r != null ? r : gameObject.AddComponent<CanvasRenderer>(); }
@@ -65,7 +61,6 @@ namespace UnityEngine.UI
         /// <summary>Shown instead of sprite while set; reads back sprite when not set.</summary>
         public Sprite overrideSprite { get { return m_OverrideSprite != null ? m_OverrideSprite : m_Sprite; } set { m_OverrideSprite = value; } }
         public float fillAmount { get { return m_FillAmount; } set { m_FillAmount = Mathf.Clamp01(value); } }
-        public override Texture mainTexture { get { var s = overrideSprite; return s != null ? s.texture : null; } }
     }
 
     public class RawImage : MaskableGraphic

@@ -14,10 +14,8 @@ namespace UnityEngine.UI
         public virtual float preferredWidth { get { return m_PreferredWidth; } set { m_PreferredWidth = value; } }
     }
 
-    public abstract class LayoutGroup : UIBehaviour { }
-    public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup { }
-    public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
-    public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
+    public class HorizontalLayoutGroup : UIBehaviour { }
+    public class VerticalLayoutGroup : UIBehaviour { }
 
     public class ContentSizeFitter : UIBehaviour
     {

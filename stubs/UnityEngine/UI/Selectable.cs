@@ -46,7 +46,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Selectable : UIBehaviour, IMoveHandler, IPointerEnterHandler, IPointerExitHandler, ISelectHandler, IDeselectHandler
+    public class Selectable : UIBehaviour, IMoveHandler, ISelectHandler, IDeselectHandler
     {
         /// <summary>The enabled Selectables on active objects: the candidates for automatic navigation.</summary>
         static readonly List<Selectable> s_Enabled = new List<Selectable>();
@@ -157,11 +157,9 @@ namespace UnityEngine.UI
             if (target != null && target.IsActive()) eventData.selectedObject = target.gameObject;
         }
 
-        // Selection and pointer states only change how a Selectable looks, and nothing is drawn.
+        // Being selected only changes how a Selectable looks, and nothing is drawn.
         public virtual void OnSelect(BaseEventData eventData) { }
         public virtual void OnDeselect(BaseEventData eventData) { }
-        public virtual void OnPointerEnter(PointerEventData eventData) { }
-        public virtual void OnPointerExit(PointerEventData eventData) { }
     }
 
     public class Button : Selectable, ISubmitHandler
