@@ -87,8 +87,11 @@ namespace UnityEngine.UI
         public class ScrollEvent : UnityEvent<float> { }
 
         [SerializeField] float m_Value;
+        [SerializeField] float m_Size = 0.2f;
         [SerializeField] ScrollEvent m_OnValueChanged = new ScrollEvent();
 
+        /// <summary>The handle's share of the bar, between 0 and 1.</summary>
+        public float size { get { return m_Size; } set { m_Size = Mathf.Clamp01(value); } }
         public ScrollEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
         /// <summary>Kept between 0 and 1; a change calls the onValueChanged listeners.</summary>
         public float value

@@ -121,6 +121,7 @@ namespace UnityEngine.UI
             var from = Centre(this);
             Selectable best = null;
             float bestScore = 0f;
+            s_Enabled.RemoveAll(s => s == null);
             foreach (var other in s_Enabled.ToArray())
             {
                 if (other == this || other == null || !other.IsActive()) continue;
