@@ -28,7 +28,6 @@ public class UiTests
     {
         var trigger = go.AddComponent<CustomEventTrigger>();
         trigger.ChgEventType = type;
-        trigger.Event = new UnityEvent();
         trigger.Event.AddListener(action);
         return trigger;
     }
@@ -77,9 +76,6 @@ public class UiTests
         var market = Ui<Button>("Market", new Vector3(200f, 0f, 0f));
         hidden.gameObject.SetActive(false);
         var navigator = point.gameObject.AddComponent<CitymapPointNavigator>();
-        navigator.Up = new Selectable[0];
-        navigator.Down = new Selectable[0];
-        navigator.Left = new Selectable[0];
         navigator.Right = new Selectable[] { hidden, market };
         navigator.SetNavigation();
         point.Select();
@@ -143,7 +139,6 @@ public class UiTests
         holder.SetActive(false);
         var list = holder.AddComponent<ScrollController>();
         list.ScrollbarTarget = bar;
-        list.FixScrollers = new ScrollerData[0];
         list.SeenRow = 2;
         holder.SetActive(true);
         var entries = new Button[5];
