@@ -4,7 +4,6 @@
 // here, so it is DurationMs (0 unless the host or a test sets it): a video of length 0 finishes in the
 // first frame it plays. Reaching the end raises FinishedPlaying through Events, so the game moves on.
 using UnityEngine;
-using UnityEngine.Events;
 
 namespace RenderHeads.Media.AVProVideo
 {
@@ -30,8 +29,15 @@ namespace RenderHeads.Media.AVProVideo
     }
 
     [System.Serializable]
-    public class MediaPlayerEvent : UnityEvent<MediaPlayer, MediaPlayerEvent.EventType, ErrorCode>
+    public class MediaPlayerEvent
     {
+        // TEMPORARY until UnityEngine.Events arrives from main: then this derives from
+        // UnityEvent<MediaPlayer, EventType, ErrorCode> and these three members go.
+        private System.Action<MediaPlayer, EventType, ErrorCode> listeners;
+        public void AddListener(System.Action<MediaPlayer, EventType, ErrorCode> call) { listeners += call; }
+        public void RemoveListener(System.Action<MediaPlayer, EventType, ErrorCode> call) { listeners -= call; }
+        public void Invoke(MediaPlayer mp, EventType et, ErrorCode code) { if (listeners != null) listeners(mp, et, code); }
+
         public enum EventType
         {
             Started,

@@ -9,7 +9,7 @@ using UnityEngine;
 
 public static class Dialoguer
 {
-    private static readonly DialoguerEvents _events = new DialoguerEvents();
+    private static DialoguerEvents _events = new DialoguerEvents();
     private static readonly Dictionary<int, bool> booleans = new Dictionary<int, bool>();
     private static readonly Dictionary<int, float> floats = new Dictionary<int, float>();
     private static readonly Dictionary<int, string> strings = new Dictionary<int, string>();
@@ -25,6 +25,22 @@ public static class Dialoguer
     public static DialoguerEvents events
     {
         get { return _events; }
+    }
+
+    /// <summary>
+    /// Makes Dialoguer ready as at the start of the game: global variables back to their defaults, no
+    /// dialogue running and a fresh events object (earlier listeners are dropped). The dialogues handed in
+    /// stay.
+    /// </summary>
+    public static void Initialize()
+    {
+        _events = new DialoguerEvents();
+        booleans.Clear();
+        floats.Clear();
+        strings.Clear();
+        current = null;
+        currentPhase = null;
+        run++;
     }
 
     /// <summary>True while a dialogue runs.</summary>
@@ -134,16 +150,6 @@ public static class Dialoguer
         {
             CompleteWait(wait, run);
         }
-    }
-
-    internal static void ResetState()
-    {
-        booleans.Clear();
-        floats.Clear();
-        strings.Clear();
-        current = null;
-        currentPhase = null;
-        run++;
     }
 
     private static void CompleteWait(WaitPhase wait, int thisRun)

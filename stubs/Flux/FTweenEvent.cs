@@ -6,6 +6,7 @@ using UnityEngine;
 namespace Flux
 {
     /// <summary>A Vector4 going from From to To.</summary>
+    [System.Serializable]
     public class FTweenVector4
     {
         public Vector4 From;
