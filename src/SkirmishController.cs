@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using Calberix.GameSettings;
-using Calberix.Core;
+using Calberix.core;
 
 /// <summary>
 /// Flow: menu open, then start battle, then return to the world at the end portal, then dialogue,

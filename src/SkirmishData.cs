@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using Calberix.GameSettings;
-using Calberix.Core;
+using Calberix.core;
 
 /// <summary>
 /// One list button; selecting it shows details and confirming it asks before starting the battle.

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using Calberix.Core;
+using Calberix.core;
 
 /// <summary>
 /// Text fields hold language keys; the getters resolve them into the current language.

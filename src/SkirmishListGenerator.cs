@@ -1,6 +1,6 @@
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using Calberix.Core;
+using Calberix.core;
 
 
 public class SkirmishListGenerator : AbsObjectListGenerator

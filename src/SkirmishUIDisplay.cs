@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Calberix.Core;
+using Calberix.core;
 
 public class SkirmishUIDisplay : MonoBehaviour
 {

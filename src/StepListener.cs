@@ -1,5 +1,5 @@
 using UnityEngine;
-using Calberix.Core;
+using Calberix.core;
 
 /// <summary>
 /// Attached to a character; animation events call FootPrint and Swing to place dust particles at a
