@@ -5,6 +5,7 @@
 // moves in the frame after the one that made it.
 using System;
 using System.Collections.Generic;
+using System.Runtime.ExceptionServices;
 using DG.Tweening.Core;
 using UnityEngine;
 
@@ -121,6 +122,7 @@ namespace DG.Tweening
         {
             int frame = Time.frameCount;
             int count = tweens.Count; // tweens made during this tick start next frame
+            Exception failure = null;
             for (int i = 0; i < count; i++)
             {
                 Tween t = tweens[i];
@@ -138,12 +140,13 @@ namespace DG.Tweening
                 }
                 catch (Exception e)
                 {
-                    // A failing setter or callback stops that tween only, as the library's safe mode does.
-                    Debug.LogException(e);
+                    // A failing setter or callback stops that tween only; the others go on.
                     t.Kill();
+                    if (failure == null) failure = e; else Debug.LogException(e);
                 }
             }
             tweens.RemoveAll(t => !t.active);
+            if (failure != null) ExceptionDispatchInfo.Capture(failure).Throw();
         }
     }
 
