@@ -124,7 +124,7 @@ namespace DG.Tweening
         /// <summary>Sends the tween to its end and calls its callbacks; no effect on tweens that loop forever.</summary>
         public void Complete()
         {
-            if (!active || loops < 0) return;
+            if (!active || loops < 0 || isComplete) return;
             Goto(FullDuration);
         }
 
