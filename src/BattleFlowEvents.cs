@@ -1,5 +1,4 @@
 using UnityEngine;
-using Calberix.battle;
 
 /// <summary>
 /// The battle scene has finished building its battlers and is ready to be opened.
@@ -66,37 +65,5 @@ public class MoveBattlerEvent : GameEvent
     public MoveBattlerEvent(Vector3 distance)
     {
         Distance = distance;
-    }
-}
-
-/// <summary>
-/// Gives copies of the buffs to every battler whose object name is listed.
-/// </summary>
-public class BattlerBuffEvent : GameEvent
-{
-    public string[] CharacterNameBuffed;
-    public Buff[] BattlerBuff;
-
-    public BattlerBuffEvent(string[] characterNameBuffed, Buff[] battlerBuff)
-    {
-        CharacterNameBuffed = characterNameBuffed;
-        BattlerBuff = battlerBuff;
-    }
-}
-
-/// <summary>
-/// A timed hit starts (IsTimeHit true) or ends between the attacker and the defenders.
-/// </summary>
-public class SetTimeHitStatusEvent : GameEvent
-{
-    public Battler Attacker;
-    public Battler[] Defenders;
-    public bool IsTimeHit;
-
-    public SetTimeHitStatusEvent(Battler attacker, Battler[] defenders, bool isTimeHit)
-    {
-        Attacker = attacker;
-        Defenders = defenders;
-        IsTimeHit = isTimeHit;
     }
 }

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 
 public class PauseEvent : GameEvent
@@ -132,23 +131,6 @@ public class MonsterEncounterEvent : GameEvent
 }
 
 /// <summary>
-/// The player arrived in an area, in one of its sub areas, through the named portal.
-/// </summary>
-public class PlayerMoveAreaEvent : GameEvent
-{
-    public Area AreaData;
-    public SubArea ClusterData;
-    public string Portal;
-
-    public PlayerMoveAreaEvent(Area areaData, SubArea clusterData, string portal)
-    {
-        AreaData = areaData;
-        ClusterData = clusterData;
-        Portal = portal;
-    }
-}
-
-/// <summary>
 /// The room's objects check their facts again.
 /// </summary>
 public class RefreshRoomEvent : GameEvent
@@ -202,19 +184,6 @@ public class SetVisisibleWorldMoneyUIEvent : GameEvent
 }
 
 /// <summary>
-/// Shows the items that were found (already in the inventory).
-/// </summary>
-public class TreasureChestEvent : GameEvent
-{
-    public List<VectorStringInteger> TreasureItems;
-
-    public TreasureChestEvent(List<VectorStringInteger> treasureItems)
-    {
-        TreasureItems = treasureItems;
-    }
-}
-
-/// <summary>
 /// The treasure window was closed.
 /// </summary>
 public class TreasureChestEndEvent : GameEvent
@@ -263,29 +232,6 @@ public class CloseShoutPopUpEvent : GameEvent
     public CloseShoutPopUpEvent(string shoutDialogue)
     {
         ShoutDialogue = shoutDialogue;
-    }
-}
-
-/// <summary>
-/// Registers objects that dialogues can address by name.
-/// </summary>
-public class AssignObjectsDialogueEvent : GameEvent
-{
-    public List<TalkingObject> Objects;
-
-    public AssignObjectsDialogueEvent(List<TalkingObject> objects)
-    {
-        Objects = objects;
-    }
-}
-
-public class RemoveObjectsDialogueEvent : GameEvent
-{
-    public List<TalkingObject> Objects;
-
-    public RemoveObjectsDialogueEvent(List<TalkingObject> objects)
-    {
-        Objects = objects;
     }
 }
 
