@@ -1,0 +1,160 @@
+using System.Collections.Generic;
+using Calberix.War;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class EventBusTests
+{
+    static EventManager NewBus()
+    {
+        Engine.Reset();
+        return new GameObject("EventManager").AddComponent<EventManager>();
+    }
+
+    [Fact]
+    public void AnimationEndReachesOnlyTheListenersOfItsOwnClass()
+    {
+        var bus = NewBus();
+        int ended = 0, pointer = 0;
+        bus.AddListener<WarAnimationEndEvent>(e => ended++);
+        bus.AddListener<SetPointerActive>(e => pointer++);
+
+        new GameObject("War").AddComponent<WarEndListener>().WarAnimationEnd();
+
+        Assert.Equal(1, ended);
+        Assert.Equal(0, pointer);
+    }
+
+    [Fact]
+    public void ListenersAreCalledInTheOrderTheyRegistered()
+    {
+        var bus = NewBus();
+        var calls = new List<string>();
+        bus.AddListener<Calberix.battle.UpdateInfoTextEvent>(e => calls.Add("first " + e.NewInfo));
+        bus.AddListener<Calberix.battle.UpdateInfoTextEvent>(e => calls.Add("second " + e.NewInfo));
+        var info = new GameObject("Battler").AddComponent<BattlerInfo>();
+        info.AttributeInfoText = "Fire ";
+        info.InfoText = "weak";
+
+        info.SendMessage("OnMouseDown");
+
+        Assert.Equal(new[] { "first Fire weak", "second Fire weak" }, calls);
+    }
+
+    [Fact]
+    public void OnceListenerIsGoneBeforeItsCall_SoAReplyRaisedInsideDoesNotReachItAgain()
+    {
+        // As the attribute simulation does: the once-listener's event is raised again while it runs.
+        var bus = NewBus();
+        int calls = 0;
+        EventManager.EventDelegate<DistributeExpEvent> handler = null;
+        handler = e =>
+        {
+            calls++;
+            Assert.False(bus.HasListener(handler));
+            bus.TriggerEvent(new DistributeExpEvent());
+        };
+        bus.AddListenerOnce(handler);
+
+        bus.TriggerEvent(new DistributeExpEvent());
+        bus.TriggerEvent(new DistributeExpEvent());
+
+        Assert.Equal(1, calls);
+    }
+
+    [Fact]
+    public void HandlersThatRemoveThemselvesDoNotMakeTheNextOneMissTheEvent()
+    {
+        // Two closers of the treasure window unsubscribe while it is delivered.
+        var bus = NewBus();
+        var calls = new List<int>();
+        EventManager.EventDelegate<TreasureChestEndEvent> a = null, b = null;
+        a = e => { calls.Add(1); bus.RemoveListener(a); };
+        b = e => { calls.Add(2); bus.RemoveListener(b); };
+        bus.AddListener(a);
+        bus.AddListener(b);
+
+        bus.TriggerEvent(new TreasureChestEndEvent());
+        bus.TriggerEvent(new TreasureChestEndEvent());
+
+        Assert.Equal(new[] { 1, 2 }, calls);
+    }
+
+    [Fact]
+    public void DuringDeliveryARemovedListenerIsSkipped_AndAnAddedOneWaitsForTheNextEvent()
+    {
+        var bus = NewBus();
+        var calls = new List<string>();
+        EventManager.EventDelegate<ExitTrigger> late = e => calls.Add("late");
+        EventManager.EventDelegate<ExitTrigger> added = e => calls.Add("added");
+        bus.AddListener<ExitTrigger>(e =>
+        {
+            calls.Add("first");
+            bus.RemoveListener(late);
+            if (!bus.HasListener(added)) bus.AddListener(added);
+        });
+        bus.AddListener(late);
+
+        bus.TriggerEvent(new ExitTrigger());
+        Assert.Equal(new[] { "first" }, calls);
+
+        bus.TriggerEvent(new ExitTrigger());
+        Assert.Equal(new[] { "first", "first", "added" }, calls);
+    }
+
+    [Fact]
+    public void AHandlerAddedTwiceIsCalledTwice_AndEachRemovalTakesOneAway()
+    {
+        // A boss that casts twice listens twice until a death event removes one registration.
+        var bus = NewBus();
+        int calls = 0;
+        EventManager.EventDelegate<DeathEvent> death = e => calls++;
+        bus.AddListener(death);
+        bus.AddListener(death);
+
+        bus.TriggerEvent(new DeathEvent(3));
+        bus.RemoveListener(death);
+        Assert.True(bus.HasListener(death));
+        bus.TriggerEvent(new DeathEvent(3));
+        bus.RemoveListener(death);
+        bus.RemoveListener(death);
+
+        Assert.Equal(3, calls);
+        Assert.False(bus.HasListener(death));
+    }
+
+    [Fact]
+    public void RemoveAllDropsEveryListener()
+    {
+        var bus = NewBus();
+        int calls = 0;
+        bus.AddListener<PauseEvent>(e => calls++);
+        bus.AddListenerOnce<UnPauseEvent>(e => calls++);
+
+        bus.RemoveAll();
+        bus.TriggerEvent(new PauseEvent());
+        bus.TriggerEvent(new UnPauseEvent());
+
+        Assert.Equal(0, calls);
+    }
+
+    [Fact]
+    public void TheBusIsFoundInTheScene_OutlivesSceneLoads_AndASecondOneStepsAside()
+    {
+        Engine.Reset();
+        Assert.False(EventManager.Instance);
+        Engine.RegisterScene("World", () => new GameObject("EventManager").AddComponent<EventManager>());
+        var bus = new GameObject("EventManager").AddComponent<EventManager>();
+        int calls = 0;
+        bus.AddListener<RefreshRoomEvent>(e => calls++);
+
+        SceneManager.LoadScene("World");
+        Engine.Step(1);
+
+        Assert.Same(bus, EventManager.Instance);
+        Assert.Single(Object.FindObjectsOfType<EventManager>());
+        EventManager.Instance.TriggerEvent(new RefreshRoomEvent());
+        Assert.Equal(1, calls);
+    }
+}
