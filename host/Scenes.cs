@@ -11,6 +11,8 @@ static class Scenes
         Engine.RegisterScene(Boot, () =>
         {
             new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+            // The event bus; it keeps itself across scene loads.
+            new GameObject("EventManager").AddComponent<EventManager>();
         });
     }
 }
