@@ -405,7 +405,7 @@ public class CommandInputController
 
                             break;
                         }
-                        case (int) CommandTypes.NSkill:
+                        case (int) CommandTypes.Skill:
                         {
                             NormalSkill ns = mc.GetNormalSkill(cmd.CommandValue);
                             if (ns != null)
@@ -579,7 +579,7 @@ public class CommandInputController
 
                             break;
                         }
-                        case (int) CommandTypes.Skill:
+                        case (int) CommandTypes.SkillUlti:
                         {
                             string skillName = mc.BattleOffensiveSkill.GetName();
                             // Only slot 0 may hold the offensive skill. A blank name or the
@@ -714,7 +714,7 @@ public class CommandInputController
                             canAttack = false;
                             DisabledIcon(but.image, true);
                         }
-                        else if (cmd.CommandType == (int) CommandTypes.Skill)
+                        else if (cmd.CommandType == (int) CommandTypes.SkillUlti)
                         {
                             disabledSkill = true;
                             DisabledIcon(but.image, true);

@@ -1,0 +1,24 @@
+using System;
+
+/// <summary>
+/// One objective of a quest. Objective is a language key.
+/// </summary>
+[Serializable]
+public class Task
+{
+    public string TaskID;
+    public string Objective;
+    public QuestEnums.Status Status;
+
+    public Task()
+    {
+        TaskID = string.Empty;
+        Objective = string.Empty;
+        Status = QuestEnums.Status.Invisible;
+    }
+
+    public string GetTranslatedObjective()
+    {
+        return CalberixBackend.Instance.GetLanguageData(Objective, true);
+    }
+}
