@@ -21,7 +21,6 @@ using RAIN.Serialization;
 using UnityEngine.Events;
 using UnityEngine.Serialization;
 using RAIN.Utility;
-using Calberix.battle.TargetSystem;
 
 /// <summary>
 /// Picks targets for an enemy's turn from its encounter's attackTarget setting. Results go into the

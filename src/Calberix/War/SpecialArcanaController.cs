@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Dreamteck.Splines;
 using Calberix.core;
-using Events;
 
 namespace Calberix.War
 {

@@ -17,7 +17,7 @@ namespace Calberix.battle
 		/// <summary>
 		/// Set from the command's attacker.
 		/// </summary>
-		protected Battler akj;
+		protected Battler attacker;
 
 		protected bool onUpdate;
 
@@ -33,7 +33,7 @@ namespace Calberix.battle
 		{
 			onExecuted = false;
 			command = com;
-			akj = com.attacker;
+			attacker = com.attacker;
 			onUpdate = true;
 			onDone = false;
 
@@ -44,7 +44,7 @@ namespace Calberix.battle
 		{
 			onExecuted = false;
 			command = com;
-			akj = com.attacker;
+			attacker = com.attacker;
 			onUpdate = true;
 			onDone = false;
 
@@ -55,7 +55,7 @@ namespace Calberix.battle
 		{
 			onExecuted = false;
 			command = com;
-			akj = com.attacker;
+			attacker = com.attacker;
 			onUpdate = true;
 			onDone = false;
 
@@ -67,7 +67,7 @@ namespace Calberix.battle
             yield return null;
 		}
 
-		protected void sendDoneAct( bool resetState )
+		protected void sendDoneAct( bool resetState = true )
 		{
 			if ( !_doneEventSended )
 			{

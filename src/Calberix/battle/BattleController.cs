@@ -154,7 +154,7 @@ namespace Calberix.battle
                 EventManager.Instance.RemoveListener<MoveBattlerEvent>(HandleMoveBattler);
             if(_CharacterSelectPointer!=null)
             {
-                _CharacterSelectPointer.DestroyAPS();
+                _CharacterSelectPointer.DestroyBattleAPS();
             }
         }
         #endregion
@@ -1479,7 +1479,7 @@ namespace Calberix.battle
             if(_CharacterSelectPointer!=null)
             {
                 
-                _CharacterSelectPointer.DestroyAPS();
+                _CharacterSelectPointer.DestroyBattleAPS();
             }
         }
 

@@ -1,0 +1,9 @@
+using Calberix.battle;
+
+/// <summary>
+/// The battler Battle.LoadEncounter gives encounter CB-01. The project holds no behaviour of its
+/// own for it, so it chooses its commands with the general enemy choice of BattleAICommand.
+/// </summary>
+public class KlahmaranBattler : Battler
+{
+}
