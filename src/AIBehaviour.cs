@@ -118,7 +118,7 @@ public class AIBehaviour
                 // The column, or the row in the next case, is anchored on one random living
                 // candidate. Then every living battler on that side sharing its x, or its y, is
                 // selected.
-                rand = Calberix.core.CalberixUtility.Random(0, TargetList.Count);
+                rand = CalberixUtility.Random(0, TargetList.Count);
                 List<Battler> Colounm = GetColoumnTargets(TargetList[rand]);
 
                 if (Colounm.Count > 0)
@@ -131,7 +131,7 @@ public class AIBehaviour
                 }
                 break;
             case AttackTarget.ROW_TARGET:
-                rand = Calberix.core.CalberixUtility.Random(0, TargetList.Count);
+                rand = CalberixUtility.Random(0, TargetList.Count);
                 List<Battler> Rows = GetRowTargets(TargetList[rand]);
 
                 if (Rows.Count > 0)

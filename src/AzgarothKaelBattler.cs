@@ -152,9 +152,9 @@ public class AzgarothKaelBattler : Battler
                 // exactly 90.
                 if (((float)health.Value - (float)damage.BaseDamage) / (float)health.MaxValue <= 0.09f)
                 {
-                    PartyManager.Instance.WorldInfo.NewFact("AzgarothKaelTalk2");
-                    PartyManager.Instance.WorldInfo.NewFact("AzgarothKaelTalk3");
-                    PartyManager.Instance.WorldInfo.NewFact("AzgarothKaelTalk4");
+                    PartyManager.Instance.WorldInfo.NewFact("AzgarothKaelTalk2", 1);
+                    PartyManager.Instance.WorldInfo.NewFact("AzgarothKaelTalk3", 1);
+                    PartyManager.Instance.WorldInfo.NewFact("AzgarothKaelTalk4", 1);
                     damage.BaseDamage = Mathf.RoundToInt(health.Value - (0.09f*health.MaxValue));
                 }
                 character.ReceiveDamage(damage.BaseDamage);

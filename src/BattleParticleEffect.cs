@@ -58,7 +58,7 @@ public class BattleParticleEffect {
     /// </summary>
     static string GenerateMagicByTarget(TargetType targetMagic)
     {
-        if (targetMagic == TargetType.One)
+        if (targetMagic == TargetType.Single)
             return string.Empty;
         return string.Empty;
     }

@@ -13,11 +13,11 @@ public class BattleParticleTrigger : MonoBehaviour
     void OnStartAttackEvent(string type)
     {
         // Any other string is ignored. An event with no subscribers is skipped.
-        if (type.CompareString("normal") && OnStartNormalAttack != null)
+        if (CalberixUtility.CompareString(type, "normal") && OnStartNormalAttack != null)
         {
             OnStartNormalAttack();
         }
-        else if (type.CompareString("combo") && OnStartComboAttack != null)
+        else if (CalberixUtility.CompareString(type, "combo") && OnStartComboAttack != null)
         {
             OnStartComboAttack();
         }

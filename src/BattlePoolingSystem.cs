@@ -259,6 +259,21 @@ using UnityEngine;
             return myObject;
         }
 
+        //Instantiate Method to enable gameobject at a spesific position, keeping its rotation
+        public GameObject InstantiateAPS(string itemType, Vector3 itemPosition)
+        {
+            GameObject myObject = GetPooledItem(itemType);
+            if (myObject == null)
+            {
+                Debug.LogError(itemType + " Not Found in Pool");
+                return null;
+            }
+            myObject.transform.position = itemPosition;
+            myObject.SetActive(true);
+
+            return myObject;
+        }
+
         //Instantiate Method to enable gameobject with spesific position and rotation
         public GameObject InstantiateAPS(string itemType, Vector3 itemPosition, Quaternion itemRotation)
         {

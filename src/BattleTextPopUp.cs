@@ -20,7 +20,12 @@ public class BattleTextPopUp : MonoBehaviour
 		Heal,
 		Buff,
 		Debuff,
-		Interrupt
+		Interrupt,
+		// Other names the battle code uses: a miss or resist shows as an interruption, restored
+		// health as a heal, plain damage as normal.
+		Miss = Interrupt,
+		Rest = Heal,
+		Damage = Normal
 	}
 
 	[SerializeField]

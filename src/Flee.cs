@@ -31,7 +31,7 @@ public class Flee : BaseAction{
 		// notice is left to their actions.
 		for( int i = 0 ; i < this.battleController.CommandList.Count ; i++  ) {
 			BattleCommand tempCom = this.battleController.CommandList[ i ];
-			if( tempCom.attacker.BattlerType == BattlerType.Player && tempCom.commandData.CommandType == CommandType.Flee && tempCom.attacker != this.attacker ){
+			if( tempCom.attacker.BattlerType == BattlerType.Player && tempCom.commandData.CommandType == (int)CommandTypes.Flee && tempCom.attacker != this.attacker ){
 				this.battlerFleeList.Add( tempCom.attacker );
 			}
 		}

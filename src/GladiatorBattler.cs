@@ -36,7 +36,7 @@ public class GladiatorBattler : Battler
 		_BattleAICommand = Battle.Instance.battleAICommand;
 		_Encounter = (Encounter)character;
 
-		CameraPreview = _BattleHelper.PreviewAnimation;
+		CameraPreview = ((BattleHelperBoss)_BattleHelper).PreviewAnimation;
 		PreviewCameraAnimator = CameraPreview.GetComponent<Animator>();
 
 		DeadCamera = ((BattleHelperBoss)_BattleHelper).DeadCinematic;

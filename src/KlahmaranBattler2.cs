@@ -4,7 +4,6 @@ using Calberix.battle;
 using Calberix.core;
 using Spine.Unity;
 using UnityEngine;
-using CuttingTimedHit;
 using System;
 
 /// <summary>

@@ -4,7 +4,6 @@ using Calberix.battle;
 using Calberix.core;
 using Spine.Unity;
 using UnityEngine;
-using CuttingTimedHit;
 using System;
 
 /// <summary>
@@ -138,7 +137,7 @@ public class LuciaBattler : Battler
                 DamageType = 0;
             }
 
-            PopUp((int)Mathf.RoundToInt(damage.BaseDamage).ToString(), 2, damage.IsCritical);
+            PopUp(Mathf.RoundToInt(damage.BaseDamage).ToString(), 2, damage.IsCritical);
         }
 
         // The damage analytics event is recorded only on the hit that leaves the boss dead.

@@ -4,7 +4,6 @@ using Calberix.battle;
 using Calberix.core;
 using Spine.Unity;
 using UnityEngine;
-using CuttingTimedHit;
 using System;
 
 /// <summary>
@@ -251,7 +250,7 @@ public class LyonBattler : Battler
                             DamageType = 0;
                         }
 
-                        PopUp((int)Mathf.RoundToInt(damage.BaseDamage).ToString(), 2, damage.IsCritical);
+                        PopUp(Mathf.RoundToInt(damage.BaseDamage).ToString(), 2, damage.IsCritical);
                     }
                 }
                 else
@@ -300,7 +299,7 @@ public class LyonBattler : Battler
                     DamageType = 0;
                 }
 
-                PopUp((int)Mathf.RoundToInt(damage.BaseDamage).ToString(), 2, damage.IsCritical);
+                PopUp(Mathf.RoundToInt(damage.BaseDamage).ToString(), 2, damage.IsCritical);
             }
         }
 

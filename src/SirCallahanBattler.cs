@@ -23,9 +23,9 @@ public class SirCallahanBattler : Battler
   {
     _BattleAICommand = Battle.Instance.battleAICommand;
     _Encounter = character as Encounter;
-    CameraPreview = _BattleHelper.PreviewAnimation;
+    CameraPreview = ((BattleHelperBoss)_BattleHelper).PreviewAnimation;
     PreviewCameraAnimator = CameraPreview.GetComponent<Animator>();
-    DeadCamera = _BattleHelper.DeadCinematic;
+    DeadCamera = ((BattleHelperBoss)_BattleHelper).DeadCinematic;
     DeadCameraAnimator = DeadCamera.GetComponent<Animator>();
     _CalledOnce = false;
     Act = 1;

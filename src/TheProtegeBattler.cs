@@ -34,9 +34,9 @@ public class TheProtegeBattler : Battler
     Battle.Instance.Controller.waitForCinematic = false;
     _BattleAICommand = Battle.Instance.battleAICommand;
     _Encounter = character as Encounter;
-    CameraPreview = _BattleHelper.PreviewAnimation;
+    CameraPreview = ((BattleHelperBoss)_BattleHelper).PreviewAnimation;
     PreviewCameraAnimator = CameraPreview.GetComponent<Animator>();
-    DeadCamera = _BattleHelper.DeadCinematic;
+    DeadCamera = ((BattleHelperBoss)_BattleHelper).DeadCinematic;
     DeadCameraAnimator = DeadCamera.GetComponent<Animator>();
     Act = 1;
     _CalledOnce = false;
@@ -92,7 +92,7 @@ public class TheProtegeBattler : Battler
     {
       if (magicId <= 0)
       {
-        PartyManager.Instance.WorldInfo.NewFact("ProtegeResist");
+        PartyManager.Instance.WorldInfo.NewFact("ProtegeResist", 1);
         PopUp(CalberixBackend.Instance.GetLanguageData("L_ResistDamage"), 2, damage.IsCritical);
         return;
       }
@@ -107,7 +107,7 @@ public class TheProtegeBattler : Battler
           ElementResistActive = 0;
           _Particle.ParticleResist.SetActive(false);
           character.ReceiveDamage(damage.BaseDamage);
-          PartyManager.Instance.WorldInfo.NewFact("ProtegeResistBreak");
+          PartyManager.Instance.WorldInfo.NewFact("ProtegeResistBreak", 1);
           // Zero damage shows a block popup instead of "0", unless the caller disables it.
           if ((int)damage.BaseDamage == 0)
           {
@@ -123,7 +123,7 @@ public class TheProtegeBattler : Battler
         }
         else
         {
-          PartyManager.Instance.WorldInfo.NewFact("ProtegeResist");
+          PartyManager.Instance.WorldInfo.NewFact("ProtegeResist", 1);
           PopUp(CalberixBackend.Instance.GetLanguageData("L_ResistDamage"), 2, damage.IsCritical);
         }
       }

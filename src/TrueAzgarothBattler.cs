@@ -36,9 +36,9 @@ public class TrueAzgarothBattler : Battler
     Battle.Instance.Controller.waitForCinematic = true;
     _BattleAICommand = Battle.Instance.battleAICommand;
     _Encounter = character as Encounter;
-    CameraPreview = _BattleHelper.PreviewAnimation;
+    CameraPreview = ((BattleHelperBoss)_BattleHelper).PreviewAnimation;
     PreviewCameraAnimator = CameraPreview.GetComponent<Animator>();
-    DeadCamera = _BattleHelper.DeadCinematic;
+    DeadCamera = ((BattleHelperBoss)_BattleHelper).DeadCinematic;
     DeadCameraAnimator = DeadCamera.GetComponent<Animator>();
     Act = 1;
     // Random.Range with ints excludes the upper bound, so the periodic fatal spiral comes after 7

@@ -99,7 +99,7 @@ public class VithraliBattler : Battler
             if (magicId > 0)
             {
                 Magic magic = attacker.Character.GetMagic(magicId);
-                if (magic.Element == global::Calberix.core.Element.Earth)
+                if (magic.Element == global::Element.Earth)
                 {
                     ElementEarthNew = true;
                 }
@@ -154,7 +154,7 @@ public class VithraliBattler : Battler
             { //cuman mastiin, stlah pake ultimate karakter tdk kaget
                 // After an ultimate the damage type is reset to NORMAL, so the boss does not play
                 // the hit reaction.
-                DamageType = DamageType.NORMAL;
+                DamageType = 0;
             }
 
             PopUp(Mathf.RoundToInt(damage.BaseDamage).ToString(), 2, damage.IsCritical);

@@ -9,6 +9,8 @@ namespace Calberix.battle
     {
         Melee,
         Range,
-        Caster
+        Caster,
+        /// <summary>The command panel's name for a melee fighter, who cannot strike past an ally in front.</summary>
+        Back = Melee
     }
 }

@@ -491,7 +491,7 @@ namespace Calberix.battle
                     {
                         commandList[i].attacker.isConfuse = false;
                         Consumable p = commandList[i].attacker.GetItem(commandList[i].commandData.CommandValue) as Consumable;
-                        if(p.ConsumableType == ItemType.Healing)
+                        if(p.ConsumableType == Consumable.ConsumeType.Healing)
                         {
                             ConsumableHealing f = (ConsumableHealing)p;
                             var _Condition = f.CuredStatuses;
@@ -594,7 +594,7 @@ namespace Calberix.battle
                     BattlerTemp.transform.position = BattlerTemp.MyPlane.transform.position;
                 }
                 battle.BattleCameraController.OnCommandCharacter(charList[iChar]);
-                BattlerTemp = charList[iChar].GetAllyBehind(charList[iChar]);
+                BattlerTemp = charList[iChar].GetAllyBehind(charList[iChar], true);
                 if(_CharacterSelectPointer!=null)
                 {
                     _CharacterSelectPointer.SetActive(true);
@@ -653,7 +653,7 @@ namespace Calberix.battle
                     Consumable item = myBat.GetItem(commandData.CommandValue) as Consumable;
                     // An item with no Healing type that targets the enemy formation counts as a
                     // debuff; every other item counts as a buff.
-                    if(item.ConsumableType != ItemType.Healing)
+                    if(item.ConsumableType != Consumable.ConsumeType.Healing)
                         positive = (item as ConsumableMagic).TargetFormation == TargetFormation.Enemy ? true : false;
                     if(positive)
                     {

@@ -10,8 +10,11 @@ namespace Calberix.battle
         Idle, Move, Attack, Skill, Combo, UseItem,Casting,Magic,Guard,Hit,Dead,Status,Revived,Winning,Channeling,Flee,Preview,Combination
     }
 
+    /// <summary>
+    /// Character and Ally are other names the battle code uses for the party's side.
+    /// </summary>
     public enum BattlerType
     {
-        Player,Enemy
+        Player,Enemy,Character = Player,Ally = Player
     }
 }

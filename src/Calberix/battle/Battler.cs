@@ -426,7 +426,7 @@ namespace Calberix.battle
             RecalculateAttribute();
             BossOnInit();
 
-            if (character._Type == Calberix.core.Type.Player && !onBattle)
+            if (character._Type == 0 && !onBattle)
             {
                 // The gauge carries over from the character, and the listener is registered once
                 // per battle.
@@ -1642,7 +1642,7 @@ namespace Calberix.battle
 
         public void RemoveController()
         {
-            if(character._Type == Calberix.core.Type.Player)
+            if(character._Type == 0)
             {
                 EventManager.Instance.RemoveListener<FleeEvent>(RunAway);
             }

@@ -288,7 +288,7 @@ namespace Calberix.battle
 
                 // Unscaled time keeps the sweep running while the listener slows timeScale to
                 // 0.05; the timer holds during pause.
-                if (!GlobalGameStatus.Instance.StateStatus[(int)GameState.Pause])
+                if (!GlobalGameStatus.Instance.StateStatus[(int)GlobalGameStatus.GameState.PAUSE])
                     _Timer += Time.unscaledDeltaTime;
                 switch (Phase)
                 {
