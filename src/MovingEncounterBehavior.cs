@@ -108,7 +108,7 @@ public class MovingEncounterBehavior : EncounterBehavior
         else if (_State == MovingEncounterState.Follow && FollowTarget != null)
         {
             // The chase halts during dialogue, menus or any non-normal player state.
-            if (!GlobalGameStatus.Instance.IsStateNormal() || (_PC != null && _PC.ControllerState != PlayerController.State.Normal))
+            if (!GlobalGameStatus.Instance.IsStateNormal() || (_PC != null && _PC.ControllerState != PlayerController.PlayerControllerState.Normal))
             {
                 return;
             }
