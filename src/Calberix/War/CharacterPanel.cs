@@ -590,7 +590,7 @@ namespace Calberix.War
             // Bars fill over 0.6 s during fast-forward, or when a non-ally is playing in the
             // Defend state, and over 1.1 s otherwise. SetUpdate(true) makes the tweens ignore
             // Time.timeScale.
-            if ((WarInfo.TurnController.PlayedCharacter.FactionType != WarFactionType.Ally && WarInfo.StateController.CurrentState.StateEnum == WarStateEnum.Defend) || WarInfo.StateController.isFasten)
+            if ((WarInfo.TurnController.PlayedCharacter.FactionType != WarFaction.Ally && WarInfo.StateController.CurrentState.StateEnum == WarStateEnum.Defend) || WarInfo.StateController.isFasten)
             {
                 HPBar.DOFillAmount(HPAmount, 0.6f).SetUpdate(true).OnUpdate(UpdateHPText);
                 APBar.DOFillAmount(APAmount, 0.6f).SetUpdate(true).OnUpdate(UpdateAPText);

@@ -94,7 +94,7 @@ namespace Calberix.War {
                 if (transData.WorldDialogName != string.Empty || transData.WorldDestination != string.Empty) {
                     WorldSceneManager.TransToWorld(transData);
                 } else {
-                    WorldSceneManager.TransToWorld();
+                    WorldSceneManager.TransToWorld(null);
                 }
             } else if(transData.AfterFinishedGoTo == GameplayType.Sequence) {
                 WorldSceneManager.TransNonWorldToSequence(transData.SequenceName);
@@ -129,7 +129,7 @@ namespace Calberix.War {
 					if (transData.WorldDialogName != string.Empty || transData.WorldDestination != string.Empty) {
 						WorldSceneManager.TransToWorld(transData);
 					} else {
-						WorldSceneManager.TransToWorld();
+						WorldSceneManager.TransToWorld(null);
 					}
 				} else if (transData.AfterFinishedGoTo == GameplayType.Sequence) {
 					WorldSceneManager.TransNonWorldToSequence(transData.SequenceName);

@@ -165,64 +165,55 @@ namespace Calberix.War
                         for (int direction = 0; direction < (int)WarDirection.TOTAL; direction++)
                         {
                             WarDirection dir = (WarDirection)direction;
-                            GridNeighbor g = target.GetNeighbors().Find(x => x.Direction == dir && (x.Line.RoadStatus == ConnectionStatus.Walkable || x.Line.RoadStatus == ConnectionStatus.FlyingAndRangeOnly));
-                            if (g != null)
+                            GridNeighbor g = target.Neighbors.Find(x => x.Direction == dir && (x.Line.RoadStatus == ConnectionStatus.Normal || x.Line.RoadStatus == ConnectionStatus.FlyingAndRangeOnly));
+                            if (g.NeighborGrid != null)
                             {
-                                Grid knockbackTarget = g.Destination;
-                                if (knockbackTarget.SearchFillable(ArcanaCaster) != null)
+                                Grid knockbackTarget = g.NeighborGrid;
+                                if (UnitOn(knockbackTarget) != null)
                                 {
-                                    var dob = knockbackTarget.SearchFillable(ArcanaCaster);
-                                    // Units whose skill has IsKnockback set are never moved or
-                                    // buffed by this push.
-                                    if (dob.Skill.IsKnockback == false)
+                                    var dob = UnitOn(knockbackTarget);
+                                    knockedChar.Add(dob);
+
+                                    if (knockbackTarget.SpecialEffect != SpecialGridEffect.None)
                                     {
-                                        // Pushed units are turned one step clockwise from the
-                                        // target grid's facing before they move.
-                                        WarDirection knockFacing = InverseWarDirectionFunctions.NextClockwise(target.Direction);
-                                        dob.SetupPosition(knockFacing);
-                                        dob.Direction = knockFacing;
-                                        knockedChar.Add(dob);
+                                        yield return knockedToSpecialGrid(dob);
+                                    }
 
-                                        if (knockbackTarget.SpecialEffect != SpecialGridEffect.None)
+                                    // The unit moves outward in the same direction it sits
+                                    // from the target, up to power steps. A step is skipped
+                                    // when the next road is not Normal or the grid is
+                                    // occupied. knockbackTarget then stays put, so later steps
+                                    // retry from the same grid.
+                                    for (int j = 0; j < knockBackEffect.power; j++)
+                                    {
+                                        WarDirection knockbackDir = (WarDirection)direction;
+                                        GridNeighbor n = knockbackTarget.Neighbors.Find(x => x.Direction == knockbackDir);
+                                        if (n.NeighborGrid != null && n.Line.RoadStatus == ConnectionStatus.Normal)
                                         {
-                                            yield return knockedToSpecialGrid(dob);
-                                        }
-
-                                        // The unit moves outward in the same direction it sits
-                                        // from the target, up to power steps. A step is skipped
-                                        // when the next road is not Walkable or the grid is
-                                        // occupied. knockbackTarget then stays put, so later steps
-                                        // retry from the same grid.
-                                        for (int j = 0; j < knockBackEffect.power; j++)
-                                        {
-                                            WarDirection knockbackDir = (WarDirection)direction;
-                                            GridNeighbor n = knockbackTarget.GetNeighbors().Find(x => x.Direction == knockbackDir);
-                                            if (n != null && n.Line.RoadStatus == ConnectionStatus.Walkable)
+                                            Grid knockBackMove = n.NeighborGrid;
+                                            if (UnitOn(knockBackMove) == null && knockBackMove.SearchFillable(dob) != null)
                                             {
-                                                Grid knockBackMove = n.Destination;
-                                                if (knockBackMove.SearchFillable(ArcanaCaster) == null)
+                                                WarInfo.MovementController.KnockCharacterBack(dob, knockBackMove);
+                                                // The knockback jump takes half a second.
+                                                yield return HalfSecondWait;
+                                                if (knockBackMove.SpecialEffect != SpecialGridEffect.None)
                                                 {
-                                                    dob.KnockBackNavigateTo(knockBackMove);
-                                                    yield return new WaitWhile(() => (dob.IsWalking));
-                                                    if (knockBackMove.SpecialEffect != SpecialGridEffect.None)
-                                                    {
-                                                        yield return knockedToSpecialGrid(dob);
-                                                    }
-                                                    // The buff roll happens once for every step actually
-                                                    // moved and once more after the push. A unit moved 2
-                                                    // steps gets 3 rolls.
-                                                    if (UnityEngine.Random.Range(1, 100) > (100 - knockBackEffect.chance))
-                                                    {
-                                                        ApplyBuffs(dob);
-                                                    }
-                                                    knockbackTarget = knockBackMove;
+                                                    yield return knockedToSpecialGrid(dob);
                                                 }
+                                                // The buff roll happens once for every step actually
+                                                // moved and once more after the push. A unit moved 2
+                                                // steps gets 3 rolls.
+                                                if (UnityEngine.Random.Range(1, 100) > (100 - knockBackEffect.chance))
+                                                {
+                                                    ApplyBuffs(dob);
+                                                }
+                                                knockbackTarget = knockBackMove;
                                             }
                                         }
-                                        if (UnityEngine.Random.Range(1, 100) > (100 - knockBackEffect.chance))
-                                        {
-                                            ApplyBuffs(dob);
-                                        }
+                                    }
+                                    if (UnityEngine.Random.Range(1, 100) > (100 - knockBackEffect.chance))
+                                    {
+                                        ApplyBuffs(dob);
                                     }
                                 }
                             }
@@ -247,19 +238,18 @@ namespace Calberix.War
             {
                 Grid destination = target;
                 WarDirection rand = (WarDirection)UnityEngine.Random.Range(0, (int)WarDirection.TOTAL);
-                List<GridNeighbor> grid = destination.GetNeighbors().FindAll(g => g.Direction == rand);
+                List<GridNeighbor> grid = destination.Neighbors.FindAll(g => g.Direction == rand);
                 if (grid != null && grid.Count > 0)
                 {
-                    destination = grid[0].Destination;
+                    destination = grid[0].NeighborGrid;
                 }
-                ArcanaCaster.SetupPosition(target.Direction);
-                ArcanaCaster.Direction = target.Direction;
-                ArcanaCaster.NormalMoveToGrid(destination);
-                yield return new WaitWhile(()=>ArcanaCaster.IsWalking);
+                WarInfo.MovementController.MoveCharacterPosition(ArcanaCaster, destination);
+                // A move takes at most half a second.
+                yield return HalfSecondWait;
             }
-            if (target.SearchFillable(ArcanaCaster) != null)
+            if (UnitOn(target) != null)
             {
-                var targetChar = target.SearchFillable(ArcanaCaster);
+                var targetChar = UnitOn(target);
                 yield return DealArcanaToCharacter(targetChar, 1);
             }
             // The MultiGrid walk starts at the target and turns one step clockwise each iteration.
@@ -270,11 +260,12 @@ namespace Calberix.War
             if (ArcanaInUse.Effects.Find(x => x.type == WarArcanaEffectType.MultiGrid) != null)
             {
                 List<Grid> remainingTargets = new List<Grid>();
-                WarDirection attackDirection = target.Direction;
+                // The walk sets off the way the caster faces.
+                WarDirection attackDirection = ArcanaCaster.SeeDirection;
                 WarDirection nextDirection = attackDirection;
                 Grid currGrid = target;
                 while (remainingTargets.Count < 2 &&
-                       currGrid.GetNeighbors().Find(x => (x.Direction == nextDirection && (x.Line.RoadStatus == ConnectionStatus.Walkable || currGrid == target))) != null)
+                       currGrid.Neighbors.Find(x => (x.Direction == nextDirection && (x.Line.RoadStatus == ConnectionStatus.Normal || currGrid == target))).NeighborGrid != null)
                 {
                     WarArcanaEffect multiGrid = ArcanaInUse.Effects.Find(x => x.type == WarArcanaEffectType.MultiGrid);
                     particleType = ArcanaParticleTrigger.Multihit;
@@ -285,13 +276,13 @@ namespace Calberix.War
                         for (int i = 0; i < remainingTargets.Count; i++)
                         {
                             PutParticleAndPlay(ArcanaInUse.ParticleName, remainingTargets[i].transform);
-                            if (remainingTargets[i].SearchFillable(ArcanaCaster) != null)
+                            if (UnitOn(remainingTargets[i]) != null)
                             {
-                                var targetChar = remainingTargets[i].SearchFillable(ArcanaCaster);
+                                var targetChar = UnitOn(remainingTargets[i]);
                                 // Damage is split by the number of grids hit. With 2 extra grids
                                 // the divisor is 3.
                                 yield return DealArcanaToCharacter(targetChar, remainingTargets.Count + 1);
-                                if (targetChar.IsDead)
+                                if (targetChar.Health.IsDead)
                                 {
                                     // A kill that comes after a survivor, while power remained,
                                     // stops any further grid being added in front.
@@ -314,9 +305,9 @@ namespace Calberix.War
 
                     if (multiGrid.power > 0 && shouldHaveFrontTarget)
                     {
-                        if (currGrid.GetNeighbors().Find(x => x.Direction == nextDirection && x.Line.RoadStatus == ConnectionStatus.Walkable) != null)
+                        if (currGrid.Neighbors.Find(x => x.Direction == nextDirection && x.Line.RoadStatus == ConnectionStatus.Normal).NeighborGrid != null)
                         {
-                            Grid neighborGrid = currGrid.GetNeighbors().Find(x => x.Direction == nextDirection && x.Line.RoadStatus == ConnectionStatus.Walkable).Destination;
+                            Grid neighborGrid = currGrid.Neighbors.Find(x => x.Direction == nextDirection && x.Line.RoadStatus == ConnectionStatus.Normal).NeighborGrid;
                             remainingTargets.Add(neighborGrid);
                             currGrid = neighborGrid;
                         }
@@ -324,6 +315,26 @@ namespace Calberix.War
                     nextDirection = InverseWarDirectionFunctions.NextClockwise(nextDirection);
                 }
             }
+        }
+
+        /// <summary>
+        /// The first living unit on the grid other than the caster, or null.
+        /// </summary>
+        WarCharacter UnitOn(Grid g)
+        {
+            return g.GetAllAliveCharactersInside().Find(x => x != ArcanaCaster);
+        }
+
+        /// <summary>
+        /// Shows the knocked units' new health on their bars and holds the view for a second.
+        /// </summary>
+        IEnumerator DecreaseModelHPAndHold(List<WarCharacter> knockedChar)
+        {
+            for (int i = 0; i < knockedChar.Count; i++)
+            {
+                knockedChar[i].UpdateSmallBar();
+            }
+            yield return OneSecondWait;
         }
 
         IEnumerator DealArcanaToCharacter(WarCharacter targetChar, int divisor)

@@ -62,7 +62,7 @@ namespace Calberix.War
 			{
 				EventManager.Instance.TriggerEvent(new SetPointerActive(false, false));
 			}
-			EventManager.Instance.TriggerEvent(new SetInfoActive(active: false));
+			EventManager.Instance.TriggerEvent(new SetInfoActive(false));
 			WarInfo.WarUIController.ActivateTopPanel();
 			_currentGrid = _currentCharacter.CurrentGrid.ParentGrid;
 			PassedGrids = new List<PassedGrid>();

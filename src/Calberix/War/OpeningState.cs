@@ -11,8 +11,8 @@ namespace Calberix.War
 
 		public override void StartState()
 		{
-			EventManager.Instance.TriggerEvent(new SetPointerActive(active: false));
-			EventManager.Instance.TriggerEvent(new SetInfoActive(active: false));
+			EventManager.Instance.TriggerEvent(new SetPointerActive(false));
+			EventManager.Instance.TriggerEvent(new SetInfoActive(false));
 			// The main UI is set fully visible while the black cover is still opaque, so it is
 			// revealed by the fade.
 			WarInfo.WarUIController.MainUI.alpha = 1f;

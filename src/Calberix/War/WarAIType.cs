@@ -7,6 +7,8 @@ namespace Calberix.War
     /// </summary>
     public enum WarAIType
     {
-        AggresiveFrontliner,Archers,DefensiveFrontliner,DefensiveArchers,DefensiveBoss,Special,AssaulterFrontliner,SniperArcher,BaseDefender,AssaulterArchers,TerritorialFrontliner,Passive,Evacuating,OffensiveArcher,FirbolgFrontliner,FirbolgWarlock
+        AggresiveFrontliner,Archers,DefensiveFrontliner,DefensiveArchers,DefensiveBoss,Special,AssaulterFrontliner,SniperArcher,BaseDefender,AssaulterArchers,TerritorialFrontliner,Passive,Evacuating,OffensiveArcher,FirbolgFrontliner,FirbolgWarlock,
+        // A skirmish unit's base kind; SkirmishSetter turns it into a frontliner variant by aggressiveness.
+        Frontliner
     }
 }

@@ -20,6 +20,8 @@ namespace Calberix.War
         Multihit,
         Paralyze,
         Poison,
-        Stun
+        Stun,
+        /// <summary>The hit spreads from the target to up to two more grids beyond it.</summary>
+        MultiGrid
     }
 }

@@ -145,7 +145,7 @@ namespace Calberix.War
                     {
                         // A counter only fires if the attacker's grid lies within the defender's
                         // own attack range, using the defender's hidden-target rule.
-                        List<WarGridData> grids = attacked.CurrentGrid.ParentGrid.GetAllGridsWithinRange(attacked.GetAttackRange(), false, attacked.CanAttackHidden());
+                        List<Grid> grids = attacked.CurrentGrid.ParentGrid.GetAllGridsWithinRange(attacked.GetAttackRange(), false, attacked.CanAttackHidden());
                         if (grids.Contains(attacker.CurrentGrid.ParentGrid))
                         {
                             ExecutePassiveSkill(attacked);

@@ -4,7 +4,9 @@ namespace Calberix.War
 {
     public enum WarBuffTriggerType
     {
-        OnStartTurn, Ongoing, DefendBuff, FieldBoundPeriodic
+        OnStartTurn, Ongoing, DefendBuff, FieldBoundPeriodic,
+        // The buff handler's name for OnStartTurn.
+        StartOfTurn = OnStartTurn
     }
 
     /// <summary>

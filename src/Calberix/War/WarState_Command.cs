@@ -10,7 +10,9 @@ namespace Calberix.War
 {
     public enum VisionCategory
     {
-        CharacterSight, ObjectiveMarker, ArrivalUnfogger
+        CharacterSight, ObjectiveMarker, ArrivalUnfogger,
+        // The vision handler's name for a character's own sight.
+        Player = CharacterSight
     }
 
     public enum SpecialGridEffect

@@ -301,10 +301,10 @@ namespace Calberix.War
                 return 1;
             }
 
-            if (t1.Character.FactionType == FactionEnum.Player && t2.Character.FactionType != FactionEnum.Player) {
+            if (t1.Character.FactionType == WarFaction.Ally && t2.Character.FactionType != WarFaction.Ally) {
                 return -1;
             }
-            if (t1.Character.FactionType != FactionEnum.Player && t2.Character.FactionType == FactionEnum.Player) {
+            if (t1.Character.FactionType != WarFaction.Ally && t2.Character.FactionType == WarFaction.Ally) {
                 return 1;
             }
 
