@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using DialogueEvents;
 using Calberix.battle;
 using Flux;
-using Calberix.cutscene;
 
 public class BattleTester : MonoBehaviour
 {

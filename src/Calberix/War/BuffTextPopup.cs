@@ -1,7 +1,6 @@
 using UnityEngine;
 using DG.Tweening;
 using TMPro;
-using Calberix.Core;
 
 namespace Calberix.War
 {

@@ -3,13 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 
 using Calberix.GameSettings;
-using Calberix.Core;
 
 using DG.Tweening;
 
 using UnityEngine;
 using UnityEngine.EventSystems;
-using Calberix.GameUI;
 
 namespace Calberix.War
 {

@@ -8,7 +8,6 @@ namespace Calberix.War {
     using UnityEngine.Analytics;
     using UnityEngine.UI;
 
-    using Calberix.Core;
     using Calberix.GameSettings;
     using Pathfinding.Serialization.JsonFx;
 

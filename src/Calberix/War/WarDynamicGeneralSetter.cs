@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Calberix.core;
-using Calberix.framework;
 using UnityEngine;
 
 namespace Calberix.War

@@ -3,9 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using DG.Tweening;
-using Calberix.Core;
 using Calberix.GameSettings;
-using Calberix.Core.FactController;
 
 
 namespace Calberix.War

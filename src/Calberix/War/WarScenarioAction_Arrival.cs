@@ -2,9 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using DG.Tweening;
-using Calberix.Core;
 using System.Linq;
-using Calberix.Core.FactController;
 
 namespace Calberix.War {
     #region WarScenarioAction_Arrival

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using DG.Tweening;
 using Calberix;
-using Calberix.Core;
 using Calberix.GameSettings;
 
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using DG.Tweening;
-using Calberix.Core.Database;
 using UnityEngine;
 
 namespace Calberix.War {

@@ -1,6 +1,4 @@
 using System.Collections;
-using Calberix.Core;
-using Calberix.Core.FactController;
 using UnityEngine;
 
 namespace Calberix.War {

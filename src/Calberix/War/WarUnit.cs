@@ -1,6 +1,5 @@
 using Calberix.core;
 using Calberix.database;
-using Calberix.progression;
 using UnityEngine;
 
 namespace Calberix.War

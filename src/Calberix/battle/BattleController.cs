@@ -7,7 +7,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using Calberix.core;
-using Calberix.enums;
 using Calberix.database;
 using Calberix.GameSettings;
 using System.Linq;

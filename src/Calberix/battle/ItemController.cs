@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System;
 using UnityEngine;
-using Calberix.data;
 using Calberix.core;
 
 namespace Calberix.battle
