@@ -1,5 +1,6 @@
 /// <summary>
-/// The key codes that BattleInput raises through onReqInput, in their numeric order.
+/// The key codes that BattleInput raises through onReqInput (0 up, 1 right, 2 down, 3 left, 4
+/// confirm, 5 cancel), as the target selection reads them.
 /// </summary>
 public enum BattleInputKey
 {
@@ -8,8 +9,5 @@ public enum BattleInputKey
     Down,
     Left,
     Confirm,
-    Cancel,
-    Pause,
-    TabRight,
-    TabLeft
+    Cancel
 }

@@ -10,8 +10,6 @@ public enum GetCommandEvent
     DownPanel,
     LeftPanel,
     ButtonSelected,
-    Cancel,
-    Pause,
-    RightTopPanel,
-    ArcanaSkill
+    RightTopPanel = 7,
+    ArcanaSkill = 8
 }
