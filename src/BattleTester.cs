@@ -139,7 +139,7 @@ public class BattleTester : MonoBehaviour
                 var battleObj = Instantiate(battleArenaBundle.LoadAsset<GameObject>(arenaName));
                 EventManager.Instance.AddListener<BattleDonePrepared>(BattleDonePrepared);
                 // The test transition is passed only for tutorial tests, null otherwise.
-                battleObj.GetComponent<Battle>().StartBattle(EncounterParty, (TestTutorial)? TestTransition : null);
+                battleObj.GetComponent<Battle>().StartBattle(EncounterParty, (TestTutorial)? TestTransition : null, 0);
             }
 
             if (TestTutorial)
