@@ -4,7 +4,6 @@ using System.Collections;
 using System.IO;
 using System.Collections.Generic;
 
-using DialogueEvents;
 using Calberix.battle;
 using Flux;
 

@@ -7,14 +7,8 @@ using Calberix.battle;
 
 using Calberix.core;
 using Calberix.database;
-using Calberix.data;
-using Calberix.equipment;
-using Calberix.responses;
-using Calberix.tile;
-using Calberix.tilePuzzle;
 using Rewired;
 using sequencer;
-using StoryData;
 using Random = UnityEngine.Random;
 
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Calberix.Utilities;
 using UnityEngine.UI;
 using System;
 

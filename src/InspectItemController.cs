@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Calberix.core;
-using Calberix.core.Extension;
 
 /// <summary>
 /// Fills the item panel from InspectItemEvent. While comparing is on, it fills the second panel

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Calberix.core.Extension;
 
 /// <summary>
 /// Shows a magic or a skill from InspectMagicSkillEvent. When comparing is on, a second entry goes

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using Key;
 
 public class MiniGameRewardItem : MonoBehaviour, IObjectData, ISelectHandler
 {
@@ -96,7 +95,7 @@ public class MiniGameRewardItem : MonoBehaviour, IObjectData, ISelectHandler
             }
             else
             {
-                KeyEffect effect = ((Key.Key)item).ItemEffect.Find(x => x._Attribute == Calberix.core.MiscAttribute.Blueprint);
+                KeyEffect effect = ((Key)item).ItemEffect.Find(x => x._Attribute == Calberix.core.MiscAttribute.Blueprint);
 
                 if (effect != null)
                 {

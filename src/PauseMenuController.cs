@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using System.Collections.Generic;
 using System.Collections;
 using Calberix.core;
-using Calberix.ui.pause;
 using Calberix.GameSettings;
 
 /// <summary>

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Calberix.core;
-using DialogueEvents;
 
 public class StatueNPC : NormalNPC
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Calberix;
-using Calberix.tween;
 
 /// <summary>
 /// Loads any scene by name, for scenes outside Scene/CutScene.

@@ -1,4 +1,3 @@
-using Calberix.PolyNav;
 using System.Collections.Generic;
 using TMPro;
 using UnityEngine;

@@ -3,9 +3,7 @@ using System.IO;
 using Calberix;
 using UnityEngine;
 using Calberix.core;
-using Calberix.ui;
 using Calberix.battle;
-using Calberix.ui.scene;
 using Pathfinding.Util;
 
 /// <summary>

@@ -504,6 +504,25 @@ namespace UnityEngine
         public static Font CreateDynamicFontFromOSFont(string fontname, int size) { return new Font(fontname); }
         public static event Action<Font> textureRebuilt;
     }
+    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+    public enum TextAlignment { Left, Center, Right }
+    /// <summary>3D text: keeps what it is told to show.</summary>
+    public sealed class TextMesh : Component
+    {
+        public string text { get; set; } = "";
+        public Font font { get; set; }
+        public int fontSize { get; set; }
+        public FontStyle fontStyle { get; set; }
+        public Color color { get; set; } = Color.white;
+        public float characterSize { get; set; } = 1f;
+        public float lineSpacing { get; set; } = 1f;
+        public float offsetZ { get; set; }
+        public float tabSize { get; set; } = 4f;
+        public bool richText { get; set; } = true;
+        public TextAnchor anchor { get; set; }
+        public TextAlignment alignment { get; set; }
+    }
+
     public class TextAsset : Object
     {
         readonly string m_Text;

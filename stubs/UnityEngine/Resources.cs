@@ -117,7 +117,9 @@ namespace UnityEngine
         public Object[] LoadAllAssets() { return Resources.LoadAll(name); }
         public T[] LoadAllAssets<T>() where T : Object { return Resources.LoadAll<T>(name); }
         public Object[] LoadAllAssets(Type type) { return Resources.LoadAll(name, type); }
-        public AssetBundleRequest LoadAllAssetsAsync() { var r = new AssetBundleRequest { allAssets = LoadAllAssets() }; r.Finish(); return r; }
+        public AssetBundleRequest LoadAllAssetsAsync() { return LoadAllAssetsAsync(typeof(Object)); }
+        public AssetBundleRequest LoadAllAssetsAsync<T>() { return LoadAllAssetsAsync(typeof(T)); }
+        public AssetBundleRequest LoadAllAssetsAsync(Type type) { var r = new AssetBundleRequest { allAssets = LoadAllAssets(type) }; r.asset = r.allAssets.FirstOrDefault(); r.Finish(); return r; }
         public void Unload(bool unloadAllLoadedObjects) { s_Loaded.Remove(this); }
     }
 }
