@@ -11,20 +11,20 @@ static class Program
     {
         int frames = args.Length > 0 && int.TryParse(args[0], out var f) ? f : 600;
         Scenes.Register();
-        SceneManager.LoadScene(Scenes.Boot);
+        UnityEngine.SceneManagement.SceneManager.LoadScene(Scenes.Boot);
         Engine.Step(1);
-        Console.WriteLine("[host] scene " + SceneManager.GetActiveScene().name + ": " +
-            string.Join(", ", SceneManager.GetActiveScene().GetRootGameObjects().Select(g => g.name)));
-        string scene = SceneManager.GetActiveScene().name;
+        Console.WriteLine("[host] scene " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name + ": " +
+            string.Join(", ", UnityEngine.SceneManagement.SceneManager.GetActiveScene().GetRootGameObjects().Select(g => g.name)));
+        string scene = UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
         for (int i = 0; i < frames && !Application.quitRequested; i++)
         {
             Engine.Step(1);
-            var now = SceneManager.GetActiveScene().name;
+            var now = UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
             if (now != scene)
             {
                 scene = now;
                 Console.WriteLine("[host] frame " + Time.frameCount + ": scene " + now + ": " +
-                    string.Join(", ", SceneManager.GetActiveScene().GetRootGameObjects().Select(g => g.name)));
+                    string.Join(", ", UnityEngine.SceneManagement.SceneManager.GetActiveScene().GetRootGameObjects().Select(g => g.name)));
             }
         }
         Console.WriteLine("[host] ran " + Time.frameCount + " frames, " + Time.time.ToString("F2") + " s; " + Engine.Exceptions.Count + " script exceptions");

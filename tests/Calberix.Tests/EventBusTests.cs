@@ -149,7 +149,7 @@ public class EventBusTests
         int calls = 0;
         bus.AddListener<RefreshRoomEvent>(e => calls++);
 
-        SceneManager.LoadScene("World");
+        UnityEngine.SceneManagement.SceneManager.LoadScene("World");
         Engine.Step(1);
 
         Assert.Same(bus, EventManager.Instance);

@@ -1,4 +1,6 @@
+using System.Reflection;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 /// <summary>Tweens (DOTween stand-in) as the game's own classes use them: moves and fades that reach the
@@ -15,6 +17,11 @@ public class TweenTests
         pingPong.AddLocalPosition = new Vector3(0f, 20f, 0f);
         pingPong.IgnoreTime = ignoreTime;
         return pingPong;
+    }
+
+    static void Set(object target, string field, object value)
+    {
+        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
     }
 
     static float Y(Component c) => c.transform.localPosition.y;
@@ -91,5 +98,132 @@ public class TweenTests
         Engine.Step(1 + 15);
         Assert.InRange(light.intensity, 0.01f, 1.99f);
         Assert.True(Engine.RunUntil(() => light.intensity == 0f, 17));
+    }
+
+    static ScreenFader NewFader(float delay)
+    {
+        Engine.Reset();
+        var go = new GameObject("Fader", typeof(RectTransform));
+        var image = go.AddComponent<Image>();
+        image.color = Color.black;
+        var fader = go.AddComponent<ScreenFader>();
+        fader.FadeSpeed = 0.5f;
+        fader.FadeDelay = delay;
+        return fader;
+    }
+
+    [Fact]
+    public void ScreenFadesInAfterItsDelayAndReportsIt()
+    {
+        var fader = NewFader(delay: 0.25f);
+        int fadedIn = 0;
+        fader.OnFadeIn = () => fadedIn++;
+
+        fader.StartScene();
+        Assert.True(fader.IsInTransition);
+        Engine.Step(14); // still within the delay
+        Assert.Equal(Color.black, fader.GetCurrentColor());
+        Engine.Step(1 + 15); // the delay is over and half the fade has run
+        Assert.InRange(fader.GetCurrentColor().a, 0.01f, 0.99f);
+        Assert.Equal(0, fadedIn);
+
+        Assert.True(Engine.RunUntil(() => fadedIn == 1, 20));
+        Assert.Equal(Color.clear, fader.GetCurrentColor());
+        Assert.True(fader.IsNormalCondition());
+    }
+
+    [Fact]
+    public void ScreenFadesOutWhilePausedButFadesInOnlyOnGameTime()
+    {
+        var fader = NewFader(delay: 0f);
+        Time.timeScale = 0f;
+        fader.TransToClear();
+        int fadedOut = 0;
+        fader.OnFadeOut = () => fadedOut++;
+
+        fader.EndScene();
+        Assert.True(Engine.RunUntil(() => fadedOut == 1, 35));
+        Assert.Equal(Color.black, fader.GetCurrentColor());
+
+        fader.StartScene();
+        Engine.Step(60);
+        Assert.Equal(Color.black, fader.GetCurrentColor());
+        Assert.True(fader.IsInTransition);
+    }
+
+    [Fact]
+    public void FadingOutMidFadeInFinishesTheFadeInFirst()
+    {
+        var fader = NewFader(delay: 0f);
+        var calls = new System.Collections.Generic.List<string>();
+        fader.OnFadeIn = () => calls.Add("in");
+        fader.OnFadeOut = () => calls.Add("out");
+        fader.StartScene();
+        Engine.Step(10);
+
+        fader.EndScene();
+        Assert.Equal(new[] { "in" }, calls);
+        Assert.Equal(Color.clear, fader.GetCurrentColor());
+        Assert.True(Engine.RunUntil(() => calls.Count == 2, 35));
+        Assert.Equal(Color.black, fader.GetCurrentColor());
+    }
+
+    [Fact]
+    public void AnsweringStopsTheShoppingTimerBarWhereItIs()
+    {
+        Engine.Reset();
+        var root = new GameObject("Input");
+        var timer = new GameObject("Timer", typeof(RectTransform));
+        var bar = timer.AddComponent<Image>();
+        var input = root.AddComponent<ShoppingGameInputTimer>();
+        Set(input, "Timer", timer);
+        Set(input, "TimerImage", bar);
+
+        input.ShowTimer(1f);
+        Engine.Step(1 + 20);
+        float left = bar.fillAmount;
+        Assert.InRange(left, 0.01f, 0.99f);
+
+        input.PlayerInput();
+        Engine.Step(60);
+        Assert.Equal(left, bar.fillAmount);
+        Assert.False(timer.activeSelf);
+    }
+
+    [Fact]
+    public void DeploymentCountBlinksRedThenBackToWhiteOnce()
+    {
+        Engine.Reset();
+        var go = new GameObject("Deploy", typeof(RectTransform));
+        var panel = go.AddComponent<DeploymentPanel>();
+        panel.CountText = new GameObject("Count", typeof(RectTransform)).AddComponent<Text>();
+        panel.CountText.color = Color.white;
+
+        Engine.Step(1 + 2); // Start builds the blink; two frames into the red leg
+        Color mid = panel.CountText.color;
+        Assert.Equal(1f, mid.r);
+        Assert.InRange(mid.g, 0.01f, 0.99f);
+        Engine.Step(5);
+        Assert.Equal(Color.white, panel.CountText.color);
+    }
+
+    [Fact]
+    public void BenchmarkSpawnsTextMeshProLabelsThatKeepTheirSettings()
+    {
+        Engine.Reset();
+        var bench = new GameObject("Benchmark").AddComponent<TMPro.Examples.Benchmark03>();
+        bench.NumberOfNPC = 3;
+
+        Engine.Step(1);
+        var labels = Object.FindObjectsOfType<TMPro.TextMeshPro>();
+        Assert.Equal(3, labels.Length);
+        foreach (var label in labels)
+        {
+            Assert.Equal("@", label.text);
+            Assert.Equal(96f, label.fontSize);
+            Assert.Equal(TMPro.TextAlignmentOptions.Center, label.alignment);
+            Assert.Equal(new Color(1f, 1f, 0f, 1f), label.color);
+        }
+        Assert.Empty(Engine.Exceptions);
     }
 }
