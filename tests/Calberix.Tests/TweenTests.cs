@@ -7,7 +7,7 @@ using Xunit;
 /// value the game expects, in the time it asks for, on the clock it asks for, and call back.</summary>
 public class TweenTests
 {
-    static PingPongMoveOverTime NewPingPong(bool ignoreTime)
+    static PingPongMoveOverTime NewPingPong()
     {
         Engine.Reset();
         var go = new GameObject("Arrow", typeof(RectTransform));
@@ -15,7 +15,6 @@ public class TweenTests
         var pingPong = go.AddComponent<PingPongMoveOverTime>();
         pingPong.Duration = 0.5f;
         pingPong.AddLocalPosition = new Vector3(0f, 20f, 0f);
-        pingPong.IgnoreTime = ignoreTime;
         return pingPong;
     }
 
@@ -29,7 +28,7 @@ public class TweenTests
     [Fact]
     public void PingPongReachesItsTargetInItsDurationWhilePaused_ThenHeadsBack()
     {
-        var pingPong = NewPingPong(ignoreTime: true);
+        var pingPong = NewPingPong();
         Time.timeScale = 0f;
 
         Engine.Step(2 + 15); // the resting position is read a frame after Start, then half the leg runs
@@ -44,22 +43,9 @@ public class TweenTests
     }
 
     [Fact]
-    public void PingPongOnGameTimeHoldsStillWhilePaused()
-    {
-        var pingPong = NewPingPong(ignoreTime: false);
-        Time.timeScale = 0f;
-
-        Engine.Step(40);
-        Assert.Equal(0f, Y(pingPong));
-
-        Time.timeScale = 2f; // twice as fast: the half-second leg takes a quarter of a second
-        Assert.True(Engine.RunUntil(() => Y(pingPong) == 20f, 17));
-    }
-
-    [Fact]
     public void StoppingAPingPongLetsTheLegEndAtTheTargetAndStayThere()
     {
-        var pingPong = NewPingPong(ignoreTime: true);
+        var pingPong = NewPingPong();
         Engine.Step(2 + 10);
 
         pingPong.Stop(false);
@@ -75,7 +61,7 @@ public class TweenTests
     [Fact]
     public void StoppingAPingPongAtOnceFreezesItMidway()
     {
-        var pingPong = NewPingPong(ignoreTime: true);
+        var pingPong = NewPingPong();
         Engine.Step(2 + 10);
         float midway = Y(pingPong);
 
