@@ -267,6 +267,8 @@ namespace UnityEngine
                 return;
             }
             s_Coroutines.Remove(co);
+            // What waits on this coroutine goes on in the same frame, as in Unity.
+            foreach (var w in s_Coroutines.ToArray()) if (!w.m_Done && w.m_Wait == (object)co) Advance(w);
         }
         static bool Ready(Coroutine c)
         {
