@@ -36,7 +36,7 @@ public class AutoSaveController : MonoBehaviour
         {
             if ((!ForceAutoSave) && ((AreaController.Instance.CurrSubAreaData.subAreaName == lastAutoSaveSubArea)
                 || (lastAutoSaveSubArea == string.Empty) 
-                || (AreaController.Instance.CurrAreaData.areaType == AreaType.None)))
+                || (AreaController.Instance.CurrAreaData.areaType == Area.AreaTypes.WorldMap)))
             {
                 if (TimeRemain <= 0.0f)
                 {

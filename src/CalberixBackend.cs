@@ -1,4 +1,3 @@
-using Calberix.animation;
 using Calberix.battle;
 using Calberix.core;
 using Calberix.database;

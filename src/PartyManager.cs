@@ -547,275 +547,84 @@ public class PartyManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Restores from the loaded database. Steps depend on each other: characters first, then
-    /// formations that index CharacterParty, then stats, then story progress.
+    /// Restores the party from the save that CalberixBackend.LoadGame read, the reverse of
+    /// CalberixBackend.GetGameCurrentData. Characters come first, since formations name them.
     /// </summary>
     public IEnumerator DeserializeFromSave()
     {
-    	
-    	
         //clean up first before load
         yield return StartCoroutine(DestroyInstantiatedCharacter());
         Initialize();
-        
-        // This inventory is rebuilt again later in this method, so the later copy is the one kept.
-        Inventory = new Inventory(CalberixBackend.Instance.CalberixDatabase.inventoryData.Get(0));
+        EnableListener();
 
-        //GameSetting
-        GameSetting.Deserialize();
+        CalberixBackend backend = CalberixBackend.Instance;
 
-        //WorldInfo
-        WorldInfo.Copy(CalberixBackend.Instance.WorldInfo);
-        WorldInfo.Deserialize(CalberixBackend.Instance.CalberixDatabase.worldInfoData.Get(0).Attributes);
+        WorldInfo.Copy(backend.WorldInfo);
+        StoryProgression.Copy(backend.StoryProgressions);
+        TotalEXP = backend.TotalEXP;
+
+        // Each character learns its saved magic and skills again while it loads, which lists them
+        // here anew.
+        LearnedSkill = new List<SavedSkill>();
 
         //characters
-        List<CharacterModel> charactersData = CalberixBackend.Instance.CalberixDatabase.charStatData.Characters;
+        int playerClassLevel = 1;
         AssetBundle charBundle = AssetBundleManager.GetBundle(AssetBundleManager.AssetBundleType.Character);
-        for (int i = 0; i < charactersData.Count; i++)
+        foreach (CharacterModel character in backend.MainCharacters)
         {
-            MainCharacter c = null;
-            if (charactersData[i].IsActive)
-            {
-                // The saved IsActive flag chooses between the active and reserve lists.
-                c = CreateCharacter(charactersData[i], true, charBundle, true);
-            }
-            else
-            {
-                c = CreateCharacter(charactersData[i], true, charBundle, false);
-            }
+            CreateCharacter(character, true, charBundle, character.Active);
+            if (character.ID == "0" && character.ClassLevel > 0)
+                playerClassLevel = character.ClassLevel;
         }
-        AssetBundleManager.DoneUsing(AssetBundleManager.AssetBundleType.Character);
-        foreach (QuestModel q in CalberixBackend.Instance.CalberixDatabase.questData.Quests)
+
+        foreach (BattleFormationModel formation in backend.BattleFormations)
+            BattleFormations.AddFormation(formation.CharacterID, new Vector2(formation.X, formation.Y));
+
+        if (backend.StoredFormations.Count > 0)
         {
-            QuestManager.Instance.InitDataQuest(q.QuestDatas,q.BranchingQC);
-        }
-        //Translate id to real id
-        List<BattleFormationModel> battleFormationData = CalberixBackend.Instance.CalberixDatabase.battleFormationData.BattleFormations;
-        // Overwrites each saved formation slot with the template of the same Index, keeping that
-        // Index. Slots missing from the save are inserted from the template.
-        for (int i = 0; i < CalberixBackend.Instance.BattleFormations.BattleFormations.Count; i++)
-        {
-            BattleFormationModel temp = CalberixBackend.Instance.BattleFormations.BattleFormations[i];
-            BattleFormationModel savedValue = battleFormationData.Find(x => x.Index == i);
-            if (savedValue == null)
+            StoredBattleFormation = new string[backend.StoredFormations.Count];
+            for (int i = 0; i < StoredBattleFormation.Length; i++)
             {
-                battleFormationData.Insert(i, temp);
-                continue;
-            }
-            int index = savedValue.Index;
-            savedValue = temp;
-            savedValue.Index = index;
-            battleFormationData[i] = savedValue;
-        }
-        // For each chapter from the current one down to 1, removes the first saved formation whose
-        // name is listed for that chapter. At most one is removed per chapter.
-        for (int i = (int)StoryProgression.Chapter; i > 0; i--)
-        {
-            foreach (string dataName in CalberixBackend.Instance.Formations[i])
-            {
-                BattleFormationModel temp = battleFormationData.Find(x => x.Name == dataName);
-                if (temp != null)
-                {
-                    battleFormationData.Remove(temp);
-                    break;
-                }
-            }
-        }
-        int formationCount = 0;
-        foreach (BattleFormationModel formation in battleFormationData)
-        {
-            if (formation.FormationLabel == 0)
-            {
-                formationCount++;
+                BattleFormationModel stored = backend.StoredFormations[i];
+                StoredBattleFormation[i] = stored.CharacterID + "_" + stored.X + "_" + stored.Y;
             }
         }
 
-        // Label 0 formations are assigned in order to party members, taking battleFormationData[0]
-        // each time. This only runs when some formation has a different label.
-        int formationIndex = 0;
-        if (formationCount < battleFormationData.Count)
-        {
-            for (int i = formationCount; i > 0; i--)
-            {
-                // Casting to object makes this a plain reference check, so a destroyed Unity
-                // object still counts as present. More label 0 formations than party members would
-                // run past the list.
-                if ((object)CharacterParty[formationIndex] != null)
-                {
-                    int targetIndex = CalberixUtility.GetBattleFormationIndex((BattleFormation.FormationClass)CharacterParty[formationIndex].CharacterAttackType);
-                    BattleFormationModel target = CalberixBackend.Instance.BattleFormations.BattleFormations[targetIndex];
-                    BattleFormation.Copy(ref target, battleFormationData[0]);
-                    CalberixBackend.Instance.BattleFormations.BattleFormations[targetIndex] = target;
-                    battleFormationData.RemoveAt(0);
-                    formationIndex++;
-                }
-            }
-        }
-        // Members left without a formation get label 1 formations in list order until every member
-        // has one.
-        if (formationIndex < CharacterParty.Count)
-        {
-            foreach (BattleFormationModel formation in battleFormationData)
-            {
-                if (formation.FormationLabel == 1)
-                {
-                    int targetIndex = CalberixUtility.GetBattleFormationIndex((BattleFormation.FormationClass)CharacterParty[formationIndex].CharacterAttackType);
-                    BattleFormationModel target = CalberixBackend.Instance.BattleFormations.BattleFormations[targetIndex];
-                    BattleFormation.Copy(ref target, formation);
-                    CalberixBackend.Instance.BattleFormations.BattleFormations[targetIndex] = target;
-                    formationIndex++;
-                    if (formationIndex >= CharacterParty.Count)
-                    {
-                        break;
-                    }
-                }
-            }
-        }
+        //inventory and storage
+        Inventory.MaxWeight = (int)backend.GetConstantValueFormula("WeightLevel_" + playerClassLevel);
+        foreach (ItemModel itemModel in backend.InventoryItems)
+            Inventory.AddItems(backend.ItemData[itemModel.ItemId], itemModel.Stack);
+        foreach (ItemModel itemModel in backend.StorageItems)
+            Storage.AddItems(backend.ItemData[itemModel.ItemId], itemModel.Stack);
 
-        BattleFormations.Copy(CalberixBackend.Instance.BattleFormations);
-
-        var castPartyData = CalberixBackend.Instance.CalberixDatabase.PartyData;
-        for (int i = 0; i < castPartyData.Count; i++)
-        {
-            PartyDataModelTest partyData = castPartyData.Get(i);
-            // A negative coordinate means the character has no fixed formation slot.
-            if (partyData.Formation.x >= 0 && partyData.Formation.y >= 0)
-                BattleFormations.AddFormation(GetCharacter(partyData.ID), partyData.Formation); // make sure player are the first member on formation and the leader of its position
-        }
-        bool playerIsFront = true;
-        for (int i = 0; i < CharacterParty.Count; i++)
-        {
-            CharacterModel charData = CalberixBackend.Instance.CharacterData[CharacterParty[i]._ID];
-            CalberixBackend.Instance.CalberixDatabase.charStatData.GetCharacter(charData, CharacterParty[i]._ID);
-            // Sometimes player data not in first index (GetCharacter always position Player in index 0 if exist)
-            if (CharacterParty[i]._ID == "0") 
-            {
-                for (int j = 0; j < (int)Attribute.COUNT; j++)
-                {
-                    Attribute temp = (Attribute)j;
-                    int cachedMaxAttr = charData.stats.MaxAttribute[j];
-                    // A stored max of 10 or less is treated as unset, and the player's own base
-                    // stats are used instead. For example, a stored 8 is replaced by BaseStats[j],
-                    // while 25 is kept.
-                    if (cachedMaxAttr <= 10)
-                    {
-                        CharacterParty[i].SetMaxAttribute(temp, CharacterParty[0].BaseStats[j]);
-                        CharacterParty[i].StatModModel.SetAttributeBaseValue(temp, CharacterParty[0].StatModModel.GetBaseValue(temp));
-                    }
-                    else
-                    {
-                        CharacterParty[i].SetMaxAttribute(temp, cachedMaxAttr);
-                        CharacterParty[i].StatModModel.SetAttributeBaseValue(temp, CharacterParty[0].StatModModel.GetBaseValue(temp));
-                    }
-                }
-                // Level 0 or below means unset, so the level at index 0 is copied.
-                if (charData.Level <= 0)
-                {
-                    CharacterParty[i].SetLevel(CharacterParty[0].Level);
-                }
-                else
-                {
-                    CharacterParty[i].SetLevel(charData.Level);
-                }
-                CharacterParty[i].SetATPoint(charData.ATP);
-                // Alternates front and back rows while party members already hold row 0, to find
-                // the row the player should take.
-                foreach (MainCharacter player in CharacterParty)
-                {
-                    if (!BattleFormations.IsExist(player._ID, playerIsFront, 0))
-                    {
-                        break;
-                    }
-                    playerIsFront = !playerIsFront;
-                }
-                if (!BattleFormations.IsExist(CharacterParty[0]._ID, playerIsFront, 0))
-                {
-                    BattleFormations.AddFormation(CharacterParty[0], new Vector2(playerIsFront ? BattleFormation.FrontRow : BattleFormation.BackRow, charData.PlayerFormationPosY));
-                    playerIsFront = !playerIsFront;
-                }
-                // The attack type is the char code of the ID's first character. For "0" that is
-                // 48.
-                CharacterParty[0].CharacterAttackType = (CharacterAttackType)CharacterParty[0]._ID.ToCharArray()[0];
-            }
-            if (CharacterParty[i].GetWeapon() is LimiterWeapon)
-            {
-                ((LimiterWeapon)CharacterParty[i].GetWeapon()).SetPerform(new Vector3(charData.Limiter.x, charData.Limiter.y, charData.Limiter.z));
-            }
-            CharacterParty[i].SetGauge(charData.gauge);
-            CharacterParty[i].Gauge.SetDischargeTime(charData.DischargeTime);
-        }
-        //assign formation in saved game to battle formations
-        BattleFormations.DestroyAllPlayer();
-
-        //inventory
-        Inventory = new Inventory(CalberixBackend.Instance.CalberixDatabase.inventoryData.Get(0));
-
-        //unlockable
-        UnlockedBlueprints = new List<BluePrint>();
-        for (int i = 0; i < CalberixBackend.Instance.CalberixDatabase.BluePrints.UnlockedBlueprintID.Count; i++)
-        {
-            UnlockBlueprint(CalberixBackend.Instance.BluePrintData[CalberixBackend.Instance.CalberixDatabase.BluePrints.UnlockedBlueprintID[i]]);
-        }
+        foreach (BluePrint blueprint in backend.UnlockedBlueprints)
+            UnlockBlueprint(blueprint);
 
         //areastate
-        State = new WorldState(CalberixBackend.Instance.CalberixDatabase.worldStateData.WorldStates[0].gameArea, CalberixBackend.Instance.CalberixDatabase.worldStateData.WorldStates[0].gameSubArea, CalberixBackend.Instance.CalberixDatabase.worldStateData.WorldStates[0].gamePortal, CalberixBackend.Instance.CalberixDatabase.worldStateData.WorldStates[0].gameEp, CalberixBackend.Instance.CalberixDatabase.worldStateData.WorldStates[0].gameMapNo, CalberixBackend.Instance.CalberixDatabase.worldStateData.WorldStates[0].gold);
+        WorldState saved = backend.State;
+        State = new WorldState(saved.gameArea, saved.gameSubArea, saved.gamePortal, saved.currChapter, saved.currPhase, saved.currGold);
+        State.PosX = saved.PosX; State.PosY = saved.PosY; State.PosZ = saved.PosZ;
+        State.RotX = saved.RotX; State.RotY = saved.RotY; State.RotZ = saved.RotZ; State.RotW = saved.RotW;
+        State.TimeElapsed = saved.TimeElapsed;
         Inventory.Gold = State.currGold;
 
-        //storyprogression
-        CalberixBackend.Instance.CalberixDatabase.storyProgress.CopyTo(StoryProgression);
+        QuestManager.Instance.InitDataQuest(backend.QuestProgression, backend.TaskProgression);
 
-        SceneStatusFilter.FilterScene(quest: false);
-        SceneStatusFilter.FilterScene(tutorial: true, progression: false);
-        for (int i = 0; i < CharacterParty.Count; i++)
+        foreach (TutorialSteps tut in backend.ListTutorialSteps)
         {
-            MainCharacter c = CharacterParty[i];
-            //Select Weapon
-            c.SelectLoadedEquippedWeapon();
-            //Get Build Latest
-            if (c is Player)
-            {
-                List<LockedMagic> lock1 = ((Player)c).LearnMagic(true);
-            }
-
-            List<LockedSkill> lock2 = c.LearnNormalSkill(true);
-            // A living Player is swapped to index 0, so later code that uses CharacterParty[0] as
-            // the player gets this character.
-            if (c is Player && !c.IsDead())
-            {
-                CharacterParty.Swap(CharacterParty.IndexOf(c), 0);
-            }
+            if (!TutorialProgress.ContainsKey(tut.Name))
+                TutorialProgress.Add(tut.Name, false);
         }
+        foreach (string tutorial in backend.TutorialCompleted)
+            TutorialProgress[tutorial] = true;
 
-        //game setting
-        GameSetting.Deserialize();
+        UnlockedBackerReward = new List<string>(backend.ObtainedBackerRewards);
+        MiniGameLeaderboard.SetDataDefault();
+        MiniGameLeaderboard.TranslateSaveData(backend.MiniGameData);
+        AchievementData.Copy(backend.AchievementData);
 
-        // Waits two frames so newly created characters and weapons can finish their setup before
-        // tutorials and achievements are applied.
+        // Waits a frame so newly created characters and weapons finish their setup.
         yield return null;
-        yield return null;
-        foreach (KeyValuePair<string, bool> val in CalberixBackend.Instance.CalberixDatabase.Tutorial.TutorialSeen)
-        {
-            // Saved flags override the defaults, and unknown tutorial names are added.
-            if (TutorialProgress.ContainsKey(val.Key))
-                TutorialProgress[val.Key] = val.Value;
-            else
-                TutorialProgress.Add(val.Key, val.Value);
-        }
-        // Give player some gold automatically (developing purpose only)
-        if (CalberixBackend.Instance.Env.type != CalberixEnv.Type.Production && CalberixBackend.Instance.Env.type != CalberixEnv.Type.Dev)
-        {
-            // Grants 111,111 currency in any environment other than Production and Dev.
-            Inventory.AddCurrency(111111);
-        }
-
-        // wait until all weapons are fully initialized and listening to other events that care to their stats
-        yield return null;
-        
-        yield return null;
-
-        AchievementData.SetData(CalberixBackend.Instance.CalberixDatabase.AchievementData);
-
-        MiniGameLeaderboard.SetData(CalberixBackend.Instance.CalberixDatabase.MiniGameLeaderboard);
 
         _ReadyToPlay = true;
     }

@@ -492,7 +492,7 @@ namespace Calberix.core
         #region Experience Functions
         private void CalculateExperiences()
         {
-            _NextLevelEXP = Formula.EXPforLevelUp(Level);
+            _NextLevelEXP = Formula.EXPforLevelUp(Level, MaxLevel);
         }
 
         /// <summary>
@@ -559,7 +559,7 @@ namespace Calberix.core
             _CurrentEXP = 0;
             int levelATP = CalberixBackend.Instance.GetLevelATP(_Level);
             _AttributePoint += levelATP;
-            _NextLevelEXP = Formula.EXPforLevelUp(_Level);
+            _NextLevelEXP = Formula.EXPforLevelUp(_Level, MaxLevel);
 
             return levelATP;
         }
