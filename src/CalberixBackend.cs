@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.IO;
 using System.Linq;
-using TLSystem;
 
 public class CalberixBackend : MonoBehaviour
 {

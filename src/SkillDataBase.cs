@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Calberix.core;
 using System;
-using RPGUtility;
 
 /// <summary>
 /// Base record for every skill. Name and Description are passed to CalberixBackend as language keys
