@@ -8,7 +8,6 @@ namespace Calberix.War {
     using UnityEngine.Analytics;
     using UnityEngine.UI;
 
-    using Calberix.Core;
     using Calberix.GameSettings;
     using Pathfinding.Serialization.JsonFx;
 
@@ -94,7 +93,7 @@ namespace Calberix.War {
                 if (transData.WorldDialogName != string.Empty || transData.WorldDestination != string.Empty) {
                     WorldSceneManager.TransToWorld(transData);
                 } else {
-                    WorldSceneManager.TransToWorld();
+                    WorldSceneManager.TransToWorld(null);
                 }
             } else if(transData.AfterFinishedGoTo == GameplayType.Sequence) {
                 WorldSceneManager.TransNonWorldToSequence(transData.SequenceName);
@@ -129,7 +128,7 @@ namespace Calberix.War {
 					if (transData.WorldDialogName != string.Empty || transData.WorldDestination != string.Empty) {
 						WorldSceneManager.TransToWorld(transData);
 					} else {
-						WorldSceneManager.TransToWorld();
+						WorldSceneManager.TransToWorld(null);
 					}
 				} else if (transData.AfterFinishedGoTo == GameplayType.Sequence) {
 					WorldSceneManager.TransNonWorldToSequence(transData.SequenceName);
