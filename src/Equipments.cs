@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Calberix.core;
+using Attribute = Calberix.core.Attribute;
 using UnityEngine;
 
 [Serializable]

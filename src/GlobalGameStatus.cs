@@ -23,6 +23,12 @@ public class GlobalGameStatus : MonoBehaviour
         INPUT = 6,
         CONSOLE = 7,
         IN_BATTLE = 8,
+        FREEZE_WORLD_EVENT = 9,
+        ONLY_MOVEMENT = 10,
+        TIMELINE = 11,
+        GRIMOIRE = 12,
+        POSTER = 13,
+        FAST_TRAVEL = 14,
     }
 
     /// <summary>
@@ -89,13 +95,14 @@ public class GlobalGameStatus : MonoBehaviour
     }
 
     /// <summary>
-    /// True while no state flag is set.
+    /// True while no state flag is set; ONLY_MOVEMENT still lets the player walk, so it does not
+    /// count.
     /// </summary>
     public bool IsStateNormal()
     {
         for (int i = 0; i < StateStatus.Length; i++)
         {
-            if (StateStatus[i])
+            if (StateStatus[i] && i != (int)GameState.ONLY_MOVEMENT)
                 return false;
         }
         return true;
@@ -121,4 +128,53 @@ public class GlobalGameStatus : MonoBehaviour
             return obj;
         return null;
     }
+}
+
+/// <summary>
+/// Names of GlobalGameStatus.StateStatus slots as the world, tutorial and minigame scripts use them.
+/// </summary>
+public static class GameState
+{
+    public const int PauseState = (int)GlobalGameStatus.GameState.PAUSE;
+    public const int Input = (int)GlobalGameStatus.GameState.INPUT;
+    public const int HaltState = (int)GlobalGameStatus.GameState.HALT;
+
+    public enum State
+    {
+        FreezeWorldEvent = GlobalGameStatus.GameState.FREEZE_WORLD_EVENT,
+        OnlyMovement = GlobalGameStatus.GameState.ONLY_MOVEMENT,
+    }
+}
+
+/// <summary>
+/// StateStatus slots that stop the character selection from shifting.
+/// </summary>
+public enum State_Of_Game
+{
+    DURING_PAUSE = GlobalGameStatus.GameState.PAUSE,
+    DURING_TIMELINE = GlobalGameStatus.GameState.TIMELINE,
+}
+
+/// <summary>
+/// StateStatus slot set while the grimoire is open.
+/// </summary>
+public enum GameStateStatus
+{
+    Grimoire = GlobalGameStatus.GameState.GRIMOIRE,
+}
+
+/// <summary>
+/// StateStatus slot set while a wanted poster is shown.
+/// </summary>
+public enum StateStatus
+{
+    PosterOn = GlobalGameStatus.GameState.POSTER,
+}
+
+/// <summary>
+/// StateStatus slot set while a fast travel runs.
+/// </summary>
+public enum ToggleStateStatus
+{
+    PerformingFastTravel = GlobalGameStatus.GameState.FAST_TRAVEL,
 }

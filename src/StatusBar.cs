@@ -1,5 +1,6 @@
 using DG.Tweening;
 using Calberix.battle;
+using Calberix.core;
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;

@@ -293,7 +293,7 @@ public class WorldSceneManager : MonoBehaviour {
 						, 1));
 					arenaBundle.Unload(false);
 				}
-				Calberix.Global.GlobalGameStatus.Instance.StateStatus[(int)Calberix.Global.GlobalGameStatus.AreaState.Transition] = true;
+				GlobalGameStatus.Instance.StateStatus[(int)GlobalGameStatus.AreaState.Transition] = true;
 				this.ScreenFader.StartScene();
 				_SequenceObject = BattlePoolingSystem.Instance.InstantiateAPS(_NextResourceToLoad);
 				// Detaches from the pool parent so the battle lives at the scene root.
@@ -302,7 +302,7 @@ public class WorldSceneManager : MonoBehaviour {
 			}
 			else if(WarTransition)
 			{
-				Calberix.Global.GlobalGameStatus.Instance.StateStatus[(int)Calberix.Global.GlobalGameStatus.AreaState.Transition] = true;
+				GlobalGameStatus.Instance.StateStatus[(int)GlobalGameStatus.AreaState.Transition] = true;
 				this.ScreenFader.StartScene();
 				_SequenceObject = BattlePoolingSystem.Instance.InstantiateAPS("WarBoard");
 				_SequenceObject.transform.SetParent(null);
@@ -310,8 +310,8 @@ public class WorldSceneManager : MonoBehaviour {
 				
 			}
 			else if (ResourceLoadTask.isDone) {
-				Calberix.Global.GlobalGameStatus.Instance.StateStatus
-					[(int)Calberix.Global.GlobalGameStatus.AreaState.Transition] = true;
+				GlobalGameStatus.Instance.StateStatus
+					[(int)GlobalGameStatus.AreaState.Transition] = true;
 				GameObject tmpItem = (GameObject)ResourceLoadTask.asset;
 
 				_SequenceObject = Instantiate(tmpItem);
@@ -390,7 +390,7 @@ public class WorldSceneManager : MonoBehaviour {
 			EventManager.Instance.AddListener<BattleDonePrepared>(BattlePrepared);
 			_Battle.StartBattle(PartyId, _TransData,AmbushStats);
 			PartyId = string.Empty;
-			Calberix.Global.GlobalGameStatus.Instance.StateStatus[(int)Calberix.Global.GlobalGameStatus.AreaState.InBattle] = true;
+			GlobalGameStatus.Instance.StateStatus[(int)GlobalGameStatus.AreaState.InBattle] = true;
 		}
 		else if(this.WarTransition)
 		{
@@ -398,7 +398,7 @@ public class WorldSceneManager : MonoBehaviour {
 			_WarI.WarID = _NextResourceToLoad;
 			_WarI.InitiateWar(_TransData);
 			WarTransition = false;
-			Calberix.Global.GlobalGameStatus.Instance.StateStatus[(int)Calberix.Global.GlobalGameStatus.AreaState.InBattle] = true;
+			GlobalGameStatus.Instance.StateStatus[(int)GlobalGameStatus.AreaState.InBattle] = true;
 		}
 		
 		// Marks the request as consumed; Run then idles until the next Trans* call.
@@ -438,8 +438,8 @@ public class WorldSceneManager : MonoBehaviour {
 	/// </summary>
 	private void WorldSceneTransitionFinished() {
 		this.ScreenFader.OnFadeIn -= WorldSceneTransitionFinished;
-		Calberix.Global.GlobalGameStatus.Instance.StateStatus
-			[(int)Calberix.Global.GlobalGameStatus.AreaState.InBattle] = false;
+		GlobalGameStatus.Instance.StateStatus
+			[(int)GlobalGameStatus.AreaState.InBattle] = false;
 
 		if (_TransData != null && _TransData.WorldDialogName != string.Empty) {
 			EventManager.Instance.AddListener<DialogWindowClosed>(DialogueEnd);
@@ -479,8 +479,8 @@ public class WorldSceneManager : MonoBehaviour {
 	/// </summary>
 	private void DialogueEnd(DialogWindowClosed d) {
 		EventManager.Instance.TriggerEvent(new SetSaveAreaIconEvent(true));
-		Calberix.Global.GlobalGameStatus.Instance.StateStatus
-			[(int)Calberix.Global.GlobalGameStatus.AreaState.Transition] = false;
+		GlobalGameStatus.Instance.StateStatus
+			[(int)GlobalGameStatus.AreaState.Transition] = false;
 		EventManager.Instance.TriggerEvent(new TalkToPlayerEvent(true));
 
 		EventManager.Instance.RemoveListener<DialogWindowClosed>(DialogueEnd);
