@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using GameData;
 using Rewired;
 using UnityEngine;
 using UnityEngine.UI;
