@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Calberix.UI;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 /// <summary>
@@ -90,6 +91,25 @@ public abstract class AbsObjectListGenerator : MonoBehaviour
         }
         _ListButtons[index].Select();
         return true;
+    }
+
+    public int GetListCount()
+    {
+        return _ListButtons.Count;
+    }
+
+    public Button GetFirstButton()
+    {
+        return _ListButtons.Count > 0 ? _ListButtons[0] : null;
+    }
+
+    /// <summary>
+    /// The place of the selected button in the list, or -1 when none of them is selected.
+    /// </summary>
+    public int GetSelectedIndex()
+    {
+        GameObject selected = EventSystem.current != null ? EventSystem.current.currentSelectedGameObject : null;
+        return _ListButtons.FindIndex(b => b != null && b.gameObject == selected);
     }
 
     protected abstract void StartLoopUpdate();

@@ -207,7 +207,7 @@ public class AreaController : MonoBehaviour
 		DrawSubAreaFromPool();
 
 		// If room is actually a puzzle room and not a actual room
-		if (_currSubAreaData.subAreaType == SubArea.Types.Puzzle)
+		if (_currSubAreaData.subAreaType == SubArea.Types.Room)
 		{
 			SpawnPlayerAtPortal();
 		}
@@ -242,7 +242,7 @@ public class AreaController : MonoBehaviour
 		{
 			StartCoroutine(ActivateCityMapRoutine());
 		}
-		else if (_currSubAreaData.subAreaType == SubArea.Types.Puzzle)
+		else if (_currSubAreaData.subAreaType == SubArea.Types.Room)
 		{
 			StartCoroutine(ActivateNewRoomRoutine());
 		}
@@ -602,7 +602,7 @@ public class AreaController : MonoBehaviour
 		// during this call those fields still point to the previous sub area.
 		if (OnSubAreaLoaded != null) { OnSubAreaLoaded.Invoke(); }
 
-		if (_currSubAreaData.subAreaType == SubArea.Types.Puzzle) 
+		if (_currSubAreaData.subAreaType == SubArea.Types.Room) 
 		{
 			if (_currPrefab.gameObject.GetComponent<FencingSetupArea>() != null)
 			{

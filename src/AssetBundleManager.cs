@@ -45,19 +45,32 @@ public class AssetBundleManager : MonoBehaviour
         _PooledBundles.Clear();
         if (unloadAll)
         {
-            foreach (AssetBundle bundle in _OpenBundles.Values)
-            {
-                if (bundle != null)
-                {
-                    bundle.Unload(true);
-                }
-            }
-            _OpenBundles.Clear();
+            UnloadAllBundle();
         }
         if (OnInitialized != null)
         {
             OnInitialized();
         }
+    }
+
+    public static void UnloadAllBundle()
+    {
+        foreach (AssetBundle bundle in _OpenBundles.Values)
+        {
+            if (bundle != null)
+            {
+                bundle.Unload(true);
+            }
+        }
+        _OpenBundles.Clear();
+    }
+
+    /// <summary>
+    /// The name of an asset inside its bundle: the last part of its resource path, without extension.
+    /// </summary>
+    public static string GetAssetFromPath(string path)
+    {
+        return Path.GetFileNameWithoutExtension(path);
     }
 
     public void AddPooledBundle(AssetBundleType type, string prefabName)

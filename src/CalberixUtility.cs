@@ -67,7 +67,7 @@ public static class CalberixUtility
     /// </summary>
     /// <param name="obj"></param>
     /// <param name="newLayer"></param>
-    public static void SetLayer(GameObject obj, int newLayer)
+    public static void SetLayer(this GameObject obj, int newLayer)
     {
         // Passing true includes inactive children, so they also get the new layer.
         foreach (Transform trans in obj.GetComponentsInChildren<Transform>(true))

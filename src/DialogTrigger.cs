@@ -72,7 +72,7 @@ public class DialogTrigger : WorldTrigger
     {
         PlayerController p = AreaController.Instance.CurrPlayer.GetComponent<PlayerController>();
         // Polls every frame; if the player never becomes Idle, the dialogue never starts.
-        while(p.ControllerState != PlayerController.PlayerControllerState.Idle)
+        while(p.ControllerState != PlayerController.PlayerControllerState.Normal)
         {
             yield return null;
         }

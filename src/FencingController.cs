@@ -63,7 +63,7 @@ public class FencingController : MonoBehaviour {
 	#endregion
 
 	#region Enemy Configuration
-	int[] _Inputs = new int[] { (int)KeyboardKeyCode.A, (int)KeyboardKeyCode.D, (int)KeyboardKeyCode.S };
+	int[] _Inputs = new int[] { (int)KeyCode.A, (int)KeyCode.D, (int)KeyCode.S };
 	[SerializeField]
 	GameObject _Enemy;
 	[SerializeField]
@@ -485,7 +485,7 @@ public class FencingController : MonoBehaviour {
 				        currentNPCBattler.GetComponent<FencingEnemyController>().enabled = true;
 				        currentNPCBattler.GetComponent<Rigidbody>().useGravity = false;
 						currentNPCBattler.GetComponent<Collider>().enabled = false;
-				        currentNPCBattler.GetComponent<WanderAroundNPC>().enabled = false;
+				        currentNPCBattler.GetComponent<RoamingNPC>().enabled = false;
 				        FencingTrigger tr = currentNPCBattler.GetComponent<FencingTrigger>();
 				        tr.ExecuteDeadAnimation();
 				    }

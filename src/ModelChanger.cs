@@ -16,6 +16,19 @@ public class ModelChanger : MonoBehaviour
         get { return _CurrentModelSet; }
     }
 
+    /// <summary>
+    /// Shows the set that story progress keeps for this character (ModelID is its index there); with force it is
+    /// applied even when it is already the one shown.
+    /// </summary>
+    public void UpdateToNewest(bool force)
+    {
+        int set = PartyManager.Instance.StoryProgression.PartyModels[int.Parse(ModelID)];
+        if (force || set != _CurrentModelSet)
+        {
+            ChangeModel(set);
+        }
+    }
+
     public void ChangeModel(int index)
     {
         if (index < 0 || index >= ModelSets.Length)

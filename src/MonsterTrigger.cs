@@ -26,7 +26,7 @@ public class MonsterTrigger : WorldTrigger
                 PlayerController pc = _ObjectOnTrigger.GetComponent<PlayerController>();
                 // Battles never start while the player is in a sequence, cutscene or any other
                 // non-idle state.
-                if (!this.NeedActivate && pc.ControllerState == PlayerController.PlayerControllerState.Idle)
+                if (!this.NeedActivate && pc.ControllerState == PlayerController.PlayerControllerState.Normal)
                 {
                     // The first contact point is kept, and the position is saved before the
                     // trigger fires.

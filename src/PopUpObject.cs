@@ -52,9 +52,22 @@ public class PopUpObject : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// Closes the pop-up by its close type, as its close button does.
+    /// </summary>
+    public void ClosePopUp()
+    {
+        ClosePopUpObject(true);
+    }
+
     public void DisablePopUp()
     {
         DisableThisPopUp(false);
+    }
+
+    public void DestroyPopUp(bool choice)
+    {
+        DestroyThisPopUp(choice);
     }
 
     protected void DisableThisPopUp(bool choice)

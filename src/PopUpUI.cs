@@ -80,7 +80,7 @@ public static class PopUpUI
         if (OnDialogueMarkPopUp != null) OnDialogueMarkPopUp(talkingObj, isVisible, isActiveAfterDialogue);
     }
 
-    public static void CallSetAmountPopUp(int maxAmount, GameObject parentObject, Vector2 addPosition)
+    public static void CallSetAmountPopUp(int maxAmount, GameObject parentObject, Vector2 addPosition = default(Vector2))
     {
         if (OnAmountSetPopUp != null) OnAmountSetPopUp(maxAmount, parentObject, addPosition);
     }

@@ -28,7 +28,7 @@ public class ShoppingGameItems
         {
             var consumable =(Consumable)item;
 
-            if (consumable.Target != Calberix.core.Target.Ally)
+            if (consumable is ConsumableMagic && ((ConsumableMagic)consumable).TargetFormation != TargetFormation.Ally)
                 return false;
             if (item.Icon == null)
                 return false;

@@ -92,7 +92,7 @@ public class WorldSceneManager : MonoBehaviour {
 	}
 
 	public static void TransWorldToBattle(GameObject monster, string ResourceToLoad, string PartyId,
-		TransitionData TransData, MonsterEncounterEvent.AmbushStat stats) {
+		TransitionData TransData, MonsterEncounterEvent.AmbushStat stats = MonsterEncounterEvent.AmbushStat.Neutral) {
 		if (_Instance != null) {
 			EventManager.Instance.TriggerEvent(new SetSaveAreaIconEvent(false));
 			AreaController.Instance.CurrPlayer.GetComponent<PlayerController>().ControllerState =
@@ -183,7 +183,7 @@ public class WorldSceneManager : MonoBehaviour {
 			_Instance._NextResourceToLoad = string.Empty;
 			_Instance._SequenceBackToPool = backToPool;
 			if (transData.WorldDestination != null && !transData.WorldDestination.Trim().Equals(string.Empty)) {
-				Calberix.utility.CalberixSharedEvents.Teleport(transData.WorldDestination);
+				CalberixSharedEvents.Teleport(transData.WorldDestination);
 			}
 		}
 	}
@@ -451,7 +451,7 @@ public class WorldSceneManager : MonoBehaviour {
 
 			// City maps in the world area keep the player in Sequence state; other areas return to
 			// Normal.
-			if ((AreaController.Instance.CurrAreaData.areaType == AreaData.Areas.World &&
+			if ((AreaController.Instance.CurrAreaData.areaType == Area.AreaTypes.WorldMap &&
 			     AreaController.Instance.CurrSubAreaData.subAreaType == SubArea.Types.CityMap)) {
 				AreaController.Instance.CurrPlayer.GetComponent<PlayerController>().ControllerState =
 					PlayerController.PlayerControllerState.Sequence;

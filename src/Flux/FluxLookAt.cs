@@ -32,7 +32,7 @@ namespace Flux
             // A Target set with no path records its scene path, so the target can be found again
             // by path.
             if (Target && TargetPath == string.Empty)
-                TargetPath = Calberix.core.CalberixUtility.GetGameObjectPath(Target.gameObject);
+                TargetPath = CalberixUtility.GetGameObjectPath(Target.gameObject);
             // With no Target, the path is looked up in the scene; if nothing is found, Target
             // stays null.
             if (!Target && TargetPath != string.Empty)

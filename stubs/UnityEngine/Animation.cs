@@ -45,6 +45,7 @@ namespace UnityEngine
     {
         public bool IsName(string name) { return false; }
         public bool IsUserName(string name) { return false; }
+        public bool anyState { get { return false; } }
         public float normalizedTime { get { return 0f; } }
         public int nameHash { get { return 0; } }
     }
@@ -211,6 +212,7 @@ namespace UnityEngine
         public Object objectReferenceParameter { get; set; }
         public float time { get; set; }
         public AnimatorStateInfo animatorStateInfo { get; set; }
+        public AnimatorClipInfo animatorClipInfo { get; set; }
         public AnimationState animationState { get; set; }
     }
     public sealed class AnimationState

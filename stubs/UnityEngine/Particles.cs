@@ -58,7 +58,8 @@ namespace UnityEngine
             public ParticleSystemScalingMode scaling;
             public ParticleSystemShapeType shape = ParticleSystemShapeType.Cone;
             public Vector3 box = Vector3.one;
-            public readonly Dictionary<string, bool> modules = new Dictionary<string, bool>();
+            public bool colorOverLifetimeEnabled;
+            public MinMaxGradient colorOverLifetime = Color.white;
             public readonly List<Burst> bursts = new List<Burst>();
         }
         internal readonly Settings m_S = new Settings();
@@ -186,35 +187,17 @@ namespace UnityEngine
             public Vector3 scale { get { return m_P.m_S.box; } set { m_P.m_S.box = value; } }
             public Mesh mesh { get; set; }
         }
-        /// <summary>A module that only has an on/off switch and settings that nothing simulates.</summary>
-        public struct Module
+        public struct ColorOverLifetimeModule
         {
-            readonly ParticleSystem m_P; readonly string m_Name;
-            internal Module(ParticleSystem p, string name) { m_P = p; m_Name = name; }
-            public bool enabled { get { return m_P.m_S.modules.TryGetValue(m_Name, out var e) && e; } set { m_P.m_S.modules[m_Name] = value; } }
-            public MinMaxGradient color { get; set; }
-            public MinMaxCurve size { get; set; }
-            public MinMaxCurve x { get; set; }
-            public MinMaxCurve y { get; set; }
-            public MinMaxCurve z { get; set; }
-            public float sizeMultiplier { get; set; }
-            public float speedModifierMultiplier { get; set; }
-            public ParticleSystemSimulationSpace space { get; set; }
+            readonly ParticleSystem m_P;
+            internal ColorOverLifetimeModule(ParticleSystem p) { m_P = p; }
+            public bool enabled { get { return m_P.m_S.colorOverLifetimeEnabled; } set { m_P.m_S.colorOverLifetimeEnabled = value; } }
+            public MinMaxGradient color { get { return m_P.m_S.colorOverLifetime; } set { m_P.m_S.colorOverLifetime = value; } }
         }
         public MainModule main { get { return new MainModule(this); } }
         public EmissionModule emission { get { return new EmissionModule(this); } }
         public ShapeModule shape { get { return new ShapeModule(this); } }
-        public Module colorOverLifetime { get { return new Module(this, "colorOverLifetime"); } }
-        public Module sizeOverLifetime { get { return new Module(this, "sizeOverLifetime"); } }
-        public Module velocityOverLifetime { get { return new Module(this, "velocityOverLifetime"); } }
-        public Module rotationOverLifetime { get { return new Module(this, "rotationOverLifetime"); } }
-        public Module noise { get { return new Module(this, "noise"); } }
-        public Module trails { get { return new Module(this, "trails"); } }
-        public Module textureSheetAnimation { get { return new Module(this, "textureSheetAnimation"); } }
-        public Module limitVelocityOverLifetime { get { return new Module(this, "limitVelocityOverLifetime"); } }
-        public Module forceOverLifetime { get { return new Module(this, "forceOverLifetime"); } }
-        public Module collision { get { return new Module(this, "collision"); } }
-        public Module subEmitters { get { return new Module(this, "subEmitters"); } }
+        public ColorOverLifetimeModule colorOverLifetime { get { return new ColorOverLifetimeModule(this); } }
     }
 
     public sealed class ParticleSystemRenderer : Renderer
