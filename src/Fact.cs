@@ -24,6 +24,8 @@ public class Fact : Memory
 		InactiveGameObjects = new List<string> ();
 	}
 		
+	public Fact(string name, double value) : this(name, value, string.Empty, new List<string>(), new List<string>()) { }
+
 	/// <summary>
 	/// The lists are kept as passed, not copied, so later changes by the caller show through.
 	/// </summary>

@@ -27,7 +27,8 @@ public class Item
         Armor,
         Consumable,
         CraftingMaterial,
-        Key
+        Key,
+        ItemTypeAmount
     }
 
     public enum UsabilityType
@@ -36,7 +37,8 @@ public class Item
         WeaponCraftable,
         ArmorCraftable,
         Combinable,
-        AllCraftable
+        AllCraftable,
+        Usable
     }
 
     /// <summary>

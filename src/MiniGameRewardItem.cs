@@ -95,7 +95,7 @@ public class MiniGameRewardItem : MonoBehaviour, IObjectData, ISelectHandler
             }
             else
             {
-                KeyEffect effect = ((Key)item).ItemEffect.Find(x => x._Attribute == Calberix.core.MiscAttribute.Blueprint);
+                Key.KeyEffect effect = ((Key)item).ItemEffect.Find(x => x._Attribute == Calberix.core.MiscAttribute.Blueprint);
 
                 if (effect != null)
                 {

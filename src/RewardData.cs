@@ -42,7 +42,7 @@ public class RewardData : MonoBehaviour, IEventSystemHandler, ISelectHandler, IO
             // Only restore and magic consumables show a target mark, which is the first character
             // of the target name.
             if (_Reward.ItemType == Item.Type.Consumable
-                && (((Consumable)_Reward).ConsumableType == Consumable.ConsumeType.Restore
+                && (((Consumable)_Reward).ConsumableType == Consumable.ConsumeType.Healing
                 || ((Consumable)_Reward).ConsumableType == Consumable.ConsumeType.Magic))
             {
                 RewardAOEText.text = ((Consumable)_Reward).Target.ToString().Substring(0,1);

@@ -29,7 +29,7 @@ public class StepListener : MonoBehaviour
     {
         if(newTerrainType == TerrainType.Rock)
             _CurrentStepSound = WwiseManager.WorldFX.Footstep_Rock;
-        else if(newTerrainType == TerrainType.Default)
+        else if(newTerrainType == TerrainType.Sand)
             _CurrentStepSound = WwiseManager.WorldFX.Footstep_Dessert;
         else if((newTerrainType == TerrainType.Dringrs_Keep))
             _CurrentStepSound = WwiseManager.WorldFX.Footstep_Dringrs_Keep;

@@ -281,7 +281,7 @@ public class UIController : MonoBehaviour {
                     PopUpUI.CallNotifPopUp(parsedNotif, PopUpClosedState);
                 }
 
-                else if (bp.BluePrintType == BluePrint.Type.Smith) {
+                else if (bp.BluePrintType == BluePrint.Type.Crafting) {
                     string parsedNotif = CalberixBackend.Instance.GetLanguageData("L_LearnRecipe").Replace("</itemname>", CalberixBackend.Instance.GetEquipment(bp.ResultItemID).GetName());
                     PopUpUI.CallNotifPopUp(parsedNotif, PopUpClosedState);
                 }
