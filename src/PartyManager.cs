@@ -103,7 +103,7 @@ public class FrostBiteEvent : GameEvent
     public bool IsDamage;
     public FrostBite.FrostEffect Effect;
 
-    public FrostBiteEvent(FrostBite.FrostEffect effect, bool damage)
+    public FrostBiteEvent(FrostBite.FrostEffect effect, bool damage = false)
     {
         IsDamage = damage;
         Effect = effect;
