@@ -6,6 +6,7 @@
 //   keyboard keys are KeyCodes (press them with Input.Press/Input.Release), joystick buttons are
 //   KeyCode.JoystickButton0.. and joystick axis N is the Unity axis named "joy_0_axis_N" (move it
 //   with Input.SetAxis). So Rewired, TeamUtility and the game's own Input reads see one pad.
+// - RewiredStandaloneInputModule (its own file) turns player 0's actions into UI Submit, Cancel and Move.
 // - ReInput.ConnectJoystick(name) plugs a joystick into player 0 (its name is what
 //   Controller.name reports, e.g. "Sony DualShock 4"); ReInput.DisconnectJoystick() unplugs it.
 //   With none connected, joystick maps give nothing.
@@ -74,7 +75,7 @@ namespace Rewired
         public int elementIndex { get; private set; }
         public Pole axisContribution { get; private set; }
 
-        /// <summary>This element's contribution to its action in the current frame (frameOffset -1: the frame before).</summary>
+        /// <summary>This element's contribution to its action in the current frame, or in the frame before.</summary>
         internal float Value(bool previousFrame)
         {
             float raw;
@@ -522,13 +523,5 @@ namespace Rewired
         {
             ReInput.RecordAxes();
         }
-    }
-}
-
-namespace Rewired.Integration.UnityUI
-{
-    /// <summary>The UI input module that the game's EventSystem carries; the scripts only look it up.</summary>
-    public class RewiredStandaloneInputModule : MonoBehaviour
-    {
     }
 }
