@@ -82,6 +82,26 @@ public class EventBusTests
     }
 
     [Fact]
+    public void ACutsceneWaitingOnADialogueResumesOnTheFirstEndSignalOnly()
+    {
+        NewBus();
+        var cutscene = new GameObject("Cutscene");
+        var sequence = cutscene.AddComponent<Flux.FSequence>();
+        cutscene.AddComponent<Flux.ResumeSequenceDialogue>();
+        sequence.Play();
+        Assert.True(sequence.IsPaused);
+
+        EventManager.Instance.TriggerEvent(new DialogWindowClosed());
+        Assert.False(sequence.IsPaused);
+
+        // The handler also dropped the other signal's listener.
+        sequence.Pause();
+        EventManager.Instance.TriggerEvent(new ResumeSequenceEvent());
+        Engine.Step(2);
+        Assert.True(sequence.IsPaused);
+    }
+
+    [Fact]
     public void DuringDeliveryARemovedListenerIsSkipped_AndAnAddedOneWaitsForTheNextEvent()
     {
         var bus = NewBus();
