@@ -28,15 +28,22 @@ namespace RenderHeads.Media.AVProVideo
         float GetDurationMs();
     }
 
-    [System.Serializable]
+    /// <summary>
+    /// The player's event: its listeners are called with the player, what happened and the error code.
+    /// (The library's event is a three-argument UnityEvent; only listeners added in code exist here.)
+    /// </summary>
     public class MediaPlayerEvent
     {
-        // TEMPORARY until UnityEngine.Events arrives from main: then this derives from
-        // UnityEvent<MediaPlayer, EventType, ErrorCode> and these three members go.
         private System.Action<MediaPlayer, EventType, ErrorCode> listeners;
+
         public void AddListener(System.Action<MediaPlayer, EventType, ErrorCode> call) { listeners += call; }
+
         public void RemoveListener(System.Action<MediaPlayer, EventType, ErrorCode> call) { listeners -= call; }
-        public void Invoke(MediaPlayer mp, EventType et, ErrorCode code) { if (listeners != null) listeners(mp, et, code); }
+
+        public void Invoke(MediaPlayer mp, EventType et, ErrorCode errorCode)
+        {
+            if (listeners != null) listeners(mp, et, errorCode);
+        }
 
         public enum EventType
         {
@@ -62,7 +69,6 @@ namespace RenderHeads.Media.AVProVideo
         /// <summary>Length of the video in milliseconds (stand-in: there is no file to read it from).</summary>
         public float DurationMs;
 
-        [SerializeField]
         private MediaPlayerEvent m_events = new MediaPlayerEvent();
 
         private bool _isPlaying;

@@ -4,7 +4,8 @@ using UnityEngine;
 using WellFired;
 using Xunit;
 
-// Cutscenes and videos (job 31) run through the game's own Flux and uSequencer events and video scripts.
+// Cutscenes and videos (job 31) run through the game's own Flux and uSequencer events and video scripts;
+// achievements and stats (job 33) take the game's Steam-not-running path.
 public class LibsTests
 {
     static T AddEvent<T>(GameObject sequence, float start, float length) where T : FEvent
@@ -138,5 +139,34 @@ public class LibsTests
         close.FireEvent();
         Assert.False(player.Control.IsPlaying());
         Assert.False(screen.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void WithoutSteamTheStatsAreKeptLocallyAndNothingIsStored()
+    {
+        Engine.Reset();
+        var stats = new GameObject("Steam").AddComponent<SteamStatsAndAchievements>();
+        var client = new CalberixAchivementClient(true);
+
+        client.AddSideQuestCompleted("Q-1");
+        client.AddSideQuestCompleted("Q-1");
+        client.AddSideQuestCompleted("Q-2");
+        stats.UnlockAchievement(SteamStatsAndAchievements.Achievement.SideQuest_Complete);
+        Engine.Step(2);
+
+        Assert.Equal(2f, stats.Stat.GetValue(SteamStat.SteamStatType.Side_Quest_Completed));
+        Assert.False(stats.Stat.StoreStat());
+    }
+
+    [Fact]
+    public void AnInactiveAchievementClientRecordsNoStat()
+    {
+        Engine.Reset();
+        var stats = new GameObject("Steam").AddComponent<SteamStatsAndAchievements>();
+        var client = new CalberixAchivementClient(false);
+
+        client.AddSideQuestCompleted("Q-1");
+
+        Assert.Throws<System.Collections.Generic.KeyNotFoundException>(() => stats.Stat.GetValue(SteamStat.SteamStatType.Side_Quest_Completed));
     }
 }
