@@ -31,7 +31,7 @@ public class WarCharacterDataModel
     public bool CanAttackHidden;
     public bool CanMoveHidden;
     public string HitParticleName;
-    public string Arcana;
+    public WarArcanaDataModel Arcana;
 
     public WarCharacterDataModel()
     {
@@ -40,6 +40,6 @@ public class WarCharacterDataModel
         ModelPrefabID = string.Empty;
         PassiveSkill = new List<PassiveTypeAndChance>();
         HitParticleName = string.Empty;
-        Arcana = string.Empty;
+        Arcana = new WarArcanaDataModel();
     }
 }
