@@ -220,9 +220,9 @@ public class BattleFormations
     /// </summary>
     public void AddFormationByClass( MainCharacter newChar )
     {
-        // Characters of attack type im go to row 1 and every other type to row 0.
+        // Melee characters go to row 1 and every other type to row 0.
         int requiredPosY = -1;
-        if ( newChar.CharacterAttackType == MainCharacter.AttackType.im )
+        if ( newChar.CharacterAttackType == CharacterAttackType.Melee )
         {
             requiredPosY = 1;
         } else

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Sets the size of a RectTransform along one axis, keeping its anchors.
+/// Sets or reads the size of a RectTransform along one axis, keeping its anchors.
 /// </summary>
 public static class RectTransformExtensions
 {
@@ -13,5 +13,15 @@ public static class RectTransformExtensions
     public static void SetHeight(this RectTransform rectTransform, float height)
     {
         rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, height);
+    }
+
+    public static float GetWidth(this RectTransform rectTransform)
+    {
+        return rectTransform.rect.width;
+    }
+
+    public static float GetHeight(this RectTransform rectTransform)
+    {
+        return rectTransform.rect.height;
     }
 }
