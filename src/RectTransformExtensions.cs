@@ -1,13 +1,18 @@
 using UnityEngine;
 
 /// <summary>
-/// Reads and sets the size of a RectTransform along one axis, keeping its anchors.
+/// Sets or reads the size of a RectTransform along one axis, keeping its anchors.
 /// </summary>
 public static class RectTransformExtensions
 {
     public static void SetWidth(this RectTransform rectTransform, float width)
     {
         rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, width);
+    }
+
+    public static void SetHeight(this RectTransform rectTransform, float height)
+    {
+        rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, height);
     }
 
     public static float GetWidth(this RectTransform rectTransform)
@@ -18,10 +23,5 @@ public static class RectTransformExtensions
     public static float GetHeight(this RectTransform rectTransform)
     {
         return rectTransform.rect.height;
-    }
-
-    public static void SetHeight(this RectTransform rectTransform, float height)
-    {
-        rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, height);
     }
 }
