@@ -85,7 +85,7 @@ public class BlueprintData : MonoBehaviour, ISelectHandler, IPointerEnterHandler
         if (obj is BluePrint)
         {
             _BluePrint = (BluePrint)obj;
-            if (_BluePrint.BluePrintType == BluePrint.Type.Blacksmith)
+            if (_BluePrint.BluePrintType == BluePrint.Type.Crafting)
             {
                 _Equipment = CalberixBackend.Instance.GetEquipment(_BluePrint.ResultItemID);
                 _ResultItem = null;

@@ -274,14 +274,13 @@ public class UIController : MonoBehaviour {
 
                 WwiseManager.Instance.PlaySFX(WwiseManager.UIFX.Receive_Item);
 
-                // Blueprint types other than Alchemy and Smith unlock with no popup and leave
-                // _PopUpClosed false, so the wait below never ends.
+                // An alchemy recipe names its result item, a crafting recipe its equipment.
                 if (bp.BluePrintType == BluePrint.Type.Alchemy) {
                     string parsedNotif = CalberixBackend.Instance.GetLanguageData("L_LearnRecipe").Replace("</itemname>", CalberixBackend.Instance.ItemData[bp.ResultItemID].GetName());
                     PopUpUI.CallNotifPopUp(parsedNotif, PopUpClosedState);
                 }
 
-                else if (bp.BluePrintType == BluePrint.Type.Smith) {
+                else if (bp.BluePrintType == BluePrint.Type.Crafting) {
                     string parsedNotif = CalberixBackend.Instance.GetLanguageData("L_LearnRecipe").Replace("</itemname>", CalberixBackend.Instance.GetEquipment(bp.ResultItemID).GetName());
                     PopUpUI.CallNotifPopUp(parsedNotif, PopUpClosedState);
                 }
