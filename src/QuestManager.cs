@@ -2,219 +2,137 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Runs the party's quests. The quest database holds every quest as written; a quest the party
-/// has started is a copy of it, so its tasks, description and read mark change without touching
-/// the database. A started quest is active until all its tasks are done, then finished.
+/// Runs the quests of the game in progress. Quests are copied from the quest database when they
+/// start; a quest is active until its last task is done, then finished. A quest's tasks are done in
+/// list order: when one is done the next one goes on. The progress is saved as SavedQuest and
+/// SavedTask entries (GetUpdatedDataQuest) and restored from them (InitDataQuest).
 /// </summary>
 public class QuestManager : MonoBehaviour
 {
+    public static QuestManager Instance { get; private set; }
+
     public QuestDatabase QuestData;
 
     private List<Quest> _ActiveQuests = new List<Quest>();
     private List<Quest> _FinishedQuests = new List<Quest>();
 
-    private static QuestManager s_Instance = null;
-
-    /// <summary>
-    /// Found lazily and cached; null when no QuestManager is loaded.
-    /// </summary>
-    public static QuestManager Instance
+    private void Awake()
     {
-        get
-        {
-            if (s_Instance == null)
-            {
-                s_Instance = FindObjectOfType(typeof(QuestManager)) as QuestManager;
-            }
-            return s_Instance;
-        }
+        Instance = this;
     }
 
-    void Awake()
+    private void OnDestroy()
     {
-        // Quest progress belongs to the game being played, so it lives across scene loads as the
-        // party does.
-        DontDestroyOnLoad(gameObject);
+        if (Instance == this)
+            Instance = null;
     }
 
     /// <summary>
-    /// Replaces the quests with the saved ones. Saved tasks give their tasks' states; an active
-    /// quest with no task going on (a new game passes no tasks) goes on at its first task not
-    /// yet shown.
+    /// Replaces the quests in progress with the saved ones. A quest without saved tasks starts at
+    /// its first task. Quest IDs missing from the database are skipped.
     /// </summary>
     public void InitDataQuest(List<SavedQuest> quests, List<SavedTask> tasks)
     {
-        _ActiveQuests.Clear();
-        _FinishedQuests.Clear();
-
+        _ActiveQuests = new List<Quest>();
+        _FinishedQuests = new List<Quest>();
         if (quests == null)
-        {
             return;
-        }
 
         foreach (SavedQuest saved in quests)
         {
             Quest quest = CopyFromDatabase(saved.QuestID);
-            if (quest == null)
-            {
-                Debug.LogWarning("QuestManager: no quest " + saved.QuestID + " in the quest database");
+            if (quest == null || GetQuestByKey(saved.QuestID) != null)
                 continue;
-            }
 
-            if (tasks != null)
+            bool hasSavedTask = false;
+            foreach (Task task in quest.ListTasks)
             {
-                foreach (Task task in quest.ListTasks)
+                SavedTask savedTask = tasks == null ? null : tasks.Find(x => x.TaskID == task.TaskID);
+                if (savedTask != null)
                 {
-                    SavedTask savedTask = tasks.Find(x => x.TaskID == task.TaskID);
-                    if (savedTask != null)
-                    {
-                        task.Status = savedTask.Status;
-                    }
+                    task.Status = savedTask.Status;
+                    hasSavedTask = true;
                 }
             }
+            if (!hasSavedTask && saved.Status != QuestEnums.Status.Done && quest.ListTasks.Count > 0)
+                quest.ListTasks[0].Status = QuestEnums.Status.OnGoing;
 
             if (saved.Status == QuestEnums.Status.Done)
-            {
                 _FinishedQuests.Add(quest);
-            }
             else
-            {
-                OpenNextTask(quest);
                 _ActiveQuests.Add(quest);
-            }
         }
     }
 
-    /// <summary>
-    /// The state to save: every started quest, and every task of those quests.
-    /// </summary>
     public void GetUpdatedDataQuest(out List<SavedQuest> quests, out List<SavedTask> tasks)
     {
         quests = new List<SavedQuest>();
         tasks = new List<SavedTask>();
-
         foreach (Quest quest in _ActiveQuests)
-        {
-            quests.Add(new SavedQuest(quest.QuestID));
-            AddSavedTasks(quest, tasks);
-        }
-
+            Save(quest, QuestEnums.Status.OnGoing, quests, tasks);
         foreach (Quest quest in _FinishedQuests)
-        {
-            SavedQuest saved = new SavedQuest(quest.QuestID);
-            saved.Status = QuestEnums.Status.Done;
-            quests.Add(saved);
-            AddSavedTasks(quest, tasks);
-        }
-    }
-
-    void AddSavedTasks(Quest quest, List<SavedTask> tasks)
-    {
-        foreach (Task task in quest.ListTasks)
-        {
-            tasks.Add(new SavedTask(task.TaskID, task.Status));
-        }
+            Save(quest, QuestEnums.Status.Done, quests, tasks);
     }
 
     /// <summary>
-    /// Starts a quest at its first task. A quest already started, or not in the database, is left
-    /// alone.
+    /// Starts a quest at its first task; a quest already started or finished is left as it is.
     /// </summary>
-    public void StartQuest(string questId)
+    public void StartQuest(string questID)
     {
-        if (GetQuestByKey(questId) != null)
-        {
+        if (GetQuestByKey(questID) != null)
             return;
-        }
-
-        Quest quest = CopyFromDatabase(questId);
+        Quest quest = CopyFromDatabase(questID);
         if (quest == null)
-        {
-            Debug.LogWarning("QuestManager: no quest " + questId + " in the quest database");
             return;
-        }
-
+        if (quest.ListTasks.Count > 0)
+            quest.ListTasks[0].Status = QuestEnums.Status.OnGoing;
         _ActiveQuests.Add(quest);
-        OpenNextTask(quest);
-        // A quest with no task to do is done as soon as it starts.
-        CheckQuestFinished(quest);
     }
 
     /// <summary>
-    /// Marks an active task done and opens the next task of its quest; the quest is finished when
-    /// none is left. A task that is unknown, not yet shown or already done is ignored.
+    /// Marks the task done and sets the quest's next unfinished task going; the quest is finished
+    /// when no task is left. A task that is not in an active quest is ignored.
     /// </summary>
-    public void FinishTask(string taskId)
+    public void FinishTask(string taskID)
     {
         foreach (Quest quest in _ActiveQuests)
         {
-            Task task = quest.ListTasks.Find(x => x.TaskID == taskId);
-            if (task == null)
-            {
+            int index = quest.ListTasks.FindIndex(x => x.TaskID == taskID);
+            if (index < 0)
                 continue;
-            }
 
-            if (task.Status != QuestEnums.Status.OnGoing)
+            quest.ListTasks[index].Status = QuestEnums.Status.Done;
+            Task next = quest.ListTasks.Find(x => x.Status != QuestEnums.Status.Done);
+            if (next == null)
             {
-                return;
+                _ActiveQuests.Remove(quest);
+                _FinishedQuests.Add(quest);
             }
-
-            task.Status = QuestEnums.Status.Done;
-            OpenNextTask(quest);
-            CheckQuestFinished(quest);
+            else
+            {
+                next.Status = QuestEnums.Status.OnGoing;
+            }
             return;
         }
     }
 
     /// <summary>
-    /// Called as a dialogue starts, with the dialogue's name: an active task named after that
-    /// dialogue is done by talking.
+    /// Finishes every task going on whose FinishDialogue is the dialogue that starts.
     /// </summary>
-    public void CheckTaskDialog(string dialogName)
+    public void CheckTaskDialog(string dialogueName)
     {
-        Task task = GetTaskByKey(dialogName);
-        if (task != null && task.Status == QuestEnums.Status.OnGoing)
-        {
-            FinishTask(dialogName);
-        }
-    }
-
-    /// <summary>
-    /// A started quest (active or finished) by its ID, or null.
-    /// </summary>
-    public Quest GetQuestByKey(string questId)
-    {
-        Quest quest = _ActiveQuests.Find(x => x.QuestID == questId);
-        if (quest == null)
-        {
-            quest = _FinishedQuests.Find(x => x.QuestID == questId);
-        }
-        return quest;
-    }
-
-    /// <summary>
-    /// A task of a started quest by its ID, or null.
-    /// </summary>
-    public Task GetTaskByKey(string taskId)
-    {
+        List<string> finished = new List<string>();
         foreach (Quest quest in _ActiveQuests)
         {
-            Task task = quest.ListTasks.Find(x => x.TaskID == taskId);
-            if (task != null)
+            foreach (Task task in quest.ListTasks)
             {
-                return task;
+                if (task.Status == QuestEnums.Status.OnGoing && !string.IsNullOrEmpty(task.FinishDialogue)
+                    && task.FinishDialogue == dialogueName)
+                    finished.Add(task.TaskID);
             }
         }
-
-        foreach (Quest quest in _FinishedQuests)
-        {
-            Task task = quest.ListTasks.Find(x => x.TaskID == taskId);
-            if (task != null)
-            {
-                return task;
-            }
-        }
-        return null;
+        foreach (string taskID in finished)
+            FinishTask(taskID);
     }
 
     public List<Quest> GetActiveQuest()
@@ -227,76 +145,53 @@ public class QuestManager : MonoBehaviour
         return _FinishedQuests;
     }
 
-    /// <summary>
-    /// The main quest being played, or null when no main quest is active.
-    /// </summary>
     public Quest GetCurrentMainQuest()
     {
         return _ActiveQuests.Find(x => x.QuestType == QuestEnums.StoryType.Main);
     }
 
-    /// <summary>
-    /// Shows the first task not yet shown, unless a task is already going on.
-    /// </summary>
-    void OpenNextTask(Quest quest)
+    public Quest GetQuestByKey(string questID)
     {
-        if (quest.GetActiveTask() != null)
-        {
-            return;
-        }
-
-        Task next = quest.ListTasks.Find(x => x.Status == QuestEnums.Status.Invisible);
-        if (next != null)
-        {
-            next.Status = QuestEnums.Status.OnGoing;
-        }
+        Quest quest = _ActiveQuests.Find(x => x.QuestID == questID);
+        return quest ?? _FinishedQuests.Find(x => x.QuestID == questID);
     }
 
-    /// <summary>
-    /// A quest whose tasks are all done moves to the finished list and gives its item and money
-    /// rewards.
-    /// </summary>
-    void CheckQuestFinished(Quest quest)
+    public Task GetTaskByKey(string taskID)
     {
-        if (quest.ListTasks.Exists(x => x.Status != QuestEnums.Status.Done))
+        foreach (List<Quest> list in new[] { _ActiveQuests, _FinishedQuests })
         {
-            return;
-        }
-
-        _ActiveQuests.Remove(quest);
-        _FinishedQuests.Add(quest);
-
-        foreach (QuestReward reward in quest.Rewards)
-        {
-            switch (reward.RewardType)
+            foreach (Quest quest in list)
             {
-                case QuestEnums.RewardType.Item:
-                    PartyManager.Instance.Inventory.AddItems(reward.rewardString, reward.rewardNumber);
-                    break;
-                case QuestEnums.RewardType.Money:
-                    PartyManager.Instance.Inventory.Gold += reward.rewardNumber;
-                    break;
+                Task task = quest.ListTasks.Find(x => x.TaskID == taskID);
+                if (task != null)
+                    return task;
             }
         }
+        return null;
+    }
+
+    private static void Save(Quest quest, QuestEnums.Status status, List<SavedQuest> quests, List<SavedTask> tasks)
+    {
+        SavedQuest saved = new SavedQuest(quest.QuestID);
+        saved.Status = status;
+        quests.Add(saved);
+        foreach (Task task in quest.ListTasks)
+            tasks.Add(new SavedTask(task.TaskID, task.Status));
     }
 
     /// <summary>
-    /// A copy of the database's quest with its own tasks and rewards list, or null.
+    /// A copy of the quest in the database, so progress never changes the asset; null when the ID
+    /// is not there.
     /// </summary>
-    Quest CopyFromDatabase(string questId)
+    private Quest CopyFromDatabase(string questID)
     {
         if (QuestData == null)
-        {
             return null;
-        }
-
         for (int i = 0; i < QuestData.Count; i++)
         {
             Quest source = QuestData.Get(i);
-            if (source.QuestID != questId)
-            {
+            if (source == null || source.QuestID != questID)
                 continue;
-            }
 
             Quest quest = new Quest();
             quest.QuestID = source.QuestID;
@@ -306,13 +201,14 @@ public class QuestManager : MonoBehaviour
             quest.QuestType = source.QuestType;
             quest.QuestPicture = source.QuestPicture;
             quest.Rewards = new List<QuestReward>(source.Rewards);
-            foreach (Task sourceTask in source.ListTasks)
+            foreach (Task task in source.ListTasks)
             {
-                Task task = new Task();
-                task.TaskID = sourceTask.TaskID;
-                task.Objective = sourceTask.Objective;
-                task.Status = QuestEnums.Status.Invisible;
-                quest.ListTasks.Add(task);
+                Task copy = new Task();
+                copy.TaskID = task.TaskID;
+                copy.Objective = task.Objective;
+                copy.FinishDialogue = task.FinishDialogue;
+                copy.Status = QuestEnums.Status.Invisible;
+                quest.ListTasks.Add(copy);
             }
             return quest;
         }
