@@ -136,7 +136,7 @@ public class GenerateInventory : MonoBehaviour {
 
   public void LoadInventory() {
     totalItemCount = 0;
-    totalItemCount += PartyManager.Instance.Inventory.Items[(int)Item.Type.IMPORTANT_ITEM].Count;
+    totalItemCount += PartyManager.Instance.Inventory.Items[(int)Item.Type.Key].Count;
 
     // Old buttons are removed before new ones are generated, otherwise the list would hold both
     // sets.

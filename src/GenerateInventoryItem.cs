@@ -83,8 +83,8 @@ public class GenerateInventoryItem : AbsObjectListGenerator
     }
 
     /// <summary>
-    /// Usable matches any usability, AllCraftable matches either craftable kind, and any other
-    /// value must match the item exactly.
+    /// Normal (the default) matches any usability, AllCraftable matches either craftable kind,
+    /// and any other value must match the item exactly.
     /// </summary>
     protected override bool CheckConditionPreUpdate(object data)
     {
@@ -93,7 +93,7 @@ public class GenerateInventoryItem : AbsObjectListGenerator
             return false;
         }
         Item item = ((ItemSlot)data).ItemMaster;
-        if (UsabilityTypeGenerated != Item.UsabilityType.Usable && UsabilityTypeGenerated != Item.UsabilityType.AllCraftable)
+        if (UsabilityTypeGenerated != Item.UsabilityType.Normal && UsabilityTypeGenerated != Item.UsabilityType.AllCraftable)
         {
             if (item.Usability != UsabilityTypeGenerated)
             {
@@ -120,5 +120,27 @@ public class GenerateInventoryItem : AbsObjectListGenerator
 
     protected override void AfterDataUpdatedProcess(IObjectData objectData, object data)
     {
+    }
+
+    /// <summary>
+    /// Index of the list button that has the focus, or -1.
+    /// </summary>
+    public int GetSelectedIndex()
+    {
+        GameObject selected = UnityEngine.EventSystems.EventSystem.current ? UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject : null;
+        return _ListButtons.FindIndex(x => x && x.gameObject == selected);
+    }
+
+    /// <summary>
+    /// The first list button, or null for an empty list.
+    /// </summary>
+    public Button GetFirstButton()
+    {
+        return _ListButtons.Count > 0 ? _ListButtons[0] : null;
+    }
+
+    public int GetListCount()
+    {
+        return _ListButtons.Count;
     }
 }

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Builds the list of General and Magic consumables that can be assigned to a command slot; the
+/// Builds the list of healing and magic consumables that can be assigned to a command slot; the
 /// buttons are rebuilt on every enable.
 /// </summary>
 public class GenerateItemList : MonoBehaviour
@@ -77,7 +77,7 @@ public class GenerateItemList : MonoBehaviour
             // The cast assumes that every slot in inventory index 2 holds a Consumable; any other
             // type throws.
             Consumable c = (Consumable)itemMaster;
-            if(c.ConsumableType == Consumable.ConsumeType.General || c.ConsumableType == Consumable.ConsumeType.Magic)
+            if(c.ConsumableType == Consumable.ConsumeType.Healing || c.ConsumableType == Consumable.ConsumeType.Magic)
             {
                 newButton = Instantiate(itemListButton);
                 newButton.name = itemMaster.GetName();
@@ -100,7 +100,7 @@ public class GenerateItemList : MonoBehaviour
         // button fills.
         string objName = "ItemListButton" + currentRowIndex + currentColIndex;
         Consumable c = (Consumable)PartyManager.Instance.Inventory.Items[2][indexItemList].ItemMaster;
-        if(c.ConsumableType == Consumable.ConsumeType.General || c.ConsumableType == Consumable.ConsumeType.Magic)
+        if(c.ConsumableType == Consumable.ConsumeType.Healing || c.ConsumableType == Consumable.ConsumeType.Magic)
         {
             if (currentColIndex == 1)
             {

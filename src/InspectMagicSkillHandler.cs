@@ -249,9 +249,9 @@ public class InspectMagicSkillHandler : MonoBehaviour
                 else if(skill != null)
 				{
                     string spriteDataKey = string.Empty;
-                    // Skill icon key: Offensive uses "Debuff", NormalDefense uses "Heal" or
+                    // Skill icon key: NormalOffense uses "Debuff", NormalDefense uses "Heal" or
                     // "Buff". Any other type looks up plain "Skill".
-                    if(skill.SkillType == SkillTypes.Offensive)
+                    if(skill.SkillType == SkillTypes.NormalOffense)
 					{
                         spriteDataKey = "Debuff";
                     }

@@ -138,7 +138,7 @@ public class ItemInventoryData : MonoBehaviour, IEventSystemHandler, ISelectHand
             if (this._ItemSlotData.ItemMaster.ItemType == Item.Type.Consumable)
             {
                 Consumable c = (Consumable)_ItemSlotData.ItemMaster;
-                if(c.ConsumableType == Consumable.ConsumeType.General || c.ConsumableType == Consumable.ConsumeType.Magic)
+                if(c.ConsumableType == Consumable.ConsumeType.Healing || c.ConsumableType == Consumable.ConsumeType.Magic)
                 {
                     // Shows only the first letter of the Target enum name; this needs that name to
                     // be non-empty.
@@ -203,7 +203,7 @@ public class ItemInventoryData : MonoBehaviour, IEventSystemHandler, ISelectHand
             if(this._ItemSlotData.ItemMaster.ItemType == Item.Type.Consumable)
             {
                 Consumable c = (Consumable)_ItemSlotData.ItemMaster;
-                if (c.ConsumableType == Consumable.ConsumeType.General || c.ConsumableType == Consumable.ConsumeType.Magic)
+                if (c.ConsumableType == Consumable.ConsumeType.Healing || c.ConsumableType == Consumable.ConsumeType.Magic)
                 {
                     textAOE.text = ((Consumable)_ItemSlotData.ItemMaster).Target.ToString().Substring(0, 1);
                 }

@@ -173,7 +173,7 @@ public class ItemShopData : MonoBehaviour, IObjectData, ISelectHandler
 
         if (TextItemAOE) {
             if (_ItemData.ItemType == Item.Type.Consumable) {
-                if (((Consumable)_ItemData).ConsumableType == Consumable.ConsumeType.Item ||  ((Consumable)_ItemData).ConsumableType == Consumable.ConsumeType.Magic) {
+                if (((Consumable)_ItemData).ConsumableType == Consumable.ConsumeType.Healing ||  ((Consumable)_ItemData).ConsumableType == Consumable.ConsumeType.Magic) {
                     // Shows only the first letter of the Target enum name as a short
                     // area-of-effect mark.
                     TextItemAOE.text = ((Consumable)_ItemData).Target.ToString().Substring(0,1);

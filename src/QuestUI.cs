@@ -36,7 +36,7 @@ public class QuestUI : MonoBehaviour
             {
                 return;
             }
-            QuestObjective.text = task.GetTranslatedObjective().ParseTextData();
+            QuestObjective.text = CalberixSharedEvents.ParseTextData(task.GetTranslatedObjective());
         }
 
         _CanvasTweener = CG.DOFade(endValue, 0.5f);
