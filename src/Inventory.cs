@@ -214,7 +214,7 @@ public class Inventory
         if (fact == null)
         {
             this.InventoryFacs[(int)itemToAdd.ItemType].Add(
-            new Fact("Has Item " + slot.ItemMaster._ID, slot.Stack)
+            new Fact("Has Item " + slot.ItemMaster._ID, slot.Stack, string.Empty, new List<string>(), new List<string>())
             );
         }
         else
@@ -262,7 +262,7 @@ public class Inventory
                         if (fact == null)
                         {
                             this.InventoryFacs[(int)invenSlot.ItemMaster.ItemType].Add(
-                                new Fact("Has Item " + invenSlot.ItemMaster._ID, invenSlot.Stack)
+                                new Fact("Has Item " + invenSlot.ItemMaster._ID, invenSlot.Stack, string.Empty, new List<string>(), new List<string>())
                             );
                         }
                         else

@@ -39,10 +39,10 @@ public class RewardData : MonoBehaviour, IEventSystemHandler, ISelectHandler, IO
 		if (RewardAmount) { RewardAmount.text = _RewardAmount.ToString(); }
         if (RewardAOEText)
         {
-            // Only restore and magic consumables show a target mark, which is the first character
+            // Only healing and magic consumables show a target mark, which is the first character
             // of the target name.
             if (_Reward.ItemType == Item.Type.Consumable
-                && (((Consumable)_Reward).ConsumableType == Consumable.ConsumeType.Restore
+                && (((Consumable)_Reward).ConsumableType == Consumable.ConsumeType.Healing
                 || ((Consumable)_Reward).ConsumableType == Consumable.ConsumeType.Magic))
             {
                 RewardAOEText.text = ((Consumable)_Reward).Target.ToString().Substring(0,1);
