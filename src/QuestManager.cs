@@ -90,8 +90,9 @@ public class QuestManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Marks the task done and sets the quest's next unfinished task going; the quest is finished
-    /// when no task is left. A task that is not in an active quest is ignored.
+    /// Marks the task done and sets the quest's next unfinished task going; the quest is finished,
+    /// and gives its rewards, when no task is left. A task that is not in an active quest is
+    /// ignored.
     /// </summary>
     public void FinishTask(string taskID)
     {
@@ -107,6 +108,7 @@ public class QuestManager : MonoBehaviour
             {
                 _ActiveQuests.Remove(quest);
                 _FinishedQuests.Add(quest);
+                GiveRewards(quest);
             }
             else
             {
@@ -168,6 +170,20 @@ public class QuestManager : MonoBehaviour
             }
         }
         return null;
+    }
+
+    /// <summary>
+    /// A finished quest's item rewards go to the inventory and its money to the party's gold.
+    /// </summary>
+    private static void GiveRewards(Quest quest)
+    {
+        foreach (QuestReward reward in quest.Rewards)
+        {
+            if (reward.RewardType == QuestEnums.RewardType.Item)
+                PartyManager.Instance.Inventory.AddItems(reward.rewardString, reward.rewardNumber);
+            else if (reward.RewardType == QuestEnums.RewardType.Money)
+                PartyManager.Instance.Inventory.Gold += reward.rewardNumber;
+        }
     }
 
     private static void Save(Quest quest, QuestEnums.Status status, List<SavedQuest> quests, List<SavedTask> tasks)
