@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Builds the list of General and Magic consumables that can be assigned to a command slot; the
+/// Builds the list of healing and magic consumables that can be assigned to a command slot; the
 /// buttons are rebuilt on every enable.
 /// </summary>
 public class GenerateItemList : MonoBehaviour
