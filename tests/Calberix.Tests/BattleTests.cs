@@ -79,6 +79,143 @@ namespace Calberix.Tests
             Report();
             Assert.Empty(Engine.Exceptions);
         }
+
+        /// <summary>
+        /// Plays command phases until the battle is over or the turns run out: on each the party
+        /// member chooses the command keys (panel, slot and target presses).
+        /// </summary>
+        static void PlayTurns(BattleScene scene, int turns, params KeyCode[] keys)
+        {
+            BattleController controller = scene.Battle.Controller;
+            for (int turn = 0; turn < turns; turn++)
+            {
+                if (!Engine.RunUntil(() => controller.phase == BattlePhase.Command || scene.Over(), 5000) || scene.Over())
+                {
+                    return;
+                }
+                Engine.RunSeconds(0.5f);
+                foreach (KeyCode key in keys)
+                {
+                    BattleScene.Press(key);
+                }
+                Engine.RunUntil(() => controller.phase != BattlePhase.Command, 600);
+            }
+        }
+
+        [Fact]
+        public void FleeOddsFollowTheLevelGapBetweenTheParties()
+        {
+            // Party level 5 against 12: more than five levels below gives 20.
+            var scene = BattleScene.Build(s => s.SlimeData.baseLevel = 12);
+            scene.Start("P-TEST");
+            Assert.True(scene.Battle.battlerList.All(b => b.FleeChance == 20));
+
+            // Exactly five levels below is still the even 50.
+            Engine.Reset();
+            scene = BattleScene.Build(s => s.SlimeData.baseLevel = 10);
+            scene.Start("P-TEST");
+            Assert.True(scene.Battle.battlerList.All(b => b.FleeChance == 50));
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void AMeleeEnemyCannotReachPastALivingFrontRowMemberAndPicksTheWeakestItCanReach()
+        {
+            var scene = BattleScene.Build(s => s.AddMember("1", new Vector2(1, 0)));
+            scene.Start("P-TEST");
+            Assert.True(Engine.RunUntil(() => scene.Battle.Controller.phase == BattlePhase.Command, 5000));
+            Battler front = scene.Battle.charList.Find(b => b.BattlePosition.y == 1);
+            Battler back = scene.Battle.charList.Find(b => b.BattlePosition.y == 0);
+            Battler slime = scene.Battle.encounterList[0];
+            BattleAICommand ai = scene.Battle.battleAICommand;
+
+            Assert.True(ai.TController.canAttack(slime, front));
+            Assert.False(ai.TController.canAttack(slime, back));
+
+            // The back member is the weakest, but out of reach: the front one is chosen.
+            back.Health.Decrease(40);
+            ((Encounter)slime.Character).attackTarget = AttackTarget.LOWEST_CURRENT_HEALTH;
+            ai.SelectedTargets = new List<Battler>();
+            ai.AiBehaviour.FilteringTarget(slime, scene.Battle.charList);
+            Assert.Equal(new[] { front }, ai.SelectedTargets);
+
+            // With the front member down the back one is open.
+            front.BattlerState = BattlerState.Dead;
+            Assert.True(ai.TController.canAttack(slime, back));
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void PhysicalDamageIsRolledAroundTheAttackMinusDefenceButNeverBelowATenth()
+        {
+            for (int i = 0; i < 20; i++)
+            {
+                float hit = Formula.GetPhyDmg(100f, 20f);
+                Assert.InRange(hit, 71f, 93f);
+            }
+            Assert.Equal(40f, Formula.GetPhyDmg(400f, 1000f));
+        }
+
+        [Fact]
+        public void AGuardingMemberTakesHalfTheDamage()
+        {
+            var scene = BattleScene.Build();
+            scene.Start("P-TEST");
+            Assert.True(Engine.RunUntil(() => scene.Battle.Controller.phase == BattlePhase.Command, 5000));
+            Battler hero = scene.Battle.charList[0];
+            Battler slime = scene.Battle.encounterList[0];
+            float before = hero.Health.Value;
+
+            hero.BattlerState = BattlerState.Guard;
+            hero.ReceiveDamage(new Damage(false, 20), slime, false);
+            Assert.Equal(before - 10, hero.Health.Value);
+
+            hero.BattlerState = BattlerState.Idle;
+            hero.ReceiveDamage(new Damage(false, 20), slime, false);
+            Assert.Equal(before - 30, hero.Health.Value);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void WhenThePartyFallsTheGameIsOverAndConfirmGoesBackToTheTitle()
+        {
+            bool title = false;
+            Engine.RegisterScene("TitleScene", () => title = true);
+            // The hero starts with one health point.
+            var scene = BattleScene.Build(s => s.HeroData.Health = 1);
+            scene.Start("P-TEST");
+            PlayTurns(scene, 3, KeyCode.RightArrow, KeyCode.Return, KeyCode.Return);
+            Assert.True(Engine.RunUntil(() => scene.Battle.Controller.phase == BattlePhase.EndLose, 3000), "phase " + scene.Battle.Controller.phase);
+            Assert.Equal(BattlerState.Dead, scene.Battle.charList[0].BattlerState);
+
+            Engine.RunSeconds(1);
+            BattleScene.Press(KeyCode.Return);
+            Assert.True(Engine.RunUntil(() => title, 2000));
+            Report();
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void ThePartyRunsFromTheBattleWithTheFleeCommand()
+        {
+            // Fifteen levels above the slime: the flee odds are 80.
+            var scene = BattleScene.Build(s =>
+            {
+                s.HeroData.Level = 20;
+                s.HeroData.NewGameCommands.Add(new CommandDataTest { PanelPos = CommandPos.Down, SlotPos = CommandPos.Right, CommandType = CommandTypes.Flee });
+            });
+            bool ended = false;
+            EventManager.Instance.AddListener<BattleEndEvent>(e => ended = true);
+            scene.Start("P-TEST");
+
+            // The down panel, then its right slot.
+            PlayTurns(scene, 5, KeyCode.DownArrow, KeyCode.Return, KeyCode.RightArrow, KeyCode.Return);
+            Assert.True(Engine.RunUntil(() => ended, 3000), "phase " + scene.Battle.Controller.phase);
+            Assert.True(scene.Party.CharacterParty[0].GetComponent<Battler>() == null || scene.Party.CharacterParty[0].GetComponent<Battler>().isFlee);
+            Assert.Equal(0.0, scene.Party.WorldInfo.GetMonsterKillCount("M-SLIME"));
+            Report();
+            Assert.Empty(Engine.Exceptions);
+        }
     }
 
     /// <summary>
@@ -91,6 +228,9 @@ namespace Calberix.Tests
         public Battle Battle;
         public Database Db;
         public PartyManager Party;
+        public PartyDataModelTest HeroData;
+        public EncounterDataModel SlimeData;
+        public EncounterFormationTest SlimeForm;
 
         public static T Set<T>(T target, string field, object value)
         {
@@ -240,11 +380,19 @@ namespace Calberix.Tests
             return db;
         }
 
-        public static BattleScene Build()
+        /// <summary>
+        /// configure may change the data (the hero, the slime and its slot, more party members)
+        /// before the party and the battle are made from it.
+        /// </summary>
+        public static BattleScene Build(Action<BattleScene> configure = null)
         {
             var scene = new BattleScene();
             scene.Db = EmptyDatabase();
             scene.AddData();
+            if (configure != null)
+            {
+                configure(scene);
+            }
 
             var core = new GameObject("Core");
             core.SetActive(false);
@@ -298,12 +446,17 @@ namespace Calberix.Tests
             Rewired.ReInput.MapKey("Vertical", KeyCode.UpArrow);
             Rewired.ReInput.MapKey("Vertical", KeyCode.DownArrow, Rewired.Pole.Negative);
 
-            Resources.Register("character/Char0", Hero("Char0"));
-            scene.Party.AddNewCharacter("0");
+            for (int i = 0; i < scene.Db.PartyData.Count; i++)
+            {
+                string id = scene.Db.PartyData.Get(i).ID;
+                Resources.Register("character/Char" + id, Hero("Char" + id));
+                scene.Party.AddNewCharacter(id);
+            }
 
             pool.poolingItems.Add(new BattlePoolingSystem.PoolingItems(Monster("Slime"), 2));
             pool.poolingItems.Add(new BattlePoolingSystem.PoolingItems(Plain("CharacterCursor"), 1));
             pool.poolingItems.Add(new BattlePoolingSystem.PoolingItems(Plain("LightUp"), 2));
+            pool.poolingItems.Add(new BattlePoolingSystem.PoolingItems(Plain("SlashHit"), 2));
             pool.poolingItems.Add(new BattlePoolingSystem.PoolingItems(Prefab<CursorCharacter>("Cursor"), 4));
             pool.poolingItems.Add(new BattlePoolingSystem.PoolingItems(Prefab<BattleTextPopUpPro>("DamagePopUp"), 4));
             pool.poolingItems.Add(new BattlePoolingSystem.PoolingItems(Prefab<EncounterHealthBar>("HealthPopUp"), 2));
@@ -529,6 +682,22 @@ namespace Calberix.Tests
             return battle;
         }
 
+        /// <summary>
+        /// Another party member, like the hero, at the given place.
+        /// </summary>
+        public PartyDataModelTest AddMember(string id, Vector2 place)
+        {
+            var member = Serialized(new PartyDataModelTest());
+            member.ID = id;
+            member.Name = "Member" + id;
+            member.Level = HeroData.Level;
+            member.Formation = place;
+            member.NewGameCharacterElements.Add(new Calberix.database.ElementModelTest { Element = Element.Water });
+            member.NewGameCommands.AddRange(HeroData.NewGameCommands);
+            Db.PartyData.AddValue(member);
+            return member;
+        }
+
         void AddData()
         {
             // The battle's tuning constants (percentages).
@@ -545,7 +714,7 @@ namespace Calberix.Tests
                 Db.constantValueFormula.AddValue(new Calberix.database.ConstantPercentageValueDataModel { Name = c.Key, Value = c.Value });
             }
 
-            var hero = Serialized(new PartyDataModelTest());
+            var hero = HeroData = Serialized(new PartyDataModelTest());
             hero.ID = "0";
             hero.Name = "Hero";
             hero.Level = 5;
@@ -555,7 +724,7 @@ namespace Calberix.Tests
             hero.NewGameCommands.Add(new CommandDataTest { PanelPos = CommandPos.Down, SlotPos = CommandPos.Up, CommandType = CommandTypes.Guard });
             Db.PartyData.AddValue(hero);
 
-            var slime = Serialized(new EncounterDataModel());
+            var slime = SlimeData = Serialized(new EncounterDataModel());
             slime.ID = "M-SLIME";
             slime.Name = "Slime";
             slime.PrefabName = "Slime";
@@ -565,13 +734,19 @@ namespace Calberix.Tests
             var party = Serialized(new EncounterPartyDataModelTest());
             party._ID = "P-TEST";
             party.ExperiencePoint = 10;
-            var form = Serialized(new EncounterFormationTest());
+            var form = SlimeForm = Serialized(new EncounterFormationTest());
             form.Monster = slime;
             form.Position = new Vector2(1, 1);
             form.ReplaceHealth = true;
             form.HealthMonster = 12;
             party.Formations.Add(form);
             Db.EncounterPartyData.AddValue(party);
+        }
+
+        public bool Over()
+        {
+            BattlePhase p = Battle.Controller.phase;
+            return p == BattlePhase.EndWin || p == BattlePhase.EndLose || p == BattlePhase.ForceEnd || p == BattlePhase.CalculateResult || p == BattlePhase.ResultScreen;
         }
 
         /// <summary>
