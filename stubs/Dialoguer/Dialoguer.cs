@@ -9,7 +9,7 @@ using UnityEngine;
 
 public static class Dialoguer
 {
-    private static DialoguerEvents _events = new DialoguerEvents();
+    private static readonly DialoguerEvents _events = new DialoguerEvents();
     private static readonly Dictionary<int, bool> booleans = new Dictionary<int, bool>();
     private static readonly Dictionary<int, float> floats = new Dictionary<int, float>();
     private static readonly Dictionary<int, string> strings = new Dictionary<int, string>();
@@ -28,13 +28,11 @@ public static class Dialoguer
     }
 
     /// <summary>
-    /// Makes Dialoguer ready as at the start of the game: global variables back to their defaults, no
-    /// dialogue running and a fresh events object (earlier listeners are dropped). The dialogues handed in
-    /// stay.
+    /// Makes Dialoguer ready as at the start of the game: global variables back to their defaults and no
+    /// dialogue running. The listeners on events and the dialogues handed in stay.
     /// </summary>
     public static void Initialize()
     {
-        _events = new DialoguerEvents();
         booleans.Clear();
         floats.Clear();
         strings.Clear();

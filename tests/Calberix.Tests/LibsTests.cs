@@ -1,6 +1,9 @@
+using Calberix.UI;
+using DialoguerCore;
 using Flux;
 using RenderHeads.Media.AVProVideo;
 using UnityEngine;
+using UnityEngine.UI;
 using WellFired;
 using Xunit;
 
@@ -168,5 +171,51 @@ public class LibsTests
         client.AddSideQuestCompleted("Q-1");
 
         Assert.Throws<System.Collections.Generic.KeyNotFoundException>(() => stats.Stat.GetValue(SteamStat.SteamStatType.Side_Quest_Completed));
+    }
+
+    [Fact]
+    public void CutscenePausesForItsDialogue_TheChosenAnswerRuns_AndTheCutsceneGoesOnWhenTheWindowCloses()
+    {
+        Engine.Reset();
+        Dialoguer.Initialize();
+        var answer = new SetVariablePhase { type = DialoguerVariableType.Boolean, variable = 3, value = "true", next = -1 };
+        var question = new TextPhase { name = "Finn", text = "Coming?", choices = new[] { "Yes", "No" }, choiceNext = new[] { 1, 2 } };
+        var dialogue = new DialoguerDialogue();
+        dialogue.phases.AddRange(new DialoguePhase[] { question, answer, new EndPhase() });
+        DialoguerDataManager.AddDialogue(7, dialogue);
+
+        new GameObject("EventManager").AddComponent<EventManager>();
+        var choicePrefab = new GameObject("Choice");
+        choicePrefab.AddComponent<Button>();
+        choicePrefab.AddComponent<DialogueChoice>();
+        Engine.MakePrefab(choicePrefab);
+        var gui = new GameObject("DialogueGUI").AddComponent<CalberixDialogueGUI>();
+        gui.ChoiceButtonPrefab = choicePrefab.GetComponent<DialogueChoice>();
+
+        var cutscene = new GameObject("Cutscene");
+        var sequence = cutscene.AddComponent<FSequence>();
+        var talk = cutscene.AddComponent<StartDialogue>();
+        talk.StartTime = 0.5f;
+        talk.DialogueName = "7";
+        var actor = new GameObject("Actor");
+        var turn = AddEvent<SetTransformRotation>(cutscene, 1f, 0f);
+        turn.Owner = actor.transform;
+        turn.Rotation = new Vector3(0f, 30f, 0f);
+
+        sequence.Play();
+        Engine.RunSeconds(2f);
+        Assert.True(sequence.IsPaused);
+        Assert.True(Dialoguer.IsRunning);
+        var choices = gui.GetComponentsInChildren<DialogueChoice>();
+        Assert.Equal(2, choices.Length);
+
+        choices[0].GetComponent<Button>().onClick.Invoke();
+        Engine.Step(2);
+        Assert.False(Dialoguer.IsRunning);
+        Assert.True(Dialoguer.GetGlobalBoolean(3));
+        Assert.Empty(gui.GetComponentsInChildren<DialogueChoice>());
+        Engine.RunSeconds(0.6f);
+        Assert.Equal(30f, actor.transform.eulerAngles.y, 3);
+        Assert.Empty(Engine.Exceptions);
     }
 }
