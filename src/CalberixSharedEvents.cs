@@ -8,7 +8,6 @@ using Calberix.battle;
 using Calberix.core;
 using Calberix.database;
 using Rewired;
-using sequencer;
 using Random = UnityEngine.Random;
 
 
