@@ -192,7 +192,7 @@ public class SettingsTests : IDisposable
         Set(video, "ResolutionOptionDropdown", Get<Dropdown>(resolution, "dropdown"));
         var languages = Child<LanguageSettingHandler>(s.Root, "Languages");
         Set(languages, "LanguageOptionDropdown", Get<Dropdown>(language, "dropdown"));
-        languages.AvailableLanguages = new System.Collections.Generic.List<Language> { Language.ENGLISH, Language.FRENCH };
+        languages.AvailableLanguages = new System.Collections.Generic.List<Language> { Language.ENGLISH, Language.GERMANY, Language.FRENCH };
         s.Language = Get<Dropdown>(language, "dropdown");
 
         var load = Child<LoadController>(s.Root, "LoadController");
@@ -248,7 +248,7 @@ public class SettingsTests : IDisposable
         s.Handler.Activate(() => { });
         s.RandomAct.OnClick();
         s.Preset.ChangeValueSave(2);
-        s.Language.value = 1;
+        s.Language.value = 2;
         s.Handler.ApplyButton();
         Assert.True(File.Exists(SettingsFile));
 
@@ -256,6 +256,7 @@ public class SettingsTests : IDisposable
         Engine.Reset();
         GameSetting.ControllerPreset = 0;
         GameSetting.RandomActPosition = true;
+        GameSetting.Language = Language.ENGLISH;
         s = Build();
 
         Assert.Equal(2, GameSetting.ControllerPreset);
@@ -265,6 +266,8 @@ public class SettingsTests : IDisposable
         Assert.Equal("TimedHitS", GameSetting.GetTimedHitOneButton());
         Assert.True(s.Handler.InitializeLanguage());
         Assert.Equal(Language.FRENCH, GameSetting.Language);
+        s.Handler.Activate(() => { });
+        Assert.Equal(2, s.Language.value);
 
         // The battle bindings GameplayInputManager loaded answer to the keys.
         UnityEngine.Input.Press(KeyCode.UpArrow);

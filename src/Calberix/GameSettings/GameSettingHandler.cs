@@ -380,11 +380,11 @@ namespace Calberix.GameSettings
             componentHandler.GetIComponent(componentHandler.Keys[9]).SetValue(GameSetting.Vsync);
             componentHandler.GetIComponent(componentHandler.Keys[11]).SetValue(GameSetting.MouseSupport);
             UnityEngine.Cursor.visible = GameSetting.MouseSupport;
-            // Key 10 holds the language dropdown. languageSet stays false, so this runs on every
-            // call.
+            // Key 10 holds the language dropdown, whose value is an index into AvailableLanguages.
+            // languageSet stays false, so this runs on every call.
             if (!languageSet)
             {
-                componentHandler.GetIComponent(componentHandler.Keys[10]).SetValue(GameSetting.Language);
+                componentHandler.GetIComponent(componentHandler.Keys[10]).SetValue(languageHandler.AvailableLanguages.IndexOf(GameSetting.Language));
                 languageSet = false;
             }
         }
