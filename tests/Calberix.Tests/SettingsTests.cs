@@ -485,10 +485,12 @@ public class SettingsTests : IDisposable
 
         // A step every 0.2 s of holding: two steps of 10 in half a second.
         Assert.Equal(80f, GameSetting.Volume[0], 3);
+        Assert.Equal(80f, AkSoundEngine.RTPCValue("BGM").Value, 3);
         Assert.True(s.Music.IsMadeChange);
 
         s.Handler.Exit();
         Assert.True(closed);
         Assert.Equal(100f, GameSetting.Volume[0]);
+        Assert.Equal(100f, AkSoundEngine.RTPCValue("BGM").Value);
     }
 }
