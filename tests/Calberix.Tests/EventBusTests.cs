@@ -64,21 +64,27 @@ public class EventBusTests
     }
 
     [Fact]
-    public void HandlersThatRemoveThemselvesDoNotMakeTheNextOneMissTheEvent()
+    public void CutscenesThatStopListeningWhenTheyResumeDoNotMakeTheNextOneMissTheArrival()
     {
-        // Two closers of the treasure window unsubscribe while it is delivered.
-        var bus = NewBus();
-        var calls = new List<int>();
-        EventManager.EventDelegate<TreasureChestEndEvent> a = null, b = null;
-        a = e => { calls.Add(1); bus.RemoveListener(a); };
-        b = e => { calls.Add(2); bus.RemoveListener(b); };
-        bus.AddListener(a);
-        bus.AddListener(b);
+        // Two cutscenes wait, through FTeleport, for the player to arrive; each handler removes
+        // itself while the arrival is delivered.
+        NewBus();
+        var sequences = new List<Flux.FSequence>();
+        for (int i = 0; i < 2; i++)
+        {
+            var cutscene = new GameObject("Cutscene" + i);
+            sequences.Add(cutscene.AddComponent<Flux.FSequence>());
+            cutscene.AddComponent<Flux.FTeleport>().metadata = "Town,Gate";
+            sequences[i].Play();
+            Assert.True(sequences[i].IsPaused);
+        }
 
-        bus.TriggerEvent(new TreasureChestEndEvent());
-        bus.TriggerEvent(new TreasureChestEndEvent());
+        EventManager.Instance.TriggerEvent(new PlayerMoveAreaEvent(null, null, "Gate"));
+        Assert.All(sequences, s => Assert.False(s.IsPaused));
 
-        Assert.Equal(new[] { 1, 2 }, calls);
+        sequences.ForEach(s => s.Pause());
+        EventManager.Instance.TriggerEvent(new PlayerMoveAreaEvent(null, null, "Gate"));
+        Assert.All(sequences, s => Assert.True(s.IsPaused));
     }
 
     [Fact]
