@@ -1,33 +1,85 @@
-// The start: plays the Unity player's part. It registers the scenes that it can build from the game's own classes,
-// loads the boot scene and runs the engine's frame loop, printing what happens.
+// The start: plays the Unity player's part. It boots the game (Game.Boot), loads the splash and runs frames, printing
+// each scene change and what the scene holds. Options go further through the game's own menus:
+//   --frames N     frames to run at most (default 1200)
+//   --new-game     confirm the language and press New Game on the title, into the world
+//   --load N       open Load Game on the title and load save slot N
 using System;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 
-static class Program
+public static class Program
 {
-    static int Main(string[] args)
+    public static int Main(string[] args)
     {
-        int frames = args.Length > 0 && int.TryParse(args[0], out var f) ? f : 600;
-        Scenes.Register();
-        UnityEngine.SceneManagement.SceneManager.LoadScene(Scenes.Boot);
-        Engine.Step(1);
-        Console.WriteLine("[host] scene " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name + ": " +
-            string.Join(", ", UnityEngine.SceneManagement.SceneManager.GetActiveScene().GetRootGameObjects().Select(g => g.name)));
-        string scene = UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
+        int frames = 1200;
+        bool newGame = false;
+        int load = -1;
+        for (int i = 0; i < args.Length; i++)
+        {
+            if (args[i] == "--frames" && i + 1 < args.Length) frames = int.Parse(args[++i]);
+            else if (args[i] == "--new-game") newGame = true;
+            else if (args[i] == "--load" && i + 1 < args.Length) load = int.Parse(args[++i]);
+        }
+
+        Game.Boot();
+        Game.LoadScene(SplashScene.Name);
+        string scene = null;
+        bool acted = false;
         for (int i = 0; i < frames && !Application.quitRequested; i++)
         {
             Engine.Step(1);
-            var now = UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
-            if (now != scene)
+            if (Game.SceneName != scene)
             {
-                scene = now;
-                Console.WriteLine("[host] frame " + Time.frameCount + ": scene " + now + ": " +
+                scene = Game.SceneName;
+                acted = false;
+                Console.WriteLine("[host] frame " + Time.frameCount + ", " + Time.time.ToString("F2") + " s: scene " + scene + ": " +
                     string.Join(", ", UnityEngine.SceneManagement.SceneManager.GetActiveScene().GetRootGameObjects().Select(g => g.name)));
             }
+            if (!acted && (newGame || load >= 0) && Game.Fader.IsNormalCondition())
+                acted = Act(scene, newGame, load);
         }
+        Report();
+        return Engine.Exceptions.Count == 0 ? 0 : 1;
+    }
+
+    /// <summary>Presses through a scene as a player would; true once done with it.</summary>
+    static bool Act(string scene, bool newGame, int load)
+    {
+        if (scene == SetLanguageScene.Name)
+        {
+            Console.WriteLine("[host] language: " + Game.Languages[SetLanguageScene.Controller.LanguageOptionDropdown.value]);
+            Game.Click(SetLanguageScene.Controller.LanguageButton);
+            return true;
+        }
+        if (scene == TitleScene.Name)
+        {
+            var title = TitleSceneController.Instance;
+            if (newGame)
+            {
+                Console.WriteLine("[host] title: New Game");
+                Game.Click(title.MainCanvas.transform.Find("NewGameButton").GetComponent<UnityEngine.UI.Button>());
+                return true;
+            }
+            Console.WriteLine("[host] title: Load Game, slot " + load);
+            Game.Click(title.LoadGameButton);
+            Engine.Step(2);
+            Game.Click(TitleScene.Slot(load).GetComponent<UnityEngine.UI.Button>());
+            return true;
+        }
+        return true;
+    }
+
+    static void Report()
+    {
+        if (PartyManager.Instance != null && PartyManager.Instance._ReadyToPlay && AreaController.Instance != null && AreaController.Instance.CurrPlayer != null)
+        {
+            var area = AreaController.Instance;
+            Console.WriteLine("[host] party leader " + PartyManager.Instance.CharacterParty[0]._ID + " in " + (area.CurrAreaData != null ? area.CurrAreaData.AreaId : "?") +
+                " / " + (area.CurrSubAreaData != null ? area.CurrSubAreaData.prefabName : "?") + " at " + area.CurrPlayer.transform.position +
+                "; gold " + PartyManager.Instance.Inventory.Gold);
+        }
+        foreach (var e in Engine.Exceptions)
+            Console.WriteLine("[host] script exception: " + e);
         Console.WriteLine("[host] ran " + Time.frameCount + " frames, " + Time.time.ToString("F2") + " s; " + Engine.Exceptions.Count + " script exceptions");
-        return 0;
     }
 }

@@ -1,0 +1,30 @@
+// The pop-up GUI that the first scene keeps (CalberixPopUpGUI) with its pop-up prefabs: a notification (text and an
+// OK button that answers yes) and a choice (text, Yes and No).
+using UnityEngine;
+using UnityEngine.UI;
+
+public static class PopUps
+{
+    public static CalberixPopUpGUI Build(Transform canvas)
+    {
+        var go = Game.UI("PopUpGUI", canvas);
+        var gui = go.AddComponent<CalberixPopUpGUI>();
+        Game.Set(gui, "NotifPopUpObj", Prefab("NotifPopUp", "OK"));
+        Game.Set(gui, "ChoicePopUpObj", Prefab("ChoicePopUp", "Yes", "No"));
+        return gui;
+    }
+
+    static GameObject Prefab(string name, params string[] buttons)
+    {
+        var root = Game.UI(name, null);
+        root.SetActive(false);
+        var popUp = root.AddComponent<PopUpObject>();
+        Game.Label("Text", root.transform);
+        foreach (string label in buttons)
+        {
+            var button = Game.Button(label, root.transform);
+            PersistentCall.On(button, popUp, label == "No" ? "ChooseNo" : "ChooseYes");
+        }
+        return Engine.MakePrefab(root);
+    }
+}
