@@ -1,0 +1,409 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using Calberix.core;
+using Calberix.database;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// Builds the few game objects and database entries that the menu and quest tests play on, as a
+/// scene and the database asset would hold them.
+/// </summary>
+static class MenuWorld
+{
+    public static void Reset()
+    {
+        Engine.Reset();
+        Environment.SetEnvironmentVariable("HOME", System.IO.Path.Combine(System.IO.Path.GetTempPath(), "calberix-menus"));
+        Dialoguer.Initialize();
+        new GameObject("Events").AddComponent<EventManager>();
+        new GameObject("Status").AddComponent<GlobalGameStatus>();
+        new GameObject("Wwise").AddComponent<WwiseManager>();
+        var eventSystem = new GameObject("EventSystem");
+        eventSystem.AddComponent<EventSystem>();
+        eventSystem.AddComponent<SelectedGameObjectModule>();
+        // The settings screen is not built: only the input player that the menus read.
+        var settings = new GameObject("Settings");
+        settings.SetActive(false);
+        Calberix.GameSettings.GameSettingHandler.Instance = settings.AddComponent<Calberix.GameSettings.GameSettingHandler>();
+        Calberix.GameSettings.GameSettingHandler.Instance.ControlPlayer = Rewired.ReInput.players.GetPlayer(0);
+    }
+
+    public static ConsumableHealing Potion(string id, int healPercent, int price = 10)
+    {
+        var potion = new ConsumableHealing { _ID = id, Name = id, ItemType = Item.Type.Consumable, ConsumableType = Consumable.ConsumeType.Healing, Target = TargetType.Single, BuyPrice = price, SellPrice = price / 2, Weight = 1 };
+        potion.RestoredAttributes.Add(new ConsumableHealing.RestoredAttribute { _Attribute = Calberix.core.Attribute.Health, Value = healPercent });
+        return potion;
+    }
+
+    public static CraftingMaterial Material(string id)
+    {
+        return new CraftingMaterial { _ID = id, Name = id, ItemType = Item.Type.CraftingMaterial, Weight = 1 };
+    }
+
+    /// <summary>
+    /// The backend over a database whose tables are empty but for the given items.
+    /// </summary>
+    public static CalberixBackend Backend(params Item[] items)
+    {
+        var db = ScriptableObject.CreateInstance<Database>();
+        foreach (FieldInfo field in typeof(Database).GetFields())
+        {
+            if (typeof(ScriptableObject).IsAssignableFrom(field.FieldType))
+                field.SetValue(db, ScriptableObject.CreateInstance(field.FieldType));
+        }
+        db.inventoryData.AddValue(new InventoryModel());
+        foreach (Item item in items)
+        {
+            if (item is ConsumableHealing) db.ConsumableHealingItemData.AddValue((ConsumableHealing)item);
+            else if (item is CraftingMaterial) db.MaterialItemData.AddValue((CraftingMaterial)item);
+        }
+        var go = new GameObject("Backend");
+        go.SetActive(false);
+        var backend = go.AddComponent<CalberixBackend>();
+        backend.CalberixDatabase = db;
+        go.SetActive(true);
+        return backend;
+    }
+
+    public static PartyManager Party(int gold)
+    {
+        var party = new GameObject("Party").AddComponent<PartyManager>();
+        party.AchievementData = new CalberixAchivementClient(false);
+        party.Initialize();
+        party.Inventory.Gold = gold;
+        return party;
+    }
+
+    /// <summary>
+    /// A party member made as the party makes a recruit, with the given health.
+    /// </summary>
+    public static MainCharacter Member(string id, float health, int formationColumn = -1)
+    {
+        var go = new GameObject("Char" + id);
+        var character = go.AddComponent<MainCharacter>();
+        var model = new CharacterModel { ID = id, Name = "Member" + id, Level = 1 };
+        PartyManager.Instance.CreateCharacter(character, model, false, null, true);
+        character.Health.ChangeCurrentValue(health);
+        if (formationColumn >= 0)
+            PartyManager.Instance.BattleFormations.AddFormation(character, new Vector2(formationColumn, 0));
+        return character;
+    }
+
+    public static Button NewButton(string name, Transform parent)
+    {
+        var go = new GameObject(name, typeof(RectTransform));
+        go.transform.SetParent(parent, false);
+        go.AddComponent<Image>();
+        return go.AddComponent<Button>();
+    }
+
+    public static GameObject Panel(string name, Transform parent)
+    {
+        var go = new GameObject(name, typeof(RectTransform));
+        go.transform.SetParent(parent, false);
+        return go;
+    }
+
+    /// <summary>
+    /// A list generator of TGen whose button prefab carries a TData row and a label.
+    /// </summary>
+    public static TGen List<TGen, TData>(string name) where TGen : AbsObjectListGenerator where TData : Component
+    {
+        var prefab = new GameObject(name + "Button", typeof(RectTransform));
+        prefab.AddComponent<Image>();
+        prefab.AddComponent<Button>();
+        prefab.AddComponent<TData>();
+        new GameObject("Label").AddComponent<Text>().transform.SetParent(prefab.transform, false);
+        Engine.MakePrefab(prefab);
+
+        var go = new GameObject(name);
+        go.SetActive(false);
+        var generator = go.AddComponent<TGen>();
+        generator.ButtonPrefab = prefab.GetComponent<Button>();
+        go.SetActive(true);
+        return generator;
+    }
+
+    public static string[] ButtonNames(AbsObjectListGenerator generator)
+    {
+        var names = new List<string>();
+        Transform parent = generator.ButtonParent != null ? generator.ButtonParent : generator.transform;
+        foreach (Transform child in parent)
+        {
+            if (child.gameObject.activeSelf && child.GetComponent<Button>())
+                names.Add(child.name);
+        }
+        return names.ToArray();
+    }
+
+    public static void Set(object target, string field, object value)
+    {
+        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
+    }
+
+    /// <summary>
+    /// Presses a button of the game's input for one frame.
+    /// </summary>
+    public static void Press(string action)
+    {
+        Rewired.ReInput.PressAction(action);
+        Engine.Step(1);
+        Rewired.ReInput.ReleaseAction(action);
+    }
+
+    public static GameObject Selected
+    {
+        get { return EventSystem.current.currentSelectedGameObject; }
+    }
+}
+
+public class MenuTests
+{
+    class InGameMenu
+    {
+        public UIController UI;
+        public PauseUIController Pause;
+        public GameObject Root, Main, Inventory, Quests;
+        public Button InventoryButton, QuestButton;
+    }
+
+    /// <summary>
+    /// The world's UI with the in-game menu: a main page with two buttons and two pages.
+    /// </summary>
+    static InGameMenu BuildInGameMenu()
+    {
+        var menu = new InGameMenu();
+        var canvas = new GameObject("UI");
+        canvas.SetActive(false);
+        menu.UI = canvas.AddComponent<UIController>();
+        menu.UI.LeftLiveTwoD = new GameObject("Left").AddComponent<LAppModelProxy>();
+        menu.UI.RightLiveTwoD = new GameObject("Right").AddComponent<LAppModelProxy>();
+        menu.Root = MenuWorld.Panel("MenuUI", canvas.transform);
+        menu.Main = MenuWorld.Panel("Main", menu.Root.transform);
+        menu.Inventory = MenuWorld.Panel("Inventory", menu.Root.transform);
+        menu.Quests = MenuWorld.Panel("Quests", menu.Root.transform);
+        menu.InventoryButton = MenuWorld.NewButton("InventoryButton", menu.Main.transform);
+        menu.QuestButton = MenuWorld.NewButton("QuestButton", menu.Main.transform);
+        menu.Pause = menu.Root.AddComponent<PauseUIController>();
+        menu.Pause.PanelMainMenu = menu.Main;
+        menu.Pause.PanelInventory = menu.Inventory;
+        menu.Pause.InventoryButton = menu.InventoryButton;
+        menu.Pause.FirstSelected = menu.InventoryButton;
+        menu.Pause.States.Add(new PauseUIController.StatePanels { State = PauseUIController.PauseUIControllerState.MainMenu, Panels = new[] { menu.Main } });
+        menu.Pause.States.Add(new PauseUIController.StatePanels { State = PauseUIController.PauseUIControllerState.Inventory, Panels = new[] { menu.Inventory } });
+        menu.Pause.States.Add(new PauseUIController.StatePanels { State = PauseUIController.PauseUIControllerState.QuestLog, Panels = new[] { menu.Quests } });
+        MenuWorld.Set(menu.UI, "MenuUI", menu.Root);
+        canvas.SetActive(true);
+        // The UI shows every screen for one frame at start.
+        Engine.Step(2);
+        return menu;
+    }
+
+    [Fact]
+    public void TheInGameMenuOpensOnItsMainPage_ShowsOnePageAtATime_AndCancelOnTheMainPageClosesIt()
+    {
+        MenuWorld.Reset();
+        MenuWorld.Backend();
+        MenuWorld.Party(0);
+        MenuWorld.Member("0", 100, 0);
+        MenuWorld.Member("1", 100);
+        InGameMenu menu = BuildInGameMenu();
+        Assert.False(menu.Root.activeSelf);
+
+        EventManager.Instance.TriggerEvent(new MenuInGameEvent(true));
+        Assert.True(menu.Main.activeSelf);
+        Assert.False(menu.Inventory.activeSelf);
+        Assert.False(menu.Quests.activeSelf);
+        Assert.Same(menu.InventoryButton.gameObject, MenuWorld.Selected);
+        Assert.Equal(0f, Time.timeScale);
+        Assert.Equal(new[] { "0" }, menu.Pause.ActiveMembers);
+        Assert.Equal(new[] { "1" }, menu.Pause.ReserveMembers);
+        Assert.Equal("0", menu.Pause.selectedCharId);
+
+        menu.QuestButton.Select();
+        menu.Pause.ChangeState(PauseUIController.PauseUIControllerState.QuestLog);
+        Assert.False(menu.Main.activeSelf);
+        Assert.True(menu.Quests.activeSelf);
+        menu.Pause.ChangeState(PauseUIController.PauseUIControllerState.MainMenu);
+        Assert.False(menu.Quests.activeSelf);
+        Assert.Same(menu.QuestButton.gameObject, MenuWorld.Selected);
+
+        MenuWorld.Press("Cancel");
+        Assert.False(menu.Root.activeSelf);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.False(GlobalGameStatus.Instance.StateStatus[(int)GlobalGameStatus.GameState.IN_GAME_MENU]);
+    }
+
+    [Fact]
+    public void CancelLeavesTheMenuOpenWhileTheFocusIsOutsideTheMainPage()
+    {
+        MenuWorld.Reset();
+        MenuWorld.Backend();
+        MenuWorld.Party(0);
+        InGameMenu menu = BuildInGameMenu();
+        EventManager.Instance.TriggerEvent(new MenuInGameEvent(true));
+        Button popUpButton = MenuWorld.NewButton("PopUpYes", null);
+
+        popUpButton.Select();
+        MenuWorld.Press("Cancel");
+        Assert.True(menu.Root.activeSelf);
+
+        menu.InventoryButton.Select();
+        MenuWorld.Press("Menu");
+        Assert.False(menu.Root.activeSelf);
+    }
+
+    [Fact]
+    public void AFormationSlotPicksAMemberUpAndPutsItInAnEmptySlotOrTradesWithTheMemberThere()
+    {
+        MenuWorld.Reset();
+        MenuWorld.Backend();
+        MenuWorld.Party(0);
+        MenuWorld.Member("0", 100, 0);
+        MenuWorld.Member("1", 100, 1);
+        MenuWorld.Member("2", 100);
+        InGameMenu menu = BuildInGameMenu();
+        EventManager.Instance.TriggerEvent(new MenuInGameEvent(true));
+
+        var panelObject = MenuWorld.Panel("Formation", menu.Root.transform);
+        panelObject.SetActive(false);
+        var pointer = MenuWorld.Panel("Pointer", panelObject.transform).AddComponent<HoverImage>();
+        var grid = new GameObject[6];
+        for (int i = 0; i < grid.Length; i++)
+            grid[i] = Slot("Grid" + i, panelObject.transform, i % 3, i / 3, pointer);
+        var reserveRow = MenuWorld.Panel("Reserve", panelObject.transform);
+        var reserve = new GameObject[3];
+        for (int i = 0; i < reserve.Length; i++)
+            reserve[i] = Slot("Reserve" + i, reserveRow.transform, i, -1, pointer);
+        var panel = panelObject.AddComponent<Calberix.UI.PanelFormationController>();
+        MenuWorld.Set(panel, "_FormationButtonList", grid);
+        MenuWorld.Set(panel, "_ReserveButtonList", reserve);
+        panelObject.SetActive(true);
+        Engine.Step(1);
+
+        grid[0].GetComponent<Button>().onClick.Invoke();
+        grid[5].GetComponent<Button>().onClick.Invoke();
+        Assert.Equal("0", panel.GetCharInFormation(1, 2));
+        Assert.Equal("", panel.GetCharInFormation(0, 0));
+        Assert.Equal(new Vector2(2, 1), PartyManager.Instance.BattleFormations.Formations.Find(x => x.Character._ID == "0").Position);
+
+        reserve[0].GetComponent<Button>().onClick.Invoke();
+        grid[1].GetComponent<Button>().onClick.Invoke();
+        Assert.Equal("2", panel.GetCharInFormation(0, 1));
+        Assert.Equal("1", panel.GetCharInReserve(0));
+
+        panel.GoToMain();
+        Assert.Equal(new[] { "0", "2" }, menu.Pause.ActiveMembers);
+        Assert.Equal(new[] { "1" }, menu.Pause.ReserveMembers);
+        Assert.Equal(PauseUIController.PauseUIControllerState.MainMenu, menu.Pause.PauseUIState);
+    }
+
+    static GameObject Slot(string name, Transform parent, int column, int row, HoverImage pointer)
+    {
+        Button button = MenuWorld.NewButton(name, parent);
+        button.targetGraphic = button.GetComponent<Image>();
+        var slot = button.gameObject.AddComponent<Calberix.UI.FormationSelect>();
+        slot.positionBattle = new Vector2(column, row);
+        slot.MaxPositionBattle = new Vector2(2, 1);
+        slot.Pointer = pointer;
+        return button.gameObject;
+    }
+
+    /// <summary>
+    /// The inventory page: a consumables tab, the item list, the action panel (use, drop, swap,
+    /// confirm swap, assign) and the list of members.
+    /// </summary>
+    static PanelInventoryController BuildInventoryPage(InGameMenu menu, out Button[] actions)
+    {
+        var root = MenuWorld.Panel("PanelInventory", menu.Inventory.transform);
+        root.SetActive(false);
+        menu.Pause.PanelInventory = root;
+
+        var itemRow = MenuWorld.NewButton("ItemRow", null);
+        itemRow.gameObject.AddComponent<ItemInventoryData>();
+        itemRow.gameObject.AddComponent<ActionInventoryButton>().Action = ActionInventoryButton.InventoryAction.OpenActionOption;
+        itemRow.gameObject.AddComponent<CancelInventoryButton>();
+        Engine.MakePrefab(itemRow.gameObject);
+        var listObject = MenuWorld.Panel("ItemList", root.transform);
+        var list = listObject.AddComponent<GenerateInventoryItem>();
+        list.ButtonPrefab = itemRow;
+        list.scrollBarInventory = MenuWorld.Panel("Scroll", listObject.transform).AddComponent<Scrollbar>();
+
+        var memberRow = MenuWorld.NewButton("MemberRow", null);
+        memberRow.gameObject.SetActive(false);
+        var id = memberRow.gameObject.AddComponent<IDChar>();
+        memberRow.gameObject.AddComponent<CharacterPreview>().IDChar = id;
+        memberRow.gameObject.AddComponent<ActionInventoryButton>();
+        memberRow.gameObject.AddComponent<CancelInventoryButton>();
+        Engine.MakePrefab(memberRow.gameObject);
+        var members = MenuWorld.Panel("Members", root.transform);
+        members.SetActive(false);
+        var selection = members.AddComponent<GenerateCharacterSelection>();
+        MenuWorld.Set(selection, "InventoryCharacterSelection", memberRow);
+        MenuWorld.Set(selection, "GenerateShownMembersType", GenerateCharacterSelection.ShowMemberFormation.ActiveMember);
+        members.SetActive(true);
+
+        var actionPanel = MenuWorld.Panel("Actions", root.transform);
+        var kinds = new[] { ActionInventoryButton.InventoryAction.Use, ActionInventoryButton.InventoryAction.DropAmount, ActionInventoryButton.InventoryAction.SwapCommand, ActionInventoryButton.InventoryAction.ConfirmSwap, ActionInventoryButton.InventoryAction.Assign };
+        actions = new Button[kinds.Length];
+        for (int i = 0; i < kinds.Length; i++)
+        {
+            actions[i] = MenuWorld.NewButton(kinds[i].ToString(), actionPanel.transform);
+            actions[i].gameObject.AddComponent<ActionInventoryButton>().Action = kinds[i];
+            actions[i].gameObject.AddComponent<CancelInventoryButton>();
+        }
+        actionPanel.SetActive(false);
+
+        var shift = MenuWorld.Panel("Tabs", root.transform).AddComponent<ShiftTabController>();
+        shift.TabImages = new[] { new ShiftTabController.ImageShiftSprite { TargetImage = shift.gameObject.AddComponent<Image>() } };
+        var inventory = root.AddComponent<PanelInventoryController>();
+        MenuWorld.Set(inventory, "ShiftController", shift);
+        MenuWorld.Set(inventory, "TabInventoryTypes", new[] { new PanelInventoryController.TabInventoryType { ItemGeneratedName = "L_Consumable", ItemTypeGenerated = new List<Item.Type> { Item.Type.Consumable } } });
+        inventory.PanelInventoryList = listObject;
+        inventory.PanelCharacterSelection = members;
+        inventory.PanelActionOption = actionPanel;
+        inventory.AmountSet = MenuWorld.Panel("Amount", root.transform);
+        inventory.InventoryBlocker = MenuWorld.Panel("InventoryBlocker", root.transform);
+        inventory.ActionBlocker = MenuWorld.Panel("ActionBlocker", root.transform);
+        inventory.MemberBlocker = MenuWorld.Panel("MemberBlocker", root.transform);
+        menu.Pause.States.Find(x => x.State == PauseUIController.PauseUIControllerState.Inventory).Panels = new[] { menu.Inventory, root };
+        return inventory;
+    }
+
+    [Fact]
+    public void AnItemIsUsedFromTheInventoryMenuOnTheMemberChosen()
+    {
+        MenuWorld.Reset();
+        MenuWorld.Backend(MenuWorld.Potion("C-1", 25));
+        MenuWorld.Party(0);
+        MainCharacter member = MenuWorld.Member("0", 1, 0);
+        member.Health.ChangeCurrentValue(member.Health.MaxValue / 2);
+        PartyManager.Instance.Inventory.AddItems("C-1", 2);
+        InGameMenu menu = BuildInGameMenu();
+        EventManager.Instance.TriggerEvent(new MenuInGameEvent(true));
+        Button[] actions;
+        PanelInventoryController inventory = BuildInventoryPage(menu, out actions);
+
+        inventory.GoToInventory();
+        Engine.Step(2);
+        GameObject row = MenuWorld.Selected;
+        Assert.Equal("C-1", menu.Pause.currInventoryItem._ID);
+        row.GetComponent<ItemInventoryData>().SendItemData();
+        row.GetComponent<Button>().onClick.Invoke();
+        Engine.Step(1);
+        Assert.True(inventory.PanelActionOption.activeSelf);
+        Assert.Same(actions[0].gameObject, MenuWorld.Selected);
+        Assert.False(actions[2].gameObject.activeSelf);
+
+        actions[0].onClick.Invoke();
+        Assert.Equal("0", menu.Pause.selectedCharId);
+        MenuWorld.Selected.GetComponent<Button>().onClick.Invoke();
+
+        Assert.Equal(member.Health.MaxValue * 0.75f, member.Health.Value, 3);
+        Assert.Equal(1, PartyManager.Instance.Inventory.GetStackItem("C-1"));
+    }
+}

@@ -1,0 +1,136 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+public class QuestTests
+{
+    static Quest NewQuest(string id, QuestEnums.StoryType type, params string[] tasks)
+    {
+        var quest = new Quest { QuestID = id, Name = id, QuestType = type };
+        foreach (string task in tasks)
+            quest.ListTasks.Add(new Task { TaskID = task, Objective = task + "_obj", FinishDialogue = task + "_talk" });
+        return quest;
+    }
+
+    static QuestManager Manager(params Quest[] quests)
+    {
+        var db = ScriptableObject.CreateInstance<QuestDatabase>();
+        foreach (Quest quest in quests)
+            db.AddValue(quest);
+        var go = new GameObject("Quests");
+        go.SetActive(false);
+        var manager = go.AddComponent<QuestManager>();
+        manager.QuestData = db;
+        go.SetActive(true);
+        return manager;
+    }
+
+    [Fact]
+    public void AStartedQuestGoesTaskByTaskAndFinishedGivesItsRewards()
+    {
+        MenuWorld.Reset();
+        MenuWorld.Backend(MenuWorld.Potion("C-1", 10));
+        MenuWorld.Party(100);
+        Quest template = NewQuest("MQ-1", QuestEnums.StoryType.Main, "T1", "T2");
+        template.Rewards.Add(new QuestReward { RewardType = QuestEnums.RewardType.Money, rewardNumber = 50 });
+        template.Rewards.Add(new QuestReward { RewardType = QuestEnums.RewardType.Item, rewardString = "C-1", rewardNumber = 2 });
+        QuestManager manager = Manager(template);
+
+        manager.StartQuest("MQ-1");
+        Quest quest = manager.GetCurrentMainQuest();
+        Assert.Equal("T1", quest.GetActiveTask().TaskID);
+        Assert.Equal(QuestEnums.Status.Invisible, manager.GetTaskByKey("T2").Status);
+        Assert.NotSame(template, quest);
+
+        manager.FinishTask("T1");
+        Assert.Equal("T2", quest.GetActiveTask().TaskID);
+        manager.CheckTaskDialog("T2_talk");
+
+        Assert.Empty(manager.GetActiveQuest());
+        Assert.Same(quest, manager.GetFinishQuest()[0]);
+        Assert.Null(manager.GetCurrentMainQuest());
+        Assert.Equal(150, PartyManager.Instance.Inventory.Gold);
+        Assert.Equal(2, PartyManager.Instance.Inventory.GetStackItem("C-1"));
+        // The database's quest is left as written.
+        Assert.Equal(QuestEnums.Status.Invisible, template.ListTasks[0].Status);
+    }
+
+    [Fact]
+    public void SavedProgressComesBackTaskForTask()
+    {
+        MenuWorld.Reset();
+        QuestManager manager = Manager(NewQuest("MQ-1", QuestEnums.StoryType.Main, "A", "B"), NewQuest("SQ-1", QuestEnums.StoryType.Side, "S"));
+        manager.InitDataQuest(new List<SavedQuest> { new SavedQuest("MQ-1") }, null);
+        Assert.Equal(QuestEnums.Status.OnGoing, manager.GetTaskByKey("A").Status);
+        manager.FinishTask("A");
+        manager.StartQuest("SQ-1");
+        manager.FinishTask("S");
+
+        List<SavedQuest> quests;
+        List<SavedTask> tasks;
+        manager.GetUpdatedDataQuest(out quests, out tasks);
+        manager.InitDataQuest(quests, tasks);
+
+        Assert.Equal("MQ-1", manager.GetActiveQuest()[0].QuestID);
+        Assert.Equal(QuestEnums.Status.Done, manager.GetTaskByKey("A").Status);
+        Assert.Equal(QuestEnums.Status.OnGoing, manager.GetTaskByKey("B").Status);
+        Assert.Equal("SQ-1", manager.GetFinishQuest()[0].QuestID);
+    }
+
+    [Fact]
+    public void ADialogueThatIsNotTheTasksFinishesNothing_NorDoesAnUnknownTask()
+    {
+        MenuWorld.Reset();
+        QuestManager manager = Manager(NewQuest("MQ-1", QuestEnums.StoryType.Main, "A"));
+        manager.StartQuest("MQ-1");
+        manager.StartQuest("MQ-404");
+
+        manager.CheckTaskDialog("Other_talk");
+        manager.FinishTask("Z");
+
+        Assert.Single(manager.GetActiveQuest());
+        Assert.Equal(QuestEnums.Status.OnGoing, manager.GetTaskByKey("A").Status);
+        Assert.Null(manager.GetQuestByKey("MQ-404"));
+    }
+
+    [Fact]
+    public void TheQuestLogListsActiveQuestsBeforeFinishedOnes_AndTheObjectivesHideUnshownTasks()
+    {
+        MenuWorld.Reset();
+        MenuWorld.Backend();
+        MenuWorld.Party(0);
+        QuestManager manager = Manager(NewQuest("MQ-1", QuestEnums.StoryType.Main, "A"), NewQuest("MQ-2", QuestEnums.StoryType.Main, "B", "C"));
+        manager.StartQuest("MQ-1");
+        manager.FinishTask("A");
+        manager.StartQuest("MQ-2");
+
+        var log = MenuWorld.List<GenerateQuestLog, QuestLogData>("QuestLog");
+        log.QuestTypes = new List<QuestEnums.StoryType> { QuestEnums.StoryType.Main };
+        log.QuestStatus = new List<QuestEnums.Status> { QuestEnums.Status.OnGoing, QuestEnums.Status.Done };
+        log.UpdateQuestLog();
+        Assert.Equal(new[] { "MQ-2", "MQ-1" }, MenuWorld.ButtonNames(log));
+        Assert.True(log.FocusToButton("MQ-1"));
+
+        var objectives = MenuWorld.List<GenerateObjectives, ObjectiveData>("Objectives");
+        objectives.UpdateObjective(manager.GetQuestByKey("MQ-2"));
+        Assert.Equal(new[] { "B" }, MenuWorld.ButtonNames(objectives));
+    }
+
+    [Fact]
+    public void ATaskCheckerHidesItsObjectOnceTheTaskIsDone()
+    {
+        MenuWorld.Reset();
+        QuestManager manager = Manager(NewQuest("MQ-1", QuestEnums.StoryType.Main, "A", "B"));
+        manager.StartQuest("MQ-1");
+        var marker = new GameObject("Marker");
+        marker.SetActive(false);
+        marker.AddComponent<TaskChecker>().TaskID = "A";
+
+        marker.SetActive(true);
+        Assert.True(marker.activeSelf);
+        marker.SetActive(false);
+        manager.FinishTask("A");
+        marker.SetActive(true);
+        Assert.False(marker.activeSelf);
+    }
+}
