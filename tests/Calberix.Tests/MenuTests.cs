@@ -45,9 +45,10 @@ static class MenuWorld
     }
 
     /// <summary>
-    /// The backend over a database whose tables are empty but for the given items.
+    /// The backend over a database whose tables are empty but for the given items, equipment,
+    /// shops and fast travel entries.
     /// </summary>
-    public static CalberixBackend Backend(params Item[] items)
+    public static CalberixBackend Backend(params object[] entries)
     {
         var db = ScriptableObject.CreateInstance<Database>();
         foreach (FieldInfo field in typeof(Database).GetFields())
@@ -56,10 +57,13 @@ static class MenuWorld
                 field.SetValue(db, ScriptableObject.CreateInstance(field.FieldType));
         }
         db.inventoryData.AddValue(new InventoryModel());
-        foreach (Item item in items)
+        foreach (object entry in entries)
         {
-            if (item is ConsumableHealing) db.ConsumableHealingItemData.AddValue((ConsumableHealing)item);
-            else if (item is CraftingMaterial) db.MaterialItemData.AddValue((CraftingMaterial)item);
+            if (entry is ConsumableHealing) db.ConsumableHealingItemData.AddValue((ConsumableHealing)entry);
+            else if (entry is CraftingMaterial) db.MaterialItemData.AddValue((CraftingMaterial)entry);
+            else if (entry is EquipmentDataModel) db.EquipmentDatabase.AddValue((EquipmentDataModel)entry);
+            else if (entry is ShopDataModelTest) db.ShopModelData.AddValue((ShopDataModelTest)entry);
+            else if (entry is FastTravelDataModel) db.FastTravelDatabase.AddValue((FastTravelDataModel)entry);
         }
         var go = new GameObject("Backend");
         go.SetActive(false);
@@ -174,7 +178,7 @@ public class MenuTests
     /// <summary>
     /// The world's UI with the in-game menu: a main page with two buttons and two pages.
     /// </summary>
-    static InGameMenu BuildInGameMenu()
+    static InGameMenu BuildInGameMenu(Action<InGameMenu> addScreens = null)
     {
         var menu = new InGameMenu();
         var canvas = new GameObject("UI");
@@ -197,6 +201,8 @@ public class MenuTests
         menu.Pause.States.Add(new PauseUIController.StatePanels { State = PauseUIController.PauseUIControllerState.Inventory, Panels = new[] { menu.Inventory } });
         menu.Pause.States.Add(new PauseUIController.StatePanels { State = PauseUIController.PauseUIControllerState.QuestLog, Panels = new[] { menu.Quests } });
         MenuWorld.Set(menu.UI, "MenuUI", menu.Root);
+        if (addScreens != null)
+            addScreens(menu);
         canvas.SetActive(true);
         // The UI shows every screen for one frame at start.
         Engine.Step(2);
@@ -405,5 +411,171 @@ public class MenuTests
 
         Assert.Equal(member.Health.MaxValue * 0.75f, member.Health.Value, 3);
         Assert.Equal(1, PartyManager.Instance.Inventory.GetStackItem("C-1"));
+    }
+
+    /// <summary>
+    /// The item shop screen: buy and sell tabs over one list of rows.
+    /// </summary>
+    static GameObject BuildShop(InGameMenu menu)
+    {
+        var shop = MenuWorld.Panel("ShopUI", menu.UI.transform);
+        var row = MenuWorld.NewButton("ShopRow", null);
+        row.gameObject.AddComponent<ItemShopData>();
+        row.gameObject.AddComponent<AddToCartShop>();
+        row.gameObject.AddComponent<BuyItemShop>();
+        row.gameObject.AddComponent<CancelShopItem>();
+        Engine.MakePrefab(row.gameObject);
+        var listObject = MenuWorld.Panel("ShopList", shop.transform);
+        var list = listObject.AddComponent<GenerateShopItemList>();
+        list.ButtonPrefab = row;
+        list.scrollBarShop = MenuWorld.Panel("Scroll", listObject.transform).AddComponent<Scrollbar>();
+        list.panelInfoText = MenuWorld.Panel("Info", shop.transform).AddComponent<Text>();
+
+        var transactionObject = MenuWorld.Panel("Transaction", shop.transform);
+        transactionObject.SetActive(false);
+        var transaction = transactionObject.AddComponent<TransactionController>();
+        transaction.GeneratingShopItemObj = list;
+        transaction.ShiftController = MenuWorld.Panel("Tabs", shop.transform).AddComponent<ShiftTabController>();
+        transaction.ShiftController.FirstTabOnStart = false;
+        transaction.CurrentGoldText = MenuWorld.Panel("Gold", shop.transform).AddComponent<Text>();
+        transaction.CurrentWeightText = MenuWorld.Panel("Weight", shop.transform).AddComponent<Text>();
+        transaction.TotalPriceText = MenuWorld.Panel("Price", shop.transform).AddComponent<Text>();
+        transaction.TotalWeightText = MenuWorld.Panel("CartWeight", shop.transform).AddComponent<Text>();
+        transactionObject.SetActive(true);
+
+        shop.AddComponent<ShopController>().panelShopItemList = listObject;
+        MenuWorld.Set(menu.UI, "ShopUI", shop);
+        return shop;
+    }
+
+    [Fact]
+    public void ItemsPutInTheShopsCartArePaidForAndGivenAtCheckout_AndCancelLeavesTheShop()
+    {
+        MenuWorld.Reset();
+        MenuWorld.Backend(MenuWorld.Potion("C-1", 25, 30), MenuWorld.Potion("C-2", 25, 500), new ShopDataModelTest { _ID = "Shop-1", AllItemID = new List<string> { "C-1", "C-2" } });
+        MenuWorld.Party(100);
+        GameObject shop = null;
+        InGameMenu menu = BuildInGameMenu(m => shop = BuildShop(m));
+        Assert.False(shop.activeSelf);
+
+        EventManager.Instance.TriggerEvent(new ShopEvent(true, "Shop-1"));
+        Engine.Step(2);
+        GenerateShopItemList list = shop.GetComponentInChildren<GenerateShopItemList>();
+        Assert.Equal(new[] { "C-1", "C-2" }, System.Array.ConvertAll(list.ShopItemButtons.ToArray(), b => b.GetComponent<ItemShopData>().ItemData._ID));
+        Assert.Equal(0f, Time.timeScale);
+
+        TransactionController.Instance.AddItemToCart("C-1");
+        TransactionController.Instance.AddItemToCart("C-1");
+        TransactionController.Instance.AddItemToCart("C-1");
+        TransactionController.Instance.AddItemToCart("C-2");
+        Assert.Equal(3, TransactionController.Instance.GetItemAmountInCart("C-1"));
+        Assert.Equal(0, TransactionController.Instance.GetItemAmountInCart("C-2"));
+
+        list.ShopItemButtons[0].onClick.Invoke();
+        PopUpUI.Answer(true);
+        Assert.Equal(10, PartyManager.Instance.Inventory.Gold);
+        Assert.Equal(3, PartyManager.Instance.Inventory.GetStackItem("C-1"));
+        Assert.True(TransactionController.Instance.IsCartEmpty());
+
+        list.ShopItemButtons[0].GetComponent<CancelShopItem>().OnCancel(null);
+        Assert.False(shop.activeSelf);
+        Assert.Equal(1f, Time.timeScale);
+    }
+
+    /// <summary>
+    /// A merchant's recipe screen: the list of recipe rows and the one that makes them.
+    /// </summary>
+    static T BuildMerchant<T>(InGameMenu menu, string field) where T : MerchantShopController
+    {
+        var screen = MenuWorld.Panel(field, menu.UI.transform);
+        screen.SetActive(false);
+        var executorObject = MenuWorld.Panel("Make", screen.transform);
+        var alchemy = executorObject.AddComponent<ExecuteAlchemistBlueprintController>();
+        var smith = executorObject.AddComponent<ExecuteCraftingBlueprintController>();
+        Button amountButton = MenuWorld.NewButton("Amount", executorObject.transform);
+        alchemy.ButtonOfBlueprintAmount = amountButton.gameObject.AddComponent<CurrentBlueprintSelected>();
+        amountButton.onClick.AddListener(alchemy.ButtonOfBlueprintAmount.RunCurrentBlueprint);
+        amountButton.gameObject.SetActive(false);
+
+        var row = MenuWorld.NewButton("RecipeRow", null);
+        row.gameObject.AddComponent<NavigationButtonData>();
+        var data = row.gameObject.AddComponent<BlueprintData>();
+        MenuWorld.Set(data, "ExecuteAlchemyBlueprint", alchemy);
+        MenuWorld.Set(data, "ExecuteBlacksmithBlueprint", smith);
+        Engine.MakePrefab(row.gameObject);
+        T merchant = screen.AddComponent<T>();
+        merchant.ButtonPrefab = row;
+        screen.SetActive(true);
+        MenuWorld.Set(menu.UI, field, screen);
+        return merchant;
+    }
+
+    static BluePrint Recipe(string id, BluePrint.Type type, string result, int price, int level, string material, int amount, string member = "")
+    {
+        var recipe = new BluePrint { ID = id, BluePrintType = type, ResultItemID = result, Price = price, Level = level, CharacterID = member };
+        recipe.RequiredItems.Add(new BlueprintRequirement { AllItemID = material, Amount = amount });
+        return recipe;
+    }
+
+    [Fact]
+    public void TheAlchemistMakesTheAmountChosen_PayingAndUsingMaterialsFromInventoryThenStorage()
+    {
+        MenuWorld.Reset();
+        MenuWorld.Backend(MenuWorld.Potion("C-1", 25), MenuWorld.Material("M-1"));
+        MenuWorld.Party(100);
+        PartyManager.Instance.UnlockBlueprint(Recipe("BP-1", BluePrint.Type.Alchemy, "C-1", 5, 1, "M-1", 2));
+        PartyManager.Instance.Inventory.AddItems("M-1", 3);
+        PartyManager.Instance.Storage.AddItems(CalberixBackend.Instance.ItemData["M-1"], 2);
+        AlchemistShopController alchemist = null;
+        InGameMenu menu = BuildInGameMenu(m => alchemist = BuildMerchant<AlchemistShopController>(m, "AlchemistUI"));
+
+        EventManager.Instance.TriggerEvent(new AlchemistShopEvent(true, new MerchantLevel { ID = "Alchemist", Level = 1 }));
+        Engine.Step(1);
+        Assert.Equal(new[] { "BP-1" }, MenuWorld.ButtonNames(alchemist));
+        GameObject row = MenuWorld.Selected;
+        Assert.Equal("BP-1", row.name);
+
+        row.GetComponent<BlueprintData>().CreateBluePrint();
+        Engine.Step(1);
+        Assert.Equal("Amount", MenuWorld.Selected.name);
+        EventManager.Instance.TriggerEvent(new SetAmountEvent(2));
+        MenuWorld.Selected.GetComponent<Button>().onClick.Invoke();
+
+        Assert.Equal(90, PartyManager.Instance.Inventory.Gold);
+        Assert.Equal(2, PartyManager.Instance.Inventory.GetStackItem("C-1"));
+        Item material = CalberixBackend.Instance.ItemData["M-1"];
+        Assert.Equal(0, PartyManager.Instance.Inventory.GetStackItem(material));
+        Assert.Equal(1, PartyManager.Instance.Storage.GetStackItem(material));
+        Assert.Same(row, MenuWorld.Selected);
+
+        MenuWorld.Press("Cancel");
+        Assert.False(alchemist.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void TheBlacksmithForgesTheMembersNewEquipment_ButNotARecipeAboveItsLevel()
+    {
+        MenuWorld.Reset();
+        MenuWorld.Backend(MenuWorld.Material("M-1"), new EquipmentDataModel { ID = "W-2", Name = "W-2" }, new EquipmentDataModel { ID = "W-3", Name = "W-3" });
+        MenuWorld.Party(100);
+        MainCharacter member = MenuWorld.Member("0", 1, 0);
+        PartyManager.Instance.UnlockBlueprint(Recipe("BP-2", BluePrint.Type.Crafting, "W-2", 40, 1, "M-1", 1, "0"));
+        PartyManager.Instance.UnlockBlueprint(Recipe("BP-3", BluePrint.Type.Crafting, "W-3", 40, 2, "M-1", 1, "0"));
+        PartyManager.Instance.Inventory.AddItems("M-1", 1);
+        CraftingShopController smith = null;
+        InGameMenu menu = BuildInGameMenu(m => smith = BuildMerchant<CraftingShopController>(m, "CraftingUI"));
+        EventManager.Instance.TriggerEvent(new CraftingShopEvent(true, new MerchantLevel { ID = "Smith", Level = 1 }));
+        Engine.Step(1);
+        BlueprintData[] rows = smith.GetComponentsInChildren<BlueprintData>();
+
+        rows[1].CreateBluePrint();
+        PopUpUI.Answer(true);
+        Assert.NotEqual("W-3", member.Equipment().ID);
+
+        rows[0].CreateBluePrint();
+        PopUpUI.Answer(true);
+        Assert.Equal("W-2", member.Equipment().ID);
+        Assert.Equal(60, PartyManager.Instance.Inventory.Gold);
+        Assert.Equal(0, PartyManager.Instance.Inventory.GetStackItem(CalberixBackend.Instance.ItemData["M-1"]));
     }
 }
