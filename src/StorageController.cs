@@ -246,7 +246,7 @@ public class StorageController : MonoBehaviour
 				    FocusToInventory();
                 }
 
-				EventManager.Instance.TriggerEvent(new InspectItemEvent(SelectedItemSlot.ItemMaster));
+				EventManager.Instance.TriggerEvent(new InspectItemEvent(SelectedItemSlot != null ? SelectedItemSlot.ItemMaster : null));
 			}
 		}
 		else
@@ -286,7 +286,7 @@ public class StorageController : MonoBehaviour
 					FocusToStorage();
 				}
 
-				EventManager.Instance.TriggerEvent(new InspectItemEvent(SelectedItemSlot.ItemMaster));
+				EventManager.Instance.TriggerEvent(new InspectItemEvent(SelectedItemSlot != null ? SelectedItemSlot.ItemMaster : null));
 			}
 		}
 	}

@@ -578,4 +578,106 @@ public class MenuTests
         Assert.Equal(60, PartyManager.Instance.Inventory.Gold);
         Assert.Equal(0, PartyManager.Instance.Inventory.GetStackItem(CalberixBackend.Instance.ItemData["M-1"]));
     }
+
+    static T ItemList<T>(string name, Transform parent) where T : AbsObjectListGenerator
+    {
+        var row = MenuWorld.NewButton(name + "Row", null);
+        row.gameObject.AddComponent<ItemInventoryData>();
+        Engine.MakePrefab(row.gameObject);
+        var listObject = MenuWorld.Panel(name, parent);
+        listObject.SetActive(false);
+        var scroller = listObject.AddComponent<Calberix.UI.ScrollController>();
+        scroller.ScrollbarTarget = MenuWorld.Panel("Scroll", listObject.transform).AddComponent<Scrollbar>();
+        T list = listObject.AddComponent<T>();
+        list.ButtonPrefab = row;
+        list.ScrollerController = scroller;
+        listObject.SetActive(true);
+        return list;
+    }
+
+    [Fact]
+    public void StorageTakesTheFocusedStackAndGivesItBack()
+    {
+        MenuWorld.Reset();
+        MenuWorld.Backend(MenuWorld.Potion("C-1", 25));
+        MenuWorld.Party(0);
+        PartyManager.Instance.Inventory.AddItems("C-1", 3);
+        Item potion = CalberixBackend.Instance.ItemData["C-1"];
+        StorageController storage = null;
+        BuildInGameMenu(m =>
+        {
+            var screen = MenuWorld.Panel("StorageUI", m.UI.transform);
+            screen.SetActive(false);
+            var carried = ItemList<GenerateInventoryItem>("Carried", screen.transform);
+            carried.ItemTypeGenerated = new List<Item.Type> { Item.Type.Consumable };
+            var stored = ItemList<GenerateStorageItem>("Stored", screen.transform);
+            stored.ItemTypeGenerated = new List<Item.Type> { Item.Type.Consumable };
+            storage = screen.AddComponent<StorageController>();
+            storage.InventoryGenerator = carried;
+            storage.StorageGenerator = stored;
+            screen.SetActive(true);
+            MenuWorld.Set(m.UI, "StorageUI", screen);
+        });
+
+        EventManager.Instance.TriggerEvent(new StorageUIEvent(true));
+        Engine.Step(1);
+        Assert.False(storage.InStorage);
+        storage.SetSelectedItem(MenuWorld.Selected);
+        MenuWorld.Press("Delete");
+        Assert.Equal(0, PartyManager.Instance.Inventory.GetStackItem(potion));
+        Assert.Equal(3, PartyManager.Instance.Storage.GetStackItem(potion));
+        Assert.True(storage.InStorage);
+
+        storage.SetSelectedItem(MenuWorld.Selected);
+        MenuWorld.Press("Delete");
+        Assert.Equal(3, PartyManager.Instance.Inventory.GetStackItem(potion));
+        Assert.False(storage.InStorage);
+
+        EventManager.Instance.TriggerEvent(new StorageUIEvent(false));
+        Assert.False(storage.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void TheEquipmentTabShowsTheChosenMembersEquipment_AndCancelOnATabGoesBackToTheMainPage()
+    {
+        MenuWorld.Reset();
+        MenuWorld.Backend(new EquipmentDataModel { ID = "W-1", Name = "Sword" }, new EquipmentDataModel { ID = "W-2", Name = "Spear" });
+        MenuWorld.Party(0);
+        MenuWorld.Member("0", 1, 0).ChangeEquipment("W-1");
+        MenuWorld.Member("1", 1, 1).ChangeEquipment("W-2");
+        TabPanelController tabs = null;
+        Text equipmentName = null;
+        Button equipmentTab = null;
+        InGameMenu menu = BuildInGameMenu(m =>
+        {
+            var tabObject = MenuWorld.Panel("Tabs", m.Root.transform);
+            tabs = tabObject.AddComponent<TabPanelController>();
+            tabs.panelStatus = MenuWorld.Panel("Status", tabObject.transform);
+            tabs.panelCommand = MenuWorld.Panel("Command", tabObject.transform);
+            tabs.panelMagicPreset = MenuWorld.Panel("Magic", tabObject.transform);
+            tabs.panelEquipment = MenuWorld.Panel("Equipment", tabObject.transform);
+            tabs.panelEquipment.SetActive(false);
+            equipmentName = MenuWorld.Panel("Name", tabs.panelEquipment.transform).AddComponent<Text>();
+            var page = tabs.panelEquipment.AddComponent<ShowEquipmentCharacter>();
+            MenuWorld.Set(page, "EquipmentName", equipmentName);
+            MenuWorld.Set(page, "IsHandleChangeChar", true);
+            equipmentTab = MenuWorld.NewButton("EquipmentTab", tabObject.transform);
+            equipmentTab.gameObject.AddComponent<TabButtonInteraction>().panelType = TabPanelController.PanelType.Equipment;
+            m.Pause.TabPanel = tabs;
+        });
+        EventManager.Instance.TriggerEvent(new MenuInGameEvent(true));
+        Assert.False(tabs.gameObject.activeSelf);
+
+        equipmentTab.Select();
+        Assert.Equal(PauseUIController.PauseUIControllerState.Equipment, menu.Pause.PauseUIState);
+        Assert.True(tabs.panelEquipment.activeSelf);
+        Assert.False(tabs.panelStatus.activeSelf);
+        Assert.Equal("Sword", equipmentName.text);
+        menu.Pause.selectedCharId = "1";
+        Assert.Equal("Spear", equipmentName.text);
+
+        equipmentTab.GetComponent<TabButtonInteraction>().OnCancel(null);
+        Assert.False(tabs.gameObject.activeSelf);
+        Assert.True(menu.Main.activeSelf);
+    }
 }
