@@ -150,13 +150,14 @@ static class MenuWorld
     }
 
     /// <summary>
-    /// Presses a button of the game's input for one frame.
+    /// Presses a button of the game's input for one frame, and lets it go the next.
     /// </summary>
     public static void Press(string action)
     {
         Rewired.ReInput.PressAction(action);
         Engine.Step(1);
         Rewired.ReInput.ReleaseAction(action);
+        Engine.Step(1);
     }
 
     public static GameObject Selected
@@ -667,6 +668,9 @@ public class MenuTests
         });
         EventManager.Instance.TriggerEvent(new MenuInGameEvent(true));
         Assert.False(tabs.gameObject.activeSelf);
+        menu.Pause.ChangeState(PauseUIController.PauseUIControllerState.Status);
+        Assert.True(tabs.panelStatus.activeSelf);
+        Assert.False(menu.Main.activeSelf);
 
         equipmentTab.Select();
         Assert.Equal(PauseUIController.PauseUIControllerState.Equipment, menu.Pause.PauseUIState);
