@@ -19,6 +19,7 @@ static class MenuWorld
         Engine.Reset();
         Environment.SetEnvironmentVariable("HOME", System.IO.Path.Combine(System.IO.Path.GetTempPath(), "calberix-menus"));
         Dialoguer.Initialize();
+        DialoguerCore.DialoguerDataManager.Clear();
         new GameObject("Events").AddComponent<EventManager>();
         new GameObject("Status").AddComponent<GlobalGameStatus>();
         new GameObject("Wwise").AddComponent<WwiseManager>();
@@ -683,5 +684,143 @@ public class MenuTests
         equipmentTab.GetComponent<TabButtonInteraction>().OnCancel(null);
         Assert.False(tabs.gameObject.activeSelf);
         Assert.True(menu.Main.activeSelf);
+    }
+
+    [Fact]
+    public void TheDialogueWindowShowsEachLine_OffersTheAnswers_RunsTheMessageAndClosesAtTheEnd()
+    {
+        MenuWorld.Reset();
+        MenuWorld.Backend();
+        var dialogue = new DialoguerCore.DialoguerDialogue { name = "Merchant" };
+        dialogue.phases.Add(new DialoguerCore.TextPhase { name = "Aria", text = "Welcome", next = 1 });
+        dialogue.phases.Add(new DialoguerCore.TextPhase { name = "Aria", text = "Buy?", choices = new[] { "Yes", "No" }, choiceNext = new[] { 2, 3 } });
+        dialogue.phases.Add(new DialoguerCore.SendMessagePhase { message = "OpenShop", metadata = "Shop-1", next = 3 });
+        dialogue.phases.Add(new DialoguerCore.EndPhase());
+        DialoguerCore.DialoguerDataManager.AddDialogue(7, dialogue);
+        var opened = new List<string>();
+        EventManager.Instance.AddListener<ShopEvent>(e => opened.Add(e.ShopModelId));
+        int closed = 0;
+        EventManager.Instance.AddListener<DialogWindowClosed>(e => closed++);
+
+        var gui = new GameObject("DialogueGUI", typeof(RectTransform)).AddComponent<CalberixDialogueGUI>();
+        gui.DialogueWindow = MenuWorld.Panel("Window", gui.transform);
+        gui.DialogueWindow.SetActive(false);
+        gui.NameText = MenuWorld.Panel("Name", gui.DialogueWindow.transform).AddComponent<Text>();
+        gui.DialogueText = MenuWorld.Panel("Text", gui.DialogueWindow.transform).AddComponent<Text>();
+        Button choice = MenuWorld.NewButton("Choice", null);
+        new GameObject("Label").AddComponent<Text>().transform.SetParent(choice.transform, false);
+        gui.ChoiceButtonPrefab = choice.gameObject.AddComponent<Calberix.UI.DialogueChoice>();
+        Engine.MakePrefab(choice.gameObject);
+        gui.ChoiceParent = gui.DialogueWindow.transform;
+
+        CalberixUtility.StartDialogue(7);
+        Assert.True(gui.DialogueWindow.activeSelf);
+        Assert.True(GlobalGameStatus.Instance.StateStatus[(int)GlobalGameStatus.State.Dialogue]);
+        Assert.Equal("Aria", gui.NameText.text);
+        Assert.Equal("Welcome", gui.DialogueText.text);
+
+        MenuWorld.Press("Confirm");
+        Assert.Equal("Buy?", gui.DialogueText.text);
+        var answers = gui.GetComponentsInChildren<Calberix.UI.DialogueChoice>();
+        Assert.Equal(new[] { "Yes", "No" }, System.Array.ConvertAll(answers, a => a.GetComponentInChildren<Text>().text));
+        Assert.Same(answers[0].gameObject, MenuWorld.Selected);
+        MenuWorld.Press("Confirm");
+        Assert.Equal("Buy?", gui.DialogueText.text);
+
+        answers[0].GetComponent<Button>().onClick.Invoke();
+        Engine.Step(2);
+        Assert.Equal(new[] { "Shop-1" }, opened);
+        Assert.Empty(gui.GetComponentsInChildren<Calberix.UI.DialogueChoice>());
+        Assert.False(gui.DialogueWindow.activeSelf);
+        Assert.False(GlobalGameStatus.Instance.StateStatus[(int)GlobalGameStatus.State.Dialogue]);
+        Assert.Equal(1, closed);
+    }
+
+    /// <summary>
+    /// The area controller over some cities, each with a fast travel room, with the party in one
+    /// of them. The world is not started: only the area data is used.
+    /// </summary>
+    static AreaController Cities(string here, params string[] cities)
+    {
+        var areas = ScriptableObject.CreateInstance<MapAreaDatabase>();
+        var rooms = ScriptableObject.CreateInstance<MapSubAreaData>();
+        foreach (string city in cities)
+        {
+            var room = new Calberix.database.SubAreaTest { prefabName = city + "_Square", isFastTravelDestination = true };
+            var area = new Calberix.database.AreaTest { areaName = city, areaDescription = city + " by the sea" };
+            area.subArea.Add(room);
+            areas.AddValue(area);
+            rooms.AddValue(room);
+        }
+        var go = new GameObject("Area");
+        go.SetActive(false);
+        var converter = go.AddComponent<MapDataConverter>();
+        MenuWorld.Set(converter, "areaData", areas);
+        MenuWorld.Set(converter, "subAreaData", rooms);
+        MenuWorld.Set(converter, "connectionData", ScriptableObject.CreateInstance<MapConnectionData>());
+        var controller = go.AddComponent<AreaController>();
+        controller.mapData = converter;
+        controller.ScreenFader = new GameObject("Fader", typeof(RectTransform)).AddComponent<ScreenFader>();
+        go.SetActive(true);
+        MenuWorld.Set(controller, "_currAreaData", System.Array.Find(controller.areaData, a => a.AreaId == here));
+        return controller;
+    }
+
+    [Fact]
+    public void FastTravelListsTheOtherUnlockedCities_ChargesTheFareAndTeleportsWhenTheDialogueEnds()
+    {
+        MenuWorld.Reset();
+        var fares = new FastTravelDataModel { AreaName = "Port" };
+        fares.Destinations.Add(new FastTravelPrice { AreaName = "Hill", Value = 30 });
+        MenuWorld.Backend(fares, new FastTravelDataModel { AreaName = "Hill" });
+        MenuWorld.Party(100);
+        Cities("Port", "Port", "Hill", "Dale");
+        PartyManager.Instance.UnlockFastTravel("Port", Area.AreaTypes.City);
+        PartyManager.Instance.UnlockFastTravel("Hill", Area.AreaTypes.City);
+        var teleports = new List<string>();
+        EventManager.Instance.AddListener<TeleportPlayerEvent>(e => teleports.Add(e.targetPlace + "/" + e.targetPortal));
+        FastTravelController travel = null;
+        GenerateFastTravelPoint points = null;
+        Text cityName = null;
+        BuildInGameMenu(m =>
+        {
+            var screen = MenuWorld.Panel("FastTravelUI", m.UI.transform);
+            screen.SetActive(false);
+            screen.AddComponent<Animator>();
+            var info = MenuWorld.Panel("Info", screen.transform).AddComponent<FastTravelInfo>();
+            info.InfoHolder = info.gameObject;
+            cityName = info.CityNameText = MenuWorld.Panel("City", info.transform).AddComponent<Text>();
+            points = MenuWorld.List<GenerateFastTravelPoint, Text>("Points");
+            points.transform.SetParent(screen.transform, false);
+            travel = screen.AddComponent<FastTravelController>();
+            points.Controller = travel;
+            MenuWorld.Set(travel, "CityInfoHandler", info);
+            MenuWorld.Set(travel, "FastTravelGenerator", points);
+            MenuWorld.Set(travel, "FTAnimator", screen.GetComponent<Animator>());
+            screen.SetActive(true);
+            MenuWorld.Set(m.UI, "FastTravelUI", screen);
+        });
+
+        var dialogue = new DialoguerCore.DialoguerDialogue();
+        dialogue.phases.Add(new DialoguerCore.SendMessagePhase { message = "OpenFastTravel", next = 1 });
+        dialogue.phases.Add(new DialoguerCore.WaitPhase { type = DialoguerCore.DialoguerWaitType.Continue, next = -1 });
+        DialoguerCore.DialoguerDataManager.AddDialogue(3, dialogue);
+        new GameObject("DialogueGUI").AddComponent<CalberixDialogueGUI>();
+        Dialoguer.StartDialogue(3);
+        Assert.Equal(new[] { "Hill" }, MenuWorld.ButtonNames(points));
+        travel.StateTransitionCompleted();
+        Engine.Step(2);
+        Assert.Equal("Hill", MenuWorld.Selected.name);
+        Assert.Equal("Hill", cityName.text);
+
+        MenuWorld.Selected.GetComponent<Button>().onClick.Invoke();
+        Assert.Equal(70, PartyManager.Instance.Inventory.Gold);
+        Engine.Step(1);
+        travel.StateTransitionCompleted();
+        Engine.Step(1);
+        Assert.False(travel.gameObject.activeSelf);
+        Assert.Empty(teleports);
+        Dialoguer.ContinueDialogue();
+        Assert.Equal(new[] { "Hill_Square/Portal_Fast_Travel" }, teleports);
     }
 }
