@@ -823,4 +823,59 @@ public class MenuTests
         Dialoguer.ContinueDialogue();
         Assert.Equal(new[] { "Hill_Square/Portal_Fast_Travel" }, teleports);
     }
+
+    [Fact]
+    public void AttributePointsAreTriedOnTheCharacterPageAndSpentOnlyOnceConfirmed()
+    {
+        MenuWorld.Reset();
+        MenuWorld.Backend();
+        MenuWorld.Party(0);
+        MainCharacter member = MenuWorld.Member("0", 1, 0);
+        member.AttributePoint = 3;
+        int strength = (int)member.BaseBattleAttributes[Calberix.core.Attribute.STR];
+        RadarGraphUI radar = null;
+        PanelCharacterController page = null;
+        DistributeExp row = null;
+        InGameMenu menu = BuildInGameMenu(m =>
+        {
+            var pageObject = MenuWorld.Panel("Character", m.Root.transform);
+            pageObject.SetActive(false);
+            Button rowButton = MenuWorld.NewButton("STR", pageObject.transform);
+            row = rowButton.gameObject.AddComponent<DistributeExp>();
+            row.DistributeAtt = Calberix.core.Attribute.STR;
+            MenuWorld.Set(row, "AttribSimulatedValueText", MenuWorld.Panel("Simulated", rowButton.transform).AddComponent<Text>());
+            radar = MenuWorld.Panel("Radar", pageObject.transform).AddComponent<RadarGraphUI>();
+            var simulation = pageObject.AddComponent<SimulateAttribUpController>();
+            MenuWorld.Set(simulation, "DistributeExpObjs", new List<DistributeExp> { row });
+            MenuWorld.Set(simulation, "RadarGraph", radar);
+            page = pageObject.AddComponent<PanelCharacterController>();
+            page.SimulatedController = simulation;
+            m.Pause.States.Add(new PauseUIController.StatePanels { State = PauseUIController.PauseUIControllerState.Status, Panels = new[] { pageObject } });
+        });
+        EventManager.Instance.TriggerEvent(new MenuInGameEvent(true));
+        menu.Pause.ChangeState(PauseUIController.PauseUIControllerState.Status);
+        Engine.Step(1);
+        row.GetComponent<Button>().Select();
+
+        for (int i = 0; i < 4; i++)
+        {
+            Rewired.ReInput.SetActionAxis("Horizontal", 1f);
+            Engine.Step(1);
+            Rewired.ReInput.SetActionAxis("Horizontal", 0f);
+            Engine.Step(1);
+        }
+        Assert.Equal(strength + 3, radar.districtValue[4]);
+        Assert.Equal(strength, (int)member.BaseBattleAttributes[Calberix.core.Attribute.STR]);
+
+        page.GoToMain();
+        Engine.Step(1);
+        Assert.Equal(PauseUIController.PauseUIControllerState.Status, menu.Pause.PauseUIState);
+        row.GetComponent<Button>().onClick.Invoke();
+        PopUpUI.Answer(true);
+        Engine.Step(1);
+
+        Assert.Equal(strength + 3, (int)member.BaseBattleAttributes[Calberix.core.Attribute.STR]);
+        Assert.Equal(0, member.AttributePoint);
+        Assert.Equal(PauseUIController.PauseUIControllerState.MainMenu, menu.Pause.PauseUIState);
+    }
 }
