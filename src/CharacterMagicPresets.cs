@@ -46,12 +46,14 @@ public class CharacterMagicPresets
     }
 
     /// <summary>
-    /// A magic with an ID of its own (above 0) that no preset uses keeps it; any other gets
+    /// A magic with an ID of its own (above 0) that no preset uses keeps it; any other is given
     /// GenerateID().
     /// </summary>
     public void LearnMagicPreset(Magic magic, string characterId, bool isNameDefault)
     {
         int id = magic.ID > 0 && GetMagicPreset(magic.ID) == null ? magic.ID : GenerateID();
+        // The preset's magic carries the preset's ID, which commands and the menus find it by.
+        magic.ID = id;
         LearnMagicPreset(id, characterId, magic, isNameDefault);
     }
 

@@ -878,4 +878,85 @@ public class MenuTests
         Assert.Equal(0, member.AttributePoint);
         Assert.Equal(PauseUIController.PauseUIControllerState.MainMenu, menu.Pause.PauseUIState);
     }
+
+    [Fact]
+    public void AMagicPresetIsEditedInTheTweakerAndSavedWithTheTargetChosen()
+    {
+        MenuWorld.Reset();
+        MenuWorld.Backend();
+        MenuWorld.Party(0);
+        MainCharacter member = MenuWorld.Member("0", 1, 0);
+        member.Magics.LearnMagicPreset(new Magic { Name = "Spark", MagicDamageModifier = 2, MagicTargetType = TargetType.Single }, "0", false);
+        int presetId = member.Magics.MagicPresets[0]._ID;
+        TabPanelController tabs = null;
+        GenerateMagicList list = null;
+        GameObject tweaker = null;
+        Button allTarget = null;
+        InGameMenu menu = BuildInGameMenu(m =>
+        {
+            var tabObject = MenuWorld.Panel("Tabs", m.Root.transform);
+            tabs = tabObject.AddComponent<TabPanelController>();
+            tabs.panelMagicPreset = MenuWorld.Panel("Magic", tabObject.transform);
+            list = MenuWorld.List<GenerateMagicList, MagicSetButton>("Presets");
+            list.transform.SetParent(tabs.panelMagicPreset.transform, false);
+            tabs.panelMagicPreset.AddComponent<PanelMagicChildren>().panelMagicList = list.gameObject;
+            m.Pause.TabPanel = tabs;
+
+            tweaker = MenuWorld.Panel("Tweaker", m.Root.transform);
+            tweaker.SetActive(false);
+            tweaker.AddComponent<PanelChildren>();
+            var data = tweaker.AddComponent<DataTweakMagic>();
+            MenuWorld.Set(data, "listTweakSlider", new[] { NewSlider(tweaker, 1, 4), NewSlider(tweaker, 0, 8), NewSlider(tweaker, 0, 8) });
+            MenuWorld.Set(data, "listValueText", new[] { NewText(tweaker), NewText(tweaker), NewText(tweaker) });
+            data.magicElementIconList = MenuWorld.Panel("Elements", tweaker.transform);
+            data.magicIconBoxSelect = MenuWorld.Panel("ElementBox", tweaker.transform);
+            data.nameMagicText = NewText(tweaker);
+            data.listTargetObject = new List<GameObject>();
+            foreach (TargetType target in new[] { TargetType.Single, TargetType.All })
+            {
+                Button button = MenuWorld.NewButton(target.ToString(), tweaker.transform);
+                var tweak = button.gameObject.AddComponent<SetMagicTargetTweak>();
+                tweak.dataTweak = data;
+                tweak.magicTarget = target;
+                tweak.ImageTarget = button.GetComponent<Image>();
+                tweak.textTarget = NewText(button.gameObject);
+                data.listTargetObject.Add(button.gameObject);
+                if (target == TargetType.All)
+                    allTarget = button;
+            }
+            m.Pause.PanelAssignMgcSkill = tweaker;
+            m.Pause.States.Add(new PauseUIController.StatePanels { State = PauseUIController.PauseUIControllerState.MagicTweaker, Panels = new[] { tweaker } });
+        });
+        EventManager.Instance.TriggerEvent(new MenuInGameEvent(true));
+
+        menu.Pause.ChangeState(PauseUIController.PauseUIControllerState.MagicPreset);
+        Engine.Step(2);
+        GameObject row = MenuWorld.Selected;
+        Assert.Same(list.GetMagicPresetButton(presetId).gameObject, row);
+        Assert.True(tweaker.activeSelf);
+        Assert.Equal("Spark", tweaker.GetComponent<DataTweakMagic>().nameMagicText.text);
+
+        row.GetComponent<Button>().onClick.Invoke();
+        Assert.Equal(PauseUIController.PauseUIControllerState.MagicTweaker, menu.Pause.PauseUIState);
+        Engine.Step(1);
+        allTarget.Select();
+        allTarget.onClick.Invoke();
+
+        Assert.Equal(TargetType.All, member.Magics.GetMagicPreset(presetId).MagicPreset.MagicTargetType);
+        Assert.Equal(PauseUIController.PauseUIControllerState.MagicPreset, menu.Pause.PauseUIState);
+        Assert.Same(list.GetMagicPresetButton(presetId).gameObject, MenuWorld.Selected);
+    }
+
+    static Slider NewSlider(GameObject parent, float min, float max)
+    {
+        var slider = MenuWorld.Panel("Slider", parent.transform).AddComponent<Slider>();
+        slider.minValue = min;
+        slider.maxValue = max;
+        return slider;
+    }
+
+    static Text NewText(GameObject parent)
+    {
+        return MenuWorld.Panel("Text", parent.transform).AddComponent<Text>();
+    }
 }
