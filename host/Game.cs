@@ -39,6 +39,9 @@ public static partial class Game
     /// </summary>
     public static void Boot()
     {
+        // A new process starts with the game's static counters empty; tests boot again in one process.
+        RunInfo.runners.Clear();
+
         Database = GameData.Build();
         Resources.Register("character/Char" + GameData.Leader, Characters.Leader());
 
@@ -63,6 +66,7 @@ public static partial class Game
         party.CharacterParty = new List<Calberix.core.MainCharacter>();
         party.NonActiveParty = new List<Calberix.core.MainCharacter>();
         Add<AssetBundleManager>(Root, "AssetBundleManager");
+        Add<ParallelSupport>(Root, "ParallelSupport");
 
         // The screen cover that scene switches and loads fade, on its own canvas.
         var canvas = UI("Canvas", Root.transform);

@@ -327,7 +327,7 @@ namespace UnityEngine
         internal static void DestroyScene(int handle)
         {
             foreach (var go in s_Objects.ToArray())
-                if (!go.m_Destroyed && go.transform.parent == null && go.m_Scene == handle) go.DestroyNow();
+                if (!go.m_Destroyed && !go.m_IsAsset && go.transform.parent == null && go.m_Scene == handle) go.DestroyNow();
         }
         internal static GameObject[] Roots(int handle)
         {

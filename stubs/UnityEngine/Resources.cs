@@ -83,7 +83,7 @@ namespace UnityEngine
         static readonly List<AssetBundle> s_Loaded = new List<AssetBundle>();
         public static AssetBundle LoadFromFile(string path)
         {
-            var b = new AssetBundle { name = System.IO.Path.GetFileNameWithoutExtension(path) };
+            var b = new AssetBundle { name = System.IO.Path.GetFileName(path) };
             s_Loaded.Add(b);
             return b;
         }
