@@ -15,6 +15,6 @@ public static class Characters
         var go = new GameObject("Char" + id);
         go.SetActive(false);
         go.AddComponent<MainCharacter>();
-        return Engine.MakePrefab(go);
+        return Game.Prefab(go);
     }
 }

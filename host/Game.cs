@@ -36,13 +36,16 @@ public static partial class Game
 
     /// <summary>
     /// Creates the kept objects and registers the scenes. Call Engine.Reset() first; then load SplashScene.Name.
+    /// A test's data goes in through addData, before the backend reads the Database.
     /// </summary>
-    public static void Boot()
+    public static void Boot(Action<Database> addData = null)
     {
         // A new process starts with the game's static counters empty; tests boot again in one process.
         RunInfo.runners.Clear();
 
         Database = GameData.Build();
+        if (addData != null)
+            addData(Database);
         Resources.Register("character/Char" + GameData.Leader, Characters.Leader());
 
         // The event bus keeps itself.
@@ -183,6 +186,17 @@ public static partial class Game
         if (onClick != null)
             button.onClick.AddListener(onClick);
         return button;
+    }
+
+    /// <summary>
+    /// Makes a hierarchy built inactive (so nothing woke while it was wired) a prefab whose root is active, as a
+    /// saved prefab is: its copies wake when instantiated.
+    /// </summary>
+    public static GameObject Prefab(GameObject builtInactive)
+    {
+        Engine.MakePrefab(builtInactive);
+        builtInactive.SetActive(true);
+        return builtInactive;
     }
 
     /// <summary>Sets a serialized field (public or private) as the scene file would.</summary>

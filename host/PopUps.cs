@@ -25,6 +25,6 @@ public static class PopUps
             var button = Game.Button(label, root.transform);
             PersistentCall.On(button, popUp, label == "No" ? "ChooseNo" : "ChooseYes");
         }
-        return Engine.MakePrefab(root);
+        return Game.Prefab(root);
     }
 }

@@ -21,6 +21,8 @@ public static class Program
             else if (args[i] == "--load" && i + 1 < args.Length) load = int.Parse(args[++i]);
         }
 
+        // The saves go under the user's documents folder (CalberixBackend.SavePath), which a player's machine has.
+        System.IO.Directory.CreateDirectory(System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "Documents"));
         Game.Boot();
         Game.LoadScene(SplashScene.Name);
         string scene = null;
@@ -57,7 +59,7 @@ public static class Program
             if (newGame)
             {
                 Console.WriteLine("[host] title: New Game");
-                Game.Click(title.MainCanvas.transform.Find("NewGameButton").GetComponent<UnityEngine.UI.Button>());
+                Game.Click(TitleScene.NewGameButton);
                 return true;
             }
             Console.WriteLine("[host] title: Load Game, slot " + load);
@@ -76,8 +78,11 @@ public static class Program
             var area = AreaController.Instance;
             Console.WriteLine("[host] party leader " + PartyManager.Instance.CharacterParty[0]._ID + " in " + (area.CurrAreaData != null ? area.CurrAreaData.AreaId : "?") +
                 " / " + (area.CurrSubAreaData != null ? area.CurrSubAreaData.prefabName : "?") + " at " + area.CurrPlayer.transform.position +
-                "; gold " + PartyManager.Instance.Inventory.Gold);
+                "; gold " + PartyManager.Instance.Inventory.Gold + "; " + (area.CurrPlayer.activeSelf ? "control " + area.CurrPlayer.GetComponent<PlayerController>().ControllerState : "hidden"));
+            Console.WriteLine("[host] scene objects: " + string.Join(", ", UnityEngine.SceneManagement.SceneManager.GetActiveScene().GetRootGameObjects().Select(g => g.name)));
         }
+        if (System.IO.Directory.Exists(CalberixBackend.SavePath))
+            Console.WriteLine("[host] saves in " + CalberixBackend.SavePath + ": " + string.Join(", ", System.IO.Directory.GetDirectories(CalberixBackend.SavePath).Select(System.IO.Path.GetFileName)));
         foreach (var e in Engine.Exceptions)
             Console.WriteLine("[host] script exception: " + e);
         Console.WriteLine("[host] ran " + Time.frameCount + " frames, " + Time.time.ToString("F2") + " s; " + Engine.Exceptions.Count + " script exceptions");

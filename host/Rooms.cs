@@ -21,7 +21,7 @@ public static class Rooms
             portal.AddComponent<BoxCollider>().isTrigger = true;
             portal.AddComponent<PortalTrigger>();
         }
-        return Engine.MakePrefab(room);
+        return Game.Prefab(room);
     }
 
     /// <summary>Puts the room prefab in its area's bundle.</summary>

@@ -600,9 +600,9 @@ public class PartyManager : MonoBehaviour
         foreach (BluePrint blueprint in backend.UnlockedBlueprints)
             UnlockBlueprint(blueprint);
 
-        //areastate
+        //areastate: a loaded game is in phase 1, so the world resumes at the saved position (AreaController.StartWorldRoutine)
         WorldState saved = backend.State;
-        State = new WorldState(saved.gameArea, saved.gameSubArea, saved.gamePortal, saved.currChapter, saved.currPhase, saved.currGold);
+        State = new WorldState(saved.gameArea, saved.gameSubArea, saved.gamePortal, saved.currChapter, 1, saved.currGold);
         State.PosX = saved.PosX; State.PosY = saved.PosY; State.PosZ = saved.PosZ;
         State.RotX = saved.RotX; State.RotY = saved.RotY; State.RotZ = saved.RotZ; State.RotW = saved.RotW;
         State.TimeElapsed = saved.TimeElapsed;

@@ -80,6 +80,11 @@ public static class TitleScene
         return slots;
     }
 
+    public static UnityEngine.UI.Button NewGameButton
+    {
+        get { return TitleSceneController.Instance.MainCanvas.transform.Find("NewGameButton").GetComponent<Button>(); }
+    }
+
     public static SaveLoad Slot(int index)
     {
         foreach (SaveLoad slot in Resources.FindObjectsOfTypeAll<SaveLoad>())

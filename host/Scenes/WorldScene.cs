@@ -12,6 +12,7 @@ public static class WorldScene
     public static void Build()
     {
         Rooms.RegisterStart();
+        Cutscenes.Register(Cutscenes.Opening);
 
         var canvas = Game.UI("WorldCanvas", null);
         canvas.SetActive(false);

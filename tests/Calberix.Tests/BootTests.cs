@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using Calberix.database;
 using UnityEngine;
 using Xunit;
 
@@ -29,10 +30,10 @@ public class BootTests : IDisposable
     }
 
     /// <summary>A fresh start of the program: the engine forgets everything but the files under HOME.</summary>
-    static void Start()
+    static void Start(Action<Calberix.database.Database> addData = null)
     {
         Engine.Reset();
-        Game.Boot();
+        Game.Boot(addData);
         Game.LoadScene(SplashScene.Name);
     }
 
@@ -61,5 +62,149 @@ public class BootTests : IDisposable
 
         Assert.True(Game.RunUntilScene(TitleScene.Name));
         Assert.Null(SetLanguageScene.Controller);
+    }
+
+    /// <summary>From the title: New Game, until the opening has played and the leader is under the player's control.</summary>
+    static void NewGameFromTitle()
+    {
+        Assert.True(Game.RunUntilScene(TitleScene.Name));
+        Game.Click(TitleScene.NewGameButton);
+        Assert.True(Game.RunUntilScene(WorldScene.Name));
+        Assert.True(Engine.RunUntil(InControl, 3000));
+    }
+
+    static bool InControl()
+    {
+        var player = AreaController.Instance.CurrPlayer;
+        return player.activeInHierarchy && player.GetComponent<PlayerController>().ControllerState == PlayerController.PlayerControllerState.Normal
+            && Game.Fader.IsNormalCondition() && AreaController.Instance.ScreenFader.IsNormalCondition();
+    }
+
+    static void SaveLanguage(Language language)
+    {
+        PlayerPrefs.SetInt("Language", (int)language);
+        PlayerPrefs.Save();
+        Start();
+    }
+
+    [Fact]
+    public void NewGameBringsThePartyLeaderIntoTheStartRoom()
+    {
+        SaveLanguage(Language.ENGLISH);
+        NewGameFromTitle();
+
+        var party = PartyManager.Instance;
+        Assert.Equal(GameData.Leader, Assert.Single(party.CharacterParty)._ID);
+        Assert.Equal(GameData.NewGameCash, party.Inventory.Gold);
+        Assert.Equal(GameData.StartItemStack, party.Inventory.GetStackItem(GameData.StartItem));
+        Assert.Equal(GameData.FirstQuest, Assert.Single(QuestManager.Instance.GetActiveQuest()).QuestID);
+
+        var area = AreaController.Instance;
+        Assert.Equal(GameData.StartArea, area.CurrAreaData.AreaId);
+        Assert.Equal(GameData.StartRoom, area.CurrSubAreaData.prefabName);
+        Assert.Equal(area.CurrRoom.GetPortalTrigger(GameData.StartPortal).transform.position, area.CurrPlayer.transform.position);
+    }
+
+    [Fact]
+    public void ASavedGameLoadsBackWithTheSameProgress()
+    {
+        SaveLanguage(Language.ENGLISH);
+        NewGameFromTitle();
+        var party = PartyManager.Instance;
+        party.Inventory.Gold += 25;
+        party.Inventory.AddItems(GameData.StartItem, 1);
+        AreaController.Instance.CurrPlayer.transform.position = new Vector3(3f, 0f, 4f);
+        Assert.True(CalberixBackend.Instance.SaveGame("Save 01"));
+
+        Start();
+        Assert.True(Game.RunUntilScene(TitleScene.Name));
+        Game.Click(TitleSceneController.Instance.LoadGameButton);
+        Engine.Step(2);
+        Game.Click(TitleScene.Slot(1).GetComponent<UnityEngine.UI.Button>());
+        Assert.True(Game.RunUntilScene(WorldScene.Name));
+        Assert.True(Engine.RunUntil(InControl, 3000));
+
+        party = PartyManager.Instance;
+        Assert.Equal(GameData.NewGameCash + 25, party.Inventory.Gold);
+        Assert.Equal(GameData.StartItemStack + 1, party.Inventory.GetStackItem(GameData.StartItem));
+        Assert.Equal(GameData.Leader, Assert.Single(party.CharacterParty)._ID);
+        Assert.Equal(GameData.FirstQuest, Assert.Single(QuestManager.Instance.GetActiveQuest()).QuestID);
+        Assert.Equal(GameData.StartRoom, AreaController.Instance.CurrSubAreaData.prefabName);
+        Assert.Equal(new Vector3(3f, 0f, 4f), AreaController.Instance.CurrPlayer.transform.position);
+    }
+
+    [Fact]
+    public void TheEndOfTheOpeningAutosaves()
+    {
+        SaveLanguage(Language.ENGLISH);
+        NewGameFromTitle();
+
+        WorldState state;
+        System.Collections.Generic.List<Calberix.core.CharacterModel> characters;
+        Assert.True(CalberixBackend.Instance.GetSaveGameData("Save 00", out state, out characters));
+        Assert.Equal(GameData.StartRoom, state.gameSubArea);
+        Assert.Equal(GameData.NewGameCash, state.currGold);
+        Assert.Equal(GameData.Leader, Assert.Single(characters).ID);
+    }
+
+    [Fact]
+    public void TheChosenLanguageGivesItsTextsAndFontsAndIsKept()
+    {
+        Action<Calberix.database.Database> texts = db => GameData.AddText(db, "L_Greeting", (Language.ENGLISH, "hello"), (Language.FRENCH, "bonjour"));
+        Start(texts);
+        Assert.True(Game.RunUntilScene(SetLanguageScene.Name));
+        var choice = SetLanguageScene.Controller;
+        choice.LanguageOptionDropdown.value = Game.Languages.IndexOf(Language.FRENCH);
+        Game.Click(choice.LanguageButton);
+        Assert.True(Game.RunUntilScene(TitleScene.Name));
+        AssertFrench();
+
+        Start(texts);
+        Assert.True(Game.RunUntilScene(TitleScene.Name));
+        AssertFrench();
+    }
+
+    static void AssertFrench()
+    {
+        var backend = CalberixBackend.Instance;
+        Assert.Equal(Language.FRENCH, GameSetting.Language);
+        Assert.Equal("bonjour", backend.GetLanguageData("L_Greeting"));
+        FontDataModel french = backend.FontDatas.Find(f => f.Language == Language.FRENCH);
+        Assert.Same(french.UI_AntiHistory, backend.FindFont(backend.ReferenceDataModel.UI_AntiHistory));
+        Assert.Same(french.TMPro_Charcuterie, backend.FindFont(backend.ReferenceDataModel.TMPro_Charcuterie));
+    }
+
+    [Fact]
+    public void ThePauseMenuStopsTimeAndItsExitReturnsToTheTitle()
+    {
+        SaveLanguage(Language.ENGLISH);
+        NewGameFromTitle();
+
+        Game.PressAction("Pause");
+        var pause = UnityEngine.Object.FindObjectOfType<PauseMenuController>();
+        Assert.True(pause.Panel.activeSelf);
+        Assert.True(GlobalGameStatus.Instance.StateStatus[(int)GlobalGameStatus.GameState.PAUSE]);
+        Assert.Equal(0f, Time.timeScale);
+
+        Game.Click(pause.ExitTitleButton);
+        Engine.Step(15);
+        var choice = GameObject.Find("ChoicePopUp1");
+        Game.Click(choice.transform.Find("Yes").GetComponent<UnityEngine.UI.Button>());
+        Assert.True(Game.RunUntilScene(TitleScene.Name));
+        Assert.Equal(1f, Time.timeScale);
+        Assert.False(GlobalGameStatus.Instance.StateStatus[(int)GlobalGameStatus.GameState.PAUSE]);
+    }
+
+    [Fact]
+    public void ConfirmingDuringTheCreditsReturnsToTheTitle()
+    {
+        Game.LoadScene(CreditScene.Name);
+        Assert.True(Game.RunUntilScene(CreditScene.Name));
+        Engine.RunSeconds(1f);
+        var camera = Camera.main.transform.position.y;
+        Assert.True(camera < 0f);
+
+        Game.PressAction("Confirm");
+        Assert.True(Game.RunUntilScene(TitleScene.Name));
     }
 }
