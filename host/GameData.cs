@@ -47,6 +47,7 @@ public static partial class GameData
         AddConstant(db, "WeightLevel_1", 50);
         AddTutorial(db, "Assign Grimoire");
         BuildFromParts(db);
+        AddStory(db);
         return db;
     }
 
@@ -57,6 +58,7 @@ public static partial class GameData
         quests.name = "QuestData";
         AddQuest(quests, FirstQuest, FirstQuest + "_1");
         BuildQuestsFromParts(quests);
+        AddStoryQuests(quests);
         return quests;
     }
 

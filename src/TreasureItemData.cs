@@ -6,7 +6,7 @@ using UnityEngine.EventSystems;
 /// <summary>
 /// One row of the treasure list: the item name goes in x and the amount in y.
 /// </summary>
-public class TreasureItemData : ISelectHandler, IObjectData
+public class TreasureItemData : MonoBehaviour, ISelectHandler, IObjectData
 {
 	public Text TreasureName;
 	public Text TreasureAmount;

@@ -78,6 +78,7 @@ public static class WorldScene
         controller.PartyLeader = leader;
         controller.WorldScreenFaderImage = faderImage;
         world.SetActive(true);
+        Story.Build();
     }
 
     /// <summary>The player's avatar in the world, found by its tag.</summary>

@@ -1,0 +1,402 @@
+// The story's part of the world scene, built from the game's own classes as the scene file and its prefabs would
+// hold them: the dialogue window, the treasure window, the party leader's interaction reach, the pop-up prefabs
+// for tutorials and the talk mark, the start room's people and things (Finn, a chest, the gate, a sign, the story
+// trigger), the start area's rules and music, and the story's cutscenes (a video and a Flux sequence). WorldScene
+// calls Build once its own objects stand.
+using System;
+using System.Reflection;
+using Calberix.database;
+using Calberix.UI;
+using Flux;
+using RenderHeads.Media.AVProVideo;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+public static class Story
+{
+    public const string FinnName = "Finn";
+    public const string ChestName = "Chest";
+    public const string GateName = "Gate";
+    public const string SignName = "Sign";
+    public const string StoryTriggerName = "FinnArrivesTrigger";
+    public const float VideoLength = 5f;
+    /// <summary>How long the tutorial parchment's page-turn clip lasts.</summary>
+    public const float PageTurnLength = 0.3f;
+    public static readonly Vector3 FinnPosition = new Vector3(3f, 0f, 0f);
+
+    public static void Build()
+    {
+        var canvas = GameObject.Find("WorldCanvas").transform;
+        DialogueWindow(canvas);
+        TreasureWindow(canvas);
+        Interaction(GameObject.FindWithTag("PartyLeader"));
+        PopUpPrefabs();
+        StartRoom();
+        StartAreaRulesAndMusic();
+        Cutscenes();
+    }
+
+    // ---- world canvas ----
+
+    static CalberixDialogueGUI DialogueWindow(Transform canvas)
+    {
+        var root = Game.UI("DialogueGUI", canvas);
+        root.SetActive(false);
+        var gui = root.AddComponent<CalberixDialogueGUI>();
+        var window = Game.UI("DialogueWindow", root.transform);
+        gui.DialogueWindow = window;
+        gui.NameText = Game.Label("Name", window.transform);
+        gui.DialogueText = Game.Label("Text", window.transform);
+        gui.Portrait = Game.UI("Portrait", window.transform).AddComponent<Image>();
+        gui.ChoiceParent = Game.UI("Choices", window.transform).transform;
+        var choice = Game.Button("Choice", null);
+        choice.gameObject.SetActive(false);
+        choice.gameObject.AddComponent<DialogueChoice>();
+        Game.Label("Text", choice.transform);
+        gui.ChoiceButtonPrefab = Prefab(choice.gameObject).GetComponent<DialogueChoice>();
+        window.SetActive(false);
+        root.SetActive(true);
+        return gui;
+    }
+
+    static TreasureChestUIController TreasureWindow(Transform canvas)
+    {
+        var ui = Game.UI("TreasureChestUI", canvas);
+        ui.SetActive(false);
+        var controller = ui.AddComponent<TreasureChestUIController>();
+        var root = Game.UI("Root", ui.transform);
+        controller.Root = root;
+        var list = Game.UI("List", root.transform);
+        var generator = list.AddComponent<GenerateTreasureItems>();
+        generator.Root = list;
+        var item = Game.UI("TreasureItem", null);
+        item.SetActive(false);
+        var data = item.AddComponent<TreasureItemData>();
+        data.TreasureName = Game.Label("Name", item.transform);
+        data.TreasureAmount = Game.Label("Amount", item.transform);
+        generator.TemplateObject = Prefab(item);
+        controller.Generator = generator;
+        root.SetActive(false);
+        ui.SetActive(true);
+        return controller;
+    }
+
+    /// <summary>The leader's reach: what NPCs and signs feel as "Interaction", with the point the talk mark sits on.</summary>
+    static void Interaction(GameObject leader)
+    {
+        var head = new GameObject("Head");
+        head.transform.SetParent(leader.transform, false);
+        head.transform.localPosition = new Vector3(0f, 2f, 0f);
+        var reach = new GameObject("Interaction") { tag = "Interaction" };
+        reach.SetActive(false);
+        reach.transform.SetParent(leader.transform, false);
+        reach.AddComponent<BoxCollider>().isTrigger = true;
+        reach.AddComponent<InteractionListener>();
+        reach.AddComponent<DialogueHelperReference>().helper = head;
+        reach.SetActive(true);
+    }
+
+    // ---- pop-ups ----
+
+    /// <summary>The kept pop-up GUI's tutorial and talk-mark prefabs, and the selection mark module of the event system.</summary>
+    static void PopUpPrefabs()
+    {
+        var gui = UnityEngine.Object.FindObjectOfType<CalberixPopUpGUI>();
+        if (Game.Get<GameObject>(gui, "TutorialPopUpObj") == null)
+            Game.Set(gui, "TutorialPopUpObj", TutorialPopUpPrefab());
+        if (Game.Get<GameObject>(gui, "DialogueMarkPopUpObj") == null)
+            Game.Set(gui, "DialogueMarkPopUpObj", DialogueMarkPrefab());
+        if (SelectedGameObjectModule.current == null)
+            EventSystem.current.gameObject.AddComponent<SelectedGameObjectModule>();
+        Resources.Register("TutorialPrefab/" + GameData.TalkingTutorial, TutorialPages(GameData.TalkingTutorial, GameData.TalkingTutorialPages));
+    }
+
+    static GameObject TutorialPopUpPrefab()
+    {
+        var root = Game.UI("TutorialPopUp", null);
+        root.SetActive(false);
+        root.AddComponent<Animator>();
+        root.AddComponent<CanvasGroup>();
+        var popUp = root.AddComponent<TutorialPopUp>();
+        popUp.StopTime = true;
+        popUp.HighlightTime = 0.1f;
+        popUp.ShiftSound = WwiseManager.UIFX.Confirm;
+        popUp.PressedColor = Color.gray;
+        popUp.NextTextButtonLanguageID = "Next";
+        popUp.PreviousTextButtonLanguageID = "Previous";
+        popUp.FinishTextButtonLanguageID = "Finish";
+        popUp.TutorialTitle = Game.UI("Title", root.transform).AddComponent<TextMeshProUGUI>();
+        popUp.TutorialCurrentPage = Game.UI("Page", root.transform).AddComponent<TextMeshProUGUI>();
+        var parchment = Game.UI("Parchment", root.transform);
+        popUp.ParchmentAnimator = parchment.AddComponent<Animator>();
+        popUp.TutorialAnimator = parchment.AddComponent<TutorialAnimationListener>();
+        var turn = parchment.AddComponent<TriggerClips>();
+        turn.Animator = popUp.ParchmentAnimator;
+        turn.Triggers = new[] { "Hide Right", "Hide Left" };
+        turn.Length = PageTurnLength;
+        turn.Function = "AnimationFinished";
+        popUp.TutorialParent = Game.UI("Pages", parchment.transform);
+        popUp.RightButton = PageButton("Right", root.transform);
+        popUp.LeftButton = PageButton("Left", root.transform);
+        popUp.ConfirmButton = popUp.RightButton;
+        return Prefab(root);
+    }
+
+    static Button PageButton(string name, Transform parent)
+    {
+        var button = Game.Button(name, parent);
+        Game.UI("Text", button.transform).AddComponent<TextMeshProUGUI>();
+        return button;
+    }
+
+    /// <summary>A tutorial's pages (TutorialPrefab/name): one child per page, each loading its title and text.</summary>
+    static GameObject TutorialPages(string name, int pages)
+    {
+        var root = Game.UI(name, null);
+        root.SetActive(false);
+        for (int i = 1; i <= pages; i++)
+        {
+            var page = Game.UI("Page" + i, root.transform);
+            var loader = page.AddComponent<TutorialTextLoader>();
+            loader.TutorialTitle = name;
+            loader.TutorialTextList = new[] { new TutorialTextLoader.Data { ID = name + "_" + i, UI = Game.Label("Text", page.transform) } };
+        }
+        return Prefab(root);
+    }
+
+    static GameObject DialogueMarkPrefab()
+    {
+        var root = Game.UI("DialogueMarkPopUp", null);
+        root.SetActive(false);
+        var mark = root.AddComponent<DialogueMarkPopUp>();
+        var markRoot = Game.UI("Root", root.transform);
+        mark.RootObj = (RectTransform)markRoot.transform;
+        markRoot.AddComponent<Image>();
+        mark.BalloonTalk = Game.UI("Talk", markRoot.transform);
+        mark.BalloonInteraction = Game.UI("Interact", markRoot.transform);
+        return Prefab(root);
+    }
+
+    // ---- the start room ----
+
+    /// <summary>Adds the story's people and things to the start room's prefab (Rooms.RegisterStart put it in its bundle).</summary>
+    static void StartRoom()
+    {
+        var room = Resources.Load<GameObject>(Rooms.Bundle(GameData.StartArea, AreaTest.AreaTypes.City) + "/" + GameData.StartRoom);
+
+        // Finn: a standing NPC with his talk reach; his first words are the greeting, later ones follow the rules.
+        var finn = Child(FinnName, room.transform, FinnPosition);
+        var npc = finn.AddComponent<NormalNPC>();
+        npc.DialogueIdNames.Add(GameData.FinnGreeting.ToString());
+        npc.DialogByQuery = true;
+        var talk = Child("TalkTrigger", finn.transform, Vector3.zero);
+        talk.AddComponent<BoxCollider>().isTrigger = true;
+        talk.AddComponent<NPCDialogTriggerEvent>();
+
+        var chest = Child(ChestName, room.transform, new Vector3(0f, 0f, 3f));
+        chest.AddComponent<BoxCollider>().isTrigger = true;
+        var treasure = chest.AddComponent<TreasureTrigger>();
+        treasure.ID = GameData.ArenaChest;
+        treasure.TriggerID = GameData.ArenaChest;
+        treasure.NeedActivate = true;
+
+        var gate = Child(GateName, room.transform, new Vector3(-5f, 0f, 3f));
+        gate.AddComponent<BoxCollider>().isTrigger = true;
+        gate.AddComponent<DialogTrigger>().TriggerID = GameData.GateTrigger;
+
+        var sign = Child(SignName, room.transform, new Vector3(5f, 0f, -3f));
+        sign.AddComponent<BoxCollider>().isTrigger = true;
+        sign.AddComponent<DialogTriggerEvent>().DialogueIdNames = GameData.TutorialSign.ToString();
+
+        var story = Child(StoryTriggerName, room.transform, new Vector3(-5f, 0f, -3f));
+        story.AddComponent<BoxCollider>().isTrigger = true;
+        story.AddComponent<SequenceTrigger>().TriggerID = GameData.FinnArrivesTrigger;
+
+        Engine.MakePrefab(room);
+    }
+
+    /// <summary>An object under a prefab: built active, it wakes only in the room's live copies.</summary>
+    static GameObject Child(string name, Transform parent, Vector3 position)
+    {
+        var go = new GameObject(name);
+        go.SetActive(false);
+        go.transform.SetParent(parent, false);
+        go.transform.localPosition = position;
+        go.SetActive(true);
+        return go;
+    }
+
+    /// <summary>The rules the area's RuleDatabase loads, and the start room's music (its own, another once the gate warned).</summary>
+    static void StartAreaRulesAndMusic()
+    {
+        GameData.AddStoryRules(UnityEngine.Object.FindObjectOfType<RuleDatabase>().rulesData);
+
+        var rooms = Game.Get<MapSubAreaData>(UnityEngine.Object.FindObjectOfType<MapDataConverter>(), "subAreaData");
+        for (int i = 0; i < rooms.Count; i++)
+        {
+            SubAreaTest room = rooms.Get(i);
+            if (room.prefabName != GameData.StartRoom)
+                continue;
+            room.BGM = WwiseManager.BGM.Tel_Harran;
+            room.UniqueBGM.Add(new UniqueBGM { BGM = GameData.GateMusic, Criterion = GameData.GateTalked, Fa = 1, Fb = 1 });
+        }
+    }
+
+    // ---- cutscenes ----
+
+    static void Cutscenes()
+    {
+        Resources.Register(WorldSceneManager.PathToScene + GameData.FinnArrivesCutscene, FinnArrives());
+        Resources.Register(WorldSceneManager.PathToScene + GameData.OpeningVideo, OpeningVideo());
+    }
+
+    /// <summary>
+    /// The story cutscene: its player plays the Flux sequence, which stops for Finn's line and then ends the
+    /// cutscene (EndCinematicsFlux through a send-message event), back to the world.
+    /// </summary>
+    static GameObject FinnArrives()
+    {
+        var sequenceRoot = new GameObject("Finn Arrives Sequence");
+        sequenceRoot.SetActive(false);
+        var sequence = sequenceRoot.AddComponent<FSequence>();
+        var line = Event<StartDialogue>(sequenceRoot, "Line", 0.5f);
+        line.DialogueName = GameData.CutsceneLine.ToString();
+        var end = Event<FSendMessageEvent>(sequenceRoot, "End", 1f);
+        end.MethodName = "FireEvent";
+        end.gameObject.AddComponent<EndCinematicsFlux>();
+        Prefab(sequenceRoot);
+
+        var root = new GameObject("Finn Arrives");
+        root.SetActive(false);
+        var player = root.AddComponent<SequencePlayerFlux>();
+        player.Sequencer = sequenceRoot;
+        player.DestroySequenceOnDestroy = true;
+        return Prefab(root);
+    }
+
+    static T Event<T>(GameObject sequence, string name, float start) where T : FEvent
+    {
+        var go = new GameObject(name);
+        go.transform.SetParent(sequence.transform, false);
+        var e = go.AddComponent<T>();
+        e.StartTime = start;
+        return e;
+    }
+
+    /// <summary>
+    /// The opening video: the player with its screen, the skip prompt, the subtitles of each language, pause
+    /// with the game; when it has played, the story cutscene follows.
+    /// </summary>
+    static GameObject OpeningVideo()
+    {
+        var root = Game.UI("Opening Video", null);
+        root.SetActive(false);
+        root.AddComponent<Canvas>();
+        var player = root.AddComponent<MediaPlayer>();
+        player.m_VideoPath = "Video/Opening.mp4";
+        player.m_VideoLocation = MediaPlayer.FileLocation.RelativeToStreamingAssetsFolder;
+        player.DurationMs = VideoLength * 1000f;
+        Game.UI("Screen", root.transform).AddComponent<DisplayUGUI>();
+
+        var prompt = Game.UI("SkipPrompt", root.transform).AddComponent<CanvasGroup>();
+        prompt.alpha = 0f;
+        var skip = root.AddComponent<SkipHandler>();
+        skip.mp = player;
+        skip.Canvas = prompt;
+
+        var subtitles = root.AddComponent<SubtitleChanger>();
+        Game.Set(subtitles, "_mediaPlayer", player);
+        Game.Set(subtitles, "Subtitles", new[]
+        {
+            new SubtitleChanger.SubtitlePath { Language = Language.ENGLISH, Path = "Subtitles/Opening_en.srt" },
+            new SubtitleChanger.SubtitlePath { Language = Language.FRENCH, Path = "Subtitles/Opening_fr.srt" },
+            new SubtitleChanger.SubtitlePath { Language = Language.GERMANY, Path = string.Empty },
+        });
+        root.AddComponent<PauseVideo>().mp = player;
+
+        var next = root.AddComponent<StartCutSceneFlux>();
+        next.SceneName = GameData.FinnArrivesCutscene;
+        VideoEvents.On(root, player, MediaPlayerEvent.EventType.FinishedPlaying, next);
+        return Prefab(root);
+    }
+
+    /// <summary>Marks a built hierarchy as a prefab whose copies come out active.</summary>
+    static GameObject Prefab(GameObject root)
+    {
+        Engine.MakePrefab(root);
+        root.SetActive(true);
+        return root;
+    }
+}
+
+/// <summary>
+/// The engine's part of an Animator controller whose triggers start a state playing a clip that ends with an
+/// animation event: the Animator stand-in plays nothing, so when one of the triggers is set this consumes it and,
+/// the clip's length later (in real time, as the tutorial's clips run while the game stands still), sends the
+/// clip's event to the object.
+/// </summary>
+public class TriggerClips : MonoBehaviour
+{
+    public Animator Animator;
+    public string[] Triggers;
+    public float Length;
+    public string Function;
+    private float _Left = -1f;
+
+    void Update()
+    {
+        if (_Left >= 0f)
+        {
+            _Left -= Time.unscaledDeltaTime;
+            if (_Left < 0f)
+                gameObject.SendMessage(Function);
+            return;
+        }
+        foreach (string trigger in Triggers)
+        {
+            if (Animator.GetBool(trigger))
+            {
+                Animator.ResetTrigger(trigger);
+                _Left = Length;
+                return;
+            }
+        }
+    }
+}
+
+/// <summary>
+/// The video prefab's saved event entries, which the engine stand-in does not keep: its VideoEventListener's list
+/// (one event type and the cutscene event it fires) and the player's persistent call of OnVideoEvent. The listener
+/// class is internal to the game, so it is reached by name.
+/// </summary>
+public class VideoEvents : MonoBehaviour
+{
+    public MediaPlayer Player;
+    public Component Listener;
+
+    void Awake()
+    {
+        MethodInfo onVideoEvent = Listener.GetType().GetMethod("OnVideoEvent");
+        var call = (Action<MediaPlayer, MediaPlayerEvent.EventType, ErrorCode>)Delegate.CreateDelegate(
+            typeof(Action<MediaPlayer, MediaPlayerEvent.EventType, ErrorCode>), Listener, onVideoEvent);
+        Player.Events.AddListener(call);
+    }
+
+    public static void On(GameObject root, MediaPlayer player, MediaPlayerEvent.EventType type, InspectorCutsceneEvent fire)
+    {
+        Type listenerType = typeof(InspectorCutsceneEvent).Assembly.GetType("VideoEventListener");
+        Type eventType = typeof(InspectorCutsceneEvent).Assembly.GetType("VideoEvent");
+        Component listener = root.AddComponent(listenerType);
+        object entry = Activator.CreateInstance(eventType);
+        eventType.GetField("EventType").SetValue(entry, type);
+        eventType.GetField("EventFunction").SetValue(entry, fire);
+        Array events = Array.CreateInstance(eventType, 1);
+        events.SetValue(entry, 0);
+        listenerType.GetField("Events").SetValue(listener, events);
+        var wiring = root.AddComponent<VideoEvents>();
+        wiring.Player = player;
+        wiring.Listener = listener;
+    }
+}
