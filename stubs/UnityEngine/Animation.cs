@@ -1,5 +1,7 @@
 // Stand-in for the Unity engine's animation types (not Unity itself): Animator keeps its parameters and the state
-// it was told to play, and plays nothing (a played state reads as finished); the legacy Animation likewise.
+// it was told to play, and plays nothing (a played state reads as finished); as in Unity, a state played takes over
+// at the animator's next update (here: from the next frame on), so the frame that plays it still reads the state
+// before. The legacy Animation likewise.
 // AnimationCurve evaluates its keys.
 using System;
 using System.Collections;
@@ -69,6 +71,7 @@ namespace UnityEngine
         readonly Dictionary<int, object> m_Params = new Dictionary<int, object>();
         readonly Dictionary<int, string> m_ParamNames = new Dictionary<int, string>();
         readonly Dictionary<int, string> m_States = new Dictionary<int, string>();
+        readonly Dictionary<int, KeyValuePair<string, int>> m_Played = new Dictionary<int, KeyValuePair<string, int>>();
         readonly Dictionary<int, float> m_LayerWeights = new Dictionary<int, float>();
 
         public static int StringToHash(string name)
@@ -132,8 +135,17 @@ namespace UnityEngine
 
         public void Play(string stateName) { Play(stateName, -1, 0f); }
         public void Play(string stateName, int layer) { Play(stateName, layer, 0f); }
-        public void Play(string stateName, int layer, float normalizedTime) { m_States[Math.Max(0, layer)] = stateName; }
-        public void Play(int stateNameHash, int layer = -1, float normalizedTime = 0f) { m_States[Math.Max(0, layer)] = "#" + stateNameHash; }
+        public void Play(string stateName, int layer, float normalizedTime) { m_Played[Math.Max(0, layer)] = new KeyValuePair<string, int>(stateName, Time.frameCount); }
+        public void Play(int stateNameHash, int layer = -1, float normalizedTime = 0f) { Play("#" + stateNameHash, layer, normalizedTime); }
+        /// <summary>The animator's update: states played before this frame take over.</summary>
+        void UpdateStates()
+        {
+            foreach (var played in m_Played.Where(p => p.Value.Value < Time.frameCount).ToList())
+            {
+                m_States[played.Key] = played.Value.Key;
+                m_Played.Remove(played.Key);
+            }
+        }
         public void PlayInFixedTime(string stateName, int layer = -1, float fixedTime = 0f) { Play(stateName, layer, 0f); }
         public void CrossFade(string stateName, float transitionDuration) { Play(stateName); }
         public void CrossFade(string stateName, float transitionDuration, int layer) { Play(stateName, layer); }
@@ -144,6 +156,7 @@ namespace UnityEngine
         /// <summary>The state last played on the layer; nothing animates, so it reads as played through (normalizedTime 1).</summary>
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
+            UpdateStates();
             m_States.TryGetValue(layerIndex, out var n);
             n = n ?? "";
             var shortName = n.Contains('.') ? n.Substring(n.LastIndexOf('.') + 1) : n;
@@ -166,7 +179,7 @@ namespace UnityEngine
         public void SetIKPositionWeight(AvatarIKGoal goal, float value) { }
         public void SetIKRotation(AvatarIKGoal goal, Quaternion goalRotation) { }
         public void SetIKRotationWeight(AvatarIKGoal goal, float value) { }
-        public void Rebind() { m_States.Clear(); }
+        public void Rebind() { m_States.Clear(); m_Played.Clear(); }
         public void Update(float deltaTime) { }
         public void StopPlayback() { }
         public void StartPlayback() { }

@@ -1,0 +1,53 @@
+// The Database entries that the minigames read (archery, fishing, fencing, the monster arena): the archery round's
+// length, the fencing timings (the values FencingController's own fields carry) and the fencers. The game's data asset
+// is not here; these are the few entries their code paths need, named plainly.
+using System.Collections.Generic;
+using Calberix.database;
+
+public static partial class GameData
+{
+    /// <summary>The archery round in seconds (the default of ArcheryGame's own field).</summary>
+    public const int ArcheryRoundSeconds = 120;
+    /// <summary>The fencers: the player and the one opponent of the duel trigger and of every endless tier.</summary>
+    public const string FencingPlayer = "Player", Fencer = "Fencer";
+    /// <summary>The fencing moves by input index: Forward, Right, Backward. Each beats the next one and loses to the one before.</summary>
+    public static readonly string[] FencingMoves = { "Fencing_Slash", "Fencing_Pierce", "Fencing_Parry" };
+
+    public static void AddMinigames(Database db)
+    {
+        AddConstant(db, "KniveThrowingGametime", ArcheryRoundSeconds);
+
+        AddMiniGameScore(db, "Fencing_InitialTime", 1.5f);
+        AddMiniGameScore(db, "Fencing_RoundDecreaseTime", 0.1f);
+        AddMiniGameScore(db, "Fencing_TurnDecreaseTime", 0.1f);
+        AddMiniGameScore(db, "Fencing_MinimumTime", 0.75f);
+
+        AddFencer(db, FencingPlayer, 100, 0, "Player");
+        AddFencer(db, Fencer, 60, 50, Fencer);
+    }
+
+    public static void AddMiniGameScore(Database db, string id, float value)
+    {
+        db.MiniGameScoreDatabase.AddValue(new MiniGameScoreModel { ScoreID = id, ScoreValue = value });
+    }
+
+    /// <summary>A fencer with the three moves (equal chances) and 20 damage a hit; a super move needs 100 AP.</summary>
+    public static FencingParticipantStatusData AddFencer(Database db, string id, int hp, int gold, string model)
+    {
+        var fencer = new FencingParticipantStatusData
+        {
+            ID = id, Hp = hp, Ap = 0, GoldDrop = gold, NormalDamage = 20, GainActionAP = 20,
+            UltimateSkillName = "Fencing_Ultimate", UltimateSkillDamage = 50, Model = model,
+        };
+        for (int i = 0; i < FencingMoves.Length; i++)
+        {
+            var move = new FencingAttribute.FencingSkillAttribute { skillID = i, skillName = FencingMoves[i], skillAltName = FencingMoves[i], skillChance = 1 };
+            move.skillStrengthID.Add((i + 1) % 3);
+            move.skillWeaknessID.Add((i + 2) % 3);
+            move.DialogueClues.Add(FencingMoves[i] + "_Clue");
+            fencer.SkillAttribute.Add(move);
+        }
+        db.FencingParticipantDatabase.AddValue(fencer);
+        return fencer;
+    }
+}
