@@ -25,6 +25,8 @@ public static class PopUps
             var button = Game.Button(label, root.transform);
             PersistentCall.On(button, popUp, label == "No" ? "ChooseNo" : "ChooseYes");
         }
-        return Engine.MakePrefab(root);
+        // The asset is active, as the game's pop-up prefabs are: a new copy shows at once.
+        Engine.MakePrefab(root).SetActive(true);
+        return root;
     }
 }

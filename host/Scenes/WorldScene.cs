@@ -52,6 +52,7 @@ public static class WorldScene
         var areaObject = new GameObject("AreaController");
         areaObject.SetActive(false);
         var map = GameData.BuildMap();
+        MiniGames.Build(map);
         var converter = areaObject.AddComponent<MapDataConverter>();
         Game.Set(converter, "areaData", map.Areas);
         Game.Set(converter, "subAreaData", map.SubAreas);
