@@ -571,6 +571,7 @@ public class ShoppingGame : MonoBehaviour
 		this.HideInput();
 		// Setting CurrRound past the last round makes the bounds check in ProcessInput reject any
 		// input after the game is over.
+		int round = this.CurrRound;
 		this.CurrRound = this.RoundCount;
 		base.StopAllCoroutines();
 		this.Live2D.Lose();
@@ -599,11 +600,12 @@ public class ShoppingGame : MonoBehaviour
 			if (this.Live > 0)
 			{
 				this.AddScore(false, false);
-				if (this.CurrRound + 1 >= this.Rounds.Count)
+				if (round + 1 >= this.Rounds.Count)
 				{
 					this.RestartRound();
 					return;
 				}
+				this.CurrRound = round;
 				this.NextRound();
 				return;
 			}

@@ -160,4 +160,52 @@ public class MinigameMenuTests : IDisposable
         Assert.False(MiniGames.Shopping.gameObject.activeInHierarchy);
         Assert.True(AreaController.Instance.CurrPlayer.activeSelf);
     }
+
+    [Fact]
+    public void AWrongPickCostsALifeAndTheComboAndTheBauBauCostsScoreOrEndsTheGame()
+    {
+        StartShopping();
+        Pick(ShoppingGame.GridState.True);
+        Pick(ShoppingGame.GridState.False);
+        Assert.Equal(MiniGames.ShoppingLives - 1, Lives);
+        Pick(ShoppingGame.GridState.True);
+        // The combo started again: 100, then 100 more.
+        Assert.Equal(200f, Score);
+
+        // Listening to the BauBau takes 150 and a life while the score stays above zero...
+        Pick(ShoppingGame.GridState.BauBau);
+        Assert.Equal(50f, Score);
+        Assert.Equal(MiniGames.ShoppingLives - 2, Lives);
+        // ...and ends the game with nothing when it would not.
+        Pick(ShoppingGame.GridState.BauBau);
+        Answer("L_ShoppingBauBau");
+        var result = Game.Get<MiniGameResult>(MiniGames.Menu, "Result");
+        Assert.True(Engine.RunUntil(() => result.gameObject.activeInHierarchy, 600));
+        Assert.Equal("0", Game.Get<Text>(result, "ScoreText").text);
+        Assert.Equal(0, Fact("TrainingPoint"));
+    }
+
+    [Fact]
+    public void ATimeoutMovesOnToTheNextRoundAndAWrongPickWithoutLivesLosesTheGame()
+    {
+        PartyManager.Instance.WorldInfo.NewFact("TrainingPoint", 3);
+        StartShopping();
+        Pick(ShoppingGame.GridState.True);
+        Pick(ShoppingGame.GridState.True);
+        Pick(ShoppingGame.GridState.BauBau);
+        Assert.Equal(150f, Score);
+
+        // Back at round 0 after the last round; the player lets it time out.
+        Assert.Equal(0, Game.Get<int>(MiniGames.Shopping, "CurrRound"));
+        Assert.True(Engine.RunUntil(() => Lives == MiniGames.ShoppingLives - 2, 1200));
+        Assert.Equal(1, Game.Get<int>(MiniGames.Shopping, "CurrRound"));
+
+        Pick(ShoppingGame.GridState.False);
+        Answer("L_ShoppingLose");
+        var result = Game.Get<MiniGameResult>(MiniGames.Menu, "Result");
+        Assert.True(Engine.RunUntil(() => result.gameObject.activeInHierarchy, 600));
+        // 150 makes one trade point (a hundred each), added to the three the party had.
+        Assert.Equal("1", Game.Get<Text>(result, "TrainingPointText").text);
+        Assert.Equal(4, Fact("TrainingPoint"));
+    }
 }
