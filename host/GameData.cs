@@ -47,6 +47,7 @@ public static partial class GameData
         AddConstant(db, "WeightLevel_1", 50);
         AddTutorial(db, "Assign Grimoire");
         AddMinigames(db);
+        AddMiniGames(db);
         BuildFromParts(db);
         AddStory(db);
         return db;
