@@ -59,7 +59,7 @@ public static partial class Game
 
         Add<QuestManager>(Root, "QuestManager").QuestData = GameData.BuildQuests();
         var party = Add<PartyManager>(Root, "PartyManager");
-        party.AchievementData = new CalberixAchivementClient(false);
+        party.AchievementData = new CalberixAchivementClient(true);
         party.CharacterParty = new List<Calberix.core.MainCharacter>();
         party.NonActiveParty = new List<Calberix.core.MainCharacter>();
         Add<AssetBundleManager>(Root, "AssetBundleManager");
@@ -93,6 +93,7 @@ public static partial class Game
         eventSystem.AddComponent<RewiredStandaloneInputModule>();
 
         PopUps.Build(canvas.transform);
+        Misc.Build(canvas.transform, Get<GameObject>(Settings, "GameSettingObj"));
 
         Root.SetActive(true);
         status.MainCamera = null;

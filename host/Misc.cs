@@ -1,0 +1,76 @@
+// What the first scene keeps for achievements (33), the backer reward code (34) and the developer console (36), built
+// from the game's own classes and wired as their code expects:
+// - SteamManager, SteamStatsAndAchievements (the stat cache and the achievement list) and SteamScript. Steam is not
+//   running (stubs/Steamworks), so the game keeps its progress locally and sends nothing.
+// - CalberixCheat, the switches that console commands set.
+// - the console window (ConsoleCommand on its own object, the window Container with the command field, where
+//   ConsoleInput sits, and the log): the back quote key opens and closes it.
+// - the backer reward code entry (BackerRewardController: user name, code, Submit, Close, and its message pop-up)
+//   behind a button of the settings screen. The backer tables of the Database stay empty: no code passes.
+using UnityEngine;
+using UnityEngine.UI;
+
+public static class Misc
+{
+    public static ConsoleCommand Console { get; private set; }
+    public static BackerRewardController Backer { get; private set; }
+    /// <summary>The settings screen's button that opens the backer reward code entry.</summary>
+    public static Button BackerButton { get; private set; }
+
+    /// <summary>Called by Game.Boot while the kept root is still inactive.</summary>
+    public static void Build(Transform canvas, GameObject settingsPanel)
+    {
+        var steam = new GameObject("SteamManager");
+        steam.transform.SetParent(Game.Root.transform, false);
+        steam.AddComponent<SteamManager>();
+        steam.AddComponent<SteamStatsAndAchievements>();
+        steam.AddComponent<SteamScript>();
+
+        Game.Add<CalberixCheat>(Game.Root, "CalberixCheat");
+
+        BuildConsole(canvas);
+        BuildBacker(settingsPanel);
+    }
+
+    static void BuildConsole(Transform canvas)
+    {
+        var console = Game.UI("Console", canvas);
+        Console = console.AddComponent<ConsoleCommand>();
+        var container = Game.UI("Container", console.transform);
+        container.SetActive(false);
+        Console.Container = container;
+        Console.Input = Field("Input", container.transform);
+        Console.LogText = Game.Label("Log", container.transform);
+        var input = Console.Input.gameObject.AddComponent<ConsoleInput>();
+        input.ConsoleController = Console;
+        input.Input = Console.Input;
+    }
+
+    static void BuildBacker(GameObject settingsPanel)
+    {
+        var window = Game.UI("BackerReward", settingsPanel.transform);
+        window.SetActive(false);
+        Backer = window.AddComponent<BackerRewardController>();
+        Backer.UsernameInputField = Field("Username", window.transform);
+        Backer.PasswordInputField = Field("Password", window.transform);
+        var popup = Game.UI("Popup", window.transform);
+        popup.SetActive(false);
+        Backer.PopupPanel = popup;
+        Backer.PopupMessage = Game.Label("Message", popup.transform);
+        Game.Button("Ok", popup.transform, () => popup.SetActive(false));
+        Game.Button("Submit", window.transform, Backer.Submit);
+        Game.Button("Close", window.transform, Backer.Close);
+        BackerButton = Game.Button("BackerPasswordButton", settingsPanel.transform, () =>
+        {
+            window.SetActive(true);
+            Backer.UsernameInputField.Select();
+        });
+    }
+
+    static InputField Field(string name, Transform parent)
+    {
+        var field = Game.UI(name, parent).AddComponent<InputField>();
+        field.textComponent = Game.Label("Text", field.transform);
+        return field;
+    }
+}
