@@ -19,11 +19,33 @@ public class MiscTests : IDisposable
         Directory.CreateDirectory(home);
         Environment.SetEnvironmentVariable("HOME", home);
         CalberixBackend.SavePath = Path.Combine(home, "Documents", "save");
-        Engine.Reset();
         PlayerPrefs.SetInt("Language", (int)Language.ENGLISH);
+        PlayerPrefs.Save();
+        Start();
+    }
+
+    /// <summary>A fresh start of the program, to the title: the engine forgets everything but the files under HOME.</summary>
+    static void Start()
+    {
+        Engine.Reset();
         Game.Boot();
         Game.LoadScene(SplashScene.Name);
         Assert.True(Game.RunUntilScene(TitleScene.Name));
+        Assert.True(Engine.RunUntil(() => Game.Fader.IsNormalCondition(), 600));
+    }
+
+    /// <summary>Runs until the world has started (the party is ready and the leader stands in the start room).</summary>
+    static void IntoTheWorld()
+    {
+        Assert.True(Game.RunUntilScene(WorldScene.Name));
+        Assert.True(Engine.RunUntil(() => PartyManager.Instance._ReadyToPlay && AreaController.Instance.CurrPlayer != null
+            && AreaController.Instance.ScreenFader.IsNormalCondition(), 3000));
+    }
+
+    static void NewGame()
+    {
+        Game.Click(TitleSceneController.Instance.MainCanvas.transform.Find("NewGameButton").GetComponent<Button>());
+        IntoTheWorld();
     }
 
     public void Dispose()
@@ -60,6 +82,47 @@ public class MiscTests : IDisposable
     {
         string[] lines = Misc.Console.LogText.text.TrimEnd('\n').Split('\n');
         return lines[lines.Length - 1];
+    }
+
+    [Fact]
+    public void ACommandTypedIntoTheConsoleInTheWorldChangesWhatItNames()
+    {
+        NewGame();
+        int gold = PartyManager.Instance.Inventory.Gold;
+        Key(KeyCode.BackQuote);
+        Command("motherlode");
+        Key(KeyCode.BackQuote);
+
+        Assert.Equal(gold + 50000, PartyManager.Instance.Inventory.Gold);
+        Assert.Equal("command motherlode success", LastLogLine());
+        Assert.False(GlobalGameStatus.Instance.StateStatus[(int)GlobalGameStatus.GameState.CONSOLE]);
+    }
+
+    [Fact]
+    public void ChapterProgressIsKeptLocallyWithoutSteamSentNowhereAndComesBackWithTheSave()
+    {
+        NewGame();
+        var stats = SteamStatsAndAchievements.Instance;
+        Assert.False(SteamManager.Initialized);
+        Assert.Equal(0f, stats.Stat.GetValue(SteamStat.SteamStatType.Chapter));
+
+        Key(KeyCode.BackQuote);
+        Command("setchapter 3");
+        Key(KeyCode.BackQuote);
+
+        Assert.Equal(3, PartyManager.Instance.State.currChapter);
+        Assert.Equal(2f, stats.Stat.GetValue(SteamStat.SteamStatType.Chapter));
+        Assert.Equal(1, PlayerPrefs.GetInt("VerseProgress"));
+        Assert.False(stats.Stat.StoreStat());
+        Assert.True(CalberixBackend.Instance.SaveGame("Save 01"));
+
+        Start();
+        Game.Click(TitleSceneController.Instance.LoadGameButton);
+        Engine.Step(2);
+        Game.Click(TitleScene.Slot(1).GetComponent<Button>());
+        IntoTheWorld();
+        Assert.Equal(3, PartyManager.Instance.State.currChapter);
+        Assert.Equal(2, Game.Get<int>(PartyManager.Instance.AchievementData, "_Chapter"));
     }
 
     [Fact]
