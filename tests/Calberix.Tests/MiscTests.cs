@@ -25,10 +25,10 @@ public class MiscTests : IDisposable
     }
 
     /// <summary>A fresh start of the program, to the title: the engine forgets everything but the files under HOME.</summary>
-    static void Start()
+    static void Start(Action<Calberix.database.Database> addData = null)
     {
         Engine.Reset();
-        Game.Boot();
+        Game.Boot(addData);
         Game.LoadScene(SplashScene.Name);
         Assert.True(Game.RunUntilScene(TitleScene.Name));
         Assert.True(Engine.RunUntil(() => Game.Fader.IsNormalCondition(), 600));
@@ -190,5 +190,25 @@ public class MiscTests : IDisposable
 
         Game.Click(window.transform.Find("Close").GetComponent<Button>());
         Assert.False(window.activeInHierarchy);
+    }
+
+    [Fact]
+    public void ARewardValueSavedByHandMatchesNoTierAndTheWorldStartsWithNoReward()
+    {
+        PlayerPrefs.SetString("KickstarterReward", "123456789");
+        PlayerPrefs.Save();
+        Start(db =>
+        {
+            db.KickstarterTierDatabase.AddValue(new KickstarterTier { Name = "TestTier", KSRewardId = { "TestReward" } });
+            db.KickstarterRewardDatabase.AddValue(new KickstarterReward
+            {
+                RewardId = "TestReward",
+                Rewards = { new KickstarterRewardItem { AllItemID = GameData.StartItem, Amount = 5 } }
+            });
+        });
+        NewGame();
+
+        Assert.Empty(PartyManager.Instance.UnlockedBackerReward);
+        Assert.Equal(GameData.StartItemStack, PartyManager.Instance.Inventory.GetStackItem(GameData.StartItem));
     }
 }
