@@ -7,6 +7,7 @@
 //   ConsoleInput sits, and the log): the back quote key opens and closes it.
 // - the backer reward code entry (BackerRewardController: user name, code, Submit, Close, and its message pop-up)
 //   behind a button of the settings screen. The backer tables of the Database stay empty: no code passes.
+using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -16,6 +17,8 @@ public static class Misc
     public static BackerRewardController Backer { get; private set; }
     /// <summary>The settings screen's button that opens the backer reward code entry.</summary>
     public static Button BackerButton { get; private set; }
+    /// <summary>The host's --console option: a line that the player types into the console once the world has started.</summary>
+    public static string StartLine;
 
     /// <summary>Called by Game.Boot while the kept root is still inactive.</summary>
     public static void Build(Transform canvas, GameObject settingsPanel)
@@ -30,6 +33,32 @@ public static class Misc
 
         BuildConsole(canvas);
         BuildBacker(settingsPanel);
+        if (StartLine != null)
+            Game.Root.AddComponent<TypeAtStart>();
+    }
+
+    /// <summary>Types StartLine into the console as a player would: back quote, the line, Return, back quote.</summary>
+    class TypeAtStart : MonoBehaviour
+    {
+        IEnumerator Start()
+        {
+            yield return new WaitUntil(() => PartyManager.Instance._ReadyToPlay && AreaController.Instance != null
+                && AreaController.Instance.CurrPlayer != null);
+            yield return Key(KeyCode.BackQuote);
+            Input.Type(StartLine);
+            yield return null;
+            yield return Key(KeyCode.Return);
+            System.Console.WriteLine("[host] console: " + StartLine + ": " + Console.LogText.text.TrimEnd('\n'));
+            yield return Key(KeyCode.BackQuote);
+        }
+
+        static IEnumerator Key(KeyCode key)
+        {
+            Input.Press(key);
+            yield return null;
+            Input.Release(key);
+            yield return null;
+        }
     }
 
     static void BuildConsole(Transform canvas)
