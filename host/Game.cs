@@ -102,7 +102,6 @@ public static partial class Game
         PopUps.Build(canvas.transform);
 
         Root.SetActive(true);
-        status.MainCamera = null;
 
         RegisterScenes();
     }
@@ -133,6 +132,31 @@ public static partial class Game
         bool reached = Engine.RunUntil(() => SceneName == name, maxFrames);
         Engine.Step(1);
         return reached;
+    }
+
+    /// <summary>
+    /// From the title (loaded first when another scene is active): New Game, then frames until the opening has
+    /// played and the party leader stands in the start room under the player's control. For tests that need a world.
+    /// </summary>
+    public static bool NewGameFromTitle(int maxFrames = 5000)
+    {
+        if (SceneName != TitleScene.Name)
+        {
+            LoadScene(TitleScene.Name);
+            Engine.Step(1);
+        }
+        Click(TitleScene.NewGameButton);
+        return RunUntilScene(WorldScene.Name, maxFrames) && Engine.RunUntil(InControl, maxFrames);
+    }
+
+    /// <summary>True while the leader is in the world under the player's control and no fade runs.</summary>
+    public static bool InControl()
+    {
+        if (AreaController.Instance == null || AreaController.Instance.CurrPlayer == null)
+            return false;
+        var player = AreaController.Instance.CurrPlayer;
+        return player.activeInHierarchy && player.GetComponent<PlayerController>().ControllerState == PlayerController.PlayerControllerState.Normal
+            && Fader.IsNormalCondition() && AreaController.Instance.ScreenFader.IsNormalCondition();
     }
 
     /// <summary>Presses a Rewired action for one frame (down during the next frame, up the frame after).</summary>

@@ -68,16 +68,7 @@ public class BootTests : IDisposable
     static void NewGameFromTitle()
     {
         Assert.True(Game.RunUntilScene(TitleScene.Name));
-        Game.Click(TitleScene.NewGameButton);
-        Assert.True(Game.RunUntilScene(WorldScene.Name));
-        Assert.True(Engine.RunUntil(InControl, 3000));
-    }
-
-    static bool InControl()
-    {
-        var player = AreaController.Instance.CurrPlayer;
-        return player.activeInHierarchy && player.GetComponent<PlayerController>().ControllerState == PlayerController.PlayerControllerState.Normal
-            && Game.Fader.IsNormalCondition() && AreaController.Instance.ScreenFader.IsNormalCondition();
+        Assert.True(Game.NewGameFromTitle());
     }
 
     static void SaveLanguage(Language language)
@@ -122,7 +113,7 @@ public class BootTests : IDisposable
         Engine.Step(2);
         Game.Click(TitleScene.Slot(1).GetComponent<UnityEngine.UI.Button>());
         Assert.True(Game.RunUntilScene(WorldScene.Name));
-        Assert.True(Engine.RunUntil(InControl, 3000));
+        Assert.True(Engine.RunUntil(Game.InControl, 3000));
 
         party = PartyManager.Instance;
         Assert.Equal(GameData.NewGameCash + 25, party.Inventory.Gold);
