@@ -1,0 +1,201 @@
+using System;
+using System.IO;
+using Calberix.database;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The start and what rests on it, through Game.Boot and the game's own scenes: boot (job 1), new game (2),
+/// save and load (3), language and fonts (5), pause menu and credits (35). Files go under a temporary HOME.
+/// </summary>
+public class BootTests : IDisposable
+{
+    readonly string home;
+
+    public BootTests()
+    {
+        home = Path.Combine(Path.GetTempPath(), "calberix-boot-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(home);
+        Environment.SetEnvironmentVariable("HOME", home);
+        CalberixBackend.SavePath = Path.Combine(home, "Documents", "save");
+        Start();
+    }
+
+    public void Dispose()
+    {
+        var exceptions = Engine.Exceptions.ToArray();
+        Engine.Reset();
+        try { Directory.Delete(home, true); } catch (IOException) { }
+        Assert.Empty(exceptions);
+    }
+
+    /// <summary>A fresh start of the program: the engine forgets everything but the files under HOME.</summary>
+    static void Start(Action<Calberix.database.Database> addData = null)
+    {
+        Engine.Reset();
+        Game.Boot(addData);
+        Game.LoadScene(SplashScene.Name);
+    }
+
+    [Fact]
+    public void FirstStartGoesFromTheSplashThroughTheLanguageChoiceToTheTitle()
+    {
+        Engine.Step(1);
+        Assert.Equal(SplashScene.Name, Game.SceneName);
+
+        Assert.True(Game.RunUntilScene(SetLanguageScene.Name));
+        var choice = SetLanguageScene.Controller;
+        Assert.Equal(Game.Languages.Count, choice.LanguageOptionDropdown.options.Count);
+
+        Game.Click(choice.LanguageButton);
+        Assert.True(Game.RunUntilScene(TitleScene.Name));
+        Assert.NotNull(TitleSceneController.Instance);
+        Assert.Equal(1f, Time.timeScale);
+    }
+
+    [Fact]
+    public void WithASavedLanguageTheSplashGoesStraightToTheTitle()
+    {
+        PlayerPrefs.SetInt("Language", (int)Language.ENGLISH);
+        PlayerPrefs.Save();
+        Start();
+
+        Assert.True(Game.RunUntilScene(TitleScene.Name));
+        Assert.Null(SetLanguageScene.Controller);
+    }
+
+    /// <summary>From the title: New Game, until the opening has played and the leader is under the player's control.</summary>
+    static void NewGameFromTitle()
+    {
+        Assert.True(Game.RunUntilScene(TitleScene.Name));
+        Assert.True(Game.NewGameFromTitle());
+    }
+
+    static void SaveLanguage(Language language)
+    {
+        PlayerPrefs.SetInt("Language", (int)language);
+        PlayerPrefs.Save();
+        Start();
+    }
+
+    [Fact]
+    public void NewGameBringsThePartyLeaderIntoTheStartRoom()
+    {
+        SaveLanguage(Language.ENGLISH);
+        NewGameFromTitle();
+
+        var party = PartyManager.Instance;
+        Assert.Equal(GameData.Leader, Assert.Single(party.CharacterParty)._ID);
+        Assert.Equal(GameData.NewGameCash, party.Inventory.Gold);
+        Assert.Equal(GameData.StartItemStack, party.Inventory.GetStackItem(GameData.StartItem));
+        Assert.Equal(GameData.FirstQuest, Assert.Single(QuestManager.Instance.GetActiveQuest()).QuestID);
+
+        var area = AreaController.Instance;
+        Assert.Equal(GameData.StartArea, area.CurrAreaData.AreaId);
+        Assert.Equal(GameData.StartRoom, area.CurrSubAreaData.prefabName);
+        Assert.Equal(area.CurrRoom.GetPortalTrigger(GameData.StartPortal).transform.position, area.CurrPlayer.transform.position);
+    }
+
+    [Fact]
+    public void ASavedGameLoadsBackWithTheSameProgress()
+    {
+        SaveLanguage(Language.ENGLISH);
+        NewGameFromTitle();
+        var party = PartyManager.Instance;
+        party.Inventory.Gold += 25;
+        party.Inventory.AddItems(GameData.StartItem, 1);
+        AreaController.Instance.CurrPlayer.transform.position = new Vector3(3f, 0f, 4f);
+        Assert.True(CalberixBackend.Instance.SaveGame("Save 01"));
+
+        Start();
+        Assert.True(Game.RunUntilScene(TitleScene.Name));
+        Game.Click(TitleSceneController.Instance.LoadGameButton);
+        Engine.Step(2);
+        Game.Click(TitleScene.Slot(1).GetComponent<UnityEngine.UI.Button>());
+        Assert.True(Game.RunUntilScene(WorldScene.Name));
+        Assert.True(Engine.RunUntil(Game.InControl, 3000));
+
+        party = PartyManager.Instance;
+        Assert.Equal(GameData.NewGameCash + 25, party.Inventory.Gold);
+        Assert.Equal(GameData.StartItemStack + 1, party.Inventory.GetStackItem(GameData.StartItem));
+        Assert.Equal(GameData.Leader, Assert.Single(party.CharacterParty)._ID);
+        Assert.Equal(GameData.FirstQuest, Assert.Single(QuestManager.Instance.GetActiveQuest()).QuestID);
+        Assert.Equal(GameData.StartRoom, AreaController.Instance.CurrSubAreaData.prefabName);
+        Assert.Equal(new Vector3(3f, 0f, 4f), AreaController.Instance.CurrPlayer.transform.position);
+    }
+
+    [Fact]
+    public void TheEndOfTheOpeningAutosaves()
+    {
+        SaveLanguage(Language.ENGLISH);
+        NewGameFromTitle();
+
+        WorldState state;
+        System.Collections.Generic.List<Calberix.core.CharacterModel> characters;
+        Assert.True(CalberixBackend.Instance.GetSaveGameData("Save 00", out state, out characters));
+        Assert.Equal(GameData.StartRoom, state.gameSubArea);
+        Assert.Equal(GameData.NewGameCash, state.currGold);
+        Assert.Equal(GameData.Leader, Assert.Single(characters).ID);
+    }
+
+    [Fact]
+    public void TheChosenLanguageGivesItsTextsAndFontsAndIsKept()
+    {
+        Action<Calberix.database.Database> texts = db => GameData.AddText(db, "L_Greeting", (Language.ENGLISH, "hello"), (Language.FRENCH, "bonjour"));
+        Start(texts);
+        Assert.True(Game.RunUntilScene(SetLanguageScene.Name));
+        var choice = SetLanguageScene.Controller;
+        choice.LanguageOptionDropdown.value = Game.Languages.IndexOf(Language.FRENCH);
+        Game.Click(choice.LanguageButton);
+        Assert.True(Game.RunUntilScene(TitleScene.Name));
+        AssertFrench();
+
+        Start(texts);
+        Assert.True(Game.RunUntilScene(TitleScene.Name));
+        AssertFrench();
+    }
+
+    static void AssertFrench()
+    {
+        var backend = CalberixBackend.Instance;
+        Assert.Equal(Language.FRENCH, GameSetting.Language);
+        Assert.Equal("bonjour", backend.GetLanguageData("L_Greeting"));
+        FontDataModel french = backend.FontDatas.Find(f => f.Language == Language.FRENCH);
+        Assert.Same(french.UI_AntiHistory, backend.FindFont(backend.ReferenceDataModel.UI_AntiHistory));
+        Assert.Same(french.TMPro_Charcuterie, backend.FindFont(backend.ReferenceDataModel.TMPro_Charcuterie));
+    }
+
+    [Fact]
+    public void ThePauseMenuStopsTimeAndItsExitReturnsToTheTitle()
+    {
+        SaveLanguage(Language.ENGLISH);
+        NewGameFromTitle();
+
+        Game.PressAction("Pause");
+        var pause = UnityEngine.Object.FindObjectOfType<PauseMenuController>();
+        Assert.True(pause.Panel.activeSelf);
+        Assert.True(GlobalGameStatus.Instance.StateStatus[(int)GlobalGameStatus.GameState.PAUSE]);
+        Assert.Equal(0f, Time.timeScale);
+
+        Game.Click(pause.ExitTitleButton);
+        Engine.Step(15);
+        var choice = GameObject.Find("ChoicePopUp1");
+        Game.Click(choice.transform.Find("Yes").GetComponent<UnityEngine.UI.Button>());
+        Assert.True(Game.RunUntilScene(TitleScene.Name));
+        Assert.Equal(1f, Time.timeScale);
+        Assert.False(GlobalGameStatus.Instance.StateStatus[(int)GlobalGameStatus.GameState.PAUSE]);
+    }
+
+    [Fact]
+    public void ConfirmingDuringTheCreditsReturnsToTheTitle()
+    {
+        Game.LoadScene(CreditScene.Name);
+        Assert.True(Game.RunUntilScene(CreditScene.Name));
+        Engine.RunSeconds(1f);
+        var camera = Camera.main.transform.position.y;
+        Assert.True(camera < 0f);
+
+        Game.PressAction("Confirm");
+        Assert.True(Game.RunUntilScene(TitleScene.Name));
+    }
+}
