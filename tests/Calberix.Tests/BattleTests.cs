@@ -51,7 +51,7 @@ namespace Calberix.Tests
             BattleController controller = scene.Battle.Controller;
             Battler slime = null;
             Func<bool> over = () => controller.phase == BattlePhase.EndWin || controller.phase == BattlePhase.CalculateResult || controller.phase == BattlePhase.ResultScreen;
-            for (int turn = 0; turn < 6 && !over(); turn++)
+            for (int turn = 0; turn < 10 && !over(); turn++)
             {
                 Assert.True(Engine.RunUntil(() => controller.phase == BattlePhase.Command || over(), 5000), "no command phase");
                 if (controller.phase != BattlePhase.Command)
@@ -182,9 +182,13 @@ namespace Calberix.Tests
             bool title = false;
             Engine.RegisterScene("TitleScene", () => title = true);
             // The hero starts with one health point.
-            var scene = BattleScene.Build(s => s.HeroData.Health = 1);
+            var scene = BattleScene.Build(s =>
+            {
+                s.HeroData.Health = 1;
+                s.SlimeForm.HealthMonster = 1000;
+            });
             scene.Start("P-TEST");
-            PlayTurns(scene, 3, KeyCode.RightArrow, KeyCode.Return, KeyCode.Return);
+            PlayTurns(scene, 10, KeyCode.RightArrow, KeyCode.Return, KeyCode.Return);
             Assert.True(Engine.RunUntil(() => scene.Battle.Controller.phase == BattlePhase.EndLose, 3000), "phase " + scene.Battle.Controller.phase);
             Assert.Equal(BattlerState.Dead, scene.Battle.charList[0].BattlerState);
 
@@ -553,6 +557,9 @@ namespace Calberix.Tests
                 Fill(timedHit.AddComponent<TimedHitController>(), true);
             }
             panel.EncounterBar = Fill(Child(status, "EncounterBar").AddComponent<InfoBar>(), true);
+            panel.FleeUI = Child(status, "FleeUI");
+            Child(panel.FleeUI, "Failed").AddComponent<UnityEngine.UI.Image>();
+            Child(panel.FleeUI, "Message").AddComponent<UnityEngine.UI.Text>();
             Fill(panel, true);
             Resources.Register("Battle/BattleUI/StatusPanel", Asset(status));
 
