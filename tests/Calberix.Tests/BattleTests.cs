@@ -102,6 +102,84 @@ namespace Calberix.Tests
             }
         }
 
+        /// <summary>
+        /// Job 8, magic: an enemy's spell is only readied in the magic slot (2); it moves to the
+        /// later slot of its shape (a single target goes to 4), so the party's attack (slot 3) comes
+        /// first, and then the spell goes off and lands.
+        /// </summary>
+        [Fact]
+        public void AnEnemySpellIsReadiedFirstAndGoesOffAfterThePartysAttack()
+        {
+            var scene = BattleScene.Build(s =>
+            {
+                s.SlimeForm.HealthMonster = 1000;
+                s.SlimeData.EnemyType = EnemyType.Magic;
+                s.SlimeData.EncounterMagics.Add(s.Bolt(Element.None));
+            });
+            scene.Pool("Casting", 2);
+            scene.Pool<BattleParticle>("Bolt Melee", 2);
+            scene.Start("P-TEST");
+            BattleController controller = scene.Battle.Controller;
+            Battler hero = scene.Battle.charList[0];
+            Battler slime = scene.Battle.encounterList[0];
+            Assert.True(Engine.RunUntil(() => controller.phase == BattlePhase.Command, 5000));
+            float health = hero.Health.Value;
+
+            Engine.RunSeconds(0.5f);
+            BattleScene.Press(KeyCode.RightArrow);
+            BattleScene.Press(KeyCode.Return);
+            BattleScene.Press(KeyCode.Return);
+            Assert.True(Engine.RunUntil(() => controller.phase == BattlePhase.Battle, 600), "the command was not taken");
+            BattleCommand spell = controller.CommandList.Find(c => c.attacker == slime);
+            Assert.Equal(2, spell.commandData.CommandType);
+            Assert.Equal(2, spell.commandTurn);
+
+            // Readied: the spell waits in slot 4 with its casting effect, nothing has landed yet.
+            Assert.True(Engine.RunUntil(() => spell.isCasting, 600), "the spell was not readied");
+            Assert.Equal(4, spell.commandTurn);
+            Assert.Equal(BattlerState.Casting, slime.BattlerState);
+            Assert.Equal(health, hero.Health.Value);
+
+            // The party's attack goes first, then the spell.
+            Assert.True(Engine.RunUntil(() => hero.Health.Value < health, 2000), "the spell did not land");
+            Assert.DoesNotContain(controller.CommandList, c => c.attacker == hero);
+            Assert.Equal(health - 30, hero.Health.Value);
+            Assert.True(Engine.RunUntil(() => controller.phase == BattlePhase.Command, 2000), "the turn did not end");
+            Report();
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        /// <summary>
+        /// A spell of the element a member is weak to does half again its damage, one of the element
+        /// it is strong against half; a spell of no element does the plain damage (the spell's power
+        /// here, as the attack and defence terms are small).
+        /// </summary>
+        [Fact]
+        public void SpellDamageFollowsTheElementCircle()
+        {
+            var scene = BattleScene.Build(s =>
+            {
+                s.Db.ElementCircleData.AddValue(new ElementCircle { CurrentElement = Element.Fire, StrongerTo = Element.Air, WeakerTo = Element.Water });
+                s.SlimeData.EncounterMagics.Add(s.Bolt(Element.None, 7));
+                s.SlimeData.EncounterMagics.Add(s.Bolt(Element.Water, 8));
+                s.SlimeData.EncounterMagics.Add(s.Bolt(Element.Air, 9));
+            });
+            scene.Start("P-TEST");
+            Assert.True(Engine.RunUntil(() => scene.Battle.Controller.phase == BattlePhase.Command, 5000));
+            Battler hero = scene.Battle.charList[0];
+            Battler slime = scene.Battle.encounterList[0];
+            var targets = new List<Battler> { hero };
+
+            foreach (var (magic, damage) in new[] { (7, 30f), (8, 45f), (9, 15f) })
+            {
+                hero.Health.Increase(1000);
+                float before = hero.Health.Value;
+                slime.MagicAttack(magic, targets);
+                Assert.Equal(before - damage, hero.Health.Value);
+            }
+            Assert.Empty(Engine.Exceptions);
+        }
+
         [Fact]
         public void FleeOddsFollowTheLevelGapBetweenTheParties()
         {
@@ -711,7 +789,7 @@ namespace Calberix.Tests
             var constants = new Dictionary<string, float>
             {
                 { "GoodDamage", 100 }, { "BadDamage", 50 }, { "PerfectDamage", 150 }, { "CriticalDamage", 150 },
-                { "GoodHitRate", 100 }, { "BadHitRate", 80 },
+                { "GoodHitRate", 100 }, { "BadHitRate", 80 }, { "ElementStrong", 150 }, { "ElementWeak", 50 }, { "WeaponStrong", 150 }, { "WeaponWeak", 50 },
                 { "TimedDefPerfectDamage", 0 }, { "TimedDefGoodDamage", 50 }, { "TimedDefMissDamage", 100 },
                 { "MinimalAgro", 1 }, { "AgroBaseFront", 10 }, { "AgroBaseBack", 5 }, { "AgroBaseReserve", 1 },
                 { "MinBattleExpPercentage", 50 },
@@ -748,6 +826,35 @@ namespace Calberix.Tests
             form.HealthMonster = 12;
             party.Formations.Add(form);
             Db.EncounterPartyData.AddValue(party);
+        }
+
+        /// <summary>
+        /// A single-target spell of the given element and ID in the database: power 30, always
+        /// hits, never critical, cast with the pooled "Casting" effect and landing with "Bolt Melee".
+        /// </summary>
+        public Magic Bolt(Element element, int id = 7)
+        {
+            var bolt = new Magic
+            {
+                ID = id, Name = "Bolt" + id, Element = element, MagicTargetType = TargetType.Single,
+                MagicDamageModifier = 30, HitPercentage = 100, CritPercentage = -1,
+                CastingMagicEffect = "Casting", AttackMagicEffect = "Bolt",
+            };
+            Db.MagicData.AddValue(bolt);
+            return bolt;
+        }
+
+        /// <summary>
+        /// Puts an effect prefab (with the script T when given) into the battle's pool.
+        /// </summary>
+        public void Pool(string name, int amount)
+        {
+            BattlePoolingSystem.Instance.Add(new BattlePoolingSystem.PoolingItems(Plain(name), amount));
+        }
+
+        public void Pool<T>(string name, int amount) where T : Component
+        {
+            BattlePoolingSystem.Instance.Add(new BattlePoolingSystem.PoolingItems(Prefab<T>(name), amount));
         }
 
         public bool Over()
