@@ -163,6 +163,7 @@ namespace DG.Tweening
     {
         public static T SetDelay<T>(this T t, float delay) where T : Tween
         {
+            if (t == null) return t;
             t.delay = delay;
             return t;
         }

@@ -104,7 +104,7 @@ namespace DG.Tweening
             if (isComplete && !wasComplete)
             {
                 onComplete?.Invoke();
-                if (autoKill && isComplete && parent == null) Kill();
+                if (autoKill && isComplete && parent == null) this.Kill();
             }
         }
 
@@ -126,19 +126,6 @@ namespace DG.Tweening
         {
             if (!active || loops < 0 || isComplete) return;
             Goto(FullDuration);
-        }
-
-        /// <summary>Stops the tween for good; with complete=true it first goes to its end and calls OnComplete.</summary>
-        public void Kill(bool complete = false)
-        {
-            if (!active) return;
-            if (complete)
-            {
-                Complete();
-                if (!active) return;
-            }
-            active = false;
-            OnKilled();
         }
 
         internal virtual void OnKilled() { }
@@ -170,6 +157,24 @@ namespace DG.Tweening
         IEnumerator WaitUntilDone()
         {
             while (active && !isComplete) yield return null;
+        }
+    }
+
+    /// <summary>The calls made on a tween reference, as DOTween's TweenExtensions: a reference that holds no tween
+    /// (null) is ignored, as DOTween ignores it.</summary>
+    public static class TweenExtensions
+    {
+        /// <summary>Stops the tween for good; with complete=true it first goes to its end and calls OnComplete.</summary>
+        public static void Kill(this Tween t, bool complete = false)
+        {
+            if (t == null || !t.active) return;
+            if (complete)
+            {
+                t.Complete();
+                if (!t.active) return;
+            }
+            t.active = false;
+            t.OnKilled();
         }
     }
 

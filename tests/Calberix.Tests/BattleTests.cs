@@ -330,6 +330,19 @@ namespace Calberix.Tests
             throw new ArgumentException(field);
         }
 
+        public static object Get(object target, string field)
+        {
+            for (Type t = target.GetType(); t != null; t = t.BaseType)
+            {
+                FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+                if (f != null)
+                {
+                    return f.GetValue(target);
+                }
+            }
+            throw new ArgumentException(field);
+        }
+
         public static GameObject Child(GameObject parent, string name)
         {
             var go = new GameObject(name);
@@ -476,25 +489,54 @@ namespace Calberix.Tests
                 configure(scene);
             }
 
+            scene.Party = Core(scene.Db, out BattlePoolingSystem pool);
+
+            for (int i = 0; i < scene.Db.PartyData.Count; i++)
+            {
+                string id = scene.Db.PartyData.Get(i).ID;
+                Resources.Register("character/Char" + id, Hero("Char" + id));
+                scene.Party.AddNewCharacter(id);
+            }
+
+            pool.poolingItems.Add(new BattlePoolingSystem.PoolingItems(Monster("Slime"), 2));
+            pool.poolingItems.Add(new BattlePoolingSystem.PoolingItems(Plain("CharacterCursor"), 1));
+            pool.poolingItems.Add(new BattlePoolingSystem.PoolingItems(Plain("LightUp"), 2));
+            pool.poolingItems.Add(new BattlePoolingSystem.PoolingItems(Plain("SlashHit"), 2));
+            pool.poolingItems.Add(new BattlePoolingSystem.PoolingItems(Prefab<CursorCharacter>("Cursor"), 4));
+            pool.poolingItems.Add(new BattlePoolingSystem.PoolingItems(Prefab<BattleTextPopUpPro>("DamagePopUp"), 4));
+            pool.poolingItems.Add(new BattlePoolingSystem.PoolingItems(Prefab<EncounterHealthBar>("HealthPopUp"), 2));
+            pool.Init();
+
+            RegisterUi();
+            scene.Battle = BattlePrefab();
+            return scene;
+        }
+
+        /// <summary>
+        /// The game's core objects (events, status, database, party, sound, pool) and the pad's
+        /// player with the keys the tests press.
+        /// </summary>
+        public static PartyManager Core(Database db, out BattlePoolingSystem pool)
+        {
             var core = new GameObject("Core");
             core.SetActive(false);
             core.AddComponent<EventManager>();
             core.AddComponent<GlobalGameStatus>();
             var backend = core.AddComponent<CalberixBackend>();
-            backend.CalberixDatabase = scene.Db;
-            scene.Party = core.AddComponent<PartyManager>();
-            scene.Party.AchievementData = new CalberixAchivementClient(false);
+            backend.CalberixDatabase = db;
+            var party = core.AddComponent<PartyManager>();
+            party.AchievementData = new CalberixAchivementClient(false);
             // The rules that pick tutorials and battle dialogues; none match here.
             core.AddComponent<RuleDatabase>().Rules = new List<Rule>();
             core.AddComponent<ResponseDatabase>();
             core.AddComponent<StoredContent>();
             core.AddComponent<DynamicSystemController>();
             core.AddComponent<WwiseManager>();
-            var pool = core.AddComponent<BattlePoolingSystem>();
+            pool = core.AddComponent<BattlePoolingSystem>();
             pool.LoadBundle = false;
             pool.poolingItems = new List<BattlePoolingSystem.PoolingItems>();
             core.SetActive(true);
-            scene.Party.Initialize();
+            party.Initialize();
 
             // The settings screen is not opened; its handler only lends the pad's player.
             var settings = new GameObject("Settings");
@@ -527,33 +569,14 @@ namespace Calberix.Tests
             Rewired.ReInput.MapKey("Horizontal", KeyCode.LeftArrow, Rewired.Pole.Negative);
             Rewired.ReInput.MapKey("Vertical", KeyCode.UpArrow);
             Rewired.ReInput.MapKey("Vertical", KeyCode.DownArrow, Rewired.Pole.Negative);
-
-            for (int i = 0; i < scene.Db.PartyData.Count; i++)
-            {
-                string id = scene.Db.PartyData.Get(i).ID;
-                Resources.Register("character/Char" + id, Hero("Char" + id));
-                scene.Party.AddNewCharacter(id);
-            }
-
-            pool.poolingItems.Add(new BattlePoolingSystem.PoolingItems(Monster("Slime"), 2));
-            pool.poolingItems.Add(new BattlePoolingSystem.PoolingItems(Plain("CharacterCursor"), 1));
-            pool.poolingItems.Add(new BattlePoolingSystem.PoolingItems(Plain("LightUp"), 2));
-            pool.poolingItems.Add(new BattlePoolingSystem.PoolingItems(Plain("SlashHit"), 2));
-            pool.poolingItems.Add(new BattlePoolingSystem.PoolingItems(Prefab<CursorCharacter>("Cursor"), 4));
-            pool.poolingItems.Add(new BattlePoolingSystem.PoolingItems(Prefab<BattleTextPopUpPro>("DamagePopUp"), 4));
-            pool.poolingItems.Add(new BattlePoolingSystem.PoolingItems(Prefab<EncounterHealthBar>("HealthPopUp"), 2));
-            pool.Init();
-
-            RegisterUi();
-            scene.Battle = BattlePrefab();
-            return scene;
+            return party;
         }
 
         /// <summary>
         /// A hierarchy built while inactive becomes an active prefab, so its scripts wake only in
         /// the copies the game makes.
         /// </summary>
-        static GameObject Asset(GameObject root)
+        public static GameObject Asset(GameObject root)
         {
             Engine.MakePrefab(root);
             root.SetActive(true);
@@ -570,7 +593,7 @@ namespace Calberix.Tests
             return Fill(go.AddComponent<ScreenFader>());
         }
 
-        static GameObject Plain(string name)
+        public static GameObject Plain(string name)
         {
             return Engine.MakePrefab(new GameObject(name));
         }

@@ -39,6 +39,13 @@ namespace Calberix.War
         public WarPreBattleData[] PrebattleDefenderData; //Array means it's AOE
 
         /// <summary>
+        /// The constructor the engine runs when it makes the component for the scene.
+        /// </summary>
+        public WarBattleHandler()
+        {
+        }
+
+        /// <summary>
         /// Unity does not run constructors with arguments on MonoBehaviours created by
         /// AddComponent, so SetBattle repeats this reset and is the path that matters at runtime.
         /// </summary>
