@@ -53,6 +53,24 @@ public class AssetBundleManager : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// The caller is done loading from this kind's bundle: the bundle is closed, and what was
+    /// loaded from it stays. A later GetBundle opens it again.
+    /// </summary>
+    public static void DoneUsing(AssetBundleType type, string variant = null)
+    {
+        string path = BundlePath(type, variant);
+        AssetBundle bundle;
+        if (_OpenBundles.TryGetValue(path, out bundle))
+        {
+            _OpenBundles.Remove(path);
+            if (bundle != null)
+            {
+                bundle.Unload(false);
+            }
+        }
+    }
+
     public static void UnloadAllBundle()
     {
         foreach (AssetBundle bundle in _OpenBundles.Values)

@@ -136,6 +136,11 @@ public class CalberixAchivementClient
 	/// Copies progress from another instance; lists are copied so the two do not share them.
 	/// Active, _Filter, side quests, enhancements, legendary weapons and nuts are not copied.
 	/// </summary>
+	public void SetData(CalberixAchivementClient data)
+	{
+		Copy(data);
+	}
+
 	public void Copy(CalberixAchivementClient copied)
 	{
 		_Chapter = copied._Chapter;

@@ -26,6 +26,7 @@ public class CalberixBackend : MonoBehaviour
     #endregion
 
     public Database CalberixDatabase;
+    public CalberixEnv Env = new CalberixEnv();
 
     float _InitialTime;
     float _WorldSceneStartTime;
@@ -229,6 +230,8 @@ public class CalberixBackend : MonoBehaviour
         set { SaveModel.MainCharacters = value; }
     }
 
+    public Dictionary<string, CharacterModel> CharacterData { get { return MainCharacters.ToDictionary(x => x.ID); } }
+
     public List<SavedMagic> ForceLearnedMagics
     {
         get { return SaveModel.ForceLearnedMagic; }
@@ -368,6 +371,8 @@ public class CalberixBackend : MonoBehaviour
     {
         get { return BackEndDictionary.BuffDictionary; }
     }
+
+    public Dictionary<string, BluePrint> BluePrintData { get { return BackEndDictionary.BlueprintDictionary; } }
 
     public BluePrint GetBlueprint(string ID)
     {
@@ -939,6 +944,7 @@ public class CalberixBackend : MonoBehaviour
         else
             return false;
 
+        CalberixDatabase.LoadSavedGame(SaveModel);
         return true;
     }
 

@@ -18,6 +18,16 @@ using Random = UnityEngine.Random;
 public static class CalberixUtility
 {
     /// <summary>
+    /// Exchanges the entries at two indexes of a list.
+    /// </summary>
+    public static void Swap<T>(this List<T> list, int first, int second)
+    {
+        T temp = list[first];
+        list[first] = list[second];
+        list[second] = temp;
+    }
+
+    /// <summary>
     /// A single generator seeded once from the clock. It is separate from UnityEngine.Random, so
     /// seeding that one does not change these results.
     /// </summary>

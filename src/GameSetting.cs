@@ -157,6 +157,19 @@ public static class GameSetting
         return false;
     }
 
+    /// <summary>
+    /// Reads the settings file back (the text GetStringData wrote); with no file the current
+    /// values stay.
+    /// </summary>
+    public static void Deserialize()
+    {
+        string data = CalberixBackend.Instance.LoadSetting("Setting", "GameSetting.gd");
+        if (data != string.Empty)
+        {
+            SetData(data);
+        }
+    }
+
     public static void DefaultSetting()
     {
         FullScreen = true;

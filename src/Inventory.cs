@@ -98,6 +98,11 @@ public class Inventory
     /// <summary>
     /// Rechecks the overweight state so that raising or lowering the limit alone can flip it.
     /// </summary>
+    public void AddCurrency(int amount)
+    {
+        Gold += amount;
+    }
+
     public int MaxWeight
     {
         get

@@ -64,6 +64,22 @@ public class MiniGameLeaderboard
         }
     }
 
+    /// <summary>
+    /// Takes the rows of a leaderboard table: the player's ("0") give its high score, the others
+    /// their rank's place.
+    /// </summary>
+    public void SetData(MiniGameDatabase table)
+    {
+        for (int ix = 0; ix < table.Count; ix++)
+        {
+            MiniGameData data = table.Get(ix);
+            if (data.CharID == "0")
+                FinnHighScore[(int)data.MiniGameType] = data.Score;
+            else
+                Data[(int)data.MiniGameType][data.Rank - 1] = new MiniGameData(data.CharID, CalberixBackend.Instance.GetLanguageData(data.CharID, false), data.Score, data.Rank, data.MiniGameType);
+        }
+    }
+
     public List<MiniGameData> SerializeData()
     {
         List<MiniGameData> saveData = new List<MiniGameData>();

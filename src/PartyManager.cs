@@ -547,84 +547,156 @@ public class PartyManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Restores the party from the save that CalberixBackend.LoadGame read, the reverse of
-    /// CalberixBackend.GetGameCurrentData. Characters come first, since formations name them.
+    /// Restores from the loaded database. Steps depend on each other: characters first, then
+    /// formations that index CharacterParty, then stats, then story progress.
     /// </summary>
     public IEnumerator DeserializeFromSave()
     {
+    	
+    	
         //clean up first before load
         yield return StartCoroutine(DestroyInstantiatedCharacter());
         Initialize();
         EnableListener();
+        
+        // The loaded game's items come from the save: inventoryData is the new game's table, which
+        // NewGameInitiation reads. They are added once, before the characters, whose item slots
+        // point into this inventory.
+        foreach (ItemModel itemModel in CalberixBackend.Instance.InventoryItems)
+            Inventory.AddItems(CalberixBackend.Instance.ItemData[itemModel.ItemId], itemModel.Stack);
+        foreach (ItemModel itemModel in CalberixBackend.Instance.StorageItems)
+            Storage.AddItems(CalberixBackend.Instance.ItemData[itemModel.ItemId], itemModel.Stack);
 
-        CalberixBackend backend = CalberixBackend.Instance;
+        //GameSetting
+        GameSetting.Deserialize();
 
-        WorldInfo.Copy(backend.WorldInfo);
-        StoryProgression.Copy(backend.StoryProgressions);
-        TotalEXP = backend.TotalEXP;
-
-        // Each character learns its saved magic and skills again while it loads, which lists them
-        // here anew.
-        LearnedSkill = new List<SavedSkill>();
+        //WorldInfo
+        WorldInfo.Copy(CalberixBackend.Instance.WorldInfo);
+        WorldInfo.Deserialize(CalberixBackend.Instance.CalberixDatabase.worldInfoData.Get(0).Attributes);
 
         //characters
-        int playerClassLevel = 1;
+        List<CharacterModel> charactersData = CalberixBackend.Instance.CalberixDatabase.charStatData.Characters;
         AssetBundle charBundle = AssetBundleManager.GetBundle(AssetBundleManager.AssetBundleType.Character);
-        foreach (CharacterModel character in backend.MainCharacters)
+        for (int i = 0; i < charactersData.Count; i++)
         {
-            CreateCharacter(character, true, charBundle, character.Active);
-            if (character.ID == "0" && character.ClassLevel > 0)
-                playerClassLevel = character.ClassLevel;
+            MainCharacter c = null;
+            if (charactersData[i].IsActive)
+            {
+                // The saved IsActive flag chooses between the active and reserve lists.
+                c = CreateCharacter(charactersData[i], true, charBundle, true);
+            }
+            else
+            {
+                c = CreateCharacter(charactersData[i], true, charBundle, false);
+            }
+        }
+        AssetBundleManager.DoneUsing(AssetBundleManager.AssetBundleType.Character);
+        foreach (QuestModel q in CalberixBackend.Instance.CalberixDatabase.questData.Quests)
+        {
+            QuestManager.Instance.InitDataQuest(q.QuestDatas,q.BranchingQC);
+        }
+        //formations: the cell of each member and the stored formation, as the save keeps them
+        // (CalberixBackend.GetGameCurrentData)
+        List<BattleFormationModel> battleFormationData = CalberixBackend.Instance.CalberixDatabase.battleFormationData.BattleFormations;
+        foreach (BattleFormationModel formation in battleFormationData)
+            BattleFormations.AddFormation(formation.CharacterID, new Vector2(formation.X, formation.Y));
+        List<BattleFormationModel> storedFormations = CalberixBackend.Instance.CalberixDatabase.battleFormationData.StoredFormations;
+        StoredBattleFormation = storedFormations.Count > 0 ? storedFormations.ConvertAll(x => x.CharacterID + "_" + x.X + "_" + x.Y).ToArray() : null;
+        for (int i = 0; i < CharacterParty.Count; i++)
+        {
+            CharacterModel charData = CalberixBackend.Instance.CharacterData[CharacterParty[i]._ID];
+            CalberixBackend.Instance.CalberixDatabase.charStatData.GetCharacter(charData, CharacterParty[i]._ID);
+            // Sometimes player data not in first index (GetCharacter always position Player in index 0 if exist)
+            if (CharacterParty[i]._ID == "0") 
+            {
+                // Level 0 or below means unset, so the level at index 0 is copied.
+                if (charData.Level <= 0)
+                {
+                    CharacterParty[i].SetLevel(CharacterParty[0].Level);
+                }
+                else
+                {
+                    CharacterParty[i].SetLevel(charData.Level);
+                }
+                CharacterParty[i].SetATPoint(charData.ATP);
+                CharacterParty[i].CharacterAttackType = (CharacterAttackType)charData.AttackType;
+            }
+            if (CharacterParty[i].GetWeapon() is LimiterWeapon)
+            {
+                ((LimiterWeapon)CharacterParty[i].GetWeapon()).SetPerform(new Vector3(charData.Limiter.x, charData.Limiter.y, charData.Limiter.z));
+            }
+            CharacterParty[i].SetGauge(charData.gauge);
         }
 
-        foreach (BattleFormationModel formation in backend.BattleFormations)
-            BattleFormations.AddFormation(formation.CharacterID, new Vector2(formation.X, formation.Y));
+        //inventory: the player's class level sets the weight it carries
+        Inventory.MaxWeight = (int)CalberixBackend.Instance.GetConstantValueFormula("WeightLevel_" + GetCharacter("0").ClassLevel);
 
-        if (backend.StoredFormations.Count > 0)
+        //unlockable
+        UnlockedBlueprints = new List<BluePrint>();
+        for (int i = 0; i < CalberixBackend.Instance.CalberixDatabase.BluePrints.UnlockedBlueprintID.Count; i++)
         {
-            StoredBattleFormation = new string[backend.StoredFormations.Count];
-            for (int i = 0; i < StoredBattleFormation.Length; i++)
+            UnlockBlueprint(CalberixBackend.Instance.BluePrintData[CalberixBackend.Instance.CalberixDatabase.BluePrints.UnlockedBlueprintID[i]]);
+        }
+
+        //areastate
+        State = new WorldState(CalberixBackend.Instance.CalberixDatabase.worldStateData.WorldStates[0].gameArea, CalberixBackend.Instance.CalberixDatabase.worldStateData.WorldStates[0].gameSubArea, CalberixBackend.Instance.CalberixDatabase.worldStateData.WorldStates[0].gamePortal, CalberixBackend.Instance.CalberixDatabase.worldStateData.WorldStates[0].gameEp, CalberixBackend.Instance.CalberixDatabase.worldStateData.WorldStates[0].gameMapNo, CalberixBackend.Instance.CalberixDatabase.worldStateData.WorldStates[0].gold);
+        Inventory.Gold = State.currGold;
+
+        //storyprogression
+        CalberixBackend.Instance.CalberixDatabase.storyProgress.CopyTo(StoryProgression);
+
+        for (int i = 0; i < CharacterParty.Count; i++)
+        {
+            MainCharacter c = CharacterParty[i];
+            //Get Build Latest
+            if (c._ID == "0")
             {
-                BattleFormationModel stored = backend.StoredFormations[i];
-                StoredBattleFormation[i] = stored.CharacterID + "_" + stored.X + "_" + stored.Y;
+                List<LockedMagic> lock1 = c.LearnMagic(true);
+            }
+
+            List<LockedSkill> lock2 = c.LearnNormalSkill(true);
+            // A living Player is swapped to index 0, so later code that uses CharacterParty[0] as
+            // the player gets this character.
+            if (c._ID == "0" && !c.IsDead())
+            {
+                CharacterParty.Swap(CharacterParty.IndexOf(c), 0);
             }
         }
 
-        //inventory and storage
-        Inventory.MaxWeight = (int)backend.GetConstantValueFormula("WeightLevel_" + playerClassLevel);
-        foreach (ItemModel itemModel in backend.InventoryItems)
-            Inventory.AddItems(backend.ItemData[itemModel.ItemId], itemModel.Stack);
-        foreach (ItemModel itemModel in backend.StorageItems)
-            Storage.AddItems(backend.ItemData[itemModel.ItemId], itemModel.Stack);
+        //game setting
+        GameSetting.Deserialize();
 
-        foreach (BluePrint blueprint in backend.UnlockedBlueprints)
-            UnlockBlueprint(blueprint);
-
-        //areastate: a loaded game is in phase 1, so the world resumes at the saved position (AreaController.StartWorldRoutine)
-        WorldState saved = backend.State;
-        State = new WorldState(saved.gameArea, saved.gameSubArea, saved.gamePortal, saved.currChapter, 1, saved.currGold);
-        State.PosX = saved.PosX; State.PosY = saved.PosY; State.PosZ = saved.PosZ;
-        State.RotX = saved.RotX; State.RotY = saved.RotY; State.RotZ = saved.RotZ; State.RotW = saved.RotW;
-        State.TimeElapsed = saved.TimeElapsed;
-        Inventory.Gold = State.currGold;
-
-        QuestManager.Instance.InitDataQuest(backend.QuestProgression, backend.TaskProgression);
-
-        foreach (TutorialSteps tut in backend.ListTutorialSteps)
-        {
-            if (!TutorialProgress.ContainsKey(tut.Name))
-                TutorialProgress.Add(tut.Name, false);
-        }
-        foreach (string tutorial in backend.TutorialCompleted)
-            TutorialProgress[tutorial] = true;
-
-        UnlockedBackerReward = new List<string>(backend.ObtainedBackerRewards);
-        MiniGameLeaderboard.SetDataDefault();
-        MiniGameLeaderboard.TranslateSaveData(backend.MiniGameData);
-        AchievementData.Copy(backend.AchievementData);
-
-        // Waits a frame so newly created characters and weapons finish their setup.
+        // Waits two frames so newly created characters and weapons can finish their setup before
+        // tutorials and achievements are applied.
         yield return null;
+        yield return null;
+        foreach (KeyValuePair<string, bool> val in CalberixBackend.Instance.CalberixDatabase.Tutorial.TutorialSeen)
+        {
+            // Saved flags override the defaults, and unknown tutorial names are added.
+            if (TutorialProgress.ContainsKey(val.Key))
+                TutorialProgress[val.Key] = val.Value;
+            else
+                TutorialProgress.Add(val.Key, val.Value);
+        }
+        // Give player some gold automatically (developing purpose only)
+        if (CalberixBackend.Instance.Env.type != CalberixEnv.Type.Production && CalberixBackend.Instance.Env.type != CalberixEnv.Type.Dev)
+        {
+            // Grants 111,111 currency in any environment other than Production and Dev.
+            Inventory.AddCurrency(111111);
+        }
+
+        // wait until all weapons are fully initialized and listening to other events that care to their stats
+        yield return null;
+        
+        yield return null;
+
+        AchievementData.SetData(CalberixBackend.Instance.CalberixDatabase.AchievementData);
+
+        MiniGameLeaderboard.SetData(CalberixBackend.Instance.CalberixDatabase.MiniGameLeaderboard);
+        // The rivals' table above is the default one; the player's own scores are in the save.
+        MiniGameLeaderboard.TranslateSaveData(CalberixBackend.Instance.MiniGameData);
+        UnlockedBackerReward = new List<string>(CalberixBackend.Instance.ObtainedBackerRewards);
+        TotalEXP = CalberixBackend.Instance.TotalEXP;
 
         _ReadyToPlay = true;
     }

@@ -77,6 +77,17 @@ public class WorldInfoModel
 
     }
 
+    /// <summary>
+    /// Sets each given fact, as NewFact does.
+    /// </summary>
+    public void Deserialize(List<Fact> facts)
+    {
+        foreach (Fact fact in facts)
+        {
+            NewFact(fact);
+        }
+    }
+
     public void NewFact(Fact newFact)
     {
         NewFact(newFact.Name, newFact.Value, newFact.Owner, newFact.ActiveGameObjects, newFact.InactiveGameObjects);

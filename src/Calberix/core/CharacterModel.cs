@@ -24,6 +24,11 @@ namespace Calberix.core
         public int ClassLevel;
         public string EquipmentID;
         public bool Active;
+        public bool IsActive { get { return Active; } }
+        /// <summary>
+        /// How a limiter weapon performed (LimiterWeapon.SetPerform); the save file does not keep it.
+        /// </summary>
+        [NonSerialized] public UnityEngine.Vector3 Limiter;
 
         public CharacterModel()
         {

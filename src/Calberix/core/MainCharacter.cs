@@ -64,6 +64,7 @@ namespace Calberix.core
             get { return _AttributePoint; }
             set { _AttributePoint = value; }
         }
+        public void SetATPoint(int points) { AttributePoint = points; }
 
 		[SerializeField]
 		private int								_StoredExperience;
@@ -94,6 +95,7 @@ namespace Calberix.core
             get { return _Level; }
             set { _Level = value; }
         }
+        public void SetLevel(int level) { Level = level; }
         [SerializeField]
         private int								_CurrentEXP;
         public int CurrentEXP
@@ -156,6 +158,7 @@ namespace Calberix.core
         {
             return _BaseWeapon;
         }
+        public Weapon GetWeapon() { return Weapon(); }
         private Armor							_BaseArmor;
         public Armor BaseArmor
         {
@@ -204,6 +207,8 @@ namespace Calberix.core
                 }
             }
         }
+
+        public void SetGauge(int gauge) { Gauge = gauge; }
 
         [SerializeField]
         private int[]							GaugeSpeed;
@@ -716,6 +721,11 @@ namespace Calberix.core
         public override Health GetHealth()
         {
             return Health;
+        }
+
+        public bool IsDead()
+        {
+            return Health.IsDead;
         }
         #endregion
 

@@ -25,6 +25,11 @@ namespace Calberix.core
             FinishedEventID = new List<string>();
         }
 
+        public void CopyTo(StoryProgression anotherClass)
+        {
+            anotherClass.Copy(this);
+        }
+
         public void Copy(StoryProgression anotherClass)
         {
             this.PartyModels = new List<int>();

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using Calberix.core;
 using UnityEngine;
 
 namespace Calberix.database
@@ -73,5 +75,40 @@ namespace Calberix.database
         public KickstarterMemberDatabase KickstarterMemberDatabase;
         public KickstarterTierDatabase KickstarterTierDatabase;
         public KickstarterRewardDatabase KickstarterRewardDatabase;
+
+        // The loaded game (LoadSavedGame), which PartyManager.DeserializeFromSave reads.
+        [System.NonSerialized] public CharStatData charStatData = new CharStatData();
+        [System.NonSerialized] public WorldStateData worldStateData = new WorldStateData();
+        [System.NonSerialized] public QuestData questData = new QuestData();
+        [System.NonSerialized] public BattleFormationData battleFormationData = new BattleFormationData();
+        [System.NonSerialized] public StoryProgression storyProgress = new StoryProgression();
+        [System.NonSerialized] public WorldInfoData worldInfoData = new WorldInfoData();
+        [System.NonSerialized] public TutorialSeenData Tutorial = new TutorialSeenData();
+        [System.NonSerialized] public BluePrintUnlocks BluePrints = new BluePrintUnlocks();
+        [System.NonSerialized] public CalberixAchivementClient AchievementData = new CalberixAchivementClient(false);
+
+        /// <summary>
+        /// Hands the game CalberixBackend.LoadGame read to the tables above. A loaded game starts in
+        /// phase 1, where the world resumes at the saved position (AreaController.StartWorldRoutine).
+        /// </summary>
+        public void LoadSavedGame(SaveData save)
+        {
+            charStatData.Characters = save.MainCharacters;
+            worldStateData.WorldStates = new List<WorldStateModel>() { new WorldStateModel() {
+                gameArea = save.State.gameArea, gameSubArea = save.State.gameSubArea, gamePortal = save.State.gamePortal,
+                gameEp = save.State.currChapter, gameMapNo = 1, gold = save.State.currGold } };
+            questData.Quests = new List<QuestModel>() { new QuestModel(save.QuestProgress, save.TaskProgress) };
+            battleFormationData.BattleFormations = save.BattleFormations;
+            battleFormationData.StoredFormations = save.StoredFormations;
+            storyProgress = save.StoryProgressions;
+            worldInfoData.Get(0).Attributes = save.WorldInfo.LatestFacts;
+            Tutorial.TutorialSeen = new Dictionary<string, bool>();
+            for (int i = 0; i < TutorialData.Count; i++)
+                Tutorial.TutorialSeen[TutorialData.Get(i).Name] = false;
+            foreach (string tutorial in save.TutorialCompleted)
+                Tutorial.TutorialSeen[tutorial] = true;
+            BluePrints.UnlockedBlueprintID = save.UnlockedBlueprints.ConvertAll(x => x.ID);
+            AchievementData = save.AchievementData;
+        }
     }
 }
