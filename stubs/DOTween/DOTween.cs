@@ -97,6 +97,12 @@ namespace DG.Tweening
             return count;
         }
 
+        /// <summary>Whether some tween whose target is targetOrId is still active.</summary>
+        public static bool IsTweening(object targetOrId)
+        {
+            return Named(targetOrId).Count > 0;
+        }
+
         /// <summary>Completes every tween whose target is targetOrId; returns how many.</summary>
         internal static int Complete(object targetOrId)
         {

@@ -165,55 +165,64 @@ namespace Calberix.War
                         for (int direction = 0; direction < (int)WarDirection.TOTAL; direction++)
                         {
                             WarDirection dir = (WarDirection)direction;
-                            GridNeighbor g = target.Neighbors.Find(x => x.Direction == dir && (x.Line.RoadStatus == ConnectionStatus.Normal || x.Line.RoadStatus == ConnectionStatus.FlyingAndRangeOnly));
-                            if (g.NeighborGrid != null)
+                            GridNeighbor g = target.GetNeighbors().Find(x => x.Direction == dir && (x.Line.RoadStatus == ConnectionStatus.Normal || x.Line.RoadStatus == ConnectionStatus.FlyingAndRangeOnly));
+                            if (g.Destination != null)
                             {
-                                Grid knockbackTarget = g.NeighborGrid;
+                                Grid knockbackTarget = g.Destination;
                                 if (UnitOn(knockbackTarget) != null)
                                 {
                                     var dob = UnitOn(knockbackTarget);
-                                    knockedChar.Add(dob);
-
-                                    if (knockbackTarget.SpecialEffect != SpecialGridEffect.None)
+                                    // Units whose skill has IsKnockback set are never moved or
+                                    // buffed by this push.
+                                    if (dob.Skill.IsKnockback == false)
                                     {
-                                        yield return knockedToSpecialGrid(dob);
-                                    }
+                                        // Pushed units are turned one step clockwise from the
+                                        // target grid's facing before they move.
+                                        WarDirection knockFacing = InverseWarDirectionFunctions.NextClockwise(target.Direction);
+                                        dob.SetupPosition(knockFacing);
+                                        dob.Direction = knockFacing;
+                                        knockedChar.Add(dob);
 
-                                    // The unit moves outward in the same direction it sits
-                                    // from the target, up to power steps. A step is skipped
-                                    // when the next road is not Normal or the grid is
-                                    // occupied. knockbackTarget then stays put, so later steps
-                                    // retry from the same grid.
-                                    for (int j = 0; j < knockBackEffect.power; j++)
-                                    {
-                                        WarDirection knockbackDir = (WarDirection)direction;
-                                        GridNeighbor n = knockbackTarget.Neighbors.Find(x => x.Direction == knockbackDir);
-                                        if (n.NeighborGrid != null && n.Line.RoadStatus == ConnectionStatus.Normal)
+                                        if (knockbackTarget.SpecialEffect != SpecialGridEffect.None)
                                         {
-                                            Grid knockBackMove = n.NeighborGrid;
-                                            if (UnitOn(knockBackMove) == null && knockBackMove.SearchFillable(dob) != null)
+                                            yield return knockedToSpecialGrid(dob);
+                                        }
+
+                                        // The unit moves outward in the same direction it sits
+                                        // from the target, up to power steps. A step is skipped
+                                        // when the next road is not Normal or the grid is
+                                        // occupied. knockbackTarget then stays put, so later steps
+                                        // retry from the same grid.
+                                        for (int j = 0; j < knockBackEffect.power; j++)
+                                        {
+                                            WarDirection knockbackDir = (WarDirection)direction;
+                                            GridNeighbor n = knockbackTarget.GetNeighbors().Find(x => x.Direction == knockbackDir);
+                                            if (n.Destination != null && n.Line.RoadStatus == ConnectionStatus.Normal)
                                             {
-                                                WarInfo.MovementController.KnockCharacterBack(dob, knockBackMove);
-                                                // The knockback jump takes half a second.
-                                                yield return HalfSecondWait;
-                                                if (knockBackMove.SpecialEffect != SpecialGridEffect.None)
+                                                Grid knockBackMove = n.Destination;
+                                                if (UnitOn(knockBackMove) == null)
                                                 {
-                                                    yield return knockedToSpecialGrid(dob);
+                                                    dob.KnockBackNavigateTo(knockBackMove);
+                                                    yield return new WaitWhile(() => (dob.IsWalking));
+                                                    if (knockBackMove.SpecialEffect != SpecialGridEffect.None)
+                                                    {
+                                                        yield return knockedToSpecialGrid(dob);
+                                                    }
+                                                    // The buff roll happens once for every step actually
+                                                    // moved and once more after the push. A unit moved 2
+                                                    // steps gets 3 rolls.
+                                                    if (UnityEngine.Random.Range(1, 100) > (100 - knockBackEffect.chance))
+                                                    {
+                                                        ApplyBuffs(dob);
+                                                    }
+                                                    knockbackTarget = knockBackMove;
                                                 }
-                                                // The buff roll happens once for every step actually
-                                                // moved and once more after the push. A unit moved 2
-                                                // steps gets 3 rolls.
-                                                if (UnityEngine.Random.Range(1, 100) > (100 - knockBackEffect.chance))
-                                                {
-                                                    ApplyBuffs(dob);
-                                                }
-                                                knockbackTarget = knockBackMove;
                                             }
                                         }
-                                    }
-                                    if (UnityEngine.Random.Range(1, 100) > (100 - knockBackEffect.chance))
-                                    {
-                                        ApplyBuffs(dob);
+                                        if (UnityEngine.Random.Range(1, 100) > (100 - knockBackEffect.chance))
+                                        {
+                                            ApplyBuffs(dob);
+                                        }
                                     }
                                 }
                             }
@@ -238,14 +247,15 @@ namespace Calberix.War
             {
                 Grid destination = target;
                 WarDirection rand = (WarDirection)UnityEngine.Random.Range(0, (int)WarDirection.TOTAL);
-                List<GridNeighbor> grid = destination.Neighbors.FindAll(g => g.Direction == rand);
+                List<GridNeighbor> grid = destination.GetNeighbors().FindAll(g => g.Direction == rand);
                 if (grid != null && grid.Count > 0)
                 {
-                    destination = grid[0].NeighborGrid;
+                    destination = grid[0].Destination;
                 }
-                WarInfo.MovementController.MoveCharacterPosition(ArcanaCaster, destination);
-                // A move takes at most half a second.
-                yield return HalfSecondWait;
+                ArcanaCaster.SetupPosition(target.Direction);
+                ArcanaCaster.Direction = target.Direction;
+                ArcanaCaster.NormalMoveToGrid(destination);
+                yield return new WaitWhile(()=>ArcanaCaster.IsWalking);
             }
             if (UnitOn(target) != null)
             {
@@ -260,12 +270,11 @@ namespace Calberix.War
             if (ArcanaInUse.Effects.Find(x => x.type == WarArcanaEffectType.MultiGrid) != null)
             {
                 List<Grid> remainingTargets = new List<Grid>();
-                // The walk sets off the way the caster faces.
-                WarDirection attackDirection = ArcanaCaster.SeeDirection;
+                WarDirection attackDirection = target.Direction;
                 WarDirection nextDirection = attackDirection;
                 Grid currGrid = target;
                 while (remainingTargets.Count < 2 &&
-                       currGrid.Neighbors.Find(x => (x.Direction == nextDirection && (x.Line.RoadStatus == ConnectionStatus.Normal || currGrid == target))).NeighborGrid != null)
+                       currGrid.GetNeighbors().Find(x => (x.Direction == nextDirection && (x.Line.RoadStatus == ConnectionStatus.Normal || currGrid == target))).Destination != null)
                 {
                     WarArcanaEffect multiGrid = ArcanaInUse.Effects.Find(x => x.type == WarArcanaEffectType.MultiGrid);
                     particleType = ArcanaParticleTrigger.Multihit;
@@ -282,7 +291,7 @@ namespace Calberix.War
                                 // Damage is split by the number of grids hit. With 2 extra grids
                                 // the divisor is 3.
                                 yield return DealArcanaToCharacter(targetChar, remainingTargets.Count + 1);
-                                if (targetChar.Health.IsDead)
+                                if (targetChar.IsDead)
                                 {
                                     // A kill that comes after a survivor, while power remained,
                                     // stops any further grid being added in front.
@@ -305,9 +314,9 @@ namespace Calberix.War
 
                     if (multiGrid.power > 0 && shouldHaveFrontTarget)
                     {
-                        if (currGrid.Neighbors.Find(x => x.Direction == nextDirection && x.Line.RoadStatus == ConnectionStatus.Normal).NeighborGrid != null)
+                        if (currGrid.GetNeighbors().Find(x => x.Direction == nextDirection && x.Line.RoadStatus == ConnectionStatus.Normal).Destination != null)
                         {
-                            Grid neighborGrid = currGrid.Neighbors.Find(x => x.Direction == nextDirection && x.Line.RoadStatus == ConnectionStatus.Normal).NeighborGrid;
+                            Grid neighborGrid = currGrid.GetNeighbors().Find(x => x.Direction == nextDirection && x.Line.RoadStatus == ConnectionStatus.Normal).Destination;
                             remainingTargets.Add(neighborGrid);
                             currGrid = neighborGrid;
                         }

@@ -20,6 +20,10 @@ namespace Calberix.War
         public GameObject GridBody;
         public WarFaction OutpostOwner;
         public SpecialGridEffect SpecialEffect;
+        /// <summary>
+        /// The grid's facing: arcanas striking it start from it (ExecuteArcanaState).
+        /// </summary>
+        public WarDirection Direction;
         private Sprite _GridImage;
         private int moveCost;
         public List<GameObject> ActiveSmallPanels;
@@ -67,6 +71,8 @@ namespace Calberix.War
         }
 
         #region Info
+        public List<GridNeighbor> GetNeighbors() { return Neighbors; }
+
         public string GetGridTypeName()
         {
             return CalberixBackend.Instance.GetLanguageData(GridTypeName, true);

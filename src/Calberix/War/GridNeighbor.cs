@@ -13,6 +13,7 @@ namespace Calberix.War
         public Grid NeighborGrid;
         public GridConnection Line;
         public WarDirection Direction;
+        public Grid Destination { get { return NeighborGrid; } }
 
         public GridNeighbor(Grid neighborGrid, GridConnection line, WarDirection direction)
         {

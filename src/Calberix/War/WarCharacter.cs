@@ -66,6 +66,13 @@ namespace Calberix.War {
 		public GridLocalPosition CurrentGrid;
 		
 		public WarDirection SeeDirection;
+		public WarDirection Direction { get { return SeeDirection; } set { SeeDirection = value; } }
+
+		/// <summary>
+		/// What other units' arcanas check on this unit (a knockback does not move a unit whose skill
+		/// IsKnockback).
+		/// </summary>
+		public WarCharacterSkill Skill = new WarCharacterSkill();
 
 		public bool Controllable;
 		
@@ -385,6 +392,28 @@ namespace Calberix.War {
 
 		public void UpdateSmallBar () {
 			HealthBar.SetHealth (Health.Value / Health.MaxValue);
+		}
+
+		public bool IsDead { get { return Health.IsDead; } }
+
+		/// <summary>
+		/// True while a move to another grid is still under way (its tween runs).
+		/// </summary>
+		public bool IsWalking { get { return DG.Tweening.DOTween.IsTweening (transform); } }
+
+		/// <summary>
+		/// Turns the unit on its grid to face the given way.
+		/// </summary>
+		public void SetupPosition (WarDirection direction) {
+			WarInfo.MovementController.RotateObjectToSeeGridNeighbour (GetComponentInChildren<Rigidbody> ().transform, CurrentGrid.ParentGrid, direction);
+		}
+
+		public void NormalMoveToGrid (Grid grid) {
+			WarInfo.MovementController.MoveCharacterPosition (this, grid);
+		}
+
+		public void KnockBackNavigateTo (Grid grid) {
+			WarInfo.MovementController.KnockCharacterBack (this, grid);
 		}
 
 		/// <summary>
