@@ -959,4 +959,118 @@ public class MenuTests
     {
         return MenuWorld.Panel("Text", parent.transform).AddComponent<Text>();
     }
+
+    [Fact]
+    public void ACommandSlotTakesAConsumableIntoAFreeItemSlot_RefusesOtherItems_AndTwoSlotsSwap()
+    {
+        MenuWorld.Reset();
+        MenuWorld.Backend(MenuWorld.Potion("C-1", 25), MenuWorld.Material("M-1"));
+        MenuWorld.Party(0);
+        MainCharacter member = MenuWorld.Member("0", 1, 0);
+        member.SetCommand(CommandPos.Up, CommandPos.Up, CommandTypes.Attack, 0);
+        member.SetCommand(CommandPos.Up, CommandPos.Right, CommandTypes.Item, 0);
+        PartyManager.Instance.Inventory.AddItems("C-1", 2);
+        PartyManager.Instance.Inventory.AddItems("M-1", 1);
+        InGameMenu menu = BuildInGameMenu();
+        EventManager.Instance.TriggerEvent(new MenuInGameEvent(true));
+        Button[] actions;
+        PanelInventoryController inventory = BuildInventoryPage(menu, out actions);
+        inventory.GoToInventory();
+        Engine.Step(2);
+        var slots = new AssignCommandMagicItemToChar[2];
+        for (int i = 0; i < slots.Length; i++)
+        {
+            Button button = MenuWorld.NewButton("Slot" + i, inventory.transform);
+            var set = button.gameObject.AddComponent<CommandButtonSet>();
+            set.panelPosition = CommandPos.Up;
+            set.slotPosition = i == 0 ? CommandPos.Up : CommandPos.Left;
+            set.CommandText = NewText(button.gameObject);
+            slots[i] = button.gameObject.AddComponent<AssignCommandMagicItemToChar>();
+            set.SetCommand("0");
+        }
+
+        EventManager.Instance.TriggerEvent(new SelectItemEvent(CalberixBackend.Instance.ItemData["M-1"]));
+        slots[1].AssignCommand();
+        Assert.Equal((int)CommandTypes.None, member.GetCommand(CommandPos.Up, CommandPos.Left).CommandType);
+
+        EventManager.Instance.TriggerEvent(new SelectItemEvent(CalberixBackend.Instance.ItemData["C-1"]));
+        slots[1].AssignCommand();
+        CommandData assigned = member.GetCommand(CommandPos.Up, CommandPos.Left);
+        Assert.Equal((int)CommandTypes.Item, assigned.CommandType);
+        Assert.Equal(1, assigned.CommandValue);
+        Assert.Equal("C-1", member.Items[1].ItemMaster._ID);
+        Assert.Equal("C-1 x 2", slots[1].GetComponent<CommandButtonSet>().CommandText.text);
+
+        slots[1].GetComponent<Button>().Select();
+        Assert.Same(slots[1], inventory.AssignCommandToArrange);
+        slots[0].SwapCommand();
+        slots[1].SwapCommand();
+        Assert.Equal((int)CommandTypes.Item, member.GetCommand(CommandPos.Up, CommandPos.Up).CommandType);
+        Assert.Equal((int)CommandTypes.Attack, member.GetCommand(CommandPos.Up, CommandPos.Left).CommandType);
+    }
+
+    [Fact]
+    public void LeavingTheShopWithAFullCartAsksFirst()
+    {
+        MenuWorld.Reset();
+        MenuWorld.Backend(MenuWorld.Potion("C-1", 25, 30), new ShopDataModelTest { _ID = "Shop-1", AllItemID = new List<string> { "C-1" } });
+        MenuWorld.Party(100);
+        GameObject shop = null;
+        BuildInGameMenu(m => shop = BuildShop(m));
+        EventManager.Instance.TriggerEvent(new ShopEvent(true, "Shop-1"));
+        Engine.Step(2);
+        TransactionController.Instance.AddItemToCart("C-1");
+
+        ShopController.Instance.OnCancelShopHandler();
+        PopUpUI.Answer(false);
+        Assert.True(shop.activeSelf);
+        Assert.Equal(1, TransactionController.Instance.GetItemAmountInCart("C-1"));
+
+        ShopController.Instance.OnCancelShopHandler();
+        PopUpUI.Answer(true);
+        Assert.False(shop.activeSelf);
+        Assert.Equal(100, PartyManager.Instance.Inventory.Gold);
+        Assert.Equal(0, PartyManager.Instance.Inventory.GetStackItem("C-1"));
+    }
+
+    [Fact]
+    public void CancelWhileChoosingHowManyToMakeClosesTheChoiceButNotTheAlchemist()
+    {
+        MenuWorld.Reset();
+        MenuWorld.Backend(MenuWorld.Potion("C-1", 25), MenuWorld.Material("M-1"));
+        MenuWorld.Party(100);
+        PartyManager.Instance.UnlockBlueprint(Recipe("BP-1", BluePrint.Type.Alchemy, "C-1", 5, 1, "M-1", 1));
+        PartyManager.Instance.Inventory.AddItems("M-1", 1);
+        AlchemistShopController alchemist = null;
+        BuildInGameMenu(m => alchemist = BuildMerchant<AlchemistShopController>(m, "AlchemistUI"));
+        EventManager.Instance.TriggerEvent(new AlchemistShopEvent(true, new MerchantLevel { Level = 1 }));
+        Engine.Step(1);
+        GameObject row = MenuWorld.Selected;
+        row.GetComponent<BlueprintData>().CreateBluePrint();
+
+        MenuWorld.Press("Cancel");
+        Assert.True(alchemist.gameObject.activeSelf);
+        Assert.Same(row, MenuWorld.Selected);
+        Assert.Equal(0, PartyManager.Instance.Inventory.GetStackItem("C-1"));
+        Assert.Equal(100, PartyManager.Instance.Inventory.Gold);
+    }
+
+    [Fact]
+    public void TheRadarGraphPlacesEachValueOnItsAxis_ClampedToTheRim()
+    {
+        MenuWorld.Reset();
+        var radar = new GameObject("Radar").AddComponent<RadarGraphUI>();
+        radar.Radius = 10f;
+        radar.districtValue = new[] { 10, 20, 0, 40, 5 };
+        radar.maxValue = 20f;
+        radar.UpdateGraph();
+
+        Assert.True(radar.IsReady);
+        Assert.Equal(5f, radar.Points[0].y, 4);
+        Assert.Equal(0f, radar.Points[0].x, 4);
+        Assert.Equal(10f, radar.Points[1].magnitude, 4);
+        Assert.Equal(Vector2.zero, radar.Points[2]);
+        Assert.Equal(10f, radar.Points[3].magnitude, 4);
+        Assert.True(radar.Points[1].x > 0f);
+    }
 }
