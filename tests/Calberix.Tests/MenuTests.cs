@@ -760,7 +760,9 @@ public class MenuTests
         MenuWorld.Set(converter, "connectionData", ScriptableObject.CreateInstance<MapConnectionData>());
         var controller = go.AddComponent<AreaController>();
         controller.mapData = converter;
-        controller.ScreenFader = new GameObject("Fader", typeof(RectTransform)).AddComponent<ScreenFader>();
+        var fader = new GameObject("Fader", typeof(RectTransform));
+        fader.AddComponent<Image>().color = Color.clear;
+        controller.ScreenFader = fader.AddComponent<ScreenFader>();
         go.SetActive(true);
         MenuWorld.Set(controller, "_currAreaData", System.Array.Find(controller.areaData, a => a.AreaId == here));
         return controller;
@@ -1072,5 +1074,44 @@ public class MenuTests
         Assert.Equal(Vector2.zero, radar.Points[2]);
         Assert.Equal(10f, radar.Points[3].magnitude, 4);
         Assert.True(radar.Points[1].x > 0f);
+    }
+
+    [Fact]
+    public void PauseStopsTheGameUnderThePausePanel_AndPauseAgainResumesWhereItWas()
+    {
+        MenuWorld.Reset();
+        MenuWorld.Backend();
+        MenuWorld.Party(0);
+        AreaController area = Cities("Port", "Port");
+        new GameObject("Scenes").AddComponent<SceneManager>().ScreenFader = area.ScreenFader;
+        var pauseObject = new GameObject("Pause", typeof(RectTransform));
+        var pause = pauseObject.AddComponent<PauseMenuController>();
+        pause.Panel = MenuWorld.Panel("PausePanel", pauseObject.transform);
+        pause.ResumeButton = MenuWorld.NewButton("Resume", pause.Panel.transform);
+        pause.SettingsButton = MenuWorld.NewButton("Settings", pause.Panel.transform);
+        pause.FirstSelectedObject = pause.ResumeButton.gameObject;
+        pause.Panel.SetActive(false);
+        Button worldButton = MenuWorld.NewButton("World", null);
+        worldButton.Select();
+        var paused = new List<bool>();
+        EventManager.Instance.AddListener<PauseEvent>(e => paused.Add(true));
+        EventManager.Instance.AddListener<UnPauseEvent>(e => paused.Add(false));
+        Engine.Step(1);
+
+        MenuWorld.Press("Pause");
+        Assert.True(pause.Panel.activeSelf);
+        Assert.Equal(0f, Time.timeScale);
+        Assert.True(GlobalGameStatus.Instance.StateStatus[(int)GlobalGameStatus.GameState.PAUSE]);
+        Assert.Same(pause.ResumeButton.gameObject, MenuWorld.Selected);
+        Engine.Step(5);
+        Assert.Equal(0f, Time.timeScale);
+
+        MenuWorld.Press("Pause");
+        Engine.Step(1);
+        Assert.False(pause.Panel.activeSelf);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.False(GlobalGameStatus.Instance.StateStatus[(int)GlobalGameStatus.GameState.PAUSE]);
+        Assert.Same(worldButton.gameObject, MenuWorld.Selected);
+        Assert.Equal(new[] { true, false }, paused);
     }
 }
