@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -30,6 +31,16 @@ public abstract class MerchantShopController : AbsObjectListGenerator
 		}
 
 		UpdateList();
+		StartCoroutine(FocusFirstRow());
+	}
+
+	/// <summary>
+	/// Waits a frame, so the screen's other panels are listening when the focused row shows its
+	/// recipe.
+	/// </summary>
+	IEnumerator FocusFirstRow()
+	{
+		yield return null;
 		if (!FocusToFirstButton() && ListScrollbar)
 		{
 			ListScrollbar.Select();

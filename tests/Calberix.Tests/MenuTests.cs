@@ -564,11 +564,29 @@ public class MenuTests
         PartyManager.Instance.UnlockBlueprint(Recipe("BP-2", BluePrint.Type.Crafting, "W-2", 40, 1, "M-1", 1, "0"));
         PartyManager.Instance.UnlockBlueprint(Recipe("BP-3", BluePrint.Type.Crafting, "W-3", 40, 2, "M-1", 1, "0"));
         PartyManager.Instance.Inventory.AddItems("M-1", 1);
+        PartyManager.Instance.Storage.AddItems(CalberixBackend.Instance.ItemData["M-1"], 1);
         CraftingShopController smith = null;
-        InGameMenu menu = BuildInGameMenu(m => smith = BuildMerchant<CraftingShopController>(m, "CraftingUI"));
+        RecipeItemHandler[] materials = null;
+        InGameMenu menu = BuildInGameMenu(m =>
+        {
+            smith = BuildMerchant<CraftingShopController>(m, "CraftingUI");
+            var recipePanel = MenuWorld.Panel("Recipe", smith.transform).AddComponent<InspectEnhanceRecipeHandler>();
+            materials = new RecipeItemHandler[2];
+            for (int i = 0; i < materials.Length; i++)
+            {
+                materials[i] = MenuWorld.Panel("Material" + i, recipePanel.transform).AddComponent<RecipeItemHandler>();
+                materials[i].RequiredText = NewText(materials[i].gameObject);
+                materials[i].OwnedText = NewText(materials[i].gameObject);
+            }
+            MenuWorld.Set(recipePanel, "RecipeItemHandler", materials);
+        });
         EventManager.Instance.TriggerEvent(new CraftingShopEvent(true, new MerchantLevel { ID = "Smith", Level = 1 }));
         Engine.Step(1);
         BlueprintData[] rows = smith.GetComponentsInChildren<BlueprintData>();
+        Assert.True(materials[0].gameObject.activeSelf);
+        Assert.False(materials[1].gameObject.activeSelf);
+        Assert.Equal("1", materials[0].RequiredText.text);
+        Assert.Equal("2", materials[0].OwnedText.text);
 
         rows[1].CreateBluePrint();
         PopUpUI.Answer(true);
@@ -579,6 +597,7 @@ public class MenuTests
         Assert.Equal("W-2", member.Equipment().ID);
         Assert.Equal(60, PartyManager.Instance.Inventory.Gold);
         Assert.Equal(0, PartyManager.Instance.Inventory.GetStackItem(CalberixBackend.Instance.ItemData["M-1"]));
+        Assert.Equal(1, PartyManager.Instance.Storage.GetStackItem(CalberixBackend.Instance.ItemData["M-1"]));
     }
 
     static T ItemList<T>(string name, Transform parent) where T : AbsObjectListGenerator
