@@ -74,6 +74,7 @@ public class PauseUIController : MonoBehaviour
 	private string _SelectedCharId = string.Empty;
 	private GameObject _LastMainMenuSelection;
 	private int _OpenedFrame;
+	private GameObject _FocusBefore;
 
 	private static PauseUIController s_Instance;
 
@@ -148,6 +149,7 @@ public class PauseUIController : MonoBehaviour
 	void OnEnable()
 	{
 		_OpenedFrame = Time.frameCount;
+		_FocusBefore = null;
 		RefreshActiveReserveMembers();
 
 		if (!_ActiveMembers.Contains(_SelectedCharId) && !_ReserveMembers.Contains(_SelectedCharId))
@@ -177,20 +179,45 @@ public class PauseUIController : MonoBehaviour
 	void Update()
 	{
 		// Cancel or Menu on the main menu closes the menu, unless a pop-up holds the focus or the
-		// press is the one that opened the menu.
+		// press is the one that opened the menu. Cancel on a main menu control that handles cancel
+		// itself (a member list going back to its button) is left to that control.
 		if (_PauseUIState != PauseUIControllerState.MainMenu || Time.frameCount == _OpenedFrame)
 		{
 			return;
 		}
 
-		if (GameSettingHandler.Instance.ControlPlayer.GetButtonDown("Cancel") || GameSettingHandler.Instance.ControlPlayer.GetButtonDown("Menu"))
+		bool cancel = GameSettingHandler.Instance.ControlPlayer.GetButtonDown("Cancel");
+		bool menu = GameSettingHandler.Instance.ControlPlayer.GetButtonDown("Menu");
+		if (!cancel && !menu)
 		{
-			GameObject selected = EventSystem.current ? EventSystem.current.currentSelectedGameObject : null;
-			if (selected == null || PanelMainMenu == null || selected.transform.IsChildOf(PanelMainMenu.transform))
-			{
-				CloseMenu();
-			}
+			return;
 		}
+
+		// Both the focus now and the one the press was made on count: a control that handles
+		// cancel may already have moved the focus this frame.
+		GameObject focus = EventSystem.current ? EventSystem.current.currentSelectedGameObject : null;
+		if (IsMainMenuFocus(focus, cancel && !menu) && IsMainMenuFocus(_FocusBefore, cancel && !menu))
+		{
+			CloseMenu();
+		}
+	}
+
+	bool IsMainMenuFocus(GameObject focus, bool withoutCancelHandler)
+	{
+		if (focus == null)
+		{
+			return true;
+		}
+		if (PanelMainMenu != null && !focus.transform.IsChildOf(PanelMainMenu.transform))
+		{
+			return false;
+		}
+		return !withoutCancelHandler || focus.GetComponent<ICancelHandler>() == null;
+	}
+
+	void LateUpdate()
+	{
+		_FocusBefore = EventSystem.current ? EventSystem.current.currentSelectedGameObject : null;
 	}
 
 	public void CloseMenu()

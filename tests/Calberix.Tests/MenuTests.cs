@@ -25,6 +25,7 @@ static class MenuWorld
         new GameObject("Wwise").AddComponent<WwiseManager>();
         var eventSystem = new GameObject("EventSystem");
         eventSystem.AddComponent<EventSystem>();
+        eventSystem.AddComponent<Rewired.Integration.UnityUI.RewiredStandaloneInputModule>();
         eventSystem.AddComponent<SelectedGameObjectModule>();
         // The settings screen is not built: only the input player that the menus read.
         var settings = new GameObject("Settings");
@@ -247,18 +248,32 @@ public class MenuTests
     }
 
     [Fact]
-    public void CancelLeavesTheMenuOpenWhileTheFocusIsOutsideTheMainPage()
+    public void CancelLeavesTheMenuOpenWhileAPopUpOrAMemberListHasTheFocus()
     {
         MenuWorld.Reset();
         MenuWorld.Backend();
         MenuWorld.Party(0);
-        InGameMenu menu = BuildInGameMenu();
+        MenuWorld.Member("0", 1, 0);
+        Button member = null;
+        InGameMenu menu = BuildInGameMenu(m =>
+        {
+            m.Pause.CharacterButton = m.QuestButton;
+            member = MenuWorld.NewButton("Member0", m.Main.transform);
+            member.gameObject.AddComponent<IDChar>()._ID = "0";
+            member.gameObject.AddComponent<SelectCharacter>();
+        });
         EventManager.Instance.TriggerEvent(new MenuInGameEvent(true));
         Button popUpButton = MenuWorld.NewButton("PopUpYes", null);
 
         popUpButton.Select();
         MenuWorld.Press("Cancel");
         Assert.True(menu.Root.activeSelf);
+
+        member.Select();
+        Assert.Equal("0", menu.Pause.selectedCharId);
+        MenuWorld.Press("Cancel");
+        Assert.True(menu.Root.activeSelf);
+        Assert.Same(menu.QuestButton.gameObject, MenuWorld.Selected);
 
         menu.InventoryButton.Select();
         MenuWorld.Press("Menu");
@@ -712,7 +727,7 @@ public class MenuTests
         MenuWorld.Backend();
         var dialogue = new DialoguerCore.DialoguerDialogue { name = "Merchant" };
         dialogue.phases.Add(new DialoguerCore.TextPhase { name = "Aria", text = "Welcome", next = 1 });
-        dialogue.phases.Add(new DialoguerCore.TextPhase { name = "Aria", text = "Buy?", choices = new[] { "Yes", "No" }, choiceNext = new[] { 2, 3 } });
+        dialogue.phases.Add(new DialoguerCore.TextPhase { name = "Aria", text = "Buy?", choices = new[] { "No", "Yes" }, choiceNext = new[] { 3, 2 } });
         dialogue.phases.Add(new DialoguerCore.SendMessagePhase { message = "OpenShop", metadata = "Shop-1", next = 3 });
         dialogue.phases.Add(new DialoguerCore.EndPhase());
         DialoguerCore.DialoguerDataManager.AddDialogue(7, dialogue);
@@ -741,13 +756,12 @@ public class MenuTests
         MenuWorld.Press("Confirm");
         Assert.Equal("Buy?", gui.DialogueText.text);
         var answers = gui.GetComponentsInChildren<Calberix.UI.DialogueChoice>();
-        Assert.Equal(new[] { "Yes", "No" }, System.Array.ConvertAll(answers, a => a.GetComponentInChildren<Text>().text));
+        Assert.Equal(new[] { "No", "Yes" }, System.Array.ConvertAll(answers, a => a.GetComponentInChildren<Text>().text));
         Assert.Same(answers[0].gameObject, MenuWorld.Selected);
-        MenuWorld.Press("Confirm");
-        Assert.Equal("Buy?", gui.DialogueText.text);
 
-        answers[0].GetComponent<Button>().onClick.Invoke();
-        Engine.Step(2);
+        answers[1].GetComponent<Button>().Select();
+        MenuWorld.Press("Confirm");
+        Engine.Step(1);
         Assert.Equal(new[] { "Shop-1" }, opened);
         Assert.Empty(gui.GetComponentsInChildren<Calberix.UI.DialogueChoice>());
         Assert.False(gui.DialogueWindow.activeSelf);
