@@ -802,13 +802,13 @@ public class MenuTests
     }
 
     [Fact]
-    public void FastTravelListsTheOtherUnlockedCities_ChargesTheFareAndTeleportsWhenTheDialogueEnds()
+    public void FastTravelListsTheOtherUnlockedCities_ChargesTheFareIfPaidAndTeleportsWhenTheDialogueEnds()
     {
         MenuWorld.Reset();
         var fares = new FastTravelDataModel { AreaName = "Port" };
         fares.Destinations.Add(new FastTravelPrice { AreaName = "Hill", Value = 30 });
         MenuWorld.Backend(fares, new FastTravelDataModel { AreaName = "Hill" });
-        MenuWorld.Party(100);
+        MenuWorld.Party(20);
         Cities("Port", "Port", "Hill", "Dale");
         PartyManager.Instance.UnlockFastTravel("Port", Area.AreaTypes.City);
         PartyManager.Instance.UnlockFastTravel("Hill", Area.AreaTypes.City);
@@ -848,6 +848,11 @@ public class MenuTests
         Assert.Equal("Hill", MenuWorld.Selected.name);
         Assert.Equal("Hill", cityName.text);
 
+        MenuWorld.Selected.GetComponent<Button>().onClick.Invoke();
+        Assert.Equal(20, PartyManager.Instance.Inventory.Gold);
+        Assert.True(travel.gameObject.activeSelf);
+        PopUpUI.Answer(true);
+        PartyManager.Instance.Inventory.Gold = 100;
         MenuWorld.Selected.GetComponent<Button>().onClick.Invoke();
         Assert.Equal(70, PartyManager.Instance.Inventory.Gold);
         Engine.Step(1);
