@@ -50,7 +50,7 @@ public class ActionStorageItem : MonoBehaviour {
 				EventManager.Instance.AddListener<SetAmountEvent> (SetAmountEventHandler);
 				// The popup's upper limit is the slot's current stack. The chosen value arrives
 				// through SetAmountEvent, and the listener is removed on the second step.
-				PopUpUI.CallSetAmountPopUp (maximum, null, Vector2.zero);
+				PopUpUI.CallSetAmountPopUp (maximum, null);
 
 				if (_NavigationData != null)
 					_NavigationData.ChangeToNone (GetComponent<Button> ());
