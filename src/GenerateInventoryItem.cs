@@ -83,8 +83,8 @@ public class GenerateInventoryItem : AbsObjectListGenerator
     }
 
     /// <summary>
-    /// Normal (the default) matches any usability, AllCraftable matches either craftable kind,
-    /// and any other value must match the item exactly.
+    /// Usable matches any usability, AllCraftable matches either craftable kind, and any other
+    /// value must match the item exactly.
     /// </summary>
     protected override bool CheckConditionPreUpdate(object data)
     {
@@ -93,7 +93,7 @@ public class GenerateInventoryItem : AbsObjectListGenerator
             return false;
         }
         Item item = ((ItemSlot)data).ItemMaster;
-        if (UsabilityTypeGenerated != Item.UsabilityType.Normal && UsabilityTypeGenerated != Item.UsabilityType.AllCraftable)
+        if (UsabilityTypeGenerated != Item.UsabilityType.Usable && UsabilityTypeGenerated != Item.UsabilityType.AllCraftable)
         {
             if (item.Usability != UsabilityTypeGenerated)
             {

@@ -11,12 +11,12 @@ public class Storage {
 	public List<ItemSlot>[] Items;
 	public List<Fact>[] Facts;
 	public Storage() {
-		this.Items = new List<ItemSlot>[System.Enum.GetValues(typeof(Item.Type)).Length];
+		this.Items = new List<ItemSlot>[(int)Item.Type.ItemTypeAmount];
 		for (int i = 0; i < this.Items.Length; i++) {
 			this.Items[i] = new List<ItemSlot> ();
 		}
 	
-		this.Facts = new List<Fact>[System.Enum.GetValues(typeof(Item.Type)).Length];
+		this.Facts = new List<Fact>[(int)Item.Type.ItemTypeAmount];
 		for (int i = 0; i < this.Facts.Length; i++) {
 			this.Facts[i] = new List<Fact>();
 		}
@@ -66,7 +66,7 @@ public class Storage {
 		// Distribute fact
 		Fact fact = Facts[(int)itemToAdd.ItemType].Find (x => x.Name == "Storage Has Item " + itemToAdd._ID);
 		if (fact == null) {
-			Facts[(int)itemToAdd.ItemType].Add(new Fact("Storage Has Item " + invenSlot.ItemMaster._ID, invenSlot.Stack, string.Empty, new List<string>(), new List<string>()));
+			Facts[(int)itemToAdd.ItemType].Add(new Fact ("Storage Has Item " + invenSlot.ItemMaster._ID, invenSlot.Stack));
 		} else {
 			fact.Value = invenSlot.Stack;
 		}
@@ -98,7 +98,7 @@ public class Storage {
 					// Distribute fact
 					Fact fact = Facts [(int)invenSlot.ItemMaster.ItemType].Find (x => x.Name == "Storage Has Item " + invenSlot.ItemMaster._ID);
 					if (fact == null) {
-						Facts[(int)invenSlot.ItemMaster.ItemType].Add(new Fact("Storage Has Item " + invenSlot.ItemMaster._ID, invenSlot.Stack, string.Empty, new List<string>(), new List<string>()));
+						Facts[(int)invenSlot.ItemMaster.ItemType].Add(new Fact ("Storage Has Item " + invenSlot.ItemMaster._ID, invenSlot.Stack));
 					} else {
 						fact.Value = invenSlot.Stack;
 					}
