@@ -112,7 +112,7 @@ public class MiniGameLeaderboard
         if(!isFinnAdded)
         {
 
-            data.Add(new MiniGameData("0",  CalberixBackend.Instance.GetLanguageData("0", false), FinnHighScore[(int)miniGameType], currentRank, miniGameType));
+            data.Add(new MiniGameData("0",  CalberixBackend.Instance.GetLanguageData("CA-00", false), FinnHighScore[(int)miniGameType], currentRank, miniGameType));
         }
 
 

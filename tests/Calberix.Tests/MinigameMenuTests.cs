@@ -159,6 +159,35 @@ public class MinigameMenuTests : IDisposable
         Assert.Equal(6, Fact("TrainingPoint"));
         Assert.False(MiniGames.Shopping.gameObject.activeInHierarchy);
         Assert.True(AreaController.Instance.CurrPlayer.activeSelf);
+
+        // To the high scores: the player's 600 between the rivals' 1000 and 500; then back to the world.
+        Game.Click(Game.Get<Button>(result, "ToHighscoreButton"));
+        Assert.True(Engine.RunUntil(() => Info.activeInHierarchy, 300));
+        Assert.False(result.gameObject.activeInHierarchy);
+        Assert.Equal(new[] { "1 Rival1 2000", "2 Rival2 1500", "3 Rival3 1000", "4 CA-00 600", "5 Rival4 500", "6 Rival5 200" }, Board());
+        Game.Click(Game.Get<Button>(Info.GetComponent<MiniGameEnd>(), "EndButton"));
+        Answer("L_MiniGamePlayAgain", false);
+        Assert.True(Engine.RunUntil(() => PlayerFree, 300));
+        Assert.False(GlobalGameStatus.Instance.StateStatus[(int)GlobalGameStatus.GameState.IN_GAME_MENU]);
+    }
+
+    static GameObject Info
+    {
+        get { return Game.Get<MiniGameInfo>(MiniGames.Menu, "Info").gameObject; }
+    }
+
+    /// <summary>The high-score rows on screen, top to bottom: rank, name, score.</summary>
+    static string[] Board()
+    {
+        var rows = Info.transform.Find("Rows");
+        var lines = new List<string>();
+        for (int i = 0; i < rows.childCount; i++)
+        {
+            var row = rows.GetChild(i).GetComponent<MiniGameLeaderboardItem>();
+            if (row.gameObject.activeSelf)
+                lines.Add(string.Join(" ", new[] { "Rank", "Name", "Score" }.Select(f => Game.Get<Text>(row, f).text)));
+        }
+        return lines.ToArray();
     }
 
     [Fact]
@@ -183,6 +212,16 @@ public class MinigameMenuTests : IDisposable
         Assert.True(Engine.RunUntil(() => result.gameObject.activeInHierarchy, 600));
         Assert.Equal("0", Game.Get<Text>(result, "ScoreText").text);
         Assert.Equal(0, Fact("TrainingPoint"));
+
+        // Nothing scored stays last; asked to play again, the player says yes and the game starts over.
+        Game.Click(Game.Get<Button>(result, "ToHighscoreButton"));
+        Assert.True(Engine.RunUntil(() => Info.activeInHierarchy, 300));
+        Assert.Equal("6 CA-00 0", Board().Last());
+        Game.Click(Game.Get<Button>(Info.GetComponent<MiniGameEnd>(), "EndButton"));
+        Answer("L_MiniGamePlayAgain");
+        Assert.True(Engine.RunUntil(() => MiniGames.Shopping.gameObject.activeInHierarchy, 600));
+        Assert.Equal(MiniGames.ShoppingLives, Lives);
+        Assert.Equal(0f, Score);
     }
 
     [Fact]
@@ -207,5 +246,71 @@ public class MinigameMenuTests : IDisposable
         // 150 makes one trade point (a hundred each), added to the three the party had.
         Assert.Equal("1", Game.Get<Text>(result, "TrainingPointText").text);
         Assert.Equal(4, Fact("TrainingPoint"));
+    }
+
+    [Fact]
+    public void TheLeaderboardOpenedFromADialogueRanksThePlayersBestBehindAnEqualRival()
+    {
+        // Two games scored earlier: only the better one counts.
+        int rank;
+        PartyManager.Instance.MiniGameLeaderboard.SetNewData(1000, MiniGameType.BuyThing, out rank);
+        Assert.Equal(4, rank);
+        PartyManager.Instance.MiniGameLeaderboard.SetNewData(700, MiniGameType.BuyThing, out rank);
+        Assert.Equal(-1, rank);
+
+        CalberixSharedEvents.OpenMiniGameLeaderboard(((int)MiniGameType.BuyThing).ToString());
+        var menu = Game.Get<GameObject>(MiniGames.Menu, "Menu");
+        Assert.True(menu.activeInHierarchy);
+        Assert.Equal("buything", Game.Get<Text[]>(MiniGames.Menu, "Title")[0].text);
+        Assert.True(Engine.RunUntil(() => Info.activeInHierarchy, 10));
+        Assert.Equal(new[] { "1 Rival1 2000", "2 Rival2 1500", "3 Rival3 1000", "4 CA-00 1000", "5 Rival4 500", "6 Rival5 200" }, Board());
+        Assert.Equal("L_ShoppingGameInfo", Game.Get<Text>(Info.GetComponent<MiniGameInfo>(), "Description").text);
+        Assert.True(GlobalGameStatus.Instance.StateStatus[(int)GlobalGameStatus.GameState.IN_GAME_MENU]);
+
+        CalberixSharedEvents.CloseMiniGameLeaderboard(string.Empty);
+        Assert.False(menu.activeInHierarchy);
+        Assert.False(GlobalGameStatus.Instance.StateStatus[(int)GlobalGameStatus.GameState.IN_GAME_MENU]);
+    }
+
+    [Fact]
+    public void TradePointsBuyRewardsUpToTheLastPointAndAKeyItemOnlyOnce()
+    {
+        PartyManager.Instance.WorldInfo.NewFact("TrainingPoint", 7);
+        CalberixSharedEvents.OpenMiniGameTradePoint(string.Empty);
+        var shop = Game.Get<GameObject>(MiniGames.Menu, "TradeRewardMenu");
+        Assert.True(shop.activeInHierarchy);
+        var points = Game.Get<Text>(shop.GetComponent<MiniGameRewardMenu>(), "TradePointText");
+        Assert.Equal("7", points.text);
+        var rows = shop.transform.Find("List");
+        Engine.Step(2);
+        Assert.Equal(2, rows.childCount);
+        Button tonic = rows.GetChild(0).GetComponent<Button>(), badge = rows.GetChild(1).GetComponent<Button>();
+        Assert.Equal(GameData.RewardKeyPrice.ToString(), Game.Get<Text>(badge.GetComponent<MiniGameRewardItem>(), "Price").text);
+
+        Game.Click(badge);
+        Answer("L_TradePointQuestion");
+        Assert.Equal("2", points.text);
+        Assert.Equal(2, Fact("TrainingPoint"));
+        Assert.True(PartyManager.Instance.Inventory.Contains(CalberixBackend.Instance.ItemData[GameData.RewardKey]));
+        // The key item, now owned, is sold out: choosing it again asks nothing.
+        Assert.True(badge.transform.Find("SoldOut").gameObject.activeSelf);
+        Game.Click(badge);
+        Engine.Step(30);
+        Assert.Null(PopUp("L_TradePointQuestion"));
+
+        // The tonic's price equals the points left: bought, down to zero; a second one is refused.
+        Game.Click(tonic);
+        Answer("L_TradePointQuestion");
+        Assert.Equal("0", points.text);
+        Game.Click(tonic);
+        Answer("L_TradePointFail");
+        Assert.Equal(0, Fact("TrainingPoint"));
+        Assert.Equal(1, PartyManager.Instance.Inventory.GetStackItem(GameData.RewardPotion));
+
+        // Closing lets the dialogue go on; its closing message hides the shop.
+        Game.Click(shop.transform.Find("Close").GetComponent<Button>());
+        Assert.True(Dialoguer.GetGlobalBoolean(0));
+        CalberixSharedEvents.CloseMiniGameTradePoint(string.Empty);
+        Assert.False(shop.activeInHierarchy);
     }
 }
