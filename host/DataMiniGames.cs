@@ -1,6 +1,6 @@
 // The minigames' entries of the game's data as the host makes it (the real asset is not here): the score table that
 // the minigame menu and the shopping game read, the trade-point rewards, the leaderboard's rivals for the shopping
-// game, a few plain consumables for the shopping game to pick from, a tournament and a skirmish with their rewards,
+// game, a few plain consumables for the shopping game to pick from, a one-round tournament and a locked two-round one, a skirmish, with their rewards,
 // the tournament's target encounter, and the few texts whose wording the code fills in. Named plainly; the numbers
 // are the host's, not the game's.
 using System.Collections.Generic;
@@ -52,12 +52,12 @@ public static partial class GameData
 
         db.EncounterData.AddValue(new EncounterDataModel { ID = TestBear, Name = TestBear, PrefabName = TestBear });
         var cup = new Tournament { _ID = TestCup, Name = TestCup, TargetEncounterID = TestBear };
-        cup.EncounterPartyOrder.AddRange(new[] { TestWolfPack, TestBearPack });
+        cup.EncounterPartyOrder.Add(TestWolfPack);
         cup.Reward.Money = TestCupMoney;
         cup.Reward.Items.Add(new VectorStringInteger(RewardPotion, 2));
         db.TournamentDatabase.AddValue(cup);
         var locked = new Tournament { _ID = TestCupLocked, Name = TestCupLocked, TargetEncounterID = TestBear };
-        locked.EncounterPartyOrder.Add(TestBearPack);
+        locked.EncounterPartyOrder.AddRange(new[] { TestWolfPack, TestBearPack });
         locked.UnlockRequirement.Add(new CriterionStatic { Criterion = TestCupFact, Fa = 1, Fb = 1 });
         db.TournamentDatabase.AddValue(locked);
 

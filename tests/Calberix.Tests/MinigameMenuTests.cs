@@ -313,4 +313,173 @@ public class MinigameMenuTests : IDisposable
         CalberixSharedEvents.CloseMiniGameTradePoint(string.Empty);
         Assert.False(shop.activeInHierarchy);
     }
+
+    // ---- tournament and skirmish: up to the hand-over to the battle or the war, and back ----
+
+    /// <summary>
+    /// The battle or war that a hand-over asks for is another job's: the test takes the request off the world
+    /// manager as that scene would (it records the request and acts on it the next frame), and returns.
+    /// </summary>
+    static TransitionData TakeHandOver(out string resource, out string party)
+    {
+        var manager = WorldSceneManager._Instance;
+        resource = Game.Get<string>(manager, "_NextResourceToLoad");
+        party = Game.Get<string>(manager, "PartyId");
+        Game.Set(manager, "_NextResourceToLoad", null);
+        Game.Set(manager, "PartyId", string.Empty);
+        Game.Set(manager, "WarTransition", false);
+        return manager.TransData;
+    }
+
+    /// <summary>The end of the battle or war: its end message on the transition data, then the return to the world.</summary>
+    static void Return(TransitionData data, string message, bool fromBattle = true)
+    {
+        data.Message = message;
+        WorldSceneManager.TransToWorld(data, fromBattle);
+    }
+
+    /// <summary>Confirms the "are you sure" pop-up without letting a frame pass, so the hand-over is still pending.</summary>
+    static void Sure()
+    {
+        GameObject popUp = null;
+        Assert.True(Engine.RunUntil(() => (popUp = PopUp("L_SurePrompt")) != null && popUp.GetComponentInChildren<Button>() != null, 300));
+        Game.Click(popUp.GetComponentInChildren<Button>());
+    }
+
+    static Transform Rows(AbsObjectListGenerator list)
+    {
+        return list.ButtonParent;
+    }
+
+    [Fact]
+    public void ATournamentWonInTheArenaPaysItsRewardAndIsMarkedComplete()
+    {
+        int gold = PartyManager.Instance.Inventory.Gold;
+        var tournament = MiniGames.Tournament;
+        EventManager.Instance.TriggerEvent(new TournamentUIEvent(true));
+        Assert.True(tournament.TournamentUIHolder.activeInHierarchy);
+        Assert.Equal(PlayerController.PlayerControllerState.Sequence, Player.ControllerState);
+        Engine.Step(2);
+
+        // Only the open tournament is listed; selecting it shows its details and its last opponent.
+        var rows = Rows(tournament.TournamentGenerator);
+        Assert.Equal(1, rows.childCount);
+        var row = rows.GetChild(0).GetComponent<TournamentData>();
+        Assert.Equal(GameData.TestCup, row.NameText.text);
+        Assert.False(row.IsComplete.gameObject.activeSelf);
+        var inspect = tournament.TournamentUIHolder.GetComponentInChildren<InspectTournament>();
+        Assert.Equal(GameData.TestCup.ToLower(), inspect.NameText.text);
+        Assert.Equal("1", inspect.RoundAmountText.text);
+        Assert.Equal(GameData.TestCupMoney.ToString(), inspect.MoneyRewardText.text);
+        Assert.Equal(GameData.TestBear, tournament.PosTargetEncounter.GetChild(0).name);
+
+        // Entering it hands the first round to the battle, which brings the player back to the arena.
+        Game.Click(row.GetComponent<Button>());
+        Sure();
+        string arena, party;
+        var data = TakeHandOver(out arena, out party);
+        Assert.Equal("Arena Ostia", arena);
+        Assert.Equal(GameData.TestWolfPack, party);
+        Assert.Equal("Tournament", data.Message);
+        Assert.True(data.mustLose);
+        Assert.Equal(GameData.ArenaRoom + "," + GameData.ArenaPortal, data.WorldDestination);
+        Assert.False(tournament.TournamentUIHolder.activeInHierarchy);
+
+        Return(data, "EndWin");
+        Assert.True(Engine.RunUntil(() => tournament.RewardUIHolder.activeInHierarchy, 1200));
+        Assert.Equal(GameData.ArenaRoom, AreaController.Instance.CurrSubAreaData.prefabName);
+        Assert.Equal(gold + GameData.TestCupMoney, PartyManager.Instance.Inventory.Gold);
+        Assert.Equal(2, PartyManager.Instance.Inventory.GetStackItem(GameData.RewardPotion));
+        Assert.Equal(1, Fact("TournamentComplete " + GameData.TestCup));
+
+        // Confirm closes the reward; the player walks again and the list marks the tournament done.
+        Press(KeyCode.Return);
+        Assert.True(Engine.RunUntil(() => PlayerFree, 300));
+        Assert.False(tournament.RewardUIHolder.activeInHierarchy);
+        EventManager.Instance.TriggerEvent(new TournamentUIEvent(true));
+        Engine.Step(2);
+        Assert.True(rows.GetChild(0).GetComponent<TournamentData>().IsComplete.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void AnUnlockedTournamentLostGivesNothingAndFreesThePlayer()
+    {
+        int gold = PartyManager.Instance.Inventory.Gold;
+        var tournament = MiniGames.Tournament;
+        PartyManager.Instance.WorldInfo.NewFact(GameData.TestCupFact, 1);
+        EventManager.Instance.TriggerEvent(new TournamentUIEvent(true));
+        Engine.Step(2);
+        var rows = Rows(tournament.TournamentGenerator);
+        Assert.Equal(2, rows.childCount);
+        var masters = rows.GetChild(1).GetComponent<TournamentData>();
+        Assert.Equal(GameData.TestCupLocked, masters.NameText.text);
+
+        Game.Click(masters.GetComponent<Button>());
+        Sure();
+        string arena, party;
+        var data = TakeHandOver(out arena, out party);
+        Assert.Equal(GameData.TestWolfPack, party);
+        Assert.True(GlobalGameStatus.Instance.StateStatus[(int)GlobalGameStatus.GameState.LOCK_MOVEMENT]);
+
+        Return(data, "EndLose");
+        Assert.True(Engine.RunUntil(() => PlayerFree && !GlobalGameStatus.Instance.StateStatus[(int)GlobalGameStatus.GameState.LOCK_MOVEMENT], 1200));
+        Engine.Step(30);
+        Assert.False(tournament.RewardUIHolder.activeInHierarchy);
+        Assert.Equal(gold, PartyManager.Instance.Inventory.Gold);
+        Assert.Equal(0, Fact("Tournament " + GameData.TestCupLocked));
+        Assert.Equal(PlayerController.PlayerControllerState.Normal, Player.ControllerState);
+    }
+
+    [Fact]
+    public void ASkirmishChosenFromTheMenuGoesToTheWarAndAWinPaysItsReward()
+    {
+        int gold = PartyManager.Instance.Inventory.Gold;
+        var skirmish = MiniGames.Skirmish;
+        EventManager.Instance.TriggerEvent(new SkirmishUIEvent(true));
+        Assert.True(GlobalGameStatus.Instance.StateStatus[(int)GameState.State.FreezeWorldEvent]);
+        Engine.Step(2);
+        var row = Rows(skirmish.ListGenerator).GetChild(0).GetComponent<SkirmishData>();
+        var display = skirmish.SkirmishUI.GetComponentInChildren<SkirmishUIDisplay>();
+        Assert.Equal(GameData.TestSkirmish.ToLower(), display.SkirmishName.text);
+        Assert.Equal(GameData.TestSkirmishMoney.ToString(), display.MoneyReward.text);
+
+        Game.Click(row.GetComponent<Button>());
+        Sure();
+        string war, party;
+        var data = TakeHandOver(out war, out party);
+        Assert.Equal(GameData.TestSkirmish, war);
+        Assert.Equal("Skirmish", data.Message);
+        Assert.True(data.mustLose);
+        Assert.False(skirmish.SkirmishUI.activeInHierarchy);
+        Assert.False(GlobalGameStatus.Instance.StateStatus[(int)GameState.State.FreezeWorldEvent]);
+
+        // A won war leaves its message as it was.
+        Return(data, "Skirmish", false);
+        Assert.True(Engine.RunUntil(() => skirmish.RewardUI.activeInHierarchy, 1200));
+        Assert.Equal(gold + GameData.TestSkirmishMoney, PartyManager.Instance.Inventory.Gold);
+        Assert.Equal(1, PartyManager.Instance.Inventory.GetStackItem(GameData.RewardPotion));
+        Assert.Equal(1, Fact("Skirmish " + GameData.TestSkirmish));
+        Press(KeyCode.Return);
+        Assert.True(Engine.RunUntil(() => PlayerFree, 300));
+        Assert.False(GlobalGameStatus.Instance.StateStatus[(int)GameState.State.OnlyMovement]);
+    }
+
+    [Fact]
+    public void ASkirmishLostInTheWarGivesNothing()
+    {
+        int gold = PartyManager.Instance.Inventory.Gold;
+        EventManager.Instance.TriggerEvent(new SkirmishUIEvent(true));
+        Engine.Step(2);
+        Game.Click(Rows(MiniGames.Skirmish.ListGenerator).GetChild(0).GetComponent<Button>());
+        Sure();
+        string war, party;
+        var data = TakeHandOver(out war, out party);
+
+        Return(data, "EndLose", false);
+        Assert.True(Engine.RunUntil(() => PlayerFree && !GlobalGameStatus.Instance.StateStatus[(int)GameState.State.OnlyMovement], 1200));
+        Engine.Step(30);
+        Assert.False(MiniGames.Skirmish.RewardUI.activeInHierarchy);
+        Assert.Equal(gold, PartyManager.Instance.Inventory.Gold);
+        Assert.Equal(0, Fact("Skirmish " + GameData.TestSkirmish));
+    }
 }
