@@ -44,7 +44,13 @@ public class MinigameMenuTests : IDisposable
         Assert.True(Engine.RunUntil(() => Game.Fader.IsNormalCondition(), 600));
         Game.Click(TitleSceneController.Instance.MainCanvas.transform.Find("NewGameButton").GetComponent<Button>());
         Assert.True(Game.RunUntilScene(WorldScene.Name));
-        Assert.True(Engine.RunUntil(() => PlayerFree, 1200));
+        // The opening film of a new game is another job's (cutscenes): once it is on, it ends as a sequence's
+        // last event ends it, with the return to the world.
+        var manager = WorldSceneManager._Instance;
+        Assert.True(Engine.RunUntil(() => Game.Get<GameObject>(manager, "_SequenceObject") != null && Game.Get<object>(manager, "_SceneState").ToString() == "Run", 1200));
+        WorldSceneManager.TransToWorld(new TransitionData());
+        Assert.True(Engine.RunUntil(() => PlayerFree && AreaController.Instance.ScreenFader.IsNormalCondition() &&
+            !GlobalGameStatus.Instance.StateStatus[(int)GlobalGameStatus.GameState.TRANSITION], 1200));
         // The editor's input data: the arrow keys move the directions that the battle row reads.
         ReInput.MapKey("Vertical", KeyCode.UpArrow);
         ReInput.MapKey("Vertical", KeyCode.DownArrow, Pole.Negative);
@@ -481,5 +487,88 @@ public class MinigameMenuTests : IDisposable
         Assert.False(MiniGames.Skirmish.RewardUI.activeInHierarchy);
         Assert.Equal(gold, PartyManager.Instance.Inventory.Gold);
         Assert.Equal(0, Fact("Skirmish " + GameData.TestSkirmish));
+    }
+
+    // ---- the NPC duel in the arena ----
+
+    /// <summary>Walks the player into the arena room (through the game's teleport) and returns its duel.</summary>
+    static DuelController ArenaDuel()
+    {
+        CalberixSharedEvents.Teleport(GameData.ArenaRoom + "," + GameData.ArenaPortal);
+        DuelController duel = null;
+        Assert.True(Engine.RunUntil(() => AreaController.Instance.CurrPrefab != null &&
+            (duel = AreaController.Instance.CurrPrefab.GetComponentInChildren<DuelController>()) != null && PlayerFree, 1200));
+        return duel;
+    }
+
+    /// <summary>The fighter's animation event, as its clip would send it.</summary>
+    static void Event(GameObject fighter, string message)
+    {
+        fighter.GetComponentInChildren<NPCDuelerStatus>().SendMessage(message);
+    }
+
+    /// <summary>
+    /// One turn with the moves given (the duel's test command): waits for the moves, ends the clash animations,
+    /// sends the winner's hit, ends the last animations and readies both. Returns the fighter hit (0 on a draw).
+    /// </summary>
+    static int Turn(DuelController duel, int move1, int move2)
+    {
+        duel.TestCommand = true;
+        duel.CommandF1 = move1;
+        duel.CommandF2 = move2;
+        Animator a1 = duel.Fighter1.GetComponentInChildren<Animator>(), a2 = duel.Fighter2.GetComponentInChildren<Animator>();
+        Assert.True(Engine.RunUntil(() => a1.GetInteger("State") == move1 + 1 && a2.GetInteger("State") == move2 + 1, 600));
+        Assert.False(duel.Fighter1.GetComponentInChildren<NPCDuelerStatus>().IsReadyNextTurn);
+        a1.ResetTrigger("Continue");
+        a2.ResetTrigger("Continue");
+        Event(duel.Fighter1, "FinishAnimationState");
+        Event(duel.Fighter2, "FinishAnimationState");
+        Engine.Step(2);
+
+        int hit = a1.GetInteger("State") == 5 ? 1 : a2.GetInteger("State") == 5 ? 2 : 0;
+        if (hit == 0)
+        {
+            Assert.Equal(4, a1.GetInteger("State"));
+            Assert.Equal(4, a2.GetInteger("State"));
+            Assert.True(a1.GetBool("Continue") && a2.GetBool("Continue"));
+        }
+        else
+        {
+            // The winner strikes on; the one hit waits for the strike's hit event.
+            Animator winner = hit == 1 ? a2 : a1, loser = hit == 1 ? a1 : a2;
+            Assert.True(winner.GetBool("Continue"));
+            Assert.False(loser.GetBool("Continue"));
+            Event(hit == 1 ? duel.Fighter2 : duel.Fighter1, "SendHitEvent");
+            Assert.True(loser.GetBool("Continue"));
+        }
+        Event(duel.Fighter1, "FinishAnimationState");
+        Event(duel.Fighter2, "FinishAnimationState");
+        Engine.Step(2);
+        Assert.Equal(0, a1.GetInteger("State"));
+        Assert.Equal(0, a2.GetInteger("State"));
+        Event(duel.Fighter1, "ReadyNextTurn");
+        Event(duel.Fighter2, "ReadyNextTurn");
+        Engine.Step(2);
+        return hit;
+    }
+
+    [Fact]
+    public void TwoNpcsDuelInTheArenaTurnAfterTurn()
+    {
+        var duel = ArenaDuel();
+        Assert.NotNull(duel.Fighter1.GetComponentInChildren<NPCDuelerStatus>());
+        Assert.Equal(0, duel.Fighter1.GetComponentInChildren<Animator>().GetInteger("State"));
+        Assert.Equal(2, Turn(duel, 1, 2));
+        Assert.Equal(1, Turn(duel, 2, 1));
+    }
+
+    [Fact]
+    public void EachDuelMoveBeatsTheNextAndTheLastBeatsTheFirst()
+    {
+        var duel = ArenaDuel();
+        Assert.Equal(2, Turn(duel, 0, 1));
+        Assert.Equal(1, Turn(duel, 0, 2));
+        Assert.Equal(1, Turn(duel, 2, 1));
+        Assert.Equal(0, Turn(duel, 1, 1));
     }
 }
