@@ -261,8 +261,8 @@ public class DuelController : MonoBehaviour
     }
 
     /// <summary>
-    /// Returns 0 for a draw, 1 or 2 for the winning fighter; a higher move beats a lower one except
-    /// 0 beats 2, e.g. 1 vs 2 gives 2.
+    /// Returns 0 for a draw, 1 or 2 for the winning fighter; a lower move beats a higher one except
+    /// 2 beats 0, e.g. 1 vs 2 gives 1.
     /// </summary>
     int CalculateFencingWinner(int f1, int f2)
     {
