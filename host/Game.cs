@@ -36,13 +36,16 @@ public static partial class Game
 
     /// <summary>
     /// Creates the kept objects and registers the scenes. Call Engine.Reset() first; then load SplashScene.Name.
+    /// A test's data goes in through addData, before the backend reads the Database.
     /// </summary>
-    public static void Boot()
+    public static void Boot(Action<Database> addData = null)
     {
         // A new process starts with the game's static counters empty; tests boot again in one process.
         RunInfo.runners.Clear();
 
         Database = GameData.Build();
+        if (addData != null)
+            addData(Database);
         Resources.Register("character/Char" + GameData.Leader, Characters.Leader());
 
         // The event bus keeps itself.
@@ -62,7 +65,7 @@ public static partial class Game
 
         Add<QuestManager>(Root, "QuestManager").QuestData = GameData.BuildQuests();
         var party = Add<PartyManager>(Root, "PartyManager");
-        party.AchievementData = new CalberixAchivementClient(false);
+        party.AchievementData = new CalberixAchivementClient(true);
         party.CharacterParty = new List<Calberix.core.MainCharacter>();
         party.NonActiveParty = new List<Calberix.core.MainCharacter>();
         Add<AssetBundleManager>(Root, "AssetBundleManager");
@@ -97,9 +100,9 @@ public static partial class Game
         eventSystem.AddComponent<RewiredStandaloneInputModule>();
 
         PopUps.Build(canvas.transform);
+        Misc.Build(canvas.transform, Get<GameObject>(Settings, "GameSettingObj"));
 
         Root.SetActive(true);
-        status.MainCamera = null;
 
         RegisterScenes();
     }
@@ -130,6 +133,31 @@ public static partial class Game
         bool reached = Engine.RunUntil(() => SceneName == name, maxFrames);
         Engine.Step(1);
         return reached;
+    }
+
+    /// <summary>
+    /// From the title (loaded first when another scene is active): New Game, then frames until the opening has
+    /// played and the party leader stands in the start room under the player's control. For tests that need a world.
+    /// </summary>
+    public static bool NewGameFromTitle(int maxFrames = 5000)
+    {
+        if (SceneName != TitleScene.Name)
+        {
+            LoadScene(TitleScene.Name);
+            Engine.Step(1);
+        }
+        Click(TitleScene.NewGameButton);
+        return RunUntilScene(WorldScene.Name, maxFrames) && Engine.RunUntil(InControl, maxFrames);
+    }
+
+    /// <summary>True while the leader is in the world under the player's control and no fade runs.</summary>
+    public static bool InControl()
+    {
+        if (AreaController.Instance == null || AreaController.Instance.CurrPlayer == null)
+            return false;
+        var player = AreaController.Instance.CurrPlayer;
+        return player.activeInHierarchy && player.GetComponent<PlayerController>().ControllerState == PlayerController.PlayerControllerState.Normal
+            && Fader.IsNormalCondition() && AreaController.Instance.ScreenFader.IsNormalCondition();
     }
 
     /// <summary>Presses a Rewired action for one frame (down during the next frame, up the frame after).</summary>
@@ -183,6 +211,17 @@ public static partial class Game
         if (onClick != null)
             button.onClick.AddListener(onClick);
         return button;
+    }
+
+    /// <summary>
+    /// Makes a hierarchy built inactive (so nothing woke while it was wired) a prefab whose root is active, as a
+    /// saved prefab is: its copies wake when instantiated.
+    /// </summary>
+    public static GameObject Prefab(GameObject builtInactive)
+    {
+        Engine.MakePrefab(builtInactive);
+        builtInactive.SetActive(true);
+        return builtInactive;
     }
 
     /// <summary>Sets a serialized field (public or private) as the scene file would.</summary>

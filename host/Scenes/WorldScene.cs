@@ -12,6 +12,7 @@ public static class WorldScene
     public static void Build()
     {
         Rooms.RegisterStart();
+        Cutscenes.Register(Cutscenes.Opening);
 
         var canvas = Game.UI("WorldCanvas", null);
         canvas.SetActive(false);
@@ -78,6 +79,7 @@ public static class WorldScene
         controller.PartyLeader = leader;
         controller.WorldScreenFaderImage = faderImage;
         world.SetActive(true);
+        Story.Build();
     }
 
     /// <summary>The player's avatar in the world, found by its tag.</summary>

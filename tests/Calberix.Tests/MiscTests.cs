@@ -1,0 +1,214 @@
+using System;
+using System.IO;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// Achievements and stats (job 33), the backer reward code (34) and the developer console (36), through Game.Boot and
+/// the objects the first scene keeps, driven as the player does. Files go under a temporary HOME.
+/// </summary>
+public class MiscTests : IDisposable
+{
+    readonly string home;
+
+    public MiscTests()
+    {
+        home = Path.Combine(Path.GetTempPath(), "calberix-misc-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(home);
+        Environment.SetEnvironmentVariable("HOME", home);
+        CalberixBackend.SavePath = Path.Combine(home, "Documents", "save");
+        PlayerPrefs.SetInt("Language", (int)Language.ENGLISH);
+        PlayerPrefs.Save();
+        Start();
+    }
+
+    /// <summary>A fresh start of the program, to the title: the engine forgets everything but the files under HOME.</summary>
+    static void Start(Action<Calberix.database.Database> addData = null)
+    {
+        Engine.Reset();
+        Game.Boot(addData);
+        Game.LoadScene(SplashScene.Name);
+        Assert.True(Game.RunUntilScene(TitleScene.Name));
+        Assert.True(Engine.RunUntil(() => Game.Fader.IsNormalCondition(), 600));
+    }
+
+    /// <summary>Runs until the world has started (the party is ready and the leader stands in the start room).</summary>
+    static void IntoTheWorld()
+    {
+        Assert.True(Game.RunUntilScene(WorldScene.Name));
+        Assert.True(Engine.RunUntil(() => PartyManager.Instance._ReadyToPlay && AreaController.Instance.CurrPlayer != null
+            && AreaController.Instance.ScreenFader.IsNormalCondition(), 3000));
+    }
+
+    static void NewGame()
+    {
+        Game.Click(TitleSceneController.Instance.MainCanvas.transform.Find("NewGameButton").GetComponent<Button>());
+        IntoTheWorld();
+    }
+
+    public void Dispose()
+    {
+        var exceptions = Engine.Exceptions.ToArray();
+        Engine.Reset();
+        try { Directory.Delete(home, true); } catch (IOException) { }
+        Assert.Empty(exceptions);
+    }
+
+    static void Key(KeyCode key)
+    {
+        Input.Press(key);
+        Engine.Step(1);
+        Input.Release(key);
+        Engine.Step(1);
+    }
+
+    /// <summary>Types into the focused field.</summary>
+    static void Type(string text)
+    {
+        Input.Type(text);
+        Engine.Step(1);
+    }
+
+    /// <summary>Types a line into the open console and presses Return.</summary>
+    static void Command(string line)
+    {
+        Type(line);
+        Key(KeyCode.Return);
+    }
+
+    static string LastLogLine()
+    {
+        string[] lines = Misc.Console.LogText.text.TrimEnd('\n').Split('\n');
+        return lines[lines.Length - 1];
+    }
+
+    [Fact]
+    public void ACommandTypedIntoTheConsoleInTheWorldChangesWhatItNames()
+    {
+        NewGame();
+        int gold = PartyManager.Instance.Inventory.Gold;
+        Key(KeyCode.BackQuote);
+        Command("motherlode");
+        Key(KeyCode.BackQuote);
+
+        Assert.Equal(gold + 50000, PartyManager.Instance.Inventory.Gold);
+        Assert.Equal("command motherlode success", LastLogLine());
+        Assert.False(GlobalGameStatus.Instance.StateStatus[(int)GlobalGameStatus.GameState.CONSOLE]);
+    }
+
+    [Fact]
+    public void ChapterProgressIsKeptLocallyWithoutSteamSentNowhereAndComesBackWithTheSave()
+    {
+        NewGame();
+        var stats = SteamStatsAndAchievements.Instance;
+        Assert.False(SteamManager.Initialized);
+        Assert.Equal(0f, stats.Stat.GetValue(SteamStat.SteamStatType.Chapter));
+
+        Key(KeyCode.BackQuote);
+        Command("setchapter 3");
+        Key(KeyCode.BackQuote);
+
+        Assert.Equal(3, PartyManager.Instance.State.currChapter);
+        Assert.Equal(2f, stats.Stat.GetValue(SteamStat.SteamStatType.Chapter));
+        Assert.Equal(1, PlayerPrefs.GetInt("VerseProgress"));
+        Assert.False(stats.Stat.StoreStat());
+        Assert.True(CalberixBackend.Instance.SaveGame("Save 01"));
+
+        Start();
+        Game.Click(TitleSceneController.Instance.LoadGameButton);
+        Engine.Step(2);
+        Game.Click(TitleScene.Slot(1).GetComponent<Button>());
+        IntoTheWorld();
+        Assert.Equal(3, PartyManager.Instance.State.currChapter);
+        Assert.Equal(2, Game.Get<int>(PartyManager.Instance.AchievementData, "_Chapter"));
+    }
+
+    [Fact]
+    public void ConsoleOpensRunsCommandsFromItsTableRefusesUnknownOnesAndBrowsesHistory()
+    {
+        var before = EventSystem.current.currentSelectedGameObject;
+        Key(KeyCode.BackQuote);
+        Assert.True(Misc.Console.Container.activeInHierarchy);
+        Assert.True(GlobalGameStatus.Instance.StateStatus[(int)GlobalGameStatus.GameState.CONSOLE]);
+        Assert.Same(Misc.Console.Input.gameObject, EventSystem.current.currentSelectedGameObject);
+
+        Command("Perfectionist true");
+        Assert.True(CalberixCheat.Instance.AlwaysPerfect);
+        Assert.Equal("command Perfectionist success", LastLogLine());
+        Assert.Equal(string.Empty, Misc.Console.Input.text);
+
+        Command("fly away");
+        Assert.Equal("Command fly Not Found", LastLogLine());
+        Command("unstopable");
+        Assert.Equal("Command Parameter Has Wrong Length", LastLogLine());
+        Assert.False(CalberixCheat.Instance.AlwaysInterrupt);
+        Command("unstopable maybe");
+        Assert.Equal("command unstopable maybe failed", LastLogLine());
+
+        Key(KeyCode.UpArrow);
+        Assert.Equal("unstopable maybe", Misc.Console.Input.text);
+        Key(KeyCode.UpArrow);
+        Key(KeyCode.UpArrow);
+        Key(KeyCode.UpArrow);
+        Assert.Equal("Perfectionist true", Misc.Console.Input.text);
+        Key(KeyCode.UpArrow);
+        Assert.Equal("Perfectionist true", Misc.Console.Input.text);
+        Key(KeyCode.DownArrow);
+        Assert.Equal("fly away", Misc.Console.Input.text);
+        Key(KeyCode.DownArrow);
+        Key(KeyCode.DownArrow);
+        Key(KeyCode.DownArrow);
+        Assert.Equal(string.Empty, Misc.Console.Input.text);
+
+        Key(KeyCode.BackQuote);
+        Assert.False(Misc.Console.Container.activeInHierarchy);
+        Assert.False(GlobalGameStatus.Instance.StateStatus[(int)GlobalGameStatus.GameState.CONSOLE]);
+        Assert.Same(before, EventSystem.current.currentSelectedGameObject);
+    }
+
+    [Fact]
+    public void ABackerCodeThePlayerTypesIsRefusedAndUnlocksNothing()
+    {
+        Game.Click(TitleSceneController.Instance.SettingGameButton);
+        Engine.Step(2);
+        Game.Click(Misc.BackerButton);
+        Engine.Step(1);
+        var window = Misc.Backer.gameObject;
+        Assert.True(window.activeInHierarchy);
+
+        Type("backer");
+        Misc.Backer.PasswordInputField.Select();
+        Type("a1B2c3D");
+        Assert.Equal("backer", Misc.Backer.UsernameInputField.text);
+        Game.Click(window.transform.Find("Submit").GetComponent<Button>());
+
+        Assert.True(Misc.Backer.PopupPanel.activeInHierarchy);
+        Assert.Equal(CalberixBackend.Instance.GetLanguageData("L_KSInvalid", true), Misc.Backer.PopupMessage.text);
+        Assert.Equal(string.Empty, PlayerPrefs.GetString("KickstarterReward"));
+
+        Game.Click(window.transform.Find("Close").GetComponent<Button>());
+        Assert.False(window.activeInHierarchy);
+    }
+
+    [Fact]
+    public void ARewardValueSavedByHandMatchesNoTierAndTheWorldStartsWithNoReward()
+    {
+        PlayerPrefs.SetString("KickstarterReward", "123456789");
+        PlayerPrefs.Save();
+        Start(db =>
+        {
+            db.KickstarterTierDatabase.AddValue(new KickstarterTier { Name = "TestTier", KSRewardId = { "TestReward" } });
+            db.KickstarterRewardDatabase.AddValue(new KickstarterReward
+            {
+                RewardId = "TestReward",
+                Rewards = { new KickstarterRewardItem { AllItemID = GameData.StartItem, Amount = 5 } }
+            });
+        });
+        NewGame();
+
+        Assert.Empty(PartyManager.Instance.UnlockedBackerReward);
+        Assert.Equal(GameData.StartItemStack, PartyManager.Instance.Inventory.GetStackItem(GameData.StartItem));
+    }
+}
