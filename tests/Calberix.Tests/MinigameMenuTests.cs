@@ -39,18 +39,7 @@ public class MinigameMenuTests : IDisposable
         PlayerPrefs.SetInt("Language", (int)Language.ENGLISH);
         PlayerPrefs.Save();
         Game.Boot();
-        Game.LoadScene(SplashScene.Name);
-        Assert.True(Game.RunUntilScene(TitleScene.Name));
-        Assert.True(Engine.RunUntil(() => Game.Fader.IsNormalCondition(), 600));
-        Game.Click(TitleSceneController.Instance.MainCanvas.transform.Find("NewGameButton").GetComponent<Button>());
-        Assert.True(Game.RunUntilScene(WorldScene.Name));
-        // The opening film of a new game is another job's (cutscenes): once it is on, it ends as a sequence's
-        // last event ends it, with the return to the world.
-        var manager = WorldSceneManager._Instance;
-        Assert.True(Engine.RunUntil(() => Game.Get<GameObject>(manager, "_SequenceObject") != null && Game.Get<object>(manager, "_SceneState").ToString() == "Run", 1200));
-        WorldSceneManager.TransToWorld(new TransitionData());
-        Assert.True(Engine.RunUntil(() => PlayerFree && AreaController.Instance.ScreenFader.IsNormalCondition() &&
-            !GlobalGameStatus.Instance.StateStatus[(int)GlobalGameStatus.GameState.TRANSITION], 1200));
+        Assert.True(Game.NewGameFromTitle());
         // The editor's input data: the arrow keys move the directions that the battle row reads.
         ReInput.MapKey("Vertical", KeyCode.UpArrow);
         ReInput.MapKey("Vertical", KeyCode.DownArrow, Pole.Negative);
@@ -62,16 +51,6 @@ public class MinigameMenuTests : IDisposable
     static PlayerController Player
     {
         get { return AreaController.Instance.CurrPlayer.GetComponent<PlayerController>(); }
-    }
-
-    static bool PlayerFree
-    {
-        get
-        {
-            return PartyManager.Instance != null && PartyManager.Instance._ReadyToPlay && AreaController.Instance != null &&
-                AreaController.Instance.CurrPlayer != null && AreaController.Instance.CurrPlayer.activeInHierarchy &&
-                Player.ControllerState == PlayerController.PlayerControllerState.Normal;
-        }
     }
 
     static double Fact(string name)
@@ -173,7 +152,7 @@ public class MinigameMenuTests : IDisposable
         Assert.Equal(new[] { "1 Rival1 2000", "2 Rival2 1500", "3 Rival3 1000", "4 CA-00 600", "5 Rival4 500", "6 Rival5 200" }, Board());
         Game.Click(Game.Get<Button>(Info.GetComponent<MiniGameEnd>(), "EndButton"));
         Answer("L_MiniGamePlayAgain", false);
-        Assert.True(Engine.RunUntil(() => PlayerFree, 300));
+        Assert.True(Engine.RunUntil(() => Game.InControl(), 300));
         Assert.False(GlobalGameStatus.Instance.StateStatus[(int)GlobalGameStatus.GameState.IN_GAME_MENU]);
     }
 
@@ -400,7 +379,7 @@ public class MinigameMenuTests : IDisposable
 
         // Confirm closes the reward; the player walks again and the list marks the tournament done.
         Press(KeyCode.Return);
-        Assert.True(Engine.RunUntil(() => PlayerFree, 300));
+        Assert.True(Engine.RunUntil(() => Game.InControl(), 300));
         Assert.False(tournament.RewardUIHolder.activeInHierarchy);
         EventManager.Instance.TriggerEvent(new TournamentUIEvent(true));
         Engine.Step(2);
@@ -428,7 +407,7 @@ public class MinigameMenuTests : IDisposable
         Assert.True(GlobalGameStatus.Instance.StateStatus[(int)GlobalGameStatus.GameState.LOCK_MOVEMENT]);
 
         Return(data, "EndLose");
-        Assert.True(Engine.RunUntil(() => PlayerFree && !GlobalGameStatus.Instance.StateStatus[(int)GlobalGameStatus.GameState.LOCK_MOVEMENT], 1200));
+        Assert.True(Engine.RunUntil(() => Game.InControl() && !GlobalGameStatus.Instance.StateStatus[(int)GlobalGameStatus.GameState.LOCK_MOVEMENT], 1200));
         Engine.Step(30);
         Assert.False(tournament.RewardUIHolder.activeInHierarchy);
         Assert.Equal(gold, PartyManager.Instance.Inventory.Gold);
@@ -466,7 +445,7 @@ public class MinigameMenuTests : IDisposable
         Assert.Equal(1, PartyManager.Instance.Inventory.GetStackItem(GameData.RewardPotion));
         Assert.Equal(1, Fact("Skirmish " + GameData.TestSkirmish));
         Press(KeyCode.Return);
-        Assert.True(Engine.RunUntil(() => PlayerFree, 300));
+        Assert.True(Engine.RunUntil(() => Game.InControl(), 300));
         Assert.False(GlobalGameStatus.Instance.StateStatus[(int)GameState.State.OnlyMovement]);
     }
 
@@ -482,7 +461,7 @@ public class MinigameMenuTests : IDisposable
         var data = TakeHandOver(out war, out party);
 
         Return(data, "EndLose", false);
-        Assert.True(Engine.RunUntil(() => PlayerFree && !GlobalGameStatus.Instance.StateStatus[(int)GameState.State.OnlyMovement], 1200));
+        Assert.True(Engine.RunUntil(() => Game.InControl() && !GlobalGameStatus.Instance.StateStatus[(int)GameState.State.OnlyMovement], 1200));
         Engine.Step(30);
         Assert.False(MiniGames.Skirmish.RewardUI.activeInHierarchy);
         Assert.Equal(gold, PartyManager.Instance.Inventory.Gold);
@@ -497,7 +476,7 @@ public class MinigameMenuTests : IDisposable
         CalberixSharedEvents.Teleport(GameData.ArenaRoom + "," + GameData.ArenaPortal);
         DuelController duel = null;
         Assert.True(Engine.RunUntil(() => AreaController.Instance.CurrPrefab != null &&
-            (duel = AreaController.Instance.CurrPrefab.GetComponentInChildren<DuelController>()) != null && PlayerFree, 1200));
+            (duel = AreaController.Instance.CurrPrefab.GetComponentInChildren<DuelController>()) != null && Game.InControl(), 1200));
         return duel;
     }
 
