@@ -38,6 +38,25 @@ public static class MiniGames
 
         var munerator = new GameObject("Munerator");
         GlobalGameStatus.Instance.RegisteredObject["Munerator"] = munerator;
+        if (StartGame >= 0)
+            canvas.AddComponent<PlayAtStart>();
+    }
+
+    /// <summary>The host's --minigame option: the minigame (MiniGameType number) that a dialogue starts once the world has started.</summary>
+    public static int StartGame = -1;
+
+    /// <summary>Sends the dialogue's PlayMiniGame message once the player is in control, and prints the scores and the result.</summary>
+    class PlayAtStart : MonoBehaviour
+    {
+        System.Collections.IEnumerator Start()
+        {
+            EventManager.Instance.AddListener<ScoreCountEvent>(e => System.Console.WriteLine("[host] minigame score " + e.Score));
+            EventManager.Instance.AddListener<CloseMiniGameScoreEvent>(e => System.Console.WriteLine("[host] minigame " + e.type + " ended with " + e.score +
+                "; trade points before: " + (PartyManager.Instance.WorldInfo.GetFact("TrainingPoint") != null ? PartyManager.Instance.WorldInfo.GetFact("TrainingPoint").Value : 0)));
+            yield return new WaitUntil(Game.InControl);
+            System.Console.WriteLine("[host] dialogue message PlayMiniGame " + StartGame + " (" + (MiniGameType)StartGame + ")");
+            CalberixSharedEvents.PlayMiniGame(StartGame.ToString());
+        }
     }
 
     // ---- minigame menu ----
