@@ -234,14 +234,26 @@ public class MinigameMenuTests : IDisposable
     }
 
     [Fact]
-    public void TheLeaderboardOpenedFromADialogueRanksThePlayersBestBehindAnEqualRival()
+    public void TheLeaderboardOpenedFromADialogueRanksThePlayersSavedBestBehindAnEqualRival()
     {
-        // Two games scored earlier: only the better one counts.
+        // Two games scored earlier: only the better one counts, and it is saved with the game.
         int rank;
         PartyManager.Instance.MiniGameLeaderboard.SetNewData(1000, MiniGameType.BuyThing, out rank);
         Assert.Equal(4, rank);
         PartyManager.Instance.MiniGameLeaderboard.SetNewData(700, MiniGameType.BuyThing, out rank);
         Assert.Equal(-1, rank);
+        Assert.True(CalberixBackend.Instance.SaveGame("Save 01"));
+
+        // The program starts again and loads that save from the title.
+        Engine.Reset();
+        Game.Boot();
+        Game.LoadScene(SplashScene.Name);
+        Assert.True(Game.RunUntilScene(TitleScene.Name));
+        Game.Click(TitleSceneController.Instance.LoadGameButton);
+        Engine.Step(2);
+        Game.Click(TitleScene.Slot(1).GetComponent<Button>());
+        Assert.True(Game.RunUntilScene(WorldScene.Name));
+        Assert.True(Engine.RunUntil(Game.InControl, 3000));
 
         CalberixSharedEvents.OpenMiniGameLeaderboard(((int)MiniGameType.BuyThing).ToString());
         var menu = Game.Get<GameObject>(MiniGames.Menu, "Menu");
