@@ -38,6 +38,9 @@ public static class MiniGames
 
         var munerator = new GameObject("Munerator");
         GlobalGameStatus.Instance.RegisteredObject["Munerator"] = munerator;
+        var popUps = Object.FindObjectOfType<CalberixPopUpGUI>();
+        if (Game.Get<GameObject>(popUps, "DialoguePopUpObj") == null)
+            Game.Set(popUps, "DialoguePopUpObj", Balloon());
         if (StartGame >= 0)
             canvas.AddComponent<PlayAtStart>();
     }
@@ -57,6 +60,29 @@ public static class MiniGames
             System.Console.WriteLine("[host] dialogue message PlayMiniGame " + StartGame + " (" + (MiniGameType)StartGame + ")");
             CalberixSharedEvents.PlayMiniGame(StartGame.ToString());
         }
+    }
+
+    /// <summary>
+    /// The pop-up GUI's speech balloon (the Munerator talks through it between tournament rounds), on its own canvas
+    /// over the speaker: the balloon, its arrow, the text and the speaker's name, the shout and telepathy frames.
+    /// </summary>
+    static GameObject Balloon()
+    {
+        var root = Game.UI("DialoguePopUp", null);
+        root.SetActive(false);
+        root.AddComponent<Canvas>();
+        root.AddComponent<CanvasScaler>();
+        var balloon = root.AddComponent<DialoguePopUp>();
+        var body = Game.UI("Balloon", root.transform);
+        balloon.RootObj = (RectTransform)body.transform;
+        balloon.BalloonImage = body.AddComponent<Image>();
+        balloon.Arrow = (RectTransform)Game.UI("Arrow", body.transform).transform;
+        balloon.DialogueText = Game.UI("Text", body.transform).AddComponent<TMPro.TextMeshProUGUI>();
+        balloon.NameText = Game.UI("Name", body.transform).AddComponent<TMPro.TextMeshProUGUI>();
+        balloon.AddShoutPanel = Game.UI("Shout", body.transform);
+        balloon.AddTelepathyPanel = Game.UI("Telepathy", body.transform);
+        Engine.MakePrefab(root).SetActive(true);
+        return root;
     }
 
     // ---- minigame menu ----

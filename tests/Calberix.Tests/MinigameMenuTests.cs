@@ -325,6 +325,9 @@ public class MinigameMenuTests : IDisposable
         Game.Set(manager, "_NextResourceToLoad", null);
         Game.Set(manager, "PartyId", string.Empty);
         Game.Set(manager, "WarTransition", false);
+        // What a battle leaves behind that the world reads: its camera stays the main one (BattleCameraController).
+        if (party != string.Empty && GlobalGameStatus.Instance.MainCamera == null)
+            GlobalGameStatus.Instance.MainCamera = new GameObject("BattleCamera").AddComponent<Camera>();
         return manager.TransData;
     }
 
@@ -561,5 +564,39 @@ public class MinigameMenuTests : IDisposable
         Assert.Equal(1, Turn(duel, 0, 2));
         Assert.Equal(1, Turn(duel, 2, 1));
         Assert.Equal(0, Turn(duel, 1, 1));
+    }
+
+    [Fact]
+    public void BetweenRoundsTheArenaMasterCallsTheNextRoundAndTheLastWinEndsTheTournament()
+    {
+        int gold = PartyManager.Instance.Inventory.Gold;
+        var tournament = MiniGames.Tournament;
+        PartyManager.Instance.WorldInfo.NewFact(GameData.TestCupFact, 1);
+        EventManager.Instance.TriggerEvent(new TournamentUIEvent(true));
+        Engine.Step(2);
+        Game.Click(Rows(tournament.TournamentGenerator).GetChild(1).GetComponent<Button>());
+        Sure();
+        string arena, party;
+        Return(TakeHandOver(out arena, out party), "EndWin");
+
+        // Back in the arena the Munerator announces round 2 and waits for Confirm.
+        DialoguePopUp balloon = null;
+        Assert.True(Engine.RunUntil(() => (balloon = UnityEngine.Object.FindObjectOfType<DialoguePopUp>()) != null, 1200));
+        Assert.Equal("Round 2 awaits", balloon.DialogueText.text);
+        Assert.Same(GlobalGameStatus.Instance.RegisteredObject["Munerator"], balloon.TalkingObj1);
+        Engine.Step(30);
+        Assert.Null(Game.Get<string>(WorldSceneManager._Instance, "_NextResourceToLoad"));
+        // Confirm asks for the next battle; the test takes it before the world manager acts on it.
+        UnityEngine.Input.Press(KeyCode.Return);
+        Engine.Step(1);
+        UnityEngine.Input.Release(KeyCode.Return);
+        var data = TakeHandOver(out arena, out party);
+        Assert.Equal(GameData.TestBearPack, party);
+        Assert.False(tournament.RewardUIHolder.activeInHierarchy);
+
+        Return(data, "EndWin");
+        Assert.True(Engine.RunUntil(() => tournament.RewardUIHolder.activeInHierarchy, 1200));
+        Assert.Equal(gold, PartyManager.Instance.Inventory.Gold);
+        Assert.Equal(1, Fact("TournamentComplete " + GameData.TestCupLocked));
     }
 }
