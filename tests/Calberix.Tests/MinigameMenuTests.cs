@@ -134,6 +134,8 @@ public class MinigameMenuTests : IDisposable
         Pick(ShoppingGame.GridState.True);
         Assert.Equal(600f, Score);
         Assert.Equal(MiniGames.ShoppingLives, Lives);
+        // Round 1 showed its two sub-rounds half a second shorter each: 1.5 s, then the shortest, 1 s.
+        Assert.Equal(MiniGames.ShoppingMinShowTime, Game.Get<float>(MiniGames.Shopping, "SubRoundTime"));
 
         // Then the player stops answering: each timeout costs a life, the last ends the game.
         Answer("L_ShoppingTimeout");
