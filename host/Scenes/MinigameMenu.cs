@@ -38,6 +38,51 @@ public static class MiniGames
 
         var munerator = new GameObject("Munerator");
         GlobalGameStatus.Instance.RegisteredObject["Munerator"] = munerator;
+        var popUps = Object.FindObjectOfType<CalberixPopUpGUI>();
+        if (Game.Get<GameObject>(popUps, "DialoguePopUpObj") == null)
+            Game.Set(popUps, "DialoguePopUpObj", Balloon());
+        if (StartGame >= 0)
+            canvas.AddComponent<PlayAtStart>();
+    }
+
+    /// <summary>The host's --minigame option: the minigame (MiniGameType number) that a dialogue starts once the world has started.</summary>
+    public static int StartGame = -1;
+
+    /// <summary>Sends the dialogue's PlayMiniGame message once the player is in control, and prints the scores and the result.</summary>
+    class PlayAtStart : MonoBehaviour
+    {
+        System.Collections.IEnumerator Start()
+        {
+            EventManager.Instance.AddListener<ScoreCountEvent>(e => System.Console.WriteLine("[host] minigame score " + e.Score));
+            EventManager.Instance.AddListener<CloseMiniGameScoreEvent>(e => System.Console.WriteLine("[host] minigame " + e.type + " ended with " + e.score +
+                "; trade points before: " + (PartyManager.Instance.WorldInfo.GetFact("TrainingPoint") != null ? PartyManager.Instance.WorldInfo.GetFact("TrainingPoint").Value : 0)));
+            yield return new WaitUntil(Game.InControl);
+            System.Console.WriteLine("[host] dialogue message PlayMiniGame " + StartGame + " (" + (MiniGameType)StartGame + ")");
+            CalberixSharedEvents.PlayMiniGame(StartGame.ToString());
+        }
+    }
+
+    /// <summary>
+    /// The pop-up GUI's speech balloon (the Munerator talks through it between tournament rounds), on its own canvas
+    /// over the speaker: the balloon, its arrow, the text and the speaker's name, the shout and telepathy frames.
+    /// </summary>
+    static GameObject Balloon()
+    {
+        var root = Game.UI("DialoguePopUp", null);
+        root.SetActive(false);
+        root.AddComponent<Canvas>();
+        root.AddComponent<CanvasScaler>();
+        var balloon = root.AddComponent<DialoguePopUp>();
+        var body = Game.UI("Balloon", root.transform);
+        balloon.RootObj = (RectTransform)body.transform;
+        balloon.BalloonImage = body.AddComponent<Image>();
+        balloon.Arrow = (RectTransform)Game.UI("Arrow", body.transform).transform;
+        balloon.DialogueText = Game.UI("Text", body.transform).AddComponent<TMPro.TextMeshProUGUI>();
+        balloon.NameText = Game.UI("Name", body.transform).AddComponent<TMPro.TextMeshProUGUI>();
+        balloon.AddShoutPanel = Game.UI("Shout", body.transform);
+        balloon.AddTelepathyPanel = Game.UI("Telepathy", body.transform);
+        Engine.MakePrefab(root).SetActive(true);
+        return root;
     }
 
     // ---- minigame menu ----
