@@ -23,6 +23,7 @@ public static partial class GameData
         };
         var start = AddArea(map, StartArea, AreaTest.AreaTypes.City);
         AddRoom(map, start, StartRoom);
+        Explore.Map(map);
         BuildMapFromParts(map);
         return map;
     }

@@ -46,6 +46,7 @@ public static partial class GameData
         });
         AddConstant(db, "WeightLevel_1", 50);
         AddTutorial(db, "Assign Grimoire");
+        Explore.Data(db);
         BuildFromParts(db);
         return db;
     }

@@ -77,6 +77,7 @@ public static class WorldScene
         controller.PartyLeader = leader;
         controller.WorldScreenFaderImage = faderImage;
         world.SetActive(true);
+        Explore.Build(leader, canvas.transform);
     }
 
     /// <summary>The player's avatar in the world, found by its tag.</summary>

@@ -194,8 +194,10 @@ namespace UnityEngine
 
         internal static void CopyFields(object src, object dst, Dictionary<Object, Object> map, Type stop)
         {
+            // A built-in component (not a script) keeps all of its state, what its properties hold included.
+            bool builtIn = stop == typeof(Component);
             for (var t = src.GetType(); t != null && t != stop && t != typeof(object); t = t.BaseType)
-                foreach (var f in SerializedFields(t))
+                foreach (var f in builtIn ? StateFields(t) : SerializedFields(t))
                     f.SetValue(dst, CopyValue(f.GetValue(src), map, 0));
         }
 
@@ -207,6 +209,11 @@ namespace UnityEngine
                 && (f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && IsSerializable(f.FieldType)).ToArray();
             s_Fields[t] = fs;
             return fs;
+        }
+
+        static FieldInfo[] StateFields(Type t)
+        {
+            return t.GetFields(Fields).Where(f => !f.IsInitOnly && !f.IsLiteral && IsSerializable(f.FieldType)).ToArray();
         }
 
         static bool IsSerializable(Type t)
