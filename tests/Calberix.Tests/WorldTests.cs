@@ -91,6 +91,28 @@ public class WorldTests : IDisposable
         return done();
     }
 
+    /// <summary>Walks straight at the point (in the room's plane) until the leader stands on it.</summary>
+    static void WalkTo(Vector3 point)
+    {
+        for (int i = 0; i < 900; i++)
+        {
+            Vector3 way = point - Leader.transform.position;
+            way.y = 0f;
+            if (way.magnitude < 0.15f) return;
+            way = way.normalized;
+            Explore.Walk(way.x, way.z, 1);
+        }
+        Assert.Fail("could not reach " + point);
+    }
+
+    /// <summary>Presses Confirm (the interact button) for one frame.</summary>
+    static void Confirm()
+    {
+        Game.PressAction("Confirm");
+    }
+
+    static Health Health { get { return PartyManager.Instance.CharacterParty[0].GetHealth(); } }
+
     [Fact]
     public void TheLeaderWalksThroughPortalsIntoTheNextRoomAndTheNextArea()
     {
@@ -150,5 +172,147 @@ public class WorldTests : IDisposable
         Assert.True(Vector3.Distance(landing.position, Leader.transform.position) < 1.5f);
         Assert.True(Leader.GetComponent<CapsuleCollider>().enabled && body.useGravity);
         Assert.False(landing.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void FrostbiteSlowsThenForcesWalkingThenHurts_TheCampFireStopsIt()
+    {
+        float run = Player.runSpeed, walk = Player.walkSpeed, health = Health.Value;
+        Teleport(Explore.CaveIce, "Portal_south");
+        Assert.True(Engine.RunUntil(() => Player.runSpeed < run, 200));
+        Assert.True(Engine.RunUntil(() => Player.runSpeed == walk, 300));
+        Assert.True(Engine.RunUntil(() => Player.ForceWalk, 300));
+        Assert.True(Engine.RunUntil(() => Health.Value < health, 600));
+        Assert.Equal(health - Health.MaxValue * 0.1f, Health.Value, 3);
+        // Damage repeats, but never takes the last point of health.
+        Health.ChangeCurrentValue(5f);
+        Assert.True(Engine.RunUntil(() => Health.Value < 5f, 600));
+        Assert.Equal(1f, Health.Value);
+
+        WalkTo(Find("Campfire").position);
+        Assert.Equal(run, Player.runSpeed);
+        Assert.False(Player.ForceWalk);
+        Engine.RunSeconds(6f);
+        Assert.Equal(1f, Health.Value);
+        Assert.Equal(run, Player.runSpeed);
+
+        WalkTo(Arrival("Portal_south"));
+        Assert.True(Engine.RunUntil(() => Player.runSpeed < run, 100));
+    }
+
+    [Fact]
+    public void TheMistShowsThePathTheLastSignPassedLedTo()
+    {
+        CalberixSharedEvents.AddFact("MistPathTo|1");
+        Teleport(Explore.CaveMist, "Portal_south");
+        Assert.True(Find("Illusion/Path_1").gameObject.activeSelf);
+        Assert.False(Find("Illusion/Path_2").gameObject.activeSelf);
+        Assert.False(Find("Illusion/Wrong_Path").gameObject.activeSelf);
+        Assert.False(Find("Clearing/Clearing_0").gameObject.activeSelf);
+        Assert.True(Find("Clearing/Clearing_1").gameObject.activeSelf);
+
+        // The second sign: the wood shows its path the next time it is entered.
+        WalkTo(Find("Sign_2").position);
+        Assert.True(Find("Illusion/Path_1").gameObject.activeSelf);
+        Reenter();
+        Assert.False(Find("Illusion/Path_1").gameObject.activeSelf);
+        Assert.True(Find("Illusion/Path_2").gameObject.activeSelf);
+
+        // A wrong turn loses the way: nothing next time, then the trap of the wrong path.
+        WalkTo(Find("Sign_Lost").position);
+        Reenter();
+        Assert.False(Find("Illusion/Path_1").gameObject.activeSelf || Find("Illusion/Path_2").gameObject.activeSelf);
+        Assert.False(Find("Illusion/Wrong_Path").gameObject.activeSelf);
+        Reenter();
+        Assert.True(Find("Illusion/Wrong_Path").gameObject.activeSelf);
+
+        // The first sign finds the way again.
+        WalkTo(Find("Sign_1").position);
+        Reenter();
+        Assert.True(Find("Illusion/Path_1").gameObject.activeSelf);
+        Assert.False(Find("Illusion/Wrong_Path").gameObject.activeSelf);
+    }
+
+    static void Reenter()
+    {
+        Teleport(Explore.CaveIce, "Portal_north");
+        Teleport(Explore.CaveMist, "Portal_south");
+    }
+
+    /// <summary>Steps up to the stone (from the south) and presses interact.</summary>
+    static void Touch(string stone)
+    {
+        WalkTo(Find(stone).position + new Vector3(0f, 0f, -1f));
+        Confirm();
+    }
+
+    [Fact]
+    public void TheMountainPassStonesLitInTheirOrderOpenTheBridge_AWrongOrderPutsThemOut()
+    {
+        Teleport(Explore.CaveIce, "Portal_south");
+        var info = PartyManager.Instance.WorldInfo;
+        Assert.True(Find("Ice_Wall").gameObject.activeSelf);
+        Assert.False(Find("Bridge").gameObject.activeSelf);
+
+        Touch("MountainPass/Stone_2");
+        Assert.True(Find("MountainPass/Stone_2/Lit").gameObject.activeSelf);
+        Assert.Equal(0, info.GetFact("Pass_Stone_2").Value);
+        Touch("MountainPass/Stone_1");
+        Touch("MountainPass/Stone_3");
+        Assert.True(Engine.RunUntil(() => !Find("MountainPass/Stone_3/Lit").gameObject.activeSelf, 60));
+        Assert.Null(info.GetFact("Pass_Stone_2"));
+        Assert.False(Find("MountainPass/Stone_1/Lit").gameObject.activeSelf);
+        Assert.False(Find("Bridge").gameObject.activeSelf);
+
+        Touch("MountainPass/Stone_1");
+        Touch("MountainPass/Stone_2");
+        Touch("MountainPass/Stone_3");
+        Engine.Step(60);
+        Assert.True(Find("Bridge").gameObject.activeSelf);
+        Assert.False(Find("Ice_Wall").gameObject.activeSelf);
+        Assert.Equal(2, info.GetFact("Pass_Stone_3").Value);
+    }
+
+    [Fact]
+    public void TheAltarStonesTouchedInTheirOrderEitherWayShowTheRewardOnReturn_TheAltarResetsThem()
+    {
+        Teleport(Explore.CaveAltar, "Portal_south");
+        var info = PartyManager.Instance.WorldInfo;
+        // Only the gate with a way out opens.
+        Assert.True(Find("Gate_east/Portal_east").GetComponent<PortalTrigger>().NeedActivate);
+        Assert.False(Find("Gate_west/Portal_west").GetComponent<PortalTrigger>().NeedActivate);
+        Assert.True(Find("Gate_west").GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("ForceClose"));
+
+        // A wrong order: the stones keep their places, but no reward.
+        Touch("Altar/Stone_A/Stone");
+        Touch("Altar/Stone_C/Stone");
+        Touch("Altar/Stone_B/Stone");
+        Assert.Equal(1, info.GetFact("Altar_C").Value);
+        Assert.False(Find("Altar/Stone_B/Stone").GetComponent<BoxCollider>().enabled);
+        Assert.False(Find("Altar/Stone_A/Indicator/Lines/Line_AB").gameObject.activeSelf);
+        Teleport(Explore.CaveMist, "Portal_north");
+        Teleport(Explore.CaveAltar, "Portal_south");
+        Assert.False(Find("Altar/Altar_Reward").gameObject.activeSelf);
+
+        // The altar's reset (as its dialogue sends it), then the order backwards.
+        CalberixSharedEvents.ResetAlterPuzzle("0");
+        Assert.Null(info.GetFact("Altar_A"));
+        Teleport(Explore.CaveMist, "Portal_north");
+        Teleport(Explore.CaveAltar, "Portal_south");
+        Touch("Altar/Stone_C/Stone");
+        Touch("Altar/Stone_B/Stone");
+        Touch("Altar/Stone_A/Stone");
+        Assert.True(Find("Altar/Stone_A/Indicator/Lines/Line_AB").gameObject.activeSelf);
+        Teleport(Explore.CaveMist, "Portal_north");
+        Teleport(Explore.CaveAltar, "Portal_south");
+        Assert.True(Find("Altar/Altar_Reward").gameObject.activeSelf);
+        Assert.Equal(1, info.GetFact("AlterPuzzleSolved").Value);
+
+        // The open gate waits for the interact press, then leads on to the harbour.
+        WalkTo(Find("Gate_east/Portal_east").position + new Vector3(-0.6f, 0f, 0f));
+        Engine.Step(10);
+        Assert.Equal(Explore.CaveAltar, Area.CurrSubAreaData.prefabName);
+        Confirm();
+        Arrive(Explore.Square);
     }
 }
