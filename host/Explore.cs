@@ -3,8 +3,7 @@
 // puzzle and a camp fire, a misty wood of illusion paths, an altar with its stone order puzzle), the harbour town
 // (fast travel point, heal point, wishing well) and the world map between the cities. Only what the world's code
 // reads is built: trigger colliders, the game's trigger scripts, their children and settings.
-// WorldScene calls Build (the leader's interaction collider and the world's frost overlay); GameData calls Map and
-// Data.
+// WorldScene calls Build (the world's frost overlay); GameData calls Map and Data.
 using System.Collections.Generic;
 using Calberix.database;
 using Rewired;
@@ -25,21 +24,9 @@ public static class Explore
 
     // ---- the world scene's part ----
 
-    /// <summary>The leader's interaction collider (what puzzle stones, cliffs and NPCs sense) and the frost overlay.</summary>
+    /// <summary>The frost overlay on the world canvas (what frostbite shows and does to the party).</summary>
     public static void Build(GameObject leader, Transform canvas)
     {
-        var interaction = new GameObject("Interaction") { tag = "Interaction" };
-        interaction.transform.SetParent(leader.transform, false);
-        interaction.transform.localPosition = new Vector3(0f, 0.85f, 0.6f);
-        var sense = interaction.AddComponent<SphereCollider>();
-        sense.isTrigger = true;
-        sense.radius = 0.6f;
-        interaction.AddComponent<InteractionListener>();
-        var helper = new GameObject("DialogueHelper");
-        helper.transform.SetParent(interaction.transform, false);
-        interaction.AddComponent<DialogueHelperReference>().helper = helper;
-        leader.AddComponent<DialogueHelperReference>().helper = helper;
-
         var frost = Game.UI("FrostBite", canvas);
         frost.SetActive(false);
         var effect = frost.AddComponent<FrostBiteEffect>();

@@ -12,6 +12,7 @@ public static class WorldScene
     public static void Build()
     {
         Rooms.RegisterStart();
+        Cutscenes.Register(Cutscenes.Opening);
 
         var canvas = Game.UI("WorldCanvas", null);
         canvas.SetActive(false);
@@ -52,6 +53,7 @@ public static class WorldScene
         var areaObject = new GameObject("AreaController");
         areaObject.SetActive(false);
         var map = GameData.BuildMap();
+        MiniGames.Build(map);
         var converter = areaObject.AddComponent<MapDataConverter>();
         Game.Set(converter, "areaData", map.Areas);
         Game.Set(converter, "subAreaData", map.SubAreas);
@@ -78,6 +80,7 @@ public static class WorldScene
         controller.WorldScreenFaderImage = faderImage;
         world.SetActive(true);
         Explore.Build(leader, canvas.transform);
+        Story.Build();
     }
 
     /// <summary>The player's avatar in the world, found by its tag.</summary>

@@ -36,18 +36,12 @@ public class WorldTests : IDisposable
         Assert.Empty(exceptions);
     }
 
-    /// <summary>
-    /// A new game from the title into the world; the opening sequence that a new game starts is ended as its last event
-    /// (EndCinematics) ends it, back to the start room with control.
-    /// </summary>
+    /// <summary>A new game from the title into the world, through its opening sequence back to the start room.</summary>
     static void NewGame()
     {
         Assert.True(Game.RunUntilScene(TitleScene.Name));
-        Game.Click(TitleSceneController.Instance.MainCanvas.transform.Find("NewGameButton").GetComponent<Button>());
-        Assert.True(Game.RunUntilScene(WorldScene.Name));
-        Assert.True(Engine.RunUntil(() => GlobalGameStatus.Instance.StateStatus[(int)GlobalGameStatus.AreaState.Transition]
-            && AreaController.Instance.ScreenFader.IsNormalCondition(), 3000));
-        WorldSceneManager.TransToWorld(new TransitionData());
+        Assert.True(Game.NewGameFromTitle());
+        Assert.True(Engine.RunUntil(() => WorldSceneManager._Instance.TransData != null, 600));
         Arrive(GameData.StartRoom);
     }
 
@@ -242,7 +236,7 @@ public class WorldTests : IDisposable
     /// <summary>Steps up to the stone (from the south) and presses interact.</summary>
     static void Touch(string stone)
     {
-        WalkTo(Find(stone).position + new Vector3(0f, 0f, -1f));
+        WalkTo(Find(stone).position + new Vector3(0f, 0f, -0.8f));
         Confirm();
     }
 
