@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Linq;
+using Rewired;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -308,5 +310,77 @@ public class WorldTests : IDisposable
         Assert.Equal(Explore.CaveAltar, Area.CurrSubAreaData.prefabName);
         Confirm();
         Arrive(Explore.Square);
+    }
+
+    [Fact]
+    public void TheHealPointRestoresThePartyOnEnteringAndOnInteract()
+    {
+        Teleport(Explore.Square, Explore.FastTravelPortal);
+        Health.ChangeCurrentValue(10f);
+        WalkTo(Find("Healing_Sphere").position);
+        Assert.Equal(Health.MaxValue, Health.Value);
+        Assert.True(Area.insideHealPoint);
+        Health.ChangeCurrentValue(10f);
+        Confirm();
+        Assert.Equal(Health.MaxValue, Health.Value);
+
+        WalkTo(Arrival(Explore.FastTravelPortal));
+        Assert.False(Area.insideHealPoint);
+        Health.ChangeCurrentValue(10f);
+        Confirm();
+        Assert.Equal(10f, Health.Value);
+    }
+
+    /// <summary>The pop-up on screen with the text, answered with its OK button.</summary>
+    static void ClosePopUp(string text)
+    {
+        PopUpObject popUp = null;
+        Assert.True(Engine.RunUntil(() => (popUp = UnityEngine.Object.FindObjectsOfType<PopUpObject>()
+            .FirstOrDefault(p => p.GetComponentInChildren<Text>().text == text)) != null, 300), "no pop-up " + text);
+        var ok = popUp.GetComponentsInChildren<Button>(true)[0];
+        Assert.True(Engine.RunUntil(() => ok.gameObject.activeInHierarchy, 120));
+        Game.Click(ok);
+    }
+
+    /// <summary>Holds right on the well's amount for the frames.</summary>
+    static void Raise(int frames)
+    {
+        ReInput.SetActionAxis("Horizontal", 1f);
+        Engine.Step(frames);
+        ReInput.SetActionAxis("Horizontal", 0f);
+        Engine.Step(1);
+    }
+
+    [Fact]
+    public void TheWishingWellTakesADonationOfItsBandForItsPrize_LessThanTheBandGivesNothingAndCostsNothing()
+    {
+        Teleport(Explore.Square, Explore.FastTravelPortal);
+        var inventory = PartyManager.Instance.Inventory;
+        int gold = inventory.Gold;
+        var menu = Find("Wishing_Well/Well_Menu");
+        WalkTo(Find("Wishing_Well").position + new Vector3(0f, 0f, -1.2f));
+        Assert.False(menu.gameObject.activeSelf);
+        Confirm();
+        Assert.True(menu.gameObject.activeSelf);
+        Assert.Equal(PlayerController.PlayerControllerState.Sequence, Player.ControllerState);
+        var money = menu.Find("Money").GetComponent<Text>();
+        Assert.Equal("1 d", money.text);
+
+        // 21 is below the prize's band: the well gives nothing and takes nothing.
+        Raise(12);
+        Assert.Equal("21 d", money.text);
+        Game.Click(menu.Find("Pay").GetComponent<Button>());
+        ClosePopUp("L_WishingWellFail");
+        Arrive(Explore.Square);
+        Assert.Equal(gold, inventory.Gold);
+
+        Confirm();
+        Raise(30);
+        Assert.Equal("51 d", money.text);
+        Game.Click(menu.Find("Pay").GetComponent<Button>());
+        ClosePopUp("L_WishingWellGet");
+        Arrive(Explore.Square);
+        Assert.Equal(gold - 51, inventory.Gold);
+        Assert.Equal(1, inventory.GetStackItem(Explore.WishPrize));
     }
 }
