@@ -54,7 +54,7 @@ public class WorldTests : IDisposable
     /// <summary>Runs until the leader stands in the room with control back (screen clear, nothing holding the world).</summary>
     static void Arrive(string room)
     {
-        Assert.True(Engine.RunUntil(() => Area.CurrSubAreaData.prefabName == room && Area.CurrPrefab != null && Area.ScreenFader.IsNormalCondition()
+        Assert.True(Engine.RunUntil(() => Area.CurrSubAreaData.prefabName == room && Area.CurrPrefab != null && Area.CurrPrefab.name == room && Area.ScreenFader.IsNormalCondition()
             && GlobalGameStatus.Instance.IsStateNormal() && Player.ControllerState == PlayerController.PlayerControllerState.Normal, 3000), "arrive in " + room);
     }
 
@@ -99,6 +99,20 @@ public class WorldTests : IDisposable
             Explore.Walk(way.x, way.z, 1);
         }
         Assert.Fail("could not reach " + point);
+    }
+
+    /// <summary>Walks into the door (or onto the mark) until it takes control from the player.</summary>
+    static void WalkInto(string door)
+    {
+        Vector3 point = Find(door).position;
+        for (int i = 0; i < 900 && Player.ControllerState == PlayerController.PlayerControllerState.Normal; i++)
+        {
+            Vector3 way = point - Leader.transform.position;
+            way.y = 0f;
+            way = way.normalized;
+            Explore.Walk(way.x, way.z, 1);
+        }
+        Assert.NotEqual(PlayerController.PlayerControllerState.Normal, Player.ControllerState);
     }
 
     /// <summary>Presses Confirm (the interact button) for one frame.</summary>
@@ -382,5 +396,50 @@ public class WorldTests : IDisposable
         Arrive(Explore.Square);
         Assert.Equal(gold - 51, inventory.Gold);
         Assert.Equal(1, inventory.GetStackItem(Explore.WishPrize));
+    }
+
+    [Fact]
+    public void OnTheWorldMapACityMarkNamesItsCityAndConfirmingThereEntersIt()
+    {
+        Teleport(Explore.Market, "Portal_west");
+        WalkInto("Portal_world");
+        Arrive(Explore.WorldRoom);
+        Assert.Equal(Arrival("Map_Tel_Harran"), Leader.transform.position);
+        Assert.Equal(Leader.transform.position + new Vector3(0f, 10f, -10f), Find("Camera").position);
+        var info = Find("City_Info");
+        Assert.False(info.gameObject.activeSelf);
+
+        WalkTo(Find("Map_Harbor_Town").position + new Vector3(0f, 0f, -1.2f));
+        Assert.True(info.gameObject.activeSelf);
+        Assert.Equal(Explore.Harbor, info.GetComponentInChildren<Text>().text);
+        WalkTo(Find("Map_Harbor_Town").position + new Vector3(0f, 0f, -3f));
+        Assert.False(info.gameObject.activeSelf);
+        Assert.Equal(Explore.WorldRoom, Area.CurrSubAreaData.prefabName);
+
+        WalkTo(Find("Map_Harbor_Town").position + new Vector3(0f, 0f, -1.2f));
+        Confirm();
+        Arrive(Explore.Square);
+        Assert.Equal(Explore.Harbor, Area.CurrAreaData.AreaId);
+        Assert.Equal(Arrival("Portal_world"), Leader.transform.position);
+    }
+
+    [Fact]
+    public void TheCityMapShowsThePointsUnlockedOnTheWayAndTakesTheLeaderToThePointChosen()
+    {
+        Teleport(Explore.Market, "Portal_west");
+        WalkInto("Portal_map");
+        Assert.True(Engine.RunUntil(() => Area.CurrSubAreaData.prefabName == Explore.CityMap && Area.ScreenFader.IsNormalCondition()
+            && Area.CurrCitymap != null && UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject == Find("Canvas/Point_Market").gameObject, 600));
+        Assert.Equal(PlayerController.PlayerControllerState.Sequence, Player.ControllerState);
+        Assert.False(Leader.GetComponent<Rigidbody>().useGravity);
+        var arena = Find("Canvas/Point_Arena");
+        Assert.True(arena.gameObject.activeSelf);
+        Assert.NotNull(PartyManager.Instance.WorldInfo.UnlockedCityPoints.Find(p => p.name == "Point_Arena"));
+
+        Game.Click(arena.GetComponent<Button>());
+        Arrive(GameData.StartRoom);
+        Assert.Equal(Arrival(GameData.StartPortal), Leader.transform.position);
+        Assert.True(Leader.GetComponent<Rigidbody>().useGravity);
+        Assert.Equal(1, PartyManager.Instance.WorldInfo.GetFact("Point_Arena visited").Value);
     }
 }
