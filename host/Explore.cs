@@ -6,6 +6,7 @@
 // WorldScene calls Build (the world's frost overlay); GameData calls Map and Data.
 using System.Collections.Generic;
 using Calberix.database;
+using DialoguerCore;
 using Rewired;
 using UnityEngine;
 using UnityEngine.UI;
@@ -18,6 +19,10 @@ public static class Explore
     public const string Harbor = "Harbor Town", Square = "Harbor_Town_Square";
     public const string World = "World Map", WorldRoom = "World_Map";
     public const string FastTravelPortal = "Portal_Fast_Travel";
+    /// <summary>The innkeeper's offer (Yes: the night's cutscene) and the coachman's (the fast travel screen), by number.</summary>
+    public const int InnStay = 20, Coachman = 21;
+    /// <summary>The inn's night: the party sleeps (healed to full) and wakes back in the world.</summary>
+    public const string InnNight = "Inn Night";
     /// <summary>The wishing well's one prize, and the fast travel fare between the two cities.</summary>
     public const string WishPrize = "Wish_Charm";
     public const int Fare = 30;
@@ -66,6 +71,21 @@ public static class Explore
         db.FastTravelDatabase.AddValue(FastTravel(GameData.StartArea, Harbor));
         db.FastTravelDatabase.AddValue(FastTravel(Harbor, GameData.StartArea));
         GameData.AddHealingItem(db, WishPrize, 50);
+        Dialogue(InnStay,
+            new TextPhase { name = "Innkeeper", text = "A bed for the night?", choices = new[] { "Yes", "No" }, choiceNext = new[] { 1, 2 } },
+            new SendMessagePhase { message = "PlayCutscene", metadata = InnNight, next = 2 },
+            new EndPhase());
+        Dialogue(Coachman,
+            new SendMessagePhase { message = "OpenFastTravel", next = 1 },
+            new TextPhase { name = "Coachman", text = "Safe travels.", next = 2 },
+            new EndPhase());
+    }
+
+    static void Dialogue(int id, params DialoguePhase[] phases)
+    {
+        var dialogue = new DialoguerDialogue { name = id.ToString() };
+        dialogue.phases.AddRange(phases);
+        DialoguerDataManager.AddDialogue(id, dialogue);
     }
 
     static FastTravelDataModel FastTravel(string area, string destination)
@@ -126,6 +146,38 @@ public static class Explore
         Rooms.Register(Cave, AreaTest.AreaTypes.Dungeon, AltarRoom());
         Rooms.Register(Harbor, AreaTest.AreaTypes.City, SquareRoom());
         Rooms.Register(World, AreaTest.AreaTypes.WorldMap, WorldMapRoom());
+        Resources.Register(WorldSceneManager.PathToScene + InnNight, InnNightCutscene());
+    }
+
+    /// <summary>The night at the inn: a sequence that heals the party halfway through and ends back in the world.</summary>
+    static GameObject InnNightCutscene()
+    {
+        var sequence = new GameObject(InnNight + " Sequence");
+        sequence.SetActive(false);
+        sequence.AddComponent<WellFired.USSequencer>();
+        var heal = Game.Add<HealParty>(sequence, "Heal");
+        heal.FireTime = 0.5f;
+        heal.CharacterIDs = new List<string> { GameData.Leader };
+        heal.HealPercentage = new List<float> { 100f };
+        var end = Game.Add<EndCinematics>(sequence, "TransToWorld");
+        end.FireTime = 1f;
+        end.TransData = new TransitionData();
+
+        var night = new GameObject(InnNight);
+        night.SetActive(false);
+        var player = night.AddComponent<SequencePlayer>();
+        player.Sequencer = Game.Prefab(sequence);
+        player.delay = 0.5f;
+        return Game.Prefab(night);
+    }
+
+    /// <summary>Someone to talk to: the game's standing NPC with its talk reach, saying the dialogue.</summary>
+    static void Npc(GameObject room, string name, Vector3 position, int dialogue)
+    {
+        var npc = Child(room, name);
+        npc.transform.localPosition = position;
+        npc.AddComponent<NormalNPC>().DialogueIdNames.Add(dialogue.ToString());
+        Spot<NPCDialogTriggerEvent>(npc, "TalkTrigger", Vector3.zero);
     }
 
     static GameObject NewRoom(string name)
@@ -173,6 +225,7 @@ public static class Explore
         Portal(room, "Portal_map", new Vector3(0f, 0f, 8f), new Vector3(0f, 0f, -2f));
         Portal(room, "Portal_world", new Vector3(8f, 0f, 8f), new Vector3(-2f, 0f, -2f));
         Portal(room, FastTravelPortal, new Vector3(0f, 0f, -8f), new Vector3(0f, 0f, 2f));
+        Npc(room, "Coachman", new Vector3(-4f, 0f, -6f), Coachman);
         return Engine.MakePrefab(room);
     }
 
@@ -385,6 +438,8 @@ public static class Explore
         Portal(room, "Portal_world", new Vector3(8f, 0f, 0f), new Vector3(-2f, 0f, 0f));
         Portal(room, FastTravelPortal, new Vector3(0f, 0f, -8f), new Vector3(0f, 0f, 2f));
         Spot<RestorationTrigger>(room, "Healing_Sphere", new Vector3(-4f, 0f, 0f), 2f, sphere: true);
+        Npc(room, "Innkeeper", new Vector3(4f, 0f, 4f), InnStay);
+        Npc(room, "Coachman", new Vector3(4f, 0f, -6f), Coachman);
 
         var well = Spot<WishingWellTrigger>(room, "Wishing_Well", new Vector3(-4f, 0f, 4f), 2f);
         well.NeedActivate = true;

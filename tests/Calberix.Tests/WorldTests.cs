@@ -442,4 +442,44 @@ public class WorldTests : IDisposable
         Assert.True(Leader.GetComponent<Rigidbody>().useGravity);
         Assert.Equal(1, PartyManager.Instance.WorldInfo.GetFact("Point_Arena visited").Value);
     }
+
+    static CalberixDialogueGUI DialogueWindow { get { return UnityEngine.Object.FindObjectOfType<CalberixDialogueGUI>(); } }
+
+    /// <summary>Steps up to the person (from the south), talks and waits for the words.</summary>
+    static void TalkTo(string person, string words)
+    {
+        WalkTo(Find(person).position + new Vector3(0f, 0f, -0.9f));
+        var npc = Find(person).GetComponent<NormalNPC>();
+        Assert.True(Engine.RunUntil(() => npc.State == NPC.NPCState.Idle, 300));
+        Confirm();
+        Assert.True(Engine.RunUntil(() => DialogueWindow.DialogueWindow.activeInHierarchy && DialogueWindow.DialogueText.text == words, 120));
+    }
+
+    /// <summary>Clicks the dialogue's choice with the label.</summary>
+    static void Choose(string label)
+    {
+        Button choice = null;
+        Assert.True(Engine.RunUntil(() => (choice = DialogueWindow.GetComponentsInChildren<Button>()
+            .FirstOrDefault(b => b.GetComponentInChildren<Text>().text == label)) != null, 60));
+        Game.Click(choice);
+    }
+
+    [Fact]
+    public void TheInnkeepersBedHealsThePartyOvernight_NoThanksLeavesItHurt()
+    {
+        Teleport(Explore.Square, Explore.FastTravelPortal);
+        Health.ChangeCurrentValue(10f);
+        TalkTo("Innkeeper", "A bed for the night?");
+        Choose("No");
+        Arrive(Explore.Square);
+        Assert.Equal(10f, Health.Value);
+
+        TalkTo("Innkeeper", "A bed for the night?");
+        Choose("Yes");
+        Assert.True(Engine.RunUntil(() => !Leader.activeInHierarchy, 300));
+        Arrive(Explore.Square);
+        Assert.Equal(Health.MaxValue, Health.Value);
+        // The world takes the leader back where he last came into the room.
+        Assert.Equal(Arrival(Explore.FastTravelPortal), Leader.transform.position);
+    }
 }
