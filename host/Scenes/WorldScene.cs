@@ -79,6 +79,7 @@ public static class WorldScene
         controller.PartyLeader = leader;
         controller.WorldScreenFaderImage = faderImage;
         world.SetActive(true);
+        Explore.Build(leader, canvas.transform);
         Story.Build();
     }
 

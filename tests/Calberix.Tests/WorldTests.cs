@@ -1,0 +1,485 @@
+using System;
+using System.IO;
+using System.Linq;
+using Rewired;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// The world as the player goes through it (host/Explore.cs lays it out): exploring, portals and hazards (job 6), world
+/// map, city map and fast travel (19), heal point, inn and wishing well (20), the altar and mountain pass puzzles (29).
+/// Each test starts a new game and goes where it looks, by the game's own teleport (as a dialogue sends it) or on foot;
+/// the trigger messages come from the physics step (Contacts).
+/// </summary>
+public class WorldTests : IDisposable
+{
+    readonly string home;
+
+    public WorldTests()
+    {
+        home = Path.Combine(Path.GetTempPath(), "calberix-world-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(home);
+        Environment.SetEnvironmentVariable("HOME", home);
+        CalberixBackend.SavePath = Path.Combine(home, "Documents", "save");
+        Engine.Reset();
+        Contacts.Clear();
+        Game.Boot();
+        PlayerPrefs.SetInt("Language", (int)Language.ENGLISH);
+        Game.LoadScene(SplashScene.Name);
+        NewGame();
+    }
+
+    public void Dispose()
+    {
+        var exceptions = Engine.Exceptions.ToArray();
+        Engine.Reset();
+        try { Directory.Delete(home, true); } catch (IOException) { }
+        Assert.Empty(exceptions);
+    }
+
+    /// <summary>A new game from the title into the world, through its opening sequence back to the start room.</summary>
+    static void NewGame()
+    {
+        Assert.True(Game.RunUntilScene(TitleScene.Name));
+        Assert.True(Game.NewGameFromTitle());
+        Assert.True(Engine.RunUntil(() => WorldSceneManager._Instance.TransData != null, 600));
+        Arrive(GameData.StartRoom);
+    }
+
+    static AreaController Area { get { return AreaController.Instance; } }
+    static GameObject Leader { get { return AreaController.Instance.CurrPlayer; } }
+    static PlayerController Player { get { return Leader.GetComponent<PlayerController>(); } }
+
+    /// <summary>Runs until the leader stands in the room with control back (screen clear, nothing holding the world).</summary>
+    static void Arrive(string room)
+    {
+        Assert.True(Engine.RunUntil(() => Area.CurrSubAreaData.prefabName == room && Area.CurrPrefab != null && Area.CurrPrefab.name == room && Area.ScreenFader.IsNormalCondition()
+            && GlobalGameStatus.Instance.IsStateNormal() && Player.ControllerState == PlayerController.PlayerControllerState.Normal, 3000), "arrive in " + room);
+    }
+
+    /// <summary>The game's teleport, as a dialogue or a cutscene sends it.</summary>
+    static void Teleport(string room, string portal)
+    {
+        CalberixSharedEvents.Teleport(room + "," + portal);
+        Arrive(room);
+    }
+
+    static Vector3 Arrival(string portal)
+    {
+        var door = Area.CurrRoom.GetPortalTrigger(portal);
+        return door.transform.position + door.arriveOffset;
+    }
+
+    static Transform Find(string path)
+    {
+        return Area.CurrPrefab.transform.Find(path);
+    }
+
+    /// <summary>Walks until the condition holds (or the frames run out); true if it held.</summary>
+    static bool WalkUntil(float horizontal, float vertical, Func<bool> done, int frames = 600)
+    {
+        for (int i = 0; i < frames; i++)
+        {
+            if (done()) return true;
+            Explore.Walk(horizontal, vertical, 1);
+        }
+        return done();
+    }
+
+    /// <summary>Walks straight at the point (in the room's plane) until the leader stands on it.</summary>
+    static void WalkTo(Vector3 point)
+    {
+        for (int i = 0; i < 900; i++)
+        {
+            Vector3 way = point - Leader.transform.position;
+            way.y = 0f;
+            if (way.magnitude < 0.15f) return;
+            way = way.normalized;
+            Explore.Walk(way.x, way.z, 1);
+        }
+        Assert.Fail("could not reach " + point);
+    }
+
+    /// <summary>Walks into the door (or onto the mark) until it takes control from the player.</summary>
+    static void WalkInto(string door)
+    {
+        Vector3 point = Find(door).position;
+        for (int i = 0; i < 900 && Player.ControllerState == PlayerController.PlayerControllerState.Normal; i++)
+        {
+            Vector3 way = point - Leader.transform.position;
+            way.y = 0f;
+            way = way.normalized;
+            Explore.Walk(way.x, way.z, 1);
+        }
+        Assert.NotEqual(PlayerController.PlayerControllerState.Normal, Player.ControllerState);
+    }
+
+    /// <summary>Presses Confirm (the interact button) for one frame.</summary>
+    static void Confirm()
+    {
+        Game.PressAction("Confirm");
+    }
+
+    static Health Health { get { return PartyManager.Instance.CharacterParty[0].GetHealth(); } }
+
+    [Fact]
+    public void TheLeaderWalksThroughPortalsIntoTheNextRoomAndTheNextArea()
+    {
+        Teleport(Explore.Market, "Portal_west");
+        Assert.Equal(Arrival("Portal_west"), Leader.transform.position);
+
+        // East across the market, through its east door into the cave (another area), and back.
+        Explore.Walk(1f, 0f, 30);
+        Assert.True(Leader.transform.position.x > Arrival("Portal_west").x + 1f);
+        Assert.True(WalkUntil(1f, 0f, () => Player.ControllerState != PlayerController.PlayerControllerState.Normal));
+        Arrive(Explore.CaveEntrance);
+        Assert.Equal(Explore.Cave, Area.CurrAreaData.AreaId);
+        Assert.Equal(Arrival("Portal_south"), Leader.transform.position);
+
+        Assert.True(WalkUntil(0f, -1f, () => Player.ControllerState != PlayerController.PlayerControllerState.Normal));
+        Arrive(Explore.Market);
+        Assert.Equal(GameData.StartArea, Area.CurrAreaData.AreaId);
+        Assert.Equal(Arrival("Portal_east"), Leader.transform.position);
+    }
+
+    [Fact]
+    public void ADoorWithNoWayOutLeavesTheLeaderInTheRoom()
+    {
+        Teleport(Explore.Market, "Portal_west");
+        var door = Area.CurrRoom.GetPortalTrigger(Explore.FastTravelPortal).GetComponent<Collider>();
+        Assert.True(WalkUntil(1f, 0f, () => Leader.transform.position.x >= 0f));
+        Assert.True(WalkUntil(0f, -1f, () => !door.enabled));
+        Engine.Step(60);
+        Assert.Equal(Explore.Market, Area.CurrSubAreaData.prefabName);
+        Assert.Equal(PlayerController.PlayerControllerState.Normal, Player.ControllerState);
+    }
+
+    [Fact]
+    public void WalkingOffTheGroundPutsTheLeaderBackAtTheDoorHeCameIn()
+    {
+        Teleport(Explore.CaveEntrance, "Portal_south");
+        Assert.True(WalkUntil(-1f, 0f, () => Leader.transform.position.x < -7f));
+        Assert.True(WalkUntil(-1f, 0f, () => Leader.transform.position == Arrival("Portal_south"), 200));
+    }
+
+    [Fact]
+    public void QuicksandPullsTheLeaderDownAndTheCliffDropsHimToItsLanding()
+    {
+        Teleport(Explore.CaveEntrance, "Portal_south");
+        var body = Leader.GetComponent<Rigidbody>();
+        Assert.True(WalkUntil(0f, 1f, () => !body.useGravity));
+        Explore.Walk(0f, 1f, 20);
+        Assert.True(Leader.transform.position.y < 0f);
+        Assert.True(WalkUntil(0f, 1f, () => body.useGravity));
+
+        // Over to the cliff edge: the fall takes control until the landing.
+        var landing = Find("Cliff/Landing");
+        Assert.True(WalkUntil(1f, -1f, () => Player.OnFly));
+        Engine.Step(2);
+        Assert.False(Leader.GetComponent<CapsuleCollider>().enabled);
+        Assert.True(Engine.RunUntil(() => { Contacts.Step(Leader); return !Player.OnFly; }, 600));
+        Assert.True(Vector3.Distance(landing.position, Leader.transform.position) < 1.5f);
+        Assert.True(Leader.GetComponent<CapsuleCollider>().enabled && body.useGravity);
+        Assert.False(landing.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void FrostbiteSlowsThenForcesWalkingThenHurts_TheCampFireStopsIt()
+    {
+        float run = Player.runSpeed, walk = Player.walkSpeed, health = Health.Value;
+        Teleport(Explore.CaveIce, "Portal_south");
+        Assert.True(Engine.RunUntil(() => Player.runSpeed < run, 200));
+        Assert.True(Engine.RunUntil(() => Player.runSpeed == walk, 300));
+        Assert.True(Engine.RunUntil(() => Player.ForceWalk, 300));
+        Assert.True(Engine.RunUntil(() => Health.Value < health, 600));
+        Assert.Equal(health - Health.MaxValue * 0.1f, Health.Value, 3);
+        // Damage repeats, but never takes the last point of health.
+        Health.ChangeCurrentValue(5f);
+        Assert.True(Engine.RunUntil(() => Health.Value < 5f, 600));
+        Assert.Equal(1f, Health.Value);
+
+        WalkTo(Find("Campfire").position);
+        Assert.Equal(run, Player.runSpeed);
+        Assert.False(Player.ForceWalk);
+        Engine.RunSeconds(6f);
+        Assert.Equal(1f, Health.Value);
+        Assert.Equal(run, Player.runSpeed);
+
+        WalkTo(Arrival("Portal_south"));
+        Assert.True(Engine.RunUntil(() => Player.runSpeed < run, 100));
+    }
+
+    [Fact]
+    public void TheMistShowsThePathTheLastSignPassedLedTo()
+    {
+        CalberixSharedEvents.AddFact("MistPathTo|1");
+        Teleport(Explore.CaveMist, "Portal_south");
+        Assert.True(Find("Illusion/Path_1").gameObject.activeSelf);
+        Assert.False(Find("Illusion/Path_2").gameObject.activeSelf);
+        Assert.False(Find("Illusion/Wrong_Path").gameObject.activeSelf);
+        Assert.False(Find("Clearing/Clearing_0").gameObject.activeSelf);
+        Assert.True(Find("Clearing/Clearing_1").gameObject.activeSelf);
+
+        // The second sign: the wood shows its path the next time it is entered.
+        WalkTo(Find("Sign_2").position);
+        Assert.True(Find("Illusion/Path_1").gameObject.activeSelf);
+        Reenter();
+        Assert.False(Find("Illusion/Path_1").gameObject.activeSelf);
+        Assert.True(Find("Illusion/Path_2").gameObject.activeSelf);
+
+        // A wrong turn loses the way: nothing next time, then the trap of the wrong path.
+        WalkTo(Find("Sign_Lost").position);
+        Reenter();
+        Assert.False(Find("Illusion/Path_1").gameObject.activeSelf || Find("Illusion/Path_2").gameObject.activeSelf);
+        Assert.False(Find("Illusion/Wrong_Path").gameObject.activeSelf);
+        Reenter();
+        Assert.True(Find("Illusion/Wrong_Path").gameObject.activeSelf);
+
+        // The first sign finds the way again.
+        WalkTo(Find("Sign_1").position);
+        Reenter();
+        Assert.True(Find("Illusion/Path_1").gameObject.activeSelf);
+        Assert.False(Find("Illusion/Wrong_Path").gameObject.activeSelf);
+    }
+
+    static void Reenter()
+    {
+        Teleport(Explore.CaveIce, "Portal_north");
+        Teleport(Explore.CaveMist, "Portal_south");
+    }
+
+    /// <summary>Steps up to the stone (from the south) and presses interact.</summary>
+    static void Touch(string stone)
+    {
+        WalkTo(Find(stone).position + new Vector3(0f, 0f, -0.8f));
+        Confirm();
+    }
+
+    [Fact]
+    public void TheMountainPassStonesLitInTheirOrderOpenTheBridge_AWrongOrderPutsThemOut()
+    {
+        Teleport(Explore.CaveIce, "Portal_south");
+        var info = PartyManager.Instance.WorldInfo;
+        Assert.True(Find("Ice_Wall").gameObject.activeSelf);
+        Assert.False(Find("Bridge").gameObject.activeSelf);
+
+        Touch("MountainPass/Stone_2");
+        Assert.True(Find("MountainPass/Stone_2/Lit").gameObject.activeSelf);
+        Assert.Equal(0, info.GetFact("Pass_Stone_2").Value);
+        Touch("MountainPass/Stone_1");
+        Touch("MountainPass/Stone_3");
+        Assert.True(Engine.RunUntil(() => !Find("MountainPass/Stone_3/Lit").gameObject.activeSelf, 60));
+        Assert.Null(info.GetFact("Pass_Stone_2"));
+        Assert.False(Find("MountainPass/Stone_1/Lit").gameObject.activeSelf);
+        Assert.False(Find("Bridge").gameObject.activeSelf);
+
+        Touch("MountainPass/Stone_1");
+        Touch("MountainPass/Stone_2");
+        Touch("MountainPass/Stone_3");
+        Engine.Step(60);
+        Assert.True(Find("Bridge").gameObject.activeSelf);
+        Assert.False(Find("Ice_Wall").gameObject.activeSelf);
+        Assert.Equal(2, info.GetFact("Pass_Stone_3").Value);
+    }
+
+    [Fact]
+    public void TheAltarStonesTouchedInTheirOrderEitherWayShowTheRewardOnReturn_TheAltarResetsThem()
+    {
+        Teleport(Explore.CaveAltar, "Portal_south");
+        var info = PartyManager.Instance.WorldInfo;
+        // Only the gate with a way out opens.
+        Assert.True(Find("Gate_east/Portal_east").GetComponent<PortalTrigger>().NeedActivate);
+        Assert.False(Find("Gate_west/Portal_west").GetComponent<PortalTrigger>().NeedActivate);
+        Assert.True(Find("Gate_west").GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("ForceClose"));
+
+        // A wrong order: the stones keep their places, but no reward.
+        Touch("Altar/Stone_A/Stone");
+        Touch("Altar/Stone_C/Stone");
+        Touch("Altar/Stone_B/Stone");
+        Assert.Equal(1, info.GetFact("Altar_C").Value);
+        Assert.False(Find("Altar/Stone_B/Stone").GetComponent<BoxCollider>().enabled);
+        Assert.False(Find("Altar/Stone_A/Indicator/Lines/Line_AB").gameObject.activeSelf);
+        Teleport(Explore.CaveMist, "Portal_north");
+        Teleport(Explore.CaveAltar, "Portal_south");
+        Assert.False(Find("Altar/Altar_Reward").gameObject.activeSelf);
+
+        // The altar's reset (as its dialogue sends it), then the order backwards.
+        CalberixSharedEvents.ResetAlterPuzzle("0");
+        Assert.Null(info.GetFact("Altar_A"));
+        Teleport(Explore.CaveMist, "Portal_north");
+        Teleport(Explore.CaveAltar, "Portal_south");
+        Touch("Altar/Stone_C/Stone");
+        Touch("Altar/Stone_B/Stone");
+        Touch("Altar/Stone_A/Stone");
+        Assert.True(Find("Altar/Stone_A/Indicator/Lines/Line_AB").gameObject.activeSelf);
+        Teleport(Explore.CaveMist, "Portal_north");
+        Teleport(Explore.CaveAltar, "Portal_south");
+        Assert.True(Find("Altar/Altar_Reward").gameObject.activeSelf);
+        Assert.Equal(1, info.GetFact("AlterPuzzleSolved").Value);
+
+        // The open gate waits for the interact press, then leads on to the harbour.
+        WalkTo(Find("Gate_east/Portal_east").position + new Vector3(-0.6f, 0f, 0f));
+        Engine.Step(10);
+        Assert.Equal(Explore.CaveAltar, Area.CurrSubAreaData.prefabName);
+        Confirm();
+        Arrive(Explore.Square);
+    }
+
+    [Fact]
+    public void TheHealPointRestoresThePartyOnEnteringAndOnInteract()
+    {
+        Teleport(Explore.Square, Explore.FastTravelPortal);
+        Health.ChangeCurrentValue(10f);
+        WalkTo(Find("Healing_Sphere").position);
+        Assert.Equal(Health.MaxValue, Health.Value);
+        Assert.True(Area.insideHealPoint);
+        Health.ChangeCurrentValue(10f);
+        Confirm();
+        Assert.Equal(Health.MaxValue, Health.Value);
+
+        WalkTo(Arrival(Explore.FastTravelPortal));
+        Assert.False(Area.insideHealPoint);
+        Health.ChangeCurrentValue(10f);
+        Confirm();
+        Assert.Equal(10f, Health.Value);
+    }
+
+    /// <summary>The pop-up on screen with the text, answered with its OK button.</summary>
+    static void ClosePopUp(string text)
+    {
+        PopUpObject popUp = null;
+        Assert.True(Engine.RunUntil(() => (popUp = UnityEngine.Object.FindObjectsOfType<PopUpObject>()
+            .FirstOrDefault(p => p.GetComponentInChildren<Text>().text == text)) != null, 300), "no pop-up " + text);
+        var ok = popUp.GetComponentsInChildren<Button>(true)[0];
+        Assert.True(Engine.RunUntil(() => ok.gameObject.activeInHierarchy, 120));
+        Game.Click(ok);
+    }
+
+    /// <summary>Holds right on the well's amount for the frames.</summary>
+    static void Raise(int frames)
+    {
+        ReInput.SetActionAxis("Horizontal", 1f);
+        Engine.Step(frames);
+        ReInput.SetActionAxis("Horizontal", 0f);
+        Engine.Step(1);
+    }
+
+    [Fact]
+    public void TheWishingWellTakesADonationOfItsBandForItsPrize_LessThanTheBandGivesNothingAndCostsNothing()
+    {
+        Teleport(Explore.Square, Explore.FastTravelPortal);
+        var inventory = PartyManager.Instance.Inventory;
+        int gold = inventory.Gold;
+        var menu = Find("Wishing_Well/Well_Menu");
+        WalkTo(Find("Wishing_Well").position + new Vector3(0f, 0f, -1.2f));
+        Assert.False(menu.gameObject.activeSelf);
+        Confirm();
+        Assert.True(menu.gameObject.activeSelf);
+        Assert.Equal(PlayerController.PlayerControllerState.Sequence, Player.ControllerState);
+        var money = menu.Find("Money").GetComponent<Text>();
+        Assert.Equal("1 d", money.text);
+
+        // 21 is below the prize's band: the well gives nothing and takes nothing.
+        Raise(12);
+        Assert.Equal("21 d", money.text);
+        Game.Click(menu.Find("Pay").GetComponent<Button>());
+        ClosePopUp("L_WishingWellFail");
+        Arrive(Explore.Square);
+        Assert.Equal(gold, inventory.Gold);
+
+        Confirm();
+        Raise(30);
+        Assert.Equal("51 d", money.text);
+        Game.Click(menu.Find("Pay").GetComponent<Button>());
+        ClosePopUp("L_WishingWellGet");
+        Arrive(Explore.Square);
+        Assert.Equal(gold - 51, inventory.Gold);
+        Assert.Equal(1, inventory.GetStackItem(Explore.WishPrize));
+    }
+
+    [Fact]
+    public void OnTheWorldMapACityMarkNamesItsCityAndConfirmingThereEntersIt()
+    {
+        Teleport(Explore.Market, "Portal_west");
+        WalkInto("Portal_world");
+        Arrive(Explore.WorldRoom);
+        Assert.Equal(Arrival("Map_Tel_Harran"), Leader.transform.position);
+        Assert.Equal(Leader.transform.position + new Vector3(0f, 10f, -10f), Find("Camera").position);
+        var info = Find("City_Info");
+        Assert.False(info.gameObject.activeSelf);
+
+        WalkTo(Find("Map_Harbor_Town").position + new Vector3(0f, 0f, -1.2f));
+        Assert.True(info.gameObject.activeSelf);
+        Assert.Equal(Explore.Harbor, info.GetComponentInChildren<Text>().text);
+        WalkTo(Find("Map_Harbor_Town").position + new Vector3(0f, 0f, -3f));
+        Assert.False(info.gameObject.activeSelf);
+        Assert.Equal(Explore.WorldRoom, Area.CurrSubAreaData.prefabName);
+
+        WalkTo(Find("Map_Harbor_Town").position + new Vector3(0f, 0f, -1.2f));
+        Confirm();
+        Arrive(Explore.Square);
+        Assert.Equal(Explore.Harbor, Area.CurrAreaData.AreaId);
+        Assert.Equal(Arrival("Portal_world"), Leader.transform.position);
+    }
+
+    [Fact]
+    public void TheCityMapShowsThePointsUnlockedOnTheWayAndTakesTheLeaderToThePointChosen()
+    {
+        Teleport(Explore.Market, "Portal_west");
+        WalkInto("Portal_map");
+        Assert.True(Engine.RunUntil(() => Area.CurrSubAreaData.prefabName == Explore.CityMap && Area.ScreenFader.IsNormalCondition()
+            && Area.CurrCitymap != null && UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject == Find("Canvas/Point_Market").gameObject, 600));
+        Assert.Equal(PlayerController.PlayerControllerState.Sequence, Player.ControllerState);
+        Assert.False(Leader.GetComponent<Rigidbody>().useGravity);
+        var arena = Find("Canvas/Point_Arena");
+        Assert.True(arena.gameObject.activeSelf);
+        Assert.NotNull(PartyManager.Instance.WorldInfo.UnlockedCityPoints.Find(p => p.name == "Point_Arena"));
+
+        Game.Click(arena.GetComponent<Button>());
+        Arrive(GameData.StartRoom);
+        Assert.Equal(Arrival(GameData.StartPortal), Leader.transform.position);
+        Assert.True(Leader.GetComponent<Rigidbody>().useGravity);
+        Assert.Equal(1, PartyManager.Instance.WorldInfo.GetFact("Point_Arena visited").Value);
+    }
+
+    static CalberixDialogueGUI DialogueWindow { get { return UnityEngine.Object.FindObjectOfType<CalberixDialogueGUI>(); } }
+
+    /// <summary>Steps up to the person (from the south), talks and waits for the words.</summary>
+    static void TalkTo(string person, string words)
+    {
+        WalkTo(Find(person).position + new Vector3(0f, 0f, -0.9f));
+        var npc = Find(person).GetComponent<NormalNPC>();
+        Assert.True(Engine.RunUntil(() => npc.State == NPC.NPCState.Idle, 300));
+        Confirm();
+        Assert.True(Engine.RunUntil(() => DialogueWindow.DialogueWindow.activeInHierarchy && DialogueWindow.DialogueText.text == words, 120));
+    }
+
+    /// <summary>Clicks the dialogue's choice with the label.</summary>
+    static void Choose(string label)
+    {
+        Button choice = null;
+        Assert.True(Engine.RunUntil(() => (choice = DialogueWindow.GetComponentsInChildren<Button>()
+            .FirstOrDefault(b => b.GetComponentInChildren<Text>().text == label)) != null, 60));
+        Game.Click(choice);
+    }
+
+    [Fact]
+    public void TheInnkeepersBedHealsThePartyOvernight_NoThanksLeavesItHurt()
+    {
+        Teleport(Explore.Square, Explore.FastTravelPortal);
+        Health.ChangeCurrentValue(10f);
+        TalkTo("Innkeeper", "A bed for the night?");
+        Choose("No");
+        Arrive(Explore.Square);
+        Assert.Equal(10f, Health.Value);
+
+        TalkTo("Innkeeper", "A bed for the night?");
+        Choose("Yes");
+        Assert.True(Engine.RunUntil(() => !Leader.activeInHierarchy, 300));
+        Arrive(Explore.Square);
+        Assert.Equal(Health.MaxValue, Health.Value);
+        // The world takes the leader back where he last came into the room.
+        Assert.Equal(Arrival(Explore.FastTravelPortal), Leader.transform.position);
+    }
+}
