@@ -78,6 +78,9 @@ public static partial class GameData
     /// <summary>The start area's rules (the world scene's RuleDatabase loads those of the area it enters).</summary>
     public static void AddStoryRules(RulesDatabase rules)
     {
+        // Talking to Finn once he has greeted the player: his question.
+        rules.AddValue(Rule(FinnAsks.ToString(),
+            new[] { Is("Concept", CalberixUtility.GetUniqueSymbol("NPCDialog")), Is(MetFinn, 1) }));
         // Walking into the gate after meeting Finn: the warning, and the fact that it was given.
         rules.AddValue(Rule(GateWarning.ToString(),
             new[] { Is("Concept", CalberixUtility.GetUniqueSymbol("OnDialogTriggerEnter")), Is("TriggerID", CalberixUtility.GetUniqueSymbol(GateTrigger)), Is(MetFinn, 1) },

@@ -228,19 +228,27 @@ public static class Story
         return go;
     }
 
-    /// <summary>The rules the area's RuleDatabase loads, and the start room's music (its own, another once the gate warned).</summary>
+    /// <summary>
+    /// The rules the area's RuleDatabase loads, and the start room's music (its own, another once the gate warned),
+    /// in the map table and in the areas the AreaController has already read from it.
+    /// </summary>
     static void StartAreaRulesAndMusic()
     {
         GameData.AddStoryRules(UnityEngine.Object.FindObjectOfType<RuleDatabase>().rulesData);
 
+        var gateMusic = new UniqueBGM { BGM = GameData.GateMusic, Criterion = GameData.GateTalked, Fa = 1, Fb = 1 };
         var rooms = Game.Get<MapSubAreaData>(UnityEngine.Object.FindObjectOfType<MapDataConverter>(), "subAreaData");
         for (int i = 0; i < rooms.Count; i++)
         {
-            SubAreaTest room = rooms.Get(i);
-            if (room.prefabName != GameData.StartRoom)
+            if (rooms.Get(i).prefabName != GameData.StartRoom)
                 continue;
-            room.BGM = WwiseManager.BGM.Tel_Harran;
-            room.UniqueBGM.Add(new UniqueBGM { BGM = GameData.GateMusic, Criterion = GameData.GateTalked, Fa = 1, Fb = 1 });
+            rooms.Get(i).BGM = WwiseManager.BGM.Tel_Harran;
+            rooms.Get(i).UniqueBGM.Add(gateMusic);
+        }
+        foreach (SubArea room in AreaController.Instance.GetAreaDataBySubArea(GameData.StartRoom).subArea)
+        {
+            if (room.prefabName == GameData.StartRoom)
+                room.BGM = WwiseManager.BGM.Tel_Harran;
         }
     }
 
@@ -263,6 +271,7 @@ public static class Story
         var sequence = sequenceRoot.AddComponent<FSequence>();
         var line = Event<StartDialogue>(sequenceRoot, "Line", 0.5f);
         line.DialogueName = GameData.CutsceneLine.ToString();
+        line.Owner = sequenceRoot.transform;
         var end = Event<FSendMessageEvent>(sequenceRoot, "End", 1f);
         end.MethodName = "FireEvent";
         end.gameObject.AddComponent<EndCinematicsFlux>();

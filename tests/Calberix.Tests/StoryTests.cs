@@ -48,6 +48,21 @@ public class StoryTests : IDisposable
         Assert.True(Engine.RunUntil(InControl, 3000));
     }
 
+    /// <summary>A restart of the program, then Load Game on the title and the slot (0: the autosave the opening ended with).</summary>
+    static void LoadFromTitle(int slot)
+    {
+        Assert.Empty(Engine.Exceptions);
+        Engine.Reset();
+        Game.Boot();
+        Game.LoadScene(SplashScene.Name);
+        Assert.True(Game.RunUntilScene(TitleScene.Name));
+        Game.Click(TitleSceneController.Instance.LoadGameButton);
+        Engine.Step(2);
+        Game.Click(TitleScene.Slot(slot).GetComponent<Button>());
+        Assert.True(Game.RunUntilScene(WorldScene.Name));
+        Assert.True(Engine.RunUntil(InControl, 3000));
+    }
+
     static PlayerController Player => AreaController.Instance.CurrPlayer.GetComponent<PlayerController>();
 
     static bool InControl()
@@ -102,5 +117,68 @@ public class StoryTests : IDisposable
         Assert.True(Engine.RunUntil(InControl, 100));
         Engine.RunSeconds(1.1f);
         Assert.Equal(NPC.NPCState.Idle, finn.GetComponent<NormalNPC>().State);
+    }
+
+    [Fact]
+    public void FinnsQuestionFollowsHisRule_AndAgreeingFinishesTheFirstQuestWithItsRewards()
+    {
+        IntoTheWorld();
+        var talk = InRoom(Story.FinnName).transform.Find("TalkTrigger").gameObject;
+        var quest = QuestManager.Instance.GetQuestByKey(GameData.FirstQuest);
+
+        // Starting the greeting is the first task's dialogue.
+        TalkTo(talk);
+        Assert.Equal(GameData.SecondTask, quest.GetActiveTask().TaskID);
+        Confirm();
+        Engine.RunSeconds(1.1f);
+
+        // Now that he has met the player, the rule picks his question.
+        TalkTo(talk);
+        Assert.Equal("Will you help me?", Shown);
+        var choices = DialogueWindow.ChoiceParent.GetComponentsInChildren<Button>();
+        Assert.Equal(new[] { "Yes", "No" }, choices.Select(c => c.GetComponentInChildren<Text>().text));
+        Assert.Same(choices[0].gameObject, EventSystem.current.currentSelectedGameObject);
+
+        EventSystem.current.Submit();
+        Engine.Step(2);
+        Assert.Null(Shown);
+        Assert.Empty(QuestManager.Instance.GetActiveQuest());
+        Assert.Same(quest, Assert.Single(QuestManager.Instance.GetFinishQuest()));
+        Assert.Equal(GameData.NewGameCash + GameData.QuestRewardGold, PartyManager.Instance.Inventory.Gold);
+        Assert.Equal(GameData.StartItemStack + 1, PartyManager.Instance.Inventory.GetStackItem(GameData.StartItem));
+        Assert.True(Engine.RunUntil(InControl, 100));
+    }
+
+    [Fact]
+    public void TheGateWarnsOnlyAfterFinnWasMet_AndItsFactChangesTheRoomsMusic()
+    {
+        IntoTheWorld();
+        LoadFromTitle(0);
+        var wwise = WwiseManager.Instance;
+        Assert.Equal(wwise.SearchBGM(WwiseManager.BGM.Tel_Harran), wwise.CurrentBGM);
+        var gate = InRoom(Story.GateName);
+
+        gate.SendMessage("OnTriggerEnter", LeaderBody);
+        Engine.Step(2);
+        Assert.Null(Shown);
+        Assert.True(InControl());
+
+        TalkTo(InRoom(Story.FinnName).transform.Find("TalkTrigger").gameObject);
+        Confirm();
+        Assert.True(Engine.RunUntil(InControl, 100));
+        gate.SendMessage("OnTriggerEnter", LeaderBody);
+        Engine.Step(2);
+        Assert.Equal("The gate is closed for now.", Shown);
+        Assert.False(InControl());
+        Assert.Equal(1d, PartyManager.Instance.WorldInfo.GetFact(GameData.GateTalked).Value);
+        Confirm();
+        Assert.True(Engine.RunUntil(InControl, 100));
+
+        // The room asks for its music again when the world comes back from a cutscene.
+        CalberixSharedEvents.PlayCutscene(GameData.FinnArrivesCutscene);
+        Assert.True(Engine.RunUntil(() => Shown != null, 600));
+        Confirm();
+        Assert.True(Engine.RunUntil(InControl, 600));
+        Assert.Equal(wwise.SearchBGM(GameData.GateMusic), wwise.CurrentBGM);
     }
 }
