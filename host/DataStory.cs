@@ -36,6 +36,7 @@ public static partial class GameData
     public const int ArenaChestStack = 3;
     public const string TalkingTutorial = "Talking";
     public const int TalkingTutorialPages = 2;
+    /// <summary>The story event whose trigger plays the opening video, which the Finn Arrives sequence follows.</summary>
     public const string FinnArrivesEvent = "E-0101";
     public const string FinnArrivesTrigger = "FinnArrives";
     public const string FinnArrivesCutscene = "Story/Finn Arrives";
@@ -56,7 +57,7 @@ public static partial class GameData
             _CommonChance = 60, _UnCommonChance = 30, _RareChance = 10, _VeryRareChance = 5, _SuperRareChance = 1, _BossOnlyChance = 100
         });
         db.TutorialData.AddValue(new TutorialSteps { Name = TalkingTutorial, Title = TalkingTutorial, TutorialPrefab = TalkingTutorial });
-        db.storyData.AddValue(new StoryData { ID = FinnArrivesEvent, Scene = new QuestWorldEvents(FinnArrivesTrigger, FinnArrivesCutscene) });
+        db.storyData.AddValue(new StoryData { ID = FinnArrivesEvent, Scene = new QuestWorldEvents(FinnArrivesTrigger, OpeningVideo) });
         AddDialogues();
     }
 

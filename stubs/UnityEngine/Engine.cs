@@ -82,8 +82,13 @@ namespace UnityEngine
                 RunInvokes();
                 foreach (var mb in Snapshot()) if (mb.m_Started && mb.isActiveAndEnabled) Call(mb, "LateUpdate");
                 RunCoroutines(c => c.m_Wait is WaitForEndOfFrame);
-                foreach (var o in s_EndOfFrameDestroys.ToArray()) if (!Object.IsNull(o)) o.DestroyNow();
-                s_EndOfFrameDestroys.Clear();
+                // A Destroy called from an OnDestroy here is done in this pass too, not dropped.
+                while (s_EndOfFrameDestroys.Count > 0)
+                {
+                    var destroys = s_EndOfFrameDestroys.ToArray();
+                    s_EndOfFrameDestroys.Clear();
+                    foreach (var o in destroys) if (!Object.IsNull(o)) o.DestroyNow();
+                }
                 foreach (var kv in s_TimedDestroys.ToArray())
                     if (kv.Value <= Time.time) { s_TimedDestroys.Remove(kv); if (!Object.IsNull(kv.Key)) kv.Key.DestroyNow(); }
                 var actions = s_EndOfFrameActions.ToArray();

@@ -181,4 +181,156 @@ public class StoryTests : IDisposable
         Assert.True(Engine.RunUntil(InControl, 600));
         Assert.Equal(wwise.SearchBGM(GameData.GateMusic), wwise.CurrentBGM);
     }
+
+    // ---- 18 treasure chests ----
+
+    [Fact]
+    public void AChestOpensOnConfirm_ShowsWhatWasFound_AndStaysEmptyAfterALoad()
+    {
+        IntoTheWorld();
+        var chest = InRoom(Story.ChestName);
+
+        chest.SendMessage("OnTriggerEnter", LeaderBody);
+        Engine.Step(1);
+        Assert.Equal(GameData.StartItemStack, PartyManager.Instance.Inventory.GetStackItem(GameData.StartItem));
+        Game.PressAction("Confirm");
+        Engine.Step(1);
+        Assert.Equal(GameData.StartItemStack + GameData.ArenaChestStack, PartyManager.Instance.Inventory.GetStackItem(GameData.StartItem));
+        Assert.False(chest.GetComponent<Collider>().enabled);
+        var window = UnityEngine.Object.FindObjectOfType<TreasureChestUIController>().Root;
+        Assert.True(window.activeInHierarchy);
+        var row = Assert.Single(window.GetComponentsInChildren<TreasureItemData>());
+        Assert.Equal(GameData.StartItem, row.TreasureName.text);
+        Assert.Equal(GameData.ArenaChestStack.ToString(), row.TreasureAmount.text);
+        Assert.False(InControl());
+
+        Confirm();
+        Assert.False(window.activeInHierarchy);
+        Assert.True(InControl());
+        Assert.True(CalberixBackend.Instance.SaveGame("Save 01"));
+
+        LoadFromTitle(1);
+        Assert.False(InRoom(Story.ChestName).activeSelf);
+        Assert.Equal(GameData.StartItemStack + GameData.ArenaChestStack, PartyManager.Instance.Inventory.GetStackItem(GameData.StartItem));
+    }
+
+    [Fact]
+    public void ItemsGivenInADialogueWaitForTheChestWindowToClose()
+    {
+        IntoTheWorld();
+
+        CalberixUtility.StartDialogue(GameData.Gift);
+        Engine.Step(1);
+        Confirm();
+        Assert.Equal(GameData.StartItemStack + 2, PartyManager.Instance.Inventory.GetStackItem(GameData.StartItem));
+        Assert.False(Dialoguer.GetGlobalBoolean(5));
+        Assert.True(UnityEngine.Object.FindObjectOfType<TreasureChestUIController>().Root.activeInHierarchy);
+
+        Confirm();
+        Assert.True(Dialoguer.GetGlobalBoolean(5));
+        Assert.False(UnityEngine.Object.FindObjectOfType<TreasureChestUIController>().Root.activeInHierarchy);
+    }
+
+    // ---- 21 tutorials ----
+
+    [Fact]
+    public void TheSignsTutorialTurnsItsPagesWhileTheGameStandsStill_AndOpensOnlyOnceUnlessAskedFor()
+    {
+        IntoTheWorld();
+        var sign = InRoom(Story.SignName);
+
+        TalkTo(sign);
+        var popUp = UnityEngine.Object.FindObjectOfType<TutorialPopUp>();
+        Assert.NotNull(popUp);
+        Assert.Equal("1/2", popUp.TutorialCurrentPage.text);
+        Assert.Equal(0f, Time.timeScale);
+        Assert.True(GlobalGameStatus.Instance.StateStatus[GameState.HaltState]);
+        Assert.True(PartyManager.Instance.TutorialProgress[GameData.TalkingTutorial]);
+        Assert.False(Dialoguer.GetGlobalBoolean(5));
+
+        Game.PressAction("Confirm");
+        Engine.RunSeconds(0.6f);
+        Assert.Equal("2/2", popUp.TutorialCurrentPage.text);
+        Assert.Equal("Finish", popUp.RightButton.GetComponentInChildren<TMPro.TextMeshProUGUI>().text);
+
+        Game.PressAction("Confirm");
+        Engine.RunSeconds(0.3f);
+        Assert.False(popUp.gameObject.activeSelf);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.True(Dialoguer.GetGlobalBoolean(5));
+        Assert.True(Engine.RunUntil(InControl, 100));
+
+        // Seen once, the sign's tutorial stays closed; the tutorial list opens it again.
+        TalkTo(sign);
+        Assert.False(popUp.gameObject.activeSelf);
+        var entry = new GameObject("TutorialEntry").AddComponent<TutorialData>();
+        entry.SetData(GameData.TalkingTutorial);
+        entry.ShowTutorial();
+        Assert.True(popUp.gameObject.activeSelf);
+        Assert.Equal("1/2", popUp.TutorialCurrentPage.text);
+    }
+
+    // ---- 31 cutscenes, videos, subtitles, skipping ----
+
+    static RenderHeads.Media.AVProVideo.MediaPlayer Video => UnityEngine.Object.FindObjectOfType<RenderHeads.Media.AVProVideo.MediaPlayer>();
+
+    [Fact]
+    public void AnActiveStoryEventsTriggerPlaysTheVideoThenTheSequence_AndTheWorldComesBack()
+    {
+        IntoTheWorld();
+        // The story's progress comes with a saved game.
+        PartyManager.Instance.StoryProgression.ActiveEventID.Add(GameData.FinnArrivesEvent);
+        Assert.True(CalberixBackend.Instance.SaveGame("Save 01"));
+        LoadFromTitle(1);
+
+        InRoom(Story.StoryTriggerName).SendMessage("OnTriggerEnter", LeaderBody);
+        Assert.Contains(GameData.FinnArrivesEvent, PartyManager.Instance.StoryProgression.FinishedEventID);
+        Assert.Empty(PartyManager.Instance.StoryProgression.ActiveEventID);
+        Assert.True(Engine.RunUntil(() => Video != null && Video.Control.IsPlaying(), 300));
+        Assert.False(AreaController.Instance.CurrPlayer.activeInHierarchy);
+        Assert.True(Video.SubtitlesEnabled);
+        Assert.Equal("Subtitles/Opening_en.srt", Video.SubtitlePath);
+
+        Engine.RunSeconds(Story.VideoLength);
+        Assert.True(Engine.RunUntil(() => Shown != null, 300));
+        Assert.Null(Video);
+        Assert.Equal("There you are!", Shown);
+        var sequence = UnityEngine.Object.FindObjectOfType<Flux.FSequence>();
+        Assert.True(sequence.IsPaused);
+
+        Confirm();
+        Assert.True(Engine.RunUntil(InControl, 600));
+        Assert.True(AreaController.Instance.CurrPrefab.activeInHierarchy);
+        Assert.Null(UnityEngine.Object.FindObjectOfType<Flux.FSequence>());
+        Assert.Null(UnityEngine.Object.FindObjectOfType<SequencePlayerFlux>());
+    }
+
+    [Fact]
+    public void TheVideoSkipsOnASecondConfirm_CancelKeepsItPlaying_AndALanguageWithoutSubtitlesShowsNone()
+    {
+        IntoTheWorld();
+        GameSetting.Language = Language.GERMANY;
+
+        CalberixSharedEvents.PlayCutscene(GameData.OpeningVideo);
+        Assert.True(Engine.RunUntil(() => Video != null && Video.Control.IsPlaying(), 300));
+        Assert.False(Video.SubtitlesEnabled);
+        float started = Time.time;
+        var prompt = Video.GetComponent<SkipHandler>().Canvas;
+
+        Game.PressAction("Confirm");
+        Engine.RunSeconds(0.6f);
+        Assert.Equal(1f, prompt.alpha);
+        Game.PressAction("Cancel");
+        Engine.RunSeconds(0.6f);
+        Assert.Equal(0f, prompt.alpha);
+        Assert.True(Video.Control.IsPlaying());
+
+        Game.PressAction("Confirm");
+        Game.PressAction("Confirm");
+        Engine.Step(2);
+        Assert.True(Video.Control.IsFinished());
+        Assert.True(Engine.RunUntil(() => Shown != null, 300));
+        Assert.Equal("There you are!", Shown);
+        Assert.True(Time.time - started < Story.VideoLength);
+    }
 }
