@@ -191,6 +191,15 @@ public static class Story
         var npc = finn.AddComponent<NormalNPC>();
         npc.DialogueIdNames.Add(GameData.FinnGreeting.ToString());
         npc.DialogByQuery = true;
+        // His quest mark shows until he has met the player.
+        var questMark = Child("QuestMark", finn.transform, new Vector3(0f, 2.5f, 0f));
+        npc.QuestIconChecker = questMark.AddComponent<FactChecker>();
+        npc.QuestIconChecker.DefaultActive = true;
+        npc.QuestIconChecker.Validators = new[]
+        {
+            new FactCheckerValidator { Criterion = new[] { new CriterionStatic { Criterion = GameData.MetFinn, Fa = 1, Fb = 1 } }, SetActiveIfSuccess = false }
+        };
+        Child("Icon", questMark.transform, Vector3.zero);
         var talk = Child("TalkTrigger", finn.transform, Vector3.zero);
         talk.AddComponent<BoxCollider>().isTrigger = true;
         talk.AddComponent<NPCDialogTriggerEvent>();

@@ -104,8 +104,17 @@ public class StoryTests : IDisposable
     {
         IntoTheWorld();
         var finn = InRoom(Story.FinnName);
+        var questIcon = finn.transform.Find("QuestMark/Icon").gameObject;
+        Assert.True(questIcon.activeSelf);
 
-        TalkTo(finn.transform.Find("TalkTrigger").gameObject);
+        // In his reach the talk mark shows over the leader; the talk hides it and his quest mark.
+        var talk = finn.transform.Find("TalkTrigger").gameObject;
+        talk.SendMessage("OnTriggerEnter", Reach);
+        var mark = UnityEngine.Object.FindObjectOfType<DialogueMarkPopUp>();
+        Assert.True(mark.BalloonTalk.activeSelf);
+        TalkTo(talk);
+        Assert.False(mark.gameObject.activeSelf);
+        Assert.False(questIcon.activeSelf);
         Assert.Equal("Welcome to Tel Harran.", Shown);
         Assert.Equal(GameData.Finn, DialogueWindow.NameText.text);
         Assert.Equal(PlayerController.PlayerControllerState.Sequence, Player.ControllerState);
@@ -117,6 +126,7 @@ public class StoryTests : IDisposable
         Assert.True(Engine.RunUntil(InControl, 100));
         Engine.RunSeconds(1.1f);
         Assert.Equal(NPC.NPCState.Idle, finn.GetComponent<NormalNPC>().State);
+        Assert.False(questIcon.activeSelf);
     }
 
     [Fact]
@@ -185,7 +195,7 @@ public class StoryTests : IDisposable
     // ---- 18 treasure chests ----
 
     [Fact]
-    public void AChestOpensOnConfirm_ShowsWhatWasFound_AndStaysEmptyAfterALoad()
+    public void AChestOpensOnConfirmAndShowsWhatWasFoundUntilConfirmedAgain()
     {
         IntoTheWorld();
         var chest = InRoom(Story.ChestName);
@@ -197,6 +207,7 @@ public class StoryTests : IDisposable
         Engine.Step(1);
         Assert.Equal(GameData.StartItemStack + GameData.ArenaChestStack, PartyManager.Instance.Inventory.GetStackItem(GameData.StartItem));
         Assert.False(chest.GetComponent<Collider>().enabled);
+        Assert.Contains(GameData.ArenaChest, PartyManager.Instance.WorldInfo.TakenTreasures);
         var window = UnityEngine.Object.FindObjectOfType<TreasureChestUIController>().Root;
         Assert.True(window.activeInHierarchy);
         var row = Assert.Single(window.GetComponentsInChildren<TreasureItemData>());
@@ -207,11 +218,6 @@ public class StoryTests : IDisposable
         Confirm();
         Assert.False(window.activeInHierarchy);
         Assert.True(InControl());
-        Assert.True(CalberixBackend.Instance.SaveGame("Save 01"));
-
-        LoadFromTitle(1);
-        Assert.False(InRoom(Story.ChestName).activeSelf);
-        Assert.Equal(GameData.StartItemStack + GameData.ArenaChestStack, PartyManager.Instance.Inventory.GetStackItem(GameData.StartItem));
     }
 
     [Fact]
@@ -332,5 +338,51 @@ public class StoryTests : IDisposable
         Assert.True(Engine.RunUntil(() => Shown != null, 300));
         Assert.Equal("There you are!", Shown);
         Assert.True(Time.time - started < Story.VideoLength);
+    }
+
+    // ---- what the story remembers ----
+
+    [Fact]
+    public void FactsTasksAndTakenChestsComeBackWithASavedGame()
+    {
+        IntoTheWorld();
+        TalkTo(InRoom(Story.FinnName).transform.Find("TalkTrigger").gameObject);
+        Confirm();
+        InRoom(Story.ChestName).SendMessage("OnTriggerEnter", LeaderBody);
+        Game.PressAction("Confirm");
+        Confirm();
+        Assert.True(Engine.RunUntil(InControl, 100));
+        Assert.True(CalberixBackend.Instance.SaveGame("Save 01"));
+
+        LoadFromTitle(1);
+        Assert.Equal(1d, PartyManager.Instance.WorldInfo.GetFact(GameData.MetFinn).Value);
+        var quest = QuestManager.Instance.GetQuestByKey(GameData.FirstQuest);
+        Assert.Equal(QuestEnums.Status.Done, quest.ListTasks[0].Status);
+        Assert.Equal(GameData.SecondTask, quest.GetActiveTask().TaskID);
+        Assert.False(InRoom(Story.FinnName).transform.Find("QuestMark/Icon").gameObject.activeSelf);
+        Assert.False(InRoom(Story.ChestName).activeSelf);
+        Assert.Equal(GameData.StartItemStack + GameData.ArenaChestStack, PartyManager.Instance.Inventory.GetStackItem(GameData.StartItem));
+    }
+
+    [Fact]
+    public void DialogueMessagesAddIncreaseAndRemoveFacts()
+    {
+        IntoTheWorld();
+        var world = PartyManager.Instance.WorldInfo;
+
+        CalberixSharedEvents.AddFact("Visits|2|Finn|Gate,Sign|Chest");
+        Fact visits = world.GetFact("Visits");
+        Assert.Equal(2d, visits.Value);
+        Assert.Equal(new[] { "Gate", "Sign" }, visits.ActiveGameObjects);
+        Assert.Equal(new[] { "Chest" }, visits.InactiveGameObjects);
+
+        CalberixSharedEvents.IncreaseFact("Visits|3");
+        CalberixSharedEvents.IncreaseFact("Gifts|1");
+        Assert.Equal(5d, world.GetFact("Visits").Value);
+        Assert.Equal(1d, world.GetFact("Gifts").Value);
+
+        CalberixSharedEvents.RemoveFact("Visits,Gifts,Unknown");
+        Assert.Null(world.GetFact("Visits"));
+        Assert.Null(world.GetFact("Gifts"));
     }
 }
