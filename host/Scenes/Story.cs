@@ -55,7 +55,7 @@ public static class Story
         choice.gameObject.SetActive(false);
         choice.gameObject.AddComponent<DialogueChoice>();
         Game.Label("Text", choice.transform);
-        gui.ChoiceButtonPrefab = Prefab(choice.gameObject).GetComponent<DialogueChoice>();
+        gui.ChoiceButtonPrefab = Game.Prefab(choice.gameObject).GetComponent<DialogueChoice>();
         window.SetActive(false);
         root.SetActive(true);
         return gui;
@@ -76,7 +76,7 @@ public static class Story
         var data = item.AddComponent<TreasureItemData>();
         data.TreasureName = Game.Label("Name", item.transform);
         data.TreasureAmount = Game.Label("Amount", item.transform);
-        generator.TemplateObject = Prefab(item);
+        generator.TemplateObject = Game.Prefab(item);
         controller.Generator = generator;
         root.SetActive(false);
         ui.SetActive(true);
@@ -141,7 +141,7 @@ public static class Story
         popUp.RightButton = PageButton("Right", root.transform);
         popUp.LeftButton = PageButton("Left", root.transform);
         popUp.ConfirmButton = popUp.RightButton;
-        return Prefab(root);
+        return Game.Prefab(root);
     }
 
     static Button PageButton(string name, Transform parent)
@@ -163,7 +163,7 @@ public static class Story
             loader.TutorialTitle = name;
             loader.TutorialTextList = new[] { new TutorialTextLoader.Data { ID = name + "_" + i, UI = Game.Label("Text", page.transform) } };
         }
-        return Prefab(root);
+        return Game.Prefab(root);
     }
 
     static GameObject DialogueMarkPrefab()
@@ -176,7 +176,7 @@ public static class Story
         markRoot.AddComponent<Image>();
         mark.BalloonTalk = Game.UI("Talk", markRoot.transform);
         mark.BalloonInteraction = Game.UI("Interact", markRoot.transform);
-        return Prefab(root);
+        return Game.Prefab(root);
     }
 
     // ---- the start room ----
@@ -284,14 +284,14 @@ public static class Story
         var end = Event<FSendMessageEvent>(sequenceRoot, "End", 1f);
         end.MethodName = "FireEvent";
         end.gameObject.AddComponent<EndCinematicsFlux>();
-        Prefab(sequenceRoot);
+        Game.Prefab(sequenceRoot);
 
         var root = new GameObject("Finn Arrives");
         root.SetActive(false);
         var player = root.AddComponent<SequencePlayerFlux>();
         player.Sequencer = sequenceRoot;
         player.DestroySequenceOnDestroy = true;
-        return Prefab(root);
+        return Game.Prefab(root);
     }
 
     static T Event<T>(GameObject sequence, string name, float start) where T : FEvent
@@ -337,15 +337,7 @@ public static class Story
         var next = root.AddComponent<StartCutSceneFlux>();
         next.SceneName = GameData.FinnArrivesCutscene;
         VideoEvents.On(root, player, MediaPlayerEvent.EventType.FinishedPlaying, next);
-        return Prefab(root);
-    }
-
-    /// <summary>Marks a built hierarchy as a prefab whose copies come out active.</summary>
-    static GameObject Prefab(GameObject root)
-    {
-        Engine.MakePrefab(root);
-        root.SetActive(true);
-        return root;
+        return Game.Prefab(root);
     }
 }
 

@@ -43,9 +43,7 @@ public class StoryTests : IDisposable
     static void IntoTheWorld()
     {
         Assert.True(Game.RunUntilScene(TitleScene.Name));
-        Game.Click(TitleScene.NewGameButton);
-        Assert.True(Game.RunUntilScene(WorldScene.Name));
-        Assert.True(Engine.RunUntil(InControl, 3000));
+        Assert.True(Game.NewGameFromTitle());
     }
 
     /// <summary>A restart of the program, then Load Game on the title and the slot (0: the autosave the opening ended with).</summary>
@@ -65,12 +63,10 @@ public class StoryTests : IDisposable
 
     static PlayerController Player => AreaController.Instance.CurrPlayer.GetComponent<PlayerController>();
 
+    /// <summary>The leader is the player's and nothing (a window, a dialogue, a pop-up) holds the world.</summary>
     static bool InControl()
     {
-        var player = AreaController.Instance.CurrPlayer;
-        return player.activeInHierarchy && Player.ControllerState == PlayerController.PlayerControllerState.Normal
-            && Game.Fader.IsNormalCondition() && AreaController.Instance.ScreenFader.IsNormalCondition()
-            && GlobalGameStatus.Instance.IsStateNormal();
+        return Game.InControl() && GlobalGameStatus.Instance.IsStateNormal();
     }
 
     static GameObject InRoom(string name) => AreaController.Instance.CurrRoom.transform.Find(name).gameObject;
