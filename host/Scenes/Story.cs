@@ -26,8 +26,13 @@ public static class Story
     public const float PageTurnLength = 0.3f;
     public static readonly Vector3 FinnPosition = new Vector3(3f, 0f, 0f);
 
+    /// <summary>The host's --talk option: once the world has started, the leader talks to Finn (twice, answering Yes).</summary>
+    public static bool TalkAtStart;
+
     public static void Build()
     {
+        if (TalkAtStart)
+            new GameObject("TalkAtStart").AddComponent<TalkToFinn>();
         var canvas = GameObject.Find("WorldCanvas").transform;
         DialogueWindow(canvas);
         TreasureWindow(canvas);
@@ -408,5 +413,51 @@ public class VideoEvents : MonoBehaviour
         var wiring = root.AddComponent<VideoEvents>();
         wiring.Player = player;
         wiring.Listener = listener;
+    }
+}
+
+/// <summary>
+/// The --talk option's player: waits until the leader is the player's, walks his reach into Finn's and presses
+/// Confirm through two conversations (the second one's first answer), printing what the dialogue window shows.
+/// </summary>
+public class TalkToFinn : MonoBehaviour
+{
+    System.Collections.IEnumerator Start()
+    {
+        Dialoguer.events.onTextPhase += Print;
+        for (int talk = 0; talk < 2; talk++)
+        {
+            yield return new WaitUntil(() => Game.InControl() && GlobalGameStatus.Instance.IsStateNormal());
+            yield return new WaitForSeconds(1.1f);
+            var finn = AreaController.Instance.CurrRoom.transform.Find(Story.FinnName + "/TalkTrigger");
+            finn.SendMessage("OnTriggerEnter", AreaController.Instance.CurrPlayer.transform.Find("Interaction").GetComponent<Collider>());
+            yield return Press();
+            yield return new WaitUntil(() => Dialoguer.IsRunning);
+            while (Dialoguer.IsRunning)
+            {
+                yield return new WaitForSeconds(0.5f);
+                if (EventSystem.current.currentSelectedGameObject != null && EventSystem.current.currentSelectedGameObject.GetComponent<DialogueChoice>() != null)
+                    EventSystem.current.Submit();
+                else
+                    yield return Press();
+            }
+        }
+        Dialoguer.events.onTextPhase -= Print;
+        System.Console.WriteLine("[story] facts: " + string.Join(", ", PartyManager.Instance.WorldInfo.LatestFacts.ConvertAll(f => f.Name + "=" + f.Value)) +
+            "; quest " + GameData.FirstQuest + (QuestManager.Instance.GetQuestByKey(GameData.FirstQuest).GetActiveTask() == null ? " done" : " at " + QuestManager.Instance.GetQuestByKey(GameData.FirstQuest).GetActiveTask().TaskID) +
+            "; gold " + PartyManager.Instance.Inventory.Gold);
+    }
+
+    static System.Collections.IEnumerator Press()
+    {
+        Rewired.ReInput.PressAction("Confirm");
+        yield return null;
+        Rewired.ReInput.ReleaseAction("Confirm");
+        yield return null;
+    }
+
+    static void Print(DialoguerTextData data)
+    {
+        System.Console.WriteLine("[story] " + data.name + ": " + data.text + (data.choices.Length > 0 ? " [" + string.Join(" / ", data.choices) + "]" : ""));
     }
 }
