@@ -41,6 +41,8 @@ public static partial class GameData
     public const string FinnArrivesTrigger = "FinnArrives";
     public const string FinnArrivesCutscene = "Story/Finn Arrives";
     public const string OpeningVideo = "Story/Opening Video";
+    /// <summary>A cutscene whose end hands the world back through the gate's warning.</summary>
+    public const string GateCloses = "Story/Gate Closes";
     /// <summary>The start room's music once the gate has warned the player (GateTalked).</summary>
     public const WwiseManager.BGM GateMusic = WwiseManager.BGM.Kael_Market;
 

@@ -272,6 +272,17 @@ public static class Story
     {
         Resources.Register(WorldSceneManager.PathToScene + GameData.FinnArrivesCutscene, FinnArrives());
         Resources.Register(WorldSceneManager.PathToScene + GameData.OpeningVideo, OpeningVideo());
+        Resources.Register(WorldSceneManager.PathToScene + GameData.GateCloses, GateCloses());
+    }
+
+    /// <summary>A short cutscene that hands the world back through a dialogue: the gate's warning.</summary>
+    static GameObject GateCloses()
+    {
+        var root = new GameObject("Gate Closes");
+        root.SetActive(false);
+        root.AddComponent<EndCinematicsFlux>().TransData.WorldDialogName = GameData.GateWarning.ToString();
+        root.AddComponent<ClipPlayer>().Clip = ClipPlayer.ClipEndingWith("Gate Closes", 0.5f, "FireEvent");
+        return Game.Prefab(root);
     }
 
     /// <summary>

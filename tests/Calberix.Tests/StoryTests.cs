@@ -381,4 +381,20 @@ public class StoryTests : IDisposable
         Assert.Null(world.GetFact("Visits"));
         Assert.Null(world.GetFact("Gifts"));
     }
+
+    [Fact]
+    public void ACutsceneThatEndsWithADialogueGivesControlBackOnlyWhenItCloses()
+    {
+        IntoTheWorld();
+
+        CalberixSharedEvents.PlayCutscene(GameData.GateCloses);
+        Assert.True(Engine.RunUntil(() => Shown != null, 600));
+        Assert.Equal("The gate is closed for now.", Shown);
+        Assert.True(AreaController.Instance.CurrPlayer.activeInHierarchy);
+        Assert.Equal(PlayerController.PlayerControllerState.Sequence, Player.ControllerState);
+        Assert.True(GlobalGameStatus.Instance.StateStatus[(int)GlobalGameStatus.AreaState.Transition]);
+
+        Confirm();
+        Assert.True(InControl());
+    }
 }
