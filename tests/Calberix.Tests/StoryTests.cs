@@ -254,6 +254,12 @@ public class StoryTests : IDisposable
         Engine.RunSeconds(0.6f);
         Assert.Equal("2/2", popUp.TutorialCurrentPage.text);
         Assert.Equal("Finish", popUp.RightButton.GetComponentInChildren<TMPro.TextMeshProUGUI>().text);
+        Game.PressAction("Cancel");
+        Engine.RunSeconds(0.6f);
+        Assert.Equal("1/2", popUp.TutorialCurrentPage.text);
+        Assert.False(popUp.LeftButton.gameObject.activeSelf);
+        Game.PressAction("Confirm");
+        Engine.RunSeconds(0.6f);
 
         Game.PressAction("Confirm");
         Engine.RunSeconds(0.3f);
@@ -325,6 +331,14 @@ public class StoryTests : IDisposable
         Game.PressAction("Cancel");
         Engine.RunSeconds(0.6f);
         Assert.Equal(0f, prompt.alpha);
+        Assert.True(Video.Control.IsPlaying());
+
+        // Once the fade in has ended, the pause menu stops the video with the game, and resuming plays it on.
+        Assert.True(Engine.RunUntil(() => AreaController.Instance.ScreenFader.IsNormalCondition(), 300));
+        Game.PressAction("Pause");
+        Assert.False(Video.Control.IsPlaying());
+        Game.PressAction("Pause");
+        Engine.Step(2);
         Assert.True(Video.Control.IsPlaying());
 
         Game.PressAction("Confirm");
