@@ -28,6 +28,11 @@ public static partial class GameData
     public const string GateTalked = "GateTalked";
     public const string HelpConcept = "FinnHelp";
     public const string GateTrigger = "ArenaGate";
+    public const string WellTrigger = "ArenaWell";
+    /// <summary>The fact the game's response ErisLittleTripProgressing counts up.</summary>
+    public const string WishFact = "ErisLittleTripProgress";
+    /// <summary>The well answers wishes while the count is at most this.</summary>
+    public const int Wishes = 2;
 
     // ---- quest, chest, tutorial, story ----
     public const string SecondTask = FirstQuest + "_2";
@@ -88,6 +93,9 @@ public static partial class GameData
         rules.AddValue(Rule(GateWarning.ToString(),
             new[] { Is("Concept", CalberixUtility.GetUniqueSymbol("OnDialogTriggerEnter")), Is("TriggerID", CalberixUtility.GetUniqueSymbol(GateTrigger)), Is(MetFinn, 1) },
             new Fact(GateTalked, 1)));
+        // Wishing at the well, a few times only.
+        rules.AddValue(Rule("ErisLittleTripProgressing",
+            new[] { Is("TriggerID", CalberixUtility.GetUniqueSymbol(WellTrigger)), new CriterionStatic { Criterion = WishFact, Fa = 0, Fb = Wishes - 1 } }));
         // Agreeing to help Finn finishes the second task.
         rules.AddValue(Rule("-FinishTask " + SecondTask, new[] { Is("Concept", CalberixUtility.GetUniqueSymbol(HelpConcept)) }));
     }

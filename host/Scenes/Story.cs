@@ -20,6 +20,7 @@ public static class Story
     public const string ChestName = "Chest";
     public const string GateName = "Gate";
     public const string SignName = "Sign";
+    public const string WellName = "Well";
     public const string StoryTriggerName = "FinnArrivesTrigger";
     public const float VideoLength = 5f;
     /// <summary>How long the tutorial parchment's page-turn clip lasts.</summary>
@@ -88,12 +89,16 @@ public static class Story
         return controller;
     }
 
-    /// <summary>The leader's reach: what NPCs and signs feel as "Interaction", with the point the talk mark sits on.</summary>
+    /// <summary>
+    /// The leader's reach: what NPCs and signs feel as "Interaction"; it and the leader know the point the talk mark
+    /// sits on.
+    /// </summary>
     static void Interaction(GameObject leader)
     {
         var head = new GameObject("Head");
         head.transform.SetParent(leader.transform, false);
         head.transform.localPosition = new Vector3(0f, 2f, 0f);
+        leader.AddComponent<DialogueHelperReference>().helper = head;
         var reach = new GameObject("Interaction") { tag = "Interaction" };
         reach.SetActive(false);
         reach.transform.SetParent(leader.transform, false);
@@ -223,6 +228,13 @@ public static class Story
         var sign = Child(SignName, room.transform, new Vector3(5f, 0f, -3f));
         sign.AddComponent<BoxCollider>().isTrigger = true;
         sign.AddComponent<DialogTriggerEvent>().DialogueIdNames = GameData.TutorialSign.ToString();
+
+        // The well: a rule-driven query that counts the wishes made at it (a response of the game's own).
+        var well = Child(WellName, room.transform, new Vector3(0f, 0f, -5f));
+        well.AddComponent<BoxCollider>().isTrigger = true;
+        var wish = well.AddComponent<QueryTrigger>();
+        wish.TriggerID = GameData.WellTrigger;
+        wish.NeedActivate = true;
 
         var story = Child(StoryTriggerName, room.transform, new Vector3(-5f, 0f, -3f));
         story.AddComponent<BoxCollider>().isTrigger = true;

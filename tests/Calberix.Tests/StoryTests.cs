@@ -375,6 +375,27 @@ public class StoryTests : IDisposable
     }
 
     [Fact]
+    public void TheWellsResponseRunsOnConfirm_OnlyWhileItsRuleStillMatches()
+    {
+        IntoTheWorld();
+        var well = InRoom(Story.WellName);
+        Func<double> wishes = () => PartyManager.Instance.WorldInfo.GetFact(GameData.WishFact)?.Value ?? 0;
+
+        for (int wish = 1; wish <= GameData.Wishes; wish++)
+        {
+            well.SendMessage("OnTriggerEnter", LeaderBody);
+            Assert.Equal(wish - 1, wishes());
+            Game.PressAction("Confirm");
+            Assert.Equal(wish, wishes());
+            well.SendMessage("OnTriggerExit", LeaderBody);
+        }
+
+        well.SendMessage("OnTriggerEnter", LeaderBody);
+        Game.PressAction("Confirm");
+        Assert.Equal(GameData.Wishes, wishes());
+    }
+
+    [Fact]
     public void DialogueMessagesAddIncreaseAndRemoveFacts()
     {
         IntoTheWorld();
