@@ -20,14 +20,20 @@ public static class Story
     public const string ChestName = "Chest";
     public const string GateName = "Gate";
     public const string SignName = "Sign";
+    public const string WellName = "Well";
     public const string StoryTriggerName = "FinnArrivesTrigger";
     public const float VideoLength = 5f;
     /// <summary>How long the tutorial parchment's page-turn clip lasts.</summary>
     public const float PageTurnLength = 0.3f;
     public static readonly Vector3 FinnPosition = new Vector3(3f, 0f, 0f);
 
+    /// <summary>The host's --talk option: once the world has started, the leader talks to Finn (twice, answering Yes).</summary>
+    public static bool TalkAtStart;
+
     public static void Build()
     {
+        if (TalkAtStart)
+            new GameObject("TalkAtStart").AddComponent<TalkToFinn>();
         var canvas = GameObject.Find("WorldCanvas").transform;
         DialogueWindow(canvas);
         TreasureWindow(canvas);
@@ -55,7 +61,7 @@ public static class Story
         choice.gameObject.SetActive(false);
         choice.gameObject.AddComponent<DialogueChoice>();
         Game.Label("Text", choice.transform);
-        gui.ChoiceButtonPrefab = Prefab(choice.gameObject).GetComponent<DialogueChoice>();
+        gui.ChoiceButtonPrefab = Game.Prefab(choice.gameObject).GetComponent<DialogueChoice>();
         window.SetActive(false);
         root.SetActive(true);
         return gui;
@@ -76,19 +82,23 @@ public static class Story
         var data = item.AddComponent<TreasureItemData>();
         data.TreasureName = Game.Label("Name", item.transform);
         data.TreasureAmount = Game.Label("Amount", item.transform);
-        generator.TemplateObject = Prefab(item);
+        generator.TemplateObject = Game.Prefab(item);
         controller.Generator = generator;
         root.SetActive(false);
         ui.SetActive(true);
         return controller;
     }
 
-    /// <summary>The leader's reach: what NPCs and signs feel as "Interaction", with the point the talk mark sits on.</summary>
+    /// <summary>
+    /// The leader's reach: what NPCs and signs feel as "Interaction"; it and the leader know the point the talk mark
+    /// sits on.
+    /// </summary>
     static void Interaction(GameObject leader)
     {
         var head = new GameObject("Head");
         head.transform.SetParent(leader.transform, false);
         head.transform.localPosition = new Vector3(0f, 2f, 0f);
+        leader.AddComponent<DialogueHelperReference>().helper = head;
         var reach = new GameObject("Interaction") { tag = "Interaction" };
         reach.SetActive(false);
         reach.transform.SetParent(leader.transform, false);
@@ -141,7 +151,7 @@ public static class Story
         popUp.RightButton = PageButton("Right", root.transform);
         popUp.LeftButton = PageButton("Left", root.transform);
         popUp.ConfirmButton = popUp.RightButton;
-        return Prefab(root);
+        return Game.Prefab(root);
     }
 
     static Button PageButton(string name, Transform parent)
@@ -163,7 +173,7 @@ public static class Story
             loader.TutorialTitle = name;
             loader.TutorialTextList = new[] { new TutorialTextLoader.Data { ID = name + "_" + i, UI = Game.Label("Text", page.transform) } };
         }
-        return Prefab(root);
+        return Game.Prefab(root);
     }
 
     static GameObject DialogueMarkPrefab()
@@ -176,7 +186,7 @@ public static class Story
         markRoot.AddComponent<Image>();
         mark.BalloonTalk = Game.UI("Talk", markRoot.transform);
         mark.BalloonInteraction = Game.UI("Interact", markRoot.transform);
-        return Prefab(root);
+        return Game.Prefab(root);
     }
 
     // ---- the start room ----
@@ -191,6 +201,15 @@ public static class Story
         var npc = finn.AddComponent<NormalNPC>();
         npc.DialogueIdNames.Add(GameData.FinnGreeting.ToString());
         npc.DialogByQuery = true;
+        // His quest mark shows until he has met the player.
+        var questMark = Child("QuestMark", finn.transform, new Vector3(0f, 2.5f, 0f));
+        npc.QuestIconChecker = questMark.AddComponent<FactChecker>();
+        npc.QuestIconChecker.DefaultActive = true;
+        npc.QuestIconChecker.Validators = new[]
+        {
+            new FactCheckerValidator { Criterion = new[] { new CriterionStatic { Criterion = GameData.MetFinn, Fa = 1, Fb = 1 } }, SetActiveIfSuccess = false }
+        };
+        Child("Icon", questMark.transform, Vector3.zero);
         var talk = Child("TalkTrigger", finn.transform, Vector3.zero);
         talk.AddComponent<BoxCollider>().isTrigger = true;
         talk.AddComponent<NPCDialogTriggerEvent>();
@@ -210,6 +229,13 @@ public static class Story
         sign.AddComponent<BoxCollider>().isTrigger = true;
         sign.AddComponent<DialogTriggerEvent>().DialogueIdNames = GameData.TutorialSign.ToString();
 
+        // The well: a rule-driven query that counts the wishes made at it (a response of the game's own).
+        var well = Child(WellName, room.transform, new Vector3(0f, 0f, -5f));
+        well.AddComponent<BoxCollider>().isTrigger = true;
+        var wish = well.AddComponent<QueryTrigger>();
+        wish.TriggerID = GameData.WellTrigger;
+        wish.NeedActivate = true;
+
         var story = Child(StoryTriggerName, room.transform, new Vector3(-5f, 0f, -3f));
         story.AddComponent<BoxCollider>().isTrigger = true;
         story.AddComponent<SequenceTrigger>().TriggerID = GameData.FinnArrivesTrigger;
@@ -228,19 +254,27 @@ public static class Story
         return go;
     }
 
-    /// <summary>The rules the area's RuleDatabase loads, and the start room's music (its own, another once the gate warned).</summary>
+    /// <summary>
+    /// The rules the area's RuleDatabase loads, and the start room's music (its own, another once the gate warned),
+    /// in the map table and in the areas the AreaController has already read from it.
+    /// </summary>
     static void StartAreaRulesAndMusic()
     {
         GameData.AddStoryRules(UnityEngine.Object.FindObjectOfType<RuleDatabase>().rulesData);
 
+        var gateMusic = new UniqueBGM { BGM = GameData.GateMusic, Criterion = GameData.GateTalked, Fa = 1, Fb = 1 };
         var rooms = Game.Get<MapSubAreaData>(UnityEngine.Object.FindObjectOfType<MapDataConverter>(), "subAreaData");
         for (int i = 0; i < rooms.Count; i++)
         {
-            SubAreaTest room = rooms.Get(i);
-            if (room.prefabName != GameData.StartRoom)
+            if (rooms.Get(i).prefabName != GameData.StartRoom)
                 continue;
-            room.BGM = WwiseManager.BGM.Tel_Harran;
-            room.UniqueBGM.Add(new UniqueBGM { BGM = GameData.GateMusic, Criterion = GameData.GateTalked, Fa = 1, Fb = 1 });
+            rooms.Get(i).BGM = WwiseManager.BGM.Tel_Harran;
+            rooms.Get(i).UniqueBGM.Add(gateMusic);
+        }
+        foreach (SubArea room in AreaController.Instance.GetAreaDataBySubArea(GameData.StartRoom).subArea)
+        {
+            if (room.prefabName == GameData.StartRoom)
+                room.BGM = WwiseManager.BGM.Tel_Harran;
         }
     }
 
@@ -250,6 +284,17 @@ public static class Story
     {
         Resources.Register(WorldSceneManager.PathToScene + GameData.FinnArrivesCutscene, FinnArrives());
         Resources.Register(WorldSceneManager.PathToScene + GameData.OpeningVideo, OpeningVideo());
+        Resources.Register(WorldSceneManager.PathToScene + GameData.GateCloses, GateCloses());
+    }
+
+    /// <summary>A short cutscene that hands the world back through a dialogue: the gate's warning.</summary>
+    static GameObject GateCloses()
+    {
+        var root = new GameObject("Gate Closes");
+        root.SetActive(false);
+        root.AddComponent<EndCinematicsFlux>().TransData.WorldDialogName = GameData.GateWarning.ToString();
+        root.AddComponent<ClipPlayer>().Clip = ClipPlayer.ClipEndingWith("Gate Closes", 0.5f, "FireEvent");
+        return Game.Prefab(root);
     }
 
     /// <summary>
@@ -263,17 +308,18 @@ public static class Story
         var sequence = sequenceRoot.AddComponent<FSequence>();
         var line = Event<StartDialogue>(sequenceRoot, "Line", 0.5f);
         line.DialogueName = GameData.CutsceneLine.ToString();
+        line.Owner = sequenceRoot.transform;
         var end = Event<FSendMessageEvent>(sequenceRoot, "End", 1f);
         end.MethodName = "FireEvent";
         end.gameObject.AddComponent<EndCinematicsFlux>();
-        Prefab(sequenceRoot);
+        Game.Prefab(sequenceRoot);
 
         var root = new GameObject("Finn Arrives");
         root.SetActive(false);
         var player = root.AddComponent<SequencePlayerFlux>();
         player.Sequencer = sequenceRoot;
         player.DestroySequenceOnDestroy = true;
-        return Prefab(root);
+        return Game.Prefab(root);
     }
 
     static T Event<T>(GameObject sequence, string name, float start) where T : FEvent
@@ -319,15 +365,7 @@ public static class Story
         var next = root.AddComponent<StartCutSceneFlux>();
         next.SceneName = GameData.FinnArrivesCutscene;
         VideoEvents.On(root, player, MediaPlayerEvent.EventType.FinishedPlaying, next);
-        return Prefab(root);
-    }
-
-    /// <summary>Marks a built hierarchy as a prefab whose copies come out active.</summary>
-    static GameObject Prefab(GameObject root)
-    {
-        Engine.MakePrefab(root);
-        root.SetActive(true);
-        return root;
+        return Game.Prefab(root);
     }
 }
 
@@ -398,5 +436,51 @@ public class VideoEvents : MonoBehaviour
         var wiring = root.AddComponent<VideoEvents>();
         wiring.Player = player;
         wiring.Listener = listener;
+    }
+}
+
+/// <summary>
+/// The --talk option's player: waits until the leader is the player's, walks his reach into Finn's and presses
+/// Confirm through two conversations (the second one's first answer), printing what the dialogue window shows.
+/// </summary>
+public class TalkToFinn : MonoBehaviour
+{
+    System.Collections.IEnumerator Start()
+    {
+        Dialoguer.events.onTextPhase += Print;
+        for (int talk = 0; talk < 2; talk++)
+        {
+            yield return new WaitUntil(() => Game.InControl() && GlobalGameStatus.Instance.IsStateNormal());
+            yield return new WaitForSeconds(1.1f);
+            var finn = AreaController.Instance.CurrRoom.transform.Find(Story.FinnName + "/TalkTrigger");
+            finn.SendMessage("OnTriggerEnter", AreaController.Instance.CurrPlayer.transform.Find("Interaction").GetComponent<Collider>());
+            yield return Press();
+            yield return new WaitUntil(() => Dialoguer.IsRunning);
+            while (Dialoguer.IsRunning)
+            {
+                yield return new WaitForSeconds(0.5f);
+                if (EventSystem.current.currentSelectedGameObject != null && EventSystem.current.currentSelectedGameObject.GetComponent<DialogueChoice>() != null)
+                    EventSystem.current.Submit();
+                else
+                    yield return Press();
+            }
+        }
+        Dialoguer.events.onTextPhase -= Print;
+        System.Console.WriteLine("[story] facts: " + string.Join(", ", PartyManager.Instance.WorldInfo.LatestFacts.ConvertAll(f => f.Name + "=" + f.Value)) +
+            "; quest " + GameData.FirstQuest + (QuestManager.Instance.GetQuestByKey(GameData.FirstQuest).GetActiveTask() == null ? " done" : " at " + QuestManager.Instance.GetQuestByKey(GameData.FirstQuest).GetActiveTask().TaskID) +
+            "; gold " + PartyManager.Instance.Inventory.Gold);
+    }
+
+    static System.Collections.IEnumerator Press()
+    {
+        Rewired.ReInput.PressAction("Confirm");
+        yield return null;
+        Rewired.ReInput.ReleaseAction("Confirm");
+        yield return null;
+    }
+
+    static void Print(DialoguerTextData data)
+    {
+        System.Console.WriteLine("[story] " + data.name + ": " + data.text + (data.choices.Length > 0 ? " [" + string.Join(" / ", data.choices) + "]" : ""));
     }
 }
