@@ -169,7 +169,13 @@ public static class ArcheryGround
         power.gameObject.SetActive(false);
         Game.Set(ui, "Targets", sprites);
         Game.Set(ui, "p_HealthBar", health);
-        Game.Set(ui, "p_PointText", Game.Label("Points", canvas.transform, "0"));
+        var points = Game.Label("Points", canvas.transform, "0");
+        var counter = points.gameObject.AddComponent<ScoreCounterUI>();
+        var added = Game.UI("Added", points.transform);
+        Game.Label("Text", added.transform);
+        Game.Set(counter, "AddScoreRoot", added);
+        Game.Set(counter, "scoreText", points);
+        Game.Set(ui, "p_PointText", points);
         Game.Set(ui, "p_ComboCountText", Game.Label("ComboCount", combo.transform));
         Game.Set(ui, "comboCountText", Game.Label("ComboCountShadow", combo.transform));
         Game.Set(ui, "minutesText", Game.Label("Minutes", canvas.transform));

@@ -42,35 +42,123 @@ public class MinigameTests : IDisposable
         return Game.Get<List<ArcheryTargetStatus>>(game, "TargetOnField");
     }
 
-    static int Spot(ArcheryGame game, Func<ArcheryTargetStatus, bool> which)
+    static ArcheryPlayer Thrower(ArcheryGame game)
     {
-        return Field(game).FindIndex(t => which(t));
+        return Game.Get<ArcheryPlayer>(game, "Player");
     }
 
-    static bool IsFoe(ArcheryTargetStatus t)
+    static int Spot(ArcheryGame game, bool foe)
     {
-        return t.Dis >= 0;
+        return Field(game).FindIndex(t => (t.Dis >= 0) == foe);
+    }
+
+    /// <summary>Starts a round and waits out its opening (4.5 s of intro, 2 s of the start board).</summary>
+    static ArcheryGame StartArchery()
+    {
+        var game = Minigames.StartArchery();
+        Engine.RunSeconds(6.6f);
+        Assert.Equal(PhasesArchery.ONNORMAL, game.gamePhases);
+        return game;
+    }
+
+    /// <summary>Throws at the foe until it breaks (a medium foe takes two) and waits for the next turn; the points it gave.</summary>
+    static int HitFoe(ArcheryGame game)
+    {
+        int before = Thrower(game).Point;
+        var key = Minigames.ArcheryKeys[Spot(game, true)];
+        Minigames.Tap(key);
+        if (game.gamePhases == PhasesArchery.ONATTACK)
+        {
+            Engine.RunSeconds(0.5f);
+            Minigames.Tap(key);
+        }
+        Assert.Equal(PhasesArchery.ONTURN, game.gamePhases);
+        int points = Thrower(game).Point - before;
+        Engine.RunSeconds(1.3f);
+        Assert.Equal(PhasesArchery.ONNORMAL, game.gamePhases);
+        return points;
     }
 
     [Fact]
     public void ArcheryRoundScoresTheFoesHitAndEndsWithItsScoreWhenTheClockRunsOut()
     {
-        var game = Minigames.StartArchery();
-        Engine.RunSeconds(7f);
-        Assert.Equal(PhasesArchery.ONNORMAL, game.gamePhases);
+        var game = StartArchery();
         Assert.Equal(4, Field(game).Count);
+        Assert.Single(Field(game).FindAll(t => t.Dis >= 0));
 
-        Minigames.Tap(Minigames.ArcheryKeys[Spot(game, IsFoe)]);
-        Assert.Equal(PhasesArchery.ONTURN, game.gamePhases);
-        Engine.RunSeconds(1.5f);
-        Assert.Equal(PhasesArchery.ONNORMAL, game.gamePhases);
-        Assert.True(game.GetComponent<ArcheryGame>() != null);
+        int points = HitFoe(game);
+        Assert.Contains(points, new[] { 10, 20 });
+        Engine.RunSeconds(2f);
+        var label = game.transform.Find("Canvas/Points").GetComponent<UnityEngine.UI.Text>();
+        Assert.Equal(points.ToString(), label.text);
 
-        Engine.RunSeconds(GameData.ArcheryRoundSeconds);
-        Assert.True(game.isGameover);
-        Engine.RunSeconds(9f);
+        // Throwing at every foe till the clock runs out (a bar left to run out would cost HP).
+        Assert.True(Engine.RunUntil(() =>
+        {
+            if (game.gamePhases == PhasesArchery.ONNORMAL)
+                Minigames.Tap(Minigames.ArcheryKeys[Spot(game, true)]);
+            return game.isGameover;
+        }, 60 * (GameData.ArcheryRoundSeconds + 20)));
+        Assert.Equal(0, Game.Get<int>(game, "gameTime"));
+        Assert.Empty(scores);
+        Engine.RunSeconds(8.5f);
         var end = Assert.Single(scores);
         Assert.Equal(MiniGameType.KniveThrowing, end.type);
-        Assert.True(end.score >= 10);
+        Assert.Equal(Thrower(game).Point, end.score);
+        Assert.True(end.score >= points);
+    }
+
+    [Fact]
+    public void ArcheryCombosRaiseTheMultiplierTillAByStanderIsHitOrTheBarRunsOut()
+    {
+        var game = StartArchery();
+        for (int i = 0; i < 5; i++)
+            HitFoe(game);
+        Assert.Equal(5, Game.Get<int>(game, "comboCount"));
+        Assert.Equal(100, Thrower(game).HP);
+        // Each throw at a foe scores (a medium foe takes two).
+        var foe = Field(game)[Spot(game, true)];
+        Assert.Equal(foe.HP * Mathf.RoundToInt(foe.point * 1.25f), HitFoe(game));
+
+        // A by-stander hit costs 20 HP and the combo (the turn it ends still counts as one made in time).
+        Minigames.Tap(Minigames.ArcheryKeys[Spot(game, false)]);
+        Assert.Equal(80, Thrower(game).HP);
+        Assert.Equal(1, Game.Get<int>(game, "comboCount"));
+        Assert.Equal(1f, Game.Get<float>(game, "comboMultiplier"));
+        Engine.RunSeconds(1.3f);
+
+        // A bar left to run out costs 10 HP and the combo, and deals a new turn (the eighth: no power-up comes before
+        // the tenth).
+        Engine.RunSeconds(ArcheryGround.ComboBarSeconds + 0.2f);
+        Assert.Equal(70, Thrower(game).HP);
+        Assert.Equal(0, Game.Get<int>(game, "comboCount"));
+        Assert.Equal(PhasesArchery.ONTURN, game.gamePhases);
+        Engine.RunSeconds(1.3f);
+        Assert.Equal(PhasesArchery.ONNORMAL, game.gamePhases);
+    }
+
+    [Fact]
+    public void ArcheryChargedThrowBreaksAnyFoeForFiveTimesItsPoints()
+    {
+        var game = StartArchery();
+        var foe = Field(game)[Spot(game, true)];
+        Minigames.Hold(Minigames.ArcheryKeys[Spot(game, true)], 1.9f);
+        Assert.Equal(PhasesArchery.ONTURN, game.gamePhases);
+        Assert.Equal(foe.point * 5, Thrower(game).Point);
+    }
+
+    [Fact]
+    public void ArcheryRoundEndsWhenByStanderHitsLeaveNoHP()
+    {
+        var game = StartArchery();
+        for (int i = 0; i < 5; i++)
+        {
+            Minigames.Tap(Minigames.ArcheryKeys[Spot(game, false)]);
+            Engine.RunSeconds(1.3f);
+        }
+        Assert.Equal(0, Thrower(game).HP);
+        Assert.True(game.isGameover);
+        Engine.RunSeconds(8.5f);
+        Assert.Equal(0, Assert.Single(scores).score);
     }
 }
