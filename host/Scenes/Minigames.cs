@@ -11,6 +11,9 @@ public static class Minigames
     /// <summary>Archery's keys by target spot: left, down, right, up.</summary>
     public static readonly KeyCode[] ArcheryKeys = { KeyCode.LeftArrow, KeyCode.DownArrow, KeyCode.RightArrow, KeyCode.UpArrow };
 
+    /// <summary>Fishing's keys by button prompt (the battle directions): up, down, left, right.</summary>
+    public static readonly KeyCode[] FishingKeys = { KeyCode.UpArrow, KeyCode.DownArrow, KeyCode.LeftArrow, KeyCode.RightArrow };
+
     /// <summary>The party of a new game (PartyManager.NewGameInitiation, run to its end).</summary>
     public static void NewParty()
     {
@@ -65,5 +68,14 @@ public static class Minigames
         var root = ArcheryGround.Build(Holder());
         root.SetActive(true);
         return root.GetComponent<ArcheryGame>();
+    }
+
+    /// <summary>Builds the fishing pier and shows it, as the menu does for MiniGameType.Fishing.</summary>
+    public static FishingGame StartFishing()
+    {
+        MapKeys();
+        var root = FishingPier.Build(Holder());
+        root.SetActive(true);
+        return root.GetComponent<FishingGame>();
     }
 }

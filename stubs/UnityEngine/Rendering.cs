@@ -211,7 +211,8 @@ namespace UnityEngine
     public enum LineAlignment { View, Local, TransformZ = 1 }
     public sealed class LineRenderer : Renderer
     {
-        Vector3[] m_Positions = new Vector3[0];
+        // A new LineRenderer has two points, as in Unity.
+        Vector3[] m_Positions = { Vector3.zero, new Vector3(0, 0, 1) };
         public int positionCount { get { return m_Positions.Length; } set { Array.Resize(ref m_Positions, Math.Max(0, value)); } }
         public int numPositions { get { return positionCount; } set { positionCount = value; } }
         public void SetVertexCount(int count) { positionCount = count; }

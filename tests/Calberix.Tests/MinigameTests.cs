@@ -161,4 +161,99 @@ public class MinigameTests : IDisposable
         Engine.RunSeconds(8.5f);
         Assert.Equal(0, Assert.Single(scores).score);
     }
+
+    // ---- fishing ----
+
+    /// <summary>Waits for the mash meter, presses up the times given while it runs (3 s), and waits for the bar.</summary>
+    static void Cast(FishingGame game, int presses)
+    {
+        var mash = game.transform.Find("Canvas/MashingBar").gameObject;
+        Assert.True(Engine.RunUntil(() => mash.activeSelf, 600));
+        for (int i = 0; i < presses; i++)
+            Minigames.Tap(KeyCode.UpArrow);
+        Assert.True(Engine.RunUntil(() => game.gamePhases == PhasesFishing.ONTURN, 300));
+        Assert.False(mash.activeSelf);
+        Engine.RunSeconds(2.1f);
+        Assert.True(game.transform.Find("Canvas/TurnBar/Marker").gameObject.activeSelf);
+    }
+
+    /// <summary>The marker in the zone (the trigger message its collider gets) and the button pressed: the prompted one or another.</summary>
+    static void Pull(FishingGame game, string zone, bool right = true)
+    {
+        var marker = game.transform.Find("Canvas/TurnBar/Marker");
+        marker.SendMessage("OnTriggerEnter2D", game.transform.Find("Canvas/TurnBar/Zones/" + zone).GetComponent<Collider2D>());
+        int button = right ? game.RandomButtonId : (game.RandomButtonId + 1) % 4;
+        Minigames.Tap(Minigames.FishingKeys[button]);
+    }
+
+    [Fact]
+    public void FishingCatchesTheFishHookedAndEndsWithItsScoreWhenABarRunsOut()
+    {
+        var game = Minigames.StartFishing();
+        Cast(game, 0);
+        Assert.Equal(FishType.Small, game.fish.TypeFish);
+        Assert.Equal(4, game.LimitCount);
+
+        // A perfect pull doubles its points (the combo's second step) and lands the small fish; its own points follow.
+        Pull(game, "Perfect");
+        Assert.Equal(0, game.fish.HP);
+        Assert.Equal(PhasesFishing.ONNORMAL, game.gamePhases);
+        Assert.Equal(60, game.Player.Point);
+        Engine.RunSeconds(3.1f);
+        Assert.Equal(110, game.Player.Point);
+
+        // The next bar is left to run out: a miss ends the game.
+        Cast(game, 0);
+        Engine.RunSeconds(FishingPier.BarSeconds + 0.2f);
+        Assert.True(game.isGameOver);
+        Engine.RunSeconds(4.6f);
+        var end = Assert.Single(scores);
+        Assert.Equal(MiniGameType.Fishing, end.type);
+        Assert.Equal(110, end.score);
+        Assert.Equal("110", game.transform.Find("Canvas/Points").GetComponent<UnityEngine.UI.Text>().text);
+    }
+
+    [Fact]
+    public void FishingPerfectStreaksRaiseTheMultiplierAndTheFifthCatchEndsTheGame()
+    {
+        var game = Minigames.StartFishing();
+        for (int cast = 0; cast < 5; cast++)
+        {
+            Cast(game, 0);
+            Pull(game, "Perfect");
+            Assert.Equal(PhasesFishing.ONNORMAL, game.gamePhases);
+        }
+        Assert.Equal(0, game.LimitCount);
+        Engine.RunSeconds(4.2f);
+        Assert.True(game.isGameOver);
+        Engine.RunSeconds(4.6f);
+        // Perfect pulls at x2, x2, x3, x3, x4 of 30, and five small fish of 50.
+        Assert.Equal(60 + 60 + 90 + 90 + 120 + 5 * 50, Assert.Single(scores).score);
+    }
+
+    [Fact]
+    public void FishingHardMashingHooksTheLegendaryFishAndPoorPullsUseUpItsChances()
+    {
+        var game = Minigames.StartFishing();
+        Cast(game, 20);
+        Assert.Equal(FishType.Legendary, game.fish.TypeFish);
+
+        // A great pull deals 2 and scores 20 without a combo.
+        Pull(game, "Great");
+        Assert.Equal(10, game.fish.HP);
+        Assert.Equal(20, game.Player.Point);
+        Assert.Equal(PhasesFishing.ONATTACK, game.gamePhases);
+
+        // A wrong button is a poor pull whatever the zone: a chance lost; the third loses the fish and the game.
+        for (int i = 0; i < 3; i++)
+        {
+            Engine.RunSeconds(0.4f);
+            Pull(game, "Perfect", right: false);
+            Assert.Equal(10, game.fish.HP);
+            Assert.Equal(2 - i, game.fish.PoorChances);
+        }
+        Assert.True(game.isGameOver);
+        Engine.RunSeconds(4.6f);
+        Assert.Equal(20, Assert.Single(scores).score);
+    }
 }
