@@ -47,7 +47,9 @@ public static partial class GameData
         AddConstant(db, "WeightLevel_1", 50);
         AddTutorial(db, "Assign Grimoire");
         AddMinigames(db);
+        AddMiniGames(db);
         BuildFromParts(db);
+        AddStory(db);
         return db;
     }
 
@@ -58,6 +60,7 @@ public static partial class GameData
         quests.name = "QuestData";
         AddQuest(quests, FirstQuest, FirstQuest + "_1");
         BuildQuestsFromParts(quests);
+        AddStoryQuests(quests);
         return quests;
     }
 
