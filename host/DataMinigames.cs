@@ -1,5 +1,6 @@
 // The Database entries that the minigames read (archery, fishing, fencing, the monster arena): the archery round's
-// length, the fencing timings (the values FencingController's own fields carry) and the fencers. The game's data asset
+// length, the fencing timings (the values FencingController's own fields carry), the fencers, and each minigame's five
+// rivals on the leaderboard. The game's data asset
 // is not here; these are the few entries their code paths need, named plainly.
 using System.Collections.Generic;
 using Calberix.database;
@@ -13,8 +14,15 @@ public static partial class GameData
     /// <summary>The fencing moves by input index: Forward, Right, Backward. Each beats the next one and loses to the one before.</summary>
     public static readonly string[] FencingMoves = { "Fencing_Slash", "Fencing_Pierce", "Fencing_Parry" };
 
+    /// <summary>The five rivals of each of these minigames' leaderboards, best first.</summary>
+    public static readonly int[] MinigameRivalScores = { 1000, 800, 600, 400, 200 };
+
     public static void AddMinigames(Database db)
     {
+        foreach (var type in new[] { MiniGameType.KniveThrowing, MiniGameType.Fishing, MiniGameType.Fencing, MiniGameType.BattleArena })
+            for (int i = 0; i < MinigameRivalScores.Length; i++)
+                db.MiniGameLeaderboard.AddValue(new MiniGameData("Rival" + (i + 1), "Rival" + (i + 1), MinigameRivalScores[i], i + 1, type));
+
         AddConstant(db, "KniveThrowingGametime", ArcheryRoundSeconds);
 
         AddMiniGameScore(db, "Fencing_InitialTime", 1.5f);

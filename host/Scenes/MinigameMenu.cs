@@ -68,6 +68,7 @@ public static class MiniGames
                 Description = "L_ShoppingGameInfo", TrainingPointScore = GameData.TrainingPointScore
             }
         });
+        Minigames.Join(menu);
         root.SetActive(true);
         return menu;
     }

@@ -1,7 +1,9 @@
-// The minigames (archery, fishing, fencing, the monster arena) as the host holds them, and what the host and tests
-// use to start and play them: a party made the way a new game makes it, the keyboard's direction keys bound to
-// Rewired's Vertical and Horizontal actions as the game's input data binds them, and a start for each minigame the
-// way the minigame menu starts it (it shows the minigame's object).
+// The minigames of the world scene (archery, fishing, the monster arena, fencing) as the host holds them, and what the
+// host and tests use to play them. Join adds them to the world's minigame menu (MiniGames.MenuObjects calls it): each
+// minigame's object under the world's "Minigames" holder, listed in the menu's MiniGameObjects as the scene lists
+// them, and the fencing area that the menu's fencing event and the duel triggers start. Play starts a minigame as an
+// NPC's dialogue does (its PlayMiniGame metadata); the direction keys are bound to Rewired's Vertical and Horizontal
+// actions as the game's input data binds them.
 using System.Collections.Generic;
 using Rewired;
 using UnityEngine;
@@ -10,17 +12,40 @@ public static class Minigames
 {
     /// <summary>Archery's keys by target spot: left, down, right, up.</summary>
     public static readonly KeyCode[] ArcheryKeys = { KeyCode.LeftArrow, KeyCode.DownArrow, KeyCode.RightArrow, KeyCode.UpArrow };
-
     /// <summary>Fishing's keys by button prompt (the battle directions): up, down, left, right.</summary>
     public static readonly KeyCode[] FishingKeys = { KeyCode.UpArrow, KeyCode.DownArrow, KeyCode.LeftArrow, KeyCode.RightArrow };
 
-    /// <summary>The party of a new game (PartyManager.NewGameInitiation, run to its end).</summary>
-    public static void NewParty()
+    public static ArcheryGame Archery { get; private set; }
+    public static FishingGame Fishing { get; private set; }
+
+    /// <summary>Builds the minigames into the world scene and lists them in the menu (before the menu wakes).</summary>
+    public static void Join(MiniGameMenu menu)
     {
-        var party = PartyManager.Instance;
-        party._ReadyToPlay = false;
-        party.StartCoroutine(party.NewGameInitiation());
-        Engine.RunUntil(() => party._ReadyToPlay, 600);
+        var holder = new GameObject("Minigames").transform;
+        Archery = ArcheryGround.Build(holder).GetComponent<ArcheryGame>();
+        Fishing = FishingPier.Build(holder).GetComponent<FishingGame>();
+
+        var games = new List<MiniGameMenu.MiniGameObject>(Game.Get<MiniGameMenu.MiniGameObject[]>(menu, "MiniGameObjects"));
+        games.Add(Entry(MiniGameType.KniveThrowing, Archery.gameObject, "L_KniveThrowingInfo"));
+        games.Add(Entry(MiniGameType.Fishing, Fishing.gameObject, "L_FishingInfo"));
+        Game.Set(menu, "MiniGameObjects", games.ToArray());
+    }
+
+    static MiniGameMenu.MiniGameObject Entry(MiniGameType type, GameObject game, string description)
+    {
+        return new MiniGameMenu.MiniGameObject
+        {
+            MiniGameType = type, MiniGameObj = game, DisableCurrentArea = game != null, Description = description,
+            TrainingPointScore = GameData.TrainingPointScore, AllowPause = true
+        };
+    }
+
+    /// <summary>Starts the minigame as an NPC's dialogue does and waits for the menu to open it (two fades).</summary>
+    public static void Play(MiniGameType type)
+    {
+        MapKeys();
+        CalberixSharedEvents.PlayMiniGame(((int)type).ToString());
+        Engine.RunSeconds(2.1f);
     }
 
     /// <summary>The arrow keys on the Vertical and Horizontal actions, unless the keyboard is bound already.</summary>
@@ -51,31 +76,5 @@ public static class Minigames
         Engine.RunSeconds(seconds);
         Input.Release(key);
         Engine.Step(1);
-    }
-
-    static Transform Holder()
-    {
-        var holder = GameObject.Find("Minigames");
-        if (holder == null)
-            holder = new GameObject("Minigames");
-        return holder.transform;
-    }
-
-    /// <summary>Builds the knife-throwing ground and shows it, as the menu does for MiniGameType.KniveThrowing.</summary>
-    public static ArcheryGame StartArchery()
-    {
-        MapKeys();
-        var root = ArcheryGround.Build(Holder());
-        root.SetActive(true);
-        return root.GetComponent<ArcheryGame>();
-    }
-
-    /// <summary>Builds the fishing pier and shows it, as the menu does for MiniGameType.Fishing.</summary>
-    public static FishingGame StartFishing()
-    {
-        MapKeys();
-        var root = FishingPier.Build(Holder());
-        root.SetActive(true);
-        return root.GetComponent<FishingGame>();
     }
 }

@@ -6,9 +6,9 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The minigames through their own code: archery (job 23), fishing (24), fencing (25) and the monster arena (26).
-/// Each is built as its prefab holds it, started as the minigame menu starts it, played with the keys and ended by
-/// the game's own rules.
+/// The minigames through their own code: archery (job 23), fishing (24), fencing (25) and the monster arena (26), in
+/// the world of a new game started from the title. Each is started as an NPC's offer starts it (through the minigame
+/// menu), played with the keys and ended by the game's own rules, back to the world.
 /// </summary>
 public class MinigameTests : IDisposable
 {
@@ -22,8 +22,12 @@ public class MinigameTests : IDisposable
         Environment.SetEnvironmentVariable("HOME", home);
         CalberixBackend.SavePath = Path.Combine(home, "Documents", "save");
         Engine.Reset();
+        PlayerPrefs.SetInt("Language", (int)Language.ENGLISH);
+        PlayerPrefs.Save();
         Game.Boot();
-        Minigames.NewParty();
+        Assert.True(Game.NewGameFromTitle());
+        // The leader's model set as the story leaves it after the opening (whose blank stand-in sets none).
+        PartyManager.Instance.StoryProgression.ChangeModelData(GameData.Leader, 1);
         EventManager.Instance.AddListener<CloseMiniGameScoreEvent>(e => scores.Add(e));
     }
 
@@ -33,6 +37,16 @@ public class MinigameTests : IDisposable
         Engine.Reset();
         try { Directory.Delete(home, true); } catch (IOException) { }
         Assert.Empty(exceptions);
+    }
+
+    /// <summary>The menu closes the minigame (two fades): the world is back and the score is paid in training points.</summary>
+    static void BackInTheWorld(GameObject minigame, int score)
+    {
+        Engine.RunSeconds(2.1f);
+        Assert.False(minigame.activeSelf);
+        Assert.True(AreaController.Instance.CurrPrefab.activeSelf);
+        Assert.True(AreaController.Instance.CurrPlayer.activeSelf);
+        Assert.Equal(score / GameData.TrainingPointScore, PartyManager.Instance.WorldInfo.GetFact("TrainingPoint").Value);
     }
 
     // ---- archery ----
@@ -55,9 +69,11 @@ public class MinigameTests : IDisposable
     /// <summary>Starts a round and waits out its opening (4.5 s of intro, 2 s of the start board).</summary>
     static ArcheryGame StartArchery()
     {
-        var game = Minigames.StartArchery();
-        Engine.RunSeconds(6.6f);
-        Assert.Equal(PhasesArchery.ONNORMAL, game.gamePhases);
+        Minigames.Play(MiniGameType.KniveThrowing);
+        var game = Minigames.Archery;
+        Assert.True(game.gameObject.activeInHierarchy);
+        Assert.False(AreaController.Instance.CurrPlayer.activeSelf);
+        Assert.True(Engine.RunUntil(() => game.gamePhases == PhasesArchery.ONNORMAL, 600));
         return game;
     }
 
@@ -106,6 +122,7 @@ public class MinigameTests : IDisposable
         Assert.Equal(MiniGameType.KniveThrowing, end.type);
         Assert.Equal(Thrower(game).Point, end.score);
         Assert.True(end.score >= points);
+        BackInTheWorld(game.gameObject, end.score);
     }
 
     [Fact]
@@ -189,7 +206,8 @@ public class MinigameTests : IDisposable
     [Fact]
     public void FishingCatchesTheFishHookedAndEndsWithItsScoreWhenABarRunsOut()
     {
-        var game = Minigames.StartFishing();
+        Minigames.Play(MiniGameType.Fishing);
+        var game = Minigames.Fishing;
         Cast(game, 0);
         Assert.Equal(FishType.Small, game.fish.TypeFish);
         Assert.Equal(4, game.LimitCount);
@@ -211,12 +229,14 @@ public class MinigameTests : IDisposable
         Assert.Equal(MiniGameType.Fishing, end.type);
         Assert.Equal(110, end.score);
         Assert.Equal("110", game.transform.Find("Canvas/Points").GetComponent<UnityEngine.UI.Text>().text);
+        BackInTheWorld(game.gameObject, end.score);
     }
 
     [Fact]
     public void FishingPerfectStreaksRaiseTheMultiplierAndTheFifthCatchEndsTheGame()
     {
-        var game = Minigames.StartFishing();
+        Minigames.Play(MiniGameType.Fishing);
+        var game = Minigames.Fishing;
         for (int cast = 0; cast < 5; cast++)
         {
             Cast(game, 0);
@@ -234,7 +254,8 @@ public class MinigameTests : IDisposable
     [Fact]
     public void FishingHardMashingHooksTheLegendaryFishAndPoorPullsUseUpItsChances()
     {
-        var game = Minigames.StartFishing();
+        Minigames.Play(MiniGameType.Fishing);
+        var game = Minigames.Fishing;
         Cast(game, 20);
         Assert.Equal(FishType.Legendary, game.fish.TypeFish);
 
