@@ -1,7 +1,7 @@
 // The minigames of the world scene (archery, fishing, the monster arena, fencing) as the host holds them, and what the
 // host and tests use to play them. Join adds them to the world's minigame menu (MiniGames.MenuObjects calls it): each
 // minigame's object under the world's "Minigames" holder, listed in the menu's MiniGameObjects as the scene lists
-// them, and the fencing area that the menu's fencing event and the duel triggers start. Play starts a minigame as an
+// them, and the fencing area that the menu's fencing event (the endless mode) and the challenger's duel start. Play starts a minigame as an
 // NPC's dialogue does (its PlayMiniGame metadata); the direction keys are bound to Rewired's Vertical and Horizontal
 // actions as the game's input data binds them.
 using System.Collections.Generic;
@@ -17,6 +17,11 @@ public static class Minigames
 
     public static ArcheryGame Archery { get; private set; }
     public static FishingGame Fishing { get; private set; }
+    public static FencingSetupArea FencingArea { get; private set; }
+    /// <summary>The duel's FencingController once the fencing area has made it (its Start).</summary>
+    public static FencingController Fencing { get { return FencingArea.MinigameBattle.GetComponent<FencingController>(); } }
+    /// <summary>The fencer in the world who challenges the leader (registered as "fencingnpc").</summary>
+    public static GameObject Fencer { get; private set; }
 
     /// <summary>Builds the minigames into the world scene and lists them in the menu (before the menu wakes).</summary>
     public static void Join(MiniGameMenu menu)
@@ -24,10 +29,15 @@ public static class Minigames
         var holder = new GameObject("Minigames").transform;
         Archery = ArcheryGround.Build(holder).GetComponent<ArcheryGame>();
         Fishing = FishingPier.Build(holder).GetComponent<FishingGame>();
+        GameObject fencer;
+        FencingArea = FencingArena.Build(holder, out fencer);
+        Fencer = fencer;
+        GlobalGameStatus.Instance.RegisteredObject["fencingnpc"] = fencer;
 
         var games = new List<MiniGameMenu.MiniGameObject>(Game.Get<MiniGameMenu.MiniGameObject[]>(menu, "MiniGameObjects"));
         games.Add(Entry(MiniGameType.KniveThrowing, Archery.gameObject, "L_KniveThrowingInfo"));
         games.Add(Entry(MiniGameType.Fishing, Fishing.gameObject, "L_FishingInfo"));
+        games.Add(Entry(MiniGameType.Fencing, null, "L_FencingInfo"));
         Game.Set(menu, "MiniGameObjects", games.ToArray());
     }
 

@@ -277,4 +277,133 @@ public class MinigameTests : IDisposable
         Engine.RunSeconds(4.6f);
         Assert.Equal(20, Assert.Single(scores).score);
     }
+
+    // ---- fencing ----
+
+    /// <summary>The keys of the three moves (Forward, Right, Backward); each move beats the next one.</summary>
+    static readonly KeyCode[] FencingKeys = { KeyCode.UpArrow, KeyCode.RightArrow, KeyCode.DownArrow };
+
+    static string Phase(FencingController duel)
+    {
+        return Game.Get<object>(duel, "currState").ToString();
+    }
+
+    static FencingParticipantStatus Fencer(FencingController duel, bool player)
+    {
+        return (player ? duel.Player : duel.Enemy).GetComponent<FencingParticipantStatus>();
+    }
+
+    /// <summary>Waits for the next turn and answers the opponent's move (it shows in his stance) with the move that beats it or the one it beats.</summary>
+    static void Answer(FencingController duel, bool win)
+    {
+        Assert.True(Engine.RunUntil(() => Phase(duel) == "Preparation", 600));
+        int foe = Game.Get<int>(duel, "enemyAttack");
+        Minigames.Tap(FencingKeys[win ? (foe + 2) % 3 : (foe + 1) % 3]);
+        Assert.Equal("Battle", Phase(duel));
+        Assert.True(Engine.RunUntil(() => Phase(duel) != "Battle", 600));
+    }
+
+    /// <summary>The win's note answered (OK), as the duel waits for it.</summary>
+    static void ConfirmPopUp()
+    {
+        Engine.RunSeconds(0.3f);
+        UnityEngine.EventSystems.EventSystem.current.Submit();
+        Engine.Step(1);
+    }
+
+    [Fact]
+    public void FencingEndlessRunScoresHitsAndWinsRoundAfterRoundTillThePlayerFalls()
+    {
+        Minigames.Play(MiniGameType.Fencing);
+        var duel = Minigames.Fencing;
+        Assert.True(duel.gameObject.activeSelf);
+        Assert.False(AreaController.Instance.CurrPlayer.activeSelf);
+        Assert.False(Minigames.Fencer.activeSelf);
+        var round = Minigames.FencingArea.GetComponent<FencingRoundController>();
+        var player = Fencer(duel, true);
+        var foe = Fencer(duel, false);
+
+        // Round 1: three quick hits (10 x 1.5 each) fell the opponent, and the win adds 100.
+        for (int i = 0; i < 3; i++)
+            Answer(duel, true);
+        Assert.Equal(0, foe.Hp);
+        Assert.Equal("Finish", Phase(duel));
+        Assert.Equal(3 * 15 + 100, round.Scores);
+        Assert.Equal(60, player.Ap);
+
+        // Round 2 after the note and a fade: two hits fill the player's AP, and the super move then wins whatever is pressed.
+        ConfirmPopUp();
+        Assert.True(Engine.RunUntil(() => round.Round == 2 && Phase(duel) == "Preparation", 600));
+        Assert.Equal(100, player.Hp);
+        Answer(duel, true);
+        Answer(duel, true);
+        Assert.Equal(100, player.Ap);
+        Answer(duel, false);
+        Assert.True(foe.Hp <= 0);
+        Assert.Equal(0, player.Ap);
+        Assert.Equal(1f, Time.timeScale);
+        int afterTwo = round.Scores;
+        Assert.InRange(afterTwo - 145, 3 * 15 + 119, 3 * 15 + 121);
+
+        // Round 3: five lost turns and the run ends with its score, back in the world.
+        ConfirmPopUp();
+        Assert.True(Engine.RunUntil(() => round.Round == 3 && Phase(duel) == "Preparation", 600));
+        for (int i = 0; i < 5; i++)
+            Answer(duel, false);
+        Assert.Equal(0, player.Hp);
+        var end = Assert.Single(scores);
+        Assert.Equal(MiniGameType.Fencing, end.type);
+        Assert.Equal(afterTwo, end.score);
+        BackInTheWorld(duel.gameObject, end.score);
+    }
+
+    /// <summary>The leader bumps into the challenger; after the world's fade the duel (a single fight) begins.</summary>
+    static FencingController Challenge()
+    {
+        Minigames.MapKeys();
+        var leader = AreaController.Instance.CurrPlayer;
+        Minigames.Fencer.SendMessage("OnCollisionEnter", new Collision(leader.GetComponent<Collider>()));
+        Assert.True(Engine.RunUntil(() => Minigames.FencingArea.MinigameBattle.activeSelf, 600));
+        var duel = Minigames.Fencing;
+        Assert.False(Minigames.Fencer.activeSelf);
+        Assert.False(leader.activeSelf);
+        Assert.False(duel.transform.Find("Canvas/Score").gameObject.activeSelf);
+        return duel;
+    }
+
+    [Fact]
+    public void FencingChallengerBeatenPaysHisGoldAndStaysDown()
+    {
+        var duel = Challenge();
+        for (int i = 0; i < 3; i++)
+            Answer(duel, true);
+        Assert.Equal("Finish", Phase(duel));
+        Assert.Equal(GameData.NewGameCash, PartyManager.Instance.Inventory.Gold);
+
+        // The gold comes once the note is answered and the world has faded back.
+        ConfirmPopUp();
+        Assert.True(Engine.RunUntil(Game.InControl, 600));
+        Assert.False(duel.gameObject.activeSelf);
+        Assert.Equal(GameData.NewGameCash + 50, PartyManager.Instance.Inventory.Gold);
+        Assert.True(Minigames.Fencer.activeSelf);
+        Assert.Equal(2, Minigames.Fencer.GetComponent<Animator>().GetInteger("State"));
+        Assert.False(Minigames.Fencer.GetComponent<FencingTrigger>().ActivateTrigger);
+        Assert.Empty(scores);
+    }
+
+    [Fact]
+    public void FencingLostToTheChallengerIsGameOver()
+    {
+        var duel = Challenge();
+        var player = Fencer(duel, true);
+        for (int turn = 1; turn <= 5; turn++)
+        {
+            Answer(duel, false);
+            Assert.Equal(100 - 20 * turn, player.Hp);
+        }
+        Assert.Equal("Finish", Phase(duel));
+        Assert.True(duel.transform.Find("Canvas/GameOver/GameOverText").gameObject.activeSelf);
+        Assert.True(Game.RunUntilScene(TitleScene.Name, 900));
+        Assert.Empty(scores);
+    }
 }
