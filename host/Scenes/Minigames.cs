@@ -1,4 +1,4 @@
-// The minigames of the world scene (archery, fishing, the monster arena, fencing) as the host holds them, and what the
+// The minigames of the world scene (archery, fishing, fencing, the monster arena) as the host holds them, and what the
 // host and tests use to play them. Join adds them to the world's minigame menu (MiniGames.MenuObjects calls it): each
 // minigame's object under the world's "Minigames" holder, listed in the menu's MiniGameObjects as the scene lists
 // them, and the fencing area that the menu's fencing event (the endless mode) and the challenger's duel start. Play starts a minigame as an
@@ -18,6 +18,7 @@ public static class Minigames
     public static ArcheryGame Archery { get; private set; }
     public static FishingGame Fishing { get; private set; }
     public static FencingSetupArea FencingArea { get; private set; }
+    public static BEU_Manager Arena { get; private set; }
     /// <summary>The duel's FencingController once the fencing area has made it (its Start).</summary>
     public static FencingController Fencing { get { return FencingArea.MinigameBattle.GetComponent<FencingController>(); } }
     /// <summary>The fencer in the world who challenges the leader (registered as "fencingnpc").</summary>
@@ -29,6 +30,7 @@ public static class Minigames
         var holder = new GameObject("Minigames").transform;
         Archery = ArcheryGround.Build(holder).GetComponent<ArcheryGame>();
         Fishing = FishingPier.Build(holder).GetComponent<FishingGame>();
+        Arena = MonsterArena.Build(holder);
         GameObject fencer;
         FencingArea = FencingArena.Build(holder, out fencer);
         Fencer = fencer;
@@ -38,6 +40,7 @@ public static class Minigames
         games.Add(Entry(MiniGameType.KniveThrowing, Archery.gameObject, "L_KniveThrowingInfo"));
         games.Add(Entry(MiniGameType.Fishing, Fishing.gameObject, "L_FishingInfo"));
         games.Add(Entry(MiniGameType.Fencing, null, "L_FencingInfo"));
+        games.Add(Entry(MiniGameType.BattleArena, Arena.gameObject, "L_BattleArenaInfo"));
         Game.Set(menu, "MiniGameObjects", games.ToArray());
     }
 

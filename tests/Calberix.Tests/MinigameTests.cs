@@ -406,4 +406,70 @@ public class MinigameTests : IDisposable
         Assert.True(Game.RunUntilScene(TitleScene.Name, 900));
         Assert.Empty(scores);
     }
+
+    // ---- the monster arena ----
+
+    static BEU_Player Brawler(BEU_Manager arena)
+    {
+        return arena.GetComponentInChildren<BEU_Player>();
+    }
+
+    static List<BEU_Enemy> Monsters(BEU_Manager arena)
+    {
+        return arena._EnemyOnField;
+    }
+
+    static int Score(BEU_Manager arena)
+    {
+        return Game.Get<int>(arena, "Points");
+    }
+
+    /// <summary>The brawler's slash (Attack pressed and let go) lands on the monster: the sword's hit box touches its model.</summary>
+    static void Slash(BEU_Manager arena, BEU_Enemy monster)
+    {
+        Game.PressAction("Attack");
+        Brawler(arena).MeleeCollider.SendMessage("OnTriggerEnter", monster.GetComponentsInChildren<Collider>()[1]);
+        Engine.RunSeconds(BrawlerClips.SwingLength);
+    }
+
+    /// <summary>Waits for a monster to come within reach of the brawler.</summary>
+    static BEU_Enemy Closest(BEU_Manager arena)
+    {
+        BEU_Enemy near = null;
+        Assert.True(Engine.RunUntil(() =>
+        {
+            near = Monsters(arena).Find(m => (m.transform.position - Brawler(arena).transform.position).magnitude < 2.5f);
+            return near != null;
+        }, 1200));
+        return near;
+    }
+
+    [Fact]
+    public void MonsterArenaScoresTheKillsAndEndsWhenTheMonstersFellTheBrawler()
+    {
+        Minigames.Play(MiniGameType.BattleArena);
+        var arena = Minigames.Arena;
+        Assert.True(arena.gameObject.activeSelf);
+        Assert.False(AreaController.Instance.CurrPlayer.activeSelf);
+        Assert.True(Engine.RunUntil(() => Monsters(arena).Count == 3, 300));
+        Assert.All(Monsters(arena), m => Assert.Equal("Slime(Clone)", m.name));
+
+        // The monsters close in; one slash fells a slime, and its points count up after a moment.
+        var slime = Closest(arena);
+        Slash(arena, slime);
+        Assert.True(slime.Dead);
+        Assert.Equal(2, Monsters(arena).Count);
+        Engine.RunSeconds(2f);
+        Assert.Equal(10, Score(arena));
+        Assert.Equal("10", arena.ScoreNumber.text);
+
+        // Left standing, the brawler falls; the run ends a while later with its score.
+        Assert.True(Engine.RunUntil(() => Brawler(arena).Dead, 60 * 60));
+        Assert.Empty(scores);
+        Engine.RunSeconds(4.6f);
+        var end = Assert.Single(scores);
+        Assert.Equal(MiniGameType.BattleArena, end.type);
+        Assert.Equal(10, end.score);
+        BackInTheWorld(arena.gameObject, end.score);
+    }
 }

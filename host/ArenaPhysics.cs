@@ -1,0 +1,16 @@
+// The physics engine's part for the bodies under this object: each fixed step it moves every active, non-kinematic
+// Rigidbody by its velocity (no gravity, no collisions). Contacts (trigger and collision messages) are sent by the host
+// or a test, as elsewhere.
+using UnityEngine;
+
+public class ArenaPhysics : MonoBehaviour
+{
+    void FixedUpdate()
+    {
+        foreach (Rigidbody body in GetComponentsInChildren<Rigidbody>())
+        {
+            if (!body.isKinematic)
+                body.position += body.velocity * Time.fixedDeltaTime;
+        }
+    }
+}
