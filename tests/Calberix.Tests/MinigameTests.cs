@@ -444,6 +444,16 @@ public class MinigameTests : IDisposable
         return near;
     }
 
+    /// <summary>Slashes the monster within reach till it falls; the points its kill queued.</summary>
+    static int Kill(BEU_Manager arena)
+    {
+        var monster = Closest(arena);
+        int pending = Game.Get<int>(arena, "PointsAddition") + Score(arena);
+        while (!monster.Dead)
+            Slash(arena, monster);
+        return Game.Get<int>(arena, "PointsAddition") + Score(arena) - pending;
+    }
+
     [Fact]
     public void MonsterArenaScoresTheKillsAndEndsWhenTheMonstersFellTheBrawler()
     {
@@ -471,5 +481,105 @@ public class MinigameTests : IDisposable
         Assert.Equal(MiniGameType.BattleArena, end.type);
         Assert.Equal(10, end.score);
         BackInTheWorld(arena.gameObject, end.score);
+    }
+
+    [Fact]
+    public void MonsterArenaKillStreaksRaiseTheMultiplierTillTheyLapseAndClearedWavesBringBiggerOnes()
+    {
+        Minigames.Play(MiniGameType.BattleArena);
+        var arena = Minigames.Arena;
+        Assert.True(Engine.RunUntil(() => Monsters(arena).Count == 3, 300));
+
+        // The first wave's three slimes, then the second wave of four.
+        for (int i = 0; i < 3; i++)
+            Kill(arena);
+        Assert.True(Engine.RunUntil(() => Monsters(arena).Count > 0, 120));
+        Assert.Equal(1, arena.Wave);
+        Assert.Equal("2", arena.WaveCounter.text);
+        Kill(arena);
+        Assert.Equal("1x", arena.ComboMultipler.text);
+        Kill(arena);
+        Engine.Step(1);
+        Assert.Equal("5", arena.ComboCounter.text);
+        Assert.Equal("1.25x", arena.ComboMultipler.text);
+
+        // The sixth kill in the streak scores a quarter more; a pause longer than the combo's time ends the streak.
+        var next = Closest(arena);
+        int points = next.Points;
+        Assert.Equal((int)(points * 1.25f), Kill(arena));
+        Engine.RunSeconds(MonsterArena.ComboSeconds + 0.1f);
+        Assert.Equal("1x", arena.ComboMultipler.text);
+        Assert.Equal("0", arena.ComboCounter.text);
+    }
+
+    [Fact]
+    public void MonsterArenaGolemShrugsOffSlashesAndTakesChargedBlowsByTheirHold()
+    {
+        // The arena's forced spawn: one golem at a time.
+        Minigames.Arena.Force = 2;
+        Minigames.Play(MiniGameType.BattleArena);
+        var arena = Minigames.Arena;
+        var golem = Closest(arena);
+        Assert.True(golem.ChargeOnly);
+        var brawler = Brawler(arena);
+
+        Slash(arena, golem);
+        Assert.Equal(golem.MaxHealth, golem.Health);
+        Assert.Equal(MonsterArena.MaxAP - 1, brawler.AP, 1);
+
+        // Held 2.5 s (of the 5 that give the full blow), the charge drains 2 AP a second and deals half the damage.
+        Engine.RunSeconds(3f);
+        Assert.Equal(MonsterArena.MaxAP, brawler.AP);
+        Rewired.ReInput.PressAction("Attack");
+        Engine.RunSeconds(2.5f);
+        Assert.InRange(brawler.AP, 4.9f, 5.1f);
+        Rewired.ReInput.ReleaseAction("Attack");
+        Engine.RunSeconds(0.2f);
+        brawler.MeleeCollider.SendMessage("OnTriggerEnter", golem.GetComponentsInChildren<Collider>()[1]);
+        Assert.InRange(golem.Health, golem.MaxHealth - MonsterArena.ChargeDamage / 2, golem.MaxHealth - MonsterArena.ChargeDamage / 2 + 1);
+    }
+
+    [Fact]
+    public void MonsterArenaTrapsHurtStunAndDrainTheBrawlerOnceEach()
+    {
+        Minigames.Play(MiniGameType.BattleArena);
+        var arena = Minigames.Arena;
+        Engine.Step(2);
+        var brawler = Brawler(arena);
+        var body = brawler.GetComponent<Collider>();
+
+        arena.CreateTrap(brawler.transform.position, (int)BEU_Trap.TrapType.DMG);
+        Engine.Step(1);
+        var spikes = arena._TrapOnField[arena._TrapOnField.Count - 1];
+        spikes.SendMessage("OnTriggerEnter", body);
+        spikes.SendMessage("OnTriggerEnter", body);
+        Assert.Equal(MonsterArena.PlayerHealth - 10, brawler.Health);
+        Assert.True(spikes.Trigger.activeSelf);
+        Engine.RunSeconds(2.1f);
+        Assert.False(spikes.gameObject.activeSelf);
+        Assert.DoesNotContain(spikes, arena._TrapOnField);
+
+        // A stun trap holds the brawler for its 2 s, with its effect over him; walking works again after.
+        arena.CreateTrap(brawler.transform.position, (int)BEU_Trap.TrapType.Stun);
+        Engine.Step(1);
+        arena._TrapOnField[arena._TrapOnField.Count - 1].SendMessage("OnTriggerEnter", body);
+        Assert.NotNull(brawler.GetComponentInChildren<BEU_RemoveStatusEffect>());
+        var start = brawler.transform.position;
+        Rewired.ReInput.SetActionAxis("Vertical", 1f);
+        Engine.RunSeconds(1.5f);
+        Assert.Equal(start, brawler.transform.position);
+        Engine.RunSeconds(1f);
+        Rewired.ReInput.SetActionAxis("Vertical", 0f);
+        Assert.NotEqual(start, brawler.transform.position);
+        Assert.Null(brawler.GetComponentInChildren<BEU_RemoveStatusEffect>());
+
+        // A dark trap empties his AP for its 3 s.
+        arena.CreateTrap(brawler.transform.position, (int)BEU_Trap.TrapType.APRemove);
+        Engine.Step(1);
+        arena._TrapOnField[arena._TrapOnField.Count - 1].SendMessage("OnTriggerEnter", body);
+        Engine.RunSeconds(1f);
+        Assert.Equal(0f, brawler.AP);
+        Engine.RunSeconds(3f);
+        Assert.True(brawler.AP > 0f);
     }
 }
