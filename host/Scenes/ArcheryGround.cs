@@ -166,6 +166,9 @@ public static class ArcheryGround
         var combo = Game.UI("Combo", canvas.transform);
         combo.SetActive(false);
         var power = Game.Label("PowerUp", canvas.transform);
+        var rise = power.gameObject.AddComponent<ArcheryTweenAnim>();
+        Game.Set(rise, "obj", power.gameObject);
+        Game.Set(rise, "IdNum", 2);
         power.gameObject.SetActive(false);
         Game.Set(ui, "Targets", sprites);
         Game.Set(ui, "p_HealthBar", health);

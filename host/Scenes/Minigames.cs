@@ -4,6 +4,7 @@
 // them, and the fencing area that the menu's fencing event (the endless mode) and the challenger's duel start. Play starts a minigame as an
 // NPC's dialogue does (its PlayMiniGame metadata); the direction keys are bound to Rewired's Vertical and Horizontal
 // actions as the game's input data binds them.
+using System.Collections;
 using System.Collections.Generic;
 using Rewired;
 using UnityEngine;
@@ -14,6 +15,9 @@ public static class Minigames
     public static readonly KeyCode[] ArcheryKeys = { KeyCode.LeftArrow, KeyCode.DownArrow, KeyCode.RightArrow, KeyCode.UpArrow };
     /// <summary>Fishing's keys by button prompt (the battle directions): up, down, left, right.</summary>
     public static readonly KeyCode[] FishingKeys = { KeyCode.UpArrow, KeyCode.DownArrow, KeyCode.LeftArrow, KeyCode.RightArrow };
+
+    /// <summary>The host's --minigame option: the minigame (by its MiniGameType name) started once the world has started.</summary>
+    public static string StartName;
 
     public static ArcheryGame Archery { get; private set; }
     public static FishingGame Fishing { get; private set; }
@@ -42,6 +46,23 @@ public static class Minigames
         games.Add(Entry(MiniGameType.Fencing, null, "L_FencingInfo"));
         games.Add(Entry(MiniGameType.BattleArena, Arena.gameObject, "L_BattleArenaInfo"));
         Game.Set(menu, "MiniGameObjects", games.ToArray());
+        if (StartName != null)
+            holder.gameObject.AddComponent<PlayAtStart>();
+    }
+
+    /// <summary>Starts StartName as an NPC's offer does once the leader is in control, and prints how it ends.</summary>
+    class PlayAtStart : MonoBehaviour
+    {
+        IEnumerator Start()
+        {
+            yield return new WaitUntil(Game.InControl);
+            MapKeys();
+            var type = (MiniGameType)System.Enum.Parse(typeof(MiniGameType), StartName);
+            EventManager.Instance.AddListener<CloseMiniGameScoreEvent>(e =>
+                System.Console.WriteLine("[host] minigame " + e.type + " ended: score " + e.score));
+            System.Console.WriteLine("[host] minigame " + type + " offered");
+            CalberixSharedEvents.PlayMiniGame(((int)type).ToString());
+        }
     }
 
     static MiniGameMenu.MiniGameObject Entry(MiniGameType type, GameObject game, string description)

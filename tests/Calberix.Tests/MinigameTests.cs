@@ -116,6 +116,10 @@ public class MinigameTests : IDisposable
             return game.isGameover;
         }, 60 * (GameData.ArcheryRoundSeconds + 20)));
         Assert.Equal(0, Game.Get<int>(game, "gameTime"));
+        // One turn in the round (the tenth to the thirteenth) brought a power-up, and its note rose and went.
+        var note = game.transform.Find("Canvas/PowerUp").GetComponent<UnityEngine.UI.Text>();
+        Assert.StartsWith("Archery_", note.text);
+        Assert.False(note.gameObject.activeSelf);
         Assert.Empty(scores);
         Engine.RunSeconds(8.5f);
         var end = Assert.Single(scores);
@@ -581,5 +585,33 @@ public class MinigameTests : IDisposable
         Assert.Equal(0f, brawler.AP);
         Engine.RunSeconds(3f);
         Assert.True(brawler.AP > 0f);
+    }
+
+    [Fact]
+    public void MonsterArenaPowerUpComesEveryThirtySecondsAndWorksOnTouch()
+    {
+        // One slime at a time, so that the brawler lasts.
+        Minigames.Arena.Force = 0;
+        Minigames.Play(MiniGameType.BattleArena);
+        var arena = Minigames.Arena;
+        Engine.RunSeconds(29.5f);
+        Assert.Null(arena.PowerUpHierarchy.GetComponentInChildren<BEU_PowerUp>());
+        Engine.RunSeconds(1f);
+        var power = arena.PowerUpHierarchy.GetComponentInChildren<BEU_PowerUp>();
+        Assert.NotNull(power);
+
+        var brawler = Brawler(arena);
+        int health = brawler.Health, points = Score(arena) + Game.Get<int>(arena, "PointsAddition");
+        brawler.AP = 0;
+        power.SendMessage("OnTriggerEnter", brawler.GetComponent<Collider>());
+        Assert.False(power.gameObject.activeSelf);
+        switch (power.Type)
+        {
+            case BEU_PowerUp.ItemType.HP: Assert.Equal(Mathf.Min(health + power.Value, MonsterArena.PlayerHealth), brawler.Health); break;
+            case BEU_PowerUp.ItemType.AP: Assert.Equal(power.Value, brawler.AP); break;
+            case BEU_PowerUp.ItemType.UAP: Assert.Equal(power.Value, brawler.InfAPTimer); break;
+            case BEU_PowerUp.ItemType.Timer: Assert.InRange(Game.Get<float>(arena, "_Timer"), 120f - 31f + power.Value, 120f - 30f + power.Value); break;
+            case BEU_PowerUp.ItemType.Score: Assert.Equal(points + power.Value, Score(arena) + Game.Get<int>(arena, "PointsAddition")); break;
+        }
     }
 }
