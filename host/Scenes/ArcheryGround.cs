@@ -49,9 +49,9 @@ public static class ArcheryGround
         var game = root.AddComponent<ArcheryGame>();
         var ui = root.AddComponent<ArcheryUIController>();
 
-        // The player's model for each model set of the leader.
+        // The player's model for each model set of the leader (0 to 3).
         var models = new List<Animator>();
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < 4; i++)
             models.Add(Game.Add<Animator>(root, "PlayerModel" + i));
         Game.Set(game, "CharacterAnimations", models);
 

@@ -43,10 +43,10 @@ public static class FishingPier
             Fish(FishType.Large, 8, 200, 3), Fish(FishType.Legendary, 12, 500, 3),
         };
 
-        // The player's models, each with its rod's tip for the line.
+        // The player's model for each model set of the leader (0 to 3), each with its rod's tip for the line.
         var rods = new List<Transform>();
         game.CharacterAnimations = new List<Animator>();
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < 4; i++)
         {
             var model = Game.Add<Animator>(root, "PlayerModel" + i);
             game.CharacterAnimations.Add(model);

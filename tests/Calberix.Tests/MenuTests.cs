@@ -25,6 +25,7 @@ static class MenuWorld
         new GameObject("Wwise").AddComponent<WwiseManager>();
         var eventSystem = new GameObject("EventSystem");
         eventSystem.AddComponent<EventSystem>();
+        eventSystem.AddComponent<Rewired.Integration.UnityUI.RewiredStandaloneInputModule>();
         eventSystem.AddComponent<SelectedGameObjectModule>();
         // The settings screen is not built: only the input player that the menus read.
         var settings = new GameObject("Settings");
@@ -247,18 +248,32 @@ public class MenuTests
     }
 
     [Fact]
-    public void CancelLeavesTheMenuOpenWhileTheFocusIsOutsideTheMainPage()
+    public void CancelLeavesTheMenuOpenWhileAPopUpOrAMemberListHasTheFocus()
     {
         MenuWorld.Reset();
         MenuWorld.Backend();
         MenuWorld.Party(0);
-        InGameMenu menu = BuildInGameMenu();
+        MenuWorld.Member("0", 1, 0);
+        Button member = null;
+        InGameMenu menu = BuildInGameMenu(m =>
+        {
+            m.Pause.CharacterButton = m.QuestButton;
+            member = MenuWorld.NewButton("Member0", m.Main.transform);
+            member.gameObject.AddComponent<IDChar>()._ID = "0";
+            member.gameObject.AddComponent<SelectCharacter>();
+        });
         EventManager.Instance.TriggerEvent(new MenuInGameEvent(true));
         Button popUpButton = MenuWorld.NewButton("PopUpYes", null);
 
         popUpButton.Select();
         MenuWorld.Press("Cancel");
         Assert.True(menu.Root.activeSelf);
+
+        member.Select();
+        Assert.Equal("0", menu.Pause.selectedCharId);
+        MenuWorld.Press("Cancel");
+        Assert.True(menu.Root.activeSelf);
+        Assert.Same(menu.QuestButton.gameObject, MenuWorld.Selected);
 
         menu.InventoryButton.Select();
         MenuWorld.Press("Menu");
@@ -564,11 +579,29 @@ public class MenuTests
         PartyManager.Instance.UnlockBlueprint(Recipe("BP-2", BluePrint.Type.Crafting, "W-2", 40, 1, "M-1", 1, "0"));
         PartyManager.Instance.UnlockBlueprint(Recipe("BP-3", BluePrint.Type.Crafting, "W-3", 40, 2, "M-1", 1, "0"));
         PartyManager.Instance.Inventory.AddItems("M-1", 1);
+        PartyManager.Instance.Storage.AddItems(CalberixBackend.Instance.ItemData["M-1"], 1);
         CraftingShopController smith = null;
-        InGameMenu menu = BuildInGameMenu(m => smith = BuildMerchant<CraftingShopController>(m, "CraftingUI"));
+        RecipeItemHandler[] materials = null;
+        InGameMenu menu = BuildInGameMenu(m =>
+        {
+            smith = BuildMerchant<CraftingShopController>(m, "CraftingUI");
+            var recipePanel = MenuWorld.Panel("Recipe", smith.transform).AddComponent<InspectEnhanceRecipeHandler>();
+            materials = new RecipeItemHandler[2];
+            for (int i = 0; i < materials.Length; i++)
+            {
+                materials[i] = MenuWorld.Panel("Material" + i, recipePanel.transform).AddComponent<RecipeItemHandler>();
+                materials[i].RequiredText = NewText(materials[i].gameObject);
+                materials[i].OwnedText = NewText(materials[i].gameObject);
+            }
+            MenuWorld.Set(recipePanel, "RecipeItemHandler", materials);
+        });
         EventManager.Instance.TriggerEvent(new CraftingShopEvent(true, new MerchantLevel { ID = "Smith", Level = 1 }));
         Engine.Step(1);
         BlueprintData[] rows = smith.GetComponentsInChildren<BlueprintData>();
+        Assert.True(materials[0].gameObject.activeSelf);
+        Assert.False(materials[1].gameObject.activeSelf);
+        Assert.Equal("1", materials[0].RequiredText.text);
+        Assert.Equal("2", materials[0].OwnedText.text);
 
         rows[1].CreateBluePrint();
         PopUpUI.Answer(true);
@@ -579,6 +612,7 @@ public class MenuTests
         Assert.Equal("W-2", member.Equipment().ID);
         Assert.Equal(60, PartyManager.Instance.Inventory.Gold);
         Assert.Equal(0, PartyManager.Instance.Inventory.GetStackItem(CalberixBackend.Instance.ItemData["M-1"]));
+        Assert.Equal(1, PartyManager.Instance.Storage.GetStackItem(CalberixBackend.Instance.ItemData["M-1"]));
     }
 
     static T ItemList<T>(string name, Transform parent) where T : AbsObjectListGenerator
@@ -693,7 +727,7 @@ public class MenuTests
         MenuWorld.Backend();
         var dialogue = new DialoguerCore.DialoguerDialogue { name = "Merchant" };
         dialogue.phases.Add(new DialoguerCore.TextPhase { name = "Aria", text = "Welcome", next = 1 });
-        dialogue.phases.Add(new DialoguerCore.TextPhase { name = "Aria", text = "Buy?", choices = new[] { "Yes", "No" }, choiceNext = new[] { 2, 3 } });
+        dialogue.phases.Add(new DialoguerCore.TextPhase { name = "Aria", text = "Buy?", choices = new[] { "No", "Yes" }, choiceNext = new[] { 3, 2 } });
         dialogue.phases.Add(new DialoguerCore.SendMessagePhase { message = "OpenShop", metadata = "Shop-1", next = 3 });
         dialogue.phases.Add(new DialoguerCore.EndPhase());
         DialoguerCore.DialoguerDataManager.AddDialogue(7, dialogue);
@@ -722,13 +756,12 @@ public class MenuTests
         MenuWorld.Press("Confirm");
         Assert.Equal("Buy?", gui.DialogueText.text);
         var answers = gui.GetComponentsInChildren<Calberix.UI.DialogueChoice>();
-        Assert.Equal(new[] { "Yes", "No" }, System.Array.ConvertAll(answers, a => a.GetComponentInChildren<Text>().text));
+        Assert.Equal(new[] { "No", "Yes" }, System.Array.ConvertAll(answers, a => a.GetComponentInChildren<Text>().text));
         Assert.Same(answers[0].gameObject, MenuWorld.Selected);
-        MenuWorld.Press("Confirm");
-        Assert.Equal("Buy?", gui.DialogueText.text);
 
-        answers[0].GetComponent<Button>().onClick.Invoke();
-        Engine.Step(2);
+        answers[1].GetComponent<Button>().Select();
+        MenuWorld.Press("Confirm");
+        Engine.Step(1);
         Assert.Equal(new[] { "Shop-1" }, opened);
         Assert.Empty(gui.GetComponentsInChildren<Calberix.UI.DialogueChoice>());
         Assert.False(gui.DialogueWindow.activeSelf);
@@ -760,20 +793,22 @@ public class MenuTests
         MenuWorld.Set(converter, "connectionData", ScriptableObject.CreateInstance<MapConnectionData>());
         var controller = go.AddComponent<AreaController>();
         controller.mapData = converter;
-        controller.ScreenFader = new GameObject("Fader", typeof(RectTransform)).AddComponent<ScreenFader>();
+        var fader = new GameObject("Fader", typeof(RectTransform));
+        fader.AddComponent<Image>().color = Color.clear;
+        controller.ScreenFader = fader.AddComponent<ScreenFader>();
         go.SetActive(true);
         MenuWorld.Set(controller, "_currAreaData", System.Array.Find(controller.areaData, a => a.AreaId == here));
         return controller;
     }
 
     [Fact]
-    public void FastTravelListsTheOtherUnlockedCities_ChargesTheFareAndTeleportsWhenTheDialogueEnds()
+    public void FastTravelListsTheOtherUnlockedCities_ChargesTheFareIfPaidAndTeleportsWhenTheDialogueEnds()
     {
         MenuWorld.Reset();
         var fares = new FastTravelDataModel { AreaName = "Port" };
         fares.Destinations.Add(new FastTravelPrice { AreaName = "Hill", Value = 30 });
         MenuWorld.Backend(fares, new FastTravelDataModel { AreaName = "Hill" });
-        MenuWorld.Party(100);
+        MenuWorld.Party(20);
         Cities("Port", "Port", "Hill", "Dale");
         PartyManager.Instance.UnlockFastTravel("Port", Area.AreaTypes.City);
         PartyManager.Instance.UnlockFastTravel("Hill", Area.AreaTypes.City);
@@ -813,6 +848,11 @@ public class MenuTests
         Assert.Equal("Hill", MenuWorld.Selected.name);
         Assert.Equal("Hill", cityName.text);
 
+        MenuWorld.Selected.GetComponent<Button>().onClick.Invoke();
+        Assert.Equal(20, PartyManager.Instance.Inventory.Gold);
+        Assert.True(travel.gameObject.activeSelf);
+        PopUpUI.Answer(true);
+        PartyManager.Instance.Inventory.Gold = 100;
         MenuWorld.Selected.GetComponent<Button>().onClick.Invoke();
         Assert.Equal(70, PartyManager.Instance.Inventory.Gold);
         Engine.Step(1);
@@ -958,5 +998,158 @@ public class MenuTests
     static Text NewText(GameObject parent)
     {
         return MenuWorld.Panel("Text", parent.transform).AddComponent<Text>();
+    }
+
+    [Fact]
+    public void ACommandSlotTakesAConsumableIntoAFreeItemSlot_RefusesOtherItems_AndTwoSlotsSwap()
+    {
+        MenuWorld.Reset();
+        MenuWorld.Backend(MenuWorld.Potion("C-1", 25), MenuWorld.Material("M-1"));
+        MenuWorld.Party(0);
+        MainCharacter member = MenuWorld.Member("0", 1, 0);
+        member.SetCommand(CommandPos.Up, CommandPos.Up, CommandTypes.Attack, 0);
+        member.SetCommand(CommandPos.Up, CommandPos.Right, CommandTypes.Item, 0);
+        PartyManager.Instance.Inventory.AddItems("C-1", 2);
+        PartyManager.Instance.Inventory.AddItems("M-1", 1);
+        InGameMenu menu = BuildInGameMenu();
+        EventManager.Instance.TriggerEvent(new MenuInGameEvent(true));
+        Button[] actions;
+        PanelInventoryController inventory = BuildInventoryPage(menu, out actions);
+        inventory.GoToInventory();
+        Engine.Step(2);
+        var slots = new AssignCommandMagicItemToChar[2];
+        for (int i = 0; i < slots.Length; i++)
+        {
+            Button button = MenuWorld.NewButton("Slot" + i, inventory.transform);
+            var set = button.gameObject.AddComponent<CommandButtonSet>();
+            set.panelPosition = CommandPos.Up;
+            set.slotPosition = i == 0 ? CommandPos.Up : CommandPos.Left;
+            set.CommandText = NewText(button.gameObject);
+            slots[i] = button.gameObject.AddComponent<AssignCommandMagicItemToChar>();
+            set.SetCommand("0");
+        }
+
+        EventManager.Instance.TriggerEvent(new SelectItemEvent(CalberixBackend.Instance.ItemData["M-1"]));
+        slots[1].AssignCommand();
+        Assert.Equal((int)CommandTypes.None, member.GetCommand(CommandPos.Up, CommandPos.Left).CommandType);
+
+        EventManager.Instance.TriggerEvent(new SelectItemEvent(CalberixBackend.Instance.ItemData["C-1"]));
+        slots[1].AssignCommand();
+        CommandData assigned = member.GetCommand(CommandPos.Up, CommandPos.Left);
+        Assert.Equal((int)CommandTypes.Item, assigned.CommandType);
+        Assert.Equal(1, assigned.CommandValue);
+        Assert.Equal("C-1", member.Items[1].ItemMaster._ID);
+        Assert.Equal("C-1 x 2", slots[1].GetComponent<CommandButtonSet>().CommandText.text);
+
+        slots[1].GetComponent<Button>().Select();
+        Assert.Same(slots[1], inventory.AssignCommandToArrange);
+        slots[0].SwapCommand();
+        slots[1].SwapCommand();
+        Assert.Equal((int)CommandTypes.Item, member.GetCommand(CommandPos.Up, CommandPos.Up).CommandType);
+        Assert.Equal((int)CommandTypes.Attack, member.GetCommand(CommandPos.Up, CommandPos.Left).CommandType);
+    }
+
+    [Fact]
+    public void LeavingTheShopWithAFullCartAsksFirst()
+    {
+        MenuWorld.Reset();
+        MenuWorld.Backend(MenuWorld.Potion("C-1", 25, 30), new ShopDataModelTest { _ID = "Shop-1", AllItemID = new List<string> { "C-1" } });
+        MenuWorld.Party(100);
+        GameObject shop = null;
+        BuildInGameMenu(m => shop = BuildShop(m));
+        EventManager.Instance.TriggerEvent(new ShopEvent(true, "Shop-1"));
+        Engine.Step(2);
+        TransactionController.Instance.AddItemToCart("C-1");
+
+        ShopController.Instance.OnCancelShopHandler();
+        PopUpUI.Answer(false);
+        Assert.True(shop.activeSelf);
+        Assert.Equal(1, TransactionController.Instance.GetItemAmountInCart("C-1"));
+
+        ShopController.Instance.OnCancelShopHandler();
+        PopUpUI.Answer(true);
+        Assert.False(shop.activeSelf);
+        Assert.Equal(100, PartyManager.Instance.Inventory.Gold);
+        Assert.Equal(0, PartyManager.Instance.Inventory.GetStackItem("C-1"));
+    }
+
+    [Fact]
+    public void CancelWhileChoosingHowManyToMakeClosesTheChoiceButNotTheAlchemist()
+    {
+        MenuWorld.Reset();
+        MenuWorld.Backend(MenuWorld.Potion("C-1", 25), MenuWorld.Material("M-1"));
+        MenuWorld.Party(100);
+        PartyManager.Instance.UnlockBlueprint(Recipe("BP-1", BluePrint.Type.Alchemy, "C-1", 5, 1, "M-1", 1));
+        PartyManager.Instance.Inventory.AddItems("M-1", 1);
+        AlchemistShopController alchemist = null;
+        BuildInGameMenu(m => alchemist = BuildMerchant<AlchemistShopController>(m, "AlchemistUI"));
+        EventManager.Instance.TriggerEvent(new AlchemistShopEvent(true, new MerchantLevel { Level = 1 }));
+        Engine.Step(1);
+        GameObject row = MenuWorld.Selected;
+        row.GetComponent<BlueprintData>().CreateBluePrint();
+
+        MenuWorld.Press("Cancel");
+        Assert.True(alchemist.gameObject.activeSelf);
+        Assert.Same(row, MenuWorld.Selected);
+        Assert.Equal(0, PartyManager.Instance.Inventory.GetStackItem("C-1"));
+        Assert.Equal(100, PartyManager.Instance.Inventory.Gold);
+    }
+
+    [Fact]
+    public void TheRadarGraphPlacesEachValueOnItsAxis_ClampedToTheRim()
+    {
+        MenuWorld.Reset();
+        var radar = new GameObject("Radar").AddComponent<RadarGraphUI>();
+        radar.Radius = 10f;
+        radar.districtValue = new[] { 10, 20, 0, 40, 5 };
+        radar.maxValue = 20f;
+        radar.UpdateGraph();
+
+        Assert.True(radar.IsReady);
+        Assert.Equal(5f, radar.Points[0].y, 4);
+        Assert.Equal(0f, radar.Points[0].x, 4);
+        Assert.Equal(10f, radar.Points[1].magnitude, 4);
+        Assert.Equal(Vector2.zero, radar.Points[2]);
+        Assert.Equal(10f, radar.Points[3].magnitude, 4);
+        Assert.True(radar.Points[1].x > 0f);
+    }
+
+    [Fact]
+    public void PauseStopsTheGameUnderThePausePanel_AndPauseAgainResumesWhereItWas()
+    {
+        MenuWorld.Reset();
+        MenuWorld.Backend();
+        MenuWorld.Party(0);
+        AreaController area = Cities("Port", "Port");
+        new GameObject("Scenes").AddComponent<SceneManager>().ScreenFader = area.ScreenFader;
+        var pauseObject = new GameObject("Pause", typeof(RectTransform));
+        var pause = pauseObject.AddComponent<PauseMenuController>();
+        pause.Panel = MenuWorld.Panel("PausePanel", pauseObject.transform);
+        pause.ResumeButton = MenuWorld.NewButton("Resume", pause.Panel.transform);
+        pause.SettingsButton = MenuWorld.NewButton("Settings", pause.Panel.transform);
+        pause.FirstSelectedObject = pause.ResumeButton.gameObject;
+        pause.Panel.SetActive(false);
+        Button worldButton = MenuWorld.NewButton("World", null);
+        worldButton.Select();
+        var paused = new List<bool>();
+        EventManager.Instance.AddListener<PauseEvent>(e => paused.Add(true));
+        EventManager.Instance.AddListener<UnPauseEvent>(e => paused.Add(false));
+        Engine.Step(1);
+
+        MenuWorld.Press("Pause");
+        Assert.True(pause.Panel.activeSelf);
+        Assert.Equal(0f, Time.timeScale);
+        Assert.True(GlobalGameStatus.Instance.StateStatus[(int)GlobalGameStatus.GameState.PAUSE]);
+        Assert.Same(pause.ResumeButton.gameObject, MenuWorld.Selected);
+        Engine.Step(5);
+        Assert.Equal(0f, Time.timeScale);
+
+        MenuWorld.Press("Pause");
+        Engine.Step(1);
+        Assert.False(pause.Panel.activeSelf);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.False(GlobalGameStatus.Instance.StateStatus[(int)GlobalGameStatus.GameState.PAUSE]);
+        Assert.Same(worldButton.gameObject, MenuWorld.Selected);
+        Assert.Equal(new[] { true, false }, paused);
     }
 }
