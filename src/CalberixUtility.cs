@@ -188,8 +188,15 @@ public static class CalberixUtility
     /// <returns></returns>
     public static int GetUniqueSymbol(string str)
     {
-        // Equal strings give equal values. Passing null throws NullReferenceException.
-        return str.GetHashCode();
+        // Equal strings give equal values, the same in every run, as the engine's runtime gave them (saves and
+        // rules keep these values; .NET's own string hash changes from run to run). Passing null throws
+        // NullReferenceException.
+        unchecked
+        {
+            int hash = (int)2166136261;
+            foreach (char c in str) hash = (hash ^ c) * 16777619;
+            return hash;
+        }
     }
     /// <summary>
     /// Disable renderer for the object and child

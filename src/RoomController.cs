@@ -163,9 +163,9 @@ public class RoomController : SubAreaController
 		AreaController.OnSubAreaUnloaded += RoomUnloaded;
 		EventManager.Instance.AddListener<StartTimerEvent>(StartZoomOutTimer);
 		EventManager.Instance.AddListener<FirstStep>(StartZoomIn);
-		// BGM is skipped when disabled, when the track is NONE, during the PREP phase, or while
+		// BGM is skipped when disabled, when the track is NONE, during the GT_Test phase, or while
 		// the area controller is inactive.
-		if (!AreaController.Instance.DisableBGM && subArea.GetBGM() != WwiseManager.BGM.NONE && PartyManager.Instance.State.currPhase != ConstGameMode.GamePhase.PREP &&
+		if (!AreaController.Instance.DisableBGM && subArea.GetBGM() != WwiseManager.BGM.NONE && PartyManager.Instance.State.currPhase != GamePhase.Phase.GT_Test &&
 			AreaController.Instance.active)
 		{
 			WwiseManager.Instance.PlayBG(subArea.GetBGM());
