@@ -1,7 +1,7 @@
 // The story's data as the game's assets would hold it, only what the story jobs' code paths read: the dialogues
 // (handed to Dialoguer; the real ones come from the dialogue asset and are started by number here, since the
-// generated enum of their names is not here), the first quest's tasks and rewards, a treasure chest, the loot
-// chances, a tutorial, a story event and the rules of the start area. Named plainly; nothing else is made up.
+// generated enum of their names is not here), the first quest's tasks and rewards, a treasure chest, a tutorial,
+// a story event and the rules of the start area. Named plainly; nothing else is made up.
 using System.Collections.Generic;
 using Calberix.database;
 using DialoguerCore;
@@ -58,10 +58,6 @@ public static partial class GameData
         {
             ID = ArenaChest,
             Treasures = new List<TreasureChest> { new TreasureChest { AllItemID = StartItem, Amount = ArenaChestStack } }
-        });
-        db.lootChanceData.AddValue(new LootChanceDataModel
-        {
-            _CommonChance = 60, _UnCommonChance = 30, _RareChance = 10, _VeryRareChance = 5, _SuperRareChance = 1, _BossOnlyChance = 100
         });
         db.TutorialData.AddValue(new TutorialSteps { Name = TalkingTutorial, Title = TalkingTutorial, TutorialPrefab = TalkingTutorial });
         db.storyData.AddValue(new StoryData { ID = FinnArrivesEvent, Scene = new QuestWorldEvents(FinnArrivesTrigger, OpeningVideo) });

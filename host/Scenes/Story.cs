@@ -1,6 +1,6 @@
 // The story's part of the world scene, built from the game's own classes as the scene file and its prefabs would
 // hold them: the dialogue window, the treasure window, the party leader's interaction reach, the pop-up prefabs
-// for tutorials and the talk mark, the start room's people and things (Finn, a chest, the gate, a sign, the story
+// for tutorials and the talk mark, the start room's people and things (Finn, a chest, the gate, a sign, the well, the story
 // trigger), the start area's rules and music, and the story's cutscenes (a video and a Flux sequence). WorldScene
 // calls Build once its own objects stand.
 using System;
