@@ -8,7 +8,7 @@ using Xunit;
 
 /// <summary>
 /// The story jobs in the world a new game reaches: NPCs and dialogue (7), quests, tasks and facts (17), treasure
-/// chests and loot (18), tutorials (21), cutscenes, videos, subtitles and skipping (31), music requests (32).
+/// chests (18), tutorials (21), cutscenes, videos, subtitles and skipping (31), music requests (32).
 /// Files go under a temporary HOME.
 /// </summary>
 public class StoryTests : IDisposable
@@ -159,6 +159,7 @@ public class StoryTests : IDisposable
     public void TheGateWarnsOnlyAfterFinnWasMet_AndItsFactChangesTheRoomsMusic()
     {
         IntoTheWorld();
+        // Rooms ask for their music outside the new game's phase (PREP), so in a game loaded from its autosave.
         LoadFromTitle(0);
         var wwise = WwiseManager.Instance;
         Assert.Equal(wwise.SearchBGM(WwiseManager.BGM.Tel_Harran), wwise.CurrentBGM);
