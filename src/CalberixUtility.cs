@@ -18,6 +18,16 @@ using Random = UnityEngine.Random;
 public static class CalberixUtility
 {
     /// <summary>
+    /// Exchanges the entries at two indexes of a list.
+    /// </summary>
+    public static void Swap<T>(this List<T> list, int first, int second)
+    {
+        T temp = list[first];
+        list[first] = list[second];
+        list[second] = temp;
+    }
+
+    /// <summary>
     /// A single generator seeded once from the clock. It is separate from UnityEngine.Random, so
     /// seeding that one does not change these results.
     /// </summary>
@@ -178,8 +188,15 @@ public static class CalberixUtility
     /// <returns></returns>
     public static int GetUniqueSymbol(string str)
     {
-        // Equal strings give equal values. Passing null throws NullReferenceException.
-        return str.GetHashCode();
+        // Equal strings give equal values, the same in every run, as the engine's runtime gave them (saves and
+        // rules keep these values; .NET's own string hash changes from run to run). Passing null throws
+        // NullReferenceException.
+        unchecked
+        {
+            int hash = (int)2166136261;
+            foreach (char c in str) hash = (hash ^ c) * 16777619;
+            return hash;
+        }
     }
     /// <summary>
     /// Disable renderer for the object and child

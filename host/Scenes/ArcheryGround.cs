@@ -49,9 +49,9 @@ public static class ArcheryGround
         var game = root.AddComponent<ArcheryGame>();
         var ui = root.AddComponent<ArcheryUIController>();
 
-        // The player's model for each model set of the leader.
+        // The player's model for each model set of the leader (0 to 3).
         var models = new List<Animator>();
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < 4; i++)
             models.Add(Game.Add<Animator>(root, "PlayerModel" + i));
         Game.Set(game, "CharacterAnimations", models);
 
@@ -166,10 +166,19 @@ public static class ArcheryGround
         var combo = Game.UI("Combo", canvas.transform);
         combo.SetActive(false);
         var power = Game.Label("PowerUp", canvas.transform);
+        var rise = power.gameObject.AddComponent<ArcheryTweenAnim>();
+        Game.Set(rise, "obj", power.gameObject);
+        Game.Set(rise, "IdNum", 2);
         power.gameObject.SetActive(false);
         Game.Set(ui, "Targets", sprites);
         Game.Set(ui, "p_HealthBar", health);
-        Game.Set(ui, "p_PointText", Game.Label("Points", canvas.transform, "0"));
+        var points = Game.Label("Points", canvas.transform, "0");
+        var counter = points.gameObject.AddComponent<ScoreCounterUI>();
+        var added = Game.UI("Added", points.transform);
+        Game.Label("Text", added.transform);
+        Game.Set(counter, "AddScoreRoot", added);
+        Game.Set(counter, "scoreText", points);
+        Game.Set(ui, "p_PointText", points);
         Game.Set(ui, "p_ComboCountText", Game.Label("ComboCount", combo.transform));
         Game.Set(ui, "comboCountText", Game.Label("ComboCountShadow", combo.transform));
         Game.Set(ui, "minutesText", Game.Label("Minutes", canvas.transform));
