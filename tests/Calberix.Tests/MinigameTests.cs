@@ -307,6 +307,12 @@ public class MinigameTests : IDisposable
         Assert.True(Engine.RunUntil(() => Phase(duel) != "Battle", 600));
     }
 
+    /// <summary>Whether a speech balloon shows the text.</summary>
+    static bool Shouted(string text)
+    {
+        return Array.Exists(UnityEngine.Object.FindObjectsOfType<DialoguePopUp>(), b => b.gameObject.activeInHierarchy && b.DialogueText.text == text);
+    }
+
     /// <summary>The win's note answered (OK), as the duel waits for it.</summary>
     static void ConfirmPopUp()
     {
@@ -396,13 +402,22 @@ public class MinigameTests : IDisposable
     }
 
     [Fact]
-    public void FencingLostToTheChallengerIsGameOver()
+    public void FencingChallengerWinsTurnsLeftUnansweredAndTheLostDuelIsGameOver()
     {
+        // The camera that speech balloons follow (the kept game status names none in the host).
+        GlobalGameStatus.Instance.MainCamera = AreaController.Instance.CurrRoom.cameras[0].GetComponent<Camera>();
         var duel = Challenge();
         var player = Fencer(duel, true);
         for (int turn = 1; turn <= 5; turn++)
         {
-            Answer(duel, false);
+            // Halfway through the turn he shouts a clue; at its end the player is given the move that loses.
+            Assert.True(Engine.RunUntil(() => Phase(duel) == "Preparation", 600));
+            int move = Game.Get<int>(duel, "enemyAttack");
+            Assert.True(Engine.RunUntil(() => Shouted(GameData.FencingMoves[move] + "_Clue"), 600));
+            Assert.Equal("Preparation", Phase(duel));
+            Assert.True(Engine.RunUntil(() => Phase(duel) != "Preparation", 600));
+            Assert.Contains(move, player.SkillAttribute[Game.Get<int>(duel, "playerAttack")].skillWeaknessID);
+            Assert.True(Engine.RunUntil(() => Phase(duel) != "Battle", 600));
             Assert.Equal(100 - 20 * turn, player.Hp);
         }
         Assert.Equal("Finish", Phase(duel));
