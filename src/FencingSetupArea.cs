@@ -102,10 +102,11 @@ public class FencingSetupArea : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Reverses what FencingEventHandler did, except that area NPCs are not re-enabled here.
+	/// Reverses what FencingEventHandler did.
 	/// </summary>
 	private void WaitToClose()
 	{
+			SetEnableNPC (true);
 			if (PlayerLeader != null) {
 				PlayerLeader.SetActive (true);
 			}
