@@ -12,13 +12,14 @@ public static class ArcheryGround
     /// <summary>How long the combo bar runs before it ends the turn (its clip's length).</summary>
     public const float ComboBarSeconds = 3f;
 
-    /// <summary>The target templates: two foes and three by-standers that cost HP when hit.</summary>
+    /// <summary>The target templates: three foes (the noble on a gold pillar) and three by-standers that cost HP when hit.</summary>
     public static List<ArcheryTargetStatus> Targets()
     {
         return new List<ArcheryTargetStatus>
         {
             Target("Bandit", ArcheryTargetType.Easy, 1, 10, 0),
             Target("Mercenary", ArcheryTargetType.Medium, 2, 20, 0),
+            Target("Noble", ArcheryTargetType.Prostege, 3, 30, 0),
             Target("Villager", ArcheryTargetType.NPC, 1, 0, -20),
             Target("Merchant", ArcheryTargetType.NPC, 1, 0, -20),
             Target("Companion", ArcheryTargetType.Player, 1, 0, -20),

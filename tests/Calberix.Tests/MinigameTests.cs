@@ -77,13 +77,13 @@ public class MinigameTests : IDisposable
         return game;
     }
 
-    /// <summary>Throws at the foe until it breaks (a medium foe takes two) and waits for the next turn; the points it gave.</summary>
+    /// <summary>Throws at the foe until it breaks (a throw for each HP) and waits for the next turn; the points it gave.</summary>
     static int HitFoe(ArcheryGame game)
     {
         int before = Thrower(game).Point;
         var key = Minigames.ArcheryKeys[Spot(game, true)];
         Minigames.Tap(key);
-        if (game.gamePhases == PhasesArchery.ONATTACK)
+        while (game.gamePhases == PhasesArchery.ONATTACK)
         {
             Engine.RunSeconds(0.5f);
             Minigames.Tap(key);
@@ -101,9 +101,15 @@ public class MinigameTests : IDisposable
         var game = StartArchery();
         Assert.Equal(4, Field(game).Count);
         Assert.Single(Field(game).FindAll(t => t.Dis >= 0));
+        // The noble stands on the gold pillar.
+        var ui = game.GetComponent<ArcheryUIController>();
+        var mats = Game.Get<List<Material>>(ui, "PillarMats");
+        var pillars = Game.Get<List<MeshRenderer>>(ui, "PillarMeshRenderers");
+        for (int i = 0; i < 4; i++)
+            Assert.Same(mats[Field(game)[i].type == ArcheryTargetType.Prostege ? 1 : 0], pillars[i].material);
 
         int points = HitFoe(game);
-        Assert.Contains(points, new[] { 10, 20 });
+        Assert.Contains(points, new[] { 10, 2 * 20, 3 * 30 });
         Engine.RunSeconds(2f);
         var label = game.transform.Find("Canvas/Points").GetComponent<UnityEngine.UI.Text>();
         Assert.Equal(points.ToString(), label.text);
@@ -137,7 +143,7 @@ public class MinigameTests : IDisposable
             HitFoe(game);
         Assert.Equal(5, Game.Get<int>(game, "comboCount"));
         Assert.Equal(100, Thrower(game).HP);
-        // Each throw at a foe scores (a medium foe takes two).
+        // Each throw at a foe scores.
         var foe = Field(game)[Spot(game, true)];
         Assert.Equal(foe.HP * Mathf.RoundToInt(foe.point * 1.25f), HitFoe(game));
 
