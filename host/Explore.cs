@@ -18,7 +18,7 @@ public static class Explore
         CaveMist = "Hazard_Cave_Mist", CaveAltar = "Hazard_Cave_Altar";
     public const string Harbor = "Harbor Town", Square = "Harbor_Town_Square";
     public const string World = "World Map", WorldRoom = "World_Map";
-    public const string FastTravelPortal = "Portal_Fast_Travel";
+    public const string FastTravelPortal = "Portal_Fast_Travel", FastTravelScreenName = "FastTravelUI";
     /// <summary>The innkeeper's offer (Yes: the night's cutscene) and the coachman's (the fast travel screen), by number.</summary>
     public const int InnStay = 20, Coachman = 21;
     /// <summary>The inn's night: the party sleeps (healed to full) and wakes back in the world.</summary>
@@ -29,9 +29,14 @@ public static class Explore
 
     // ---- the world scene's part ----
 
-    /// <summary>The frost overlay on the world canvas (what frostbite shows and does to the party).</summary>
+    /// <summary>
+    /// The frost overlay on the world canvas (what frostbite shows and does to the party) and the fast travel screen
+    /// (hidden; the in-game UI holder, UIController, shows it as its FastTravelUI).
+    /// </summary>
     public static void Build(GameObject leader, Transform canvas)
     {
+        FastTravelScreen(canvas);
+
         var frost = Game.UI("FrostBite", canvas);
         frost.SetActive(false);
         var effect = frost.AddComponent<FrostBiteEffect>();
@@ -41,6 +46,40 @@ public static class Explore
         Game.Set(effect, "SecondSpriteMaxA", 120f);
         Game.Set(effect, "DamageSpriteDuration", 0.5f);
         frost.SetActive(true);
+    }
+
+    /// <summary>
+    /// The coachman's screen: the unlocked fast travel points (one button each, the fare paid on choosing), the focused
+    /// point's city, and Back.
+    /// </summary>
+    static FastTravelController FastTravelScreen(Transform canvas)
+    {
+        var screen = Game.UI(FastTravelScreenName, canvas);
+        screen.SetActive(false);
+        var animator = screen.AddComponent<Animator>();
+        var info = Game.UI("CityInfo", screen.transform).AddComponent<FastTravelInfo>();
+        info.InfoHolder = info.gameObject;
+        info.CityNameText = Game.Label("Name", info.transform);
+        info.CityDescriptionText = Game.Label("Description", info.transform);
+
+        var list = Game.UI("Points", screen.transform);
+        var points = list.AddComponent<GenerateFastTravelPoint>();
+        var button = Game.Button("Point", null);
+        button.gameObject.SetActive(false);
+        Game.Label("Label", button.transform);
+        points.ButtonPrefab = Game.Prefab(button.gameObject).GetComponent<Button>();
+        var scroller = list.AddComponent<Calberix.UI.ScrollController>();
+        scroller.ScrollbarTarget = Game.UI("Scrollbar", screen.transform).AddComponent<Scrollbar>();
+        points.ScrollerController = scroller;
+
+        var travel = screen.AddComponent<FastTravelController>();
+        points.Controller = travel;
+        Game.Set(travel, "CityInfoHandler", info);
+        Game.Set(travel, "FastTravelGenerator", points);
+        Game.Set(travel, "FTAnimator", animator);
+        Game.Button("Back", screen.transform, travel.Close);
+        screen.AddComponent<MenuClips>();
+        return travel;
     }
 
     static Image Overlay(string name, Transform parent)

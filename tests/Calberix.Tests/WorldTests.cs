@@ -482,4 +482,60 @@ public class WorldTests : IDisposable
         // The world takes the leader back where he last came into the room.
         Assert.Equal(Arrival(Explore.FastTravelPortal), Leader.transform.position);
     }
+
+    /// <summary>
+    /// The in-game UI holder (UIController), which the world scene does not build yet: here with only the world's fast
+    /// travel screen, as its FastTravelUI.
+    /// </summary>
+    static GameObject InGameUI()
+    {
+        var screen = GameObject.Find("WorldCanvas").transform.Find(Explore.FastTravelScreenName).gameObject;
+        var go = new GameObject("UIController");
+        go.SetActive(false);
+        var ui = go.AddComponent<UIController>();
+        Game.Set(ui, "FastTravelUI", screen);
+        ui.LeftLiveTwoD = Game.Add<LAppModelProxy>(go, "Left");
+        ui.RightLiveTwoD = Game.Add<LAppModelProxy>(go, "Right");
+        go.SetActive(true);
+        Engine.Step(2);
+        return screen;
+    }
+
+    [Fact]
+    public void TheCoachmanUnlocksHisCity_ThenTakesThePartyToAnotherUnlockedCityForItsFare()
+    {
+        var screen = InGameUI();
+        var travelled = PartyManager.Instance.WorldInfo.UnlockedFastTravelPoints;
+        Teleport(Explore.Square, Explore.FastTravelPortal);
+        TalkTo("Coachman", "Safe travels.");
+        ClosePopUp("L_FastTravelGranted");
+        Assert.True(Engine.RunUntil(() => screen.activeSelf, 60));
+        Assert.Equal(new[] { Explore.Harbor }, travelled.Select(p => p.Name));
+        Assert.Empty(screen.transform.Find("Points").GetComponentsInChildren<Button>());
+        Game.Click(screen.transform.Find("Back").GetComponent<Button>());
+        Assert.True(Engine.RunUntil(() => !screen.activeSelf, 60));
+        Confirm();
+        Arrive(Explore.Square);
+
+        int gold = PartyManager.Instance.Inventory.Gold;
+        Teleport(Explore.Market, "Portal_west");
+        TalkTo("Coachman", "Safe travels.");
+        ClosePopUp("L_FastTravelGranted");
+        var selected = UnityEngine.EventSystems.EventSystem.current;
+        Assert.True(Engine.RunUntil(() => screen.activeSelf && selected.currentSelectedGameObject != null
+            && selected.currentSelectedGameObject.name == Explore.Harbor, 60));
+        Engine.Step(1);
+        Assert.Equal(Explore.Harbor, screen.transform.Find("CityInfo/Name").GetComponent<Text>().text);
+        Game.Click(selected.currentSelectedGameObject.GetComponent<Button>());
+        Assert.Equal(gold - Explore.Fare, PartyManager.Instance.Inventory.Gold);
+        Assert.True(Engine.RunUntil(() => !screen.activeSelf, 60));
+        Assert.Equal(Explore.Market, Area.CurrSubAreaData.prefabName);
+
+        // The coach leaves once the coachman has had his say.
+        Confirm();
+        Arrive(Explore.Square);
+        Assert.Equal(Explore.Harbor, Area.CurrAreaData.AreaId);
+        Assert.Equal(Arrival(Explore.FastTravelPortal), Leader.transform.position);
+        Assert.Equal(1f, Time.timeScale);
+    }
 }
