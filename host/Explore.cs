@@ -4,6 +4,7 @@
 // (fast travel point, heal point, wishing well) and the world map between the cities. Only what the world's code
 // reads is built: trigger colliders, the game's trigger scripts, their children and settings.
 // WorldScene calls Build (the world's frost overlay); GameData calls Map and Data.
+using System.Collections;
 using System.Collections.Generic;
 using Calberix.database;
 using DialoguerCore;
@@ -36,6 +37,8 @@ public static class Explore
     public static void Build(GameObject leader, Transform canvas)
     {
         FastTravelScreen(canvas);
+        if (Tour)
+            new GameObject("Tourist").AddComponent<Tourist>();
 
         var frost = Game.UI("FrostBite", canvas);
         frost.SetActive(false);
@@ -87,6 +90,56 @@ public static class Explore
         var image = Game.UI(name, parent).AddComponent<Image>();
         image.color = new Color(1f, 1f, 1f, 0f);
         return image;
+    }
+
+    /// <summary>The host's --explore option: once the world has started, the leader walks through a few rooms.</summary>
+    public static bool Tour;
+
+    /// <summary>
+    /// The --explore walk: the game's teleport to the market (as a dialogue sends it), then east through its door into
+    /// the cave and north over the quicksand into the frozen pass, the physics sending its trigger messages meanwhile;
+    /// each arrival is printed.
+    /// </summary>
+    class Tourist : MonoBehaviour
+    {
+        bool _Walking;
+
+        static GameObject Leader { get { return AreaController.Instance.CurrPlayer; } }
+
+        IEnumerator Start()
+        {
+            int calm = 0;
+            yield return new WaitUntil(() => (calm = Game.InControl() && GlobalGameStatus.Instance.IsStateNormal() ? calm + 1 : 0) > 30);
+            CalberixSharedEvents.Teleport(Market + ",Portal_west");
+            yield return Arrive(Market);
+            yield return WalkInto(1f, 0f, CaveEntrance);
+            yield return WalkInto(0f, 1f, CaveIce);
+        }
+
+        IEnumerator Arrive(string room)
+        {
+            yield return new WaitUntil(() => AreaController.Instance.CurrPrefab != null && AreaController.Instance.CurrPrefab.name == room
+                && Game.InControl() && GlobalGameStatus.Instance.IsStateNormal());
+            System.Console.WriteLine("[host] explore: " + AreaController.Instance.CurrAreaData.AreaId + " / " + room + " at " + Leader.transform.position);
+        }
+
+        IEnumerator WalkInto(float horizontal, float vertical, string room)
+        {
+            ReInput.SetActionAxis("Horizontal", horizontal);
+            ReInput.SetActionAxis("Vertical", vertical);
+            _Walking = true;
+            yield return new WaitUntil(() => Leader.GetComponent<PlayerController>().ControllerState != PlayerController.PlayerControllerState.Normal);
+            _Walking = false;
+            ReInput.SetActionAxis("Horizontal", 0f);
+            ReInput.SetActionAxis("Vertical", 0f);
+            yield return Arrive(room);
+        }
+
+        void LateUpdate()
+        {
+            if (_Walking)
+                Contacts.Step(Leader);
+        }
     }
 
     /// <summary>Walks the leader with the movement axes for some frames, the physics sending its trigger messages.</summary>

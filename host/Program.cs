@@ -4,6 +4,7 @@
 //   --new-game     confirm the language and press New Game on the title, into the world
 //   --load N       open Load Game on the title and load save slot N
 //   --console LINE type LINE into the developer console once the world has started (with --new-game or --load)
+//   --explore      once the world has started, the leader walks from the market into the cave and on (Explore)
 using System;
 using System.Linq;
 using UnityEngine;
@@ -21,6 +22,7 @@ public static class Program
             else if (args[i] == "--new-game") newGame = true;
             else if (args[i] == "--load" && i + 1 < args.Length) load = int.Parse(args[++i]);
             else if (args[i] == "--console" && i + 1 < args.Length) Misc.StartLine = args[++i];
+            else if (args[i] == "--explore") Explore.Tour = true;
         }
 
         // The saves go under the user's documents folder (CalberixBackend.SavePath), which a player's machine has.
