@@ -144,6 +144,25 @@ public class WorldTests : IDisposable
     }
 
     [Fact]
+    public void AnOverweightPartyOnlyWalks()
+    {
+        Teleport(Explore.Market, "Portal_west");
+        Engine.Step(60);
+        float x = Leader.transform.position.x;
+        Explore.Walk(1f, 0f, 60);
+        float running = Leader.transform.position.x - x;
+        Assert.Equal(Player.runSpeed, running, 0);
+
+        var inventory = PartyManager.Instance.Inventory;
+        inventory.AddItems(GameData.StartItem, inventory.MaxWeight + 1 - inventory.CurrentWeight);
+        Assert.True(inventory.IsOverWeight);
+        Engine.Step(60);
+        x = Leader.transform.position.x;
+        Explore.Walk(-1f, 0f, 60);
+        Assert.Equal(Player.walkSpeed, x - Leader.transform.position.x, 0);
+    }
+
+    [Fact]
     public void ADoorWithNoWayOutLeavesTheLeaderInTheRoom()
     {
         Teleport(Explore.Market, "Portal_west");
