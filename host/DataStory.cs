@@ -1,7 +1,7 @@
 // The story's data as the game's assets would hold it, only what the story jobs' code paths read: the dialogues
 // (handed to Dialoguer; the real ones come from the dialogue asset and are started by number here, since the
-// generated enum of their names is not here), the first quest's tasks and rewards, a treasure chest, the loot
-// chances, a tutorial, a story event and the rules of the start area. Named plainly; nothing else is made up.
+// generated enum of their names is not here), the first quest's tasks and rewards, a treasure chest, a tutorial,
+// a story event and the rules of the start area. Named plainly; nothing else is made up.
 using System.Collections.Generic;
 using Calberix.database;
 using DialoguerCore;
@@ -28,6 +28,11 @@ public static partial class GameData
     public const string GateTalked = "GateTalked";
     public const string HelpConcept = "FinnHelp";
     public const string GateTrigger = "ArenaGate";
+    public const string WellTrigger = "ArenaWell";
+    /// <summary>The fact the game's response ErisLittleTripProgressing counts up.</summary>
+    public const string WishFact = "ErisLittleTripProgress";
+    /// <summary>The well answers wishes while the count is at most this.</summary>
+    public const int Wishes = 2;
 
     // ---- quest, chest, tutorial, story ----
     public const string SecondTask = FirstQuest + "_2";
@@ -36,10 +41,13 @@ public static partial class GameData
     public const int ArenaChestStack = 3;
     public const string TalkingTutorial = "Talking";
     public const int TalkingTutorialPages = 2;
+    /// <summary>The story event whose trigger plays the opening video, which the Finn Arrives sequence follows.</summary>
     public const string FinnArrivesEvent = "E-0101";
     public const string FinnArrivesTrigger = "FinnArrives";
     public const string FinnArrivesCutscene = "Story/Finn Arrives";
     public const string OpeningVideo = "Story/Opening Video";
+    /// <summary>A cutscene whose end hands the world back through the gate's warning.</summary>
+    public const string GateCloses = "Story/Gate Closes";
     /// <summary>The start room's music once the gate has warned the player (GateTalked).</summary>
     public const WwiseManager.BGM GateMusic = WwiseManager.BGM.Kael_Market;
 
@@ -51,12 +59,8 @@ public static partial class GameData
             ID = ArenaChest,
             Treasures = new List<TreasureChest> { new TreasureChest { AllItemID = StartItem, Amount = ArenaChestStack } }
         });
-        db.lootChanceData.AddValue(new LootChanceDataModel
-        {
-            _CommonChance = 60, _UnCommonChance = 30, _RareChance = 10, _VeryRareChance = 5, _SuperRareChance = 1, _BossOnlyChance = 100
-        });
         db.TutorialData.AddValue(new TutorialSteps { Name = TalkingTutorial, Title = TalkingTutorial, TutorialPrefab = TalkingTutorial });
-        db.storyData.AddValue(new StoryData { ID = FinnArrivesEvent, Scene = new QuestWorldEvents(FinnArrivesTrigger, FinnArrivesCutscene) });
+        db.storyData.AddValue(new StoryData { ID = FinnArrivesEvent, Scene = new QuestWorldEvents(FinnArrivesTrigger, OpeningVideo) });
         AddDialogues();
     }
 
@@ -78,10 +82,16 @@ public static partial class GameData
     /// <summary>The start area's rules (the world scene's RuleDatabase loads those of the area it enters).</summary>
     public static void AddStoryRules(RulesDatabase rules)
     {
+        // Talking to Finn once he has greeted the player: his question.
+        rules.AddValue(Rule(FinnAsks.ToString(),
+            new[] { Is("Concept", CalberixUtility.GetUniqueSymbol("NPCDialog")), Is(MetFinn, 1) }));
         // Walking into the gate after meeting Finn: the warning, and the fact that it was given.
         rules.AddValue(Rule(GateWarning.ToString(),
             new[] { Is("Concept", CalberixUtility.GetUniqueSymbol("OnDialogTriggerEnter")), Is("TriggerID", CalberixUtility.GetUniqueSymbol(GateTrigger)), Is(MetFinn, 1) },
             new Fact(GateTalked, 1)));
+        // Wishing at the well, a few times only.
+        rules.AddValue(Rule("ErisLittleTripProgressing",
+            new[] { Is("TriggerID", CalberixUtility.GetUniqueSymbol(WellTrigger)), new CriterionStatic { Criterion = WishFact, Fa = 0, Fb = Wishes - 1 } }));
         // Agreeing to help Finn finishes the second task.
         rules.AddValue(Rule("-FinishTask " + SecondTask, new[] { Is("Concept", CalberixUtility.GetUniqueSymbol(HelpConcept)) }));
     }
