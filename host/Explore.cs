@@ -466,7 +466,7 @@ public static class Explore
 
     /// <summary>
     /// The altar: three stones touched in their order (either way round) solve it, which shows the reward when the room
-    /// is next entered; the gates open only where the room has a way out.
+    /// is next entered; the gates open only where the room has a way out; an eye watches the north-west corner.
     /// </summary>
     static GameObject AltarRoom()
     {
@@ -475,8 +475,9 @@ public static class Explore
         Gate(room, "Portal_east", new Vector3(8f, 0f, 0f));
         Gate(room, "Portal_west", new Vector3(-8f, 0f, 0f));
 
+        // The puzzle sits on the room itself: the eye's catch sends the leader back to this room by its name.
+        var altar = room.AddComponent<AlterPuzzleController>();
         var altarObject = Child(room, "Altar");
-        var altar = altarObject.AddComponent<AlterPuzzleController>();
         Game.Set(altar, "PuzzleOrders", new[] { new AlterPuzzleController.PuzzleOrder { Orders = new[] { "Altar_A", "Altar_B", "Altar_C" } } });
         Game.Set(altar, "PuzzleRewardObject", Child(altarObject, "Altar_Reward"));
         for (int i = 0; i < 3; i++)
@@ -490,7 +491,52 @@ public static class Explore
             if (i == 0)
                 stone.Indicator = Indicator(stoneObject);
         }
+        Eye(room, new Vector3(-8f, 0f, 12f));
         return Engine.MakePrefab(room);
+    }
+
+    /// <summary>
+    /// The altar's eye, looking east: it opens and closes in turn (its animation's events), and whoever it sees while
+    /// open is marked (fact "AltarSeen") and sent back to the altar's entrance.
+    /// </summary>
+    static void Eye(GameObject room, Vector3 position)
+    {
+        var eye = Child(room, "Eye");
+        eye.transform.localPosition = position;
+        eye.transform.localRotation = Quaternion.Euler(0f, 90f, 0f);
+        eye.AddComponent<EyeStoneA>();
+        eye.AddComponent<EyeClips>();
+        var view = Child(eye, "View").AddComponent<Calberix.EyeCone.FieldOfView>();
+        view.viewRadius = 6f;
+        view.targetMask = LayerMask.GetMask("Default");
+        view.obstacleMask = LayerMask.GetMask("Wall");
+        view.meshResolution = 0.5f;
+        view.viewMeshFilter = view.gameObject.AddComponent<MeshFilter>();
+        view.NewFact = new[] { new VectorStringDouble { x = "AltarSeen", y = 1 } };
+    }
+
+    /// <summary>The eye's animation, which the Animator stand-in does not play: closed, then open, in turn, its events on time.</summary>
+    class EyeClips : MonoBehaviour
+    {
+        public float ClosedLength = 2f, OpenLength = 2f;
+        bool _Open;
+        float _Time;
+
+        void OnEnable()
+        {
+            _Open = false;
+            _Time = 0f;
+        }
+
+        void Update()
+        {
+            _Time += Time.deltaTime;
+            if (_Time < (_Open ? OpenLength : ClosedLength))
+                return;
+            _Time = 0f;
+            _Open = !_Open;
+            gameObject.SendMessage(_Open ? "OpenEye" : "CloseEye");
+        }
     }
 
     /// <summary>The stone's marks: the line to the next stone and the three points.</summary>

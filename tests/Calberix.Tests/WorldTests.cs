@@ -338,6 +338,7 @@ public class WorldTests : IDisposable
         Assert.Equal(1, info.GetFact("AlterPuzzleSolved").Value);
 
         // The open gate waits for the interact press, then leads on to the harbour.
+        Assert.Null(info.GetFact("AltarSeen"));
         WalkTo(Find("Gate_east/Portal_east").position + new Vector3(-0.6f, 0f, 0f));
         Engine.Step(10);
         Assert.Equal(Explore.CaveAltar, Area.CurrSubAreaData.prefabName);
@@ -556,5 +557,18 @@ public class WorldTests : IDisposable
         Assert.Equal(Explore.Harbor, Area.CurrAreaData.AreaId);
         Assert.Equal(Arrival(Explore.FastTravelPortal), Leader.transform.position);
         Assert.Equal(1f, Time.timeScale);
+    }
+
+    [Fact]
+    public void TheAltarsEyeSendsWhomeverItSeesOpenBackToTheEntrance()
+    {
+        Teleport(Explore.CaveAltar, "Portal_south");
+        var view = Find("Eye/View").GetComponent<Calberix.EyeCone.FieldOfView>();
+        var info = PartyManager.Instance.WorldInfo;
+        WalkTo(new Vector3(-4f, 0f, 12f));
+        Assert.True(Engine.RunUntil(() => info.GetFact("AltarSeen") != null, 600));
+        Assert.True(view.viewAngle > 0f, "seen only while the eye is open");
+        Arrive(Explore.CaveAltar);
+        Assert.Equal(Arrival(AlterPuzzleController.DestinationPortal), Leader.transform.position);
     }
 }
