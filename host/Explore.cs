@@ -4,6 +4,7 @@
 // (fast travel point, heal point, wishing well) and the world map between the cities. Only what the world's code
 // reads is built: trigger colliders, the game's trigger scripts, their children and settings.
 // WorldScene calls Build (the world's frost overlay); GameData calls Map and Data.
+using System.Collections;
 using System.Collections.Generic;
 using Calberix.database;
 using DialoguerCore;
@@ -18,7 +19,7 @@ public static class Explore
         CaveMist = "Hazard_Cave_Mist", CaveAltar = "Hazard_Cave_Altar";
     public const string Harbor = "Harbor Town", Square = "Harbor_Town_Square";
     public const string World = "World Map", WorldRoom = "World_Map";
-    public const string FastTravelPortal = "Portal_Fast_Travel";
+    public const string FastTravelPortal = "Portal_Fast_Travel", FastTravelScreenName = "FastTravelUI";
     /// <summary>The innkeeper's offer (Yes: the night's cutscene) and the coachman's (the fast travel screen), by number.</summary>
     public const int InnStay = 20, Coachman = 21;
     /// <summary>The inn's night: the party sleeps (healed to full) and wakes back in the world.</summary>
@@ -29,9 +30,16 @@ public static class Explore
 
     // ---- the world scene's part ----
 
-    /// <summary>The frost overlay on the world canvas (what frostbite shows and does to the party).</summary>
+    /// <summary>
+    /// The frost overlay on the world canvas (what frostbite shows and does to the party) and the fast travel screen
+    /// (hidden; the in-game UI holder, UIController, shows it as its FastTravelUI).
+    /// </summary>
     public static void Build(GameObject leader, Transform canvas)
     {
+        FastTravelScreen(canvas);
+        if (Tour)
+            new GameObject("Tourist").AddComponent<Tourist>();
+
         var frost = Game.UI("FrostBite", canvas);
         frost.SetActive(false);
         var effect = frost.AddComponent<FrostBiteEffect>();
@@ -43,11 +51,95 @@ public static class Explore
         frost.SetActive(true);
     }
 
+    /// <summary>
+    /// The coachman's screen: the unlocked fast travel points (one button each, the fare paid on choosing), the focused
+    /// point's city, and Back.
+    /// </summary>
+    static FastTravelController FastTravelScreen(Transform canvas)
+    {
+        var screen = Game.UI(FastTravelScreenName, canvas);
+        screen.SetActive(false);
+        var animator = screen.AddComponent<Animator>();
+        var info = Game.UI("CityInfo", screen.transform).AddComponent<FastTravelInfo>();
+        info.InfoHolder = info.gameObject;
+        info.CityNameText = Game.Label("Name", info.transform);
+        info.CityDescriptionText = Game.Label("Description", info.transform);
+
+        var list = Game.UI("Points", screen.transform);
+        var points = list.AddComponent<GenerateFastTravelPoint>();
+        var button = Game.Button("Point", null);
+        button.gameObject.SetActive(false);
+        Game.Label("Label", button.transform);
+        points.ButtonPrefab = Game.Prefab(button.gameObject).GetComponent<Button>();
+        var scroller = list.AddComponent<Calberix.UI.ScrollController>();
+        scroller.ScrollbarTarget = Game.UI("Scrollbar", screen.transform).AddComponent<Scrollbar>();
+        points.ScrollerController = scroller;
+
+        var travel = screen.AddComponent<FastTravelController>();
+        points.Controller = travel;
+        Game.Set(travel, "CityInfoHandler", info);
+        Game.Set(travel, "FastTravelGenerator", points);
+        Game.Set(travel, "FTAnimator", animator);
+        Game.Button("Back", screen.transform, travel.Close);
+        screen.AddComponent<MenuClips>();
+        return travel;
+    }
+
     static Image Overlay(string name, Transform parent)
     {
         var image = Game.UI(name, parent).AddComponent<Image>();
         image.color = new Color(1f, 1f, 1f, 0f);
         return image;
+    }
+
+    /// <summary>The host's --explore option: once the world has started, the leader walks through a few rooms.</summary>
+    public static bool Tour;
+
+    /// <summary>
+    /// The --explore walk: the game's teleport to the market (as a dialogue sends it), then east through its door into
+    /// the cave and north over the quicksand into the frozen pass, the physics sending its trigger messages meanwhile;
+    /// each arrival is printed.
+    /// </summary>
+    class Tourist : MonoBehaviour
+    {
+        bool _Walking;
+
+        static GameObject Leader { get { return AreaController.Instance.CurrPlayer; } }
+
+        IEnumerator Start()
+        {
+            int calm = 0;
+            yield return new WaitUntil(() => (calm = Game.InControl() && GlobalGameStatus.Instance.IsStateNormal() ? calm + 1 : 0) > 30);
+            CalberixSharedEvents.Teleport(Market + ",Portal_west");
+            yield return Arrive(Market);
+            yield return WalkInto(1f, 0f, CaveEntrance);
+            yield return WalkInto(0f, 1f, CaveIce);
+        }
+
+        IEnumerator Arrive(string room)
+        {
+            yield return new WaitUntil(() => AreaController.Instance.CurrPrefab != null && AreaController.Instance.CurrPrefab.name == room
+                && Game.InControl() && GlobalGameStatus.Instance.IsStateNormal());
+            System.Console.WriteLine("[host] explore: " + AreaController.Instance.CurrAreaData.AreaId + " / " + room + " at " + Leader.transform.position);
+        }
+
+        IEnumerator WalkInto(float horizontal, float vertical, string room)
+        {
+            ReInput.SetActionAxis("Horizontal", horizontal);
+            ReInput.SetActionAxis("Vertical", vertical);
+            _Walking = true;
+            yield return new WaitUntil(() => Leader.GetComponent<PlayerController>().ControllerState != PlayerController.PlayerControllerState.Normal);
+            _Walking = false;
+            ReInput.SetActionAxis("Horizontal", 0f);
+            ReInput.SetActionAxis("Vertical", 0f);
+            yield return Arrive(room);
+        }
+
+        void LateUpdate()
+        {
+            if (_Walking)
+                Contacts.Step(Leader);
+        }
     }
 
     /// <summary>Walks the leader with the movement axes for some frames, the physics sending its trigger messages.</summary>
@@ -374,7 +466,7 @@ public static class Explore
 
     /// <summary>
     /// The altar: three stones touched in their order (either way round) solve it, which shows the reward when the room
-    /// is next entered; the gates open only where the room has a way out.
+    /// is next entered; the gates open only where the room has a way out; an eye watches the north-west corner.
     /// </summary>
     static GameObject AltarRoom()
     {
@@ -383,8 +475,9 @@ public static class Explore
         Gate(room, "Portal_east", new Vector3(8f, 0f, 0f));
         Gate(room, "Portal_west", new Vector3(-8f, 0f, 0f));
 
+        // The puzzle sits on the room itself: the eye's catch sends the leader back to this room by its name.
+        var altar = room.AddComponent<AlterPuzzleController>();
         var altarObject = Child(room, "Altar");
-        var altar = altarObject.AddComponent<AlterPuzzleController>();
         Game.Set(altar, "PuzzleOrders", new[] { new AlterPuzzleController.PuzzleOrder { Orders = new[] { "Altar_A", "Altar_B", "Altar_C" } } });
         Game.Set(altar, "PuzzleRewardObject", Child(altarObject, "Altar_Reward"));
         for (int i = 0; i < 3; i++)
@@ -398,7 +491,52 @@ public static class Explore
             if (i == 0)
                 stone.Indicator = Indicator(stoneObject);
         }
+        Eye(room, new Vector3(-8f, 0f, 12f));
         return Engine.MakePrefab(room);
+    }
+
+    /// <summary>
+    /// The altar's eye, looking east: it opens and closes in turn (its animation's events), and whoever it sees while
+    /// open is marked (fact "AltarSeen") and sent back to the altar's entrance.
+    /// </summary>
+    static void Eye(GameObject room, Vector3 position)
+    {
+        var eye = Child(room, "Eye");
+        eye.transform.localPosition = position;
+        eye.transform.localRotation = Quaternion.Euler(0f, 90f, 0f);
+        eye.AddComponent<EyeStoneA>();
+        eye.AddComponent<EyeClips>();
+        var view = Child(eye, "View").AddComponent<Calberix.EyeCone.FieldOfView>();
+        view.viewRadius = 6f;
+        view.targetMask = LayerMask.GetMask("Default");
+        view.obstacleMask = LayerMask.GetMask("Wall");
+        view.meshResolution = 0.5f;
+        view.viewMeshFilter = view.gameObject.AddComponent<MeshFilter>();
+        view.NewFact = new[] { new VectorStringDouble { x = "AltarSeen", y = 1 } };
+    }
+
+    /// <summary>The eye's animation, which the Animator stand-in does not play: closed, then open, in turn, its events on time.</summary>
+    class EyeClips : MonoBehaviour
+    {
+        public float ClosedLength = 2f, OpenLength = 2f;
+        bool _Open;
+        float _Time;
+
+        void OnEnable()
+        {
+            _Open = false;
+            _Time = 0f;
+        }
+
+        void Update()
+        {
+            _Time += Time.deltaTime;
+            if (_Time < (_Open ? OpenLength : ClosedLength))
+                return;
+            _Time = 0f;
+            _Open = !_Open;
+            gameObject.SendMessage(_Open ? "OpenEye" : "CloseEye");
+        }
     }
 
     /// <summary>The stone's marks: the line to the next stone and the three points.</summary>
