@@ -1,6 +1,8 @@
 // The cutscene assets (Flux sequences under Resources "Cinematics/...") are not here. A blank one stands in for each
-// cutscene the start reaches: it shows nothing for its length and then ends the way the game's cutscenes end, with
-// EndCinematicsFlux (autosave in a safe room, back to the world).
+// cutscene the start reaches: its Flux sequence shows nothing for its length, sets the story progress the cutscene
+// sets (the party leader's model set), and then ends the way the game's cutscenes end, with EndCinematicsFlux
+// (autosave in a safe room, back to the world).
+using Flux;
 using UnityEngine;
 
 public static class Cutscenes
@@ -8,14 +10,36 @@ public static class Cutscenes
     /// <summary>The opening sequence that a new game starts (WorldSceneController).</summary>
     public const string Opening = "Chapter 1/2_FMV Part 1/FMV Part 1";
     public const float BlankLength = 1f;
+    /// <summary>The leader's model set after the opening (WorldSceneController sets -1 for its length).</summary>
+    public const int LeaderModelSet = 1;
 
     public static void Register(string path)
     {
         string name = path.Substring(path.LastIndexOf('/') + 1);
+        var sequenceRoot = new GameObject(name + " Sequence");
+        sequenceRoot.SetActive(false);
+        sequenceRoot.AddComponent<FSequence>();
+        var progress = Event<FSetStoryProgression>(sequenceRoot, "Story Progression", 0f);
+        progress.DataSet = new[] { new Vector2Integer { x = (int)PartyMember.Leader, y = LeaderModelSet } };
+        var end = Event<FSendMessageEvent>(sequenceRoot, "End", BlankLength);
+        end.MethodName = "FireEvent";
+        end.gameObject.AddComponent<EndCinematicsFlux>();
+        Game.Prefab(sequenceRoot);
+
         var cutscene = new GameObject(name);
         cutscene.SetActive(false);
-        cutscene.AddComponent<EndCinematicsFlux>();
-        cutscene.AddComponent<ClipPlayer>().Clip = ClipPlayer.ClipEndingWith(name, BlankLength, "FireEvent");
+        var player = cutscene.AddComponent<SequencePlayerFlux>();
+        player.Sequencer = sequenceRoot;
+        player.DestroySequenceOnDestroy = true;
         Resources.Register(WorldSceneManager.PathToScene + path, Game.Prefab(cutscene));
+    }
+
+    static T Event<T>(GameObject sequence, string name, float start) where T : FEvent
+    {
+        var go = new GameObject(name);
+        go.transform.SetParent(sequence.transform, false);
+        var e = go.AddComponent<T>();
+        e.StartTime = start;
+        return e;
     }
 }

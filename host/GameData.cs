@@ -37,7 +37,7 @@ public static partial class GameData
             }
         }
 
-        AddCharacter(db, new PartyDataModelTest { ID = Leader, Name = "Player", Level = 1, Health = 100, Formation = new Vector2(0, 0) });
+        AddCharacter(db, new PartyDataModelTest { ID = Leader, Name = "Player", Level = 1, Health = 0, Formation = new Vector2(0, 0) });
         AddHealingItem(db, StartItem, 10);
         db.inventoryData.AddValue(new InventoryModel
         {

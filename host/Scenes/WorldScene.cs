@@ -33,6 +33,8 @@ public static class WorldScene
         managerObject.SetActive(false);
         var camera = managerObject.AddComponent<Camera>();
         camera.orthographic = true;
+        // The scene's game status points at the world's camera (speech balloons place themselves with it).
+        GlobalGameStatus.Instance.MainCamera = camera;
         managerObject.AddComponent<AkAudioListener>();
         var depopObject = new GameObject("Depop");
         depopObject.transform.SetParent(managerObject.transform, false);

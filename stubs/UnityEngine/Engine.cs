@@ -52,6 +52,9 @@ namespace UnityEngine
             go.m_IsAsset = true;
             return go;
         }
+        /// <summary>Raised at the end of Reset, for a test harness to put its own state back too.</summary>
+        public static event Action AfterReset;
+
         /// <summary>Destroys every object, forgets scenes, time, input and PlayerPrefs in memory.</summary>
         public static void Reset()
         {
@@ -61,6 +64,7 @@ namespace UnityEngine
             InFrame = false;
             Time.Reset(); Input.Reset(); SceneManager.Reset(); PlayerPrefs.Reload(); Application.Reset();
             Random.InitState(0);
+            AfterReset?.Invoke();
         }
 
         static void Frame()
