@@ -92,7 +92,7 @@ public static partial class Game
         ControllerRows(loadController);
         Set(input, "loadController", loadController);
 
-        Settings = SettingsScreen.Build(canvas.transform, input);
+        Settings = SettingsScreen.Build(Root.transform, input);
 
         var eventSystem = new GameObject("EventSystem");
         eventSystem.transform.SetParent(Root.transform, false);
@@ -101,6 +101,7 @@ public static partial class Game
 
         PopUps.Build(canvas.transform);
         Misc.Build(canvas.transform, Get<GameObject>(Settings, "GameSettingObj"));
+        SettingsScreen.SetBackerButton(Settings, Misc.BackerButton.gameObject);
 
         Root.SetActive(true);
 

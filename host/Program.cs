@@ -6,6 +6,7 @@
 //   --console LINE type LINE into the developer console once the world has started (with --new-game or --load)
 //   --minigame N   once the world has started, start minigame N (MiniGameType: 4 the shopping game) as a dialogue does
 //   --talk         once the world has started, talk to Finn twice and answer Yes (with --new-game or --load)
+//   --settings     open Settings on the title, print each tab's options, go Back
 using System;
 using System.Linq;
 using UnityEngine;
@@ -25,6 +26,7 @@ public static class Program
             else if (args[i] == "--console" && i + 1 < args.Length) Misc.StartLine = args[++i];
             else if (args[i] == "--minigame" && i + 1 < args.Length) MiniGames.StartGame = int.Parse(args[++i]);
             else if (args[i] == "--talk") Story.TalkAtStart = true;
+            else if (args[i] == "--settings") SettingsScreen.ShowOnTitle = true;
         }
 
         // The saves go under the user's documents folder (CalberixBackend.SavePath), which a player's machine has.
@@ -43,7 +45,7 @@ public static class Program
                 Console.WriteLine("[host] frame " + Time.frameCount + ", " + Time.time.ToString("F2") + " s: scene " + scene + ": " +
                     string.Join(", ", UnityEngine.SceneManagement.SceneManager.GetActiveScene().GetRootGameObjects().Select(g => g.name)));
             }
-            if (!acted && (newGame || load >= 0) && Game.Fader.IsNormalCondition())
+            if (!acted && (newGame || load >= 0 || SettingsScreen.ShowOnTitle) && Game.Fader.IsNormalCondition())
                 acted = Act(scene, newGame, load);
         }
         Report();
@@ -62,12 +64,16 @@ public static class Program
         if (scene == TitleScene.Name)
         {
             var title = TitleSceneController.Instance;
+            if (SettingsScreen.ShowOnTitle)
+                SettingsScreen.Show();
             if (newGame)
             {
                 Console.WriteLine("[host] title: New Game");
                 Game.Click(TitleScene.NewGameButton);
                 return true;
             }
+            if (load < 0)
+                return true;
             Console.WriteLine("[host] title: Load Game, slot " + load);
             Game.Click(title.LoadGameButton);
             Engine.Step(2);

@@ -14,6 +14,10 @@ namespace Calberix.GameSettings
 
         public void AddChangeControllerListener()
         {
+            if (EventManager.Instance && !EventManager.Instance.HasListener<ChangeController>(SetMode))
+            {
+                EventManager.Instance.AddListener<ChangeController>(SetMode);
+            }
         }
 
         public void TriggerChangeController()

@@ -62,11 +62,23 @@ namespace Calberix.GameSettings
         }
 
         /// <summary>
+        /// The panel shows the stored bindings of the current device whenever it comes into view.
+        /// </summary>
+        private void OnEnable()
+        {
+            ChangeInputDevice();
+        }
+
+        /// <summary>
         /// Loads each button's binding from its stored string; an empty column leaves the button as
-        /// it is.
+        /// it is. A panel out of view (its labels are not found) waits for OnEnable.
         /// </summary>
         public void RefreshControllerView()
         {
+            if (!isActiveAndEnabled)
+            {
+                return;
+            }
             ButtonBindInput[] buttons = CurrentButtons;
             for (int i = 0; i < buttons.Length; i++)
             {
