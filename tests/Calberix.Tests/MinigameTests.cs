@@ -77,13 +77,13 @@ public class MinigameTests : IDisposable
         return game;
     }
 
-    /// <summary>Throws at the foe until it breaks (a medium foe takes two) and waits for the next turn; the points it gave.</summary>
+    /// <summary>Throws at the foe until it breaks (a throw for each HP) and waits for the next turn; the points it gave.</summary>
     static int HitFoe(ArcheryGame game)
     {
         int before = Thrower(game).Point;
         var key = Minigames.ArcheryKeys[Spot(game, true)];
         Minigames.Tap(key);
-        if (game.gamePhases == PhasesArchery.ONATTACK)
+        while (game.gamePhases == PhasesArchery.ONATTACK)
         {
             Engine.RunSeconds(0.5f);
             Minigames.Tap(key);
@@ -101,9 +101,15 @@ public class MinigameTests : IDisposable
         var game = StartArchery();
         Assert.Equal(4, Field(game).Count);
         Assert.Single(Field(game).FindAll(t => t.Dis >= 0));
+        // The noble stands on the gold pillar.
+        var ui = game.GetComponent<ArcheryUIController>();
+        var mats = Game.Get<List<Material>>(ui, "PillarMats");
+        var pillars = Game.Get<List<MeshRenderer>>(ui, "PillarMeshRenderers");
+        for (int i = 0; i < 4; i++)
+            Assert.Same(mats[Field(game)[i].type == ArcheryTargetType.Prostege ? 1 : 0], pillars[i].material);
 
         int points = HitFoe(game);
-        Assert.Contains(points, new[] { 10, 20 });
+        Assert.Contains(points, new[] { 10, 2 * 20, 3 * 30 });
         Engine.RunSeconds(2f);
         var label = game.transform.Find("Canvas/Points").GetComponent<UnityEngine.UI.Text>();
         Assert.Equal(points.ToString(), label.text);
@@ -137,7 +143,7 @@ public class MinigameTests : IDisposable
             HitFoe(game);
         Assert.Equal(5, Game.Get<int>(game, "comboCount"));
         Assert.Equal(100, Thrower(game).HP);
-        // Each throw at a foe scores (a medium foe takes two).
+        // Each throw at a foe scores.
         var foe = Field(game)[Spot(game, true)];
         Assert.Equal(foe.HP * Mathf.RoundToInt(foe.point * 1.25f), HitFoe(game));
 
@@ -307,6 +313,12 @@ public class MinigameTests : IDisposable
         Assert.True(Engine.RunUntil(() => Phase(duel) != "Battle", 600));
     }
 
+    /// <summary>Whether a speech balloon shows the text.</summary>
+    static bool Shouted(string text)
+    {
+        return Array.Exists(UnityEngine.Object.FindObjectsOfType<DialoguePopUp>(), b => b.gameObject.activeInHierarchy && b.DialogueText.text == text);
+    }
+
     /// <summary>The win's note answered (OK), as the duel waits for it.</summary>
     static void ConfirmPopUp()
     {
@@ -359,6 +371,7 @@ public class MinigameTests : IDisposable
         Assert.Equal(MiniGameType.Fencing, end.type);
         Assert.Equal(afterTwo, end.score);
         BackInTheWorld(duel.gameObject, end.score);
+        Assert.True(Minigames.Fencer.activeSelf);
     }
 
     /// <summary>The leader bumps into the challenger; after the world's fade the duel (a single fight) begins.</summary>
@@ -396,13 +409,22 @@ public class MinigameTests : IDisposable
     }
 
     [Fact]
-    public void FencingLostToTheChallengerIsGameOver()
+    public void FencingChallengerWinsTurnsLeftUnansweredAndTheLostDuelIsGameOver()
     {
+        // The camera that speech balloons follow (the kept game status names none in the host).
+        GlobalGameStatus.Instance.MainCamera = AreaController.Instance.CurrRoom.cameras[0].GetComponent<Camera>();
         var duel = Challenge();
         var player = Fencer(duel, true);
         for (int turn = 1; turn <= 5; turn++)
         {
-            Answer(duel, false);
+            // Halfway through the turn he shouts a clue; at its end the player is given the move that loses.
+            Assert.True(Engine.RunUntil(() => Phase(duel) == "Preparation", 600));
+            int move = Game.Get<int>(duel, "enemyAttack");
+            Assert.True(Engine.RunUntil(() => Shouted(GameData.FencingMoves[move] + "_Clue"), 600));
+            Assert.Equal("Preparation", Phase(duel));
+            Assert.True(Engine.RunUntil(() => Phase(duel) != "Preparation", 600));
+            Assert.Contains(move, player.SkillAttribute[Game.Get<int>(duel, "playerAttack")].skillWeaknessID);
+            Assert.True(Engine.RunUntil(() => Phase(duel) != "Battle", 600));
             Assert.Equal(100 - 20 * turn, player.Hp);
         }
         Assert.Equal("Finish", Phase(duel));
@@ -613,5 +635,29 @@ public class MinigameTests : IDisposable
             case BEU_PowerUp.ItemType.Timer: Assert.InRange(Game.Get<float>(arena, "_Timer"), 120f - 31f + power.Value, 120f - 30f + power.Value); break;
             case BEU_PowerUp.ItemType.Score: Assert.Equal(points + power.Value, Score(arena) + Game.Get<int>(arena, "PointsAddition")); break;
         }
+    }
+
+    [Fact]
+    public void MonsterArenaPlayedAgainStartsAFreshRunFromThePools()
+    {
+        Minigames.Play(MiniGameType.BattleArena);
+        var arena = Minigames.Arena;
+        var first = Closest(arena);
+        Slash(arena, first);
+        Assert.True(Engine.RunUntil(() => scores.Count == 1, 60 * 60));
+        Engine.RunSeconds(2.1f);
+        Assert.False(arena.gameObject.activeSelf);
+
+        Minigames.Play(MiniGameType.BattleArena);
+        Assert.True(arena.gameObject.activeSelf);
+        var brawler = Brawler(arena);
+        Assert.False(brawler.Dead);
+        Assert.Equal(MonsterArena.PlayerHealth, brawler.Health);
+        Assert.Equal(0, arena.Wave);
+        Assert.True(Engine.RunUntil(() => Monsters(arena).Count == 3, 300));
+        Assert.All(Monsters(arena), m => Assert.Equal(m.MaxHealth, m.Health));
+        Engine.Step(1);
+        Assert.Equal("0", arena.ScoreNumber.text);
+        Assert.Single(UnityEngine.Object.FindObjectsOfType<BEU_Player>());
     }
 }

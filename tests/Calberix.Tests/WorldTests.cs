@@ -144,6 +144,25 @@ public class WorldTests : IDisposable
     }
 
     [Fact]
+    public void AnOverweightPartyOnlyWalks()
+    {
+        Teleport(Explore.Market, "Portal_west");
+        Engine.Step(60);
+        float x = Leader.transform.position.x;
+        Explore.Walk(1f, 0f, 60);
+        float running = Leader.transform.position.x - x;
+        Assert.Equal(Player.runSpeed, running, 0);
+
+        var inventory = PartyManager.Instance.Inventory;
+        inventory.AddItems(GameData.StartItem, inventory.MaxWeight + 1 - inventory.CurrentWeight);
+        Assert.True(inventory.IsOverWeight);
+        Engine.Step(60);
+        x = Leader.transform.position.x;
+        Explore.Walk(-1f, 0f, 60);
+        Assert.Equal(Player.walkSpeed, x - Leader.transform.position.x, 0);
+    }
+
+    [Fact]
     public void ADoorWithNoWayOutLeavesTheLeaderInTheRoom()
     {
         Teleport(Explore.Market, "Portal_west");
@@ -319,6 +338,7 @@ public class WorldTests : IDisposable
         Assert.Equal(1, info.GetFact("AlterPuzzleSolved").Value);
 
         // The open gate waits for the interact press, then leads on to the harbour.
+        Assert.Null(info.GetFact("AltarSeen"));
         WalkTo(Find("Gate_east/Portal_east").position + new Vector3(-0.6f, 0f, 0f));
         Engine.Step(10);
         Assert.Equal(Explore.CaveAltar, Area.CurrSubAreaData.prefabName);
@@ -481,5 +501,74 @@ public class WorldTests : IDisposable
         Assert.Equal(Health.MaxValue, Health.Value);
         // The world takes the leader back where he last came into the room.
         Assert.Equal(Arrival(Explore.FastTravelPortal), Leader.transform.position);
+    }
+
+    /// <summary>
+    /// The in-game UI holder (UIController), which the world scene does not build yet: here with only the world's fast
+    /// travel screen, as its FastTravelUI.
+    /// </summary>
+    static GameObject InGameUI()
+    {
+        var screen = GameObject.Find("WorldCanvas").transform.Find(Explore.FastTravelScreenName).gameObject;
+        var go = new GameObject("UIController");
+        go.SetActive(false);
+        var ui = go.AddComponent<UIController>();
+        Game.Set(ui, "FastTravelUI", screen);
+        ui.LeftLiveTwoD = Game.Add<LAppModelProxy>(go, "Left");
+        ui.RightLiveTwoD = Game.Add<LAppModelProxy>(go, "Right");
+        go.SetActive(true);
+        Engine.Step(2);
+        return screen;
+    }
+
+    [Fact]
+    public void TheCoachmanUnlocksHisCity_ThenTakesThePartyToAnotherUnlockedCityForItsFare()
+    {
+        var screen = InGameUI();
+        var travelled = PartyManager.Instance.WorldInfo.UnlockedFastTravelPoints;
+        Teleport(Explore.Square, Explore.FastTravelPortal);
+        TalkTo("Coachman", "Safe travels.");
+        ClosePopUp("L_FastTravelGranted");
+        Assert.True(Engine.RunUntil(() => screen.activeSelf, 60));
+        Assert.Equal(new[] { Explore.Harbor }, travelled.Select(p => p.Name));
+        Assert.Empty(screen.transform.Find("Points").GetComponentsInChildren<Button>());
+        Game.Click(screen.transform.Find("Back").GetComponent<Button>());
+        Assert.True(Engine.RunUntil(() => !screen.activeSelf, 60));
+        Confirm();
+        Arrive(Explore.Square);
+
+        int gold = PartyManager.Instance.Inventory.Gold;
+        Teleport(Explore.Market, "Portal_west");
+        TalkTo("Coachman", "Safe travels.");
+        ClosePopUp("L_FastTravelGranted");
+        var selected = UnityEngine.EventSystems.EventSystem.current;
+        Assert.True(Engine.RunUntil(() => screen.activeSelf && selected.currentSelectedGameObject != null
+            && selected.currentSelectedGameObject.name == Explore.Harbor, 60));
+        Engine.Step(1);
+        Assert.Equal(Explore.Harbor, screen.transform.Find("CityInfo/Name").GetComponent<Text>().text);
+        Game.Click(selected.currentSelectedGameObject.GetComponent<Button>());
+        Assert.Equal(gold - Explore.Fare, PartyManager.Instance.Inventory.Gold);
+        Assert.True(Engine.RunUntil(() => !screen.activeSelf, 60));
+        Assert.Equal(Explore.Market, Area.CurrSubAreaData.prefabName);
+
+        // The coach leaves once the coachman has had his say.
+        Confirm();
+        Arrive(Explore.Square);
+        Assert.Equal(Explore.Harbor, Area.CurrAreaData.AreaId);
+        Assert.Equal(Arrival(Explore.FastTravelPortal), Leader.transform.position);
+        Assert.Equal(1f, Time.timeScale);
+    }
+
+    [Fact]
+    public void TheAltarsEyeSendsWhomeverItSeesOpenBackToTheEntrance()
+    {
+        Teleport(Explore.CaveAltar, "Portal_south");
+        var view = Find("Eye/View").GetComponent<Calberix.EyeCone.FieldOfView>();
+        var info = PartyManager.Instance.WorldInfo;
+        WalkTo(new Vector3(-4f, 0f, 12f));
+        Assert.True(Engine.RunUntil(() => info.GetFact("AltarSeen") != null, 600));
+        Assert.True(view.viewAngle > 0f, "seen only while the eye is open");
+        Arrive(Explore.CaveAltar);
+        Assert.Equal(Arrival(AlterPuzzleController.DestinationPortal), Leader.transform.position);
     }
 }
