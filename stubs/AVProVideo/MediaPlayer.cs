@@ -38,8 +38,6 @@ namespace RenderHeads.Media.AVProVideo
 
         public void AddListener(System.Action<MediaPlayer, EventType, ErrorCode> call) { listeners += call; }
 
-        public void RemoveListener(System.Action<MediaPlayer, EventType, ErrorCode> call) { listeners -= call; }
-
         public void Invoke(MediaPlayer mp, EventType et, ErrorCode errorCode)
         {
             if (listeners != null) listeners(mp, et, errorCode);
@@ -57,8 +55,7 @@ namespace RenderHeads.Media.AVProVideo
     {
         public enum FileLocation
         {
-            AbsolutePathOrURL,
-            RelativeToStreamingAssetsFolder
+            RelativeToStreamingAssetsFolder = 1
         }
 
         public FileLocation m_VideoLocation;
@@ -91,11 +88,6 @@ namespace RenderHeads.Media.AVProVideo
         public MediaPlayerEvent Events
         {
             get { return m_events; }
-        }
-
-        public float Volume
-        {
-            get { return _volume; }
         }
 
         public bool SubtitlesEnabled
