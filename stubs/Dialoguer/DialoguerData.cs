@@ -9,14 +9,12 @@ namespace DialoguerCore
     public enum DialoguerVariableType
     {
         Boolean,
-        Float,
-        String
+        Float
     }
 
     public enum DialoguerSetEquation
     {
-        Equals,
-        Add,
+        Add = 1,
         Subtract,
         Multiply,
         Divide,
@@ -25,8 +23,7 @@ namespace DialoguerCore
 
     public enum DialoguerGetEquation
     {
-        Equals,
-        NotEquals,
+        NotEquals = 1,
         GreaterThan,
         LessThan,
         EqualOrGreaterThan,
@@ -36,8 +33,7 @@ namespace DialoguerCore
     public enum DialoguerWaitType
     {
         Seconds,
-        Frames,
-        Continue
+        Continue = 2
     }
 
     public abstract class DialoguePhase
