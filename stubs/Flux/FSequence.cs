@@ -32,11 +32,6 @@ namespace Flux
             get { return _isFinished; }
         }
 
-        public float CurrentTime
-        {
-            get { return _currentTime; }
-        }
-
         /// <summary>Collects the events and lets each one prepare itself.</summary>
         public void Init()
         {
@@ -87,13 +82,6 @@ namespace Flux
             {
                 _isPaused = false;
             }
-        }
-
-        /// <summary>Stops where it is; events not yet triggered never run.</summary>
-        public void Stop()
-        {
-            _isPlaying = false;
-            _isPaused = false;
         }
 
         void Update()
