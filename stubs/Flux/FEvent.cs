@@ -28,11 +28,6 @@ namespace Flux
             set { _owner = value; }
         }
 
-        public FSequence Sequence
-        {
-            get { return _sequence; }
-        }
-
         public float EndTime
         {
             get { return StartTime + Length; }
