@@ -24,12 +24,6 @@ namespace Flux
         [SerializeField]
         protected T _tween = new T();
 
-        public T Tween
-        {
-            get { return _tween; }
-            set { _tween = value; }
-        }
-
         protected abstract void ApplyProperty(float t);
 
         protected override void OnTrigger(float timeSinceTrigger)
