@@ -37,11 +37,6 @@ public class LAppModel
         modelSetting = new ModelSettingJson(new string[0]);
     }
 
-    public string Path
-    {
-        get { return path; }
-    }
-
     public ModelSettingJson ModelSetting
     {
         get { return modelSetting; }
@@ -76,11 +71,6 @@ public class LAppModelProxy : MonoBehaviour
 
     private LAppModel model;
     private bool visible = true;
-
-    public bool Visible
-    {
-        get { return visible; }
-    }
 
     /// <summary>Loads the model at path.</summary>
     public void Init()
