@@ -53,17 +53,6 @@ namespace RAIN.Memory
         {
             items[name] = value;
         }
-
-        /// <summary>The value stored under name, or default(T) when there is none of that type.</summary>
-        public T GetItem<T>(string name)
-        {
-            object value;
-            if (items.TryGetValue(name, out value) && value is T)
-            {
-                return (T)value;
-            }
-            return default(T);
-        }
     }
 }
 
