@@ -27,8 +27,7 @@ namespace Rewired
     {
         Keyboard,
         Mouse,
-        Joystick,
-        Custom
+        Joystick
     }
 
     /// <summary>The sign that a button or axis element gives to the action it is mapped to.</summary>
@@ -110,31 +109,11 @@ namespace Rewired
             joystick = new Controller(ControllerType.Joystick, name);
         }
 
-        public static void DisconnectJoystick()
-        {
-            Check();
-            joystick = null;
-        }
-
         public static void MapKey(string action, KeyCode key, Pole contribution = Pole.Positive, int playerId = 0)
         {
             Check();
             playerHelper.GetPlayer(playerId).maps.Add(new ActionElementMap(action, ControllerType.Keyboard, false, key,
                 key.ToString(), (int)key, contribution));
-        }
-
-        public static void MapJoystickButton(string action, int button, string elementName, Pole contribution = Pole.Positive, int playerId = 0)
-        {
-            Check();
-            playerHelper.GetPlayer(playerId).maps.Add(new ActionElementMap(action, ControllerType.Joystick, false, KeyCode.None,
-                elementName, button, contribution));
-        }
-
-        public static void MapJoystickAxis(string action, int axis, string elementName, Pole contribution = Pole.Positive, int playerId = 0)
-        {
-            Check();
-            playerHelper.GetPlayer(playerId).maps.Add(new ActionElementMap(action, ControllerType.Joystick, true, KeyCode.None,
-                elementName, axis, contribution));
         }
 
         public static void PressAction(string action, int playerId = 0)
