@@ -7,7 +7,6 @@ namespace Steamworks
     public enum EResult
     {
         k_EResultOK = 1,
-        k_EResultFail = 2,
         k_EResultInvalidParam = 8
     }
 
@@ -95,11 +94,6 @@ namespace Steamworks
     {
         /// <summary>Steam is not running, so it cannot be started.</summary>
         public static bool Init()
-        {
-            return false;
-        }
-
-        public static bool IsSteamRunning()
         {
             return false;
         }
