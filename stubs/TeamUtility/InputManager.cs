@@ -21,18 +21,12 @@ namespace TeamUtility.IO
 {
     public enum PlayerID
     {
-        One,
-        Two,
-        Three,
-        Four
+        One
     }
 
     public enum InputType
     {
-        Button,
-        MouseAxis,
-        DigitalAxis,
-        AnalogAxis
+        AnalogAxis = 3
     }
 
     public enum InputDevice
@@ -56,11 +50,6 @@ namespace TeamUtility.IO
         public AxisConfiguration()
         {
         }
-
-        public AxisConfiguration(string name)
-        {
-            this.name = name;
-        }
     }
 
     public class InputConfiguration
@@ -70,11 +59,6 @@ namespace TeamUtility.IO
 
         public InputConfiguration()
         {
-        }
-
-        public InputConfiguration(string name)
-        {
-            this.name = name;
         }
 
         /// <summary>The input with this name, or null.</summary>
@@ -102,11 +86,6 @@ namespace TeamUtility.IO
         public static bool GetKeyDown(KeyCode key)
         {
             return Input.GetKeyDown(key);
-        }
-
-        public static bool GetKeyUp(KeyCode key)
-        {
-            return Input.GetKeyUp(key);
         }
 
         /// <summary>True while any key or pad button is held or a pad axis of player one's inputs is moved.</summary>
@@ -157,25 +136,6 @@ namespace TeamUtility.IO
 
         // ---- configuration part (host and tests) ----
 
-        /// <summary>Adds a configuration, replacing one of the same name.</summary>
-        public static void AddInputConfiguration(InputConfiguration configuration)
-        {
-            InputAdapter.Check();
-            configurations.RemoveAll(c => c.name == configuration.name);
-            configurations.Add(configuration);
-        }
-
-        /// <summary>Makes the player use the named configuration.</summary>
-        public static void SetInputConfiguration(string name, PlayerID playerID)
-        {
-            InputConfiguration config = GetInputConfiguration(name);
-            if (config == null)
-            {
-                throw new ArgumentException("No input configuration named " + name);
-            }
-            playerConfigurations[playerID] = config;
-        }
-
         internal static void Clear()
         {
             configurations.Clear();
@@ -214,13 +174,6 @@ namespace TeamUtility.IO
         {
             Check();
             joystickName = name;
-        }
-
-        public static void DisconnectJoystick()
-        {
-            Check();
-            joystickName = null;
-            device = InputDevice.Keyboard;
         }
 
         internal static string AxisName(int axis)
