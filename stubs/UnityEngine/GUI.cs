@@ -6,19 +6,15 @@ namespace UnityEngine
     {
         public static bool Button(Rect position, string text) { return false; }
         public static string TextField(Rect position, string text) { return text; }
-        public static void Label(Rect position, string text) { }
     }
     public static class GUILayout
     {
         public static bool Button(string text, params GUILayoutOption[] options) { return false; }
-        public static void Label(string text, params GUILayoutOption[] options) { }
     }
     public sealed class GUILayoutOption { }
     /// <summary>The legacy screen-space texture: keeps its inset; a point hits it when it lies inside.</summary>
     public sealed class GUITexture : Behaviour
     {
-        public Texture texture { get; set; }
-        public Color color { get; set; } = Color.gray;
         public Rect pixelInset { get; set; }
         public bool HitTest(Vector3 screenPosition) { return pixelInset.Contains(screenPosition); }
         public bool HitTest(Vector3 screenPosition, Camera camera) { return HitTest(screenPosition); }
