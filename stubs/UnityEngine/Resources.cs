@@ -34,7 +34,6 @@ namespace UnityEngine
             return null;
         }
 
-        public static Object Load(string path) { return Load(path, typeof(Object)); }
         public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
         public static Object Load(string path, Type systemTypeInstance)
         {
@@ -48,14 +47,11 @@ namespace UnityEngine
             if (p != null && path != null) s_Assets[path] = p;
             return p;
         }
-        public static Object[] LoadAll(string path) { return LoadAll(path, typeof(Object)); }
-        public static T[] LoadAll<T>(string path) where T : Object { return LoadAll(path, typeof(T)).Cast<T>().ToArray(); }
         public static Object[] LoadAll(string path, Type systemTypeInstance)
         {
             var prefix = string.IsNullOrEmpty(path) ? "" : path.TrimEnd('/') + "/";
             return s_Assets.Where(kv => (kv.Key == path || kv.Key.StartsWith(prefix)) && systemTypeInstance.IsInstanceOfType(kv.Value)).Select(kv => kv.Value).ToArray();
         }
-        public static ResourceRequest LoadAsync(string path) { return LoadAsync(path, typeof(Object)); }
         public static ResourceRequest LoadAsync<T>(string path) where T : Object { return LoadAsync(path, typeof(T)); }
         public static ResourceRequest LoadAsync(string path, Type type)
         {
@@ -63,11 +59,8 @@ namespace UnityEngine
             r.Finish();
             return r;
         }
-        public static void UnloadAsset(Object assetToUnload) { }
         public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); op.Finish(); return op; }
-        public static Object[] FindObjectsOfTypeAll(Type type) { return Engine.AllObjects(type).ToArray(); }
         public static T[] FindObjectsOfTypeAll<T>() where T : Object { return Engine.AllObjects(typeof(T)).Cast<T>().ToArray(); }
-        public static T GetBuiltinResource<T>(string path) where T : Object { return Load<T>(path); }
     }
 
     public class AssetBundleCreateRequest : AsyncOperation { public AssetBundle assetBundle { get; internal set; } }
@@ -87,8 +80,6 @@ namespace UnityEngine
             s_Loaded.Add(b);
             return b;
         }
-        public static AssetBundle LoadFromFile(string path, uint crc) { return LoadFromFile(path); }
-        public static AssetBundle LoadFromMemory(byte[] binary) { return LoadFromFile("memory"); }
         public static AssetBundleCreateRequest LoadFromFileAsync(string path)
         {
             var r = new AssetBundleCreateRequest { assetBundle = LoadFromFile(path) };
@@ -96,16 +87,8 @@ namespace UnityEngine
             return r;
         }
         public static AssetBundle[] GetAllLoadedAssetBundles() { return s_Loaded.ToArray(); }
-        public static void UnloadAllAssetBundles(bool unloadAllObjects) { s_Loaded.Clear(); }
-        public bool isStreamedSceneAssetBundle { get { return false; } }
-        public Object mainAsset { get { return null; } }
-        public bool Contains(string name) { return Resources.LoadAll(this.name).Any(o => o.name == name); }
-        public string[] GetAllAssetNames() { return Resources.LoadAll(name).Select(o => o.name).ToArray(); }
-        public string[] GetAllScenePaths() { return new string[0]; }
-        public Object LoadAsset(string name) { return LoadAsset(name, typeof(Object)); }
         public T LoadAsset<T>(string name) where T : Object { return (T)LoadAsset(name, typeof(T)); }
         public Object LoadAsset(string name, Type type) { return Resources.Load(this.name + "/" + name, type); }
-        public AssetBundleRequest LoadAssetAsync(string name) { return LoadAssetAsync(name, typeof(Object)); }
         public AssetBundleRequest LoadAssetAsync<T>(string name) { return LoadAssetAsync(name, typeof(T)); }
         public AssetBundleRequest LoadAssetAsync(string name, Type type)
         {
@@ -114,10 +97,7 @@ namespace UnityEngine
             r.Finish();
             return r;
         }
-        public Object[] LoadAllAssets() { return Resources.LoadAll(name); }
-        public T[] LoadAllAssets<T>() where T : Object { return Resources.LoadAll<T>(name); }
         public Object[] LoadAllAssets(Type type) { return Resources.LoadAll(name, type); }
-        public AssetBundleRequest LoadAllAssetsAsync() { return LoadAllAssetsAsync(typeof(Object)); }
         public AssetBundleRequest LoadAllAssetsAsync<T>() { return LoadAllAssetsAsync(typeof(T)); }
         public AssetBundleRequest LoadAllAssetsAsync(Type type) { var r = new AssetBundleRequest { allAssets = LoadAllAssets(type) }; r.asset = r.allAssets.FirstOrDefault(); r.Finish(); return r; }
         public void Unload(bool unloadAllLoadedObjects) { s_Loaded.Remove(this); }
