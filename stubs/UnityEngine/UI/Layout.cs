@@ -19,7 +19,7 @@ namespace UnityEngine.UI
 
     public class ContentSizeFitter : UIBehaviour
     {
-        public enum FitMode { Unconstrained, MinSize, PreferredSize }
+        public enum FitMode { Unconstrained, PreferredSize = 2 }
 
         [SerializeField] FitMode m_HorizontalFit;
         public FitMode horizontalFit { get { return m_HorizontalFit; } set { m_HorizontalFit = value; } }
