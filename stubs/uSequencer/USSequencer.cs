@@ -17,16 +17,6 @@ namespace WellFired
         private bool _isPlaying;
         private float _runningTime;
 
-        public bool IsPlaying
-        {
-            get { return _isPlaying; }
-        }
-
-        public float RunningTime
-        {
-            get { return _runningTime; }
-        }
-
         public void Play()
         {
             if (!_isPlaying)
