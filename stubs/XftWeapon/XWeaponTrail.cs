@@ -10,12 +10,6 @@ namespace XftWeapon
         private float _fadeLeft;
         private bool _isFading;
 
-        /// <summary>True while the trail is shown (including while it fades out).</summary>
-        public bool IsActive
-        {
-            get { return _isActive; }
-        }
-
         /// <summary>Builds the trail's mesh in the real effect; there is nothing to build here.</summary>
         public void Init()
         {
