@@ -15,6 +15,7 @@ public static class Characters
         var go = new GameObject("Char" + id);
         go.SetActive(false);
         go.AddComponent<MainCharacter>();
+        BattleArena.Dress(go);
         return Game.Prefab(go);
     }
 }

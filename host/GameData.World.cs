@@ -24,6 +24,7 @@ public static partial class GameData
         var start = AddArea(map, StartArea, AreaTest.AreaTypes.City);
         AddRoom(map, start, StartRoom);
         Explore.Map(map);
+        AddDen(map);
         BuildMapFromParts(map);
         return map;
     }

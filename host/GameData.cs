@@ -51,6 +51,7 @@ public static partial class GameData
         AddMiniGames(db);
         BuildFromParts(db);
         AddStory(db);
+        AddBattle(db);
         return db;
     }
 

@@ -182,7 +182,7 @@ public class WorldSceneManager : MonoBehaviour {
 			// branch.
 			_Instance._NextResourceToLoad = string.Empty;
 			_Instance._SequenceBackToPool = backToPool;
-			if (transData.WorldDestination != null && !transData.WorldDestination.Trim().Equals(string.Empty)) {
+			if (transData != null && transData.WorldDestination != null && !transData.WorldDestination.Trim().Equals(string.Empty)) {
 				CalberixSharedEvents.Teleport(transData.WorldDestination);
 			}
 		}

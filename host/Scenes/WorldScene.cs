@@ -45,6 +45,12 @@ public static class WorldScene
         depop.Target = burn;
         depop.SC = depopObject.AddComponent<Screenshot>();
         depop.FaderImage = Game.UI("DepopFader", canvas.transform).AddComponent<RawImage>();
+        var burnCamera = new GameObject("BurnFaderCamera");
+        burnCamera.transform.SetParent(depopObject.transform, false);
+        depop.BurnFaderCamera = burnCamera.AddComponent<Camera>();
+        burnCamera.SetActive(false);
+        // A burn ramp per ambush (MonsterEncounterEvent.AmbushStat: neutral, the player's, the enemy's).
+        depop.FireTexture = new Texture[] { new Texture2D(4, 4), new Texture2D(4, 4), new Texture2D(4, 4) };
         var manager = managerObject.AddComponent<WorldSceneManager>();
         manager.ScreenFader = fader;
         manager.Depop = depop;
@@ -74,6 +80,7 @@ public static class WorldScene
         areaObject.SetActive(true);
 
         new GameObject("BattlePoolingSystem").AddComponent<BattlePoolingSystem>();
+        BattleArena.Register();
 
         var world = new GameObject("WorldSceneController");
         world.SetActive(false);

@@ -1,0 +1,77 @@
+// The battle's entries of the game's data as the host makes it (the real asset is not here): the battle's tuning
+// constants, the attribute points a level gives, the leader's battle commands, the test wolf (its model, its pack)
+// and the den where it roams, a dungeon room of its own reached by the game's teleport. Named plainly; the numbers
+// are the host's, not the game's.
+using System.Collections.Generic;
+using Calberix.core;
+using Calberix.database;
+using UnityEngine;
+
+public static partial class GameData
+{
+    /// <summary>The den: a dungeon with one room where the wolf roams; its battles are fought in its own arena.</summary>
+    public const string DenArea = "Wolf Den", DenRoom = "Wolf_Den_Hall", DenPortal = "Portal_south";
+    public const string TestWolf = "TestWolf", WolfModel = "Wolf";
+    /// <summary>The wolf's health, its pack's bonus experience (enough for the leader's second level).</summary>
+    public const int WolfHealth = 12, WolfPackExp = 15, Level2Points = 3;
+
+    /// <summary>The arenas in the battle arena bundle: the den's, and the arena city's (tournament rounds).</summary>
+    public static readonly string[] Arenas = { "Arena " + DenArea, "Arena " + ArenaArea };
+    public static readonly string[] MonsterModels = { WolfModel };
+
+    public static void AddBattle(Database db)
+    {
+        // The battle's tuning constants (percentages).
+        foreach (var c in new (string name, float value)[]
+        {
+            ("GoodDamage", 100), ("BadDamage", 50), ("PerfectDamage", 150), ("CriticalDamage", 150),
+            ("GoodHitRate", 100), ("BadHitRate", 80), ("ElementStrong", 150), ("ElementWeak", 50), ("WeaponStrong", 150), ("WeaponWeak", 50),
+            ("TimedDefPerfectDamage", 0), ("TimedDefGoodDamage", 50), ("TimedDefMissDamage", 100),
+            ("MinimalAgro", 1), ("AgroBaseFront", 10), ("AgroBaseBack", 5), ("AgroBaseReserve", 1), ("MinBattleExpPercentage", 50),
+        })
+            AddConstant(db, c.name, c.value);
+        db.AttributePointData.AddValue(new AttributePoint { Level = 2, Point = Level2Points });
+
+        // The leader's element (the status bar shows it), and the command panel: attack on the main panel's right, guard and flee on the down panel.
+        PartyDataModelTest leader = db.PartyData.Get(0);
+        leader.NewGameCharacterElements.Add(new ElementModelTest { Element = Element.Fire });
+        leader.NewGameCommands.Add(new CommandDataTest { PanelPos = CommandPos.Right, SlotPos = CommandPos.Right, CommandType = CommandTypes.Attack, CommandValue = 1 });
+        leader.NewGameCommands.Add(new CommandDataTest { PanelPos = CommandPos.Down, SlotPos = CommandPos.Up, CommandType = CommandTypes.Guard });
+        leader.NewGameCommands.Add(new CommandDataTest { PanelPos = CommandPos.Down, SlotPos = CommandPos.Right, CommandType = CommandTypes.Flee });
+
+        var wolf = new EncounterDataModel { ID = TestWolf, Name = TestWolf, PrefabName = WolfModel, baseLevel = 1, BattleGrowth = new List<BattleGrowthDataTest>() };
+        db.EncounterData.AddValue(wolf);
+        var pack = new EncounterPartyDataModelTest { _ID = TestWolfPack, Name = TestWolfPack, ExperiencePoint = WolfPackExp };
+        pack.Formations.Add(new EncounterFormationTest { Monster = wolf, Position = new Vector2(1, 1), ReplaceHealth = true, HealthMonster = WolfHealth });
+        db.EncounterPartyData.AddValue(pack);
+    }
+
+    /// <summary>The den on the map: its room, where the wolf pack roams, and the way back to the start room.</summary>
+    public static void AddDen(MapTables map)
+    {
+        var den = AddArea(map, DenArea, AreaTest.AreaTypes.Dungeon);
+        den.areaMonsters.Add(TestWolf);
+        var hall = AddRoom(map, den, DenRoom);
+        hall.dungeonMonsters.Add(new DungeonMonster { monsterID = TestWolfPack });
+        AddConnection(map, hall, DenPortal, StartRoom, StartPortal);
+        Rooms.Register(DenArea, AreaTest.AreaTypes.Dungeon, DenHall());
+    }
+
+    /// <summary>The den's room: its portal, and the wolf standing north of it (its touch starts a battle).</summary>
+    static GameObject DenHall()
+    {
+        var room = new GameObject(DenRoom);
+        room.SetActive(false);
+        BattleArena.Child(room, "Camera").AddComponent<Camera>();
+        var portal = BattleArena.Child(room, DenPortal);
+        portal.transform.localPosition = new Vector3(0f, 0f, -8f);
+        portal.AddComponent<BoxCollider>().isTrigger = true;
+        portal.AddComponent<PortalTrigger>().arriveOffset = new Vector3(0f, 0f, 2f);
+        var monster = BattleArena.Child(room, WolfModel);
+        monster.transform.localPosition = new Vector3(0f, 0f, 2f);
+        monster.AddComponent<BoxCollider>();
+        monster.AddComponent<MonsterTrigger>();
+        BattleArena.Child(monster, "Behavior").AddComponent<EncounterBehavior>();
+        return Engine.MakePrefab(room);
+    }
+}
