@@ -37,6 +37,7 @@ public static class BattleArena
         foreach (string model in GameData.MonsterModels)
             Resources.Register("encounter/" + model, Monster(model));
         new GameObject("PlayerEncounterController").AddComponent<PlayerEncounterController>();
+        WarBoard.Register();
     }
 
     // ---- the arena ----
@@ -217,7 +218,8 @@ public static class BattleArena
         Game.Set(screen, "AttributeSimulator", simulator);
         Game.Set(screen, "CharPreviewer", Child(levelUp, "Preview").AddComponent<CharacterPreview>());
         // Next: the member is done (the game asks first).
-        var next = Game.Button("Next", Child(levelUpPanel, "Buttons").transform, screen.NextBattler);
+        var next = Game.Button("Next", Child(levelUpPanel, "Buttons").transform);
+        PersistentCall.On(next, screen, "NextBattler");
         Game.Label("Label", next.transform, "Next");
         controller.LevelUpController = screen;
         return result;

@@ -1,6 +1,6 @@
-// The engine's part of the battle's animator controllers: the Animator stand-in plays nothing, and a battle goes on only
-// through the events of its clips (the camera rig's opening move, a battler's attack, combo, spell, skill and item
-// clips). When the Animator beside this enters one of the clips listed, the clip's events are sent to the object
+// The engine's part of the battle's and the war's animator controllers: the Animator stand-in plays nothing, and a
+// battle goes on only through the events of its clips (the camera rig's opening move, a battler's attack, combo and
+// spell clips; the war's end, victory or defeat). When the Animator beside this enters one of the clips listed, the clip's events are sent to the object
 // (SendMessage, as Unity's animation events do) as the clip's time passes them; a new clip drops the events of the one
 // before. Clip time runs at the game's time scale.
 using System.Collections.Generic;
@@ -16,6 +16,8 @@ public class BattleClips : MonoBehaviour
         { "ATTACK", new[] { (0.2f, "OnStartAttackEvent", (object)null), (0.4f, "OnLastAttackEvent", (object)""), (0.6f, "DoneAttackEvent", (object)null) } },
         { "COMBO", new[] { (0.2f, "OnStartAttackEvent", (object)null), (0.3f, "OnAttackEvent", (object)""), (0.5f, "OnLastAttackEvent", (object)""), (0.7f, "DoneAttackEvent", (object)null) } },
         { "MAGIC", new[] { (0.3f, "OnAttackEvent", (object)""), (0.5f, "OnLastAttackEvent", (object)""), (0.7f, "DoneAttackEvent", (object)null) } },
+        { "War End Victory", new[] { (1f, "WarAnimationEnd", (object)null) } },
+        { "War End Lose", new[] { (1f, "WarAnimationEnd", (object)null) } },
     };
 
     private Animator _Anim;

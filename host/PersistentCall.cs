@@ -10,12 +10,17 @@ public class PersistentCall : MonoBehaviour
     public Button Button;
     public MonoBehaviour Target;
     public string Method;
+    /// <summary>An int argument the call passes, as the editor's call with an int parameter does.</summary>
+    public bool HasArgument;
+    public int Argument;
 
     void Awake()
     {
-        MethodInfo method = Target.GetType().GetMethod(Method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, System.Type.EmptyTypes, null);
+        System.Type[] parameters = HasArgument ? new[] { typeof(int) } : System.Type.EmptyTypes;
+        MethodInfo method = Target.GetType().GetMethod(Method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, parameters, null);
         MonoBehaviour target = Target;
-        Button.onClick.AddListener(() => method.Invoke(target, null));
+        object[] arguments = HasArgument ? new object[] { Argument } : null;
+        Button.onClick.AddListener(() => method.Invoke(target, arguments));
     }
 
     /// <summary>Adds the call to a button of a prefab being built.</summary>
@@ -25,5 +30,13 @@ public class PersistentCall : MonoBehaviour
         call.Button = button;
         call.Target = target;
         call.Method = method;
+    }
+
+    public static void On(Button button, MonoBehaviour target, string method, int argument)
+    {
+        On(button, target, method);
+        var call = button.GetComponent<PersistentCall>();
+        call.HasArgument = true;
+        call.Argument = argument;
     }
 }

@@ -121,7 +121,7 @@ namespace Calberix.War {
                 // The current state's end callback is cleared before the state change, so the old
                 // state cannot chain into another state after the war ends.
                 WarInfo.StateController.CurrentState.State.StateEnd = null;
-                WarInfo.StateController.ChangeState(WarStateEnum.WarEnd);
+                WarInfo.StateController.ChangeState(WarStateEnum.WarEnd, false);
                 var endState = (WarInfo.StateController.CurrentState.State as EndWarState);
                 endState.isVictory = IsVictory;
                 endState.StateEnd = null;
