@@ -2,8 +2,9 @@
 // war's data, the states, the interface, the turn cards, the generals' shared prefabs) that the world's battle pool
 // keeps, and a war table per war in the same bundle ("War Table " + the war's ID: the grids and roads, the generals
 // and their troops, the scenario that ends the war, the AI), which the igniter puts on the board; the generals'
-// models are in the "wargeneral" bundle. The world scene calls Register. The skirmish's table draws its enemy at
-// random (SkirmishSetter) on the east end of a row of grids joined by roads; the ally's cavalry stands next to it.
+// models are in the "wargeneral" bundle. The world scene calls Register. Two tables: the skirmish's, which draws its
+// enemy at random (SkirmishSetter) on the east end of a row of grids joined by roads, the ally's cavalry standing next
+// to it; and the war a cutscene starts at Ostia, with its enemy placed there.
 // Art is blank: references a script holds that are not other parts of the game are plain objects (BattleArena.Fill).
 using System;
 using System.Collections.Generic;
@@ -15,10 +16,14 @@ using Grid = Calberix.War.Grid;
 
 public static class WarBoard
 {
+    /// <summary>The war a cutscene starts at Ostia (StartWarFlux, WarLocation.WarLocationName.Ostia).</summary>
+    public static readonly string MainWar = WarLocation.ReturnLocationName(WarLocation.WarLocationName.Ostia);
+
     public static void Register()
     {
         Resources.Register("wararena/WarBoard", Engine.MakePrefab(Board()));
         Resources.Register("wararena/War Table " + GameData.TestSkirmish, Engine.MakePrefab(Table(GameData.TestSkirmish, 3, true)));
+        Resources.Register("wararena/War Table " + MainWar, Engine.MakePrefab(Table(MainWar, 3, false)));
         foreach (var model in new[] { "Knight", "Soldier" })
             Resources.Register("wargeneral/War Player " + model, General("War Player " + model));
         var gridBody = new GameObject("Grid Body");
@@ -211,7 +216,7 @@ public static class WarBoard
             drawer.DrawnGrids.Add(grid);
         }
         for (int i = 0; i + 1 < gridCount; i++)
-            drawer.DrawnConnections.Add(Road(drawer.DrawnGrids[i], drawer.DrawnGrids[i + 1], WarDirection.East, ConnectionStatus.Normal));
+            Road(drawer.DrawnGrids[i], drawer.DrawnGrids[i + 1], WarDirection.East, ConnectionStatus.Normal);
         Add<MovementController>(field, "Movement");
         var vision = Add<WarVisionController>(field, "Vision");
         Game.Set(vision, "FogOfWarMesh", BattleArena.Child(vision.gameObject, "Fog").AddComponent<MeshRenderer>());
@@ -281,7 +286,7 @@ public static class WarBoard
         return scenario.gameObject;
     }
 
-    static WarParticipantModel General(string uniqueID, string id, WarFaction faction, int grid, WarDirection facing)
+    public static WarParticipantModel General(string uniqueID, string id, WarFaction faction, int grid, WarDirection facing)
     {
         return new WarParticipantModel
         {
@@ -290,7 +295,7 @@ public static class WarBoard
         };
     }
 
-    /// <summary>Joins two grids with a road; from the first the second lies the given way.</summary>
+    /// <summary>Joins two grids of a table with a road, which the table draws; from the first the second lies the given way.</summary>
     public static GridConnection Road(Grid from, Grid to, WarDirection direction, ConnectionStatus status)
     {
         var go = BattleArena.Child(from.transform.parent.gameObject, "Road" + from.ID + "-" + to.ID);
@@ -303,6 +308,7 @@ public static class WarBoard
         road.IsVisible = true;
         from.Neighbors.Add(new GridNeighbor(to, road, direction));
         to.Neighbors.Add(new GridNeighbor(from, road, (WarDirection)(((int)direction + 4) % 8)));
+        from.transform.parent.GetComponent<GridInitialDrawer>().DrawnConnections.Add(road);
         return road;
     }
 

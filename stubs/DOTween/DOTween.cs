@@ -28,6 +28,13 @@ namespace DG.Tweening
         static readonly List<Tween> tweens = new List<Tween>();
         static DOTweenRunner runner;
 
+        // A tween made while the engine resets (a script's OnDisable or OnDestroy as the old world goes) would leave a
+        // runner the new world never updates: the reset drops it, and the next tween makes a new one.
+        static DOTween()
+        {
+            Engine.AfterReset += () => { runner = null; tweens.Clear(); };
+        }
+
         internal static DOTweenRunner Runner
         {
             get
