@@ -50,6 +50,7 @@ public static partial class GameData
         AddMiniGames(db);
         BuildFromParts(db);
         AddStory(db);
+        AddMenus(db);
         return db;
     }
 

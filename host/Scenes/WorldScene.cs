@@ -80,6 +80,7 @@ public static class WorldScene
         controller.WorldScreenFaderImage = faderImage;
         world.SetActive(true);
         Story.Build();
+        WorldMenus.Build();
     }
 
     /// <summary>The player's avatar in the world, found by its tag.</summary>

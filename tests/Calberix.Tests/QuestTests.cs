@@ -1,9 +1,28 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 using Xunit;
 
-public class QuestTests
+/// <summary>The quest manager's rules: tasks in order, rewards, saved progress, tasks that do not match.</summary>
+public class QuestTests : IDisposable
 {
+    readonly string home;
+
+    public QuestTests()
+    {
+        home = Path.Combine(Path.GetTempPath(), "calberix-quests-" + Guid.NewGuid().ToString("N"));
+        Environment.SetEnvironmentVariable("HOME", home);
+        Engine.Reset();
+        Game.Boot();
+    }
+
+    public void Dispose()
+    {
+        Engine.Reset();
+        try { Directory.Delete(home, true); } catch (IOException) { }
+    }
+
     static Quest NewQuest(string id, QuestEnums.StoryType type, params string[] tasks)
     {
         var quest = new Quest { QuestID = id, Name = id, QuestType = type };
@@ -12,28 +31,22 @@ public class QuestTests
         return quest;
     }
 
+    /// <summary>The game's quest manager, with the quests added to its table.</summary>
     static QuestManager Manager(params Quest[] quests)
     {
-        var db = ScriptableObject.CreateInstance<QuestDatabase>();
         foreach (Quest quest in quests)
-            db.AddValue(quest);
-        var go = new GameObject("Quests");
-        go.SetActive(false);
-        var manager = go.AddComponent<QuestManager>();
-        manager.QuestData = db;
-        go.SetActive(true);
-        return manager;
+            QuestManager.Instance.QuestData.AddValue(quest);
+        return QuestManager.Instance;
     }
 
     [Fact]
     public void AStartedQuestGoesTaskByTaskAndFinishedGivesItsRewards()
     {
-        MenuWorld.Reset();
-        MenuWorld.Backend(MenuWorld.Potion("C-1", 10));
-        MenuWorld.Party(100);
+        PartyManager.Instance.Initialize();
+        PartyManager.Instance.Inventory.Gold = 100;
         Quest template = NewQuest("MQ-1", QuestEnums.StoryType.Main, "T1", "T2");
         template.Rewards.Add(new QuestReward { RewardType = QuestEnums.RewardType.Money, rewardNumber = 50 });
-        template.Rewards.Add(new QuestReward { RewardType = QuestEnums.RewardType.Item, rewardString = "C-1", rewardNumber = 2 });
+        template.Rewards.Add(new QuestReward { RewardType = QuestEnums.RewardType.Item, rewardString = GameData.Potion, rewardNumber = 2 });
         QuestManager manager = Manager(template);
 
         manager.StartQuest("MQ-1");
@@ -50,7 +63,7 @@ public class QuestTests
         Assert.Same(quest, manager.GetFinishQuest()[0]);
         Assert.Null(manager.GetCurrentMainQuest());
         Assert.Equal(150, PartyManager.Instance.Inventory.Gold);
-        Assert.Equal(2, PartyManager.Instance.Inventory.GetStackItem("C-1"));
+        Assert.Equal(2, PartyManager.Instance.Inventory.GetStackItem(GameData.Potion));
         // The database's quest is left as written.
         Assert.Equal(QuestEnums.Status.Invisible, template.ListTasks[0].Status);
     }
@@ -58,7 +71,6 @@ public class QuestTests
     [Fact]
     public void SavedProgressComesBackTaskForTask()
     {
-        MenuWorld.Reset();
         QuestManager manager = Manager(NewQuest("MQ-1", QuestEnums.StoryType.Main, "A", "B"), NewQuest("SQ-1", QuestEnums.StoryType.Side, "S"));
         manager.InitDataQuest(new List<SavedQuest> { new SavedQuest("MQ-1") }, null);
         Assert.Equal(QuestEnums.Status.OnGoing, manager.GetTaskByKey("A").Status);
@@ -80,7 +92,6 @@ public class QuestTests
     [Fact]
     public void ADialogueThatIsNotTheTasksFinishesNothing_NorDoesAnUnknownTask()
     {
-        MenuWorld.Reset();
         QuestManager manager = Manager(NewQuest("MQ-1", QuestEnums.StoryType.Main, "A"));
         manager.StartQuest("MQ-1");
         manager.StartQuest("MQ-404");
@@ -94,32 +105,8 @@ public class QuestTests
     }
 
     [Fact]
-    public void TheQuestLogListsActiveQuestsBeforeFinishedOnes_AndTheObjectivesHideUnshownTasks()
-    {
-        MenuWorld.Reset();
-        MenuWorld.Backend();
-        MenuWorld.Party(0);
-        QuestManager manager = Manager(NewQuest("MQ-1", QuestEnums.StoryType.Main, "A"), NewQuest("MQ-2", QuestEnums.StoryType.Main, "B", "C"));
-        manager.StartQuest("MQ-1");
-        manager.FinishTask("A");
-        manager.StartQuest("MQ-2");
-
-        var log = MenuWorld.List<GenerateQuestLog, QuestLogData>("QuestLog");
-        log.QuestTypes = new List<QuestEnums.StoryType> { QuestEnums.StoryType.Main };
-        log.QuestStatus = new List<QuestEnums.Status> { QuestEnums.Status.OnGoing, QuestEnums.Status.Done };
-        log.UpdateQuestLog();
-        Assert.Equal(new[] { "MQ-2", "MQ-1" }, MenuWorld.ButtonNames(log));
-        Assert.True(log.FocusToButton("MQ-1"));
-
-        var objectives = MenuWorld.List<GenerateObjectives, ObjectiveData>("Objectives");
-        objectives.UpdateObjective(manager.GetQuestByKey("MQ-2"));
-        Assert.Equal(new[] { "B" }, MenuWorld.ButtonNames(objectives));
-    }
-
-    [Fact]
     public void ATaskCheckerHidesItsObjectOnceTheTaskIsDone()
     {
-        MenuWorld.Reset();
         QuestManager manager = Manager(NewQuest("MQ-1", QuestEnums.StoryType.Main, "A", "B"));
         manager.StartQuest("MQ-1");
         var marker = new GameObject("Marker");

@@ -1,0 +1,82 @@
+// The menus' data as the game's assets would hold it, only what the menu jobs' code paths read: a potion the shop
+// sells, a herb the alchemist makes it from, iron the blacksmith forges the leader's sword from, their recipes, the
+// shop and the blacksmith's level with the recipe he teaches, two companions who can join the party (with their
+// character prefabs), and the dialogues of the start room's merchants. Named plainly; nothing else is made up.
+using System.Collections.Generic;
+using Calberix.core;
+using Calberix.database;
+using DialoguerCore;
+using UnityEngine;
+
+public static partial class GameData
+{
+    public const string Potion = "Potion", Herb = "Herb", Iron = "Iron";
+    public const int PotionPrice = 30, HerbPrice = 4;
+    public const string Sword = "Iron_Sword";
+    public const string PotionRecipe = "BP_Potion", SwordRecipe = "BP_Iron_Sword";
+    public const int PotionRecipePrice = 5, SwordRecipePrice = 40;
+    public const string Shop = "Shop_Tel_Harran", Smith = "Smith_Tel_Harran";
+    public const int AlchemistLevel = 1;
+    /// <summary>Companions who can join (PartyManager.AddNewCharacter): one into the formation, one into the reserve.</summary>
+    public const string Companion = "1", Reserve = "2";
+
+    // ---- dialogues (by number) ----
+    /// <summary>The shop keeper greets and opens the shop.</summary>
+    public const int ShopKeeperTalk = 40;
+    /// <summary>The blacksmith opens his screen (teaching his recipe on the first visit).</summary>
+    public const int SmithTalk = 41;
+    /// <summary>The storage chest opens storage.</summary>
+    public const int StorageChestTalk = 42;
+    /// <summary>The carriage driver opens fast travel and waits until the screen closes, then sets off.</summary>
+    public const int CarriageTalk = 43;
+
+    /// <summary>The menus' entries of the Database (called from Build).</summary>
+    public static void AddMenus(Database db)
+    {
+        var potion = AddHealingItem(db, Potion, 25);
+        potion.BuyPrice = PotionPrice;
+        potion.SellPrice = PotionPrice / 2;
+        db.MaterialItemData.AddValue(new CraftingMaterial { _ID = Herb, Name = Herb, ItemType = Item.Type.CraftingMaterial, Weight = 1, BuyPrice = HerbPrice, SellPrice = HerbPrice / 2 });
+        db.MaterialItemData.AddValue(new CraftingMaterial { _ID = Iron, Name = Iron, ItemType = Item.Type.CraftingMaterial, Weight = 2 });
+        db.EquipmentDatabase.AddValue(new EquipmentDataModel { ID = Sword, Name = "Iron Sword" });
+        db.ShopModelData.AddValue(new ShopDataModelTest { _ID = Shop, AllItemID = new List<string> { Potion, Herb } });
+        db.BlueprintData.AddValue(Recipe(PotionRecipe, BluePrint.Type.Alchemy, Potion, PotionRecipePrice, Herb, 2, string.Empty));
+        db.BlueprintData.AddValue(Recipe(SwordRecipe, BluePrint.Type.Crafting, Sword, SwordRecipePrice, Iron, 1, Leader));
+        db.MerchantLevelDatabase.AddValue(new MerchantLevel { ID = Smith, Level = 1, BasicRecipes = new List<string> { SwordRecipe } });
+
+        AddCharacter(db, new PartyDataModelTest { ID = Companion, Name = "Aria", Level = 1, Health = 100, Formation = new Vector2(1, 0) });
+        AddCharacter(db, new PartyDataModelTest { ID = Reserve, Name = "Bram", Level = 1, Health = 100, Formation = new Vector2(-1, -1) });
+        Resources.Register("character/Char" + Companion, Characters.Character(Companion));
+        Resources.Register("character/Char" + Reserve, Characters.Character(Reserve));
+
+        AddMenuDialogues();
+    }
+
+    static BluePrint Recipe(string id, BluePrint.Type type, string result, int price, string material, int amount, string member)
+    {
+        var recipe = new BluePrint { ID = id, BluePrintType = type, ResultItemID = result, Price = price, Level = 1, CharacterID = member };
+        recipe.RequiredItems.Add(new BlueprintRequirement { AllItemID = material, Amount = amount });
+        return recipe;
+    }
+
+    static void AddMenuDialogues()
+    {
+        Dialogue(ShopKeeperTalk,
+            new TextPhase { name = "Shop keeper", text = "Have a look.", next = 1 },
+            new SendMessagePhase { message = "OpenShop", metadata = Shop, next = 2 },
+            new EndPhase());
+        Dialogue(SmithTalk,
+            new SendMessagePhase { message = "OpenBlacksmith", metadata = Smith, next = 1 },
+            new EndPhase());
+        Dialogue(StorageChestTalk,
+            new SendMessagePhase { message = "OpenStorage", metadata = string.Empty, next = 1 },
+            new EndPhase());
+        // The screens clear global boolean 5 while they are open and set it when they close.
+        Dialogue(CarriageTalk,
+            new TextPhase { name = "Carriage driver", text = "Where to?", next = 1 },
+            new SendMessagePhase { message = "OpenFastTravel", metadata = string.Empty, next = 2 },
+            new WaitPhase { type = DialoguerWaitType.Frames, duration = 1, next = 3 },
+            new ConditionalPhase { type = DialoguerVariableType.Boolean, variable = 5, equation = DialoguerGetEquation.Equals, value = "true", next = 4, falseNext = 2 },
+            new EndPhase());
+    }
+}

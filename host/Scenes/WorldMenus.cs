@@ -1,0 +1,762 @@
+// The world scene's menus, built from the game's own classes as the scene file and its prefabs hold them: the UI
+// controller (UIController) that opens each screen on the game's events, with the in-game menu (PauseUIController:
+// the main page with its member list, the inventory, the character pages under their tabs (status with the
+// attribute points, commands, magic presets with the tweaker, equipment), the battle formation and the quest log),
+// the item shop, the alchemist's and the blacksmith's recipe screens, storage and fast travel; the idle overlay
+// (gold, area, quest); the amount pop-up of the kept pop-up GUI; and the people of the start room who open the
+// screens (a shop keeper, the alchemist, the blacksmith, a storage chest, a carriage driver). WorldScene calls Build
+// once the story's part stands: these dialogues show in its dialogue window.
+// Controls sit where a layout would put them (lists and columns top to bottom, tabs left to right), so that the
+// event system's moves find their neighbours as on screen.
+using System.Collections.Generic;
+using System.Reflection;
+using Calberix.core;
+using Calberix.UI;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+public static class WorldMenus
+{
+    public const string ShopKeeperName = "ShopKeeper", AlchemistName = "Alchemist", SmithName = "Blacksmith",
+        StorageChestName = "StorageChest", CarriageName = "Carriage";
+    /// <summary>How long the fast travel screen's open and close clips play (real time: the game stands still).</summary>
+    public const float FastTravelClipLength = 0.2f;
+    /// <summary>The attribute rows of the status page, top to bottom.</summary>
+    public static readonly Attribute[] AttributeRows = { Attribute.STR, Attribute.VIT, Attribute.AGI, Attribute.INT, Attribute.LUCK };
+
+    public static void Build()
+    {
+        var canvas = GameObject.Find("WorldCanvas").transform;
+        var root = Game.UI("UI", canvas);
+        root.SetActive(false);
+        var ui = root.AddComponent<UIController>();
+        ui.LeftLiveTwoD = Game.UI("Live2DLeft", root.transform).AddComponent<LAppModelProxy>();
+        ui.RightLiveTwoD = Game.UI("Live2DRight", root.transform).AddComponent<LAppModelProxy>();
+        Game.Set(ui, "MenuUI", InGameMenu(root.transform));
+        Game.Set(ui, "PauseUI", Object.FindObjectOfType<PauseMenuController>().Panel);
+        Game.Set(ui, "ShopUI", Shop(root.transform));
+        Game.Set(ui, "AlchemistUI", Merchant<AlchemistShopController>("AlchemistUI", root.transform).gameObject);
+        Game.Set(ui, "CraftingUI", Blacksmith(root.transform));
+        Game.Set(ui, "StorageUI", Storage(root.transform));
+        Game.Set(ui, "FastTravelUI", FastTravel(root.transform));
+        root.SetActive(true);
+
+        IdleOverlay(canvas);
+        AmountPopUp();
+        StartRoomPeople();
+    }
+
+    // ---- the in-game menu ----
+
+    static GameObject InGameMenu(Transform parent)
+    {
+        var menu = Game.UI("InGameMenu", parent);
+        var pause = menu.AddComponent<PauseUIController>();
+
+        var main = Game.UI("Main", menu.transform);
+        pause.PanelMainMenu = main;
+        var inventoryButton = At(Game.Button("Inventory", main.transform), 0, 0);
+        var characterButton = At(Game.Button("Character", main.transform), 0, -60);
+        var formationButton = At(Game.Button("Formation", main.transform), 0, -120);
+        var questButton = At(Game.Button("Quests", main.transform), 0, -180);
+        pause.InventoryButton = inventoryButton;
+        pause.CharacterButton = characterButton;
+        pause.FirstSelected = inventoryButton;
+        var members = MemberList("Members", main.transform, MemberRow(false), GenerateCharacterSelection.ShowMemberFormation.All);
+        members.transform.localPosition = new Vector3(300f, 0f, 0f);
+        characterButton.onClick.AddListener(members.GoToFirst);
+
+        var inventory = InventoryPage(menu.transform, pause);
+        inventoryButton.onClick.AddListener(inventory.GoToInventory);
+        var tabs = CharacterPages(menu.transform, pause);
+        var formation = FormationPage(menu.transform, pause);
+        formationButton.onClick.AddListener(formation.GoToFormation);
+        var quests = QuestPage(menu.transform, pause);
+        questButton.onClick.AddListener(quests.GoToQuestLog);
+
+        State(pause, PauseUIController.PauseUIControllerState.MainMenu, main);
+        State(pause, PauseUIController.PauseUIControllerState.Inventory, inventory.gameObject);
+        State(pause, PauseUIController.PauseUIControllerState.BattleFormation, formation.gameObject).OnEnterState.AddListener(formation.FirstFocusModule);
+        State(pause, PauseUIController.PauseUIControllerState.QuestLog, quests.gameObject).OnEnterState.AddListener(quests.FirstFocusModule);
+        var status = State(pause, PauseUIController.PauseUIControllerState.Status);
+        status.OnEnterState.AddListener(tabs.panelStatus.GetComponent<PanelChildren>().SelectFirstSelectable);
+        State(pause, PauseUIController.PauseUIControllerState.Command);
+        State(pause, PauseUIController.PauseUIControllerState.MagicPreset);
+        State(pause, PauseUIController.PauseUIControllerState.MagicRename);
+        State(pause, PauseUIController.PauseUIControllerState.MagicTweaker, pause.PanelAssignMgcSkill);
+        State(pause, PauseUIController.PauseUIControllerState.Equipment);
+        return menu;
+    }
+
+    static PauseUIController.StatePanels State(PauseUIController pause, PauseUIController.PauseUIControllerState state, params GameObject[] panels)
+    {
+        var entry = new PauseUIController.StatePanels { State = state, Panels = panels, OnEnterState = new UnityEngine.Events.UnityEvent() };
+        pause.States.Add(entry);
+        return entry;
+    }
+
+    /// <summary>A member row prefab: the member's button with its preview; in the inventory, the command slots too.</summary>
+    static Button MemberRow(bool inventory)
+    {
+        var row = Game.Button("MemberRow", null);
+        row.gameObject.SetActive(false);
+        var id = row.gameObject.AddComponent<IDChar>();
+        var preview = row.gameObject.AddComponent<CharacterPreview>();
+        preview.IDChar = id;
+        Game.Set(preview, "NameText", Game.Label("Name", row.transform));
+        if (inventory)
+        {
+            row.gameObject.AddComponent<ShowCharacterHealth>();
+            row.gameObject.AddComponent<ActionInventoryButton>();
+            row.gameObject.AddComponent<CancelInventoryButton>();
+            var slots = Game.UI("CommandSlots", row.transform);
+            slots.transform.localPosition = new Vector3(200f, 0f, 0f);
+            for (int i = 0; i < (int)CommandPos.TotalPos; i++)
+            {
+                var slot = At(Game.Button("Slot" + i, slots.transform), 0, -40 * i);
+                var set = slot.gameObject.AddComponent<CommandButtonSet>();
+                set.panelPosition = CommandPos.Up;
+                set.slotPosition = (CommandPos)i;
+                set.CommandText = Game.Label("Text", slot.transform);
+                slot.gameObject.AddComponent<AssignCommandMagicItemToChar>();
+                slot.gameObject.AddComponent<ActionInventoryButton>();
+                slot.gameObject.AddComponent<CancelInventoryButton>();
+            }
+            preview.PanelCommandItem = slots;
+        }
+        else
+        {
+            row.gameObject.AddComponent<SelectCharacter>();
+        }
+        return Game.Prefab(row.gameObject).GetComponent<Button>();
+    }
+
+    static GenerateCharacterSelection MemberList(string name, Transform parent, Button row, GenerateCharacterSelection.ShowMemberFormation shown)
+    {
+        var list = Game.UI(name, parent);
+        list.SetActive(false);
+        var selection = list.AddComponent<GenerateCharacterSelection>();
+        Game.Set(selection, "InventoryCharacterSelection", row);
+        Game.Set(selection, "PresetCharacter", new List<GameObject>());
+        Game.Set(selection, "GenerateShownMembersType", shown);
+        Game.Set(selection, "NavigationType", BaseEnum.Orientation.Vertical);
+        list.SetActive(true);
+        return selection;
+    }
+
+    /// <summary>
+    /// The inventory page: a tab of consumables and one of materials, the item list, the action panel (use, drop,
+    /// swap, confirm swap, assign) and the active members with their command slots.
+    /// </summary>
+    static PanelInventoryController InventoryPage(Transform parent, PauseUIController pause)
+    {
+        var root = Game.UI("Inventory", parent);
+        root.SetActive(false);
+        pause.PanelInventory = root;
+
+        var itemRow = Game.Button("ItemRow", null);
+        itemRow.gameObject.SetActive(false);
+        var itemData = itemRow.gameObject.AddComponent<ItemInventoryData>();
+        ItemTexts(itemData, itemRow.transform);
+        PersistentCall.On(itemRow, itemData, "SendItemData");
+        itemRow.gameObject.AddComponent<ActionInventoryButton>().Action = ActionInventoryButton.InventoryAction.OpenActionOption;
+        itemRow.gameObject.AddComponent<CancelInventoryButton>();
+        var listObject = Game.UI("ItemList", root.transform);
+        var list = listObject.AddComponent<GenerateInventoryItem>();
+        list.ButtonPrefab = Game.Prefab(itemRow.gameObject).GetComponent<Button>();
+        list.scrollBarInventory = Game.UI("Scroll", listObject.transform).AddComponent<Scrollbar>();
+
+        var members = MemberList("Members", root.transform, MemberRow(true), GenerateCharacterSelection.ShowMemberFormation.ActiveMember);
+        members.transform.localPosition = new Vector3(400f, 0f, 0f);
+
+        var actionPanel = Game.UI("Actions", root.transform);
+        var kinds = new[] { ActionInventoryButton.InventoryAction.Use, ActionInventoryButton.InventoryAction.DropAmount, ActionInventoryButton.InventoryAction.SwapCommand, ActionInventoryButton.InventoryAction.ConfirmSwap, ActionInventoryButton.InventoryAction.Assign };
+        for (int i = 0; i < kinds.Length; i++)
+        {
+            var action = At(Game.Button(kinds[i].ToString(), actionPanel.transform), 0, -40 * i);
+            action.gameObject.AddComponent<ActionInventoryButton>().Action = kinds[i];
+            action.gameObject.AddComponent<CancelInventoryButton>();
+        }
+        actionPanel.SetActive(false);
+
+        var tabs = Game.UI("Tabs", root.transform);
+        var shift = tabs.AddComponent<ShiftTabController>();
+        shift.TabImages = new[]
+        {
+            new ShiftTabController.ImageShiftSprite { TargetImage = Game.UI("Consumables", tabs.transform).AddComponent<Image>() },
+            new ShiftTabController.ImageShiftSprite { TargetImage = Game.UI("Materials", tabs.transform).AddComponent<Image>() },
+        };
+        var inventory = root.AddComponent<PanelInventoryController>();
+        Game.Set(inventory, "ShiftController", shift);
+        Game.Set(inventory, "TabInventoryImages", new Image[0]);
+        Game.Set(inventory, "NoReserveDisabledObjects", new List<GameObject>());
+        Game.Set(inventory, "ItemGeneratedText", Game.Label("TabName", root.transform));
+        Game.Set(inventory, "TabInventoryTypes", new[]
+        {
+            new PanelInventoryController.TabInventoryType { ItemGeneratedName = "L_Consumable", ItemTypeGenerated = new List<Item.Type> { Item.Type.Consumable } },
+            new PanelInventoryController.TabInventoryType { ItemGeneratedName = "L_Material", ItemTypeGenerated = new List<Item.Type> { Item.Type.CraftingMaterial } },
+        });
+        inventory.PanelInventoryList = listObject;
+        inventory.PanelCharacterSelection = members.gameObject;
+        inventory.PanelActionOption = actionPanel;
+        inventory.AmountSet = Game.UI("Amount", root.transform);
+        inventory.InventoryBlocker = Game.UI("InventoryBlocker", root.transform);
+        inventory.ActionBlocker = Game.UI("ActionBlocker", root.transform);
+        inventory.MemberBlocker = Game.UI("MemberBlocker", root.transform);
+        root.SetActive(true);
+        return inventory;
+    }
+
+    static void ItemTexts(ItemInventoryData data, Transform row)
+    {
+        Game.Set(data, "textItemName", Game.Label("Name", row));
+        Game.Set(data, "textAmountItem", Game.Label("Amount", row));
+        Game.Set(data, "textItemWeight", Game.Label("Weight", row));
+    }
+
+    /// <summary>
+    /// The character pages under their tabs (status, commands, magic presets, equipment), the tweaker of a magic
+    /// preset beside them.
+    /// </summary>
+    static TabPanelController CharacterPages(Transform parent, PauseUIController pause)
+    {
+        var tabObject = Game.UI("CharacterPages", parent);
+        tabObject.SetActive(false);
+        var tabs = tabObject.AddComponent<TabPanelController>();
+        var names = new[] { "StatusTab", "CommandTab", "MagicTab", "EquipmentTab" };
+        var images = new Image[names.Length];
+        for (int i = 0; i < names.Length; i++)
+        {
+            var tab = At(Game.Button(names[i], tabObject.transform), 100 * i, 300);
+            tab.gameObject.AddComponent<TabButtonInteraction>().panelType = (TabPanelController.PanelType)i;
+            images[i] = tab.GetComponent<Image>();
+        }
+        tabs.TabImages = images;
+
+        tabs.panelStatus = StatusPage(tabObject.transform);
+        tabs.panelCommand = Game.UI("Commands", tabObject.transform);
+        tabs.panelMagicPreset = MagicPage(tabObject.transform, pause);
+        tabs.panelEquipment = EquipmentPage(tabObject.transform);
+        pause.TabPanel = tabs;
+        return tabs;
+    }
+
+    /// <summary>The status page: one row per attribute that takes the points tried on it, the radar of the result.</summary>
+    static GameObject StatusPage(Transform parent)
+    {
+        var page = Game.UI("Status", parent);
+        page.SetActive(false);
+        var rows = new List<DistributeExp>();
+        for (int i = 0; i < AttributeRows.Length; i++)
+        {
+            var button = At(Game.Button(AttributeRows[i].ToString(), page.transform), 0, 200 - 50 * i);
+            // Left and right try points on the row, so the row moves the focus only up and down.
+            button.navigation = new Navigation { mode = Navigation.Mode.Vertical };
+            var row = button.gameObject.AddComponent<DistributeExp>();
+            row.DistributeAtt = AttributeRows[i];
+            Game.Set(row, "AttribValueText", Game.Label("Value", button.transform));
+            Game.Set(row, "AttribSimulatedValueText", Game.Label("Simulated", button.transform));
+            rows.Add(row);
+        }
+        var simulation = page.AddComponent<SimulateAttribUpController>();
+        Game.Set(simulation, "DistributeExpObjs", rows);
+        Game.Set(simulation, "RemainingAtpText", Game.Label("Points", page.transform));
+        Game.Set(simulation, "RadarGraph", Game.UI("Radar", page.transform).AddComponent<RadarGraphUI>());
+        var controller = page.AddComponent<PanelCharacterController>();
+        controller.SimulatedController = simulation;
+        Game.Set(simulation, "PanelController", controller);
+        Game.Set(page.AddComponent<PanelChildren>(), "FirstSelectable", rows[0].GetComponent<Button>());
+        page.SetActive(true);
+        return page;
+    }
+
+    /// <summary>The magic page: the presets and a button that makes a new one; the tweaker that edits a preset.</summary>
+    static GameObject MagicPage(Transform parent, PauseUIController pause)
+    {
+        var page = Game.UI("Magic", parent);
+        page.SetActive(false);
+        var row = Game.Button("PresetRow", null);
+        row.gameObject.SetActive(false);
+        row.gameObject.AddComponent<MagicSkillData>();
+        row.gameObject.AddComponent<MagicSetButton>();
+        row.gameObject.AddComponent<CancelMagicList>();
+        Game.Label("Label", row.transform);
+        var listObject = Game.UI("Presets", page.transform);
+        listObject.SetActive(false);
+        var scroller = listObject.AddComponent<ScrollController>();
+        scroller.ScrollbarTarget = Game.UI("Scroll", listObject.transform).AddComponent<Scrollbar>();
+        var list = listObject.AddComponent<GenerateMagicList>();
+        list.ButtonPrefab = Game.Prefab(row.gameObject).GetComponent<Button>();
+        list.ScrollerController = scroller;
+        listObject.SetActive(true);
+        page.AddComponent<PanelMagicChildren>().panelMagicList = listObject;
+        var create = At(Game.Button("NewPreset", page.transform), 300, 200);
+        create.gameObject.AddComponent<CancelMagicList>();
+        create.onClick.AddListener(create.gameObject.AddComponent<CreateNewMagicPreset>().CreateNewMagic);
+        page.SetActive(true);
+
+        var tweaker = Game.UI("Tweaker", parent.parent);
+        tweaker.SetActive(false);
+        tweaker.AddComponent<PanelChildren>();
+        tweaker.AddComponent<CancelDataTweak>();
+        var data = tweaker.AddComponent<DataTweakMagic>();
+        Game.Set(data, "listTweakSlider", new[] { Slider(tweaker, "Damage", 1, 4), Slider(tweaker, "Interrupt", 0, 8), Slider(tweaker, "Cost", 0, 8) });
+        Game.Set(data, "listValueText", new[] { Game.Label("DamageValue", tweaker.transform), Game.Label("InterruptValue", tweaker.transform), Game.Label("CostValue", tweaker.transform) });
+        data.magicElementIconList = Game.UI("Elements", tweaker.transform);
+        data.magicIconBoxSelect = Game.UI("ElementBox", tweaker.transform);
+        data.nameMagicText = Game.Label("Name", tweaker.transform);
+        data.listTargetObject = new List<GameObject>();
+        var targets = Game.UI("Targets", tweaker.transform);
+        int x = 0;
+        foreach (TargetType target in new[] { TargetType.Single, TargetType.All })
+        {
+            var button = At(Game.Button(target.ToString(), targets.transform), x, -200);
+            x += 100;
+            var tweak = button.gameObject.AddComponent<SetMagicTargetTweak>();
+            tweak.dataTweak = data;
+            tweak.magicTarget = target;
+            tweak.ImageTarget = button.GetComponent<Image>();
+            tweak.textTarget = Game.Label("Text", button.transform);
+            data.listTargetObject.Add(button.gameObject);
+        }
+        pause.PanelAssignMgcSkill = tweaker;
+        return page;
+    }
+
+    static Slider Slider(GameObject parent, string name, float min, float max)
+    {
+        var slider = Game.UI(name, parent.transform).AddComponent<Slider>();
+        slider.minValue = min;
+        slider.maxValue = max;
+        return slider;
+    }
+
+    static GameObject EquipmentPage(Transform parent)
+    {
+        var page = Game.UI("Equipment", parent);
+        page.SetActive(false);
+        var show = page.AddComponent<ShowEquipmentCharacter>();
+        Game.Set(show, "EquipmentName", Game.Label("Name", page.transform));
+        Game.Set(show, "ObjectAttributes", new List<ShowEquipmentCharacter.ObjectAttribute>());
+        Game.Set(show, "IsHandleChangeChar", true);
+        page.SetActive(true);
+        return page;
+    }
+
+    /// <summary>The battle formation: two rows of three slots and a reserve row under them.</summary>
+    static PanelFormationController FormationPage(Transform parent, PauseUIController pause)
+    {
+        var page = Game.UI("Formation", parent);
+        page.SetActive(false);
+        var pointer = Game.UI("Pointer", page.transform).AddComponent<HoverImage>();
+        var grid = new GameObject[6];
+        for (int i = 0; i < grid.Length; i++)
+            grid[i] = Slot("Grid" + i, page.transform, i % 3, i / 3, pointer);
+        var reserveRow = Game.UI("Reserve", page.transform);
+        var reserve = new GameObject[3];
+        for (int i = 0; i < reserve.Length; i++)
+            reserve[i] = Slot("Reserve" + i, reserveRow.transform, i, -1, pointer);
+        var panel = page.AddComponent<PanelFormationController>();
+        Game.Set(panel, "_FormationButtonList", grid);
+        Game.Set(panel, "_ReserveButtonList", reserve);
+        page.SetActive(true);
+        return panel;
+    }
+
+    static GameObject Slot(string name, Transform parent, int column, int row, HoverImage pointer)
+    {
+        var button = At(Game.Button(name, parent), 100 * column, 100 * row);
+        button.targetGraphic = button.GetComponent<Image>();
+        var slot = button.gameObject.AddComponent<FormationSelect>();
+        slot.positionBattle = new Vector2(column, row);
+        slot.MaxPositionBattle = new Vector2(2, 1);
+        slot.Pointer = pointer;
+        return button.gameObject;
+    }
+
+    /// <summary>The quest log: the main quest's button, the list of quests and the objectives of the one chosen.</summary>
+    static PanelQuestChildren QuestPage(Transform parent, PauseUIController pause)
+    {
+        var page = Game.UI("QuestLog", parent);
+        page.SetActive(false);
+        var quests = page.AddComponent<PanelQuestChildren>();
+
+        var objectiveRow = Game.Button("ObjectiveRow", null);
+        objectiveRow.gameObject.SetActive(false);
+        objectiveRow.gameObject.AddComponent<ObjectiveData>();
+        Game.Label("Label", objectiveRow.transform);
+        var objectivesObject = Game.UI("Objectives", page.transform);
+        objectivesObject.SetActive(false);
+        var objectives = objectivesObject.AddComponent<GenerateObjectives>();
+        objectives.ButtonPrefab = Game.Prefab(objectiveRow.gameObject).GetComponent<Button>();
+        objectivesObject.transform.localPosition = new Vector3(400f, 0f, 0f);
+        objectivesObject.SetActive(true);
+
+        var questRow = Game.Button("QuestRow", null);
+        questRow.gameObject.SetActive(false);
+        var questData = questRow.gameObject.AddComponent<QuestLogData>();
+        questData.TextQuestName = Game.Label("Name", questRow.transform);
+        questRow.gameObject.AddComponent<CancelQuestList>();
+        var logObject = Game.UI("Quests", page.transform);
+        logObject.SetActive(false);
+        var log = logObject.AddComponent<GenerateQuestLog>();
+        log.ButtonPrefab = Game.Prefab(questRow.gameObject).GetComponent<Button>();
+        log.QuestTypes = new List<QuestEnums.StoryType> { QuestEnums.StoryType.Main, QuestEnums.StoryType.Side };
+        log.QuestStatus = new List<QuestEnums.Status> { QuestEnums.Status.OnGoing, QuestEnums.Status.Done };
+        log.scrollBarQuestLog = Game.UI("Scroll", logObject.transform).AddComponent<Scrollbar>();
+        quests.PanelQuestList = logObject;
+
+        var mainObjective = At(Game.Button("MainQuest", page.transform), 0, 100);
+        var main = mainObjective.gameObject.AddComponent<QuestLogData>();
+        main.AsMainQuestData = true;
+        main.TextQuestName = Game.Label("Name", mainObjective.transform);
+        quests.MainObjectiveBtn = mainObjective;
+        log.TargetCancelButton = mainObjective;
+        logObject.SetActive(true);
+        page.SetActive(true);
+        return quests;
+    }
+
+    // ---- the merchants' screens ----
+
+    /// <summary>The item shop: buy and sell tabs over one list of rows.</summary>
+    static GameObject Shop(Transform parent)
+    {
+        var shop = Game.UI("ShopUI", parent);
+        shop.SetActive(false);
+        var row = Game.Button("ShopRow", null);
+        row.gameObject.SetActive(false);
+        var data = row.gameObject.AddComponent<ItemShopData>();
+        data.TextItemName = Game.Label("Name", row.transform);
+        data.TextItemPrice = Game.Label("Price", row.transform);
+        data.TextItemAmount = Game.Label("Amount", row.transform);
+        data.TextItemInPossession = Game.Label("Owned", row.transform);
+        data.TextItemWeight = Game.Label("Weight", row.transform);
+        row.gameObject.AddComponent<AddToCartShop>();
+        row.gameObject.AddComponent<BuyItemShop>();
+        row.gameObject.AddComponent<CancelShopItem>();
+        var listObject = Game.UI("ShopList", shop.transform);
+        var list = listObject.AddComponent<GenerateShopItemList>();
+        list.ButtonPrefab = Game.Prefab(row.gameObject).GetComponent<Button>();
+        list.scrollBarShop = Game.UI("Scroll", listObject.transform).AddComponent<Scrollbar>();
+        list.panelInfoText = Game.Label("Info", shop.transform);
+
+        var transactionObject = Game.UI("Transaction", shop.transform);
+        transactionObject.SetActive(false);
+        var transaction = transactionObject.AddComponent<TransactionController>();
+        transaction.GeneratingShopItemObj = list;
+        var tabs = Game.UI("Tabs", shop.transform);
+        transaction.ShiftController = tabs.AddComponent<ShiftTabController>();
+        transaction.ShiftController.FirstTabOnStart = false;
+        transaction.ShiftController.TabImages = new[]
+        {
+            new ShiftTabController.ImageShiftSprite { TargetImage = Game.UI("Buy", tabs.transform).AddComponent<Image>() },
+            new ShiftTabController.ImageShiftSprite { TargetImage = Game.UI("Sell", tabs.transform).AddComponent<Image>() },
+        };
+        transaction.CurrentGoldText = Game.Label("Gold", shop.transform);
+        transaction.CurrentWeightText = Game.Label("Weight", shop.transform);
+        transaction.TotalPriceText = Game.Label("Price", shop.transform);
+        transaction.TotalWeightText = Game.Label("CartWeight", shop.transform);
+        transactionObject.SetActive(true);
+
+        shop.AddComponent<ShopController>().panelShopItemList = listObject;
+        shop.SetActive(true);
+        return shop;
+    }
+
+    /// <summary>A merchant's recipe screen: the list of recipe rows and the part that makes them (with the amount button).</summary>
+    static T Merchant<T>(string name, Transform parent) where T : MerchantShopController
+    {
+        var screen = Game.UI(name, parent);
+        screen.SetActive(false);
+        var executorObject = Game.UI("Make", screen.transform);
+        var alchemy = executorObject.AddComponent<ExecuteAlchemistBlueprintController>();
+        var smith = executorObject.AddComponent<ExecuteCraftingBlueprintController>();
+        var amountButton = At(Game.Button("Amount", executorObject.transform), 300, 0);
+        alchemy.ButtonOfBlueprintAmount = amountButton.gameObject.AddComponent<CurrentBlueprintSelected>();
+        amountButton.onClick.AddListener(alchemy.ButtonOfBlueprintAmount.RunCurrentBlueprint);
+        amountButton.gameObject.SetActive(false);
+
+        var row = Game.Button("RecipeRow", null);
+        row.gameObject.SetActive(false);
+        row.gameObject.AddComponent<NavigationButtonData>();
+        var data = row.gameObject.AddComponent<BlueprintData>();
+        Game.Set(data, "NameText", Game.Label("Name", row.transform));
+        Game.Set(data, "PriceText", Game.Label("Price", row.transform));
+        Game.Set(data, "ExecuteAlchemyBlueprint", alchemy);
+        Game.Set(data, "ExecuteBlacksmithBlueprint", smith);
+        T merchant = screen.AddComponent<T>();
+        merchant.ButtonPrefab = Game.Prefab(row.gameObject).GetComponent<Button>();
+        merchant.ListScrollbar = Game.UI("Scroll", screen.transform).AddComponent<Scrollbar>();
+        screen.SetActive(true);
+        return merchant;
+    }
+
+    /// <summary>The blacksmith's screen, with the materials panel of the recipe in focus.</summary>
+    static GameObject Blacksmith(Transform parent)
+    {
+        var smith = Merchant<CraftingShopController>("CraftingUI", parent);
+        smith.gameObject.SetActive(false);
+        var recipe = Game.UI("Recipe", smith.transform).AddComponent<InspectEnhanceRecipeHandler>();
+        var materials = new RecipeItemHandler[3];
+        for (int i = 0; i < materials.Length; i++)
+        {
+            materials[i] = Game.UI("Material" + i, recipe.transform).AddComponent<RecipeItemHandler>();
+            materials[i].NameText = Game.Label("Name", materials[i].transform);
+            materials[i].RequiredText = Game.Label("Required", materials[i].transform);
+            materials[i].OwnedText = Game.Label("Owned", materials[i].transform);
+        }
+        Game.Set(recipe, "RecipeItemHandler", materials);
+        smith.gameObject.SetActive(true);
+        return smith.gameObject;
+    }
+
+    /// <summary>Storage: the carried items on the left, the stored ones on the right.</summary>
+    static GameObject Storage(Transform parent)
+    {
+        var screen = Game.UI("StorageUI", parent);
+        screen.SetActive(false);
+        var storage = screen.AddComponent<StorageController>();
+        var carried = StorageList<GenerateInventoryItem>("Carried", screen.transform, storage, 0);
+        carried.ItemTypeGenerated = new List<Item.Type> { Item.Type.Consumable, Item.Type.CraftingMaterial };
+        var stored = StorageList<GenerateStorageItem>("Stored", screen.transform, storage, 400);
+        stored.ItemTypeGenerated = new List<Item.Type> { Item.Type.Consumable, Item.Type.CraftingMaterial };
+        storage.InventoryGenerator = carried;
+        storage.StorageGenerator = stored;
+        storage.InventoryHighlight = Game.UI("CarriedHighlight", screen.transform);
+        storage.StorageHighlight = Game.UI("StoredHighlight", screen.transform);
+        screen.SetActive(true);
+        return screen;
+    }
+
+    static T StorageList<T>(string name, Transform parent, StorageController storage, float x) where T : AbsObjectListGenerator
+    {
+        var row = Game.Button(name + "Row", null);
+        row.gameObject.SetActive(false);
+        ItemTexts(row.gameObject.AddComponent<ItemInventoryData>(), row.transform);
+        row.gameObject.AddComponent<NavigationButtonData>();
+        var action = row.gameObject.AddComponent<ActionStorageItem>();
+        SavedEntry.On(row.gameObject, SavedEntry.Kind.Select, storage, "SetSelectedItem", true);
+        SavedEntry.On(row.gameObject, SavedEntry.Kind.Cancel, action, "OnCancelHandler", false);
+        var listObject = Game.UI(name, parent);
+        listObject.SetActive(false);
+        listObject.transform.localPosition = new Vector3(x, 0f, 0f);
+        var scroller = listObject.AddComponent<ScrollController>();
+        scroller.ScrollbarTarget = Game.UI("Scroll", listObject.transform).AddComponent<Scrollbar>();
+        T list = listObject.AddComponent<T>();
+        list.ButtonPrefab = Game.Prefab(row.gameObject).GetComponent<Button>();
+        list.ScrollerController = scroller;
+        listObject.SetActive(true);
+        return list;
+    }
+
+    /// <summary>Fast travel: the unlocked cities, the info of the one in focus; its open and close clips.</summary>
+    static GameObject FastTravel(Transform parent)
+    {
+        var screen = Game.UI("FastTravelUI", parent);
+        screen.SetActive(false);
+        var animator = screen.AddComponent<Animator>();
+        var info = Game.UI("Info", screen.transform).AddComponent<FastTravelInfo>();
+        info.InfoHolder = info.gameObject;
+        info.CityNameText = Game.Label("City", info.transform);
+        info.CityDescriptionText = Game.Label("Description", info.transform);
+
+        var row = Game.Button("PointRow", null);
+        row.gameObject.SetActive(false);
+        Game.Label("Label", row.transform);
+        var listObject = Game.UI("Points", screen.transform);
+        listObject.SetActive(false);
+        var scroller = listObject.AddComponent<ScrollController>();
+        scroller.ScrollbarTarget = Game.UI("Scroll", listObject.transform).AddComponent<Scrollbar>();
+        var points = listObject.AddComponent<GenerateFastTravelPoint>();
+        points.ButtonPrefab = Game.Prefab(row.gameObject).GetComponent<Button>();
+        points.ScrollerController = scroller;
+        listObject.SetActive(true);
+
+        var travel = screen.AddComponent<FastTravelController>();
+        points.Controller = travel;
+        Game.Set(travel, "CityInfoHandler", info);
+        Game.Set(travel, "FastTravelGenerator", points);
+        Game.Set(travel, "FTAnimator", animator);
+        var clips = screen.AddComponent<MenuClips>();
+        clips.Length = FastTravelClipLength;
+        clips.Trigger = "CloseMenu";
+        clips.Function = "StateTransitionCompleted";
+        screen.SetActive(true);
+        return screen;
+    }
+
+    // ---- the idle overlay and the amount pop-up ----
+
+    /// <summary>The overlay that shows the gold, the area and the main quest while the player stands idle.</summary>
+    static void IdleOverlay(Transform canvas)
+    {
+        var root = Game.UI("IdleUI", canvas);
+        root.SetActive(false);
+        var idle = root.AddComponent<IdleUIController>();
+        idle.IdleMoneyUI = Part<MoneyUI>(root, "Money");
+        idle.IdleMoneyUI.MoneyText = Game.Label("Text", idle.IdleMoneyUI.transform, "0");
+        idle.AreaNameUI = Part<AreaNameUI>(root, "AreaName");
+        idle.AreaNameUI.AreaName = Game.Label("Text", idle.AreaNameUI.transform);
+        idle.ControllerUI = Part<WorldControllerMenuUI>(root, "Controls");
+        idle.QuestUI = Part<QuestUI>(root, "Quest");
+        idle.QuestUI.QuestTitle = Game.Label("Title", idle.QuestUI.transform);
+        idle.QuestUI.QuestObjective = Game.Label("Objective", idle.QuestUI.transform);
+        idle.IdleMoneyUI.CG = idle.IdleMoneyUI.gameObject.AddComponent<CanvasGroup>();
+        idle.AreaNameUI.CG = idle.AreaNameUI.gameObject.AddComponent<CanvasGroup>();
+        idle.ControllerUI.CG = idle.ControllerUI.gameObject.AddComponent<CanvasGroup>();
+        idle.QuestUI.CG = idle.QuestUI.gameObject.AddComponent<CanvasGroup>();
+        foreach (var group in root.GetComponentsInChildren<CanvasGroup>())
+            group.alpha = 0f;
+        root.SetActive(true);
+    }
+
+    static T Part<T>(GameObject root, string name) where T : Component
+    {
+        return Game.UI(name, root.transform).AddComponent<T>();
+    }
+
+    /// <summary>The kept pop-up GUI's amount choice (how many to drop, make or move), if the boot did not give it one.</summary>
+    static void AmountPopUp()
+    {
+        var gui = Object.FindObjectOfType<CalberixPopUpGUI>();
+        if (Game.Get<GameObject>(gui, "AmountSetPopUpObj") != null)
+            return;
+        var root = Game.UI("AmountSetPopUp", null);
+        root.SetActive(false);
+        root.AddComponent<CanvasGroup>();
+        var data = root.AddComponent<AmountSetData>();
+        data.AmountSetRoot = (RectTransform)Game.UI("Root", root.transform).transform;
+        Game.Set(data, "AmountSetText", Game.Label("Amount", data.AmountSetRoot));
+        Game.Set(gui, "AmountSetPopUpObj", Game.Prefab(root));
+    }
+
+    // ---- the people of the start room ----
+
+    /// <summary>
+    /// Adds the merchants to the start room's prefab: the shop keeper, the blacksmith and the carriage driver talk
+    /// (their dialogues open the screens), the alchemist opens hers when the player comes near, the storage chest
+    /// opens storage when used.
+    /// </summary>
+    static void StartRoomPeople()
+    {
+        var room = Resources.Load<GameObject>(Rooms.Bundle(GameData.StartArea, Calberix.database.AreaTest.AreaTypes.City) + "/" + GameData.StartRoom);
+        Talker(ShopKeeperName, room.transform, new Vector3(3f, 0f, 6f), GameData.ShopKeeperTalk);
+        Talker(SmithName, room.transform, new Vector3(6f, 0f, 6f), GameData.SmithTalk);
+        Talker(CarriageName, room.transform, new Vector3(-3f, 0f, 6f), GameData.CarriageTalk);
+
+        var alchemist = Child(AlchemistName, room.transform, new Vector3(9f, 0f, 6f));
+        alchemist.AddComponent<BoxCollider>().isTrigger = true;
+        alchemist.AddComponent<AlchemistNPC>().Level = GameData.AlchemistLevel;
+
+        var chest = Child(StorageChestName, room.transform, new Vector3(-6f, 0f, 6f));
+        chest.AddComponent<BoxCollider>().isTrigger = true;
+        chest.AddComponent<DialogTriggerEvent>().DialogueIdNames = GameData.StorageChestTalk.ToString();
+        Engine.MakePrefab(room);
+    }
+
+    static void Talker(string name, Transform room, Vector3 position, int dialogue)
+    {
+        var person = Child(name, room, position);
+        var npc = person.AddComponent<NormalNPC>();
+        npc.DialogueIdNames = new List<string> { dialogue.ToString() };
+        var talk = Child("TalkTrigger", person.transform, Vector3.zero);
+        talk.AddComponent<BoxCollider>().isTrigger = true;
+        talk.AddComponent<NPCDialogTriggerEvent>();
+    }
+
+    static GameObject Child(string name, Transform parent, Vector3 position)
+    {
+        var go = new GameObject(name);
+        go.SetActive(false);
+        go.transform.SetParent(parent, false);
+        go.transform.localPosition = position;
+        go.SetActive(true);
+        return go;
+    }
+
+    static Button At(Button button, float x, float y)
+    {
+        button.transform.localPosition = new Vector3(x, y, 0f);
+        return button;
+    }
+}
+
+/// <summary>
+/// A prefab's saved event entries on a control (what Unity's EventTrigger keeps in the asset), which the engine
+/// stand-in does not keep: on select or on cancel, the named method of the target is called, with the control's own
+/// object when the entry passes it. Instantiate maps Target to the copy's own object when it lies in the prefab.
+/// </summary>
+public class SavedEntry : MonoBehaviour, ISelectHandler, ICancelHandler
+{
+    public enum Kind { Select, Cancel }
+
+    public Kind When;
+    public MonoBehaviour Target;
+    public string Method;
+    public bool PassSelf;
+
+    public void OnSelect(BaseEventData eventData)
+    {
+        if (When == Kind.Select)
+            Call();
+    }
+
+    public void OnCancel(BaseEventData eventData)
+    {
+        if (When == Kind.Cancel)
+            Call();
+    }
+
+    void Call()
+    {
+        System.Type[] types = PassSelf ? new[] { typeof(GameObject) } : System.Type.EmptyTypes;
+        MethodInfo method = Target.GetType().GetMethod(Method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, types, null);
+        method.Invoke(Target, PassSelf ? new object[] { gameObject } : null);
+    }
+
+    public static void On(GameObject control, Kind kind, MonoBehaviour target, string method, bool passSelf)
+    {
+        var entry = control.AddComponent<SavedEntry>();
+        entry.When = kind;
+        entry.Target = target;
+        entry.Method = method;
+        entry.PassSelf = passSelf;
+    }
+}
+
+/// <summary>
+/// The engine's part of a screen's animator with an opening clip and a closing one, each ending with an animation
+/// event: the Animator stand-in plays nothing, so when the screen shows, and when the closing trigger is set, this
+/// sends the clip's end event the clip's length later, in real time (the game stands still under the screens).
+/// </summary>
+public class MenuClips : MonoBehaviour
+{
+    public string Trigger;
+    public string Function;
+    public float Length;
+    private float _Left = -1f;
+    private Animator _Animator;
+
+    void OnEnable()
+    {
+        _Left = Length;
+    }
+
+    void Update()
+    {
+        if (_Animator == null)
+            _Animator = GetComponent<Animator>();
+        if (_Animator.GetBool(Trigger))
+        {
+            _Animator.ResetTrigger(Trigger);
+            _Left = Length;
+        }
+        if (_Left < 0f)
+            return;
+        _Left -= Time.unscaledDeltaTime;
+        if (_Left < 0f)
+            gameObject.SendMessage(Function);
+    }
+}
