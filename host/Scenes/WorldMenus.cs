@@ -78,7 +78,9 @@ public static class WorldMenus
         State(pause, PauseUIController.PauseUIControllerState.MainMenu, main);
         State(pause, PauseUIController.PauseUIControllerState.Inventory, inventory.gameObject);
         State(pause, PauseUIController.PauseUIControllerState.BattleFormation, formation.gameObject).OnEnterState.AddListener(formation.FirstFocusModule);
-        State(pause, PauseUIController.PauseUIControllerState.QuestLog, quests.gameObject).OnEnterState.AddListener(quests.FirstFocusModule);
+        var questLog = State(pause, PauseUIController.PauseUIControllerState.QuestLog, quests.gameObject);
+        questLog.OnEnterState.AddListener(quests.PanelQuestList.GetComponent<GenerateQuestLog>().UpdateQuestLog);
+        questLog.OnEnterState.AddListener(quests.FirstFocusModule);
         var status = State(pause, PauseUIController.PauseUIControllerState.Status);
         status.OnEnterState.AddListener(tabs.panelStatus.GetComponent<PanelChildren>().SelectFirstSelectable);
         State(pause, PauseUIController.PauseUIControllerState.Command);
@@ -291,7 +293,8 @@ public static class WorldMenus
         list.ScrollerController = scroller;
         listObject.SetActive(true);
         page.AddComponent<PanelMagicChildren>().panelMagicList = listObject;
-        var create = At(Game.Button("NewPreset", page.transform), 300, 200);
+        listObject.transform.localPosition = new Vector3(200f, 0f, 0f);
+        var create = At(Game.Button("NewPreset", page.transform), 200, 200);
         create.gameObject.AddComponent<CancelMagicList>();
         create.onClick.AddListener(create.gameObject.AddComponent<CreateNewMagicPreset>().CreateNewMagic);
         page.SetActive(true);
@@ -386,12 +389,17 @@ public static class WorldMenus
         objectiveRow.gameObject.SetActive(false);
         objectiveRow.gameObject.AddComponent<ObjectiveData>();
         Game.Label("Label", objectiveRow.transform);
-        var objectivesObject = Game.UI("Objectives", page.transform);
+        var details = Game.UI("Details", page.transform);
+        details.transform.localPosition = new Vector3(400f, 0f, 0f);
+        var inspect = page.AddComponent<InspectQuestHandler>();
+        Game.Set(inspect, "PanelQuestDetails", details);
+        Game.Set(inspect, "QuestTitleText", Game.UI("Title", details.transform).AddComponent<TMPro.TextMeshProUGUI>());
+        var objectivesObject = Game.UI("Objectives", details.transform);
         objectivesObject.SetActive(false);
         var objectives = objectivesObject.AddComponent<GenerateObjectives>();
         objectives.ButtonPrefab = Game.Prefab(objectiveRow.gameObject).GetComponent<Button>();
-        objectivesObject.transform.localPosition = new Vector3(400f, 0f, 0f);
         objectivesObject.SetActive(true);
+        Game.Set(inspect, "ObjectiveGenerator", objectives);
 
         var questRow = Game.Button("QuestRow", null);
         questRow.gameObject.SetActive(false);

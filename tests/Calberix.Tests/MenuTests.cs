@@ -128,4 +128,136 @@ public class MenuTests : IDisposable
         Assert.Equal(Leader.Health.MaxValue * 0.6f, Leader.Health.Value, 3);
         Assert.Equal(GameData.StartItemStack - 1, PartyManager.Instance.Inventory.GetStackItem(GameData.StartItem));
     }
+
+    [Fact]
+    public void AttributePointsAreTriedOnTheStatusPageAndSpentOnlyOnceConfirmed()
+    {
+        Leader.AttributePoint = 3;
+        int strength = (int)Leader.BaseBattleAttributes[Calberix.core.Attribute.STR];
+        OpenLeadersPages();
+        Assert.Equal("STR", Selected.name);
+
+        Tilt(1f, 4);
+        Assert.Equal(strength, (int)Leader.BaseBattleAttributes[Calberix.core.Attribute.STR]);
+        Press("Confirm");
+        Answer(true);
+
+        Assert.Equal(strength + 3, (int)Leader.BaseBattleAttributes[Calberix.core.Attribute.STR]);
+        Assert.Equal(0, Leader.AttributePoint);
+    }
+
+    [Fact]
+    public void TheEquipmentTabShowsTheMembersEquipment_AndCancelOnATabGoesBackToTheMainPage()
+    {
+        Leader.ChangeEquipment(GameData.Sword);
+        OpenLeadersPages();
+        Move(MoveDirection.Up);
+        Assert.Equal("StatusTab", Selected.name);
+        // The magic tab takes the focus into its list; the tabs are above it.
+        Move(MoveDirection.Right, 2);
+        Assert.Equal(PauseUIController.PauseUIControllerState.MagicPreset, Menu.PauseUIState);
+        Move(MoveDirection.Up, 2);
+        Move(MoveDirection.Right);
+        Assert.Equal("EquipmentTab", Selected.name);
+        Assert.Equal(PauseUIController.PauseUIControllerState.Equipment, Menu.PauseUIState);
+        Assert.Equal("Iron Sword", TabPanelController.instance.panelEquipment.transform.Find("Name").GetComponent<Text>().text);
+
+        Press("Cancel");
+        Assert.Equal(PauseUIController.PauseUIControllerState.MainMenu, Menu.PauseUIState);
+        Assert.Equal(GameData.Leader, Selected.GetComponent<IDChar>()._ID);
+        Press("Cancel");
+        Assert.Equal("Character", Selected.name);
+        Press("Cancel");
+        Assert.False(Menu.gameObject.activeInHierarchy);
+        Assert.Equal(1f, Time.timeScale);
+    }
+
+    [Fact]
+    public void TheMenuOpensOnItsMainPageAndStopsTheGame_CancelOnAMemberGoesBackToItsButton_MenuClosesIt()
+    {
+        Press("Menu");
+        Assert.True(Menu.gameObject.activeInHierarchy);
+        Assert.Equal("Inventory", Selected.name);
+        Assert.Equal(0f, Time.timeScale);
+        Assert.NotEqual(PlayerController.PlayerControllerState.Normal, PlayerController.PlayerControllerState.Sequence);
+
+        Move(MoveDirection.Down);
+        Press("Confirm");
+        Assert.Equal(GameData.Leader, Selected.GetComponent<IDChar>()._ID);
+        Press("Cancel");
+        Assert.True(Menu.gameObject.activeInHierarchy);
+        Assert.Equal("Character", Selected.name);
+
+        Press("Menu");
+        Assert.False(Menu.gameObject.activeInHierarchy);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.False(GlobalGameStatus.Instance.StateStatus[(int)GlobalGameStatus.GameState.IN_GAME_MENU]);
+    }
+
+    [Fact]
+    public void TheQuestLogListsTheNewGamesQuest()
+    {
+        OpenMenuAt(3);
+        Assert.Equal(PauseUIController.PauseUIControllerState.QuestLog, Menu.PauseUIState);
+        var log = UnityEngine.Object.FindObjectOfType<GenerateQuestLog>();
+        Assert.Equal(new[] { GameData.FirstQuest }, log.GetComponentsInChildren<QuestLogData>().Select(q => q.name).ToArray());
+    }
+
+    [Fact]
+    public void ACompanionWhoJoinsIsPlacedInTheFormation_AndTradesPlacesWithTheReserve()
+    {
+        PartyManager.Instance.AddNewCharacter(GameData.Companion);
+        PartyManager.Instance.AddNewCharacter(GameData.Reserve);
+        OpenMenuAt(2);
+        Assert.Equal(PauseUIController.PauseUIControllerState.BattleFormation, Menu.PauseUIState);
+        var formation = Calberix.UI.PanelFormationController.Instance;
+        Assert.Equal(GameData.Leader, formation.GetCharInFormation(0, 0));
+        Assert.Equal(GameData.Companion, formation.GetCharInFormation(0, 1));
+        Assert.Equal(GameData.Reserve, formation.GetCharInReserve(0));
+
+        Assert.Equal("Grid1", Selected.name);
+        Press("Confirm");
+        Move(MoveDirection.Up);
+        Move(MoveDirection.Right);
+        Assert.Equal("Grid5", Selected.name);
+        Press("Confirm");
+        Assert.Equal(GameData.Companion, formation.GetCharInFormation(1, 2));
+        Assert.Equal("", formation.GetCharInFormation(0, 1));
+
+        Move(MoveDirection.Down);
+        Move(MoveDirection.Left, 2);
+        Move(MoveDirection.Down);
+        Assert.Equal("Reserve0", Selected.name);
+        Press("Confirm");
+        Assert.Equal("Grid5", Selected.name);
+        Move(MoveDirection.Down);
+        Move(MoveDirection.Left, 2);
+        Press("Confirm");
+        Assert.Equal(GameData.Reserve, formation.GetCharInFormation(0, 0));
+        Assert.Equal(GameData.Leader, formation.GetCharInReserve(0));
+
+        Press("Cancel");
+        Assert.Equal(PauseUIController.PauseUIControllerState.MainMenu, Menu.PauseUIState);
+        Assert.Equal(new Vector2(2, 1), PartyManager.Instance.BattleFormations.Formations.Find(x => x.Character._ID == GameData.Companion).Position);
+        Assert.Equal(new[] { GameData.Companion, GameData.Reserve }, Menu.ActiveMembers);
+        Assert.Equal(new[] { GameData.Leader }, Menu.ReserveMembers);
+    }
+
+    [Fact]
+    public void PauseStopsTheGameUnderThePausePanel_AndPauseAgainResumes()
+    {
+        var pause = UnityEngine.Object.FindObjectOfType<PauseMenuController>();
+        Press("Pause");
+        Assert.True(pause.Panel.activeSelf);
+        Assert.Equal("Resume", Selected.name);
+        Engine.Step(5);
+        Assert.Equal(0f, Time.timeScale);
+        Assert.True(GlobalGameStatus.Instance.StateStatus[(int)GlobalGameStatus.GameState.PAUSE]);
+
+        Press("Pause");
+        Engine.Step(1);
+        Assert.False(pause.Panel.activeSelf);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.True(Game.InControl());
+    }
 }
