@@ -1,5 +1,5 @@
-// The menus' data as the game's assets would hold it, only what the menu jobs' code paths read: a potion the shop
-// sells, a herb the alchemist makes it from, iron the blacksmith forges the leader's sword from, their recipes, the
+// The menus' data as the game's assets would hold it, only what the menu jobs' code paths read: the leader's first
+// weapon, element and magic, a potion the shop sells, a herb the alchemist makes it from, iron the blacksmith forges the leader's sword from, their recipes, the
 // shop and the blacksmith's level with the recipe he teaches, two companions who can join the party (with their
 // character prefabs), and the dialogues of the start room's merchants. Named plainly; nothing else is made up.
 using System.Collections.Generic;
@@ -12,7 +12,12 @@ public static partial class GameData
 {
     public const string Potion = "Potion", Herb = "Herb", Iron = "Iron";
     public const int PotionPrice = 30, HerbPrice = 4;
-    public const string Sword = "Iron_Sword";
+    /// <summary>The leader's first weapon, and the one the blacksmith forges for him.</summary>
+    public const string WoodenSword = "Wooden_Sword", Sword = "Iron_Sword";
+    /// <summary>The leader's element, and the magic he knows from the start (a locked magic without requirements).</summary>
+    public const Element LeaderElement = Element.Fire;
+    public const int FirstMagic = 101;
+    public const string FirstMagicName = "Tine";
     public const string PotionRecipe = "BP_Potion", SwordRecipe = "BP_Iron_Sword";
     public const int PotionRecipePrice = 5, SwordRecipePrice = 40;
     public const string Shop = "Shop_Tel_Harran", Smith = "Smith_Tel_Harran";
@@ -38,12 +43,23 @@ public static partial class GameData
         potion.SellPrice = PotionPrice / 2;
         db.MaterialItemData.AddValue(new CraftingMaterial { _ID = Herb, Name = Herb, ItemType = Item.Type.CraftingMaterial, Weight = 1, BuyPrice = HerbPrice, SellPrice = HerbPrice / 2 });
         db.MaterialItemData.AddValue(new CraftingMaterial { _ID = Iron, Name = Iron, ItemType = Item.Type.CraftingMaterial, Weight = 2 });
+        var woodenSword = new EquipmentDataModel { ID = WoodenSword, Name = "Wooden Sword" };
+        db.EquipmentDatabase.AddValue(woodenSword);
         db.EquipmentDatabase.AddValue(new EquipmentDataModel { ID = Sword, Name = "Iron Sword" });
         db.ShopModelData.AddValue(new ShopDataModelTest { _ID = Shop, AllItemID = new List<string> { Potion, Herb } });
         db.BlueprintData.AddValue(Recipe(PotionRecipe, BluePrint.Type.Alchemy, Potion, PotionRecipePrice, Herb, 2, string.Empty));
         db.BlueprintData.AddValue(Recipe(SwordRecipe, BluePrint.Type.Crafting, Sword, SwordRecipePrice, Iron, 1, Leader));
         db.MerchantLevelDatabase.AddValue(new MerchantLevel { ID = Smith, Level = 1, BasicRecipes = new List<string> { SwordRecipe } });
 
+        for (int i = 0; i < db.PartyData.Count; i++)
+        {
+            PartyDataModelTest leader = db.PartyData.Get(i);
+            if (leader.ID != Leader)
+                continue;
+            leader.Equipment = woodenSword;
+            leader.NewGameCharacterElements.Add(new ElementModelTest { Element = LeaderElement });
+            leader.LockedMagic.Add(new LockedMagic { Magic = new Magic { ID = FirstMagic, Name = FirstMagicName, Element = LeaderElement, MagicDamageModifier = 1, MagicTargetType = TargetType.Single } });
+        }
         AddCharacter(db, new PartyDataModelTest { ID = Companion, Name = "Aria", Level = 1, Health = 100, Formation = new Vector2(1, 0) });
         AddCharacter(db, new PartyDataModelTest { ID = Reserve, Name = "Bram", Level = 1, Health = 100, Formation = new Vector2(-1, -1) });
         Resources.Register("character/Char" + Companion, Characters.Character(Companion));

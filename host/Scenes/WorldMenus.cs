@@ -86,7 +86,7 @@ public static class WorldMenus
         State(pause, PauseUIController.PauseUIControllerState.Command);
         State(pause, PauseUIController.PauseUIControllerState.MagicPreset);
         State(pause, PauseUIController.PauseUIControllerState.MagicRename);
-        State(pause, PauseUIController.PauseUIControllerState.MagicTweaker, pause.PanelAssignMgcSkill);
+        State(pause, PauseUIController.PauseUIControllerState.MagicTweaker, pause.PanelAssignMgcSkill).OnEnterState.AddListener(pause.PanelAssignMgcSkill.GetComponent<PanelChildren>().SelectFirstSelectable);
         State(pause, PauseUIController.PauseUIControllerState.Equipment);
         return menu;
     }
@@ -228,15 +228,27 @@ public static class WorldMenus
         var tabs = tabObject.AddComponent<TabPanelController>();
         var names = new[] { "StatusTab", "CommandTab", "MagicTab", "EquipmentTab" };
         var images = new Image[names.Length];
+        var buttons = new Button[names.Length];
         for (int i = 0; i < names.Length; i++)
         {
-            var tab = At(Game.Button(names[i], tabObject.transform), 100 * i, 300);
-            tab.gameObject.AddComponent<TabButtonInteraction>().panelType = (TabPanelController.PanelType)i;
-            images[i] = tab.GetComponent<Image>();
+            buttons[i] = At(Game.Button(names[i], tabObject.transform), 100 * i, 300);
+            buttons[i].gameObject.AddComponent<TabButtonInteraction>().panelType = (TabPanelController.PanelType)i;
+            images[i] = buttons[i].GetComponent<Image>();
         }
         tabs.TabImages = images;
 
         tabs.panelStatus = StatusPage(tabObject.transform);
+        // The tab strip goes round (left of the first tab is the last); down from the status tab is its first row.
+        for (int i = 0; i < buttons.Length; i++)
+        {
+            buttons[i].navigation = new Navigation
+            {
+                mode = Navigation.Mode.Explicit,
+                selectOnLeft = buttons[(i + buttons.Length - 1) % buttons.Length],
+                selectOnRight = buttons[(i + 1) % buttons.Length],
+                selectOnDown = i == 0 ? tabs.panelStatus.GetComponentInChildren<DistributeExp>(true).GetComponent<Button>() : null,
+            };
+        }
         tabs.panelCommand = Game.UI("Commands", tabObject.transform);
         tabs.panelMagicPreset = MagicPage(tabObject.transform, pause);
         tabs.panelEquipment = EquipmentPage(tabObject.transform);
@@ -273,17 +285,16 @@ public static class WorldMenus
         return page;
     }
 
-    /// <summary>The magic page: the presets and a button that makes a new one; the tweaker that edits a preset.</summary>
+    /// <summary>The magic page: the member's presets; the tweaker that edits the one chosen.</summary>
     static GameObject MagicPage(Transform parent, PauseUIController pause)
     {
         var page = Game.UI("Magic", parent);
         page.SetActive(false);
         var row = Game.Button("PresetRow", null);
         row.gameObject.SetActive(false);
-        row.gameObject.AddComponent<MagicSkillData>();
+        Game.Set(row.gameObject.AddComponent<MagicSkillData>(), "NameText", Game.Label("Label", row.transform));
         row.gameObject.AddComponent<MagicSetButton>();
         row.gameObject.AddComponent<CancelMagicList>();
-        Game.Label("Label", row.transform);
         var listObject = Game.UI("Presets", page.transform);
         listObject.SetActive(false);
         var scroller = listObject.AddComponent<ScrollController>();
@@ -294,17 +305,17 @@ public static class WorldMenus
         listObject.SetActive(true);
         page.AddComponent<PanelMagicChildren>().panelMagicList = listObject;
         listObject.transform.localPosition = new Vector3(200f, 0f, 0f);
-        var create = At(Game.Button("NewPreset", page.transform), 200, 200);
-        create.gameObject.AddComponent<CancelMagicList>();
-        create.onClick.AddListener(create.gameObject.AddComponent<CreateNewMagicPreset>().CreateNewMagic);
         page.SetActive(true);
 
         var tweaker = Game.UI("Tweaker", parent.parent);
         tweaker.SetActive(false);
-        tweaker.AddComponent<PanelChildren>();
+        var children = tweaker.AddComponent<PanelChildren>();
         tweaker.AddComponent<CancelDataTweak>();
         var data = tweaker.AddComponent<DataTweakMagic>();
-        Game.Set(data, "listTweakSlider", new[] { Slider(tweaker, "Damage", 1, 4), Slider(tweaker, "Interrupt", 0, 8), Slider(tweaker, "Cost", 0, 8) });
+        var sliders = Game.UI("Sliders", tweaker.transform);
+        var damage = Slider(sliders, "Damage", 1, 4, 100);
+        Game.Set(data, "listTweakSlider", new[] { damage, Slider(sliders, "Interrupt", 0, 8, 50), Slider(sliders, "Cost", 0, 8, 0) });
+        Game.Set(children, "FirstSelectable", damage);
         Game.Set(data, "listValueText", new[] { Game.Label("DamageValue", tweaker.transform), Game.Label("InterruptValue", tweaker.transform), Game.Label("CostValue", tweaker.transform) });
         data.magicElementIconList = Game.UI("Elements", tweaker.transform);
         data.magicIconBoxSelect = Game.UI("ElementBox", tweaker.transform);
@@ -323,13 +334,15 @@ public static class WorldMenus
             tweak.textTarget = Game.Label("Text", button.transform);
             data.listTargetObject.Add(button.gameObject);
         }
+        children.ObjectChildren = new[] { sliders, targets };
         pause.PanelAssignMgcSkill = tweaker;
         return page;
     }
 
-    static Slider Slider(GameObject parent, string name, float min, float max)
+    static Slider Slider(GameObject parent, string name, float min, float max, float y)
     {
         var slider = Game.UI(name, parent.transform).AddComponent<Slider>();
+        slider.transform.localPosition = new Vector3(0f, y, 0f);
         slider.minValue = min;
         slider.maxValue = max;
         return slider;
@@ -441,7 +454,11 @@ public static class WorldMenus
         data.TextItemAmount = Game.Label("Amount", row.transform);
         data.TextItemInPossession = Game.Label("Owned", row.transform);
         data.TextItemWeight = Game.Label("Weight", row.transform);
-        row.gameObject.AddComponent<AddToCartShop>();
+        var cart = row.gameObject.AddComponent<AddToCartShop>();
+        cart.amountSet = Game.UI("AmountSet", row.transform);
+        cart.LeftArrow = Game.UI("Left", cart.amountSet.transform).AddComponent<Image>();
+        cart.RightArrow = Game.UI("Right", cart.amountSet.transform).AddComponent<Image>();
+        cart.amountSet.SetActive(false);
         row.gameObject.AddComponent<BuyItemShop>();
         row.gameObject.AddComponent<CancelShopItem>();
         var listObject = Game.UI("ShopList", shop.transform);

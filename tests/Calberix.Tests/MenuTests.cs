@@ -153,11 +153,8 @@ public class MenuTests : IDisposable
         OpenLeadersPages();
         Move(MoveDirection.Up);
         Assert.Equal("StatusTab", Selected.name);
-        // The magic tab takes the focus into its list; the tabs are above it.
-        Move(MoveDirection.Right, 2);
-        Assert.Equal(PauseUIController.PauseUIControllerState.MagicPreset, Menu.PauseUIState);
-        Move(MoveDirection.Up, 2);
-        Move(MoveDirection.Right);
+        // The tab strip goes round: left of the status tab is the equipment tab.
+        Move(MoveDirection.Left);
         Assert.Equal("EquipmentTab", Selected.name);
         Assert.Equal(PauseUIController.PauseUIControllerState.Equipment, Menu.PauseUIState);
         Assert.Equal("Iron Sword", TabPanelController.instance.panelEquipment.transform.Find("Name").GetComponent<Text>().text);
@@ -259,5 +256,58 @@ public class MenuTests : IDisposable
         Assert.False(pause.Panel.activeSelf);
         Assert.Equal(1f, Time.timeScale);
         Assert.True(Game.InControl());
+    }
+
+    [Fact]
+    public void AMagicPresetIsTweakedAndSavedWithTheTargetChosen()
+    {
+        OpenLeadersPages();
+        Move(MoveDirection.Up);
+        Move(MoveDirection.Right, 2);
+        Assert.Equal(PauseUIController.PauseUIControllerState.MagicPreset, Menu.PauseUIState);
+        Assert.Equal(GameData.FirstMagicName, Selected.GetComponentInChildren<Text>().text);
+
+        Press("Confirm");
+        Assert.Equal(PauseUIController.PauseUIControllerState.MagicTweaker, Menu.PauseUIState);
+        Assert.Equal("Damage", Selected.name);
+        Move(MoveDirection.Down, 3);
+        Assert.Equal("Single", Selected.name);
+        Move(MoveDirection.Right);
+        Press("Confirm");
+
+        Assert.Equal(PauseUIController.PauseUIControllerState.MagicPreset, Menu.PauseUIState);
+        Assert.Equal(TargetType.All, Leader.Magics.GetMagicPreset(GameData.FirstMagic).MagicPreset.MagicTargetType);
+    }
+
+    [Fact]
+    public void TheShopSellsWhatIsPutInTheCart_AndBuysBackFromTheSellTab()
+    {
+        TalkTo(WorldMenus.ShopKeeperName);
+        Press("Confirm");
+        Engine.Step(2);
+        Assert.True(Screen("ShopUI").activeSelf);
+        Assert.Equal(0f, Time.timeScale);
+        Assert.Equal(GameData.Potion, Selected.GetComponent<ItemShopData>().ItemData._ID);
+
+        Tilt(1f, 2);
+        Assert.Equal(2, TransactionController.Instance.GetItemAmountInCart(GameData.Potion));
+        Press("Confirm");
+        Answer(true);
+        Assert.Equal(GameData.NewGameCash - 2 * GameData.PotionPrice, PartyManager.Instance.Inventory.Gold);
+        Assert.Equal(2, PartyManager.Instance.Inventory.GetStackItem(GameData.Potion));
+
+        Press("ChangeTabR");
+        Engine.Step(1);
+        Assert.Equal(TransactionController.TransactionType.Sell, TransactionController.Instance.CurrentTransactionType);
+        Assert.Equal(GameData.Potion, Selected.GetComponent<ItemShopData>().ItemData._ID);
+        Tilt(1f, 1);
+        Press("Confirm");
+        Answer(true);
+        Assert.Equal(GameData.NewGameCash - 2 * GameData.PotionPrice + GameData.PotionPrice / 2, PartyManager.Instance.Inventory.Gold);
+        Assert.Equal(1, PartyManager.Instance.Inventory.GetStackItem(GameData.Potion));
+
+        Press("Cancel");
+        Assert.False(Screen("ShopUI").activeSelf);
+        Assert.Equal(1f, Time.timeScale);
     }
 }
