@@ -511,6 +511,7 @@ public static class WorldMenus
         Game.Set(data, "PriceText", Game.Label("Price", row.transform));
         Game.Set(data, "ExecuteAlchemyBlueprint", alchemy);
         Game.Set(data, "ExecuteBlacksmithBlueprint", smith);
+        PersistentCall.On(row, data, "CreateBluePrint");
         T merchant = screen.AddComponent<T>();
         merchant.ButtonPrefab = Game.Prefab(row.gameObject).GetComponent<Button>();
         merchant.ListScrollbar = Game.UI("Scroll", screen.transform).AddComponent<Scrollbar>();

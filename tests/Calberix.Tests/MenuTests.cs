@@ -62,12 +62,12 @@ public class MenuTests : IDisposable
         }
     }
 
-    /// <summary>Answers the pop-up that holds the focus: Yes (or OK), or No.</summary>
+    /// <summary>Answers the pop-up once its buttons show and take the focus: its first (Yes, OK) or No.</summary>
     static void Answer(bool yes)
     {
-        var popUp = Selected.GetComponentInParent<PopUpObject>();
-        Assert.NotNull(popUp);
-        popUp.transform.Find(yes ? (popUp.transform.Find("Yes") ? "Yes" : "OK") : "No").GetComponent<Button>().Select();
+        Assert.True(Engine.RunUntil(() => Selected != null && Selected.GetComponent<Button>() != null && Selected.GetComponentInParent<PopUpObject>() != null, 120));
+        if (!yes)
+            Selected.transform.parent.Find("No").GetComponent<Button>().Select();
         Press("Confirm");
     }
 
@@ -308,6 +308,97 @@ public class MenuTests : IDisposable
 
         Press("Cancel");
         Assert.False(Screen("ShopUI").activeSelf);
+        Assert.Equal(1f, Time.timeScale);
+    }
+
+    [Fact]
+    public void TheAlchemistMakesTheAmountChosen_PayingAndUsingMaterialsFromInventoryThenStorage()
+    {
+        PartyManager.Instance.UnlockBlueprint(CalberixBackend.Instance.GetBlueprint(GameData.PotionRecipe));
+        PartyManager.Instance.Inventory.AddItems(GameData.Herb, 3);
+        PartyManager.Instance.Storage.AddItems(CalberixBackend.Instance.ItemData[GameData.Herb], 2);
+        AreaController.Instance.CurrRoom.transform.Find(WorldMenus.AlchemistName).SendMessage("OnTriggerEnter", Reach);
+        Engine.Step(2);
+        Assert.True(Screen("AlchemistUI").activeSelf);
+        Assert.Equal(GameData.PotionRecipe, Selected.name);
+
+        Press("Confirm");
+        Assert.Equal("Amount", Selected.name);
+        Rewired.ReInput.SetActionAxis("Horizontal", 1f);
+        Engine.RunSeconds(0.15f);
+        Rewired.ReInput.SetActionAxis("Horizontal", 0f);
+        Engine.Step(1);
+        Press("Confirm");
+
+        Assert.Equal(GameData.NewGameCash - 2 * GameData.PotionRecipePrice, PartyManager.Instance.Inventory.Gold);
+        Assert.Equal(2, PartyManager.Instance.Inventory.GetStackItem(GameData.Potion));
+        Item herb = CalberixBackend.Instance.ItemData[GameData.Herb];
+        Assert.Equal(0, PartyManager.Instance.Inventory.GetStackItem(herb));
+        Assert.Equal(1, PartyManager.Instance.Storage.GetStackItem(herb));
+        Assert.Equal(GameData.PotionRecipe, Selected.name);
+
+        Press("Cancel");
+        Assert.False(Screen("AlchemistUI").activeSelf);
+    }
+
+    [Fact]
+    public void CancelWhileChoosingHowManyToMakeClosesTheChoiceButNotTheAlchemist()
+    {
+        PartyManager.Instance.UnlockBlueprint(CalberixBackend.Instance.GetBlueprint(GameData.PotionRecipe));
+        PartyManager.Instance.Inventory.AddItems(GameData.Herb, 2);
+        AreaController.Instance.CurrRoom.transform.Find(WorldMenus.AlchemistName).SendMessage("OnTriggerEnter", Reach);
+        Engine.Step(2);
+        Press("Confirm");
+        Assert.Equal("Amount", Selected.name);
+
+        Press("Cancel");
+        Assert.True(Screen("AlchemistUI").activeSelf);
+        Assert.Equal(GameData.PotionRecipe, Selected.name);
+        Assert.Equal(0, PartyManager.Instance.Inventory.GetStackItem(GameData.Potion));
+        Assert.Equal(GameData.NewGameCash, PartyManager.Instance.Inventory.Gold);
+    }
+
+    [Fact]
+    public void TheBlacksmithTeachesHisRecipeOnTheFirstVisitAndForgesTheLeadersSword()
+    {
+        PartyManager.Instance.Inventory.AddItems(GameData.Iron, 1);
+        Assert.Equal(GameData.WoodenSword, Leader.Equipment().ID);
+        TalkTo(WorldMenus.SmithName);
+        Assert.NotNull(PartyManager.Instance.UnlockedBlueprints.Find(b => b.ID == GameData.SwordRecipe));
+        Answer(true);
+        Engine.Step(2);
+        Assert.True(Screen("CraftingUI").activeSelf);
+        Assert.Equal(GameData.SwordRecipe, Selected.name);
+        var material = Screen("CraftingUI").GetComponentInChildren<RecipeItemHandler>();
+        Assert.Equal("1", material.RequiredText.text);
+        Assert.Equal("1", material.OwnedText.text);
+
+        Press("Confirm");
+        Answer(true);
+        Assert.Equal(GameData.Sword, Leader.Equipment().ID);
+        Assert.Equal(GameData.NewGameCash - GameData.SwordRecipePrice, PartyManager.Instance.Inventory.Gold);
+        Assert.Equal(0, PartyManager.Instance.Inventory.GetStackItem(GameData.Iron));
+    }
+
+    [Fact]
+    public void StorageTakesTheFocusedStackAndGivesItBack()
+    {
+        TalkTo(WorldMenus.StorageChestName);
+        Engine.Step(2);
+        Assert.True(Screen("StorageUI").activeSelf);
+        Assert.Equal(GameData.StartItem, Selected.name);
+        Item item = CalberixBackend.Instance.ItemData[GameData.StartItem];
+
+        Press("Delete");
+        Assert.Equal(0, PartyManager.Instance.Inventory.GetStackItem(item));
+        Assert.Equal(GameData.StartItemStack, PartyManager.Instance.Storage.GetStackItem(item));
+        Assert.True(Screen("StorageUI").GetComponent<StorageController>().InStorage);
+
+        Press("Delete");
+        Assert.Equal(GameData.StartItemStack, PartyManager.Instance.Inventory.GetStackItem(item));
+
+        Press("Cancel");
+        Assert.False(Screen("StorageUI").activeSelf);
         Assert.Equal(1f, Time.timeScale);
     }
 }
