@@ -32,8 +32,6 @@ public static partial class GameData
     public const int SmithTalk = 41;
     /// <summary>The storage chest opens storage.</summary>
     public const int StorageChestTalk = 42;
-    /// <summary>The carriage driver opens fast travel and waits until the screen closes, then sets off.</summary>
-    public const int CarriageTalk = 43;
 
     /// <summary>The menus' entries of the Database (called from Build).</summary>
     public static void AddMenus(Database db)
@@ -86,13 +84,6 @@ public static partial class GameData
             new EndPhase());
         Dialogue(StorageChestTalk,
             new SendMessagePhase { message = "OpenStorage", metadata = string.Empty, next = 1 },
-            new EndPhase());
-        // The screens clear global boolean 5 while they are open and set it when they close.
-        Dialogue(CarriageTalk,
-            new TextPhase { name = "Carriage driver", text = "Where to?", next = 1 },
-            new SendMessagePhase { message = "OpenFastTravel", metadata = string.Empty, next = 2 },
-            new WaitPhase { type = DialoguerWaitType.Frames, duration = 1, next = 3 },
-            new ConditionalPhase { type = DialoguerVariableType.Boolean, variable = 5, equation = DialoguerGetEquation.Equals, value = "true", next = 4, falseNext = 2 },
             new EndPhase());
     }
 }

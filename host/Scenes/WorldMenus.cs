@@ -2,10 +2,10 @@
 // controller (UIController) that opens each screen on the game's events, with the in-game menu (PauseUIController:
 // the main page with its member list, the inventory, the character pages under their tabs (status with the
 // attribute points, commands, magic presets with the tweaker, equipment), the battle formation and the quest log),
-// the item shop, the alchemist's and the blacksmith's recipe screens, storage and fast travel; the idle overlay
-// (gold, area, quest); the amount pop-up of the kept pop-up GUI; and the people of the start room who open the
-// screens (a shop keeper, the alchemist, the blacksmith, a storage chest, a carriage driver). WorldScene calls Build
-// once the story's part stands: these dialogues show in its dialogue window.
+// the item shop, the alchemist's and the blacksmith's recipe screens and storage, and the world's fast travel screen
+// (Explore builds it); the idle overlay (gold, area, quest); the amount pop-up of the kept pop-up GUI; and the people
+// of the start room who open the screens (a shop keeper, the alchemist, the blacksmith, a storage chest). WorldScene
+// calls Build once the world's and the story's parts stand: these dialogues show in the story's dialogue window.
 // Controls sit where a layout would put them (lists and columns top to bottom, tabs left to right), so that the
 // event system's moves find their neighbours as on screen.
 using System.Collections.Generic;
@@ -19,9 +19,7 @@ using UnityEngine.UI;
 public static class WorldMenus
 {
     public const string ShopKeeperName = "ShopKeeper", AlchemistName = "Alchemist", SmithName = "Blacksmith",
-        StorageChestName = "StorageChest", CarriageName = "Carriage";
-    /// <summary>How long the fast travel screen's open and close clips play (real time: the game stands still).</summary>
-    public const float FastTravelClipLength = 0.2f;
+        StorageChestName = "StorageChest";
     /// <summary>The attribute rows of the status page, top to bottom.</summary>
     public static readonly Attribute[] AttributeRows = { Attribute.STR, Attribute.VIT, Attribute.AGI, Attribute.INT, Attribute.LUCK };
 
@@ -39,7 +37,7 @@ public static class WorldMenus
         Game.Set(ui, "AlchemistUI", Merchant<AlchemistShopController>("AlchemistUI", root.transform).gameObject);
         Game.Set(ui, "CraftingUI", Blacksmith(root.transform));
         Game.Set(ui, "StorageUI", Storage(root.transform));
-        Game.Set(ui, "FastTravelUI", FastTravel(root.transform));
+        Game.Set(ui, "FastTravelUI", canvas.Find(Explore.FastTravelScreenName).gameObject);
         root.SetActive(true);
 
         IdleOverlay(canvas);
@@ -577,42 +575,6 @@ public static class WorldMenus
         return list;
     }
 
-    /// <summary>Fast travel: the unlocked cities, the info of the one in focus; its open and close clips.</summary>
-    static GameObject FastTravel(Transform parent)
-    {
-        var screen = Game.UI("FastTravelUI", parent);
-        screen.SetActive(false);
-        var animator = screen.AddComponent<Animator>();
-        var info = Game.UI("Info", screen.transform).AddComponent<FastTravelInfo>();
-        info.InfoHolder = info.gameObject;
-        info.CityNameText = Game.Label("City", info.transform);
-        info.CityDescriptionText = Game.Label("Description", info.transform);
-
-        var row = Game.Button("PointRow", null);
-        row.gameObject.SetActive(false);
-        Game.Label("Label", row.transform);
-        var listObject = Game.UI("Points", screen.transform);
-        listObject.SetActive(false);
-        var scroller = listObject.AddComponent<ScrollController>();
-        scroller.ScrollbarTarget = Game.UI("Scroll", listObject.transform).AddComponent<Scrollbar>();
-        var points = listObject.AddComponent<GenerateFastTravelPoint>();
-        points.ButtonPrefab = Game.Prefab(row.gameObject).GetComponent<Button>();
-        points.ScrollerController = scroller;
-        listObject.SetActive(true);
-
-        var travel = screen.AddComponent<FastTravelController>();
-        points.Controller = travel;
-        Game.Set(travel, "CityInfoHandler", info);
-        Game.Set(travel, "FastTravelGenerator", points);
-        Game.Set(travel, "FTAnimator", animator);
-        var clips = screen.AddComponent<MenuClips>();
-        clips.Length = FastTravelClipLength;
-        clips.Trigger = "CloseMenu";
-        clips.Function = "StateTransitionCompleted";
-        screen.SetActive(true);
-        return screen;
-    }
-
     // ---- the idle overlay and the amount pop-up ----
 
     /// <summary>The overlay that shows the gold, the area and the main quest while the player stands idle.</summary>
@@ -661,7 +623,7 @@ public static class WorldMenus
     // ---- the people of the start room ----
 
     /// <summary>
-    /// Adds the merchants to the start room's prefab: the shop keeper, the blacksmith and the carriage driver talk
+    /// Adds the merchants to the start room's prefab: the shop keeper and the blacksmith talk
     /// (their dialogues open the screens), the alchemist opens hers when the player comes near, the storage chest
     /// opens storage when used.
     /// </summary>
@@ -670,7 +632,6 @@ public static class WorldMenus
         var room = Resources.Load<GameObject>(Rooms.Bundle(GameData.StartArea, Calberix.database.AreaTest.AreaTypes.City) + "/" + GameData.StartRoom);
         Talker(ShopKeeperName, room.transform, new Vector3(3f, 0f, 6f), GameData.ShopKeeperTalk);
         Talker(SmithName, room.transform, new Vector3(6f, 0f, 6f), GameData.SmithTalk);
-        Talker(CarriageName, room.transform, new Vector3(-3f, 0f, 6f), GameData.CarriageTalk);
 
         var alchemist = Child(AlchemistName, room.transform, new Vector3(9f, 0f, 6f));
         alchemist.AddComponent<BoxCollider>().isTrigger = true;
@@ -749,40 +710,5 @@ public class SavedEntry : MonoBehaviour, ISelectHandler, ICancelHandler
         entry.Target = target;
         entry.Method = method;
         entry.PassSelf = passSelf;
-    }
-}
-
-/// <summary>
-/// The engine's part of a screen's animator with an opening clip and a closing one, each ending with an animation
-/// event: the Animator stand-in plays nothing, so when the screen shows, and when the closing trigger is set, this
-/// sends the clip's end event the clip's length later, in real time (the game stands still under the screens).
-/// </summary>
-public class MenuClips : MonoBehaviour
-{
-    public string Trigger;
-    public string Function;
-    public float Length;
-    private float _Left = -1f;
-    private Animator _Animator;
-
-    void OnEnable()
-    {
-        _Left = Length;
-    }
-
-    void Update()
-    {
-        if (_Animator == null)
-            _Animator = GetComponent<Animator>();
-        if (_Animator.GetBool(Trigger))
-        {
-            _Animator.ResetTrigger(Trigger);
-            _Left = Length;
-        }
-        if (_Left < 0f)
-            return;
-        _Left -= Time.unscaledDeltaTime;
-        if (_Left < 0f)
-            gameObject.SendMessage(Function);
     }
 }
