@@ -3,7 +3,8 @@ using UnityEngine.EventSystems;
 
 /// <summary>
 /// A pop-up window. While open it closes with every PopUpUI.OnEndPopUp; its buttons answer through ChooseYes and
-/// ChooseNo. Closing selects the cancel object, if one was set, and hides or destroys the window by CloseType.
+/// ChooseNo. Closing selects the cancel object, if one was set (else gives the focus back to where it was before the
+/// pop-up took it, unless the answer moved it on), and hides or destroys the window by CloseType.
 /// </summary>
 public class PopUpObject : MonoBehaviour
 {
@@ -16,10 +17,12 @@ public class PopUpObject : MonoBehaviour
     public ClosePopUpType CloseType = ClosePopUpType.Disable;
 
     private GameObject _CancelObject;
+    private GameObject _FocusBefore;
 
     protected virtual void OnEnable()
     {
         PopUpUI.OnEndPopUp += ClosePopUpObject;
+        _FocusBefore = EventSystem.current != null ? EventSystem.current.currentSelectedGameObject : null;
     }
 
     /// <summary>
@@ -85,6 +88,11 @@ public class PopUpObject : MonoBehaviour
     private void Close()
     {
         PopUpUI.OnEndPopUp -= ClosePopUpObject;
+        GameObject focus = EventSystem.current != null ? EventSystem.current.currentSelectedGameObject : null;
+        if (_CancelObject == null && focus != null && focus.transform.IsChildOf(transform))
+        {
+            _CancelObject = _FocusBefore;
+        }
         if (_CancelObject != null && EventSystem.current != null)
         {
             EventSystem.current.SetSelectedGameObject(_CancelObject);

@@ -194,8 +194,8 @@ public static class WorldMenus
         Game.Set(inventory, "ItemGeneratedText", Game.Label("TabName", root.transform));
         Game.Set(inventory, "TabInventoryTypes", new[]
         {
-            new PanelInventoryController.TabInventoryType { ItemGeneratedName = "L_Consumable", ItemTypeGenerated = new List<Item.Type> { Item.Type.Consumable } },
-            new PanelInventoryController.TabInventoryType { ItemGeneratedName = "L_Material", ItemTypeGenerated = new List<Item.Type> { Item.Type.CraftingMaterial } },
+            new PanelInventoryController.TabInventoryType { ItemGeneratedName = "L_Consumable", ItemTypeGenerated = new List<Item.Type> { Item.Type.Consumable }, UsabilityType = Item.UsabilityType.Usable },
+            new PanelInventoryController.TabInventoryType { ItemGeneratedName = "L_Material", ItemTypeGenerated = new List<Item.Type> { Item.Type.CraftingMaterial }, UsabilityType = Item.UsabilityType.Usable },
         });
         inventory.PanelInventoryList = listObject;
         inventory.PanelCharacterSelection = members.gameObject;
@@ -544,6 +544,7 @@ public static class WorldMenus
         var storage = screen.AddComponent<StorageController>();
         var carried = StorageList<GenerateInventoryItem>("Carried", screen.transform, storage, 0);
         carried.ItemTypeGenerated = new List<Item.Type> { Item.Type.Consumable, Item.Type.CraftingMaterial };
+        carried.UsabilityTypeGenerated = Item.UsabilityType.Usable;
         var stored = StorageList<GenerateStorageItem>("Stored", screen.transform, storage, 400);
         stored.ItemTypeGenerated = new List<Item.Type> { Item.Type.Consumable, Item.Type.CraftingMaterial };
         storage.InventoryGenerator = carried;

@@ -401,4 +401,90 @@ public class MenuTests : IDisposable
         Assert.False(Screen("StorageUI").activeSelf);
         Assert.Equal(1f, Time.timeScale);
     }
+
+    [Fact]
+    public void AnItemIsAssignedToAFreeCommandSlot_AMaterialIsRefused()
+    {
+        PartyManager.Instance.Inventory.AddItems(GameData.Herb, 1);
+        OpenMenuAt(0);
+        Press("Confirm");
+        Move(MoveDirection.Down, 2);
+        Assert.Equal("Assign", Selected.name);
+        Press("Confirm");
+        Assert.Equal(GameData.Leader, Selected.GetComponent<IDChar>()._ID);
+        Press("Confirm");
+        Assert.Equal("Slot0", Selected.name);
+        Press("Confirm");
+        CommandData assigned = Leader.GetCommand(CommandPos.Up, CommandPos.Up);
+        Assert.Equal((int)CommandTypes.Item, assigned.CommandType);
+        Assert.Equal(GameData.StartItem, Leader.Items[assigned.CommandValue].ItemMaster._ID);
+        Assert.Equal(GameData.StartItem, Selected.name);
+
+        Press("ChangeTabR");
+        Assert.Equal(GameData.Herb, Selected.name);
+        Press("Confirm");
+        Assert.Equal("Assign", Selected.name);
+        Press("Confirm");
+        Press("Confirm");
+        Move(MoveDirection.Down);
+        Assert.Equal("Slot1", Selected.name);
+        Press("Confirm");
+        Assert.Equal((int)CommandTypes.None, Leader.GetCommand(CommandPos.Up, CommandPos.Right).CommandType);
+    }
+
+    [Fact]
+    public void LeavingTheShopWithAFullCartAsksFirst()
+    {
+        TalkTo(WorldMenus.ShopKeeperName);
+        Press("Confirm");
+        Engine.Step(2);
+        Tilt(1f, 1);
+
+        Press("Cancel");
+        Answer(false);
+        Assert.True(Screen("ShopUI").activeSelf);
+        Assert.Equal(GameData.Potion, Selected.name);
+        Assert.Equal(1, TransactionController.Instance.GetItemAmountInCart(GameData.Potion));
+
+        Press("Cancel");
+        Answer(true);
+        Assert.False(Screen("ShopUI").activeSelf);
+        Assert.Equal(GameData.NewGameCash, PartyManager.Instance.Inventory.Gold);
+        Assert.Equal(0, PartyManager.Instance.Inventory.GetStackItem(GameData.Potion));
+    }
+
+    [Fact]
+    public void AFareThePartyCannotPayLeavesItWhereItIs()
+    {
+        PartyManager.Instance.UnlockFastTravel(Explore.Harbor, Area.AreaTypes.City);
+        PartyManager.Instance.Inventory.Gold = Explore.Fare - 1;
+        CalberixSharedEvents.Teleport(Explore.Market + ",Portal_west");
+        Assert.True(Engine.RunUntil(() => AreaController.Instance.CurrPrefab != null && AreaController.Instance.CurrPrefab.name == Explore.Market && Game.InControl(), 3000));
+        TalkTo("Coachman");
+        Answer(true);
+        Assert.True(Engine.RunUntil(() => Selected != null && Selected.name == Explore.Harbor, 120));
+
+        Press("Confirm");
+        Answer(true);
+        Assert.Equal(Explore.Fare - 1, PartyManager.Instance.Inventory.Gold);
+        Assert.True(GameObject.Find("WorldCanvas").transform.Find(Explore.FastTravelScreenName).gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void TheRadarGraphPlacesEachValueOnItsAxis_ClampedToTheRim()
+    {
+        var radar = new GameObject("Radar").AddComponent<RadarGraphUI>();
+        radar.Radius = 10f;
+        radar.districtValue = new[] { 10, 20, 0, 40, 5 };
+        radar.maxValue = 20f;
+        radar.UpdateGraph();
+
+        Assert.True(radar.IsReady);
+        Assert.Equal(5f, radar.Points[0].y, 4);
+        Assert.Equal(0f, radar.Points[0].x, 4);
+        Assert.Equal(10f, radar.Points[1].magnitude, 4);
+        Assert.Equal(Vector2.zero, radar.Points[2]);
+        Assert.Equal(10f, radar.Points[3].magnitude, 4);
+        Assert.True(radar.Points[1].x > 0f);
+    }
 }
