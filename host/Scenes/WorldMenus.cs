@@ -3,7 +3,7 @@
 // the main page with its member list, the inventory, the character pages under their tabs (status with the
 // attribute points, commands, magic presets with the tweaker, equipment), the battle formation and the quest log),
 // the item shop, the alchemist's and the blacksmith's recipe screens and storage, and the world's fast travel screen
-// (Explore builds it); the idle overlay (gold, area, quest); the amount pop-up of the kept pop-up GUI; and the people
+// (Explore builds it); the idle overlay (gold, area, quest) and the overweight icon; the amount pop-up of the kept pop-up GUI; and the people
 // of the start room who open the screens (a shop keeper, the alchemist, the blacksmith, a storage chest). WorldScene
 // calls Build once the world's and the story's parts stand: these dialogues show in the story's dialogue window.
 // Controls sit where a layout would put them (lists and columns top to bottom, tabs left to right), so that the
@@ -578,7 +578,7 @@ public static class WorldMenus
 
     // ---- the idle overlay and the amount pop-up ----
 
-    /// <summary>The overlay that shows the gold, the area and the main quest while the player stands idle.</summary>
+    /// <summary>The overlay that shows the gold, the area and the main quest while the player stands idle; the icon that shows the party carries too much.</summary>
     static void IdleOverlay(Transform canvas)
     {
         var root = Game.UI("IdleUI", canvas);
@@ -599,6 +599,14 @@ public static class WorldMenus
         foreach (var group in root.GetComponentsInChildren<CanvasGroup>())
             group.alpha = 0f;
         root.SetActive(true);
+
+        var encumbered = Game.UI("Encumbered", canvas);
+        encumbered.SetActive(false);
+        var icon = Game.UI("Icon", encumbered.transform);
+        icon.AddComponent<Image>();
+        icon.SetActive(false);
+        encumbered.AddComponent<EncumberedController>().EncumberedIcon = icon;
+        encumbered.SetActive(true);
     }
 
     static T Part<T>(GameObject root, string name) where T : Component

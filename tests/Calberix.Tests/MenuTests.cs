@@ -487,4 +487,24 @@ public class MenuTests : IDisposable
         Assert.Equal(10f, radar.Points[3].magnitude, 4);
         Assert.True(radar.Points[1].x > 0f);
     }
+
+    [Fact]
+    public void CarryingMoreThanTheLimitWeighsThePartyDown_UntilTheLoadIsStored()
+    {
+        var icon = GameObject.Find("WorldCanvas").transform.Find("Encumbered/Icon").gameObject;
+        int limit = PartyManager.Instance.Inventory.MaxWeight;
+        int irons = (limit - PartyManager.Instance.Inventory.CurrentWeight) / 2 + 1;
+        PartyManager.Instance.Inventory.AddItems(GameData.Iron, irons);
+        Assert.True(PartyManager.Instance.Inventory.IsOverWeight);
+        Assert.True(icon.activeSelf);
+
+        TalkTo(WorldMenus.StorageChestName);
+        Engine.Step(2);
+        Move(MoveDirection.Down);
+        Assert.Equal(GameData.Iron, Selected.name);
+        Press("Delete");
+        Assert.False(PartyManager.Instance.Inventory.IsOverWeight);
+        Assert.False(icon.activeSelf);
+        Assert.Equal(irons, PartyManager.Instance.Storage.GetStackItem(CalberixBackend.Instance.ItemData[GameData.Iron]));
+    }
 }
