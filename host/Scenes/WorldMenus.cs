@@ -23,8 +23,13 @@ public static class WorldMenus
     /// <summary>The attribute rows of the status page, top to bottom.</summary>
     public static readonly Attribute[] AttributeRows = { Attribute.STR, Attribute.VIT, Attribute.AGI, Attribute.INT, Attribute.LUCK };
 
+    /// <summary>The host's --shop option: once the world has started, the leader buys and uses potions.</summary>
+    public static bool ShopAtStart;
+
     public static void Build()
     {
+        if (ShopAtStart)
+            new GameObject("ShopAtStart").AddComponent<Shopper>();
         var canvas = GameObject.Find("WorldCanvas").transform;
         var root = Game.UI("UI", canvas);
         root.SetActive(false);
@@ -719,5 +724,73 @@ public class SavedEntry : MonoBehaviour, ISelectHandler, ICancelHandler
         entry.Target = target;
         entry.Method = method;
         entry.PassSelf = passSelf;
+    }
+}
+
+/// <summary>
+/// The --shop option's player: once the leader is the player's, walks his reach into the shop keeper's, talks, adds
+/// two potions to the cart with the stick and checks out, leaves the shop; then opens the in-game menu and uses a
+/// potion on himself from the inventory, printing the gold and the potions after each step.
+/// </summary>
+public class Shopper : MonoBehaviour
+{
+    static GameObject Selected { get { return EventSystem.current.currentSelectedGameObject; } }
+
+    System.Collections.IEnumerator Start()
+    {
+        yield return new WaitUntil(() => Game.InControl() && GlobalGameStatus.Instance.IsStateNormal());
+        yield return new WaitForSeconds(1f);
+        var reach = AreaController.Instance.CurrPlayer.transform.Find("Interaction").GetComponent<Collider>();
+        AreaController.Instance.CurrRoom.transform.Find(WorldMenus.ShopKeeperName + "/TalkTrigger").SendMessage("OnTriggerEnter", reach);
+        yield return Press("Confirm");
+        yield return new WaitForSeconds(0.6f);
+        yield return Press("Confirm");
+        yield return new WaitUntil(() => Selected != null && Selected.GetComponent<ItemShopData>() != null);
+        for (int i = 0; i < 2; i++)
+        {
+            Rewired.ReInput.SetActionAxis("Horizontal", 1f);
+            yield return null;
+            Rewired.ReInput.SetActionAxis("Horizontal", 0f);
+            yield return null;
+        }
+        yield return Press("Confirm");
+        yield return Answer();
+        Print("bought");
+        yield return Press("Cancel");
+        yield return new WaitUntil(() => Game.InControl() && GlobalGameStatus.Instance.IsStateNormal());
+
+        var leader = PartyManager.Instance.GetCharacter(GameData.Leader);
+        leader.Health.ChangeCurrentValue(leader.Health.MaxValue / 2);
+        yield return Press("Menu");
+        yield return Press("Confirm");
+        while (Selected.name != GameData.Potion)
+        {
+            EventSystem.current.Move(MoveDirection.Down);
+            yield return null;
+        }
+        for (int i = 0; i < 3; i++)
+            yield return Press("Confirm");
+        Print("used one on " + leader.GetName() + " (health " + leader.Health.Value + " of " + leader.Health.MaxValue + ")");
+        yield return Press("Cancel");
+        yield return Press("Menu");
+    }
+
+    static System.Collections.IEnumerator Press(string action)
+    {
+        Rewired.ReInput.PressAction(action);
+        yield return null;
+        Rewired.ReInput.ReleaseAction(action);
+        yield return null;
+    }
+
+    static System.Collections.IEnumerator Answer()
+    {
+        yield return new WaitUntil(() => Selected != null && Selected.GetComponent<Button>() != null && Selected.GetComponentInParent<PopUpObject>() != null);
+        yield return Press("Confirm");
+    }
+
+    static void Print(string what)
+    {
+        System.Console.WriteLine("[shop] " + what + ": gold " + PartyManager.Instance.Inventory.Gold + ", potions " + PartyManager.Instance.Inventory.GetStackItem(GameData.Potion));
     }
 }
