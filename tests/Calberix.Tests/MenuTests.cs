@@ -149,7 +149,6 @@ public class MenuTests : IDisposable
     [Fact]
     public void TheEquipmentTabShowsTheMembersEquipment_AndCancelOnATabGoesBackToTheMainPage()
     {
-        Leader.ChangeEquipment(GameData.Sword);
         OpenLeadersPages();
         Move(MoveDirection.Up);
         Assert.Equal("StatusTab", Selected.name);
@@ -157,7 +156,7 @@ public class MenuTests : IDisposable
         Move(MoveDirection.Left);
         Assert.Equal("EquipmentTab", Selected.name);
         Assert.Equal(PauseUIController.PauseUIControllerState.Equipment, Menu.PauseUIState);
-        Assert.Equal("Iron Sword", TabPanelController.instance.panelEquipment.transform.Find("Name").GetComponent<Text>().text);
+        Assert.Equal("Wooden Sword", TabPanelController.instance.panelEquipment.transform.Find("Name").GetComponent<Text>().text);
 
         Press("Cancel");
         Assert.Equal(PauseUIController.PauseUIControllerState.MainMenu, Menu.PauseUIState);
