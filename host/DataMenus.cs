@@ -1,6 +1,6 @@
 // The menus' data as the game's assets would hold it, only what the menu jobs' code paths read: the leader's first
 // weapon, element and magic, a potion the shop sells, a herb the alchemist makes it from, iron the blacksmith forges the leader's sword from, their recipes, the
-// shop and the blacksmith's level with the recipe he teaches, two companions who can join the party (with their
+// shop and the blacksmith's level with the recipes he teaches (one above his level), two companions who can join the party (with their
 // character prefabs), and the dialogues of the start room's merchants. Named plainly; nothing else is made up.
 using System.Collections.Generic;
 using Calberix.core;
@@ -14,11 +14,13 @@ public static partial class GameData
     public const int PotionPrice = 30, HerbPrice = 4;
     /// <summary>The leader's first weapon, and the one the blacksmith forges for him.</summary>
     public const string WoodenSword = "Wooden_Sword", Sword = "Iron_Sword";
+    /// <summary>A sword the blacksmith teaches but cannot forge yet (its recipe is above his level).</summary>
+    public const string SteelSword = "Steel_Sword";
     /// <summary>The leader's element, and the magic he knows from the start (a locked magic without requirements).</summary>
     public const Element LeaderElement = Element.Fire;
     public const int FirstMagic = 101;
     public const string FirstMagicName = "Tine";
-    public const string PotionRecipe = "BP_Potion", SwordRecipe = "BP_Iron_Sword";
+    public const string PotionRecipe = "BP_Potion", SwordRecipe = "BP_Iron_Sword", SteelSwordRecipe = "BP_Steel_Sword";
     public const int PotionRecipePrice = 5, SwordRecipePrice = 40;
     public const string Shop = "Shop_Tel_Harran", Smith = "Smith_Tel_Harran";
     public const int AlchemistLevel = 1;
@@ -44,10 +46,14 @@ public static partial class GameData
         var woodenSword = new EquipmentDataModel { ID = WoodenSword, Name = "Wooden Sword" };
         db.EquipmentDatabase.AddValue(woodenSword);
         db.EquipmentDatabase.AddValue(new EquipmentDataModel { ID = Sword, Name = "Iron Sword" });
+        db.EquipmentDatabase.AddValue(new EquipmentDataModel { ID = SteelSword, Name = "Steel Sword" });
         db.ShopModelData.AddValue(new ShopDataModelTest { _ID = Shop, AllItemID = new List<string> { Potion, Herb } });
         db.BlueprintData.AddValue(Recipe(PotionRecipe, BluePrint.Type.Alchemy, Potion, PotionRecipePrice, Herb, 2, string.Empty));
         db.BlueprintData.AddValue(Recipe(SwordRecipe, BluePrint.Type.Crafting, Sword, SwordRecipePrice, Iron, 1, Leader));
-        db.MerchantLevelDatabase.AddValue(new MerchantLevel { ID = Smith, Level = 1, BasicRecipes = new List<string> { SwordRecipe } });
+        var steel = Recipe(SteelSwordRecipe, BluePrint.Type.Crafting, SteelSword, SwordRecipePrice, Iron, 1, Leader);
+        steel.Level = 2;
+        db.BlueprintData.AddValue(steel);
+        db.MerchantLevelDatabase.AddValue(new MerchantLevel { ID = Smith, Level = 1, BasicRecipes = new List<string> { SwordRecipe, SteelSwordRecipe } });
 
         for (int i = 0; i < db.PartyData.Count; i++)
         {

@@ -358,20 +358,28 @@ public class MenuTests : IDisposable
     }
 
     [Fact]
-    public void TheBlacksmithTeachesHisRecipeOnTheFirstVisitAndForgesTheLeadersSword()
+    public void TheBlacksmithTeachesHisRecipesOnTheFirstVisit_ForgesTheLeadersSword_ButNotARecipeAboveHisLevel()
     {
         PartyManager.Instance.Inventory.AddItems(GameData.Iron, 1);
         Assert.Equal(GameData.WoodenSword, Leader.Equipment().ID);
         TalkTo(WorldMenus.SmithName);
-        Assert.NotNull(PartyManager.Instance.UnlockedBlueprints.Find(b => b.ID == GameData.SwordRecipe));
         Answer(true);
+        Answer(true);
+        Assert.NotNull(PartyManager.Instance.UnlockedBlueprints.Find(b => b.ID == GameData.SteelSwordRecipe));
+        Assert.True(Engine.RunUntil(() => Screen("CraftingUI").activeSelf, 60));
         Engine.Step(2);
-        Assert.True(Screen("CraftingUI").activeSelf);
         Assert.Equal(GameData.SwordRecipe, Selected.name);
         var material = Screen("CraftingUI").GetComponentInChildren<RecipeItemHandler>();
         Assert.Equal("1", material.RequiredText.text);
         Assert.Equal("1", material.OwnedText.text);
 
+        Move(MoveDirection.Down);
+        Assert.Equal(GameData.SteelSwordRecipe, Selected.name);
+        Press("Confirm");
+        Answer(true);
+        Assert.Equal(GameData.WoodenSword, Leader.Equipment().ID);
+
+        Move(MoveDirection.Up);
         Press("Confirm");
         Answer(true);
         Assert.Equal(GameData.Sword, Leader.Equipment().ID);
