@@ -1,5 +1,5 @@
 // The menus' data as the game's assets would hold it, only what the menu jobs' code paths read: the leader's first
-// weapon, element and magic, a potion the shop sells, a herb the alchemist makes it from, iron the blacksmith forges the leader's sword from, their recipes, the
+// weapon, element, magic and a grimoire, a potion the shop sells, a herb the alchemist makes it from, iron the blacksmith forges the leader's sword from, their recipes, the
 // shop and the blacksmith's level with the recipes he teaches (one above his level), two companions who can join the party (with their
 // character prefabs), and the dialogues of the start room's merchants. Named plainly; nothing else is made up.
 using System.Collections.Generic;
@@ -20,6 +20,10 @@ public static partial class GameData
     public const Element LeaderElement = Element.Fire;
     public const int FirstMagic = 101;
     public const string FirstMagicName = "Tine";
+    /// <summary>A grimoire (locked magic) the leader learns once his INT reaches GrimoireIntelligence.</summary>
+    public const int GrimoireMagic = 102;
+    public const string GrimoireMagicName = "Tinemor";
+    public const int LeaderIntelligence = 5, GrimoireIntelligence = 8;
     public const string PotionRecipe = "BP_Potion", SwordRecipe = "BP_Iron_Sword", SteelSwordRecipe = "BP_Steel_Sword";
     public const int PotionRecipePrice = 5, SwordRecipePrice = 40;
     public const string Shop = "Shop_Tel_Harran", Smith = "Smith_Tel_Harran";
@@ -63,6 +67,10 @@ public static partial class GameData
             leader.Equipment = woodenSword;
             leader.NewGameCharacterElements.Add(new ElementModelTest { Element = LeaderElement });
             leader.LockedMagic.Add(new LockedMagic { Magic = new Magic { ID = FirstMagic, Name = FirstMagicName, Element = LeaderElement, MagicDamageModifier = 1, MagicTargetType = TargetType.Single } });
+            leader.NewGameBattleAttributes.Add(new BattleAttributeTest { _Attribute = Attribute.INT, _Value = LeaderIntelligence });
+            var grimoire = new LockedMagic { Magic = new Magic { ID = GrimoireMagic, Name = GrimoireMagicName, Element = LeaderElement, MagicDamageModifier = 2, MagicTargetType = TargetType.Single } };
+            grimoire.AttributeRequirements.Add(new AttributeValue { AttributeType = Attribute.INT, value = GrimoireIntelligence });
+            leader.LockedMagic.Add(grimoire);
         }
         AddCharacter(db, new PartyDataModelTest { ID = Companion, Name = "Aria", Level = 1, Health = 100, Formation = new Vector2(1, 0) });
         AddCharacter(db, new PartyDataModelTest { ID = Reserve, Name = "Bram", Level = 1, Health = 100, Formation = new Vector2(-1, -1) });

@@ -259,7 +259,10 @@ public static class WorldMenus
         return tabs;
     }
 
-    /// <summary>The status page: one row per attribute that takes the points tried on it, the radar of the result.</summary>
+    /// <summary>
+    /// The status page: one row per attribute that takes the points tried on it, the radar of the result, the grimoires
+    /// the attribute in focus leads to.
+    /// </summary>
     static GameObject StatusPage(Transform parent)
     {
         var page = Game.UI("Status", parent);
@@ -282,10 +285,33 @@ public static class WorldMenus
         Game.Set(simulation, "RadarGraph", Game.UI("Radar", page.transform).AddComponent<RadarGraphUI>());
         var controller = page.AddComponent<PanelCharacterController>();
         controller.SimulatedController = simulation;
+        controller.NextGrimoireGenerator = NextGrimoires(page.transform);
         Game.Set(simulation, "PanelController", controller);
         Game.Set(page.AddComponent<PanelChildren>(), "FirstSelectable", rows[0].GetComponent<Button>());
         page.SetActive(true);
         return page;
+    }
+
+    /// <summary>The preview of the grimoires the attribute in focus leads to, beside the attribute rows.</summary>
+    static ShowNextGrimoire NextGrimoires(Transform page)
+    {
+        var row = Game.Button("GrimoireRow", null);
+        row.gameObject.SetActive(false);
+        var data = row.gameObject.AddComponent<MagicSkillData>();
+        Game.Set(data, "NameText", Game.Label("Label", row.transform));
+        var requirements = new List<MagicSkillData.AttributeText>();
+        for (int i = 0; i < 2; i++)
+            requirements.Add(new MagicSkillData.AttributeText { IsFixedAttribute = false, AttributeLabel = Game.Label("Requirement" + i, row.transform), AttributeValue = Game.Label("Value" + i, row.transform) });
+        Game.Set(data, "ReqAtrributeTexts", requirements);
+        var list = Game.UI("NextGrimoires", page);
+        list.SetActive(false);
+        list.transform.localPosition = new Vector3(400f, 200f, 0f);
+        var preview = list.AddComponent<ShowNextGrimoire>();
+        preview.PreviewHolder = Game.UI("Preview", list.transform);
+        preview.ButtonParent = preview.PreviewHolder.transform;
+        preview.ButtonPrefab = Game.Prefab(row.gameObject).GetComponent<Button>();
+        list.SetActive(true);
+        return preview;
     }
 
     /// <summary>The magic page: the member's presets; the tweaker that edits the one chosen.</summary>

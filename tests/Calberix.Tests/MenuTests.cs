@@ -147,6 +147,26 @@ public class MenuTests : IDisposable
     }
 
     [Fact]
+    public void TheGrimoireAnAttributeLeadsToIsShown_AndLearnedOnceThePointsReachIt()
+    {
+        Leader.AttributePoint = GameData.GrimoireIntelligence - GameData.LeaderIntelligence;
+        OpenLeadersPages();
+        var preview = Screen("InGameMenu/CharacterPages/Status/NextGrimoires").GetComponent<ShowNextGrimoire>();
+        Assert.False(preview.PreviewHolder.activeSelf);
+        Move(MoveDirection.Down, 3);
+        Assert.Equal("INT", Selected.name);
+        Assert.True(preview.PreviewHolder.activeSelf);
+        Assert.Equal(new[] { GameData.GrimoireMagicName }, preview.GetComponentsInChildren<MagicSkillData>().Select(m => m.name).ToArray());
+
+        Tilt(1f, Leader.AttributePoint);
+        Press("Confirm");
+        Answer(true);
+        Answer(true);
+        Assert.NotNull(Leader.Magics.GetMagicPreset(GameData.GrimoireMagic));
+        Assert.Equal(0, Leader.AttributePoint);
+    }
+
+    [Fact]
     public void TheEquipmentTabShowsTheMembersEquipment_AndCancelOnATabGoesBackToTheMainPage()
     {
         OpenLeadersPages();
