@@ -52,6 +52,7 @@ public static partial class GameData
         BuildFromParts(db);
         AddStory(db);
         AddMenus(db);
+        AddBattle(db);
         return db;
     }
 
