@@ -1,7 +1,8 @@
 // The menus' data as the game's assets would hold it, only what the menu jobs' code paths read: the leader's first
-// weapon, element, magic and a grimoire, a potion the shop sells, a herb the alchemist makes it from, iron the blacksmith forges the leader's sword from, their recipes, the
-// shop and the blacksmith's level with the recipes he teaches (one above his level), two companions who can join the party (with their
-// character prefabs), and the dialogues of the start room's merchants. Named plainly; nothing else is made up.
+// weapon, magic and a grimoire, a potion the shop sells, a herb the alchemist makes it from, iron the blacksmith
+// forges the leader's sword from, their recipes, the shop and the blacksmith's level with the recipes he teaches
+// (one above his level), two companions who can join the party (with their character prefabs), and the dialogues of
+// the start room's merchants. Named plainly; nothing else is made up.
 using System.Collections.Generic;
 using Calberix.core;
 using Calberix.database;
@@ -16,7 +17,7 @@ public static partial class GameData
     public const string WoodenSword = "Wooden_Sword", Sword = "Iron_Sword";
     /// <summary>A sword the blacksmith teaches but cannot forge yet (its recipe is above his level).</summary>
     public const string SteelSword = "Steel_Sword";
-    /// <summary>The leader's element, and the magic he knows from the start (a locked magic without requirements).</summary>
+    /// <summary>The leader's element (the battle's data gives it him), and the magic he knows from the start (a locked magic without requirements).</summary>
     public const Element LeaderElement = Element.Fire;
     public const int FirstMagic = 101;
     public const string FirstMagicName = "Tine";
@@ -65,7 +66,6 @@ public static partial class GameData
             if (leader.ID != Leader)
                 continue;
             leader.Equipment = woodenSword;
-            leader.NewGameCharacterElements.Add(new ElementModelTest { Element = LeaderElement });
             leader.LockedMagic.Add(new LockedMagic { Magic = new Magic { ID = FirstMagic, Name = FirstMagicName, Element = LeaderElement, MagicDamageModifier = 1, MagicTargetType = TargetType.Single } });
             leader.NewGameBattleAttributes.Add(new BattleAttributeTest { _Attribute = Attribute.INT, _Value = LeaderIntelligence });
             var grimoire = new LockedMagic { Magic = new Magic { ID = GrimoireMagic, Name = GrimoireMagicName, Element = LeaderElement, MagicDamageModifier = 2, MagicTargetType = TargetType.Single } };
