@@ -94,6 +94,8 @@ public class MenuTests : IDisposable
     {
         Press("Menu");
         Assert.Equal(PauseUIController.PauseUIControllerState.MainMenu, Menu.PauseUIState);
+        Assert.Equal("Inventory", Selected.name);
+        Assert.Equal(0f, Time.timeScale);
         Move(MoveDirection.Down, entry);
         Press("Confirm");
         Engine.Step(2);
@@ -167,7 +169,7 @@ public class MenuTests : IDisposable
     }
 
     [Fact]
-    public void TheEquipmentTabShowsTheMembersEquipment_AndCancelOnATabGoesBackToTheMainPage()
+    public void TheEquipmentTabShowsTheMembersEquipment_CancelGoesBackStepByStep_MenuCloses()
     {
         OpenLeadersPages();
         Move(MoveDirection.Up);
@@ -183,31 +185,10 @@ public class MenuTests : IDisposable
         Assert.Equal(GameData.Leader, Selected.GetComponent<IDChar>()._ID);
         Press("Cancel");
         Assert.Equal("Character", Selected.name);
-        Press("Cancel");
-        Assert.False(Menu.gameObject.activeInHierarchy);
-        Assert.Equal(1f, Time.timeScale);
-    }
-
-    [Fact]
-    public void TheMenuOpensOnItsMainPageAndStopsTheGame_CancelOnAMemberGoesBackToItsButton_MenuClosesIt()
-    {
-        Press("Menu");
-        Assert.True(Menu.gameObject.activeInHierarchy);
-        Assert.Equal("Inventory", Selected.name);
-        Assert.Equal(0f, Time.timeScale);
-        Assert.NotEqual(PlayerController.PlayerControllerState.Normal, PlayerController.PlayerControllerState.Sequence);
-
-        Move(MoveDirection.Down);
-        Press("Confirm");
-        Assert.Equal(GameData.Leader, Selected.GetComponent<IDChar>()._ID);
-        Press("Cancel");
-        Assert.True(Menu.gameObject.activeInHierarchy);
-        Assert.Equal("Character", Selected.name);
-
         Press("Menu");
         Assert.False(Menu.gameObject.activeInHierarchy);
         Assert.Equal(1f, Time.timeScale);
-        Assert.False(GlobalGameStatus.Instance.StateStatus[(int)GlobalGameStatus.GameState.IN_GAME_MENU]);
+        Assert.True(GlobalGameStatus.Instance.IsStateNormal());
     }
 
     [Fact]
