@@ -309,6 +309,16 @@ public class MenuTests : IDisposable
         Press("Cancel");
         Assert.False(Screen("ShopUI").activeSelf);
         Assert.Equal(1f, Time.timeScale);
+
+        // Back in the world, Tab shows the idle overlay with the gold left.
+        Assert.True(Engine.RunUntil(() => GlobalGameStatus.Instance.IsStateNormal() && Game.InControl(), 120));
+        Input.Press(KeyCode.Tab);
+        Engine.Step(1);
+        Input.Release(KeyCode.Tab);
+        Engine.RunSeconds(0.6f);
+        var money = GameObject.Find("WorldCanvas").transform.Find("IdleUI/Money");
+        Assert.Equal(PartyManager.Instance.Inventory.Gold.ToString(), money.Find("Text").GetComponent<Text>().text);
+        Assert.Equal(1f, money.GetComponent<CanvasGroup>().alpha);
     }
 
     [Fact]
