@@ -90,6 +90,7 @@ public static class WorldScene
         world.SetActive(true);
         Explore.Build(leader, canvas.transform);
         Story.Build();
+        WorldMenus.Build();
     }
 
     /// <summary>The player's avatar in the world, found by its tag.</summary>
