@@ -38,6 +38,8 @@ public static class BattleArena
             Resources.Register("encounter/" + model, Monster(model));
         new GameObject("PlayerEncounterController").AddComponent<PlayerEncounterController>();
         WarBoard.Register();
+        if (BattleDemo.PlayAtStart)
+            new GameObject("BattleDemo").AddComponent<BattleDemo>();
     }
 
     // ---- the arena ----

@@ -31,13 +31,23 @@ public static partial class GameData
         })
             AddConstant(db, c.name, c.value);
         db.AttributePointData.AddValue(new AttributePoint { Level = 2, Point = Level2Points });
+        // The tutorial the battle opens the first time a member's attack is interrupted.
+        AddTutorial(db, "Interrupt");
 
-        // The leader's element (the status bar shows it), and the command panel: attack on the main panel's right, guard and flee on the down panel.
+        // The leader's element (the status bar shows it) and command panel: attack on the main panel's right, guard and
+        // flee on the down panel. The companions have an element too, and the attack and the guard.
         PartyDataModelTest leader = db.PartyData.Get(0);
         leader.NewGameCharacterElements.Add(new ElementModelTest { Element = Element.Fire });
         leader.NewGameCommands.Add(new CommandDataTest { PanelPos = CommandPos.Right, SlotPos = CommandPos.Right, CommandType = CommandTypes.Attack, CommandValue = 1 });
         leader.NewGameCommands.Add(new CommandDataTest { PanelPos = CommandPos.Down, SlotPos = CommandPos.Up, CommandType = CommandTypes.Guard });
         leader.NewGameCommands.Add(new CommandDataTest { PanelPos = CommandPos.Down, SlotPos = CommandPos.Right, CommandType = CommandTypes.Flee });
+        for (int i = 1; i < db.PartyData.Count; i++)
+        {
+            PartyDataModelTest member = db.PartyData.Get(i);
+            if (member.NewGameCharacterElements.Count == 0)
+                member.NewGameCharacterElements.Add(new ElementModelTest { Element = Element.Water });
+            member.NewGameCommands.AddRange(leader.NewGameCommands.GetRange(0, 2));
+        }
 
         var wolf = new EncounterDataModel { ID = TestWolf, Name = TestWolf, PrefabName = WolfModel, baseLevel = 1, BattleGrowth = new List<BattleGrowthDataTest>() };
         db.EncounterData.AddValue(wolf);

@@ -9,6 +9,7 @@
 //   --talk         once the world has started, talk to Finn twice and answer Yes (with --new-game or --load)
 //   --shop         once the world has started, buy two potions from the shop keeper and use one from the menu
 //   --settings     open Settings on the title, print each tab's options, go Back
+//   --battle       a new game; the party meets the wolf in its den and fights it to the results and back (BattleDemo)
 using System;
 using System.Linq;
 using UnityEngine;
@@ -31,6 +32,7 @@ public static class Program
             else if (args[i] == "--talk") Story.TalkAtStart = true;
             else if (args[i] == "--shop") WorldMenus.ShopAtStart = true;
             else if (args[i] == "--settings") SettingsScreen.ShowOnTitle = true;
+            else if (args[i] == "--battle") newGame = BattleDemo.PlayAtStart = true;
         }
 
         // The saves go under the user's documents folder (CalberixBackend.SavePath), which a player's machine has.

@@ -286,15 +286,9 @@ public class BattleTests : IDisposable
     [Fact]
     public void AMeleeEnemyCannotReachPastALivingFrontRowMemberAndPicksTheWeakestItCanReach()
     {
-        NewGame(db =>
-        {
-            var member = new PartyDataModelTest { ID = "1", Name = "Member1", Level = 1, Formation = new Vector2(0, 1) };
-            member.NewGameCharacterElements.Add(new ElementModelTest { Element = Element.Water });
-            member.NewGameCommands.AddRange(db.PartyData.Get(0).NewGameCommands);
-            db.PartyData.AddValue(member);
-            Resources.Register("character/Char1", Characters.Character("1"));
-        });
-        PartyManager.Instance.AddNewCharacter("1");
+        // The companion joins in front of the leader.
+        NewGame(db => Enumerable.Range(0, db.PartyData.Count).Select(db.PartyData.Get).First(p => p.ID == GameData.Companion).Formation = new Vector2(0, 1));
+        PartyManager.Instance.AddNewCharacter(GameData.Companion);
         MeetWolf();
         Battler front = Battle.charList.Find(b => b.BattlePosition.y == 1), back = Battle.charList.Find(b => b.BattlePosition.y == 0);
         Battler wolf = Battle.encounterList[0];
