@@ -17,7 +17,7 @@ using UnityEngine.UI;
 public static class BattleArena
 {
     /// <summary>The battle's pooled effects (the particle bundle): markers, pop-ups and the test spells' effects.</summary>
-    static readonly string[] Effects = { "CharacterCursor", "LightUp", "Casting", "Casting Heal", "GuardParticle" };
+    static readonly string[] Effects = { "CharacterCursor", "LightUp", "Casting", "FinnGuard" };
 
     /// <summary>
     /// The world scene's part: the arena of each battle area, the UI prefabs, the effects and the monsters' models where
@@ -34,6 +34,9 @@ public static class BattleArena
         Resources.Register("particle/DamagePopUp", Pooled<BattleTextPopUpPro>("DamagePopUp"));
         Resources.Register("particle/HealthPopUp", Pooled<EncounterHealthBar>("HealthPopUp"));
         Resources.Register("particle/Bolt Melee", Pooled<BattleParticle>("Bolt Melee"));
+        var heal = Pooled<BattleParticleStay>(GameData.HealEffect);
+        heal.GetComponent<BattleParticleStay>().TimeToDone = 0.5f;
+        Resources.Register("particle/" + GameData.HealEffect, heal);
         foreach (string model in GameData.MonsterModels)
             Resources.Register("encounter/" + model, Monster(model));
         new GameObject("PlayerEncounterController").AddComponent<PlayerEncounterController>();

@@ -15,6 +15,9 @@ public static partial class GameData
     /// <summary>The wolf's health, its pack's bonus experience (enough for the leader's second level).</summary>
     public const int WolfHealth = 12, WolfPackExp = 15, Level2Points = 3;
 
+    /// <summary>The battle's healing effect (pooled), which an item or skill may show.</summary>
+    public const string HealEffect = "Heal";
+
     /// <summary>The arenas in the battle arena bundle: the den's, and the arena city's (tournament rounds).</summary>
     public static readonly string[] Arenas = { "Arena " + DenArea, "Arena " + ArenaArea };
     public static readonly string[] MonsterModels = { WolfModel };

@@ -225,6 +225,94 @@ public class BattleTests : IDisposable
         Assert.True(Engine.RunUntil(() => Controller.phase == BattlePhase.Command, 2000), "the turn did not end");
     }
 
+    const string Draught = "Healing_Draught";
+    const int DraughtHealth = 30, SkillHealth = 20;
+
+    /// <summary>
+    /// Job 8, items and skills: the leader's item slot holds a healing draught, and he knows Second Wind (a heal on
+    /// himself); the left panel's up slot uses the draught on him (the cursor starts on him), which gives him its share
+    /// of health and leaves the inventory; its right slot is the skill, which heals him by its own share.
+    /// </summary>
+    [Fact]
+    public void TheDraughtAndTheSkillOfTheLeftPanelHealTheLeaderAndTheDraughtIsUsedUp()
+    {
+        NewGame(db =>
+        {
+            WolfPack(db).Formations[0].HealthMonster = 1000;
+            PartyDataModelTest leader = db.PartyData.Get(0);
+            GameData.AddHealingItem(db, Draught, DraughtHealth).ItemParticle = "Particle/Item/Healing/" + GameData.HealEffect;
+            leader.NewGameCharacterItems.Add(new CharacterItemModelTest { Index = 0, HealingAndMagicItemID = Draught, Stack = 1 });
+            leader.NewGameCommands.Add(new CommandDataTest { PanelPos = CommandPos.Left, SlotPos = CommandPos.Up, CommandType = CommandTypes.Item, CommandValue = 0 });
+            var skill = new NormalSkill { IdSkill = "Second_Wind", Name = "Second Wind", TargetFormationType = TargetFormation.Self, NormalSkillParticle = GameData.HealEffect };
+            skill.CommandValue = CalberixUtility.GetUniqueSymbol(skill.IdSkill);
+            skill.BuffsChance.Add(new BuffChance { Chance = 100, BuffEffect = new Buff { _ID = 90, _MetaId = 90, Name = skill.Name, Type = BuffType.HEAL, value = SkillHealth } });
+            leader.LockedSkill.Add(new LockedSkill { Skill = skill });
+            leader.NewGameCommands.Add(new CommandDataTest { PanelPos = CommandPos.Left, SlotPos = CommandPos.Right, CommandType = CommandTypes.Skill, CommandValue = skill.CommandValue });
+        });
+        Hero.Health.Decrease(Hero.Health.Value - 10);
+        MeetWolf();
+        Battler hero = Battle.charList[0];
+        Assert.Equal(1, PartyManager.Instance.Inventory.GetStackItem(Draught));
+
+        float before = hero.Health.Value;
+        PlayTurns(1, "Left", "Confirm", "Up", "Confirm", "Confirm");
+        Assert.True(Engine.RunUntil(() => hero.Health.Value > before, 600), "the draught did not heal");
+        Assert.Equal(before + hero.Health.MaxValue * DraughtHealth / 100, hero.Health.Value, 1);
+        Assert.Equal(0, PartyManager.Instance.Inventory.GetStackItem(Draught));
+
+        Assert.True(Engine.RunUntil(() => Controller.phase == BattlePhase.Command, 3000));
+        before = hero.Health.Value;
+        PlayTurns(1, "Left", "Confirm", "Right", "Confirm", "Confirm");
+        Assert.True(Engine.RunUntil(() => hero.Health.Value > before, 600), "the skill did not heal");
+        Assert.Equal(before + hero.Health.MaxValue * SkillHealth / 100, hero.Health.Value, 1);
+    }
+
+    /// <summary>
+    /// Runs until the ring of the timed hit or guard turns, and presses the button it shows while the marker is in
+    /// the first good band (the arrow key of the battle's direction).
+    /// </summary>
+    static void PressInTheGoodBand(TimedHitController ring)
+    {
+        Assert.True(Engine.RunUntil(() => ring.OnTimed && Game.Get<int>(ring, "Phase") == 1, 600), "no ring");
+        Vector2 band = Game.Get<Vector2>(ring, "_FirstGoodArea");
+        // The marker turns a step a frame (six degrees); the press counts on the next frame.
+        Assert.True(Engine.RunUntil(() => (360 - ring.HitIndicator.eulerAngles.z) % 360 is float at && at > band.x + 6 && at < band.y - 6, 120));
+        KeyCode key = new[] { KeyCode.UpArrow, KeyCode.RightArrow, KeyCode.DownArrow, KeyCode.LeftArrow }[ring.hitButtonId];
+        UnityEngine.Input.Press(key);
+        Engine.Step(1);
+        UnityEngine.Input.Release(key);
+        Engine.Step(1);
+    }
+
+    /// <summary>
+    /// Job 8, timed hits and guards: on the leader's attack a ring turns once; let go round it is a miss, and the
+    /// button it shows pressed while the marker is in a good band makes a good hit. A guard's ring, pressed so, makes a
+    /// good guard.
+    /// </summary>
+    [Fact]
+    public void AButtonPressedInTheRingsGoodBandMakesAGoodHitAndAGoodGuardAndNoPressAMiss()
+    {
+        NewGame(db => WolfPack(db).Formations[0].HealthMonster = 1000);
+        MeetWolf();
+        Battler hero = Battle.charList[0];
+        TimedHitController ring = hero.TimedHit;
+
+        PlayTurns(1, Attack);
+        Assert.True(Engine.RunUntil(() => ring.OnTimed, 600), "no ring");
+        Assert.True(Engine.RunUntil(() => !ring.OnTimed, 600));
+        Assert.Equal(TimedHitState.Miss, ring.AttackHitState);
+
+        PlayTurns(1, Attack);
+        PressInTheGoodBand(ring);
+        Assert.Equal(TimedHitState.Good, ring.AttackHitState);
+        Assert.Equal(1, hero.GoodTimeHit);
+
+        PlayTurns(1, "Down", "Confirm", "Up", "Confirm");
+        PressInTheGoodBand(ring);
+        Assert.Equal(TimedHitState.Good, ring.DefendHitState);
+        Assert.Equal(2, hero.GoodTimeHit);
+    }
+
     /// <summary>
     /// A single-target spell: power 30, always hits, never critical, cast with the pooled "Casting" effect and landing
     /// with "Bolt Melee".
