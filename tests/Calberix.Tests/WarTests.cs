@@ -9,9 +9,9 @@ using Xunit;
 using Grid = Calberix.War.Grid;
 
 /// <summary>
-/// The war, grid tactical battles (job 22; host/WarBoard.cs): a skirmish chosen in the arena's menu, and the war a
-/// cutscene starts at Ostia (StartWarFlux), in a new game; the war's table is the one the war arena bundle holds,
-/// changed by a test where its rule needs it. Then the facing rules of the grid.
+/// The war, grid tactical battles (job 22; host/WarBoard.cs), and the game over of a lost war (35): a skirmish chosen
+/// in the arena's menu, and the war a cutscene starts at Ostia (StartWarFlux), in a new game; the war's table is the
+/// one the war arena bundle holds, changed by a test where its rule needs it. Then the facing rules of the grid.
 /// </summary>
 public class WarTests : IDisposable
 {
@@ -251,6 +251,29 @@ public class WarTests : IDisposable
         }
         int strong = Damage("Cavalry"), even = Damage("Pikeman"), weak = Damage("Archer");
         Assert.True(strong > even && even > weak, strong + " " + even + " " + weak);
+    }
+
+    /// <summary>
+    /// Job 35, from a war: a strong, fast enemy strikes the ally's last general down on its first turn; the war is
+    /// lost, and its end asks to retry, where No goes back to the title.
+    /// </summary>
+    [Fact]
+    public void ALostWarAsksToRetryAndNoGoesBackToTheTitle()
+    {
+        NewGame();
+        var strong = General("W-STRONG", WarClass.Pikeman, 20);
+        strong.HP = 100;
+        strong.STR = 500;
+        Generals.EnemyParticipants[0].ID = strong.ID;
+        StartWar();
+        Assert.True(Engine.RunUntil(() => WarInfo.StateController.CurrentState.StateEnum == WarStateEnum.WarEnd, 3000), "the war did not end");
+        Assert.False(((EndWarState)State).isVictory);
+
+        PopUpObject retry = null;
+        Assert.True(Engine.RunUntil(() => (retry = UnityEngine.Object.FindObjectsOfType<PopUpObject>().FirstOrDefault(p => p.gameObject.activeInHierarchy)) != null, 600));
+        Engine.RunSeconds(0.5f);
+        Game.Click(retry.GetComponentsInChildren<Button>()[1]);
+        Assert.True(Game.RunUntilScene(TitleScene.Name), "scene " + Game.SceneName);
     }
 
     [Fact]
