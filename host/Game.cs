@@ -99,7 +99,6 @@ public static partial class Game
         eventSystem.AddComponent<EventSystem>();
         eventSystem.AddComponent<RewiredStandaloneInputModule>();
 
-        PopUps.Build(canvas.transform);
         Misc.Build(canvas.transform, Get<GameObject>(Settings, "GameSettingObj"));
         SettingsScreen.SetBackerButton(Settings, Misc.BackerButton.gameObject);
 

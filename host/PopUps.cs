@@ -1,5 +1,6 @@
-// The pop-up GUI that the first scene keeps (CalberixPopUpGUI) with its pop-up prefabs: a notification (text and an
-// OK button that answers yes) and a choice (text, Yes and No).
+// The pop-up GUI of a scene (CalberixPopUpGUI, on the title's and the world's canvas: its listeners are the scene's,
+// as the world's start empties the event bus) with its pop-up prefabs: a notification (text and an OK button that
+// answers yes) and a choice (text, Yes and No).
 using UnityEngine;
 using UnityEngine.UI;
 

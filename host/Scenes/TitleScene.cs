@@ -15,6 +15,7 @@ public static class TitleScene
         var canvas = Game.UI("Canvas", null);
         canvas.AddComponent<Canvas>();
         canvas.SetActive(false);
+        PopUps.Build(canvas.transform);
 
         var title = canvas.AddComponent<TitleSceneController>();
         title.BackGroundDark = Game.UI("BackGroundDark", canvas.transform).AddComponent<Image>();

@@ -17,6 +17,7 @@ public static class WorldScene
         var canvas = Game.UI("WorldCanvas", null);
         canvas.SetActive(false);
         canvas.AddComponent<Canvas>();
+        PopUps.Build(canvas.transform);
         var faderImage = Game.UI("WorldScreenFader", canvas.transform).AddComponent<Image>();
         faderImage.color = Color.clear;
         var fader = faderImage.gameObject.AddComponent<ScreenFader>();
