@@ -507,18 +507,10 @@ public class WorldTests : IDisposable
     /// The in-game UI holder (UIController), which the world scene does not build yet: here with only the world's fast
     /// travel screen, as its FastTravelUI.
     /// </summary>
+    /// <summary>The fast travel screen, which the world's UIController opens.</summary>
     static GameObject InGameUI()
     {
-        var screen = GameObject.Find("WorldCanvas").transform.Find(Explore.FastTravelScreenName).gameObject;
-        var go = new GameObject("UIController");
-        go.SetActive(false);
-        var ui = go.AddComponent<UIController>();
-        Game.Set(ui, "FastTravelUI", screen);
-        ui.LeftLiveTwoD = Game.Add<LAppModelProxy>(go, "Left");
-        ui.RightLiveTwoD = Game.Add<LAppModelProxy>(go, "Right");
-        go.SetActive(true);
-        Engine.Step(2);
-        return screen;
+        return GameObject.Find("WorldCanvas").transform.Find(Explore.FastTravelScreenName).gameObject;
     }
 
     [Fact]
