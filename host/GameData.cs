@@ -51,6 +51,8 @@ public static partial class GameData
         AddMiniGames(db);
         BuildFromParts(db);
         AddStory(db);
+        AddMenus(db);
+        AddBattle(db);
         return db;
     }
 

@@ -17,6 +17,7 @@ public static class WorldScene
         var canvas = Game.UI("WorldCanvas", null);
         canvas.SetActive(false);
         canvas.AddComponent<Canvas>();
+        PopUps.Build(canvas.transform);
         var faderImage = Game.UI("WorldScreenFader", canvas.transform).AddComponent<Image>();
         faderImage.color = Color.clear;
         var fader = faderImage.gameObject.AddComponent<ScreenFader>();
@@ -45,6 +46,12 @@ public static class WorldScene
         depop.Target = burn;
         depop.SC = depopObject.AddComponent<Screenshot>();
         depop.FaderImage = Game.UI("DepopFader", canvas.transform).AddComponent<RawImage>();
+        var burnCamera = new GameObject("BurnFaderCamera");
+        burnCamera.transform.SetParent(depopObject.transform, false);
+        depop.BurnFaderCamera = burnCamera.AddComponent<Camera>();
+        burnCamera.SetActive(false);
+        // A burn ramp per ambush (MonsterEncounterEvent.AmbushStat: neutral, the player's, the enemy's).
+        depop.FireTexture = new Texture[] { new Texture2D(4, 4), new Texture2D(4, 4), new Texture2D(4, 4) };
         var manager = managerObject.AddComponent<WorldSceneManager>();
         manager.ScreenFader = fader;
         manager.Depop = depop;
@@ -74,6 +81,7 @@ public static class WorldScene
         areaObject.SetActive(true);
 
         new GameObject("BattlePoolingSystem").AddComponent<BattlePoolingSystem>();
+        BattleArena.Register();
 
         var world = new GameObject("WorldSceneController");
         world.SetActive(false);
@@ -83,6 +91,7 @@ public static class WorldScene
         world.SetActive(true);
         Explore.Build(leader, canvas.transform);
         Story.Build();
+        WorldMenus.Build();
     }
 
     /// <summary>The player's avatar in the world, found by its tag.</summary>
