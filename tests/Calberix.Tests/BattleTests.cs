@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Calberix.battle;
 using Calberix.core;
 using Calberix.database;
-using Rewired;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
@@ -15,38 +13,8 @@ using Xunit;
 /// 8), the level-up in the results (16) and the game over of a lost battle (35). Each test starts a new game, goes to
 /// the wolf den by the game's teleport and touches the wolf; the battle runs on its own UI with the player's actions.
 /// </summary>
-public class BattleTests : IDisposable
+public class BattleTests : GameTest
 {
-    readonly string home;
-
-    public BattleTests()
-    {
-        home = Path.Combine(Path.GetTempPath(), "calberix-battle-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(home);
-        Environment.SetEnvironmentVariable("HOME", home);
-        CalberixBackend.SavePath = Path.Combine(home, "Documents", "save");
-    }
-
-    public void Dispose()
-    {
-        var exceptions = Engine.Exceptions.ToArray();
-        Engine.Reset();
-        try { Directory.Delete(home, true); } catch (IOException) { }
-        Assert.Empty(exceptions);
-    }
-
-    /// <summary>A new game from the title, with the test's changes to the game's data.</summary>
-    static void NewGame(Action<Database> data = null)
-    {
-        Engine.Reset();
-        Game.Boot(data);
-        PlayerPrefs.SetInt("Language", (int)Language.ENGLISH);
-        Game.LoadScene(SplashScene.Name);
-        Assert.True(Game.RunUntilScene(TitleScene.Name));
-        Assert.True(Game.NewGameFromTitle());
-        Minigames.MapKeys();
-    }
-
     static EncounterPartyDataModelTest WolfPack(Database db)
     {
         return Enumerable.Range(0, db.EncounterPartyData.Count).Select(db.EncounterPartyData.Get).First(p => p._ID == GameData.TestWolfPack);
@@ -68,9 +36,10 @@ public class BattleTests : IDisposable
     /// </summary>
     static GameObject MeetWolf()
     {
+        Minigames.MapKeys();
         CalberixSharedEvents.Teleport(GameData.DenRoom + "," + GameData.DenPortal);
         var area = AreaController.Instance;
-        Assert.True(Engine.RunUntil(() => area.CurrPrefab != null && area.CurrPrefab.name == GameData.DenRoom && Game.InControl() && GlobalGameStatus.Instance.IsStateNormal(), 3000));
+        Assert.True(Engine.RunUntil(() => area.CurrPrefab != null && area.CurrPrefab.name == GameData.DenRoom && Free(), 3000));
         GameObject wolf = area.CurrPrefab.transform.Find(GameData.WolfModel).gameObject, leader = area.CurrPlayer;
         leader.transform.position = wolf.transform.position + wolf.transform.forward;
         leader.transform.LookAt(wolf.transform.position);
@@ -89,11 +58,7 @@ public class BattleTests : IDisposable
                 Game.PressAction("Confirm");
                 continue;
             }
-            bool horizontal = input == "Right" || input == "Left";
-            ReInput.SetActionAxis(horizontal ? "Horizontal" : "Vertical", input == "Right" || input == "Up" ? 1f : -1f);
-            Engine.Step(1);
-            ReInput.SetActionAxis(horizontal ? "Horizontal" : "Vertical", 0f);
-            Engine.Step(1);
+            Push(input == "Right" || input == "Left" ? "Horizontal" : "Vertical", input == "Right" || input == "Up" ? 1f : -1f);
         }
     }
 
@@ -152,7 +117,7 @@ public class BattleTests : IDisposable
         Assert.Equal(strength + GameData.Level2Points, (int)Hero.BaseBattleAttributes[Calberix.core.Attribute.STR]);
         Assert.Equal(0, Hero.AttributePoint);
 
-        Assert.True(Engine.RunUntil(() => Game.InControl() && GlobalGameStatus.Instance.IsStateNormal(), 3000), "not back in the world");
+        Assert.True(Engine.RunUntil(Free, 3000), "not back in the world");
         Assert.Equal(GameData.DenRoom, AreaController.Instance.CurrPrefab.name);
         Assert.Equal(at, leader.transform.position);
         Assert.False(wolf.activeSelf);
@@ -277,11 +242,7 @@ public class BattleTests : IDisposable
         Vector2 band = Game.Get<Vector2>(ring, "_FirstGoodArea");
         // The marker turns a step a frame (six degrees); the press counts on the next frame.
         Assert.True(Engine.RunUntil(() => (360 - ring.HitIndicator.eulerAngles.z) % 360 is float at && at > band.x + 6 && at < band.y - 6, 120));
-        KeyCode key = new[] { KeyCode.UpArrow, KeyCode.RightArrow, KeyCode.DownArrow, KeyCode.LeftArrow }[ring.hitButtonId];
-        UnityEngine.Input.Press(key);
-        Engine.Step(1);
-        UnityEngine.Input.Release(key);
-        Engine.Step(1);
+        Minigames.Tap(new[] { KeyCode.UpArrow, KeyCode.RightArrow, KeyCode.DownArrow, KeyCode.LeftArrow }[ring.hitButtonId]);
     }
 
     /// <summary>

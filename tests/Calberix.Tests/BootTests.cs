@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using Calberix.database;
 using UnityEngine;
 using Xunit;
@@ -8,33 +7,11 @@ using Xunit;
 /// The start and what rests on it, through Game.Boot and the game's own scenes: boot (job 1), new game (2),
 /// save and load (3), language and fonts (5), pause menu and credits (35). Files go under a temporary HOME.
 /// </summary>
-public class BootTests : IDisposable
+public class BootTests : GameTest
 {
-    readonly string home;
-
     public BootTests()
     {
-        home = Path.Combine(Path.GetTempPath(), "calberix-boot-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(home);
-        Environment.SetEnvironmentVariable("HOME", home);
-        CalberixBackend.SavePath = Path.Combine(home, "Documents", "save");
-        Start();
-    }
-
-    public void Dispose()
-    {
-        var exceptions = Engine.Exceptions.ToArray();
-        Engine.Reset();
-        try { Directory.Delete(home, true); } catch (IOException) { }
-        Assert.Empty(exceptions);
-    }
-
-    /// <summary>A fresh start of the program: the engine forgets everything but the files under HOME.</summary>
-    static void Start(Action<Calberix.database.Database> addData = null)
-    {
-        Engine.Reset();
-        Game.Boot(addData);
-        Game.LoadScene(SplashScene.Name);
+        StartProgram();
     }
 
     [Fact]
@@ -57,32 +34,16 @@ public class BootTests : IDisposable
     public void WithASavedLanguageTheSplashGoesStraightToTheTitle()
     {
         PlayerPrefs.SetInt("Language", (int)Language.ENGLISH);
-        PlayerPrefs.Save();
-        Start();
+        StartProgram();
 
         Assert.True(Game.RunUntilScene(TitleScene.Name));
         Assert.Null(SetLanguageScene.Controller);
     }
 
-    /// <summary>From the title: New Game, until the opening has played and the leader is under the player's control.</summary>
-    static void NewGameFromTitle()
-    {
-        Assert.True(Game.RunUntilScene(TitleScene.Name));
-        Assert.True(Game.NewGameFromTitle());
-    }
-
-    static void SaveLanguage(Language language)
-    {
-        PlayerPrefs.SetInt("Language", (int)language);
-        PlayerPrefs.Save();
-        Start();
-    }
-
     [Fact]
     public void NewGameBringsThePartyLeaderIntoTheStartRoom()
     {
-        SaveLanguage(Language.ENGLISH);
-        NewGameFromTitle();
+        NewGame();
 
         var party = PartyManager.Instance;
         Assert.Equal(GameData.Leader, Assert.Single(party.CharacterParty)._ID);
@@ -99,21 +60,14 @@ public class BootTests : IDisposable
     [Fact]
     public void ASavedGameLoadsBackWithTheSameProgress()
     {
-        SaveLanguage(Language.ENGLISH);
-        NewGameFromTitle();
+        NewGame();
         var party = PartyManager.Instance;
         party.Inventory.Gold += 25;
         party.Inventory.AddItems(GameData.StartItem, 1);
         AreaController.Instance.CurrPlayer.transform.position = new Vector3(3f, 0f, 4f);
         Assert.True(CalberixBackend.Instance.SaveGame("Save 01"));
 
-        Start();
-        Assert.True(Game.RunUntilScene(TitleScene.Name));
-        Game.Click(TitleSceneController.Instance.LoadGameButton);
-        Engine.Step(2);
-        Game.Click(TitleScene.Slot(1).GetComponent<UnityEngine.UI.Button>());
-        Assert.True(Game.RunUntilScene(WorldScene.Name));
-        Assert.True(Engine.RunUntil(Game.InControl, 3000));
+        LoadFromTitle(1);
 
         party = PartyManager.Instance;
         Assert.Equal(GameData.NewGameCash + 25, party.Inventory.Gold);
@@ -127,8 +81,7 @@ public class BootTests : IDisposable
     [Fact]
     public void TheEndOfTheOpeningAutosaves()
     {
-        SaveLanguage(Language.ENGLISH);
-        NewGameFromTitle();
+        NewGame();
 
         WorldState state;
         System.Collections.Generic.List<Calberix.core.CharacterModel> characters;
@@ -142,7 +95,7 @@ public class BootTests : IDisposable
     public void TheChosenLanguageGivesItsTextsAndFontsAndIsKept()
     {
         Action<Calberix.database.Database> texts = db => GameData.AddText(db, "L_Greeting", (Language.ENGLISH, "hello"), (Language.FRENCH, "bonjour"));
-        Start(texts);
+        StartProgram(texts);
         Assert.True(Game.RunUntilScene(SetLanguageScene.Name));
         var choice = SetLanguageScene.Controller;
         choice.LanguageOptionDropdown.value = Game.Languages.IndexOf(Language.FRENCH);
@@ -150,8 +103,7 @@ public class BootTests : IDisposable
         Assert.True(Game.RunUntilScene(TitleScene.Name));
         AssertFrench();
 
-        Start(texts);
-        Assert.True(Game.RunUntilScene(TitleScene.Name));
+        StartAtTitle(texts);
         AssertFrench();
     }
 
@@ -168,8 +120,7 @@ public class BootTests : IDisposable
     [Fact]
     public void ThePauseMenuStopsTimeAndItsExitReturnsToTheTitle()
     {
-        SaveLanguage(Language.ENGLISH);
-        NewGameFromTitle();
+        NewGame();
 
         Game.PressAction("Pause");
         var pause = UnityEngine.Object.FindObjectOfType<PauseMenuController>();

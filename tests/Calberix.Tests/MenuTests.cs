@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using Calberix.core;
 using UnityEngine;
@@ -10,29 +9,13 @@ using Xunit;
 /// <summary>
 /// The menu jobs in the world a new game reaches, through the controls the player uses: inventory and items (9),
 /// equipment (10), magic presets (11), shops (12), crafting and alchemy (13), storage (14), party and formation (15),
-/// attribute points (16), fast travel (19) and the pause menu (35). Files go under a temporary HOME.
+/// attribute points (16), fast travel (19) and the pause menu (35).
 /// </summary>
-public class MenuTests : IDisposable
+public class MenuTests : GameTest
 {
-    readonly string home;
-
     public MenuTests()
     {
-        home = Path.Combine(Path.GetTempPath(), "calberix-menus-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(home);
-        Environment.SetEnvironmentVariable("HOME", home);
-        CalberixBackend.SavePath = Path.Combine(home, "Documents", "save");
-        Engine.Reset();
-        Game.Boot();
-        Assert.True(Game.NewGameFromTitle());
-    }
-
-    public void Dispose()
-    {
-        var exceptions = Engine.Exceptions.ToArray();
-        Engine.Reset();
-        try { Directory.Delete(home, true); } catch (IOException) { }
-        Assert.Empty(exceptions);
+        NewGame();
     }
 
     // ---- the player's controls ----
@@ -50,16 +33,11 @@ public class MenuTests : IDisposable
         }
     }
 
-    /// <summary>Holds the stick right (or left) for a frame, as many times.</summary>
+    /// <summary>Pushes the stick right (or left) for a frame, as many times.</summary>
     static void Tilt(float horizontal, int times)
     {
         for (int i = 0; i < times; i++)
-        {
-            Rewired.ReInput.SetActionAxis("Horizontal", horizontal);
-            Engine.Step(1);
-            Rewired.ReInput.SetActionAxis("Horizontal", 0f);
-            Engine.Step(1);
-        }
+            Push("Horizontal", horizontal);
     }
 
     /// <summary>Answers the pop-up once its buttons show and take the focus: its first (Yes, OK) or No.</summary>
@@ -76,18 +54,6 @@ public class MenuTests : IDisposable
     static PauseUIController Menu => PauseUIController.Instance;
 
     static GameObject Screen(string name) => GameObject.Find("WorldCanvas").transform.Find("UI/" + name).gameObject;
-
-    static Collider Reach => AreaController.Instance.CurrPlayer.transform.Find("Interaction").GetComponent<Collider>();
-
-    /// <summary>Walks the leader's reach into someone (the physics engine's message) and presses Confirm there.</summary>
-    static void TalkTo(string name)
-    {
-        var person = AreaController.Instance.CurrRoom.transform.Find(name);
-        var trigger = person.Find("TalkTrigger") ?? person;
-        trigger.SendMessage("OnTriggerEnter", Reach);
-        Press("Confirm");
-        Engine.RunSeconds(0.6f);
-    }
 
     /// <summary>Opens the in-game menu with the Menu button and submits the main page's entry, counted from the top.</summary>
     static void OpenMenuAt(int entry)
@@ -311,10 +277,8 @@ public class MenuTests : IDisposable
         Assert.Equal(1f, Time.timeScale);
 
         // Back in the world, Tab shows the idle overlay with the gold left.
-        Assert.True(Engine.RunUntil(() => GlobalGameStatus.Instance.IsStateNormal() && Game.InControl(), 120));
-        Input.Press(KeyCode.Tab);
-        Engine.Step(1);
-        Input.Release(KeyCode.Tab);
+        Assert.True(Engine.RunUntil(Free, 120));
+        Minigames.Tap(KeyCode.Tab);
         Engine.RunSeconds(0.6f);
         var money = GameObject.Find("WorldCanvas").transform.Find("IdleUI/Money");
         Assert.Equal(PartyManager.Instance.Inventory.Gold.ToString(), money.Find("Text").GetComponent<Text>().text);
@@ -334,10 +298,7 @@ public class MenuTests : IDisposable
 
         Press("Confirm");
         Assert.Equal("Amount", Selected.name);
-        Rewired.ReInput.SetActionAxis("Horizontal", 1f);
-        Engine.RunSeconds(0.15f);
-        Rewired.ReInput.SetActionAxis("Horizontal", 0f);
-        Engine.Step(1);
+        Push("Horizontal", 1f, 9);
         Press("Confirm");
 
         Assert.Equal(GameData.NewGameCash - 2 * GameData.PotionRecipePrice, PartyManager.Instance.Inventory.Gold);

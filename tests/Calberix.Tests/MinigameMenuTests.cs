@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Rewired;
 using UnityEngine;
@@ -11,40 +10,13 @@ using Xunit;
 /// The shopping game (job 27), duels, tournament and skirmish up to the battle or war hand-over and back (28), and
 /// the minigame menu with its rewards and leaderboard (30), in the world of a new game started from the title.
 /// </summary>
-public class MinigameMenuTests : IDisposable
+public class MinigameMenuTests : GameTest
 {
-    readonly string home;
-
     public MinigameMenuTests()
     {
-        home = Path.Combine(Path.GetTempPath(), "calberix-mini2-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(home);
-        Environment.SetEnvironmentVariable("HOME", home);
-        CalberixBackend.SavePath = Path.Combine(home, "Documents", "save");
         NewGame();
-    }
-
-    public void Dispose()
-    {
-        var exceptions = Engine.Exceptions.ToArray();
-        Engine.Reset();
-        try { Directory.Delete(home, true); } catch (IOException) { }
-        Assert.Empty(exceptions);
-    }
-
-    /// <summary>A new game from the title (language already chosen), until the player can walk in the start room.</summary>
-    static void NewGame()
-    {
-        Engine.Reset();
-        PlayerPrefs.SetInt("Language", (int)Language.ENGLISH);
-        PlayerPrefs.Save();
-        Game.Boot();
-        Assert.True(Game.NewGameFromTitle());
-        // The editor's input data: the arrow keys move the directions that the battle row reads.
-        ReInput.MapKey("Vertical", KeyCode.UpArrow);
-        ReInput.MapKey("Vertical", KeyCode.DownArrow, Pole.Negative);
-        ReInput.MapKey("Horizontal", KeyCode.RightArrow);
-        ReInput.MapKey("Horizontal", KeyCode.LeftArrow, Pole.Negative);
+        // The editor's input data: the arrow keys move the directions that the battle row reads, Return confirms.
+        Minigames.MapKeys();
         ReInput.MapKey("Confirm", KeyCode.Return);
     }
 
@@ -57,33 +29,6 @@ public class MinigameMenuTests : IDisposable
     {
         var fact = PartyManager.Instance.WorldInfo.GetFact(name);
         return fact == null ? 0 : fact.Value;
-    }
-
-    static void Press(KeyCode key)
-    {
-        UnityEngine.Input.Press(key);
-        Engine.Step(1);
-        UnityEngine.Input.Release(key);
-        Engine.Step(1);
-    }
-
-    /// <summary>The pop-up on screen (notification or choice) with the text, or null.</summary>
-    static GameObject PopUp(string text)
-    {
-        return UnityEngine.Object.FindObjectsOfType<PopUpObject>()
-            .Select(p => p.gameObject)
-            .FirstOrDefault(p => p.activeInHierarchy && p.GetComponentInChildren<Text>().text == text);
-    }
-
-    /// <summary>Waits for the pop-up with the text and answers it with its first (OK, Yes) or second (No) button.</summary>
-    static void Answer(string text, bool yes = true)
-    {
-        GameObject popUp = null;
-        Assert.True(Engine.RunUntil(() => (popUp = PopUp(text)) != null, 1200), "no pop-up " + text);
-        var buttons = popUp.GetComponentsInChildren<Button>(true);
-        Assert.True(Engine.RunUntil(() => buttons[0].gameObject.activeInHierarchy, 120));
-        Game.Click(buttons[yes ? 0 : 1]);
-        Engine.Step(1);
     }
 
     // ---- the shopping game, played as a player who remembers what each character held ----
@@ -108,7 +53,7 @@ public class MinigameMenuTests : IDisposable
         Sprite remembered = shown.Grids.First(g => g.State == wanted).ItemIcon;
         int slot = Array.FindIndex(Game.Get<Image[]>(game, "InputImages"), image => image.sprite == remembered);
         Assert.True(slot >= 0);
-        Press(Directions[slot]);
+        Minigames.Tap(Directions[slot]);
     }
 
     static int Lives { get { return Game.Get<int>(MiniGames.Shopping, "Live"); } }
@@ -138,7 +83,7 @@ public class MinigameMenuTests : IDisposable
         Assert.Equal(MiniGames.ShoppingMinShowTime, Game.Get<float>(MiniGames.Shopping, "SubRoundTime"));
 
         // Then the player stops answering: each timeout costs a life, the last ends the game.
-        Answer("L_ShoppingTimeout");
+        AnswerPopUp("L_ShoppingTimeout");
         var result = Game.Get<MiniGameResult>(MiniGames.Menu, "Result");
         Assert.True(Engine.RunUntil(() => result.gameObject.activeInHierarchy, 600));
         Assert.Equal("600", Game.Get<Text>(result, "ScoreText").text);
@@ -153,7 +98,7 @@ public class MinigameMenuTests : IDisposable
         Assert.False(result.gameObject.activeInHierarchy);
         Assert.Equal(new[] { "1 Rival1 2000", "2 Rival2 1500", "3 Rival3 1000", "4 CA-00 600", "5 Rival4 500", "6 Rival5 200" }, Board());
         Game.Click(Game.Get<Button>(Info.GetComponent<MiniGameEnd>(), "EndButton"));
-        Answer("L_MiniGamePlayAgain", false);
+        AnswerPopUp("L_MiniGamePlayAgain", false);
         Assert.True(Engine.RunUntil(() => Game.InControl(), 300));
         Assert.False(GlobalGameStatus.Instance.StateStatus[(int)GlobalGameStatus.GameState.IN_GAME_MENU]);
     }
@@ -194,7 +139,7 @@ public class MinigameMenuTests : IDisposable
         Assert.Equal(MiniGames.ShoppingLives - 2, Lives);
         // ...and ends the game with nothing when it would not.
         Pick(ShoppingGame.GridState.BauBau);
-        Answer("L_ShoppingBauBau");
+        AnswerPopUp("L_ShoppingBauBau");
         var result = Game.Get<MiniGameResult>(MiniGames.Menu, "Result");
         Assert.True(Engine.RunUntil(() => result.gameObject.activeInHierarchy, 600));
         Assert.Equal("0", Game.Get<Text>(result, "ScoreText").text);
@@ -205,7 +150,7 @@ public class MinigameMenuTests : IDisposable
         Assert.True(Engine.RunUntil(() => Info.activeInHierarchy, 300));
         Assert.Equal("6 CA-00 0", Board().Last());
         Game.Click(Game.Get<Button>(Info.GetComponent<MiniGameEnd>(), "EndButton"));
-        Answer("L_MiniGamePlayAgain");
+        AnswerPopUp("L_MiniGamePlayAgain");
         Assert.True(Engine.RunUntil(() => MiniGames.Shopping.gameObject.activeInHierarchy, 600));
         Assert.Equal(MiniGames.ShoppingLives, Lives);
         Assert.Equal(0f, Score);
@@ -227,7 +172,7 @@ public class MinigameMenuTests : IDisposable
         Assert.Equal(1, Game.Get<int>(MiniGames.Shopping, "CurrRound"));
 
         Pick(ShoppingGame.GridState.False);
-        Answer("L_ShoppingLose");
+        AnswerPopUp("L_ShoppingLose");
         var result = Game.Get<MiniGameResult>(MiniGames.Menu, "Result");
         Assert.True(Engine.RunUntil(() => result.gameObject.activeInHierarchy, 600));
         // 150 makes one trade point (a hundred each), added to the three the party had.
@@ -247,15 +192,7 @@ public class MinigameMenuTests : IDisposable
         Assert.True(CalberixBackend.Instance.SaveGame("Save 01"));
 
         // The program starts again and loads that save from the title.
-        Engine.Reset();
-        Game.Boot();
-        Game.LoadScene(SplashScene.Name);
-        Assert.True(Game.RunUntilScene(TitleScene.Name));
-        Game.Click(TitleSceneController.Instance.LoadGameButton);
-        Engine.Step(2);
-        Game.Click(TitleScene.Slot(1).GetComponent<Button>());
-        Assert.True(Game.RunUntilScene(WorldScene.Name));
-        Assert.True(Engine.RunUntil(Game.InControl, 3000));
+        LoadFromTitle(1);
 
         CalberixSharedEvents.OpenMiniGameLeaderboard(((int)MiniGameType.BuyThing).ToString());
         var menu = Game.Get<GameObject>(MiniGames.Menu, "Menu");
@@ -287,7 +224,7 @@ public class MinigameMenuTests : IDisposable
         Assert.Equal(GameData.RewardKeyPrice.ToString(), Game.Get<Text>(badge.GetComponent<MiniGameRewardItem>(), "Price").text);
 
         Game.Click(badge);
-        Answer("L_TradePointQuestion");
+        AnswerPopUp("L_TradePointQuestion");
         Assert.Equal("2", points.text);
         Assert.Equal(2, Fact("TrainingPoint"));
         Assert.True(PartyManager.Instance.Inventory.Contains(CalberixBackend.Instance.ItemData[GameData.RewardKey]));
@@ -295,14 +232,14 @@ public class MinigameMenuTests : IDisposable
         Assert.True(badge.transform.Find("SoldOut").gameObject.activeSelf);
         Game.Click(badge);
         Engine.Step(30);
-        Assert.Null(PopUp("L_TradePointQuestion"));
+        Assert.Null(ShownPopUp("L_TradePointQuestion"));
 
         // The tonic's price equals the points left: bought, down to zero; a second one is refused.
         Game.Click(tonic);
-        Answer("L_TradePointQuestion");
+        AnswerPopUp("L_TradePointQuestion");
         Assert.Equal("0", points.text);
         Game.Click(tonic);
-        Answer("L_TradePointFail");
+        AnswerPopUp("L_TradePointFail");
         Assert.Equal(0, Fact("TrainingPoint"));
         Assert.Equal(1, PartyManager.Instance.Inventory.GetStackItem(GameData.RewardPotion));
 
@@ -343,8 +280,8 @@ public class MinigameMenuTests : IDisposable
     /// <summary>Confirms the "are you sure" pop-up without letting a frame pass, so the hand-over is still pending.</summary>
     static void Sure()
     {
-        GameObject popUp = null;
-        Assert.True(Engine.RunUntil(() => (popUp = PopUp("L_SurePrompt")) != null && popUp.GetComponentInChildren<Button>() != null, 300));
+        PopUpObject popUp = null;
+        Assert.True(Engine.RunUntil(() => (popUp = ShownPopUp("L_SurePrompt")) != null && popUp.GetComponentInChildren<Button>() != null, 300));
         Game.Click(popUp.GetComponentInChildren<Button>());
     }
 
@@ -395,7 +332,7 @@ public class MinigameMenuTests : IDisposable
         Assert.Equal(1, Fact("TournamentComplete " + GameData.TestCup));
 
         // Confirm closes the reward; the player walks again and the list marks the tournament done.
-        Press(KeyCode.Return);
+        Minigames.Tap(KeyCode.Return);
         Assert.True(Engine.RunUntil(() => Game.InControl(), 300));
         Assert.False(tournament.RewardUIHolder.activeInHierarchy);
         EventManager.Instance.TriggerEvent(new TournamentUIEvent(true));
@@ -461,7 +398,7 @@ public class MinigameMenuTests : IDisposable
         Assert.Equal(gold + GameData.TestSkirmishMoney, PartyManager.Instance.Inventory.Gold);
         Assert.Equal(1, PartyManager.Instance.Inventory.GetStackItem(GameData.RewardPotion));
         Assert.Equal(1, Fact("Skirmish " + GameData.TestSkirmish));
-        Press(KeyCode.Return);
+        Minigames.Tap(KeyCode.Return);
         Assert.True(Engine.RunUntil(() => Game.InControl(), 300));
         Assert.False(GlobalGameStatus.Instance.StateStatus[(int)GameState.State.OnlyMovement]);
     }

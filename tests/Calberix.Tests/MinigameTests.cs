@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using Rewired;
 using UnityEngine;
 using Xunit;
@@ -10,33 +9,16 @@ using Xunit;
 /// the world of a new game started from the title. Each is started as an NPC's offer starts it (through the minigame
 /// menu), played with the keys and ended by the game's own rules, back to the world.
 /// </summary>
-public class MinigameTests : IDisposable
+public class MinigameTests : GameTest
 {
-    readonly string home;
     readonly List<CloseMiniGameScoreEvent> scores = new List<CloseMiniGameScoreEvent>();
 
     public MinigameTests()
     {
-        home = Path.Combine(Path.GetTempPath(), "calberix-mini-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(home);
-        Environment.SetEnvironmentVariable("HOME", home);
-        CalberixBackend.SavePath = Path.Combine(home, "Documents", "save");
-        Engine.Reset();
-        PlayerPrefs.SetInt("Language", (int)Language.ENGLISH);
-        PlayerPrefs.Save();
-        Game.Boot();
-        Assert.True(Game.NewGameFromTitle());
+        NewGame();
         // The leader's model set as the story leaves it after the opening (whose blank stand-in sets none).
         PartyManager.Instance.StoryProgression.ChangeModelData(GameData.Leader, 1);
         EventManager.Instance.AddListener<CloseMiniGameScoreEvent>(e => scores.Add(e));
-    }
-
-    public void Dispose()
-    {
-        var exceptions = Engine.Exceptions.ToArray();
-        Engine.Reset();
-        try { Directory.Delete(home, true); } catch (IOException) { }
-        Assert.Empty(exceptions);
     }
 
     /// <summary>The menu closes the minigame (two fades): the world is back and the score is paid in training points.</summary>

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -9,59 +8,19 @@ using Xunit;
 /// Achievements and stats (job 33), the backer reward code (34) and the developer console (36), through Game.Boot and
 /// the objects the first scene keeps, driven as the player does. Files go under a temporary HOME.
 /// </summary>
-public class MiscTests : IDisposable
+public class MiscTests : GameTest
 {
-    readonly string home;
-
     public MiscTests()
     {
-        home = Path.Combine(Path.GetTempPath(), "calberix-misc-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(home);
-        Environment.SetEnvironmentVariable("HOME", home);
-        CalberixBackend.SavePath = Path.Combine(home, "Documents", "save");
         PlayerPrefs.SetInt("Language", (int)Language.ENGLISH);
-        PlayerPrefs.Save();
         Start();
     }
 
-    /// <summary>A fresh start of the program, to the title: the engine forgets everything but the files under HOME.</summary>
-    static void Start(Action<Calberix.database.Database> addData = null)
+    /// <summary>A start of the program, to the title, until its fade has ended.</summary>
+    static void Start(Action<Calberix.database.Database> data = null)
     {
-        Engine.Reset();
-        Game.Boot(addData);
-        Game.LoadScene(SplashScene.Name);
-        Assert.True(Game.RunUntilScene(TitleScene.Name));
+        StartAtTitle(data);
         Assert.True(Engine.RunUntil(() => Game.Fader.IsNormalCondition(), 600));
-    }
-
-    /// <summary>Runs until the world has started (the party is ready and the leader stands in the start room).</summary>
-    static void IntoTheWorld()
-    {
-        Assert.True(Game.RunUntilScene(WorldScene.Name));
-        Assert.True(Engine.RunUntil(() => PartyManager.Instance._ReadyToPlay && AreaController.Instance.CurrPlayer != null
-            && AreaController.Instance.ScreenFader.IsNormalCondition(), 3000));
-    }
-
-    static void NewGame()
-    {
-        Game.Click(TitleSceneController.Instance.MainCanvas.transform.Find("NewGameButton").GetComponent<Button>());
-        IntoTheWorld();
-    }
-
-    public void Dispose()
-    {
-        var exceptions = Engine.Exceptions.ToArray();
-        Engine.Reset();
-        try { Directory.Delete(home, true); } catch (IOException) { }
-        Assert.Empty(exceptions);
-    }
-
-    static void Key(KeyCode key)
-    {
-        Input.Press(key);
-        Engine.Step(1);
-        Input.Release(key);
-        Engine.Step(1);
     }
 
     /// <summary>Types into the focused field.</summary>
@@ -75,7 +34,7 @@ public class MiscTests : IDisposable
     static void Command(string line)
     {
         Type(line);
-        Key(KeyCode.Return);
+        Minigames.Tap(KeyCode.Return);
     }
 
     static string LastLogLine()
@@ -87,11 +46,11 @@ public class MiscTests : IDisposable
     [Fact]
     public void ACommandTypedIntoTheConsoleInTheWorldChangesWhatItNames()
     {
-        NewGame();
+        Assert.True(Game.NewGameFromTitle());
         int gold = PartyManager.Instance.Inventory.Gold;
-        Key(KeyCode.BackQuote);
+        Minigames.Tap(KeyCode.BackQuote);
         Command("motherlode");
-        Key(KeyCode.BackQuote);
+        Minigames.Tap(KeyCode.BackQuote);
 
         Assert.Equal(gold + 50000, PartyManager.Instance.Inventory.Gold);
         Assert.Equal("command motherlode success", LastLogLine());
@@ -101,14 +60,14 @@ public class MiscTests : IDisposable
     [Fact]
     public void ChapterProgressIsKeptLocallyWithoutSteamSentNowhereAndComesBackWithTheSave()
     {
-        NewGame();
+        Assert.True(Game.NewGameFromTitle());
         var stats = SteamStatsAndAchievements.Instance;
         Assert.False(SteamManager.Initialized);
         Assert.Equal(0f, stats.Stat.GetValue(SteamStat.SteamStatType.Chapter));
 
-        Key(KeyCode.BackQuote);
+        Minigames.Tap(KeyCode.BackQuote);
         Command("setchapter 3");
-        Key(KeyCode.BackQuote);
+        Minigames.Tap(KeyCode.BackQuote);
 
         Assert.Equal(3, PartyManager.Instance.State.currChapter);
         Assert.Equal(2f, stats.Stat.GetValue(SteamStat.SteamStatType.Chapter));
@@ -116,11 +75,7 @@ public class MiscTests : IDisposable
         Assert.False(stats.Stat.StoreStat());
         Assert.True(CalberixBackend.Instance.SaveGame("Save 01"));
 
-        Start();
-        Game.Click(TitleSceneController.Instance.LoadGameButton);
-        Engine.Step(2);
-        Game.Click(TitleScene.Slot(1).GetComponent<Button>());
-        IntoTheWorld();
+        LoadFromTitle(1);
         Assert.Equal(3, PartyManager.Instance.State.currChapter);
         Assert.Equal(2, Game.Get<int>(PartyManager.Instance.AchievementData, "_Chapter"));
     }
@@ -129,7 +84,7 @@ public class MiscTests : IDisposable
     public void ConsoleOpensRunsCommandsFromItsTableRefusesUnknownOnesAndBrowsesHistory()
     {
         var before = EventSystem.current.currentSelectedGameObject;
-        Key(KeyCode.BackQuote);
+        Minigames.Tap(KeyCode.BackQuote);
         Assert.True(Misc.Console.Container.activeInHierarchy);
         Assert.True(GlobalGameStatus.Instance.StateStatus[(int)GlobalGameStatus.GameState.CONSOLE]);
         Assert.Same(Misc.Console.Input.gameObject, EventSystem.current.currentSelectedGameObject);
@@ -147,22 +102,22 @@ public class MiscTests : IDisposable
         Command("unstopable maybe");
         Assert.Equal("command unstopable maybe failed", LastLogLine());
 
-        Key(KeyCode.UpArrow);
+        Minigames.Tap(KeyCode.UpArrow);
         Assert.Equal("unstopable maybe", Misc.Console.Input.text);
-        Key(KeyCode.UpArrow);
-        Key(KeyCode.UpArrow);
-        Key(KeyCode.UpArrow);
+        Minigames.Tap(KeyCode.UpArrow);
+        Minigames.Tap(KeyCode.UpArrow);
+        Minigames.Tap(KeyCode.UpArrow);
         Assert.Equal("Perfectionist true", Misc.Console.Input.text);
-        Key(KeyCode.UpArrow);
+        Minigames.Tap(KeyCode.UpArrow);
         Assert.Equal("Perfectionist true", Misc.Console.Input.text);
-        Key(KeyCode.DownArrow);
+        Minigames.Tap(KeyCode.DownArrow);
         Assert.Equal("fly away", Misc.Console.Input.text);
-        Key(KeyCode.DownArrow);
-        Key(KeyCode.DownArrow);
-        Key(KeyCode.DownArrow);
+        Minigames.Tap(KeyCode.DownArrow);
+        Minigames.Tap(KeyCode.DownArrow);
+        Minigames.Tap(KeyCode.DownArrow);
         Assert.Equal(string.Empty, Misc.Console.Input.text);
 
-        Key(KeyCode.BackQuote);
+        Minigames.Tap(KeyCode.BackQuote);
         Assert.False(Misc.Console.Container.activeInHierarchy);
         Assert.False(GlobalGameStatus.Instance.StateStatus[(int)GlobalGameStatus.GameState.CONSOLE]);
         Assert.Same(before, EventSystem.current.currentSelectedGameObject);
@@ -206,7 +161,7 @@ public class MiscTests : IDisposable
                 Rewards = { new KickstarterRewardItem { AllItemID = GameData.StartItem, Amount = 5 } }
             });
         });
-        NewGame();
+        Assert.True(Game.NewGameFromTitle());
 
         Assert.Empty(PartyManager.Instance.UnlockedBackerReward);
         Assert.Equal(GameData.StartItemStack, PartyManager.Instance.Inventory.GetStackItem(GameData.StartItem));

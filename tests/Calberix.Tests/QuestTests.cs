@@ -1,26 +1,13 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
 /// <summary>The quest manager's rules: tasks in order, rewards, saved progress, tasks that do not match.</summary>
-public class QuestTests : IDisposable
+public class QuestTests : GameTest
 {
-    readonly string home;
-
     public QuestTests()
     {
-        home = Path.Combine(Path.GetTempPath(), "calberix-quests-" + Guid.NewGuid().ToString("N"));
-        Environment.SetEnvironmentVariable("HOME", home);
-        Engine.Reset();
         Game.Boot();
-    }
-
-    public void Dispose()
-    {
-        Engine.Reset();
-        try { Directory.Delete(home, true); } catch (IOException) { }
     }
 
     static Quest NewQuest(string id, QuestEnums.StoryType type, params string[] tasks)

@@ -10,37 +10,13 @@ using Xunit;
 
 /// <summary>
 /// Settings and key binding (job 4): the settings screen that Game.Boot keeps, opened as the player opens it (the
-/// title's Settings button, the pause menu's), with files under a temporary HOME.
+/// title's Settings button, the pause menu's).
 /// </summary>
-public class SettingsTests : IDisposable
+public class SettingsTests : GameTest
 {
-    readonly string home;
-
     public SettingsTests()
     {
-        Engine.Reset();
-        home = Path.Combine(Path.GetTempPath(), "calberix-settings-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(home);
-        Environment.SetEnvironmentVariable("HOME", home);
-        CalberixBackend.SavePath = Path.Combine(home, "Documents", "save");
         PlayerPrefs.SetInt("Language", (int)Language.ENGLISH);
-    }
-
-    public void Dispose()
-    {
-        var exceptions = Engine.Exceptions.ToArray();
-        Engine.Reset();
-        try { Directory.Delete(home, true); } catch (IOException) { }
-        Assert.Empty(exceptions);
-    }
-
-    /// <summary>A start of the program: with a language saved, the splash goes straight to the title.</summary>
-    static void StartAtTitle()
-    {
-        Engine.Reset();
-        Game.Boot();
-        Game.LoadScene(SplashScene.Name);
-        Assert.True(Game.RunUntilScene(TitleScene.Name));
     }
 
     /// <summary>The title's Settings button; the tab bar gives the first control the focus a frame later.</summary>
@@ -72,28 +48,12 @@ public class SettingsTests : IDisposable
         return Game.Get<ButtonBindInput[]>(keys, pad ? "GamepadButtons" : "KeyboardButtons");
     }
 
-    static void Key(KeyCode key)
-    {
-        UnityEngine.Input.Press(key);
-        Engine.Step(1);
-        UnityEngine.Input.Release(key);
-        Engine.Step(1);
-    }
-
-    static void Hold(KeyCode key, float seconds)
-    {
-        UnityEngine.Input.Press(key);
-        Engine.RunSeconds(seconds);
-        UnityEngine.Input.Release(key);
-        Engine.Step(1);
-    }
-
     /// <summary>The next-tab button, pressed the given number of times.</summary>
     static void NextTab(int times)
     {
         ReInput.MapKey("ChangeTabR", KeyCode.E);
         for (int i = 0; i < times; i++)
-            Key(KeyCode.E);
+            Minigames.Tap(KeyCode.E);
         Engine.Step(1);
     }
 
@@ -102,7 +62,7 @@ public class SettingsTests : IDisposable
     {
         ReInput.ConnectJoystick("Xbox Controller");
         InputAdapter.ConnectJoystick("Xbox Controller");
-        Key(KeyCode.JoystickButton0);
+        Minigames.Tap(KeyCode.JoystickButton0);
     }
 
     static string SettingsFile
@@ -123,7 +83,7 @@ public class SettingsTests : IDisposable
         NextTab(3);
         Option<Button>("ControllerPreset").Select();
         ReInput.MapKey("Horizontal", KeyCode.RightArrow);
-        Hold(KeyCode.RightArrow, 0.25f);
+        Minigames.Hold(KeyCode.RightArrow, 0.25f);
         Game.Click(Named("Apply"));
         Assert.True(File.Exists(SettingsFile));
 
@@ -190,7 +150,7 @@ public class SettingsTests : IDisposable
 
         Game.Click(buttons[1].GetComponent<Button>());
         Engine.Step(1);
-        Key(KeyCode.Escape);
+        Minigames.Tap(KeyCode.Escape);
         Assert.Equal(KeyCode.DownArrow, buttons[1].bindInfo.keyCode);
         var reserved = Game.Settings.transform.Find("ReservedKeyDialog");
         Assert.True(reserved.gameObject.activeSelf);
@@ -200,7 +160,7 @@ public class SettingsTests : IDisposable
 
         Game.Click(buttons[1].GetComponent<Button>());
         Engine.Step(1);
-        Key(KeyCode.UpArrow);
+        Minigames.Tap(KeyCode.UpArrow);
         Assert.Equal(KeyCode.UpArrow, buttons[1].bindInfo.keyCode);
         Assert.Equal(KeyCode.None, buttons[0].bindInfo.keyCode);
     }
@@ -221,7 +181,7 @@ public class SettingsTests : IDisposable
         // A keyboard key and a push inside the dead zone are passed over; a full push takes the axis and its pair.
         Game.Click(buttons[0].GetComponent<Button>());
         Engine.Step(1);
-        Key(KeyCode.Return);
+        Minigames.Tap(KeyCode.Return);
         UnityEngine.Input.SetAxis("joy_0_axis_1", 0.2f);
         Engine.Step(1);
         Assert.Equal(KeyCode.JoystickButton3, buttons[0].bindInfo.keyCode);
@@ -238,13 +198,13 @@ public class SettingsTests : IDisposable
         // A pad button held by another direction moves over.
         Game.Click(buttons[2].GetComponent<Button>());
         Engine.Step(1);
-        Key(KeyCode.JoystickButton1);
+        Minigames.Tap(KeyCode.JoystickButton1);
         Assert.Equal(KeyCode.JoystickButton1, buttons[2].bindInfo.keyCode);
         Assert.Equal(KeyCode.None, buttons[3].bindInfo.keyCode);
 
         // Back on the keyboard, the screen opens with the keyboard's bindings.
         Game.Click(Named("Back"));
-        Key(KeyCode.Return);
+        Minigames.Tap(KeyCode.Return);
         OpenFromTitle();
         NextTab(3);
         Assert.Equal(InputMode.KeyboardAndMouse, GameplayInputManager.Instance.activeController);
@@ -300,7 +260,7 @@ public class SettingsTests : IDisposable
 
         // A step every 0.2 s of holding: two steps of 10 in half a second.
         ReInput.MapKey("Horizontal", KeyCode.LeftArrow, Pole.Negative);
-        Hold(KeyCode.LeftArrow, 0.5f);
+        Minigames.Hold(KeyCode.LeftArrow, 0.5f);
         Assert.Equal(80f, GameSetting.Volume[0], 3);
         Assert.Equal(80f, AkSoundEngine.RTPCValue("BGM").Value, 3);
         Assert.True(music.IsMadeChange);

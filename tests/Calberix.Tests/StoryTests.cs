@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -9,83 +8,23 @@ using Xunit;
 /// <summary>
 /// The story jobs in the world a new game reaches: NPCs and dialogue (7), quests, tasks and facts (17), treasure
 /// chests (18), tutorials (21), cutscenes, videos, subtitles and skipping (31), music requests (32).
-/// Files go under a temporary HOME.
 /// </summary>
-public class StoryTests : IDisposable
+public class StoryTests : GameTest
 {
-    readonly string home;
-
     public StoryTests()
     {
-        home = Path.Combine(Path.GetTempPath(), "calberix-story-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(home);
-        Environment.SetEnvironmentVariable("HOME", home);
-        CalberixBackend.SavePath = Path.Combine(home, "Documents", "save");
-        Engine.Reset();
-        AkSoundEngine.Forget();
-        PlayerPrefs.SetInt("Language", (int)Language.ENGLISH);
-        PlayerPrefs.Save();
-        Game.Boot();
-        Game.LoadScene(SplashScene.Name);
-    }
-
-    public void Dispose()
-    {
-        var exceptions = Engine.Exceptions.ToArray();
-        Engine.Reset();
-        try { Directory.Delete(home, true); } catch (IOException) { }
-        Assert.Empty(exceptions);
-    }
-
-    // ---- getting there ----
-
-    /// <summary>New game from the title, until the opening has played and the leader is the player's again.</summary>
-    static void IntoTheWorld()
-    {
-        Assert.True(Game.RunUntilScene(TitleScene.Name));
-        Assert.True(Game.NewGameFromTitle());
-    }
-
-    /// <summary>A restart of the program, then Load Game on the title and the slot (0: the autosave the opening ended with).</summary>
-    static void LoadFromTitle(int slot)
-    {
-        Assert.Empty(Engine.Exceptions);
-        Engine.Reset();
-        Game.Boot();
-        Game.LoadScene(SplashScene.Name);
-        Assert.True(Game.RunUntilScene(TitleScene.Name));
-        Game.Click(TitleSceneController.Instance.LoadGameButton);
-        Engine.Step(2);
-        Game.Click(TitleScene.Slot(slot).GetComponent<Button>());
-        Assert.True(Game.RunUntilScene(WorldScene.Name));
-        Assert.True(Engine.RunUntil(InControl, 3000));
+        NewGame();
     }
 
     static PlayerController Player => AreaController.Instance.CurrPlayer.GetComponent<PlayerController>();
 
-    /// <summary>The leader is the player's and nothing (a window, a dialogue, a pop-up) holds the world.</summary>
-    static bool InControl()
-    {
-        return Game.InControl() && GlobalGameStatus.Instance.IsStateNormal();
-    }
-
     static GameObject InRoom(string name) => AreaController.Instance.CurrRoom.transform.Find(name).gameObject;
-
-    static Collider Reach => AreaController.Instance.CurrPlayer.transform.Find("Interaction").GetComponent<Collider>();
 
     static Collider LeaderBody => AreaController.Instance.CurrPlayer.GetComponent<Collider>();
 
     static CalberixDialogueGUI DialogueWindow => UnityEngine.Object.FindObjectOfType<CalberixDialogueGUI>();
 
     static string Shown => DialogueWindow.DialogueWindow.activeInHierarchy ? DialogueWindow.DialogueText.text : null;
-
-    /// <summary>Walks the leader's reach into something (the physics engine's message) and presses Confirm there.</summary>
-    static void TalkTo(GameObject target)
-    {
-        target.SendMessage("OnTriggerEnter", Reach);
-        Game.PressAction("Confirm");
-        Engine.RunSeconds(0.6f);
-    }
 
     static void Confirm()
     {
@@ -98,17 +37,15 @@ public class StoryTests : IDisposable
     [Fact]
     public void TalkingToFinnShowsHisWordsAndGivesControlBackWhenTheyEnd()
     {
-        IntoTheWorld();
         var finn = InRoom(Story.FinnName);
         var questIcon = finn.transform.Find("QuestMark/Icon").gameObject;
         Assert.True(questIcon.activeSelf);
 
         // In his reach the talk mark shows over the leader; the talk hides it and his quest mark.
-        var talk = finn.transform.Find("TalkTrigger").gameObject;
-        talk.SendMessage("OnTriggerEnter", Reach);
+        finn.transform.Find("TalkTrigger").SendMessage("OnTriggerEnter", Reach);
         var mark = UnityEngine.Object.FindObjectOfType<DialogueMarkPopUp>();
         Assert.True(mark.BalloonTalk.activeSelf);
-        TalkTo(talk);
+        TalkTo(Story.FinnName);
         Assert.False(mark.gameObject.activeSelf);
         Assert.False(questIcon.activeSelf);
         Assert.Equal("Welcome to Tel Harran.", Shown);
@@ -119,7 +56,7 @@ public class StoryTests : IDisposable
         Confirm();
         Assert.Null(Shown);
         Assert.Equal(1d, PartyManager.Instance.WorldInfo.GetFact(GameData.MetFinn).Value);
-        Assert.True(Engine.RunUntil(InControl, 100));
+        Assert.True(Engine.RunUntil(Free, 100));
         Engine.RunSeconds(1.1f);
         Assert.Equal(NPC.NPCState.Idle, finn.GetComponent<NormalNPC>().State);
         Assert.False(questIcon.activeSelf);
@@ -128,18 +65,16 @@ public class StoryTests : IDisposable
     [Fact]
     public void FinnsQuestionFollowsHisRule_AndAgreeingFinishesTheFirstQuestWithItsRewards()
     {
-        IntoTheWorld();
-        var talk = InRoom(Story.FinnName).transform.Find("TalkTrigger").gameObject;
         var quest = QuestManager.Instance.GetQuestByKey(GameData.FirstQuest);
 
         // Starting the greeting is the first task's dialogue.
-        TalkTo(talk);
+        TalkTo(Story.FinnName);
         Assert.Equal(GameData.SecondTask, quest.GetActiveTask().TaskID);
         Confirm();
         Engine.RunSeconds(1.1f);
 
         // Now that he has met the player, the rule picks his question.
-        TalkTo(talk);
+        TalkTo(Story.FinnName);
         Assert.Equal("Will you help me?", Shown);
         var choices = DialogueWindow.ChoiceParent.GetComponentsInChildren<Button>();
         Assert.Equal(new[] { "Yes", "No" }, choices.Select(c => c.GetComponentInChildren<Text>().text));
@@ -152,13 +87,12 @@ public class StoryTests : IDisposable
         Assert.Same(quest, Assert.Single(QuestManager.Instance.GetFinishQuest()));
         Assert.Equal(GameData.NewGameCash + GameData.QuestRewardGold, PartyManager.Instance.Inventory.Gold);
         Assert.Equal(GameData.StartItemStack + 1, PartyManager.Instance.Inventory.GetStackItem(GameData.StartItem));
-        Assert.True(Engine.RunUntil(InControl, 100));
+        Assert.True(Engine.RunUntil(Free, 100));
     }
 
     [Fact]
     public void TheGateWarnsOnlyAfterFinnWasMet_AndItsFactChangesTheRoomsMusic()
     {
-        IntoTheWorld();
         // Rooms ask for their music outside the new game's phase (PREP), so in a game loaded from its autosave.
         LoadFromTitle(0);
         var wwise = WwiseManager.Instance;
@@ -168,24 +102,24 @@ public class StoryTests : IDisposable
         gate.SendMessage("OnTriggerEnter", LeaderBody);
         Engine.Step(2);
         Assert.Null(Shown);
-        Assert.True(InControl());
+        Assert.True(Free());
 
-        TalkTo(InRoom(Story.FinnName).transform.Find("TalkTrigger").gameObject);
+        TalkTo(Story.FinnName);
         Confirm();
-        Assert.True(Engine.RunUntil(InControl, 100));
+        Assert.True(Engine.RunUntil(Free, 100));
         gate.SendMessage("OnTriggerEnter", LeaderBody);
         Engine.Step(2);
         Assert.Equal("The gate is closed for now.", Shown);
-        Assert.False(InControl());
+        Assert.False(Free());
         Assert.Equal(1d, PartyManager.Instance.WorldInfo.GetFact(GameData.GateTalked).Value);
         Confirm();
-        Assert.True(Engine.RunUntil(InControl, 100));
+        Assert.True(Engine.RunUntil(Free, 100));
 
         // The room asks for its music again when the world comes back from a cutscene.
         CalberixSharedEvents.PlayCutscene(GameData.FinnArrivesCutscene);
         Assert.True(Engine.RunUntil(() => Shown != null, 600));
         Confirm();
-        Assert.True(Engine.RunUntil(InControl, 600));
+        Assert.True(Engine.RunUntil(Free, 600));
         Assert.Equal(wwise.SearchBGM(GameData.GateMusic), wwise.CurrentBGM);
     }
 
@@ -194,7 +128,6 @@ public class StoryTests : IDisposable
     [Fact]
     public void AChestOpensOnConfirmAndShowsWhatWasFoundUntilConfirmedAgain()
     {
-        IntoTheWorld();
         var chest = InRoom(Story.ChestName);
 
         chest.SendMessage("OnTriggerEnter", LeaderBody);
@@ -210,18 +143,16 @@ public class StoryTests : IDisposable
         var row = Assert.Single(window.GetComponentsInChildren<TreasureItemData>());
         Assert.Equal(GameData.StartItem, row.TreasureName.text);
         Assert.Equal(GameData.ArenaChestStack.ToString(), row.TreasureAmount.text);
-        Assert.False(InControl());
+        Assert.False(Free());
 
         Confirm();
         Assert.False(window.activeInHierarchy);
-        Assert.True(InControl());
+        Assert.True(Free());
     }
 
     [Fact]
     public void ItemsGivenInADialogueWaitForTheChestWindowToClose()
     {
-        IntoTheWorld();
-
         CalberixUtility.StartDialogue(GameData.Gift);
         Engine.Step(1);
         Confirm();
@@ -239,10 +170,7 @@ public class StoryTests : IDisposable
     [Fact]
     public void TheSignsTutorialTurnsItsPagesWhileTheGameStandsStill_AndOpensOnlyOnceUnlessAskedFor()
     {
-        IntoTheWorld();
-        var sign = InRoom(Story.SignName);
-
-        TalkTo(sign);
+        TalkTo(Story.SignName);
         var popUp = UnityEngine.Object.FindObjectOfType<TutorialPopUp>();
         Assert.NotNull(popUp);
         Assert.Equal("1/2", popUp.TutorialCurrentPage.text);
@@ -267,10 +195,10 @@ public class StoryTests : IDisposable
         Assert.False(popUp.gameObject.activeSelf);
         Assert.Equal(1f, Time.timeScale);
         Assert.True(Dialoguer.GetGlobalBoolean(5));
-        Assert.True(Engine.RunUntil(InControl, 100));
+        Assert.True(Engine.RunUntil(Free, 100));
 
         // Seen once, the sign's tutorial stays closed; the tutorial list opens it again.
-        TalkTo(sign);
+        TalkTo(Story.SignName);
         Assert.False(popUp.gameObject.activeSelf);
         var entry = new GameObject("TutorialEntry").AddComponent<TutorialData>();
         entry.SetData(GameData.TalkingTutorial);
@@ -286,7 +214,6 @@ public class StoryTests : IDisposable
     [Fact]
     public void AnActiveStoryEventsTriggerPlaysTheVideoThenTheSequence_AndTheWorldComesBack()
     {
-        IntoTheWorld();
         // The story's progress comes with a saved game.
         PartyManager.Instance.StoryProgression.ActiveEventID.Add(GameData.FinnArrivesEvent);
         Assert.True(CalberixBackend.Instance.SaveGame("Save 01"));
@@ -308,7 +235,7 @@ public class StoryTests : IDisposable
         Assert.True(sequence.IsPaused);
 
         Confirm();
-        Assert.True(Engine.RunUntil(InControl, 600));
+        Assert.True(Engine.RunUntil(Free, 600));
         Assert.True(AreaController.Instance.CurrPrefab.activeInHierarchy);
         Assert.Null(UnityEngine.Object.FindObjectOfType<Flux.FSequence>());
         Assert.Null(UnityEngine.Object.FindObjectOfType<SequencePlayerFlux>());
@@ -317,7 +244,6 @@ public class StoryTests : IDisposable
     [Fact]
     public void TheVideoSkipsOnASecondConfirm_CancelKeepsItPlaying_AndALanguageWithoutSubtitlesShowsNone()
     {
-        IntoTheWorld();
         GameSetting.Language = Language.GERMANY;
 
         CalberixSharedEvents.PlayCutscene(GameData.OpeningVideo);
@@ -356,13 +282,12 @@ public class StoryTests : IDisposable
     [Fact]
     public void FactsTasksAndTakenChestsComeBackWithASavedGame()
     {
-        IntoTheWorld();
-        TalkTo(InRoom(Story.FinnName).transform.Find("TalkTrigger").gameObject);
+        TalkTo(Story.FinnName);
         Confirm();
         InRoom(Story.ChestName).SendMessage("OnTriggerEnter", LeaderBody);
         Game.PressAction("Confirm");
         Confirm();
-        Assert.True(Engine.RunUntil(InControl, 100));
+        Assert.True(Engine.RunUntil(Free, 100));
         Assert.True(CalberixBackend.Instance.SaveGame("Save 01"));
 
         LoadFromTitle(1);
@@ -378,7 +303,6 @@ public class StoryTests : IDisposable
     [Fact]
     public void TheWellsResponseRunsOnConfirm_OnlyWhileItsRuleStillMatches()
     {
-        IntoTheWorld();
         var well = InRoom(Story.WellName);
         Func<double> wishes = () => PartyManager.Instance.WorldInfo.GetFact(GameData.WishFact)?.Value ?? 0;
 
@@ -399,7 +323,6 @@ public class StoryTests : IDisposable
     [Fact]
     public void DialogueMessagesAddIncreaseAndRemoveFacts()
     {
-        IntoTheWorld();
         var world = PartyManager.Instance.WorldInfo;
 
         CalberixSharedEvents.AddFact("Visits|2|Finn|Gate,Sign|Chest");
@@ -421,8 +344,6 @@ public class StoryTests : IDisposable
     [Fact]
     public void ACutsceneThatEndsWithADialogueGivesControlBackOnlyWhenItCloses()
     {
-        IntoTheWorld();
-
         CalberixSharedEvents.PlayCutscene(GameData.GateCloses);
         Assert.True(Engine.RunUntil(() => Shown != null, 600));
         Assert.Equal("The gate is closed for now.", Shown);
@@ -431,6 +352,6 @@ public class StoryTests : IDisposable
         Assert.True(GlobalGameStatus.Instance.StateStatus[(int)GlobalGameStatus.AreaState.Transition]);
 
         Confirm();
-        Assert.True(InControl());
+        Assert.True(Free());
     }
 }

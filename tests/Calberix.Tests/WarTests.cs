@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using Calberix.War;
 using UnityEngine;
@@ -13,36 +12,8 @@ using Grid = Calberix.War.Grid;
 /// in the arena's menu, and the war a cutscene starts at Ostia (StartWarFlux), in a new game; the war's table is the
 /// one the war arena bundle holds, changed by a test where its rule needs it. Then the facing rules of the grid.
 /// </summary>
-public class WarTests : IDisposable
+public class WarTests : GameTest
 {
-    readonly string home;
-
-    public WarTests()
-    {
-        home = Path.Combine(Path.GetTempPath(), "calberix-war-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(home);
-        Environment.SetEnvironmentVariable("HOME", home);
-        CalberixBackend.SavePath = Path.Combine(home, "Documents", "save");
-    }
-
-    public void Dispose()
-    {
-        var exceptions = Engine.Exceptions.ToArray();
-        Engine.Reset();
-        try { Directory.Delete(home, true); } catch (IOException) { }
-        Assert.Empty(exceptions);
-    }
-
-    static void NewGame()
-    {
-        Engine.Reset();
-        Game.Boot();
-        PlayerPrefs.SetInt("Language", (int)Language.ENGLISH);
-        Game.LoadScene(SplashScene.Name);
-        Assert.True(Game.RunUntilScene(TitleScene.Name));
-        Assert.True(Game.NewGameFromTitle());
-    }
-
     /// <summary>The war database (on the war board) and the table of the war the cutscene starts, as the bundle holds them.</summary>
     static WarDB Db { get { return Resources.Load<GameObject>("wararena/WarBoard").GetComponent<WarDB>(); } }
     static GameObject MainTable { get { return Resources.Load<GameObject>("wararena/War Table " + WarBoard.MainWar); } }

@@ -1,7 +1,5 @@
 using System;
-using System.IO;
 using System.Linq;
-using Rewired;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -12,37 +10,13 @@ using Xunit;
 /// Each test starts a new game and goes where it looks, by the game's own teleport (as a dialogue sends it) or on foot;
 /// the trigger messages come from the physics step (Contacts).
 /// </summary>
-public class WorldTests : IDisposable
+public class WorldTests : GameTest
 {
-    readonly string home;
-
+    /// <summary>A new game, through its opening sequence back to the start room.</summary>
     public WorldTests()
     {
-        home = Path.Combine(Path.GetTempPath(), "calberix-world-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(home);
-        Environment.SetEnvironmentVariable("HOME", home);
-        CalberixBackend.SavePath = Path.Combine(home, "Documents", "save");
-        Engine.Reset();
         Contacts.Clear();
-        Game.Boot();
-        PlayerPrefs.SetInt("Language", (int)Language.ENGLISH);
-        Game.LoadScene(SplashScene.Name);
         NewGame();
-    }
-
-    public void Dispose()
-    {
-        var exceptions = Engine.Exceptions.ToArray();
-        Engine.Reset();
-        try { Directory.Delete(home, true); } catch (IOException) { }
-        Assert.Empty(exceptions);
-    }
-
-    /// <summary>A new game from the title into the world, through its opening sequence back to the start room.</summary>
-    static void NewGame()
-    {
-        Assert.True(Game.RunUntilScene(TitleScene.Name));
-        Assert.True(Game.NewGameFromTitle());
         Assert.True(Engine.RunUntil(() => WorldSceneManager._Instance.TransData != null, 600));
         Arrive(GameData.StartRoom);
     }
@@ -365,26 +339,6 @@ public class WorldTests : IDisposable
         Assert.Equal(10f, Health.Value);
     }
 
-    /// <summary>The pop-up on screen with the text, answered with its OK button.</summary>
-    static void ClosePopUp(string text)
-    {
-        PopUpObject popUp = null;
-        Assert.True(Engine.RunUntil(() => (popUp = UnityEngine.Object.FindObjectsOfType<PopUpObject>()
-            .FirstOrDefault(p => p.GetComponentInChildren<Text>().text == text)) != null, 300), "no pop-up " + text);
-        var ok = popUp.GetComponentsInChildren<Button>(true)[0];
-        Assert.True(Engine.RunUntil(() => ok.gameObject.activeInHierarchy, 120));
-        Game.Click(ok);
-    }
-
-    /// <summary>Holds right on the well's amount for the frames.</summary>
-    static void Raise(int frames)
-    {
-        ReInput.SetActionAxis("Horizontal", 1f);
-        Engine.Step(frames);
-        ReInput.SetActionAxis("Horizontal", 0f);
-        Engine.Step(1);
-    }
-
     [Fact]
     public void TheWishingWellTakesADonationOfItsBandForItsPrize_LessThanTheBandGivesNothingAndCostsNothing()
     {
@@ -401,18 +355,18 @@ public class WorldTests : IDisposable
         Assert.Equal("1 d", money.text);
 
         // 21 is below the prize's band: the well gives nothing and takes nothing.
-        Raise(12);
+        Push("Horizontal", 1f, 12);
         Assert.Equal("21 d", money.text);
         Game.Click(menu.Find("Pay").GetComponent<Button>());
-        ClosePopUp("L_WishingWellFail");
+        AnswerPopUp("L_WishingWellFail");
         Arrive(Explore.Square);
         Assert.Equal(gold, inventory.Gold);
 
         Confirm();
-        Raise(30);
+        Push("Horizontal", 1f, 30);
         Assert.Equal("51 d", money.text);
         Game.Click(menu.Find("Pay").GetComponent<Button>());
-        ClosePopUp("L_WishingWellGet");
+        AnswerPopUp("L_WishingWellGet");
         Arrive(Explore.Square);
         Assert.Equal(gold - 51, inventory.Gold);
         Assert.Equal(1, inventory.GetStackItem(Explore.WishPrize));
@@ -503,10 +457,6 @@ public class WorldTests : IDisposable
         Assert.Equal(Arrival(Explore.FastTravelPortal), Leader.transform.position);
     }
 
-    /// <summary>
-    /// The in-game UI holder (UIController), which the world scene does not build yet: here with only the world's fast
-    /// travel screen, as its FastTravelUI.
-    /// </summary>
     /// <summary>The fast travel screen, which the world's UIController opens.</summary>
     static GameObject InGameUI()
     {
@@ -520,7 +470,7 @@ public class WorldTests : IDisposable
         var travelled = PartyManager.Instance.WorldInfo.UnlockedFastTravelPoints;
         Teleport(Explore.Square, Explore.FastTravelPortal);
         TalkTo("Coachman", "Safe travels.");
-        ClosePopUp("L_FastTravelGranted");
+        AnswerPopUp("L_FastTravelGranted");
         Assert.True(Engine.RunUntil(() => screen.activeSelf, 60));
         Assert.Equal(new[] { Explore.Harbor }, travelled.Select(p => p.Name));
         Assert.Empty(screen.transform.Find("Points").GetComponentsInChildren<Button>());
@@ -532,7 +482,7 @@ public class WorldTests : IDisposable
         int gold = PartyManager.Instance.Inventory.Gold;
         Teleport(Explore.Market, "Portal_west");
         TalkTo("Coachman", "Safe travels.");
-        ClosePopUp("L_FastTravelGranted");
+        AnswerPopUp("L_FastTravelGranted");
         var selected = UnityEngine.EventSystems.EventSystem.current;
         Assert.True(Engine.RunUntil(() => screen.activeSelf && selected.currentSelectedGameObject != null
             && selected.currentSelectedGameObject.name == Explore.Harbor, 60));
