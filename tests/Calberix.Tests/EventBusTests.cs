@@ -4,11 +4,10 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-public class EventBusTests
+public class EventBusTests : GameTest
 {
     static EventManager NewBus()
     {
-        Engine.Reset();
         return new GameObject("EventManager").AddComponent<EventManager>();
     }
 
@@ -168,7 +167,6 @@ public class EventBusTests
     [Fact]
     public void TheBusIsFoundInTheScene_OutlivesSceneLoads_AndASecondOneStepsAside()
     {
-        Engine.Reset();
         Assert.False(EventManager.Instance);
         Engine.RegisterScene("World", () => new GameObject("EventManager").AddComponent<EventManager>());
         var bus = new GameObject("EventManager").AddComponent<EventManager>();

@@ -9,7 +9,7 @@ using Xunit;
 
 // Cutscenes and videos (job 31) run through the game's own Flux and uSequencer events and video scripts;
 // achievements and stats (job 33) take the game's Steam-not-running path.
-public class LibsTests
+public class LibsTests : GameTest
 {
     static T AddEvent<T>(GameObject sequence, float start, float length) where T : FEvent
     {
@@ -23,7 +23,6 @@ public class LibsTests
     [Fact]
     public void FluxCutsceneRotatesItsOwnerWhenTheEventTimeComes()
     {
-        Engine.Reset();
         var sequence = new GameObject("Cutscene").AddComponent<FSequence>();
         var actor = new GameObject("Actor");
         var turn = AddEvent<SetTransformRotation>(sequence.gameObject, 1f, 0f);
@@ -41,7 +40,6 @@ public class LibsTests
     [Fact]
     public void FluxRendererEventHidesMeshesWhileItLastsAndShowsThemAgainAtItsEnd()
     {
-        Engine.Reset();
         var sequence = new GameObject("Cutscene").AddComponent<FSequence>();
         var actor = new GameObject("Actor");
         var body = new GameObject("Body").AddComponent<MeshRenderer>();
@@ -63,7 +61,6 @@ public class LibsTests
     [Fact]
     public void PausedFluxCutsceneWaitsUntilFluxResumeFires()
     {
-        Engine.Reset();
         var sequence = new GameObject("Cutscene").AddComponent<FSequence>();
         var actor = new GameObject("Actor");
         var turn = AddEvent<SetTransformRotation>(sequence.gameObject, 1f, 0f);
@@ -86,7 +83,6 @@ public class LibsTests
     [Fact]
     public void USequencerCutsceneReparentsItsActorThenDestroysItself()
     {
-        Engine.Reset();
         new GameObject("Stage");
         var sequencer = new GameObject("Sequence").AddComponent<USSequencer>();
         var actor = new GameObject("Actor");
@@ -112,7 +108,6 @@ public class LibsTests
     [Fact]
     public void VideoLooperRewindsBeforeTheEndSoTheVideoNeverFinishes()
     {
-        Engine.Reset();
         var go = new GameObject("Video");
         var player = go.AddComponent<MediaPlayer>();
         player.DurationMs = 1000f;
@@ -129,7 +124,6 @@ public class LibsTests
     [Fact]
     public void CloseVideoClosesThePlayerAndHidesTheScreen()
     {
-        Engine.Reset();
         var player = new GameObject("Video").AddComponent<MediaPlayer>();
         player.DurationMs = 5000f;
         var screen = new GameObject("Screen").AddComponent<DisplayUGUI>();
@@ -147,7 +141,6 @@ public class LibsTests
     [Fact]
     public void WithoutSteamTheStatsAreKeptLocallyAndNothingIsStored()
     {
-        Engine.Reset();
         var stats = new GameObject("Steam").AddComponent<SteamStatsAndAchievements>();
         var client = new CalberixAchivementClient(true);
 
@@ -164,7 +157,6 @@ public class LibsTests
     [Fact]
     public void AnInactiveAchievementClientRecordsNoStat()
     {
-        Engine.Reset();
         var stats = new GameObject("Steam").AddComponent<SteamStatsAndAchievements>();
         var client = new CalberixAchivementClient(false);
 
@@ -176,7 +168,6 @@ public class LibsTests
     [Fact]
     public void CutscenePausesForItsDialogue_TheChosenAnswerRuns_AndTheCutsceneGoesOnWhenTheWindowCloses()
     {
-        Engine.Reset();
         Dialoguer.Initialize();
         var answer = new SetVariablePhase { type = DialoguerVariableType.Boolean, variable = 3, value = "true", next = -1 };
         var question = new TextPhase { name = "Finn", text = "Coming?", choices = new[] { "Yes", "No" }, choiceNext = new[] { 1, 2 } };
@@ -216,6 +207,5 @@ public class LibsTests
         Assert.Empty(gui.GetComponentsInChildren<DialogueChoice>());
         Engine.RunSeconds(0.6f);
         Assert.Equal(30f, actor.transform.eulerAngles.y, 3);
-        Assert.Empty(Engine.Exceptions);
     }
 }

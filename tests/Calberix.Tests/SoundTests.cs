@@ -4,12 +4,10 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>Job 32: music and sound requests through WwiseManager reach the sound engine.</summary>
-public class SoundTests
+public class SoundTests : GameTest
 {
     static WwiseManager NewManager()
     {
-        Engine.Reset();
-        AkSoundEngine.Forget();
         var manager = new GameObject("Wwise").AddComponent<WwiseManager>();
         Assert.True(manager.Ready);
         return manager;

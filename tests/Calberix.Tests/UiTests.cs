@@ -7,11 +7,10 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>The game's menu pieces driven through the event system: selection, submit, cancel, moves and typing.</summary>
-public class UiTests
+public class UiTests : GameTest
 {
     static EventSystem NewEventSystem()
     {
-        Engine.Reset();
         return new GameObject("EventSystem").AddComponent<EventSystem>();
     }
 
@@ -45,7 +44,6 @@ public class UiTests
         Assert.Equal(0, clicks);
         es.Submit();
         Assert.Equal(1, clicks);
-        Assert.Empty(Engine.Exceptions);
     }
 
     [Fact]
@@ -156,7 +154,6 @@ public class UiTests
         entries[0].Select();
         Assert.Equal(1f, bar.value, 4);
         Assert.Equal(1f, mirror.value, 4);
-        Assert.Empty(Engine.Exceptions);
     }
 
     [Fact]
@@ -193,6 +190,5 @@ public class UiTests
         Assert.Equal("", field.text);
         Assert.Same(rename.gameObject, es.currentSelectedGameObject);
         Assert.False(panel.activeSelf);
-        Assert.Empty(Engine.Exceptions);
     }
 }
