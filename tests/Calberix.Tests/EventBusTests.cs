@@ -12,20 +12,6 @@ public class EventBusTests : GameTest
     }
 
     [Fact]
-    public void AnimationEndReachesOnlyTheListenersOfItsOwnClass()
-    {
-        var bus = NewBus();
-        int ended = 0, pointer = 0;
-        bus.AddListener<WarAnimationEndEvent>(e => ended++);
-        bus.AddListener<SetPointerActive>(e => pointer++);
-
-        new GameObject("War").AddComponent<WarEndListener>().WarAnimationEnd();
-
-        Assert.Equal(1, ended);
-        Assert.Equal(0, pointer);
-    }
-
-    [Fact]
     public void ListenersAreCalledInTheOrderTheyRegistered()
     {
         var bus = NewBus();

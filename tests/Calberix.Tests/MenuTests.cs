@@ -450,24 +450,6 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void TheRadarGraphPlacesEachValueOnItsAxis_ClampedToTheRim()
-    {
-        var radar = new GameObject("Radar").AddComponent<RadarGraphUI>();
-        radar.Radius = 10f;
-        radar.districtValue = new[] { 10, 20, 0, 40, 5 };
-        radar.maxValue = 20f;
-        radar.UpdateGraph();
-
-        Assert.True(radar.IsReady);
-        Assert.Equal(5f, radar.Points[0].y, 4);
-        Assert.Equal(0f, radar.Points[0].x, 4);
-        Assert.Equal(10f, radar.Points[1].magnitude, 4);
-        Assert.Equal(Vector2.zero, radar.Points[2]);
-        Assert.Equal(10f, radar.Points[3].magnitude, 4);
-        Assert.True(radar.Points[1].x > 0f);
-    }
-
-    [Fact]
     public void CarryingMoreThanTheLimitWeighsThePartyDown_UntilTheLoadIsStored()
     {
         var icon = GameObject.Find("WorldCanvas").transform.Find("Encumbered/Icon").gameObject;

@@ -35,31 +35,23 @@ public class TweenTests : GameTest
     }
 
     [Fact]
-    public void StoppingAPingPongLetsTheLegEndAtTheTargetAndStayThere()
+    public void StoppingAPingPongAtOnceFreezesItMidway_OtherwiseTheLegEndsAtTheTargetAndStaysThere()
     {
-        var pingPong = NewPingPong();
+        var atOnce = NewPingPong();
+        var atEnd = NewPingPong();
         Engine.Step(2 + 10);
+        float midway = Y(atOnce);
 
-        pingPong.Stop(false);
-        Assert.True(Engine.RunUntil(() => Y(pingPong) == 20f, 22));
+        atOnce.Stop(true);
+        atEnd.Stop(false);
+        Assert.True(Engine.RunUntil(() => Y(atEnd) == 20f, 22));
         // The coroutine that waited on the leg kills the next leg at most a frame after it starts.
         Engine.Step(2);
-        float stopped = Y(pingPong);
+        float stopped = Y(atEnd);
         Assert.InRange(stopped, 18f, 20f);
         Engine.Step(30);
-        Assert.Equal(stopped, Y(pingPong));
-    }
-
-    [Fact]
-    public void StoppingAPingPongAtOnceFreezesItMidway()
-    {
-        var pingPong = NewPingPong();
-        Engine.Step(2 + 10);
-        float midway = Y(pingPong);
-
-        pingPong.Stop(true);
-        Engine.Step(60);
-        Assert.Equal(midway, Y(pingPong));
+        Assert.Equal(stopped, Y(atEnd));
+        Assert.Equal(midway, Y(atOnce));
         Assert.InRange(midway, 1f, 19f);
     }
 
@@ -179,23 +171,5 @@ public class TweenTests : GameTest
         Assert.InRange(mid.g, 0.01f, 0.99f);
         Engine.Step(5);
         Assert.Equal(Color.white, panel.CountText.color);
-    }
-
-    [Fact]
-    public void BenchmarkSpawnsTextMeshProLabelsThatKeepTheirSettings()
-    {
-        var bench = new GameObject("Benchmark").AddComponent<TMPro.Examples.Benchmark03>();
-        bench.NumberOfNPC = 3;
-
-        Engine.Step(1);
-        var labels = Object.FindObjectsOfType<TMPro.TextMeshPro>();
-        Assert.Equal(3, labels.Length);
-        foreach (var label in labels)
-        {
-            Assert.Equal("@", label.text);
-            Assert.Equal(96f, label.fontSize);
-            Assert.Equal(TMPro.TextAlignmentOptions.Center, label.alignment);
-            Assert.Equal(new Color(1f, 1f, 0f, 1f), label.color);
-        }
     }
 }

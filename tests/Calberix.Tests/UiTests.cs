@@ -6,7 +6,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>The game's menu pieces driven through the event system: selection, submit, cancel, moves and typing.</summary>
+/// <summary>The game's menu pieces driven through the event system (selection, submit, cancel, moves and typing), and the radar graph.</summary>
 public class UiTests : GameTest
 {
     static EventSystem NewEventSystem()
@@ -32,36 +32,26 @@ public class UiTests : GameTest
     }
 
     [Fact]
-    public void SubmitOnTheSelectedButtonRunsItsClickEventAndCancelDoesNot()
+    public void ACustomTriggerRunsItsEventOnItsOwnSignal_SubmitForAClick_AndADeselectAlsoWhenTurnedOffSelected()
     {
         var es = NewEventSystem();
         var button = Ui<Button>("Confirm");
-        int clicks = 0;
+        var other = Ui<Button>("Other");
+        int clicks = 0, deselects = 0;
         Trigger(button.gameObject, BaseEnum.EventType.OnClick, () => clicks++);
+        Trigger(button.gameObject, BaseEnum.EventType.OnDeselect, () => deselects++);
         button.Select();
 
         Assert.True(es.Cancel());
         Assert.Equal(0, clicks);
         es.Submit();
         Assert.Equal(1, clicks);
-    }
 
-    [Fact]
-    public void DeselectEventRunsWhenTheSelectionMovesAwayAndWhenThePanelIsTurnedOff()
-    {
-        var es = NewEventSystem();
-        var first = Ui<Button>("First");
-        var second = Ui<Button>("Second");
-        int deselects = 0;
-        Trigger(first.gameObject, BaseEnum.EventType.OnDeselect, () => deselects++);
-
-        first.Select();
-        second.Select();
+        other.Select();
         Assert.Equal(1, deselects);
-        Assert.Same(second.gameObject, es.currentSelectedGameObject);
-
-        first.Select();
-        first.gameObject.SetActive(false);
+        Assert.Same(other.gameObject, es.currentSelectedGameObject);
+        button.Select();
+        button.gameObject.SetActive(false);
         Assert.Equal(2, deselects);
     }
 
@@ -190,5 +180,23 @@ public class UiTests : GameTest
         Assert.Equal("", field.text);
         Assert.Same(rename.gameObject, es.currentSelectedGameObject);
         Assert.False(panel.activeSelf);
+    }
+
+    [Fact]
+    public void TheRadarGraphPlacesEachValueOnItsAxis_ClampedToTheRim()
+    {
+        var radar = new GameObject("Radar").AddComponent<RadarGraphUI>();
+        radar.Radius = 10f;
+        radar.districtValue = new[] { 10, 20, 0, 40, 5 };
+        radar.maxValue = 20f;
+        radar.UpdateGraph();
+
+        Assert.True(radar.IsReady);
+        Assert.Equal(5f, radar.Points[0].y, 4);
+        Assert.Equal(0f, radar.Points[0].x, 4);
+        Assert.Equal(10f, radar.Points[1].magnitude, 4);
+        Assert.Equal(Vector2.zero, radar.Points[2]);
+        Assert.Equal(10f, radar.Points[3].magnitude, 4);
+        Assert.True(radar.Points[1].x > 0f);
     }
 }
