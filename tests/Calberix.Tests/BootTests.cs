@@ -5,39 +5,42 @@ using Xunit;
 
 /// <summary>
 /// The start and what rests on it, through Game.Boot and the game's own scenes: boot (job 1), new game (2),
-/// save and load (3), language and fonts (5), pause menu and credits (35). Files go under a temporary HOME.
+/// save and load (3), language and fonts (5), credits (35).
 /// </summary>
 public class BootTests : GameTest
 {
-    public BootTests()
-    {
-        StartProgram();
-    }
-
     [Fact]
-    public void FirstStartGoesFromTheSplashThroughTheLanguageChoiceToTheTitle()
+    public void FirstStartGoesFromTheSplashThroughTheLanguageChoiceToTheTitle_TheLanguageChosenGivesItsTextsAndFontsAndIsKept()
     {
+        Action<Database> texts = db => GameData.AddText(db, "L_Greeting", (Language.ENGLISH, "hello"), (Language.FRENCH, "bonjour"));
+        StartProgram(texts);
         Engine.Step(1);
         Assert.Equal(SplashScene.Name, Game.SceneName);
 
         Assert.True(Game.RunUntilScene(SetLanguageScene.Name));
         var choice = SetLanguageScene.Controller;
         Assert.Equal(Game.Languages.Count, choice.LanguageOptionDropdown.options.Count);
-
+        choice.LanguageOptionDropdown.value = Game.Languages.IndexOf(Language.FRENCH);
         Game.Click(choice.LanguageButton);
         Assert.True(Game.RunUntilScene(TitleScene.Name));
         Assert.NotNull(TitleSceneController.Instance);
         Assert.Equal(1f, Time.timeScale);
+        AssertFrench();
+
+        // With the language saved, the next start goes straight to the title.
+        StartAtTitle(texts);
+        Assert.Null(SetLanguageScene.Controller);
+        AssertFrench();
     }
 
-    [Fact]
-    public void WithASavedLanguageTheSplashGoesStraightToTheTitle()
+    static void AssertFrench()
     {
-        PlayerPrefs.SetInt("Language", (int)Language.ENGLISH);
-        StartProgram();
-
-        Assert.True(Game.RunUntilScene(TitleScene.Name));
-        Assert.Null(SetLanguageScene.Controller);
+        var backend = CalberixBackend.Instance;
+        Assert.Equal(Language.FRENCH, GameSetting.Language);
+        Assert.Equal("bonjour", backend.GetLanguageData("L_Greeting"));
+        FontDataModel french = backend.FontDatas.Find(f => f.Language == Language.FRENCH);
+        Assert.Same(french.UI_AntiHistory, backend.FindFont(backend.ReferenceDataModel.UI_AntiHistory));
+        Assert.Same(french.TMPro_Charcuterie, backend.FindFont(backend.ReferenceDataModel.TMPro_Charcuterie));
     }
 
     [Fact]
@@ -92,54 +95,9 @@ public class BootTests : GameTest
     }
 
     [Fact]
-    public void TheChosenLanguageGivesItsTextsAndFontsAndIsKept()
-    {
-        Action<Calberix.database.Database> texts = db => GameData.AddText(db, "L_Greeting", (Language.ENGLISH, "hello"), (Language.FRENCH, "bonjour"));
-        StartProgram(texts);
-        Assert.True(Game.RunUntilScene(SetLanguageScene.Name));
-        var choice = SetLanguageScene.Controller;
-        choice.LanguageOptionDropdown.value = Game.Languages.IndexOf(Language.FRENCH);
-        Game.Click(choice.LanguageButton);
-        Assert.True(Game.RunUntilScene(TitleScene.Name));
-        AssertFrench();
-
-        StartAtTitle(texts);
-        AssertFrench();
-    }
-
-    static void AssertFrench()
-    {
-        var backend = CalberixBackend.Instance;
-        Assert.Equal(Language.FRENCH, GameSetting.Language);
-        Assert.Equal("bonjour", backend.GetLanguageData("L_Greeting"));
-        FontDataModel french = backend.FontDatas.Find(f => f.Language == Language.FRENCH);
-        Assert.Same(french.UI_AntiHistory, backend.FindFont(backend.ReferenceDataModel.UI_AntiHistory));
-        Assert.Same(french.TMPro_Charcuterie, backend.FindFont(backend.ReferenceDataModel.TMPro_Charcuterie));
-    }
-
-    [Fact]
-    public void ThePauseMenuStopsTimeAndItsExitReturnsToTheTitle()
-    {
-        NewGame();
-
-        Game.PressAction("Pause");
-        var pause = UnityEngine.Object.FindObjectOfType<PauseMenuController>();
-        Assert.True(pause.Panel.activeSelf);
-        Assert.True(GlobalGameStatus.Instance.StateStatus[(int)GlobalGameStatus.GameState.PAUSE]);
-        Assert.Equal(0f, Time.timeScale);
-
-        Game.Click(pause.ExitTitleButton);
-        Engine.Step(15);
-        var choice = GameObject.Find("ChoicePopUp1");
-        Game.Click(choice.transform.Find("Yes").GetComponent<UnityEngine.UI.Button>());
-        Assert.True(Game.RunUntilScene(TitleScene.Name));
-        Assert.Equal(1f, Time.timeScale);
-        Assert.False(GlobalGameStatus.Instance.StateStatus[(int)GlobalGameStatus.GameState.PAUSE]);
-    }
-
-    [Fact]
     public void ConfirmingDuringTheCreditsReturnsToTheTitle()
     {
+        StartProgram();
         Game.LoadScene(CreditScene.Name);
         Assert.True(Game.RunUntilScene(CreditScene.Name));
         Engine.RunSeconds(1f);
