@@ -98,38 +98,25 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void AttributePointsAreTriedOnTheStatusPageAndSpentOnlyOnceConfirmed()
-    {
-        Leader.AttributePoint = 3;
-        int strength = (int)Leader.BaseBattleAttributes[Calberix.core.Attribute.STR];
-        OpenLeadersPages();
-        Assert.Equal("STR", Selected.name);
-
-        Tilt(1f, 4);
-        Assert.Equal(strength, (int)Leader.BaseBattleAttributes[Calberix.core.Attribute.STR]);
-        Press("Confirm");
-        Answer(true);
-
-        Assert.Equal(strength + 3, (int)Leader.BaseBattleAttributes[Calberix.core.Attribute.STR]);
-        Assert.Equal(0, Leader.AttributePoint);
-    }
-
-    [Fact]
-    public void TheGrimoireAnAttributeLeadsToIsShown_AndLearnedOnceThePointsReachIt()
+    public void AttributePointsAreTriedOnTheStatusPageAndSpentOnlyOnceConfirmed_AndTheGrimoireTheyReachIsShownAndLearned()
     {
         Leader.AttributePoint = GameData.GrimoireIntelligence - GameData.LeaderIntelligence;
         OpenLeadersPages();
         var preview = Screen("InGameMenu/CharacterPages/Status/NextGrimoires").GetComponent<ShowNextGrimoire>();
         Assert.False(preview.PreviewHolder.activeSelf);
+        Assert.Equal("STR", Selected.name);
         Move(MoveDirection.Down, 3);
         Assert.Equal("INT", Selected.name);
         Assert.True(preview.PreviewHolder.activeSelf);
         Assert.Equal(new[] { GameData.GrimoireMagicName }, preview.GetComponentsInChildren<MagicSkillData>().Select(m => m.name).ToArray());
 
-        Tilt(1f, Leader.AttributePoint);
+        // One push more than there are points; nothing is spent before the choice is confirmed.
+        Tilt(1f, Leader.AttributePoint + 1);
+        Assert.Equal(GameData.LeaderIntelligence, (int)Leader.BaseBattleAttributes[Calberix.core.Attribute.INT]);
         Press("Confirm");
         Answer(true);
         Answer(true);
+        Assert.Equal(GameData.GrimoireIntelligence, (int)Leader.BaseBattleAttributes[Calberix.core.Attribute.INT]);
         Assert.NotNull(Leader.Magics.GetMagicPreset(GameData.GrimoireMagic));
         Assert.Equal(0, Leader.AttributePoint);
     }
@@ -207,7 +194,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void PauseStopsTheGameUnderThePausePanel_AndPauseAgainResumes()
+    public void PauseStopsTheGameUnderThePausePanel_PauseAgainResumes_AndItsExitReturnsToTheTitle()
     {
         var pause = UnityEngine.Object.FindObjectOfType<PauseMenuController>();
         Press("Pause");
@@ -222,6 +209,14 @@ public class MenuTests : GameTest
         Assert.False(pause.Panel.activeSelf);
         Assert.Equal(1f, Time.timeScale);
         Assert.True(Game.InControl());
+
+        Press("Pause");
+        Game.Click(pause.ExitTitleButton);
+        Engine.Step(15);
+        Game.Click(GameObject.Find("ChoicePopUp1").transform.Find("Yes").GetComponent<Button>());
+        Assert.True(Game.RunUntilScene(TitleScene.Name));
+        Assert.Equal(1f, Time.timeScale);
+        Assert.False(GlobalGameStatus.Instance.StateStatus[(int)GlobalGameStatus.GameState.PAUSE]);
     }
 
     [Fact]
@@ -360,28 +355,6 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void StorageTakesTheFocusedStackAndGivesItBack()
-    {
-        TalkTo(WorldMenus.StorageChestName);
-        Engine.Step(2);
-        Assert.True(Screen("StorageUI").activeSelf);
-        Assert.Equal(GameData.StartItem, Selected.name);
-        Item item = CalberixBackend.Instance.ItemData[GameData.StartItem];
-
-        Press("Delete");
-        Assert.Equal(0, PartyManager.Instance.Inventory.GetStackItem(item));
-        Assert.Equal(GameData.StartItemStack, PartyManager.Instance.Storage.GetStackItem(item));
-        Assert.True(Screen("StorageUI").GetComponent<StorageController>().InStorage);
-
-        Press("Delete");
-        Assert.Equal(GameData.StartItemStack, PartyManager.Instance.Inventory.GetStackItem(item));
-
-        Press("Cancel");
-        Assert.False(Screen("StorageUI").activeSelf);
-        Assert.Equal(1f, Time.timeScale);
-    }
-
-    [Fact]
     public void AnItemIsAssignedToAFreeCommandSlot_AMaterialIsRefused()
     {
         PartyManager.Instance.Inventory.AddItems(GameData.Herb, 1);
@@ -450,22 +423,38 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void CarryingMoreThanTheLimitWeighsThePartyDown_UntilTheLoadIsStored()
+    public void StorageTakesTheFocusedStack_ThatOfAnOverloadLiftsTheWeight_AndAnEmptiedInventoryHandsTheFocusOverToGiveBack()
     {
         var icon = GameObject.Find("WorldCanvas").transform.Find("Encumbered/Icon").gameObject;
-        int limit = PartyManager.Instance.Inventory.MaxWeight;
-        int irons = (limit - PartyManager.Instance.Inventory.CurrentWeight) / 2 + 1;
-        PartyManager.Instance.Inventory.AddItems(GameData.Iron, irons);
-        Assert.True(PartyManager.Instance.Inventory.IsOverWeight);
+        var inventory = PartyManager.Instance.Inventory;
+        int irons = (inventory.MaxWeight - inventory.CurrentWeight) / 2 + 1;
+        inventory.AddItems(GameData.Iron, irons);
+        Assert.True(inventory.IsOverWeight);
         Assert.True(icon.activeSelf);
 
         TalkTo(WorldMenus.StorageChestName);
         Engine.Step(2);
+        Assert.True(Screen("StorageUI").activeSelf);
+        Assert.Equal(GameData.StartItem, Selected.name);
         Move(MoveDirection.Down);
         Assert.Equal(GameData.Iron, Selected.name);
         Press("Delete");
-        Assert.False(PartyManager.Instance.Inventory.IsOverWeight);
+        Assert.False(inventory.IsOverWeight);
         Assert.False(icon.activeSelf);
         Assert.Equal(irons, PartyManager.Instance.Storage.GetStackItem(CalberixBackend.Instance.ItemData[GameData.Iron]));
+
+        Item item = CalberixBackend.Instance.ItemData[GameData.StartItem];
+        Assert.Equal(GameData.StartItem, Selected.name);
+        Press("Delete");
+        Assert.Equal(0, inventory.GetStackItem(item));
+        Assert.Equal(GameData.StartItemStack, PartyManager.Instance.Storage.GetStackItem(item));
+        Assert.True(Screen("StorageUI").GetComponent<StorageController>().InStorage);
+        Assert.Equal(GameData.StartItem, Selected.name);
+        Press("Delete");
+        Assert.Equal(GameData.StartItemStack, inventory.GetStackItem(item));
+
+        Press("Cancel");
+        Assert.False(Screen("StorageUI").activeSelf);
+        Assert.Equal(1f, Time.timeScale);
     }
 }
