@@ -2,7 +2,10 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The quest manager's rules: tasks in order, rewards, saved progress, tasks that do not match.</summary>
+/// <summary>
+/// The quest manager's rules that the story (StoryTests) does not reach: a finished quest and a side quest in saved
+/// progress, tasks that do not match, task checkers.
+/// </summary>
 public class QuestTests : GameTest
 {
     public QuestTests()
@@ -24,35 +27,6 @@ public class QuestTests : GameTest
         foreach (Quest quest in quests)
             QuestManager.Instance.QuestData.AddValue(quest);
         return QuestManager.Instance;
-    }
-
-    [Fact]
-    public void AStartedQuestGoesTaskByTaskAndFinishedGivesItsRewards()
-    {
-        PartyManager.Instance.Initialize();
-        PartyManager.Instance.Inventory.Gold = 100;
-        Quest template = NewQuest("MQ-1", QuestEnums.StoryType.Main, "T1", "T2");
-        template.Rewards.Add(new QuestReward { RewardType = QuestEnums.RewardType.Money, rewardNumber = 50 });
-        template.Rewards.Add(new QuestReward { RewardType = QuestEnums.RewardType.Item, rewardString = GameData.Potion, rewardNumber = 2 });
-        QuestManager manager = Manager(template);
-
-        manager.StartQuest("MQ-1");
-        Quest quest = manager.GetCurrentMainQuest();
-        Assert.Equal("T1", quest.GetActiveTask().TaskID);
-        Assert.Equal(QuestEnums.Status.Invisible, manager.GetTaskByKey("T2").Status);
-        Assert.NotSame(template, quest);
-
-        manager.FinishTask("T1");
-        Assert.Equal("T2", quest.GetActiveTask().TaskID);
-        manager.CheckTaskDialog("T2_talk");
-
-        Assert.Empty(manager.GetActiveQuest());
-        Assert.Same(quest, manager.GetFinishQuest()[0]);
-        Assert.Null(manager.GetCurrentMainQuest());
-        Assert.Equal(150, PartyManager.Instance.Inventory.Gold);
-        Assert.Equal(2, PartyManager.Instance.Inventory.GetStackItem(GameData.Potion));
-        // The database's quest is left as written.
-        Assert.Equal(QuestEnums.Status.Invisible, template.ListTasks[0].Status);
     }
 
     [Fact]

@@ -66,6 +66,7 @@ public class StoryTests : GameTest
     public void FinnsQuestionFollowsHisRule_AndAgreeingFinishesTheFirstQuestWithItsRewards()
     {
         var quest = QuestManager.Instance.GetQuestByKey(GameData.FirstQuest);
+        Assert.Equal(QuestEnums.Status.Invisible, QuestManager.Instance.GetTaskByKey(GameData.SecondTask).Status);
 
         // Starting the greeting is the first task's dialogue.
         TalkTo(Story.FinnName);
@@ -88,6 +89,11 @@ public class StoryTests : GameTest
         Assert.Equal(GameData.NewGameCash + GameData.QuestRewardGold, PartyManager.Instance.Inventory.Gold);
         Assert.Equal(GameData.StartItemStack + 1, PartyManager.Instance.Inventory.GetStackItem(GameData.StartItem));
         Assert.True(Engine.RunUntil(Free, 100));
+        // The quest table's own quest is left as written.
+        var table = QuestManager.Instance.QuestData;
+        Quest written = Enumerable.Range(0, table.Count).Select(table.Get).First(q => q.QuestID == GameData.FirstQuest);
+        Assert.NotSame(written, quest);
+        Assert.Equal(QuestEnums.Status.Invisible, written.ListTasks[0].Status);
     }
 
     [Fact]
