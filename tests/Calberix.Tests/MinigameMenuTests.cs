@@ -7,7 +7,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The shopping game (job 27), duels, tournament and skirmish up to the battle or war hand-over and back (28), and
+/// The shopping game (job 27), duels, tournament and a lost skirmish up to the battle or war hand-over and back (28), and
 /// the minigame menu with its rewards and leaderboard (30), in the world of a new game started from the title.
 /// </summary>
 public class MinigameMenuTests : GameTest
@@ -370,40 +370,6 @@ public class MinigameMenuTests : GameTest
     }
 
     [Fact]
-    public void ASkirmishChosenFromTheMenuGoesToTheWarAndAWinPaysItsReward()
-    {
-        int gold = PartyManager.Instance.Inventory.Gold;
-        var skirmish = MiniGames.Skirmish;
-        EventManager.Instance.TriggerEvent(new SkirmishUIEvent(true));
-        Assert.True(GlobalGameStatus.Instance.StateStatus[(int)GameState.State.FreezeWorldEvent]);
-        Engine.Step(2);
-        var row = Rows(skirmish.ListGenerator).GetChild(0).GetComponent<SkirmishData>();
-        var display = skirmish.SkirmishUI.GetComponentInChildren<SkirmishUIDisplay>();
-        Assert.Equal(GameData.TestSkirmish.ToLower(), display.SkirmishName.text);
-        Assert.Equal(GameData.TestSkirmishMoney.ToString(), display.MoneyReward.text);
-
-        Game.Click(row.GetComponent<Button>());
-        Sure();
-        string war, party;
-        var data = TakeHandOver(out war, out party);
-        Assert.Equal(GameData.TestSkirmish, war);
-        Assert.Equal("Skirmish", data.Message);
-        Assert.True(data.mustLose);
-        Assert.False(skirmish.SkirmishUI.activeInHierarchy);
-        Assert.False(GlobalGameStatus.Instance.StateStatus[(int)GameState.State.FreezeWorldEvent]);
-
-        // A won war leaves its message as it was.
-        Return(data, "Skirmish", false);
-        Assert.True(Engine.RunUntil(() => skirmish.RewardUI.activeInHierarchy, 1200));
-        Assert.Equal(gold + GameData.TestSkirmishMoney, PartyManager.Instance.Inventory.Gold);
-        Assert.Equal(1, PartyManager.Instance.Inventory.GetStackItem(GameData.RewardPotion));
-        Assert.Equal(1, Fact("Skirmish " + GameData.TestSkirmish));
-        Minigames.Tap(KeyCode.Return);
-        Assert.True(Engine.RunUntil(() => Game.InControl(), 300));
-        Assert.False(GlobalGameStatus.Instance.StateStatus[(int)GameState.State.OnlyMovement]);
-    }
-
-    [Fact]
     public void ASkirmishLostInTheWarGivesNothing()
     {
         int gold = PartyManager.Instance.Inventory.Gold;
@@ -486,19 +452,11 @@ public class MinigameMenuTests : GameTest
     }
 
     [Fact]
-    public void TwoNpcsDuelInTheArenaTurnAfterTurn()
+    public void TwoNpcsDuelInTheArenaTurnAfterTurn_EachMoveBeatsTheNextAndTheLastBeatsTheFirst()
     {
         var duel = ArenaDuel();
         Assert.NotNull(duel.Fighter1.GetComponentInChildren<NPCDuelerStatus>());
         Assert.Equal(0, duel.Fighter1.GetComponentInChildren<Animator>().GetInteger("State"));
-        Assert.Equal(2, Turn(duel, 1, 2));
-        Assert.Equal(1, Turn(duel, 2, 1));
-    }
-
-    [Fact]
-    public void EachDuelMoveBeatsTheNextAndTheLastBeatsTheFirst()
-    {
-        var duel = ArenaDuel();
         Assert.Equal(2, Turn(duel, 0, 1));
         Assert.Equal(1, Turn(duel, 0, 2));
         Assert.Equal(1, Turn(duel, 2, 1));

@@ -62,12 +62,19 @@ public class WarTests : GameTest
     {
         NewGame();
         int gold = PartyManager.Instance.Inventory.Gold;
+        var skirmish = MiniGames.Skirmish;
         EventManager.Instance.TriggerEvent(new SkirmishUIEvent(true));
+        Assert.True(GlobalGameStatus.Instance.StateStatus[(int)GameState.State.FreezeWorldEvent]);
         Engine.Step(2);
-        Game.Click(MiniGames.Skirmish.ListGenerator.ButtonParent.GetChild(0).GetComponent<Button>());
+        var display = skirmish.SkirmishUI.GetComponentInChildren<SkirmishUIDisplay>();
+        Assert.Equal(GameData.TestSkirmish.ToLower(), display.SkirmishName.text);
+        Assert.Equal(GameData.TestSkirmishMoney.ToString(), display.MoneyReward.text);
+        Game.Click(skirmish.ListGenerator.ButtonParent.GetChild(0).GetComponent<Button>());
         Engine.RunSeconds(0.5f);
         EventSystem.current.Submit();
         TurnBegun();
+        Assert.False(skirmish.SkirmishUI.activeInHierarchy);
+        Assert.False(GlobalGameStatus.Instance.StateStatus[(int)GameState.State.FreezeWorldEvent]);
         WarCharacter ally = Unit(GameData.WarAllyUnit), enemy = WarInfo.WarParticipant.Participants[WarFaction.Enemy1][0].ParticipantObject.GetComponent<WarCharacter>();
         Assert.Same(ally, Playing);
         Assert.Equal(2, enemy.CurrentGrid.ParentGrid.ID);
@@ -83,12 +90,15 @@ public class WarTests : GameTest
         Assert.Equal(0f, enemy.Health.Value);
         Assert.True(((EndWarState)State).isVictory);
 
-        Assert.True(Engine.RunUntil(() => MiniGames.Skirmish.RewardUI.activeInHierarchy, 3000), "no reward");
+        Assert.True(Engine.RunUntil(() => skirmish.RewardUI.activeInHierarchy, 3000), "no reward");
         Assert.Equal(GameData.ArenaRoom, AreaController.Instance.CurrSubAreaData.prefabName);
         Assert.Equal(gold + GameData.TestSkirmishMoney, PartyManager.Instance.Inventory.Gold);
+        Assert.Equal(1, PartyManager.Instance.Inventory.GetStackItem(GameData.RewardPotion));
         Assert.Equal(1, PartyManager.Instance.WorldInfo.GetFact("SkirmishComplete " + GameData.TestSkirmish).Value);
+        Assert.Equal(1, PartyManager.Instance.WorldInfo.GetFact("Skirmish " + GameData.TestSkirmish).Value);
         Game.PressAction("Confirm");
         Assert.True(Engine.RunUntil(Game.InControl, 600));
+        Assert.False(GlobalGameStatus.Instance.StateStatus[(int)GameState.State.OnlyMovement]);
     }
 
     /// <summary>
@@ -248,34 +258,22 @@ public class WarTests : GameTest
     }
 
     [Fact]
-    public void TurningClockwiseTakesTheFirstFacingReachedThatWay()
+    public void TurningTakesTheFirstFacingReachedTheWayAsked_OrTheNearestEitherWay_SkippingIgnoredOnes()
     {
+        // From North: East is 2 steps clockwise, West 2 anticlockwise.
         WarDirection[] roads = { WarDirection.West, WarDirection.East };
-
         Assert.Equal(WarDirection.East, DirectionUtility.ClosestDirection(WarDirection.North, roads, 1));
         Assert.Equal(WarDirection.West, DirectionUtility.ClosestDirection(WarDirection.North, roads, -1));
-    }
-
-    [Fact]
-    public void TurningEitherWayTakesTheNearestFacingAndSkipsIgnoredOnes()
-    {
-        // From North: SouthEast is 3 steps clockwise, West 2 steps anticlockwise.
-        WarDirection[] roads = { WarDirection.SouthEast, WarDirection.West };
+        // Equally near either way: the earlier road in the list wins.
         Assert.Equal(WarDirection.West, DirectionUtility.ClosestDirection(WarDirection.North, roads, 0));
 
-        WarDirection[] ignored = { WarDirection.West };
-        Assert.Equal(WarDirection.SouthEast, DirectionUtility.ClosestDirection(WarDirection.North, roads, 0, ignored));
+        // SouthEast is 3 steps clockwise, West 2 anticlockwise.
+        WarDirection[] far = { WarDirection.SouthEast, WarDirection.West };
+        Assert.Equal(WarDirection.West, DirectionUtility.ClosestDirection(WarDirection.North, far, 0));
+        Assert.Equal(WarDirection.SouthEast, DirectionUtility.ClosestDirection(WarDirection.North, far, 0, new[] { WarDirection.West }));
 
-        // Equally near either way: the earlier road in the list wins.
-        WarDirection[] tie = { WarDirection.East, WarDirection.West };
-        Assert.Equal(WarDirection.East, DirectionUtility.ClosestDirection(WarDirection.North, tie, 0));
-    }
-
-    [Fact]
-    public void WithNoRoadAUnitKeepsItsFacingButAGridAsksForNone()
-    {
+        // With no road a unit keeps its facing, but a grid asks for none.
         WarDirection[] none = new WarDirection[0];
-
         Assert.Equal(WarDirection.South, DirectionUtility.ClosestDirection(WarDirection.South, none, 0));
         Assert.Equal(WarDirection.None, DirectionUtility.ClosestDirection(WarDirection.South, none));
     }
