@@ -16,25 +16,12 @@ public class SoundTests : GameTest
     static AkPost LastPost => AkSoundEngine.Posts[AkSoundEngine.Posts.Count - 1];
 
     [Fact]
-    public void MusicRequestPostsTheMappedEventOnTheManager()
-    {
-        var manager = NewManager();
-
-        WwiseManager.Instance.PlayBG(WwiseManager.BGM.Tel_Harran);
-
-        Assert.Single(AkSoundEngine.Posts);
-        Assert.Equal(manager.SearchBGM(WwiseManager.BGM.Tel_Harran), LastPost.EventId);
-        Assert.Equal(AK.EVENTS.PLAY_TEL_HARAN, LastPost.EventId);
-        Assert.Same(manager.gameObject, LastPost.GameObject);
-        Assert.True(AkSoundEngine.IsPlaying(LastPost.PlayingId));
-        Assert.Equal(AK.EVENTS.PLAY_TEL_HARAN, manager.CurrentBGM);
-    }
-
-    [Fact]
-    public void SoundEffectRequestPostsTheMappedEvent()
+    public void AnEffectPostsItsMappedEventOnTheManagerOrTheTarget_OneWithoutAnEventPostsNothing()
     {
         var manager = NewManager();
         var target = new GameObject("Target");
+        manager.PlaySFX(WwiseManager.WorldFX.Jump_Fall);
+        Assert.Empty(AkSoundEngine.Posts);
 
         manager.PlaySFX(WwiseManager.UIFX.Confirm);
         Assert.Equal(manager.SearchUIFX(WwiseManager.UIFX.Confirm), LastPost.EventId);
@@ -46,22 +33,14 @@ public class SoundTests : GameTest
     }
 
     [Fact]
-    public void EffectWithoutEventPostsNothing()
-    {
-        var manager = NewManager();
-
-        manager.PlaySFX(WwiseManager.WorldFX.Jump_Fall);
-        manager.StopSFX(WwiseManager.UIFX.Confirm);
-
-        Assert.Empty(AkSoundEngine.Posts);
-    }
-
-    [Fact]
-    public void SameTrackIsNotRestartedAndANewTrackFadesTheOldOneOut()
+    public void AMusicRequestPlaysOnTheManager_TheSameTrackIsNotRestartedAndANewTrackFadesTheOldOneOut()
     {
         var manager = NewManager();
         manager.PlayBG(WwiseManager.BGM.Main_Menu);
+        Assert.Equal(AK.EVENTS.PLAY_MAIN_MENU, LastPost.EventId);
+        Assert.Same(manager.gameObject, LastPost.GameObject);
         uint first = LastPost.PlayingId;
+        Assert.True(AkSoundEngine.IsPlaying(first));
 
         manager.PlayBG(WwiseManager.BGM.Main_Menu);
         Assert.Single(AkSoundEngine.Posts);
@@ -150,10 +129,11 @@ public class SoundTests : GameTest
     }
 
     [Fact]
-    public void LoopingEffectsStopThroughTheirPairedStopEvent()
+    public void LoopingEffectsStopThroughTheirPairedStopEvent_OthersPostNothing()
     {
         var manager = NewManager();
 
+        manager.StopSFX(WwiseManager.UIFX.Confirm);
         manager.StopSFX(WwiseManager.WorldFX.Join_Party);
         manager.StopSFX(WwiseManager.MinigameFX.TargetHit_Charge);
         manager.StopSFX(WwiseManager.MinigameFX.Fencing_Win);
@@ -163,20 +143,13 @@ public class SoundTests : GameTest
     }
 
     [Fact]
-    public void VolumeIsScaledByThePlayersSetting()
+    public void AVolumeIsScaledByThePlayersSetting_AtOnceOrFadedOverTheTimeGiven()
     {
         var manager = NewManager();
         GameSetting.Volume[(int)WwiseManager.SoundType.SFX] = 80;
-
         manager.SetSoundVolume(WwiseManager.SoundType.SFX, 50);
-
         Assert.Equal(40f, AkSoundEngine.RTPCValue("SFX"));
-    }
 
-    [Fact]
-    public void VolumeWithATimeFadesToItsTarget()
-    {
-        var manager = NewManager();
         GameSetting.Volume[(int)WwiseManager.SoundType.BGM] = 20;
 
         manager.SetSoundVolume(WwiseManager.SoundType.BGM, 100, 1f);
