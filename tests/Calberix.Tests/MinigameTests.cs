@@ -463,7 +463,7 @@ public class MinigameTests : GameTest
     }
 
     [Fact]
-    public void MonsterArenaScoresTheKillsAndEndsWhenTheMonstersFellTheBrawler()
+    public void MonsterArenaScoresTheKillsAndEndsWhenTheMonstersFellTheBrawler_PlayedAgainItStartsAfresh()
     {
         Minigames.Play(MiniGameType.BattleArena);
         var arena = Minigames.Arena;
@@ -489,6 +489,19 @@ public class MinigameTests : GameTest
         Assert.Equal(MiniGameType.BattleArena, end.type);
         Assert.Equal(10, end.score);
         BackInTheWorld(arena.gameObject, end.score);
+
+        // Played again, the run starts afresh from the pools.
+        Minigames.Play(MiniGameType.BattleArena);
+        Assert.True(arena.gameObject.activeSelf);
+        var brawler = Brawler(arena);
+        Assert.False(brawler.Dead);
+        Assert.Equal(MonsterArena.PlayerHealth, brawler.Health);
+        Assert.Equal(0, arena.Wave);
+        Assert.True(Engine.RunUntil(() => Monsters(arena).Count == 3, 300));
+        Assert.All(Monsters(arena), m => Assert.Equal(m.MaxHealth, m.Health));
+        Engine.Step(1);
+        Assert.Equal("0", arena.ScoreNumber.text);
+        Assert.Single(UnityEngine.Object.FindObjectsOfType<BEU_Player>());
     }
 
     [Fact]
@@ -617,29 +630,5 @@ public class MinigameTests : GameTest
             case BEU_PowerUp.ItemType.Timer: Assert.InRange(Game.Get<float>(arena, "_Timer"), 120f - 31f + power.Value, 120f - 30f + power.Value); break;
             case BEU_PowerUp.ItemType.Score: Assert.Equal(points + power.Value, Score(arena) + Game.Get<int>(arena, "PointsAddition")); break;
         }
-    }
-
-    [Fact]
-    public void MonsterArenaPlayedAgainStartsAFreshRunFromThePools()
-    {
-        Minigames.Play(MiniGameType.BattleArena);
-        var arena = Minigames.Arena;
-        var first = Closest(arena);
-        Slash(arena, first);
-        Assert.True(Engine.RunUntil(() => scores.Count == 1, 60 * 60));
-        Engine.RunSeconds(2.1f);
-        Assert.False(arena.gameObject.activeSelf);
-
-        Minigames.Play(MiniGameType.BattleArena);
-        Assert.True(arena.gameObject.activeSelf);
-        var brawler = Brawler(arena);
-        Assert.False(brawler.Dead);
-        Assert.Equal(MonsterArena.PlayerHealth, brawler.Health);
-        Assert.Equal(0, arena.Wave);
-        Assert.True(Engine.RunUntil(() => Monsters(arena).Count == 3, 300));
-        Assert.All(Monsters(arena), m => Assert.Equal(m.MaxHealth, m.Health));
-        Engine.Step(1);
-        Assert.Equal("0", arena.ScoreNumber.text);
-        Assert.Single(UnityEngine.Object.FindObjectsOfType<BEU_Player>());
     }
 }
