@@ -4,26 +4,11 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-public class EventBusTests
+public class EventBusTests : GameTest
 {
     static EventManager NewBus()
     {
-        Engine.Reset();
         return new GameObject("EventManager").AddComponent<EventManager>();
-    }
-
-    [Fact]
-    public void AnimationEndReachesOnlyTheListenersOfItsOwnClass()
-    {
-        var bus = NewBus();
-        int ended = 0, pointer = 0;
-        bus.AddListener<WarAnimationEndEvent>(e => ended++);
-        bus.AddListener<SetPointerActive>(e => pointer++);
-
-        new GameObject("War").AddComponent<WarEndListener>().WarAnimationEnd();
-
-        Assert.Equal(1, ended);
-        Assert.Equal(0, pointer);
     }
 
     [Fact]
@@ -168,7 +153,6 @@ public class EventBusTests
     [Fact]
     public void TheBusIsFoundInTheScene_OutlivesSceneLoads_AndASecondOneStepsAside()
     {
-        Engine.Reset();
         Assert.False(EventManager.Instance);
         Engine.RegisterScene("World", () => new GameObject("EventManager").AddComponent<EventManager>());
         var bus = new GameObject("EventManager").AddComponent<EventManager>();

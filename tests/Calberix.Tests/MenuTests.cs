@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using Calberix.core;
 using UnityEngine;
@@ -10,29 +9,13 @@ using Xunit;
 /// <summary>
 /// The menu jobs in the world a new game reaches, through the controls the player uses: inventory and items (9),
 /// equipment (10), magic presets (11), shops (12), crafting and alchemy (13), storage (14), party and formation (15),
-/// attribute points (16), fast travel (19) and the pause menu (35). Files go under a temporary HOME.
+/// attribute points (16), fast travel (19) and the pause menu (35).
 /// </summary>
-public class MenuTests : IDisposable
+public class MenuTests : GameTest
 {
-    readonly string home;
-
     public MenuTests()
     {
-        home = Path.Combine(Path.GetTempPath(), "calberix-menus-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(home);
-        Environment.SetEnvironmentVariable("HOME", home);
-        CalberixBackend.SavePath = Path.Combine(home, "Documents", "save");
-        Engine.Reset();
-        Game.Boot();
-        Assert.True(Game.NewGameFromTitle());
-    }
-
-    public void Dispose()
-    {
-        var exceptions = Engine.Exceptions.ToArray();
-        Engine.Reset();
-        try { Directory.Delete(home, true); } catch (IOException) { }
-        Assert.Empty(exceptions);
+        NewGame();
     }
 
     // ---- the player's controls ----
@@ -50,16 +33,11 @@ public class MenuTests : IDisposable
         }
     }
 
-    /// <summary>Holds the stick right (or left) for a frame, as many times.</summary>
+    /// <summary>Pushes the stick right (or left) for a frame, as many times.</summary>
     static void Tilt(float horizontal, int times)
     {
         for (int i = 0; i < times; i++)
-        {
-            Rewired.ReInput.SetActionAxis("Horizontal", horizontal);
-            Engine.Step(1);
-            Rewired.ReInput.SetActionAxis("Horizontal", 0f);
-            Engine.Step(1);
-        }
+            Push("Horizontal", horizontal);
     }
 
     /// <summary>Answers the pop-up once its buttons show and take the focus: its first (Yes, OK) or No.</summary>
@@ -76,18 +54,6 @@ public class MenuTests : IDisposable
     static PauseUIController Menu => PauseUIController.Instance;
 
     static GameObject Screen(string name) => GameObject.Find("WorldCanvas").transform.Find("UI/" + name).gameObject;
-
-    static Collider Reach => AreaController.Instance.CurrPlayer.transform.Find("Interaction").GetComponent<Collider>();
-
-    /// <summary>Walks the leader's reach into someone (the physics engine's message) and presses Confirm there.</summary>
-    static void TalkTo(string name)
-    {
-        var person = AreaController.Instance.CurrRoom.transform.Find(name);
-        var trigger = person.Find("TalkTrigger") ?? person;
-        trigger.SendMessage("OnTriggerEnter", Reach);
-        Press("Confirm");
-        Engine.RunSeconds(0.6f);
-    }
 
     /// <summary>Opens the in-game menu with the Menu button and submits the main page's entry, counted from the top.</summary>
     static void OpenMenuAt(int entry)
@@ -132,38 +98,25 @@ public class MenuTests : IDisposable
     }
 
     [Fact]
-    public void AttributePointsAreTriedOnTheStatusPageAndSpentOnlyOnceConfirmed()
-    {
-        Leader.AttributePoint = 3;
-        int strength = (int)Leader.BaseBattleAttributes[Calberix.core.Attribute.STR];
-        OpenLeadersPages();
-        Assert.Equal("STR", Selected.name);
-
-        Tilt(1f, 4);
-        Assert.Equal(strength, (int)Leader.BaseBattleAttributes[Calberix.core.Attribute.STR]);
-        Press("Confirm");
-        Answer(true);
-
-        Assert.Equal(strength + 3, (int)Leader.BaseBattleAttributes[Calberix.core.Attribute.STR]);
-        Assert.Equal(0, Leader.AttributePoint);
-    }
-
-    [Fact]
-    public void TheGrimoireAnAttributeLeadsToIsShown_AndLearnedOnceThePointsReachIt()
+    public void AttributePointsAreTriedOnTheStatusPageAndSpentOnlyOnceConfirmed_AndTheGrimoireTheyReachIsShownAndLearned()
     {
         Leader.AttributePoint = GameData.GrimoireIntelligence - GameData.LeaderIntelligence;
         OpenLeadersPages();
         var preview = Screen("InGameMenu/CharacterPages/Status/NextGrimoires").GetComponent<ShowNextGrimoire>();
         Assert.False(preview.PreviewHolder.activeSelf);
+        Assert.Equal("STR", Selected.name);
         Move(MoveDirection.Down, 3);
         Assert.Equal("INT", Selected.name);
         Assert.True(preview.PreviewHolder.activeSelf);
         Assert.Equal(new[] { GameData.GrimoireMagicName }, preview.GetComponentsInChildren<MagicSkillData>().Select(m => m.name).ToArray());
 
-        Tilt(1f, Leader.AttributePoint);
+        // One push more than there are points; nothing is spent before the choice is confirmed.
+        Tilt(1f, Leader.AttributePoint + 1);
+        Assert.Equal(GameData.LeaderIntelligence, (int)Leader.BaseBattleAttributes[Calberix.core.Attribute.INT]);
         Press("Confirm");
         Answer(true);
         Answer(true);
+        Assert.Equal(GameData.GrimoireIntelligence, (int)Leader.BaseBattleAttributes[Calberix.core.Attribute.INT]);
         Assert.NotNull(Leader.Magics.GetMagicPreset(GameData.GrimoireMagic));
         Assert.Equal(0, Leader.AttributePoint);
     }
@@ -241,7 +194,7 @@ public class MenuTests : IDisposable
     }
 
     [Fact]
-    public void PauseStopsTheGameUnderThePausePanel_AndPauseAgainResumes()
+    public void PauseStopsTheGameUnderThePausePanel_PauseAgainResumes_AndItsExitReturnsToTheTitle()
     {
         var pause = UnityEngine.Object.FindObjectOfType<PauseMenuController>();
         Press("Pause");
@@ -256,6 +209,14 @@ public class MenuTests : IDisposable
         Assert.False(pause.Panel.activeSelf);
         Assert.Equal(1f, Time.timeScale);
         Assert.True(Game.InControl());
+
+        Press("Pause");
+        Game.Click(pause.ExitTitleButton);
+        Engine.Step(15);
+        Game.Click(GameObject.Find("ChoicePopUp1").transform.Find("Yes").GetComponent<Button>());
+        Assert.True(Game.RunUntilScene(TitleScene.Name));
+        Assert.Equal(1f, Time.timeScale);
+        Assert.False(GlobalGameStatus.Instance.StateStatus[(int)GlobalGameStatus.GameState.PAUSE]);
     }
 
     [Fact]
@@ -311,10 +272,8 @@ public class MenuTests : IDisposable
         Assert.Equal(1f, Time.timeScale);
 
         // Back in the world, Tab shows the idle overlay with the gold left.
-        Assert.True(Engine.RunUntil(() => GlobalGameStatus.Instance.IsStateNormal() && Game.InControl(), 120));
-        Input.Press(KeyCode.Tab);
-        Engine.Step(1);
-        Input.Release(KeyCode.Tab);
+        Assert.True(Engine.RunUntil(Free, 120));
+        Minigames.Tap(KeyCode.Tab);
         Engine.RunSeconds(0.6f);
         var money = GameObject.Find("WorldCanvas").transform.Find("IdleUI/Money");
         Assert.Equal(PartyManager.Instance.Inventory.Gold.ToString(), money.Find("Text").GetComponent<Text>().text);
@@ -334,10 +293,7 @@ public class MenuTests : IDisposable
 
         Press("Confirm");
         Assert.Equal("Amount", Selected.name);
-        Rewired.ReInput.SetActionAxis("Horizontal", 1f);
-        Engine.RunSeconds(0.15f);
-        Rewired.ReInput.SetActionAxis("Horizontal", 0f);
-        Engine.Step(1);
+        Push("Horizontal", 1f, 9);
         Press("Confirm");
 
         Assert.Equal(GameData.NewGameCash - 2 * GameData.PotionRecipePrice, PartyManager.Instance.Inventory.Gold);
@@ -396,28 +352,6 @@ public class MenuTests : IDisposable
         Assert.Equal(GameData.Sword, Leader.Equipment().ID);
         Assert.Equal(GameData.NewGameCash - GameData.SwordRecipePrice, PartyManager.Instance.Inventory.Gold);
         Assert.Equal(0, PartyManager.Instance.Inventory.GetStackItem(GameData.Iron));
-    }
-
-    [Fact]
-    public void StorageTakesTheFocusedStackAndGivesItBack()
-    {
-        TalkTo(WorldMenus.StorageChestName);
-        Engine.Step(2);
-        Assert.True(Screen("StorageUI").activeSelf);
-        Assert.Equal(GameData.StartItem, Selected.name);
-        Item item = CalberixBackend.Instance.ItemData[GameData.StartItem];
-
-        Press("Delete");
-        Assert.Equal(0, PartyManager.Instance.Inventory.GetStackItem(item));
-        Assert.Equal(GameData.StartItemStack, PartyManager.Instance.Storage.GetStackItem(item));
-        Assert.True(Screen("StorageUI").GetComponent<StorageController>().InStorage);
-
-        Press("Delete");
-        Assert.Equal(GameData.StartItemStack, PartyManager.Instance.Inventory.GetStackItem(item));
-
-        Press("Cancel");
-        Assert.False(Screen("StorageUI").activeSelf);
-        Assert.Equal(1f, Time.timeScale);
     }
 
     [Fact]
@@ -489,40 +423,38 @@ public class MenuTests : IDisposable
     }
 
     [Fact]
-    public void TheRadarGraphPlacesEachValueOnItsAxis_ClampedToTheRim()
-    {
-        var radar = new GameObject("Radar").AddComponent<RadarGraphUI>();
-        radar.Radius = 10f;
-        radar.districtValue = new[] { 10, 20, 0, 40, 5 };
-        radar.maxValue = 20f;
-        radar.UpdateGraph();
-
-        Assert.True(radar.IsReady);
-        Assert.Equal(5f, radar.Points[0].y, 4);
-        Assert.Equal(0f, radar.Points[0].x, 4);
-        Assert.Equal(10f, radar.Points[1].magnitude, 4);
-        Assert.Equal(Vector2.zero, radar.Points[2]);
-        Assert.Equal(10f, radar.Points[3].magnitude, 4);
-        Assert.True(radar.Points[1].x > 0f);
-    }
-
-    [Fact]
-    public void CarryingMoreThanTheLimitWeighsThePartyDown_UntilTheLoadIsStored()
+    public void StorageTakesTheFocusedStack_ThatOfAnOverloadLiftsTheWeight_AndAnEmptiedInventoryHandsTheFocusOverToGiveBack()
     {
         var icon = GameObject.Find("WorldCanvas").transform.Find("Encumbered/Icon").gameObject;
-        int limit = PartyManager.Instance.Inventory.MaxWeight;
-        int irons = (limit - PartyManager.Instance.Inventory.CurrentWeight) / 2 + 1;
-        PartyManager.Instance.Inventory.AddItems(GameData.Iron, irons);
-        Assert.True(PartyManager.Instance.Inventory.IsOverWeight);
+        var inventory = PartyManager.Instance.Inventory;
+        int irons = (inventory.MaxWeight - inventory.CurrentWeight) / 2 + 1;
+        inventory.AddItems(GameData.Iron, irons);
+        Assert.True(inventory.IsOverWeight);
         Assert.True(icon.activeSelf);
 
         TalkTo(WorldMenus.StorageChestName);
         Engine.Step(2);
+        Assert.True(Screen("StorageUI").activeSelf);
+        Assert.Equal(GameData.StartItem, Selected.name);
         Move(MoveDirection.Down);
         Assert.Equal(GameData.Iron, Selected.name);
         Press("Delete");
-        Assert.False(PartyManager.Instance.Inventory.IsOverWeight);
+        Assert.False(inventory.IsOverWeight);
         Assert.False(icon.activeSelf);
         Assert.Equal(irons, PartyManager.Instance.Storage.GetStackItem(CalberixBackend.Instance.ItemData[GameData.Iron]));
+
+        Item item = CalberixBackend.Instance.ItemData[GameData.StartItem];
+        Assert.Equal(GameData.StartItem, Selected.name);
+        Press("Delete");
+        Assert.Equal(0, inventory.GetStackItem(item));
+        Assert.Equal(GameData.StartItemStack, PartyManager.Instance.Storage.GetStackItem(item));
+        Assert.True(Screen("StorageUI").GetComponent<StorageController>().InStorage);
+        Assert.Equal(GameData.StartItem, Selected.name);
+        Press("Delete");
+        Assert.Equal(GameData.StartItemStack, inventory.GetStackItem(item));
+
+        Press("Cancel");
+        Assert.False(Screen("StorageUI").activeSelf);
+        Assert.Equal(1f, Time.timeScale);
     }
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using Rewired;
 using UnityEngine;
 using Xunit;
@@ -10,33 +9,16 @@ using Xunit;
 /// the world of a new game started from the title. Each is started as an NPC's offer starts it (through the minigame
 /// menu), played with the keys and ended by the game's own rules, back to the world.
 /// </summary>
-public class MinigameTests : IDisposable
+public class MinigameTests : GameTest
 {
-    readonly string home;
     readonly List<CloseMiniGameScoreEvent> scores = new List<CloseMiniGameScoreEvent>();
 
     public MinigameTests()
     {
-        home = Path.Combine(Path.GetTempPath(), "calberix-mini-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(home);
-        Environment.SetEnvironmentVariable("HOME", home);
-        CalberixBackend.SavePath = Path.Combine(home, "Documents", "save");
-        Engine.Reset();
-        PlayerPrefs.SetInt("Language", (int)Language.ENGLISH);
-        PlayerPrefs.Save();
-        Game.Boot();
-        Assert.True(Game.NewGameFromTitle());
+        NewGame();
         // The leader's model set as the story leaves it after the opening (whose blank stand-in sets none).
         PartyManager.Instance.StoryProgression.ChangeModelData(GameData.Leader, 1);
         EventManager.Instance.AddListener<CloseMiniGameScoreEvent>(e => scores.Add(e));
-    }
-
-    public void Dispose()
-    {
-        var exceptions = Engine.Exceptions.ToArray();
-        Engine.Reset();
-        try { Directory.Delete(home, true); } catch (IOException) { }
-        Assert.Empty(exceptions);
     }
 
     /// <summary>The menu closes the minigame (two fades): the world is back and the score is paid in training points.</summary>
@@ -481,7 +463,7 @@ public class MinigameTests : IDisposable
     }
 
     [Fact]
-    public void MonsterArenaScoresTheKillsAndEndsWhenTheMonstersFellTheBrawler()
+    public void MonsterArenaScoresTheKillsAndEndsWhenTheMonstersFellTheBrawler_PlayedAgainItStartsAfresh()
     {
         Minigames.Play(MiniGameType.BattleArena);
         var arena = Minigames.Arena;
@@ -507,6 +489,19 @@ public class MinigameTests : IDisposable
         Assert.Equal(MiniGameType.BattleArena, end.type);
         Assert.Equal(10, end.score);
         BackInTheWorld(arena.gameObject, end.score);
+
+        // Played again, the run starts afresh from the pools.
+        Minigames.Play(MiniGameType.BattleArena);
+        Assert.True(arena.gameObject.activeSelf);
+        var brawler = Brawler(arena);
+        Assert.False(brawler.Dead);
+        Assert.Equal(MonsterArena.PlayerHealth, brawler.Health);
+        Assert.Equal(0, arena.Wave);
+        Assert.True(Engine.RunUntil(() => Monsters(arena).Count == 3, 300));
+        Assert.All(Monsters(arena), m => Assert.Equal(m.MaxHealth, m.Health));
+        Engine.Step(1);
+        Assert.Equal("0", arena.ScoreNumber.text);
+        Assert.Single(UnityEngine.Object.FindObjectsOfType<BEU_Player>());
     }
 
     [Fact]
@@ -635,29 +630,5 @@ public class MinigameTests : IDisposable
             case BEU_PowerUp.ItemType.Timer: Assert.InRange(Game.Get<float>(arena, "_Timer"), 120f - 31f + power.Value, 120f - 30f + power.Value); break;
             case BEU_PowerUp.ItemType.Score: Assert.Equal(points + power.Value, Score(arena) + Game.Get<int>(arena, "PointsAddition")); break;
         }
-    }
-
-    [Fact]
-    public void MonsterArenaPlayedAgainStartsAFreshRunFromThePools()
-    {
-        Minigames.Play(MiniGameType.BattleArena);
-        var arena = Minigames.Arena;
-        var first = Closest(arena);
-        Slash(arena, first);
-        Assert.True(Engine.RunUntil(() => scores.Count == 1, 60 * 60));
-        Engine.RunSeconds(2.1f);
-        Assert.False(arena.gameObject.activeSelf);
-
-        Minigames.Play(MiniGameType.BattleArena);
-        Assert.True(arena.gameObject.activeSelf);
-        var brawler = Brawler(arena);
-        Assert.False(brawler.Dead);
-        Assert.Equal(MonsterArena.PlayerHealth, brawler.Health);
-        Assert.Equal(0, arena.Wave);
-        Assert.True(Engine.RunUntil(() => Monsters(arena).Count == 3, 300));
-        Assert.All(Monsters(arena), m => Assert.Equal(m.MaxHealth, m.Health));
-        Engine.Step(1);
-        Assert.Equal("0", arena.ScoreNumber.text);
-        Assert.Single(UnityEngine.Object.FindObjectsOfType<BEU_Player>());
     }
 }

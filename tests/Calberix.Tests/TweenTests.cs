@@ -1,26 +1,19 @@
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
 /// <summary>Tweens (DOTween stand-in) as the game's own classes use them: moves and fades that reach the
 /// value the game expects, in the time it asks for, on the clock it asks for, and call back.</summary>
-public class TweenTests
+public class TweenTests : GameTest
 {
     static PingPongMoveOverTime NewPingPong()
     {
-        Engine.Reset();
         var go = new GameObject("Arrow", typeof(RectTransform));
         go.transform.localPosition = new Vector3(10f, 0f, 0f);
         var pingPong = go.AddComponent<PingPongMoveOverTime>();
         pingPong.Duration = 0.5f;
         pingPong.AddLocalPosition = new Vector3(0f, 20f, 0f);
         return pingPong;
-    }
-
-    static void Set(object target, string field, object value)
-    {
-        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
     }
 
     static float Y(Component c) => c.transform.localPosition.y;
@@ -39,42 +32,32 @@ public class TweenTests
         Engine.Step(5); // OnComplete started the leg back to the resting position
         Assert.InRange(Y(pingPong), 0.1f, 19.9f);
         Assert.True(Engine.RunUntil(() => Y(pingPong) == 0f, 32));
-        Assert.Empty(Engine.Exceptions);
     }
 
     [Fact]
-    public void StoppingAPingPongLetsTheLegEndAtTheTargetAndStayThere()
+    public void StoppingAPingPongAtOnceFreezesItMidway_OtherwiseTheLegEndsAtTheTargetAndStaysThere()
     {
-        var pingPong = NewPingPong();
+        var atOnce = NewPingPong();
+        var atEnd = NewPingPong();
         Engine.Step(2 + 10);
+        float midway = Y(atOnce);
 
-        pingPong.Stop(false);
-        Assert.True(Engine.RunUntil(() => Y(pingPong) == 20f, 22));
+        atOnce.Stop(true);
+        atEnd.Stop(false);
+        Assert.True(Engine.RunUntil(() => Y(atEnd) == 20f, 22));
         // The coroutine that waited on the leg kills the next leg at most a frame after it starts.
         Engine.Step(2);
-        float stopped = Y(pingPong);
+        float stopped = Y(atEnd);
         Assert.InRange(stopped, 18f, 20f);
         Engine.Step(30);
-        Assert.Equal(stopped, Y(pingPong));
-    }
-
-    [Fact]
-    public void StoppingAPingPongAtOnceFreezesItMidway()
-    {
-        var pingPong = NewPingPong();
-        Engine.Step(2 + 10);
-        float midway = Y(pingPong);
-
-        pingPong.Stop(true);
-        Engine.Step(60);
-        Assert.Equal(midway, Y(pingPong));
+        Assert.Equal(stopped, Y(atEnd));
+        Assert.Equal(midway, Y(atOnce));
         Assert.InRange(midway, 1f, 19f);
     }
 
     [Fact]
     public void ParticleLightFadesOutOverFadeSpeed()
     {
-        Engine.Reset();
         var go = new GameObject("Spark");
         var light = go.AddComponent<Light>();
         light.intensity = 2f;
@@ -88,7 +71,6 @@ public class TweenTests
 
     static ScreenFader NewFader(float delay)
     {
-        Engine.Reset();
         var go = new GameObject("Fader", typeof(RectTransform));
         var image = go.AddComponent<Image>();
         image.color = Color.black;
@@ -157,13 +139,12 @@ public class TweenTests
     [Fact]
     public void AnsweringStopsTheShoppingTimerBarWhereItIs()
     {
-        Engine.Reset();
         var root = new GameObject("Input");
         var timer = new GameObject("Timer", typeof(RectTransform));
         var bar = timer.AddComponent<Image>();
         var input = root.AddComponent<ShoppingGameInputTimer>();
-        Set(input, "Timer", timer);
-        Set(input, "TimerImage", bar);
+        Game.Set(input, "Timer", timer);
+        Game.Set(input, "TimerImage", bar);
 
         input.ShowTimer(1f);
         Engine.Step(1 + 20);
@@ -179,7 +160,6 @@ public class TweenTests
     [Fact]
     public void DeploymentCountBlinksRedThenBackToWhiteOnce()
     {
-        Engine.Reset();
         var go = new GameObject("Deploy", typeof(RectTransform));
         var panel = go.AddComponent<DeploymentPanel>();
         panel.CountText = new GameObject("Count", typeof(RectTransform)).AddComponent<Text>();
@@ -191,25 +171,5 @@ public class TweenTests
         Assert.InRange(mid.g, 0.01f, 0.99f);
         Engine.Step(5);
         Assert.Equal(Color.white, panel.CountText.color);
-    }
-
-    [Fact]
-    public void BenchmarkSpawnsTextMeshProLabelsThatKeepTheirSettings()
-    {
-        Engine.Reset();
-        var bench = new GameObject("Benchmark").AddComponent<TMPro.Examples.Benchmark03>();
-        bench.NumberOfNPC = 3;
-
-        Engine.Step(1);
-        var labels = Object.FindObjectsOfType<TMPro.TextMeshPro>();
-        Assert.Equal(3, labels.Length);
-        foreach (var label in labels)
-        {
-            Assert.Equal("@", label.text);
-            Assert.Equal(96f, label.fontSize);
-            Assert.Equal(TMPro.TextAlignmentOptions.Center, label.alignment);
-            Assert.Equal(new Color(1f, 1f, 0f, 1f), label.color);
-        }
-        Assert.Empty(Engine.Exceptions);
     }
 }

@@ -6,12 +6,11 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>The game's menu pieces driven through the event system: selection, submit, cancel, moves and typing.</summary>
-public class UiTests
+/// <summary>The game's menu pieces driven through the event system (selection, submit, cancel, moves and typing), and the radar graph.</summary>
+public class UiTests : GameTest
 {
     static EventSystem NewEventSystem()
     {
-        Engine.Reset();
         return new GameObject("EventSystem").AddComponent<EventSystem>();
     }
 
@@ -33,37 +32,26 @@ public class UiTests
     }
 
     [Fact]
-    public void SubmitOnTheSelectedButtonRunsItsClickEventAndCancelDoesNot()
+    public void ACustomTriggerRunsItsEventOnItsOwnSignal_SubmitForAClick_AndADeselectAlsoWhenTurnedOffSelected()
     {
         var es = NewEventSystem();
         var button = Ui<Button>("Confirm");
-        int clicks = 0;
+        var other = Ui<Button>("Other");
+        int clicks = 0, deselects = 0;
         Trigger(button.gameObject, BaseEnum.EventType.OnClick, () => clicks++);
+        Trigger(button.gameObject, BaseEnum.EventType.OnDeselect, () => deselects++);
         button.Select();
 
         Assert.True(es.Cancel());
         Assert.Equal(0, clicks);
         es.Submit();
         Assert.Equal(1, clicks);
-        Assert.Empty(Engine.Exceptions);
-    }
 
-    [Fact]
-    public void DeselectEventRunsWhenTheSelectionMovesAwayAndWhenThePanelIsTurnedOff()
-    {
-        var es = NewEventSystem();
-        var first = Ui<Button>("First");
-        var second = Ui<Button>("Second");
-        int deselects = 0;
-        Trigger(first.gameObject, BaseEnum.EventType.OnDeselect, () => deselects++);
-
-        first.Select();
-        second.Select();
+        other.Select();
         Assert.Equal(1, deselects);
-        Assert.Same(second.gameObject, es.currentSelectedGameObject);
-
-        first.Select();
-        first.gameObject.SetActive(false);
+        Assert.Same(other.gameObject, es.currentSelectedGameObject);
+        button.Select();
+        button.gameObject.SetActive(false);
         Assert.Equal(2, deselects);
     }
 
@@ -156,7 +144,6 @@ public class UiTests
         entries[0].Select();
         Assert.Equal(1f, bar.value, 4);
         Assert.Equal(1f, mirror.value, 4);
-        Assert.Empty(Engine.Exceptions);
     }
 
     [Fact]
@@ -193,6 +180,23 @@ public class UiTests
         Assert.Equal("", field.text);
         Assert.Same(rename.gameObject, es.currentSelectedGameObject);
         Assert.False(panel.activeSelf);
-        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void TheRadarGraphPlacesEachValueOnItsAxis_ClampedToTheRim()
+    {
+        var radar = new GameObject("Radar").AddComponent<RadarGraphUI>();
+        radar.Radius = 10f;
+        radar.districtValue = new[] { 10, 20, 0, 40, 5 };
+        radar.maxValue = 20f;
+        radar.UpdateGraph();
+
+        Assert.True(radar.IsReady);
+        Assert.Equal(5f, radar.Points[0].y, 4);
+        Assert.Equal(0f, radar.Points[0].x, 4);
+        Assert.Equal(10f, radar.Points[1].magnitude, 4);
+        Assert.Equal(Vector2.zero, radar.Points[2]);
+        Assert.Equal(10f, radar.Points[3].magnitude, 4);
+        Assert.True(radar.Points[1].x > 0f);
     }
 }
