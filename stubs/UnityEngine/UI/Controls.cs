@@ -50,7 +50,6 @@ namespace UnityEngine.UI
         [SerializeField] float m_Value;
         [SerializeField] SliderEvent m_OnValueChanged = new SliderEvent();
 
-        public SliderEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
         public float minValue { get { return m_MinValue; } set { m_MinValue = value; Set(m_Value, false); } }
         public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; Set(m_Value, false); } }
         /// <summary>Kept between minValue and maxValue; a change calls the onValueChanged listeners.</summary>
@@ -81,7 +80,7 @@ namespace UnityEngine.UI
 
     public class Scrollbar : Selectable
     {
-        public enum Direction { LeftToRight, RightToLeft, BottomToTop, TopToBottom }
+        public enum Direction {  }
 
         [Serializable]
         public class ScrollEvent : UnityEvent<float> { }
@@ -127,7 +126,6 @@ namespace UnityEngine.UI
         GameObject m_List, m_Blocker;
 
         public List<OptionData> options { get { return m_Options; } set { m_Options = value; } }
-        public DropdownEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
         /// <summary>The index of the chosen option, kept within the options; a change calls the onValueChanged listeners.</summary>
         public int value
         {
@@ -225,7 +223,6 @@ namespace UnityEngine.UI
         public Text textComponent { get { return m_TextComponent; } set { m_TextComponent = value; ShowText(); } }
         /// <summary>0 is no limit.</summary>
         public int characterLimit { get { return m_CharacterLimit; } set { m_CharacterLimit = Math.Max(0, value); text = m_Text; } }
-        public SubmitEvent onEndEdit { get { return m_OnEndEdit; } set { m_OnEndEdit = value; } }
         /// <summary>Cut to characterLimit and shown in textComponent.</summary>
         public string text
         {
