@@ -112,10 +112,5 @@ namespace DialoguerCore
             DialoguerDialogue dialogue;
             return dialogues.TryGetValue(id, out dialogue) ? dialogue : null;
         }
-
-        public static void Clear()
-        {
-            dialogues.Clear();
-        }
     }
 }
