@@ -121,26 +121,4 @@ public class GenerateInventoryItem : AbsObjectListGenerator
     protected override void AfterDataUpdatedProcess(IObjectData objectData, object data)
     {
     }
-
-    /// <summary>
-    /// Index of the list button that has the focus, or -1.
-    /// </summary>
-    public int GetSelectedIndex()
-    {
-        GameObject selected = UnityEngine.EventSystems.EventSystem.current ? UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject : null;
-        return _ListButtons.FindIndex(x => x && x.gameObject == selected);
-    }
-
-    /// <summary>
-    /// The first list button, or null for an empty list.
-    /// </summary>
-    public Button GetFirstButton()
-    {
-        return _ListButtons.Count > 0 ? _ListButtons[0] : null;
-    }
-
-    public int GetListCount()
-    {
-        return _ListButtons.Count;
-    }
 }
