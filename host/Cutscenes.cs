@@ -21,7 +21,16 @@ public static class Cutscenes
         sequenceRoot.AddComponent<FSequence>();
         var progress = Event<FSetStoryProgression>(sequenceRoot, "Story Progression", 0f);
         progress.DataSet = new[] { new Vector2Integer { x = (int)PartyMember.Leader, y = LeaderModelSet } };
-        var end = Event<FSendMessageEvent>(sequenceRoot, "End", BlankLength);
+        Resources.Register(WorldSceneManager.PathToScene + path, Player(name, sequenceRoot, BlankLength));
+    }
+
+    /// <summary>
+    /// The cutscene's prefab: its Flux sequence ends the cutscene at endTime the way the game's cutscenes end
+    /// (EndCinematicsFlux through a send-message event), and a SequencePlayerFlux plays it.
+    /// </summary>
+    internal static GameObject Player(string name, GameObject sequenceRoot, float endTime)
+    {
+        var end = Event<FSendMessageEvent>(sequenceRoot, "End", endTime);
         end.MethodName = "FireEvent";
         end.gameObject.AddComponent<EndCinematicsFlux>();
         Game.Prefab(sequenceRoot);
@@ -31,10 +40,10 @@ public static class Cutscenes
         var player = cutscene.AddComponent<SequencePlayerFlux>();
         player.Sequencer = sequenceRoot;
         player.DestroySequenceOnDestroy = true;
-        Resources.Register(WorldSceneManager.PathToScene + path, Game.Prefab(cutscene));
+        return Game.Prefab(cutscene);
     }
 
-    static T Event<T>(GameObject sequence, string name, float start) where T : FEvent
+    internal static T Event<T>(GameObject sequence, string name, float start) where T : FEvent
     {
         var go = new GameObject(name);
         go.transform.SetParent(sequence.transform, false);

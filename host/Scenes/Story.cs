@@ -41,7 +41,7 @@ public static class Story
         PopUpPrefabs();
         StartRoom();
         StartAreaRulesAndMusic();
-        Cutscenes();
+        RegisterCutscenes();
     }
 
     // ---- world canvas ----
@@ -244,7 +244,7 @@ public static class Story
     }
 
     /// <summary>An object under a prefab: built active, it wakes only in the room's live copies.</summary>
-    static GameObject Child(string name, Transform parent, Vector3 position)
+    internal static GameObject Child(string name, Transform parent, Vector3 position)
     {
         var go = new GameObject(name);
         go.SetActive(false);
@@ -280,7 +280,7 @@ public static class Story
 
     // ---- cutscenes ----
 
-    static void Cutscenes()
+    static void RegisterCutscenes()
     {
         Resources.Register(WorldSceneManager.PathToScene + GameData.FinnArrivesCutscene, FinnArrives());
         Resources.Register(WorldSceneManager.PathToScene + GameData.OpeningVideo, OpeningVideo());
@@ -305,30 +305,11 @@ public static class Story
     {
         var sequenceRoot = new GameObject("Finn Arrives Sequence");
         sequenceRoot.SetActive(false);
-        var sequence = sequenceRoot.AddComponent<FSequence>();
-        var line = Event<StartDialogue>(sequenceRoot, "Line", 0.5f);
+        sequenceRoot.AddComponent<FSequence>();
+        var line = Cutscenes.Event<StartDialogue>(sequenceRoot, "Line", 0.5f);
         line.DialogueName = GameData.CutsceneLine.ToString();
         line.Owner = sequenceRoot.transform;
-        var end = Event<FSendMessageEvent>(sequenceRoot, "End", 1f);
-        end.MethodName = "FireEvent";
-        end.gameObject.AddComponent<EndCinematicsFlux>();
-        Game.Prefab(sequenceRoot);
-
-        var root = new GameObject("Finn Arrives");
-        root.SetActive(false);
-        var player = root.AddComponent<SequencePlayerFlux>();
-        player.Sequencer = sequenceRoot;
-        player.DestroySequenceOnDestroy = true;
-        return Game.Prefab(root);
-    }
-
-    static T Event<T>(GameObject sequence, string name, float start) where T : FEvent
-    {
-        var go = new GameObject(name);
-        go.transform.SetParent(sequence.transform, false);
-        var e = go.AddComponent<T>();
-        e.StartTime = start;
-        return e;
+        return Cutscenes.Player("Finn Arrives", sequenceRoot, 1f);
     }
 
     /// <summary>

@@ -673,11 +673,11 @@ public static class WorldMenus
         Talker(ShopKeeperName, room.transform, new Vector3(3f, 0f, 6f), GameData.ShopKeeperTalk);
         Talker(SmithName, room.transform, new Vector3(6f, 0f, 6f), GameData.SmithTalk);
 
-        var alchemist = Child(AlchemistName, room.transform, new Vector3(9f, 0f, 6f));
+        var alchemist = Story.Child(AlchemistName, room.transform, new Vector3(9f, 0f, 6f));
         alchemist.AddComponent<BoxCollider>().isTrigger = true;
         alchemist.AddComponent<AlchemistNPC>().Level = GameData.AlchemistLevel;
 
-        var chest = Child(StorageChestName, room.transform, new Vector3(-6f, 0f, 6f));
+        var chest = Story.Child(StorageChestName, room.transform, new Vector3(-6f, 0f, 6f));
         chest.AddComponent<BoxCollider>().isTrigger = true;
         chest.AddComponent<DialogTriggerEvent>().DialogueIdNames = GameData.StorageChestTalk.ToString();
         Engine.MakePrefab(room);
@@ -685,22 +685,12 @@ public static class WorldMenus
 
     static void Talker(string name, Transform room, Vector3 position, int dialogue)
     {
-        var person = Child(name, room, position);
+        var person = Story.Child(name, room, position);
         var npc = person.AddComponent<NormalNPC>();
         npc.DialogueIdNames = new List<string> { dialogue.ToString() };
-        var talk = Child("TalkTrigger", person.transform, Vector3.zero);
+        var talk = Story.Child("TalkTrigger", person.transform, Vector3.zero);
         talk.AddComponent<BoxCollider>().isTrigger = true;
         talk.AddComponent<NPCDialogTriggerEvent>();
-    }
-
-    static GameObject Child(string name, Transform parent, Vector3 position)
-    {
-        var go = new GameObject(name);
-        go.SetActive(false);
-        go.transform.SetParent(parent, false);
-        go.transform.localPosition = position;
-        go.SetActive(true);
-        return go;
     }
 
     static Button At(Button button, float x, float y)
