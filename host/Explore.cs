@@ -96,9 +96,9 @@ public static class Explore
     public static bool Tour;
 
     /// <summary>
-    /// The --explore walk: the game's teleport to the market (as a dialogue sends it), then east through its door into
-    /// the cave and north over the quicksand into the frozen pass, the physics sending its trigger messages meanwhile;
-    /// each arrival is printed.
+    /// The --explore walk: west out of the start room through its door into the market, then east through the market's
+    /// door into the cave and north over the quicksand into the frozen pass, the physics sending its trigger messages
+    /// meanwhile; each arrival is printed.
     /// </summary>
     class Tourist : MonoBehaviour
     {
@@ -110,8 +110,7 @@ public static class Explore
         {
             int calm = 0;
             yield return new WaitUntil(() => (calm = Game.InControl() && GlobalGameStatus.Instance.IsStateNormal() ? calm + 1 : 0) > 30);
-            CalberixSharedEvents.Teleport(Market + ",Portal_west");
-            yield return Arrive(Market);
+            yield return WalkInto(-1f, 0f, Market);
             yield return WalkInto(1f, 0f, CaveEntrance);
             yield return WalkInto(0f, 1f, CaveIce);
         }
@@ -377,8 +376,9 @@ public static class Explore
     }
 
     /// <summary>
-    /// The frozen pass: frostbite sets in (slower, then walking only, then damage) everywhere but by the camp fire;
-    /// three stones lit in their order open the bridge, a wrong order puts them out and starts the frost again.
+    /// The frozen pass: frostbite sets in (slower, then walking only, then damage) everywhere but by the camp fire, and
+    /// ends at its doors; three stones lit in their order open the bridge, a wrong order puts them out and starts the
+    /// frost again.
     /// </summary>
     static GameObject IceRoom()
     {
@@ -386,6 +386,9 @@ public static class Explore
         Portal(room, "Portal_south", new Vector3(0f, 0f, -8f), new Vector3(0f, 0f, 2f));
         Portal(room, "Portal_north", new Vector3(0f, 0f, 16f), new Vector3(0f, 0f, -2f));
         Spot<FrostBiteResetTrigger>(room, "Campfire", new Vector3(-6f, 0f, -6f), 3f, sphere: true);
+        // The frost stays in the pass: stepping into either door ends it, as the camp fire does.
+        Spot<FrostBiteResetTrigger>(room, "Frost_End_South", new Vector3(0f, 0f, -8f));
+        Spot<FrostBiteResetTrigger>(room, "Frost_End_North", new Vector3(0f, 0f, 16f));
 
         var pass = new GameObject("MountainPass");
         pass.transform.SetParent(room.transform, false);

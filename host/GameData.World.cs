@@ -1,6 +1,6 @@
 // The world's tables as the world scene's MapDataConverter holds them (areas, their sub areas, the connections
-// between portals): the start area "Tel Harran" (a city) with its start room. Other areas add theirs through
-// AddArea / AddRoom / AddConnection.
+// between portals): the start area "Tel Harran" (a city) with its start room, whose west door leads to the market
+// (host/Explore.cs). Other areas add theirs through AddArea / AddRoom / AddConnection.
 using Calberix.database;
 using UnityEngine;
 
@@ -22,7 +22,7 @@ public static partial class GameData
             Connections = ScriptableObject.CreateInstance<MapConnectionData>(),
         };
         var start = AddArea(map, StartArea, AreaTest.AreaTypes.City);
-        AddRoom(map, start, StartRoom);
+        AddConnection(map, AddRoom(map, start, StartRoom), StartPortal, Explore.Market, "Portal_west");
         Explore.Map(map);
         AddDen(map);
         BuildMapFromParts(map);

@@ -6,7 +6,7 @@ using UnityEngine;
 
 public static class Rooms
 {
-    public static GameObject Room(string name, params (string portal, Vector3 position)[] portals)
+    public static GameObject Room(string name, params (string portal, Vector3 position, Vector3 arrive)[] portals)
     {
         var room = new GameObject(name);
         room.SetActive(false);
@@ -19,7 +19,7 @@ public static class Rooms
             portal.transform.SetParent(room.transform, false);
             portal.transform.localPosition = p.position;
             portal.AddComponent<BoxCollider>().isTrigger = true;
-            portal.AddComponent<PortalTrigger>();
+            portal.AddComponent<PortalTrigger>().arriveOffset = p.arrive;
         }
         return Game.Prefab(room);
     }
@@ -38,9 +38,9 @@ public static class Rooms
         return "world";
     }
 
-    /// <summary>The start room: the player arrives at its west portal.</summary>
+    /// <summary>The start room: the player arrives beside its west portal, the door to the market.</summary>
     public static void RegisterStart()
     {
-        Register(GameData.StartArea, AreaTest.AreaTypes.City, Room(GameData.StartRoom, (GameData.StartPortal, new Vector3(-10f, 0f, 0f))));
+        Register(GameData.StartArea, AreaTest.AreaTypes.City, Room(GameData.StartRoom, (GameData.StartPortal, new Vector3(-10f, 0f, 0f), new Vector3(2f, 0f, 0f))));
     }
 }

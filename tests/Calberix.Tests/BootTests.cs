@@ -57,7 +57,8 @@ public class BootTests : GameTest
         var area = AreaController.Instance;
         Assert.Equal(GameData.StartArea, area.CurrAreaData.AreaId);
         Assert.Equal(GameData.StartRoom, area.CurrSubAreaData.prefabName);
-        Assert.Equal(area.CurrRoom.GetPortalTrigger(GameData.StartPortal).transform.position, area.CurrPlayer.transform.position);
+        var door = area.CurrRoom.GetPortalTrigger(GameData.StartPortal);
+        Assert.Equal(door.transform.position + door.arriveOffset, area.CurrPlayer.transform.position);
     }
 
     [Fact]

@@ -100,7 +100,9 @@ public class WorldTests : GameTest
     [Fact]
     public void TheLeaderWalksThroughPortalsIntoTheNextRoomAndTheNextArea()
     {
-        Teleport(Explore.Market, "Portal_west");
+        // West out of the start room through its door into the market.
+        Assert.True(WalkUntil(-1f, 0f, () => Player.ControllerState != PlayerController.PlayerControllerState.Normal));
+        Arrive(Explore.Market);
         Assert.Equal(Arrival("Portal_west"), Leader.transform.position);
 
         // East across the market, through its east door into the cave (another area), and back.
@@ -115,6 +117,11 @@ public class WorldTests : GameTest
         Arrive(Explore.Market);
         Assert.Equal(GameData.StartArea, Area.CurrAreaData.AreaId);
         Assert.Equal(Arrival("Portal_east"), Leader.transform.position);
+
+        // Back west across the market into the start room.
+        Assert.True(WalkUntil(-1f, 0f, () => Player.ControllerState != PlayerController.PlayerControllerState.Normal));
+        Arrive(GameData.StartRoom);
+        Assert.Equal(Arrival(GameData.StartPortal), Leader.transform.position);
     }
 
     [Fact]
@@ -178,7 +185,7 @@ public class WorldTests : GameTest
     }
 
     [Fact]
-    public void FrostbiteSlowsThenForcesWalkingThenHurts_TheCampFireStopsIt()
+    public void FrostbiteSlowsThenForcesWalkingThenHurts_TheCampFireStopsIt_LeavingThePassEndsIt()
     {
         float run = Player.runSpeed, walk = Player.walkSpeed, health = Health.Value;
         Teleport(Explore.CaveIce, "Portal_south");
@@ -201,6 +208,15 @@ public class WorldTests : GameTest
 
         WalkTo(Arrival("Portal_south"));
         Assert.True(Engine.RunUntil(() => Player.runSpeed < run, 100));
+
+        // Out of the pass by its south door: the frost ends there and does not follow.
+        WalkInto("Portal_south");
+        Arrive(Explore.CaveEntrance);
+        Assert.Equal(run, Player.runSpeed);
+        Engine.RunSeconds(10f);
+        Assert.Equal(1f, Health.Value);
+        Assert.Equal(run, Player.runSpeed);
+        Assert.False(Player.ForceWalk);
     }
 
     [Fact]
@@ -384,6 +400,7 @@ public class WorldTests : GameTest
         Assert.False(info.gameObject.activeSelf);
 
         WalkTo(Find("Map_Harbor_Town").position + new Vector3(0f, 0f, -1.2f));
+        Assert.Equal(Leader.transform.position + new Vector3(0f, 10f, -10f), Find("Camera").position);
         Assert.True(info.gameObject.activeSelf);
         Assert.Equal(Explore.Harbor, info.GetComponentInChildren<Text>().text);
         WalkTo(Find("Map_Harbor_Town").position + new Vector3(0f, 0f, -3f));
