@@ -52,3 +52,58 @@ public static class Cutscenes
         return e;
     }
 }
+
+/// <summary>
+/// The companions joining and the ending, two of the host's cutscene assets (blank art, the events that the game's
+/// code runs). The game plays them as it plays any cutscene: a dialogue's PlayCutscene message (their people in the
+/// start room, Story), a story trigger of an active story event, the console's `cutscene` command.
+/// </summary>
+public static class StoryCutscenes
+{
+    public const string CompanionsJoin = "Story/Companions Join";
+    public const string Ending = "Story/Ending";
+
+    public static void Register()
+    {
+        Resources.Register(WorldSceneManager.PathToScene + CompanionsJoin, CompanionsJoinCutscene());
+        Resources.Register(WorldSceneManager.PathToScene + Ending, EndingCutscene());
+    }
+
+    /// <summary>The two companions join the party (AddParty, a uSequencer event), then the world comes back.</summary>
+    static GameObject CompanionsJoinCutscene()
+    {
+        var sequence = new GameObject("Companions Join Sequence");
+        sequence.SetActive(false);
+        sequence.AddComponent<WellFired.USSequencer>();
+        var join = Game.Add<AddParty>(sequence, "Add Member");
+        join.FireTime = 0.5f;
+        join.NewMemberIds = new System.Collections.Generic.List<string> { GameData.Companion, GameData.Reserve };
+        var end = Game.Add<EndCinematics>(sequence, "TransToWorld");
+        end.FireTime = Cutscenes.BlankLength;
+        end.TransData = new TransitionData();
+
+        var cutscene = new GameObject("Companions Join");
+        cutscene.SetActive(false);
+        cutscene.AddComponent<SequencePlayer>().Sequencer = Game.Prefab(sequence);
+        return Game.Prefab(cutscene);
+    }
+
+    /// <summary>The ending: at its end its Flux sequence loads the credits (SwitchScene, through a send-message event).</summary>
+    static GameObject EndingCutscene()
+    {
+        var sequenceRoot = new GameObject("Ending Sequence");
+        sequenceRoot.SetActive(false);
+        sequenceRoot.AddComponent<FSequence>();
+        var credits = Cutscenes.Event<FSendMessageEvent>(sequenceRoot, "Credits", Cutscenes.BlankLength);
+        credits.MethodName = "FireEvent";
+        credits.gameObject.AddComponent<SwitchScene>().SceneName = CreditScene.Name;
+        Game.Prefab(sequenceRoot);
+
+        var cutscene = new GameObject("Ending");
+        cutscene.SetActive(false);
+        var player = cutscene.AddComponent<SequencePlayerFlux>();
+        player.Sequencer = sequenceRoot;
+        player.DestroySequenceOnDestroy = true;
+        return Game.Prefab(cutscene);
+    }
+}

@@ -62,6 +62,32 @@ public static partial class GameData
         db.TutorialData.AddValue(new TutorialSteps { Name = TalkingTutorial, Title = TalkingTutorial, TutorialPrefab = TalkingTutorial });
         db.storyData.AddValue(new StoryData { ID = FinnArrivesEvent, Scene = new QuestWorldEvents(FinnArrivesTrigger, OpeningVideo) });
         AddDialogues();
+        AddJoinAndEnding(db);
+    }
+
+    // ---- the companions joining and the ending (StoryCutscenes) ----
+    /// <summary>Aria asks to join with Bram: Yes plays the companions' cutscene. By number.</summary>
+    public const int CompanionsAsk = 180;
+    /// <summary>The herald asks whether the journey ends: Yes plays the ending.</summary>
+    public const int HeraldAsks = 181;
+    public const string CompanionsJoined = "CompanionsJoined";
+    /// <summary>The story events whose triggers play the two cutscenes.</summary>
+    public const string CompanionsJoinEvent = "E-0102", EndingEvent = "E-0199";
+    public const string CompanionsJoinTrigger = "CompanionsJoin", EndingTrigger = "Ending";
+
+    static void AddJoinAndEnding(Database db)
+    {
+        db.storyData.AddValue(new StoryData { ID = CompanionsJoinEvent, Scene = new QuestWorldEvents(CompanionsJoinTrigger, StoryCutscenes.CompanionsJoin) });
+        db.storyData.AddValue(new StoryData { ID = EndingEvent, Scene = new QuestWorldEvents(EndingTrigger, StoryCutscenes.Ending) });
+        Dialogue(CompanionsAsk,
+            new TextPhase { name = "Aria", text = "May Bram and I travel with you?", choices = new[] { "Yes", "No" }, choiceNext = new[] { 1, 3 } },
+            new SendMessagePhase { message = "AddFact", metadata = CompanionsJoined + "|1", next = 2 },
+            new SendMessagePhase { message = "PlayCutscene", metadata = StoryCutscenes.CompanionsJoin, next = 3 },
+            new EndPhase());
+        Dialogue(HeraldAsks,
+            new TextPhase { name = "Herald", text = "Is your journey at its end?", choices = new[] { "Yes", "No" }, choiceNext = new[] { 1, 2 } },
+            new SendMessagePhase { message = "PlayCutscene", metadata = StoryCutscenes.Ending, next = 2 },
+            new EndPhase());
     }
 
     /// <summary>The first quest's tasks: talking to Finn, then agreeing to help him; money and an item as reward.</summary>

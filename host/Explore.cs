@@ -22,6 +22,8 @@ public static class Explore
     public const string FastTravelPortal = "Portal_Fast_Travel", FastTravelScreenName = "FastTravelUI";
     /// <summary>The innkeeper's offer (Yes: the night's cutscene) and the coachman's (the fast travel screen), by number.</summary>
     public const int InnStay = 20, Coachman = 21;
+    /// <summary>The altar's keeper: Yes puts the altar's stones back (ResetAlterPuzzle), by number.</summary>
+    public const int AltarReset = 25;
     /// <summary>The inn's night: the party sleeps (healed to full) and wakes back in the world.</summary>
     public const string InnNight = "Inn Night";
     /// <summary>The wishing well's one prize, and the fast travel fare between the two cities.</summary>
@@ -97,8 +99,8 @@ public static class Explore
 
     /// <summary>
     /// The --explore walk: west out of the start room through its door into the market, then east through the market's
-    /// door into the cave and north over the quicksand into the frozen pass, the physics sending its trigger messages
-    /// meanwhile; each arrival is printed.
+    /// door into the cave and north over the quicksand into the frozen pass, and back south out of it, the physics sending
+    /// its trigger messages meanwhile; each arrival is printed, and the frost's effects in the pass and after it.
     /// </summary>
     class Tourist : MonoBehaviour
     {
@@ -113,6 +115,17 @@ public static class Explore
             yield return WalkInto(-1f, 0f, Market);
             yield return WalkInto(1f, 0f, CaveEntrance);
             yield return WalkInto(0f, 1f, CaveIce);
+            yield return Wait(8f, "in the frozen pass");
+            yield return WalkInto(0f, -1f, CaveEntrance);
+            yield return Wait(8f, "out of the pass");
+        }
+
+        /// <summary>Stands for the seconds, then prints the leader's run speed and health (what frostbite changes).</summary>
+        IEnumerator Wait(float seconds, string where)
+        {
+            yield return new WaitForSeconds(seconds);
+            System.Console.WriteLine("[host] explore: " + where + " after " + seconds + " s: run speed " + Leader.GetComponent<PlayerController>().runSpeed
+                + ", health " + PartyManager.Instance.CharacterParty[0].GetHealth().Value);
         }
 
         IEnumerator Arrive(string room)
@@ -165,6 +178,10 @@ public static class Explore
         Dialogue(InnStay,
             new TextPhase { name = "Innkeeper", text = "A bed for the night?", choices = new[] { "Yes", "No" }, choiceNext = new[] { 1, 2 } },
             new SendMessagePhase { message = "PlayCutscene", metadata = InnNight, next = 2 },
+            new EndPhase());
+        Dialogue(AltarReset,
+            new TextPhase { name = "Keeper", text = "Shall I set the stones back?", choices = new[] { "Yes", "No" }, choiceNext = new[] { 1, 2 } },
+            new SendMessagePhase { message = "ResetAlterPuzzle", metadata = "0", next = 2 },
             new EndPhase());
         Dialogue(Coachman,
             new SendMessagePhase { message = "OpenFastTravel", next = 1 },
@@ -469,7 +486,8 @@ public static class Explore
 
     /// <summary>
     /// The altar: three stones touched in their order (either way round) solve it, which shows the reward when the room
-    /// is next entered; the gates open only where the room has a way out; an eye watches the north-west corner.
+    /// is next entered; the gates open only where the room has a way out; an eye watches the north-west corner; its
+    /// keeper offers to set the stones back.
     /// </summary>
     static GameObject AltarRoom()
     {
@@ -495,6 +513,7 @@ public static class Explore
                 stone.Indicator = Indicator(stoneObject);
         }
         Eye(room, new Vector3(-8f, 0f, 12f));
+        Npc(room, "Keeper", new Vector3(4f, 0f, -3f), AltarReset);
         return Engine.MakePrefab(room);
     }
 

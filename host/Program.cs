@@ -4,7 +4,7 @@
 //   --new-game     confirm the language and press New Game on the title, into the world
 //   --load N       open Load Game on the title and load save slot N
 //   --console LINE type LINE into the developer console once the world has started (with --new-game or --load)
-//   --explore      once the world has started, the leader walks from the market into the cave and on (Explore)
+//   --explore      once the world has started, the leader walks from the start room through the market into the cave and on (Explore)
 //   --minigame N   once the world has started, start minigame N (MiniGameType: 4 the shopping game) as a dialogue does
 //   --talk         once the world has started, talk to Finn twice and answer Yes (with --new-game or --load)
 //   --shop         once the world has started, buy two potions from the shop keeper and use one from the menu
@@ -96,7 +96,7 @@ public static class Program
             var area = AreaController.Instance;
             Console.WriteLine("[host] party leader " + PartyManager.Instance.CharacterParty[0]._ID + " in " + (area.CurrAreaData != null ? area.CurrAreaData.AreaId : "?") +
                 " / " + (area.CurrSubAreaData != null ? area.CurrSubAreaData.prefabName : "?") + " at " + area.CurrPlayer.transform.position +
-                "; gold " + PartyManager.Instance.Inventory.Gold + "; " + (area.CurrPlayer.activeSelf ? "control " + area.CurrPlayer.GetComponent<PlayerController>().ControllerState : "hidden"));
+                "; party " + string.Join(", ", PartyManager.Instance.CharacterParty.Select(c => c._ID)) + "; gold " + PartyManager.Instance.Inventory.Gold + "; " + (area.CurrPlayer.activeSelf ? "control " + area.CurrPlayer.GetComponent<PlayerController>().ControllerState : "hidden"));
             Console.WriteLine("[host] scene objects: " + string.Join(", ", UnityEngine.SceneManagement.SceneManager.GetActiveScene().GetRootGameObjects().Select(g => g.name)));
         }
         if (System.IO.Directory.Exists(CalberixBackend.SavePath))

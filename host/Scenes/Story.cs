@@ -42,6 +42,7 @@ public static class Story
         StartRoom();
         StartAreaRulesAndMusic();
         RegisterCutscenes();
+        JoinAndEndingPeople();
     }
 
     // ---- world canvas ----
@@ -276,6 +277,48 @@ public static class Story
             if (room.prefabName == GameData.StartRoom)
                 room.BGM = WwiseManager.BGM.Tel_Harran;
         }
+    }
+
+    // ---- the companions joining and the ending ----
+
+    public const string CompanionsName = "Companions", HeraldName = "Herald";
+
+    /// <summary>
+    /// In the start room: Aria, who asks to join with Bram (her dialogue plays the companions' cutscene; once they have
+    /// joined, fact CompanionsJoined, she is no longer there), the herald, whose dialogue plays the ending, and the
+    /// two cutscenes' story triggers (they play while their story event is active).
+    /// </summary>
+    static void JoinAndEndingPeople()
+    {
+        StoryCutscenes.Register();
+        var room = Resources.Load<GameObject>(Rooms.Bundle(GameData.StartArea, AreaTest.AreaTypes.City) + "/" + GameData.StartRoom);
+        var companions = Child(CompanionsName, room.transform, new Vector3(9f, 0f, 0f));
+        var gone = companions.AddComponent<FactChecker>();
+        gone.DefaultActive = true;
+        gone.Validators = new[]
+        {
+            new FactCheckerValidator { Criterion = new[] { new CriterionStatic { Criterion = GameData.CompanionsJoined, Fa = 1, Fb = 1 } }, SetActiveIfSuccess = false }
+        };
+        Talker(companions.transform, "Aria", Vector3.zero, GameData.CompanionsAsk);
+        Talker(room.transform, HeraldName, new Vector3(9f, 0f, -5f), GameData.HeraldAsks);
+
+        var join = Child("CompanionsJoinTrigger", room.transform, new Vector3(6f, 0f, -8f));
+        join.AddComponent<BoxCollider>().isTrigger = true;
+        join.AddComponent<SequenceTrigger>().TriggerID = GameData.CompanionsJoinTrigger;
+        var ending = Child("EndingTrigger", room.transform, new Vector3(9f, 0f, -8f));
+        ending.AddComponent<BoxCollider>().isTrigger = true;
+        ending.AddComponent<SequenceTrigger>().TriggerID = GameData.EndingTrigger;
+        Engine.MakePrefab(room);
+    }
+
+    /// <summary>A standing NPC with his talk reach, saying the dialogue.</summary>
+    static void Talker(Transform parent, string name, Vector3 position, int dialogue)
+    {
+        var person = Child(name, parent, position);
+        person.AddComponent<NormalNPC>().DialogueIdNames.Add(dialogue.ToString());
+        var talk = Child("TalkTrigger", person.transform, Vector3.zero);
+        talk.AddComponent<BoxCollider>().isTrigger = true;
+        talk.AddComponent<NPCDialogTriggerEvent>();
     }
 
     // ---- cutscenes ----

@@ -5,7 +5,7 @@ using Xunit;
 
 /// <summary>
 /// The start and what rests on it, through Game.Boot and the game's own scenes: boot (job 1), new game (2),
-/// save and load (3), language and fonts (5), credits (35).
+/// save and load (3), language and fonts (5).
 /// </summary>
 public class BootTests : GameTest
 {
@@ -93,19 +93,4 @@ public class BootTests : GameTest
         Assert.Equal(GameData.StartRoom, state.gameSubArea);
         Assert.Equal(GameData.NewGameCash, state.currGold);
         Assert.Equal(GameData.Leader, Assert.Single(characters).ID);
-    }
-
-    [Fact]
-    public void ConfirmingDuringTheCreditsReturnsToTheTitle()
-    {
-        StartProgram();
-        Game.LoadScene(CreditScene.Name);
-        Assert.True(Game.RunUntilScene(CreditScene.Name));
-        Engine.RunSeconds(1f);
-        var camera = Camera.main.transform.position.y;
-        Assert.True(camera < 0f);
-
-        Game.PressAction("Confirm");
-        Assert.True(Game.RunUntilScene(TitleScene.Name));
-    }
-}
+    }}

@@ -154,10 +154,15 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void ACompanionWhoJoinsIsPlacedInTheFormation_AndTradesPlacesWithTheReserve()
+    public void CompanionsWhoJoinByTheirCutsceneArePlacedInTheFormation_AndTradePlacesWithTheReserve()
     {
-        PartyManager.Instance.AddNewCharacter(GameData.Companion);
-        PartyManager.Instance.AddNewCharacter(GameData.Reserve);
+        // Aria asks to join with Bram; Yes plays their cutscene (AddParty), and the world comes back without her.
+        TalkTo(Story.CompanionsName + "/Aria");
+        Press("Confirm");
+        Assert.True(Engine.RunUntil(() => !AreaController.Instance.CurrPlayer.activeInHierarchy, 300));
+        Assert.True(Engine.RunUntil(Free, 1200));
+        Assert.Equal(new[] { GameData.Leader, GameData.Companion, GameData.Reserve }, PartyManager.Instance.CharacterParty.Select(c => c._ID));
+        Assert.False(AreaController.Instance.CurrRoom.transform.Find(Story.CompanionsName + "/Aria").gameObject.activeSelf);
         OpenMenuAt(2);
         Assert.Equal(PauseUIController.PauseUIControllerState.BattleFormation, Menu.PauseUIState);
         var formation = Calberix.UI.PanelFormationController.Instance;

@@ -5,8 +5,9 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Achievements and stats (job 33), the backer reward code (34) and the developer console (36), through Game.Boot and
-/// the objects the first scene keeps, driven as the player does. Files go under a temporary HOME.
+/// Achievements and stats (job 33), the backer reward code (34), the developer console (36) and the ending it plays
+/// into the credits (35), through Game.Boot and the objects the first scene keeps, driven as the player does. Files go
+/// under a temporary HOME.
 /// </summary>
 public class MiscTests : GameTest
 {
@@ -55,6 +56,23 @@ public class MiscTests : GameTest
         Assert.Equal(gold + 50000, PartyManager.Instance.Inventory.Gold);
         Assert.Equal("command motherlode success", LastLogLine());
         Assert.False(GlobalGameStatus.Instance.StateStatus[(int)GlobalGameStatus.GameState.CONSOLE]);
+    }
+
+    [Fact]
+    public void TheConsolesCutsceneCommandPlaysTheEnding_ItsCreditsRollAndConfirmingReturnsToTheTitle()
+    {
+        Assert.True(Game.NewGameFromTitle());
+        Minigames.Tap(KeyCode.BackQuote);
+        Command("cutscene " + StoryCutscenes.Ending);
+        Minigames.Tap(KeyCode.BackQuote);
+        Assert.Equal("command cutscene success", LastLogLine());
+        Assert.True(Engine.RunUntil(() => !AreaController.Instance.CurrPlayer.activeInHierarchy, 300));
+
+        Assert.True(Game.RunUntilScene(CreditScene.Name));
+        Engine.RunSeconds(1f);
+        Assert.True(Camera.main.transform.position.y < 0f);
+        Game.PressAction("Confirm");
+        Assert.True(Game.RunUntilScene(TitleScene.Name));
     }
 
     [Fact]

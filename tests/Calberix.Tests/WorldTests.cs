@@ -313,8 +313,10 @@ public class WorldTests : GameTest
         Teleport(Explore.CaveAltar, "Portal_south");
         Assert.False(Find("Altar/Altar_Reward").gameObject.activeSelf);
 
-        // The altar's reset (as its dialogue sends it), then the order backwards.
-        CalberixSharedEvents.ResetAlterPuzzle("0");
+        // The keeper sets the stones back, then the order backwards.
+        TalkTo("Keeper", "Shall I set the stones back?");
+        Choose("Yes");
+        Arrive(Explore.CaveAltar);
         Assert.Null(info.GetFact("Altar_A"));
         Teleport(Explore.CaveMist, "Portal_north");
         Teleport(Explore.CaveAltar, "Portal_south");
