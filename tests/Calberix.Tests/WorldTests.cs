@@ -7,7 +7,7 @@ using Xunit;
 /// <summary>
 /// The world as the player goes through it (host/Explore.cs lays it out): exploring, portals and hazards (job 6), world
 /// map, city map and fast travel (19), heal point, inn and wishing well (20), the altar and mountain pass puzzles (29).
-/// Each test starts a new game and goes where it looks, by the game's own teleport (as a dialogue sends it) or on foot;
+/// Each test starts a new game and goes where it looks, on foot or by the game's own teleport (as a dialogue sends it);
 /// the trigger messages come from the physics step (Contacts).
 /// </summary>
 public class WorldTests : GameTest
@@ -61,6 +61,13 @@ public class WorldTests : GameTest
         return done();
     }
 
+    /// <summary>West out of the start room through its door into the market.</summary>
+    static void WalkOutToTheMarket()
+    {
+        Assert.True(WalkUntil(-1f, 0f, () => Player.ControllerState != PlayerController.PlayerControllerState.Normal));
+        Arrive(Explore.Market);
+    }
+
     /// <summary>Walks straight at the point (in the room's plane) until the leader stands on it.</summary>
     static void WalkTo(Vector3 point)
     {
@@ -100,9 +107,7 @@ public class WorldTests : GameTest
     [Fact]
     public void TheLeaderWalksThroughPortalsIntoTheNextRoomAndTheNextArea()
     {
-        // West out of the start room through its door into the market.
-        Assert.True(WalkUntil(-1f, 0f, () => Player.ControllerState != PlayerController.PlayerControllerState.Normal));
-        Arrive(Explore.Market);
+        WalkOutToTheMarket();
         Assert.Equal(Arrival("Portal_west"), Leader.transform.position);
 
         // East across the market, through its east door into the cave (another area), and back.
@@ -127,7 +132,7 @@ public class WorldTests : GameTest
     [Fact]
     public void AnOverweightPartyOnlyWalks()
     {
-        Teleport(Explore.Market, "Portal_west");
+        WalkOutToTheMarket();
         Engine.Step(60);
         float x = Leader.transform.position.x;
         Explore.Walk(1f, 0f, 60);
@@ -146,7 +151,7 @@ public class WorldTests : GameTest
     [Fact]
     public void ADoorWithNoWayOutLeavesTheLeaderInTheRoom()
     {
-        Teleport(Explore.Market, "Portal_west");
+        WalkOutToTheMarket();
         var door = Area.CurrRoom.GetPortalTrigger(Explore.FastTravelPortal).GetComponent<Collider>();
         Assert.True(WalkUntil(1f, 0f, () => Leader.transform.position.x >= 0f));
         Assert.True(WalkUntil(0f, -1f, () => !door.enabled));
@@ -393,7 +398,7 @@ public class WorldTests : GameTest
     [Fact]
     public void OnTheWorldMapACityMarkNamesItsCityAndConfirmingThereEntersIt()
     {
-        Teleport(Explore.Market, "Portal_west");
+        WalkOutToTheMarket();
         WalkInto("Portal_world");
         Arrive(Explore.WorldRoom);
         Assert.Equal(Arrival("Map_Tel_Harran"), Leader.transform.position);
@@ -419,7 +424,7 @@ public class WorldTests : GameTest
     [Fact]
     public void TheCityMapShowsThePointsUnlockedOnTheWayAndTakesTheLeaderToThePointChosen()
     {
-        Teleport(Explore.Market, "Portal_west");
+        WalkOutToTheMarket();
         WalkInto("Portal_map");
         Assert.True(Engine.RunUntil(() => Area.CurrSubAreaData.prefabName == Explore.CityMap && Area.ScreenFader.IsNormalCondition()
             && Area.CurrCitymap != null && UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject == Find("Canvas/Point_Market").gameObject, 600));
