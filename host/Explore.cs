@@ -22,6 +22,8 @@ public static class Explore
     public const string FastTravelPortal = "Portal_Fast_Travel", FastTravelScreenName = "FastTravelUI";
     /// <summary>The innkeeper's offer (Yes: the night's cutscene) and the coachman's (the fast travel screen), by number.</summary>
     public const int InnStay = 20, Coachman = 21;
+    /// <summary>The altar's keeper: Yes puts the altar's stones back (ResetAlterPuzzle), by number.</summary>
+    public const int AltarReset = 25;
     /// <summary>The inn's night: the party sleeps (healed to full) and wakes back in the world.</summary>
     public const string InnNight = "Inn Night";
     /// <summary>The wishing well's one prize, and the fast travel fare between the two cities.</summary>
@@ -96,9 +98,9 @@ public static class Explore
     public static bool Tour;
 
     /// <summary>
-    /// The --explore walk: the game's teleport to the market (as a dialogue sends it), then east through its door into
-    /// the cave and north over the quicksand into the frozen pass, the physics sending its trigger messages meanwhile;
-    /// each arrival is printed.
+    /// The --explore walk: west out of the start room through its door into the market, then east through the market's
+    /// door into the cave and north over the quicksand into the frozen pass, and back south out of it, the physics sending
+    /// its trigger messages meanwhile; each arrival is printed, and the frost's effects in the pass and after it.
     /// </summary>
     class Tourist : MonoBehaviour
     {
@@ -110,10 +112,20 @@ public static class Explore
         {
             int calm = 0;
             yield return new WaitUntil(() => (calm = Game.InControl() && GlobalGameStatus.Instance.IsStateNormal() ? calm + 1 : 0) > 30);
-            CalberixSharedEvents.Teleport(Market + ",Portal_west");
-            yield return Arrive(Market);
+            yield return WalkInto(-1f, 0f, Market);
             yield return WalkInto(1f, 0f, CaveEntrance);
             yield return WalkInto(0f, 1f, CaveIce);
+            yield return Wait(8f, "in the frozen pass");
+            yield return WalkInto(0f, -1f, CaveEntrance);
+            yield return Wait(8f, "out of the pass");
+        }
+
+        /// <summary>Stands for the seconds, then prints the leader's run speed and health (what frostbite changes).</summary>
+        IEnumerator Wait(float seconds, string where)
+        {
+            yield return new WaitForSeconds(seconds);
+            System.Console.WriteLine("[host] explore: " + where + " after " + seconds + " s: run speed " + Leader.GetComponent<PlayerController>().runSpeed
+                + ", health " + PartyManager.Instance.CharacterParty[0].GetHealth().Value);
         }
 
         IEnumerator Arrive(string room)
@@ -166,6 +178,10 @@ public static class Explore
         Dialogue(InnStay,
             new TextPhase { name = "Innkeeper", text = "A bed for the night?", choices = new[] { "Yes", "No" }, choiceNext = new[] { 1, 2 } },
             new SendMessagePhase { message = "PlayCutscene", metadata = InnNight, next = 2 },
+            new EndPhase());
+        Dialogue(AltarReset,
+            new TextPhase { name = "Keeper", text = "Shall I set the stones back?", choices = new[] { "Yes", "No" }, choiceNext = new[] { 1, 2 } },
+            new SendMessagePhase { message = "ResetAlterPuzzle", metadata = "0", next = 2 },
             new EndPhase());
         Dialogue(Coachman,
             new SendMessagePhase { message = "OpenFastTravel", next = 1 },
@@ -377,8 +393,9 @@ public static class Explore
     }
 
     /// <summary>
-    /// The frozen pass: frostbite sets in (slower, then walking only, then damage) everywhere but by the camp fire;
-    /// three stones lit in their order open the bridge, a wrong order puts them out and starts the frost again.
+    /// The frozen pass: frostbite sets in (slower, then walking only, then damage) everywhere but by the camp fire, and
+    /// ends at its doors; three stones lit in their order open the bridge, a wrong order puts them out and starts the
+    /// frost again.
     /// </summary>
     static GameObject IceRoom()
     {
@@ -386,6 +403,9 @@ public static class Explore
         Portal(room, "Portal_south", new Vector3(0f, 0f, -8f), new Vector3(0f, 0f, 2f));
         Portal(room, "Portal_north", new Vector3(0f, 0f, 16f), new Vector3(0f, 0f, -2f));
         Spot<FrostBiteResetTrigger>(room, "Campfire", new Vector3(-6f, 0f, -6f), 3f, sphere: true);
+        // The frost stays in the pass: stepping into either door ends it, as the camp fire does.
+        Spot<FrostBiteResetTrigger>(room, "Frost_End_South", new Vector3(0f, 0f, -8f));
+        Spot<FrostBiteResetTrigger>(room, "Frost_End_North", new Vector3(0f, 0f, 16f));
 
         var pass = new GameObject("MountainPass");
         pass.transform.SetParent(room.transform, false);
@@ -466,7 +486,8 @@ public static class Explore
 
     /// <summary>
     /// The altar: three stones touched in their order (either way round) solve it, which shows the reward when the room
-    /// is next entered; the gates open only where the room has a way out; an eye watches the north-west corner.
+    /// is next entered; the gates open only where the room has a way out; an eye watches the north-west corner; its
+    /// keeper offers to set the stones back.
     /// </summary>
     static GameObject AltarRoom()
     {
@@ -492,6 +513,7 @@ public static class Explore
                 stone.Indicator = Indicator(stoneObject);
         }
         Eye(room, new Vector3(-8f, 0f, 12f));
+        Npc(room, "Keeper", new Vector3(4f, 0f, -3f), AltarReset);
         return Engine.MakePrefab(room);
     }
 

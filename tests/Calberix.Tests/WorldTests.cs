@@ -7,7 +7,7 @@ using Xunit;
 /// <summary>
 /// The world as the player goes through it (host/Explore.cs lays it out): exploring, portals and hazards (job 6), world
 /// map, city map and fast travel (19), heal point, inn and wishing well (20), the altar and mountain pass puzzles (29).
-/// Each test starts a new game and goes where it looks, by the game's own teleport (as a dialogue sends it) or on foot;
+/// Each test starts a new game and goes where it looks, on foot or by the game's own teleport (as a dialogue sends it);
 /// the trigger messages come from the physics step (Contacts).
 /// </summary>
 public class WorldTests : GameTest
@@ -61,6 +61,13 @@ public class WorldTests : GameTest
         return done();
     }
 
+    /// <summary>West out of the start room through its door into the market.</summary>
+    static void WalkOutToTheMarket()
+    {
+        Assert.True(WalkUntil(-1f, 0f, () => Player.ControllerState != PlayerController.PlayerControllerState.Normal));
+        Arrive(Explore.Market);
+    }
+
     /// <summary>Walks straight at the point (in the room's plane) until the leader stands on it.</summary>
     static void WalkTo(Vector3 point)
     {
@@ -100,7 +107,7 @@ public class WorldTests : GameTest
     [Fact]
     public void TheLeaderWalksThroughPortalsIntoTheNextRoomAndTheNextArea()
     {
-        Teleport(Explore.Market, "Portal_west");
+        WalkOutToTheMarket();
         Assert.Equal(Arrival("Portal_west"), Leader.transform.position);
 
         // East across the market, through its east door into the cave (another area), and back.
@@ -115,12 +122,17 @@ public class WorldTests : GameTest
         Arrive(Explore.Market);
         Assert.Equal(GameData.StartArea, Area.CurrAreaData.AreaId);
         Assert.Equal(Arrival("Portal_east"), Leader.transform.position);
+
+        // Back west across the market into the start room.
+        Assert.True(WalkUntil(-1f, 0f, () => Player.ControllerState != PlayerController.PlayerControllerState.Normal));
+        Arrive(GameData.StartRoom);
+        Assert.Equal(Arrival(GameData.StartPortal), Leader.transform.position);
     }
 
     [Fact]
     public void AnOverweightPartyOnlyWalks()
     {
-        Teleport(Explore.Market, "Portal_west");
+        WalkOutToTheMarket();
         Engine.Step(60);
         float x = Leader.transform.position.x;
         Explore.Walk(1f, 0f, 60);
@@ -139,7 +151,7 @@ public class WorldTests : GameTest
     [Fact]
     public void ADoorWithNoWayOutLeavesTheLeaderInTheRoom()
     {
-        Teleport(Explore.Market, "Portal_west");
+        WalkOutToTheMarket();
         var door = Area.CurrRoom.GetPortalTrigger(Explore.FastTravelPortal).GetComponent<Collider>();
         Assert.True(WalkUntil(1f, 0f, () => Leader.transform.position.x >= 0f));
         Assert.True(WalkUntil(0f, -1f, () => !door.enabled));
@@ -178,7 +190,7 @@ public class WorldTests : GameTest
     }
 
     [Fact]
-    public void FrostbiteSlowsThenForcesWalkingThenHurts_TheCampFireStopsIt()
+    public void FrostbiteSlowsThenForcesWalkingThenHurts_TheCampFireStopsIt_LeavingThePassEndsIt()
     {
         float run = Player.runSpeed, walk = Player.walkSpeed, health = Health.Value;
         Teleport(Explore.CaveIce, "Portal_south");
@@ -201,6 +213,15 @@ public class WorldTests : GameTest
 
         WalkTo(Arrival("Portal_south"));
         Assert.True(Engine.RunUntil(() => Player.runSpeed < run, 100));
+
+        // Out of the pass by its south door: the frost ends there and does not follow.
+        WalkInto("Portal_south");
+        Arrive(Explore.CaveEntrance);
+        Assert.Equal(run, Player.runSpeed);
+        Engine.RunSeconds(10f);
+        Assert.Equal(1f, Health.Value);
+        Assert.Equal(run, Player.runSpeed);
+        Assert.False(Player.ForceWalk);
     }
 
     [Fact]
@@ -297,8 +318,10 @@ public class WorldTests : GameTest
         Teleport(Explore.CaveAltar, "Portal_south");
         Assert.False(Find("Altar/Altar_Reward").gameObject.activeSelf);
 
-        // The altar's reset (as its dialogue sends it), then the order backwards.
-        CalberixSharedEvents.ResetAlterPuzzle("0");
+        // The keeper sets the stones back, then the order backwards.
+        TalkTo("Keeper", "Shall I set the stones back?");
+        Choose("Yes");
+        Arrive(Explore.CaveAltar);
         Assert.Null(info.GetFact("Altar_A"));
         Teleport(Explore.CaveMist, "Portal_north");
         Teleport(Explore.CaveAltar, "Portal_south");
@@ -375,7 +398,7 @@ public class WorldTests : GameTest
     [Fact]
     public void OnTheWorldMapACityMarkNamesItsCityAndConfirmingThereEntersIt()
     {
-        Teleport(Explore.Market, "Portal_west");
+        WalkOutToTheMarket();
         WalkInto("Portal_world");
         Arrive(Explore.WorldRoom);
         Assert.Equal(Arrival("Map_Tel_Harran"), Leader.transform.position);
@@ -384,6 +407,7 @@ public class WorldTests : GameTest
         Assert.False(info.gameObject.activeSelf);
 
         WalkTo(Find("Map_Harbor_Town").position + new Vector3(0f, 0f, -1.2f));
+        Assert.Equal(Leader.transform.position + new Vector3(0f, 10f, -10f), Find("Camera").position);
         Assert.True(info.gameObject.activeSelf);
         Assert.Equal(Explore.Harbor, info.GetComponentInChildren<Text>().text);
         WalkTo(Find("Map_Harbor_Town").position + new Vector3(0f, 0f, -3f));
@@ -400,7 +424,7 @@ public class WorldTests : GameTest
     [Fact]
     public void TheCityMapShowsThePointsUnlockedOnTheWayAndTakesTheLeaderToThePointChosen()
     {
-        Teleport(Explore.Market, "Portal_west");
+        WalkOutToTheMarket();
         WalkInto("Portal_map");
         Assert.True(Engine.RunUntil(() => Area.CurrSubAreaData.prefabName == Explore.CityMap && Area.ScreenFader.IsNormalCondition()
             && Area.CurrCitymap != null && UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject == Find("Canvas/Point_Market").gameObject, 600));
