@@ -127,6 +127,7 @@ public static class SettingsScreen
         reservedObject.SetActive(false);
 
         var handler = root.AddComponent<GameSettingHandler>();
+        handler.SaveDirectionToInputManager = true;
         var apply = Game.Button("Apply", panel.transform, handler.ApplyButton);
         var bottom = new[] { apply, Game.Button("Reset", panel.transform, handler.ResetAll), Game.Button("Back", panel.transform, handler.Exit) };
         Game.Set(dialog, "ApplySettingButton", Game.Button("Apply", dialogPanel.transform, dialog.YesButtonAction));
@@ -198,6 +199,7 @@ public static class SettingsScreen
     {
         var keys = Game.UI("BattleKeys", tab).AddComponent<SettingControllerHandler>();
         keys.UseThis = true;
+        keys.SaveToInputManager = true;
         Game.Set(keys, "controllerFor", ControllerFor.Battle);
         foreach (InputMode mode in new[] { InputMode.KeyboardAndMouse, InputMode.Gamepad })
         {

@@ -196,9 +196,17 @@ public static class GameSetting
         WwiseManager.Instance.SetSoundVolume((WwiseManager.SoundType)type, 100f, 0);
     }
 
+    /// <summary>
+    /// The preset's battle rows, with the bindings applied on the settings screen (its controller file) over them.
+    /// </summary>
     public static void DefaultController()
     {
         SetBattleController(ControllerPreset);
+        ControllerSaveClass saved = CalberixBackend.Instance.LoadController("Setting", "Controller.gd");
+        if (saved != null)
+        {
+            Controller = saved.Controller;
+        }
     }
 
     /// <summary>

@@ -10,12 +10,13 @@ public class LanguageSettingHandler : MonoBehaviour
     public List<Language> AvailableLanguages;
 
     /// <summary>
-    /// Stores only the index; it takes effect when GameSetting.GetLanguage reads the "Language"
-    /// key.
+    /// The texts take the language when GameSetting.GetLanguage reads the "Language" key; the
+    /// settings show and compare it from GameSetting.Language.
     /// </summary>
     public void ApplyLanguageSetting(int newLang)
     {
         PlayerPrefs.SetInt("Language", newLang);
+        GameSetting.Language = (Language)newLang;
     }
 
     public void SetLanguageOption()

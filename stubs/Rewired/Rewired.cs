@@ -11,7 +11,8 @@
 //   Controller.name reports, e.g. "Sony DualShock 4"); ReInput.DisconnectJoystick() unplugs it.
 //   With none connected, joystick maps give nothing.
 // - The action maps stand for the editor's input data, which is not here: ReInput.MapKey,
-//   ReInput.MapJoystickButton and ReInput.MapJoystickAxis bind an action to an element.
+//   ReInput.MapJoystickButton and ReInput.MapJoystickAxis bind an action to an element. The game
+//   rebinds a keyboard element through its controllerMap (ReplaceElementMap), as the settings do.
 // - ReInput.PressAction / ReleaseAction / SetActionAxis set an action's value directly, as a
 //   virtual device: a press made between frames is "down" during the next frame and held until
 //   released.
@@ -49,9 +50,65 @@ namespace Rewired
         public string name { get; private set; }
     }
 
+    /// <summary>Modifier keys held with a keyboard element (the game binds none).</summary>
+    [Flags]
+    public enum ModifierKeyFlags
+    {
+        None = 0
+    }
+
+    /// <summary>What a keyboard element map becomes: its key, action and pole, by the id of the element map it replaces.</summary>
+    public struct ElementAssignment
+    {
+        public ElementAssignment(KeyCode keyboardKey, ModifierKeyFlags modifierKeyFlags, int actionId, Pole axisContribution, int elementMapId)
+        {
+            this.keyboardKey = keyboardKey;
+            this.actionId = actionId;
+            this.axisContribution = axisContribution;
+            this.elementMapId = elementMapId;
+        }
+
+        public KeyCode keyboardKey;
+        public int actionId;
+        public Pole axisContribution;
+        public int elementMapId;
+    }
+
+    /// <summary>The element maps that one player has on one controller type.</summary>
+    public class ControllerMap
+    {
+        private readonly Player player;
+        private readonly ControllerType controllerType;
+
+        internal ControllerMap(Player player, ControllerType controllerType)
+        {
+            this.player = player;
+            this.controllerType = controllerType;
+        }
+
+        /// <summary>Rebinds the keyboard element map with the assignment's id; false when this map has none.</summary>
+        public bool ReplaceElementMap(ElementAssignment assignment)
+        {
+            foreach (ActionElementMap map in player.maps)
+            {
+                if (map.id == assignment.elementMapId && map.controllerType == controllerType)
+                {
+                    map.actionName = ReInput.actionNames[assignment.actionId];
+                    map.keyCode = assignment.keyboardKey;
+                    map.elementIdentifierName = assignment.keyboardKey.ToString();
+                    map.elementIndex = (int)assignment.keyboardKey;
+                    map.axisContribution = assignment.axisContribution;
+                    return true;
+                }
+            }
+            return false;
+        }
+    }
+
     /// <summary>One binding of an action to a controller element (a key, a pad button or a pad axis).</summary>
     public class ActionElementMap
     {
+        private static int lastId;
         internal string actionName;
         internal ControllerType controllerType;
         internal bool isAxisElement;
@@ -66,13 +123,22 @@ namespace Rewired
             this.elementIdentifierName = elementIdentifierName;
             this.elementIndex = elementIndex;
             this.axisContribution = axisContribution;
+            id = ++lastId;
         }
 
+        public int id { get; private set; }
+        public int actionId
+        {
+            get { return ReInput.ActionId(actionName); }
+        }
+        /// <summary>The player's map of this element's controller type, in which it can be replaced.</summary>
+        public ControllerMap controllerMap { get; internal set; }
+
         /// <summary>The key for keyboard maps; KeyCode.None for other controllers.</summary>
-        public KeyCode keyCode { get; private set; }
-        public string elementIdentifierName { get; private set; }
-        public int elementIndex { get; private set; }
-        public Pole axisContribution { get; private set; }
+        public KeyCode keyCode { get; internal set; }
+        public string elementIdentifierName { get; internal set; }
+        public int elementIndex { get; internal set; }
+        public Pole axisContribution { get; internal set; }
 
         /// <summary>This element's contribution to its action in the current frame, or in the frame before.</summary>
         internal float Value(bool previousFrame)
@@ -112,8 +178,9 @@ namespace Rewired
         public static void MapKey(string action, KeyCode key, Pole contribution = Pole.Positive, int playerId = 0)
         {
             Check();
-            playerHelper.GetPlayer(playerId).maps.Add(new ActionElementMap(action, ControllerType.Keyboard, false, key,
-                key.ToString(), (int)key, contribution));
+            Player player = playerHelper.GetPlayer(playerId);
+            player.maps.Add(new ActionElementMap(action, ControllerType.Keyboard, false, key,
+                key.ToString(), (int)key, contribution) { controllerMap = player.keyboardMap });
         }
 
         public static void PressAction(string action, int playerId = 0)
@@ -133,6 +200,18 @@ namespace Rewired
         }
 
         // ---- internals ----
+
+        /// <summary>The actions by id, in the order they were first mapped or asked for.</summary>
+        internal static readonly List<string> actionNames = new List<string>();
+
+        internal static int ActionId(string actionName)
+        {
+            if (!actionNames.Contains(actionName))
+            {
+                actionNames.Add(actionName);
+            }
+            return actionNames.IndexOf(actionName);
+        }
 
         private static PlayerHelper playerHelper = new PlayerHelper();
         internal static readonly Controller keyboard = new Controller(ControllerType.Keyboard, "Keyboard");
@@ -303,12 +382,14 @@ namespace Rewired
     public class Player
     {
         internal readonly List<ActionElementMap> maps = new List<ActionElementMap>();
+        internal readonly ControllerMap keyboardMap;
         private readonly Dictionary<string, VirtualValue> virtualValues = new Dictionary<string, VirtualValue>();
 
         internal Player(int id)
         {
             this.id = id;
             controllers = new ControllerHelper(this);
+            keyboardMap = new ControllerMap(this, ControllerType.Keyboard);
         }
 
         public int id { get; private set; }

@@ -79,6 +79,12 @@ public class SettingsTests : GameTest
         var list = Option<Transform>("Language").Find("Dropdown/Dropdown List/Content");
         list.GetChild(Game.Languages.IndexOf(Language.FRENCH)).GetComponent<Toggle>().Select();
         EventSystem.current.Submit();
+        Game.Click(Named("Apply"));
+
+        // Reopened, the screen shows the language chosen, and applying another option keeps it.
+        Game.Click(Named("Back"));
+        OpenFromTitle();
+        Assert.Equal(Game.Languages.IndexOf(Language.FRENCH), Option<Transform>("Language").GetComponentInChildren<Dropdown>().value);
         Game.Click(Option<Button>("RandomActPosition"));
         NextTab(3);
         Option<Button>("ControllerPreset").Select();
@@ -98,6 +104,53 @@ public class SettingsTests : GameTest
         NextTab(3);
         Assert.Equal(2, (int)Game.Settings.componentHandler.GetIComponent("ControllerPreset").Value);
         Assert.True(Panel.transform.Find("Controls/Previews/Preview3").gameObject.activeSelf);
+    }
+
+    /// <summary>What Rewired's Horizontal action (the world's movement) reads while the key is held.</summary>
+    static float Horizontal(KeyCode key)
+    {
+        UnityEngine.Input.Press(key);
+        Engine.Step(1);
+        float value = Game.Settings.ControlPlayer.GetAxis("Horizontal");
+        UnityEngine.Input.Release(key);
+        Engine.Step(1);
+        return value;
+    }
+
+    [Fact]
+    public void AKeyBoundAndAppliedIsWhatTheBattleAndTheWorldReadAtOnceAndAfterARestartUntilReset()
+    {
+        // Rewired's keyboard maps are laid during the boot, as the editor's input data holds them (Minigames.MapKeys).
+        StartAtTitle(_ => Minigames.MapKeys());
+        OpenFromTitle();
+        NextTab(3);
+        Game.Click(BindButtons(false)[2].GetComponent<Button>());
+        Engine.Step(1);
+        Minigames.Tap(KeyCode.A);
+        Game.Click(Named("Apply"));
+        Assert.Equal(KeyCode.A, Game.Settings.GetbattleKeyCode(2));
+        Assert.Equal(-1f, Horizontal(KeyCode.A));
+        Assert.Equal(0f, Horizontal(KeyCode.LeftArrow));
+
+        StartAtTitle(_ => Minigames.MapKeys());
+        Assert.True(Game.NewGameFromTitle());
+        Assert.Equal(KeyCode.A, Game.Settings.GetbattleKeyCode(2));
+        var leader = AreaController.Instance.CurrPlayer.transform;
+        Vector3 start = leader.position;
+        Minigames.Hold(KeyCode.LeftArrow, 0.5f);
+        Assert.Equal(start, leader.position);
+        Minigames.Hold(KeyCode.A, 0.5f);
+        Assert.NotEqual(start, leader.position);
+
+        // Reset on the pause menu's settings, applied, brings the arrow back to the battle and the world.
+        Game.PressAction("Pause");
+        Game.Click(UnityEngine.Object.FindObjectOfType<PauseMenuController>().SettingsButton);
+        Engine.Step(2);
+        Game.Click(Named("Reset"));
+        Game.Click(Named("Apply"));
+        Assert.Equal(KeyCode.LeftArrow, Game.Settings.GetbattleKeyCode(2));
+        Assert.Equal(-1f, Horizontal(KeyCode.LeftArrow));
+        Assert.Equal(0f, Horizontal(KeyCode.A));
     }
 
     [Fact]

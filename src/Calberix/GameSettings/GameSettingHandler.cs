@@ -164,6 +164,7 @@ namespace Calberix.GameSettings
             if (SettingActive && !AnyBindActive)
             {
                 LoadGameplay(false);
+                resetControllerView();
                 LoadSound();
                 Close();
             }
@@ -269,9 +270,30 @@ namespace Calberix.GameSettings
 
         }
 
+        /// <summary>
+        /// The panels' bindings go to GameSetting.Controller and its file, which every later load of the battle rows
+        /// reads back (GameSetting.DefaultController), then to the game's input. A video trial (saveToFile false)
+        /// keeps them on the panels until the dialog saves or reloads.
+        /// </summary>
         private bool SaveControl(bool saveToFile)
         {
-            SetControllerPreset(true);
+            if (saveToFile)
+            {
+                foreach (SettingControllerHandler setting in settingControllerHandler)
+                {
+                    if (setting.UseThis && setting.SaveToInputManager)
+                    {
+                        setting.SetInputManager();
+                    }
+                }
+                ControllerSaveClass data = new ControllerSaveClass();
+                data.Controller = GameSetting.Controller;
+                if (!CalberixBackend.Instance.SaveController("Setting", "Controller.gd", data))
+                {
+                    return false;
+                }
+            }
+            SetControllerPreset(saveToFile);
 
             return true;
 
@@ -280,7 +302,9 @@ namespace Calberix.GameSettings
         private void Resetter()
         {
             GameSetting.DefaultSetting();
+            GameSetting.SetBattleController(GameSetting.ControllerPreset);
             SetUIFromData();
+            resetControllerView();
         }
 
         private void LoadDataFromUI()
@@ -342,10 +366,34 @@ namespace Calberix.GameSettings
             //Set Battle Controller
             GameSetting.SetBattleController(GameSetting.ControllerPreset);
             GameplayInputManager.SetControllerData();
+            if (SaveDirectionToInputManager)
+            {
+                SaveDirections();
+            }
 
             if (triggerEventChangeController)
             {
                 SetOptionInput.TriggerChangeController();
+            }
+        }
+
+        /// <summary>
+        /// The keyboard's battle directions (row 2 of GameSetting.Controller: up, down, left, right) go to the keyboard
+        /// maps of the Vertical and Horizontal actions, which the world's movement reads, by the poles that
+        /// GameSetting.GetArcheryBattleKeyCode reads them by.
+        /// </summary>
+        private void SaveDirections()
+        {
+            for (int code = 0; code < 4; code++)
+            {
+                Pole pole = code == 0 || code == 3 ? Pole.Positive : Pole.Negative;
+                foreach (ActionElementMap element in ControlPlayer.controllers.maps.ButtonMapsWithAction(Rewired.ControllerType.Keyboard, code < 2 ? "Vertical" : "Horizontal", false))
+                {
+                    if (element.axisContribution == pole)
+                    {
+                        element.controllerMap.ReplaceElementMap(new ElementAssignment(GameSetting.GetBattleControllerKeyCode(code, true), ModifierKeyFlags.None, element.actionId, pole, element.id));
+                    }
+                }
             }
         }
 

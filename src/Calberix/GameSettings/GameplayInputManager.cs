@@ -102,7 +102,7 @@ namespace Calberix.GameSettings
             }
 
             //this for changing the shortcut when using ps controller (skip tutorial, fear mode)
-            GameSetting.SetBattleController(0); //always set default value. Do not use battle controller before battle.
+            GameSetting.DefaultController(); //the preset with the saved bindings over it.
         }
 
         private void SetMode(ChangeController e)

@@ -31,11 +31,11 @@ namespace Calberix.GameSettings
             controllerFor = controller;
             firstIndex = (int)controllerFor * 2;
 
-            // Loads the saved or default rows before they are parsed, then applies the chosen
-            // battle preset.
-            GameSetting.DefaultController();
-
+            // Applies the chosen battle preset, then loads the saved or default rows over it before
+            // they are parsed.
             GameSetting.SetBattleController(GameSetting.ControllerPreset);
+
+            GameSetting.DefaultController();
         }
 
         /// <summary>

@@ -71,14 +71,10 @@ namespace Calberix.GameSettings
 
         /// <summary>
         /// Loads each button's binding from its stored string; an empty column leaves the button as
-        /// it is. A panel out of view (its labels are not found) waits for OnEnable.
+        /// it is. A panel out of view (its labels are not found) shows them on OnEnable.
         /// </summary>
         public void RefreshControllerView()
         {
-            if (!isActiveAndEnabled)
-            {
-                return;
-            }
             ButtonBindInput[] buttons = CurrentButtons;
             for (int i = 0; i < buttons.Length; i++)
             {
@@ -87,7 +83,10 @@ namespace Calberix.GameSettings
                 {
                     ReadBinding(stored, buttons[i].bindInfo);
                 }
-                buttons[i].RefreshView();
+                if (isActiveAndEnabled)
+                {
+                    buttons[i].RefreshView();
+                }
             }
         }
 
