@@ -8,7 +8,10 @@
 //   --minigame N   once the world has started, start minigame N (MiniGameType: 4 the shopping game) as a dialogue does
 //   --talk         once the world has started, talk to Finn twice and answer Yes (with --new-game or --load)
 //   --shop         once the world has started, buy two potions from the shop keeper and use one from the menu
-//   --settings     open Settings on the title, print each tab's options, go Back
+//   --settings     open Settings on the title, print each tab's options, go Back; before the print, with
+//                  --language NAME choose and apply NAME, go Back and open Settings again; with --bind DIR KEY rebind
+//                  the keyboard panel's direction DIR (Forward, Backward, Left, Right) to KEY and apply; with --reset
+//                  press Reset and apply
 //   --battle       a new game; the party meets the wolf in its den and fights it to the results and back (BattleDemo)
 using System;
 using System.Linq;
@@ -32,6 +35,9 @@ public static class Program
             else if (args[i] == "--talk") Story.TalkAtStart = true;
             else if (args[i] == "--shop") WorldMenus.ShopAtStart = true;
             else if (args[i] == "--settings") SettingsScreen.ShowOnTitle = true;
+            else if (args[i] == "--language" && i + 1 < args.Length) SettingsScreen.ChooseLanguage = args[++i];
+            else if (args[i] == "--bind" && i + 2 < args.Length) { SettingsScreen.BindDirection = args[++i]; SettingsScreen.BindKey = args[++i]; }
+            else if (args[i] == "--reset") SettingsScreen.ResetAndApply = true;
             else if (args[i] == "--battle") newGame = BattleDemo.PlayAtStart = true;
         }
 

@@ -8,6 +8,7 @@ using System;
 using System.Collections.Generic;
 using Calberix.GameSettings;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 public static class SettingsScreen
@@ -160,17 +161,60 @@ public static class SettingsScreen
         return handler;
     }
 
-    /// <summary>The host's --settings option: on the title, open Settings, print what each tab shows, go Back.</summary>
+    /// <summary>The host's --settings option: on the title, open Settings, print each tab's options and key bindings, go Back.</summary>
     public static bool ShowOnTitle;
+    /// <summary>With --settings: the language chosen and applied first (--language NAME), the keyboard panel's direction
+    /// rebound to a key and applied (--bind DIR KEY), Reset applied (--reset).</summary>
+    public static string ChooseLanguage, BindDirection, BindKey;
+    public static bool ResetAndApply;
 
     public static void Show()
     {
+        Minigames.MapKeys();
         Game.Click(TitleSceneController.Instance.SettingGameButton);
         Engine.Step(2);
         var panel = Game.Get<GameObject>(Game.Settings, "GameSettingObj");
+        var bar = panel.GetComponent<TopTabBarSeting>();
+        Button apply = panel.transform.Find("Apply").GetComponent<Button>(), back = panel.transform.Find("Back").GetComponent<Button>();
+        if (ChooseLanguage != null)
+        {
+            var language = Game.Settings.componentHandler.GetIComponent("Language") as DropdownOptionComponent;
+            Game.Click(language.GetComponent<Button>());
+            var list = language.transform.Find("Dropdown/Dropdown List/Content");
+            list.GetChild(Game.Languages.IndexOf((Language)Enum.Parse(typeof(Language), ChooseLanguage))).GetComponent<Toggle>().Select();
+            EventSystem.current.Submit();
+            Game.Click(apply);
+            Console.WriteLine("[host] settings: language " + ChooseLanguage + " chosen, Apply, Back, Settings again");
+            Game.Click(back);
+            Game.Click(TitleSceneController.Instance.SettingGameButton);
+            Engine.Step(2);
+        }
+        if (BindDirection != null)
+        {
+            bar.SetActiveTabInt(3);
+            Engine.Step(1);
+            var keys = panel.GetComponentInChildren<SettingControllerHandler>();
+            var bind = Array.Find(Game.Get<ButtonBindInput[]>(keys, "KeyboardButtons"), b => b.name == BindDirection);
+            Game.Click(bind.GetComponent<Button>());
+            Engine.Step(1);
+            Minigames.Tap((KeyCode)Enum.Parse(typeof(KeyCode), BindKey));
+            var reserved = Game.Settings.transform.Find("ReservedKeyDialog");
+            Console.WriteLine("[host] settings: " + BindDirection + " on the keyboard panel, key " + BindKey + ": " + (reserved.gameObject.activeSelf
+                ? "refused (" + reserved.GetComponentInChildren<Text>().text + ")" : "bound " + bind.bindInfo.keyCode));
+            if (reserved.gameObject.activeSelf)
+                Game.Click(reserved.Find("Ok").GetComponent<Button>());
+            Game.Click(apply);
+            Console.WriteLine("[host] settings: Apply; " + Reads());
+        }
+        if (ResetAndApply)
+        {
+            Game.Click(panel.transform.Find("Reset").GetComponent<Button>());
+            Game.Click(apply);
+            Console.WriteLine("[host] settings: Reset, Apply; " + Reads());
+        }
         for (int t = 0; t < Tabs.Length; t++)
         {
-            panel.GetComponent<TopTabBarSeting>().SetActiveTabInt(t);
+            bar.SetActiveTabInt(t);
             Engine.Step(1);
             var shown = new List<string>();
             for (int i = 0; i < Keys.Length; i++)
@@ -180,8 +224,23 @@ public static class SettingsScreen
                 shown.Add(bind.name + " " + (bind.bindInfo.isAxis ? bind.bindInfo.AxisName : bind.bindInfo.keyCode.ToString()));
             Console.WriteLine("[host] settings, " + Tabs[t] + ": " + string.Join(", ", shown));
         }
+        Console.WriteLine("[host] settings: language " + GameSetting.Language + "; " + Reads());
         Console.WriteLine("[host] settings: backer reward button " + (Misc.BackerButton.gameObject.activeInHierarchy ? "shown" : "hidden"));
-        Game.Click(panel.transform.Find("Back").GetComponent<Button>());
+        Game.Click(back);
+    }
+
+    /// <summary>The keys the battle reads for the four directions, and the keys on Rewired's keyboard maps that the world's
+    /// movement reads.</summary>
+    static string Reads()
+    {
+        var battle = new List<string>();
+        for (int code = 0; code < Directions.Length; code++)
+            battle.Add(Directions[code] + " " + Game.Settings.GetbattleKeyCode(code));
+        var world = new List<string>();
+        foreach (string action in new[] { "Vertical", "Horizontal" })
+            foreach (var map in Game.Settings.ControlPlayer.controllers.maps.ButtonMapsWithAction(Rewired.ControllerType.Keyboard, action, false))
+                world.Add(action + (map.axisContribution == Rewired.Pole.Positive ? "+ " : "- ") + map.keyCode);
+        return "the battle reads " + string.Join(", ", battle) + "; the world reads " + string.Join(", ", world);
     }
 
     /// <summary>
