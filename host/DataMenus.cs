@@ -80,6 +80,17 @@ public static partial class GameData
         AddMenuDialogues();
     }
 
+    /// <summary>
+    /// The battle formations on the backend: one a member's class (BattleFormation.FormationClass), handed out in
+    /// their order (label 1) when a game is loaded, and the chapters' lists of formations a loaded game leaves out.
+    /// </summary>
+    public static void BuildFormations(CalberixBackend backend)
+    {
+        foreach (BattleFormation.FormationClass formationClass in System.Enum.GetValues(typeof(BattleFormation.FormationClass)))
+            backend.FormationTemplates.Add(new BattleFormationModel { Index = backend.FormationTemplates.Count, Name = formationClass + " Line", FormationLabel = 1 });
+        backend.Formations = new[] { new List<string>(), new List<string>() };
+    }
+
     static BluePrint Recipe(string id, BluePrint.Type type, string result, int price, string material, int amount, string member)
     {
         var recipe = new BluePrint { ID = id, BluePrintType = type, ResultItemID = result, Price = price, Level = 1, CharacterID = member };

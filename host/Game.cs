@@ -59,6 +59,7 @@ public static partial class Game
 
         Backend = Add<CalberixBackend>(Root, "CalberixBackend");
         Backend.CalberixDatabase = Database;
+        GameData.BuildFormations(Backend);
         Backend.ReferenceDataModel = FontSet(Language.NONE, "");
         foreach (Language language in Languages)
             Backend.FontDatas.Add(FontSet(language, " (" + language + ")"));

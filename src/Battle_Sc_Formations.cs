@@ -14,6 +14,30 @@ public class BattleFormation
         this.Character = character;
         this.Position = position;
     }
+
+    /// <summary>
+    /// The formation template a member takes, by its attack type (CharacterAttackType's values); the
+    /// player's attack type is the char code of its ID "0" (PartyManager.DeserializeFromSave).
+    /// </summary>
+    public enum FormationClass
+    {
+        Melee, Range, Caster, Player = '0'
+    }
+
+    /// <summary>
+    /// The x of the player's cell in the front and the back row (melee members stand in row 1,
+    /// BattleFormations.AddFormationByClass).
+    /// </summary>
+    public const int FrontRow = 1, BackRow = 0;
+
+    /// <summary>
+    /// Gives target the formation of source (its name and label); target keeps its Index.
+    /// </summary>
+    public static void Copy(ref BattleFormationModel target, BattleFormationModel source)
+    {
+        target.Name = source.Name;
+        target.FormationLabel = source.FormationLabel;
+    }
 }
 
 [Serializable]
@@ -44,6 +68,50 @@ public class BattleFormations
     public BattleFormations()
     {
         _Formations = new List<BattleFormation>();
+    }
+
+    /// <summary>
+    /// Puts each saved cell back: the formation holds the party members the models name, at their
+    /// cells (AddFormation by ID; a model whose member is not in the party adds nothing).
+    /// </summary>
+    public void Copy(List<BattleFormationModel> cells)
+    {
+        _Formations.Clear();
+        foreach (BattleFormationModel cell in cells)
+        {
+            AddFormation(cell.CharacterID, new Vector2(cell.X, cell.Y));
+        }
+    }
+
+    /// <summary>
+    /// Whether the member with this ID stands in the front or the back row's cell at y.
+    /// </summary>
+    public bool IsExist(string characterID, bool front, int y)
+    {
+        return _Formations.Exists(x => x.Character != null && x.Character._ID == characterID
+            && x.Position.x == (front ? BattleFormation.FrontRow : BattleFormation.BackRow) && x.Position.y == y);
+    }
+
+    /// <summary>
+    /// Takes out the entries whose character is missing or destroyed (a member that the party
+    /// table places but the party does not hold).
+    /// </summary>
+    public void DestroyAllPlayer()
+    {
+        _Formations.RemoveAll(x => x.Character == null);
+    }
+
+    /// <summary>
+    /// Places a party member at the cell, unless the member stands in the formation already (then
+    /// it keeps its cell and 0 is returned); otherwise as AddFormation(Character, Vector2).
+    /// </summary>
+    public int AddFormation(MainCharacter member, Vector2 position)
+    {
+        if (member != null && _Formations.Exists(x => x.Character == member))
+        {
+            return 0;
+        }
+        return AddFormation((Character)member, position);
     }
 
     /// <summary>

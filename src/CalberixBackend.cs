@@ -27,6 +27,14 @@ public class CalberixBackend : MonoBehaviour
 
     public Database CalberixDatabase;
     public CalberixEnv Env = new CalberixEnv();
+    /// <summary>
+    /// The battle formations, one a BattleFormation.FormationClass in its order (CalberixUtility.GetBattleFormationIndex).
+    /// </summary>
+    public List<BattleFormationModel> FormationTemplates = new List<BattleFormationModel>();
+    /// <summary>
+    /// By chapter, the names of the formations a loaded game of that chapter leaves out.
+    /// </summary>
+    public List<string>[] Formations = new List<string>[0];
 
     float _InitialTime;
     float _WorldSceneStartTime;
@@ -840,6 +848,7 @@ public class CalberixBackend : MonoBehaviour
         PartyManager.Instance._ReadyToPlay = false;
 
         SaveModel.Clear();
+        CalberixDatabase.NewGame();
 
         yield return null;
         StartNewWorldScene();
@@ -1089,6 +1098,7 @@ public class CalberixBackend : MonoBehaviour
             MainCharacters.Add(new CharacterModel(character._ID, character._Name, character.Level, character.AttributePoint,
                     (int)character.CharacterAttackType, (int)character.BaseWeapon.Type, (int)character.BaseArmor.Type,
                     character.Health.Value, character.Gauge, character.CurrentEXP, CurrentModelSet, character.ClassLevel, character.Equipment().ID, true));
+            MainCharacters[MainCharacters.Count - 1].KeepBattleData(character, _partyManager.BattleFormations);
 
             foreach (KeyValuePair<Calberix.core.Attribute, object> attributePair in character.BaseBattleAttributes)
             {
@@ -1128,6 +1138,7 @@ public class CalberixBackend : MonoBehaviour
             MainCharacters.Add(new CharacterModel(npc._ID, npc._Name, npc.Level, npc.AttributePoint,
                     (int)npc.CharacterAttackType, (int)npc.BaseWeapon.Type, (int)npc.BaseArmor.Type,
                     npc.Health.Value, npc.Gauge, npc.CurrentEXP, CurrentModelSet, npc.ClassLevel, npc.Equipment().ID, false));
+            MainCharacters[MainCharacters.Count - 1].KeepBattleData(npc, _partyManager.BattleFormations);
 
             foreach (KeyValuePair<Calberix.core.Attribute, object> attributePair in npc.BaseBattleAttributes)
             {

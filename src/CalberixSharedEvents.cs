@@ -425,6 +425,7 @@ public static class CalberixSharedEvents
 
 		// The achievement data is updated before the party state's current chapter.
 		PartyManager.Instance.State.currChapter = _newChapter;
+		PartyManager.Instance.StoryProgression.Chapter = _newChapter;
 
 	}
 

@@ -28,6 +28,15 @@ public static class CalberixUtility
     }
 
     /// <summary>
+    /// The index of the class's template in CalberixBackend.FormationTemplates, which lists one
+    /// template a class in FormationClass's order.
+    /// </summary>
+    public static int GetBattleFormationIndex(BattleFormation.FormationClass formationClass)
+    {
+        return System.Array.IndexOf(System.Enum.GetValues(typeof(BattleFormation.FormationClass)), formationClass);
+    }
+
+    /// <summary>
     /// A single generator seeded once from the clock. It is separate from UnityEngine.Random, so
     /// seeding that one does not change these results.
     /// </summary>

@@ -48,6 +48,17 @@ public class Inventory
     }
 
     /// <summary>
+    /// An inventory that holds the items of an inventory table's row (each by its ID and stack).
+    /// </summary>
+    public Inventory(Calberix.database.InventoryModel model) : this()
+    {
+        foreach (Calberix.database.InventoryModel.ItemID item in model.item)
+        {
+            AddItems(item.AllItemID, item.Stack);
+        }
+    }
+
+    /// <summary>
     /// Every set raises MoneyChange, even when the value is unchanged; the event is skipped when no
     /// EventManager exists yet.
     /// </summary>

@@ -559,13 +559,8 @@ public class PartyManager : MonoBehaviour
         Initialize();
         EnableListener();
         
-        // The loaded game's items come from the save: inventoryData is the new game's table, which
-        // NewGameInitiation reads. They are added once, before the characters, whose item slots
-        // point into this inventory.
-        foreach (ItemModel itemModel in CalberixBackend.Instance.InventoryItems)
-            Inventory.AddItems(CalberixBackend.Instance.ItemData[itemModel.ItemId], itemModel.Stack);
-        foreach (ItemModel itemModel in CalberixBackend.Instance.StorageItems)
-            Storage.AddItems(CalberixBackend.Instance.ItemData[itemModel.ItemId], itemModel.Stack);
+        // This inventory is rebuilt again later in this method, so the later copy is the one kept.
+        Inventory = new Inventory(CalberixBackend.Instance.CalberixDatabase.inventoryData.Get(0));
 
         //GameSetting
         GameSetting.Deserialize();
@@ -595,13 +590,102 @@ public class PartyManager : MonoBehaviour
         {
             QuestManager.Instance.InitDataQuest(q.QuestDatas,q.BranchingQC);
         }
-        //formations: the cell of each member and the stored formation, as the save keeps them
-        // (CalberixBackend.GetGameCurrentData)
+        //Translate id to real id
         List<BattleFormationModel> battleFormationData = CalberixBackend.Instance.CalberixDatabase.battleFormationData.BattleFormations;
+        // Overwrites each saved formation slot with the template of the same Index, keeping that
+        // Index. Slots missing from the save are inserted from the template.
+        for (int i = 0; i < CalberixBackend.Instance.FormationTemplates.Count; i++)
+        {
+            BattleFormationModel temp = CalberixBackend.Instance.FormationTemplates[i];
+            BattleFormationModel savedValue = battleFormationData.Find(x => x.Index == i);
+            if (savedValue == null)
+            {
+                battleFormationData.Insert(i, temp);
+                continue;
+            }
+            int index = savedValue.Index;
+            savedValue = temp;
+            savedValue.Index = index;
+            battleFormationData[i] = savedValue;
+        }
+        // For each chapter from the current one down to 1, removes the first saved formation whose
+        // name is listed for that chapter. At most one is removed per chapter.
+        for (int i = (int)StoryProgression.Chapter; i > 0; i--)
+        {
+            foreach (string dataName in CalberixBackend.Instance.Formations[i])
+            {
+                BattleFormationModel temp = battleFormationData.Find(x => x.Name == dataName);
+                if (temp != null)
+                {
+                    battleFormationData.Remove(temp);
+                    break;
+                }
+            }
+        }
+        int formationCount = 0;
         foreach (BattleFormationModel formation in battleFormationData)
-            BattleFormations.AddFormation(formation.CharacterID, new Vector2(formation.X, formation.Y));
+        {
+            if (formation.FormationLabel == 0)
+            {
+                formationCount++;
+            }
+        }
+
+        // Label 0 formations are assigned in order to party members, taking battleFormationData[0]
+        // each time. This only runs when some formation has a different label.
+        int formationIndex = 0;
+        if (formationCount < battleFormationData.Count)
+        {
+            for (int i = formationCount; i > 0; i--)
+            {
+                // Casting to object makes this a plain reference check, so a destroyed Unity
+                // object still counts as present. More label 0 formations than party members would
+                // run past the list.
+                if ((object)CharacterParty[formationIndex] != null)
+                {
+                    int targetIndex = CalberixUtility.GetBattleFormationIndex((BattleFormation.FormationClass)CharacterParty[formationIndex].CharacterAttackType);
+                    BattleFormationModel target = CalberixBackend.Instance.FormationTemplates[targetIndex];
+                    BattleFormation.Copy(ref target, battleFormationData[0]);
+                    CalberixBackend.Instance.FormationTemplates[targetIndex] = target;
+                    battleFormationData.RemoveAt(0);
+                    formationIndex++;
+                }
+            }
+        }
+        // Members left without a formation get label 1 formations in list order until every member
+        // has one.
+        if (formationIndex < CharacterParty.Count)
+        {
+            foreach (BattleFormationModel formation in battleFormationData)
+            {
+                if (formation.FormationLabel == 1)
+                {
+                    int targetIndex = CalberixUtility.GetBattleFormationIndex((BattleFormation.FormationClass)CharacterParty[formationIndex].CharacterAttackType);
+                    BattleFormationModel target = CalberixBackend.Instance.FormationTemplates[targetIndex];
+                    BattleFormation.Copy(ref target, formation);
+                    CalberixBackend.Instance.FormationTemplates[targetIndex] = target;
+                    formationIndex++;
+                    if (formationIndex >= CharacterParty.Count)
+                    {
+                        break;
+                    }
+                }
+            }
+        }
+
+        BattleFormations.Copy(CalberixBackend.Instance.BattleFormations);
+
+        var castPartyData = CalberixBackend.Instance.CalberixDatabase.PartyData;
+        for (int i = 0; i < castPartyData.Count; i++)
+        {
+            PartyDataModelTest partyData = castPartyData.Get(i);
+            // A negative coordinate means the character has no fixed formation slot.
+            if (partyData.Formation.x >= 0 && partyData.Formation.y >= 0)
+                BattleFormations.AddFormation(GetCharacter(partyData.ID), partyData.Formation); // make sure player are the first member on formation and the leader of its position
+        }
         List<BattleFormationModel> storedFormations = CalberixBackend.Instance.CalberixDatabase.battleFormationData.StoredFormations;
         StoredBattleFormation = storedFormations.Count > 0 ? storedFormations.ConvertAll(x => x.CharacterID + "_" + x.X + "_" + x.Y).ToArray() : null;
+        bool playerIsFront = true;
         for (int i = 0; i < CharacterParty.Count; i++)
         {
             CharacterModel charData = CalberixBackend.Instance.CharacterData[CharacterParty[i]._ID];
@@ -609,6 +693,24 @@ public class PartyManager : MonoBehaviour
             // Sometimes player data not in first index (GetCharacter always position Player in index 0 if exist)
             if (CharacterParty[i]._ID == "0") 
             {
+                for (int j = 0; j < (int)Attribute.COUNT; j++)
+                {
+                    Attribute temp = (Attribute)j;
+                    int cachedMaxAttr = charData.stats.MaxAttribute[j];
+                    // A stored max of 10 or less is treated as unset, and the player's own base
+                    // stats are used instead. For example, a stored 8 is replaced by BaseStats[j],
+                    // while 25 is kept.
+                    if (cachedMaxAttr <= 10)
+                    {
+                        CharacterParty[i].SetMaxAttribute(temp, CharacterParty[0].BaseStats[j]);
+                        CharacterParty[i].StatModModel.SetAttributeBaseValue(temp, CharacterParty[0].StatModModel.GetBaseValue(temp));
+                    }
+                    else
+                    {
+                        CharacterParty[i].SetMaxAttribute(temp, cachedMaxAttr);
+                        CharacterParty[i].StatModModel.SetAttributeBaseValue(temp, CharacterParty[0].StatModModel.GetBaseValue(temp));
+                    }
+                }
                 // Level 0 or below means unset, so the level at index 0 is copied.
                 if (charData.Level <= 0)
                 {
@@ -619,17 +721,41 @@ public class PartyManager : MonoBehaviour
                     CharacterParty[i].SetLevel(charData.Level);
                 }
                 CharacterParty[i].SetATPoint(charData.ATP);
-                CharacterParty[i].CharacterAttackType = (CharacterAttackType)charData.AttackType;
+                // Alternates front and back rows while party members already hold row 0, to find
+                // the row the player should take.
+                foreach (MainCharacter player in CharacterParty)
+                {
+                    if (!BattleFormations.IsExist(player._ID, playerIsFront, 0))
+                    {
+                        break;
+                    }
+                    playerIsFront = !playerIsFront;
+                }
+                if (!BattleFormations.IsExist(CharacterParty[0]._ID, playerIsFront, 0))
+                {
+                    BattleFormations.AddFormation(CharacterParty[0], new Vector2(playerIsFront ? BattleFormation.FrontRow : BattleFormation.BackRow, charData.PlayerFormationPosY));
+                    playerIsFront = !playerIsFront;
+                }
+                // The attack type is the char code of the ID's first character. For "0" that is
+                // 48.
+                CharacterParty[0].CharacterAttackType = (CharacterAttackType)CharacterParty[0]._ID.ToCharArray()[0];
             }
             if (CharacterParty[i].GetWeapon() is LimiterWeapon)
             {
                 ((LimiterWeapon)CharacterParty[i].GetWeapon()).SetPerform(new Vector3(charData.Limiter.x, charData.Limiter.y, charData.Limiter.z));
             }
             CharacterParty[i].SetGauge(charData.gauge);
+            CharacterParty[i].SetDischargeTime(charData.DischargeTime);
         }
+        //assign formation in saved game to battle formations
+        BattleFormations.DestroyAllPlayer();
 
-        //inventory: the player's class level sets the weight it carries
+        //inventory
+        Inventory = new Inventory(CalberixBackend.Instance.CalberixDatabase.inventoryData.Get(0));
+        // The player's class level sets the weight it carries; storage keeps the saved game's items.
         Inventory.MaxWeight = (int)CalberixBackend.Instance.GetConstantValueFormula("WeightLevel_" + GetCharacter("0").ClassLevel);
+        foreach (ItemModel itemModel in CalberixBackend.Instance.StorageItems)
+            Storage.AddItems(CalberixBackend.Instance.ItemData[itemModel.ItemId], itemModel.Stack);
 
         //unlockable
         UnlockedBlueprints = new List<BluePrint>();
@@ -645,9 +771,13 @@ public class PartyManager : MonoBehaviour
         //storyprogression
         CalberixBackend.Instance.CalberixDatabase.storyProgress.CopyTo(StoryProgression);
 
+        SceneStatusFilter.FilterScene(quest: false);
+        SceneStatusFilter.FilterScene(tutorial: true, progression: false);
         for (int i = 0; i < CharacterParty.Count; i++)
         {
             MainCharacter c = CharacterParty[i];
+            //Select Weapon
+            c.SelectLoadedEquippedWeapon();
             //Get Build Latest
             if (c._ID == "0")
             {

@@ -70,7 +70,11 @@ namespace Calberix.core
         /// <summary>
         /// DEF (46) is a separate member from BaseDefense (6) and PhysicalDefense (39).
         /// </summary>
-        DEF
+        DEF,
+        /// <summary>
+        /// How many attributes there are (the length of an array with one entry an attribute).
+        /// </summary>
+        COUNT
     }
     
     /// <summary>

@@ -26,9 +26,15 @@ namespace Calberix.core
         public bool Active;
         public bool IsActive { get { return Active; } }
         /// <summary>
-        /// How a limiter weapon performed (LimiterWeapon.SetPerform); the save file does not keep it.
+        /// How a limiter weapon performed (LimiterWeapon.SetPerform).
         /// </summary>
-        [NonSerialized] public UnityEngine.Vector3 Limiter;
+        public LimiterModel Limiter;
+        public CharacterStats stats = new CharacterStats();
+        /// <summary>
+        /// The row (y) of the player's cell in the formation.
+        /// </summary>
+        public int PlayerFormationPosY;
+        public float DischargeTime;
 
         public CharacterModel()
         {
@@ -56,5 +62,43 @@ namespace Calberix.core
             EquipmentID = equipmentID;
             Active = active;
         }
+
+        /// <summary>
+        /// Keeps what a loaded game hands back to the member beside the values above: its max
+        /// attributes, its gauge's discharge time, its limiter weapon's perform and its row.
+        /// </summary>
+        public void KeepBattleData(MainCharacter character, BattleFormations formations)
+        {
+            stats.MaxAttribute = (int[])character.MaxAttributes.Clone();
+            DischargeTime = character.DischargeTime;
+            LimiterWeapon limiter = character.GetWeapon() as LimiterWeapon;
+            if (limiter != null)
+            {
+                Limiter = new LimiterModel { x = limiter.Perform.x, y = limiter.Perform.y, z = limiter.Perform.z };
+            }
+            BattleFormation cell = formations.Formations.Find(x => x.Character == character);
+            if (cell != null)
+            {
+                PlayerFormationPosY = (int)cell.Position.y;
+            }
+        }
+    }
+
+    /// <summary>
+    /// A member's max attributes, one an Attribute.
+    /// </summary>
+    [Serializable]
+    public class CharacterStats
+    {
+        public int[] MaxAttribute = new int[(int)Attribute.COUNT];
+    }
+
+    /// <summary>
+    /// A limiter weapon's perform, as three floats the save can keep.
+    /// </summary>
+    [Serializable]
+    public struct LimiterModel
+    {
+        public float x, y, z;
     }
 }

@@ -210,6 +210,46 @@ namespace Calberix.core
 
         public void SetGauge(int gauge) { Gauge = gauge; }
 
+        /// <summary>
+        /// The time the gauge takes to discharge, as a saved game keeps it.
+        /// </summary>
+        public float DischargeTime;
+        public void SetDischargeTime(float time) { DischargeTime = time; }
+
+        private int[] _MaxAttributes = new int[(int)Attribute.COUNT];
+        /// <summary>
+        /// The highest value each attribute may take, one an Attribute, as a saved game keeps it.
+        /// </summary>
+        public int[] MaxAttributes { get { return _MaxAttributes; } }
+        public void SetMaxAttribute(Attribute type, int value) { _MaxAttributes[(int)type] = value; }
+
+        /// <summary>
+        /// The base value of each attribute, one an Attribute (0 for one the member has none of).
+        /// </summary>
+        public int[] BaseStats
+        {
+            get
+            {
+                int[] stats = new int[(int)Attribute.COUNT];
+                foreach (KeyValuePair<Attribute, object> pair in _BaseBattleAttributes)
+                {
+                    stats[(int)pair.Key] = (int)pair.Value;
+                }
+                return stats;
+            }
+        }
+
+        public StatModModel StatModModel { get { return new StatModModel(this); } }
+
+        /// <summary>
+        /// Takes up the weapon and equipment the loaded game gave the member: its attributes are
+        /// worked out again with them.
+        /// </summary>
+        public void SelectLoadedEquippedWeapon()
+        {
+            CalculateAttributes(false);
+        }
+
         [SerializeField]
         private int[]							GaugeSpeed;
         public int GetGaugeSpeed(GaugeType type)

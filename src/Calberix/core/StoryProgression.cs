@@ -13,6 +13,10 @@ namespace Calberix.core
         public List<int> PartyModels;
         public List<string> ActiveEventID;
         public List<string> FinishedEventID;
+        /// <summary>
+        /// The story's chapter: a story starts in chapter 1 (CalberixSharedEvents.UpdateChapter moves it on).
+        /// </summary>
+        public int Chapter = 1;
 
         public StoryProgression()
         {
@@ -38,6 +42,7 @@ namespace Calberix.core
                 this.PartyModels.Add(anotherClass.PartyModels[x]);
             }
             this.PartyModels = anotherClass.PartyModels;
+            this.Chapter = anotherClass.Chapter;
             // Only ActiveEventID is checked; when it is null, both event lists start empty.
             // Otherwise the lists are copied into new instances, so later event changes on either
             // object stay separate.

@@ -87,18 +87,31 @@ namespace Calberix.database
         [System.NonSerialized] public BluePrintUnlocks BluePrints = new BluePrintUnlocks();
         [System.NonSerialized] public CalberixAchivementClient AchievementData = new CalberixAchivementClient(false);
 
+        // The new game's first inventory row, while a loaded game's items stand in its place.
+        [System.NonSerialized] InventoryModel _NewGameInventory;
+
         /// <summary>
         /// Hands the game CalberixBackend.LoadGame read to the tables above. A loaded game starts in
         /// phase 1, where the world resumes at the saved position (AreaController.StartWorldRoutine).
+        /// Its items stand in the inventory table's first row (NewGame puts the new game's back), and
+        /// its formation cells, numbered in their order, in battleFormationData.
         /// </summary>
         public void LoadSavedGame(SaveData save)
         {
+            if (_NewGameInventory == null)
+                _NewGameInventory = inventoryData.Get(0);
+            InventoryModel inventory = new InventoryModel();
+            foreach (ItemModel item in save.InventoryItems)
+                inventory.item.Add(new InventoryModel.ItemID() { AllItemID = item.ItemId, Stack = item.Stack });
+            inventoryData.SetItem(0, inventory);
             charStatData.Characters = save.MainCharacters;
             worldStateData.WorldStates = new List<WorldStateModel>() { new WorldStateModel() {
                 gameArea = save.State.gameArea, gameSubArea = save.State.gameSubArea, gamePortal = save.State.gamePortal,
                 gameEp = save.State.currChapter, gameMapNo = 1, gold = save.State.currGold } };
             questData.Quests = new List<QuestModel>() { new QuestModel(save.QuestProgress, save.TaskProgress) };
-            battleFormationData.BattleFormations = save.BattleFormations;
+            battleFormationData.BattleFormations = save.BattleFormations.ConvertAll(x => new BattleFormationModel(x.CharacterID, new Vector2(x.X, x.Y)));
+            for (int i = 0; i < battleFormationData.BattleFormations.Count; i++)
+                battleFormationData.BattleFormations[i].Index = i;
             battleFormationData.StoredFormations = save.StoredFormations;
             storyProgress = save.StoryProgressions;
             worldInfoData.Get(0).Attributes = save.WorldInfo.LatestFacts;
@@ -109,6 +122,16 @@ namespace Calberix.database
                 Tutorial.TutorialSeen[tutorial] = true;
             BluePrints.UnlockedBlueprintID = save.UnlockedBlueprints.ConvertAll(x => x.ID);
             AchievementData = save.AchievementData;
+        }
+
+        /// <summary>
+        /// Puts the new game's first inventory row back where a loaded game's items stood.
+        /// </summary>
+        public void NewGame()
+        {
+            if (_NewGameInventory != null)
+                inventoryData.SetItem(0, _NewGameInventory);
+            _NewGameInventory = null;
         }
     }
 }
