@@ -44,6 +44,8 @@ public static partial class GameData
     /// <summary>The story event whose trigger plays the opening video, which the Finn Arrives sequence follows.</summary>
     public const string FinnArrivesEvent = "E-0101";
     public const string FinnArrivesTrigger = "FinnArrives";
+    /// <summary>The story's next event, which the first one opens once triggered (no room here holds its trigger).</summary>
+    public const string GateClosesEvent = "E-0102";
     public const string FinnArrivesCutscene = "Story/Finn Arrives";
     public const string OpeningVideo = "Story/Opening Video";
     /// <summary>A cutscene whose end hands the world back through the gate's warning.</summary>
@@ -60,7 +62,9 @@ public static partial class GameData
             Treasures = new List<TreasureChest> { new TreasureChest { AllItemID = StartItem, Amount = ArenaChestStack } }
         });
         db.TutorialData.AddValue(new TutorialSteps { Name = TalkingTutorial, Title = TalkingTutorial, TutorialPrefab = TalkingTutorial });
-        db.storyData.AddValue(new StoryData { ID = FinnArrivesEvent, Scene = new QuestWorldEvents(FinnArrivesTrigger, OpeningVideo) });
+        var next = new QuestWorldEvents(GateTrigger, GateCloses);
+        db.storyData.AddValue(new StoryData { ID = FinnArrivesEvent, Scene = new QuestWorldEvents(FinnArrivesTrigger, OpeningVideo), SceneActiveAfterTrigger = { next } });
+        db.storyData.AddValue(new StoryData { ID = GateClosesEvent, Scene = next });
         AddDialogues();
     }
 

@@ -833,6 +833,7 @@ public class CalberixBackend : MonoBehaviour
     public void StartLoadWorldScene()
     {
         // activate the AREAInitilization after the player position is get.
+        PartyManager.Instance._ReadyToPlay = false;
         _InitialTime = State.TimeElapsed;
         EventManager.Instance.RemoveAll();
         Calberix.GameSettings.GameplayInputManager.Instance.AddChangeControllerListener();

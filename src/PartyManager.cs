@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 
 using UnityEngine;
 
@@ -752,6 +753,10 @@ public class PartyManager : MonoBehaviour
 
         //inventory
         Inventory = new Inventory(CalberixBackend.Instance.CalberixDatabase.inventoryData.Get(0));
+        // The members' item slots were taken from the inventory built before them: they point into this one now.
+        foreach (MainCharacter c in CharacterParty.Concat(NonActiveParty))
+            for (int i = 0; i < c.Items.Count; i++)
+                if (c.Items[i] != null && c.Items[i].ItemMaster != null) c.Items[i] = Inventory.GetItem(c.Items[i].ItemMaster._ID);
         // The player's class level sets the weight it carries; storage keeps the saved game's items.
         Inventory.MaxWeight = (int)CalberixBackend.Instance.GetConstantValueFormula("WeightLevel_" + GetCharacter("0").ClassLevel);
         foreach (ItemModel itemModel in CalberixBackend.Instance.StorageItems)

@@ -7,8 +7,9 @@ using Calberix.core;
 /// story table (Database.storyData).
 /// progression: the active events (StoryProgression.ActiveEventID, the ones the rooms' story
 /// triggers play, RoomController.SetTriggersActive) are worked out again: a finished event or one
-/// the table does not hold leaves; an event becomes active when a finished event lists its scene in
-/// SceneActiveAfterTrigger, or when no event lists it there (a start of the story).
+/// the table does not hold leaves, an active one stays; an event becomes active when a finished
+/// event lists its scene in SceneActiveAfterTrigger, or when no event lists it there (a start of
+/// the story).
 /// tutorial: the tutorial steps (CalberixBackend.ListTutorialSteps) are completed as the loaded
 /// game has seen them (Database.Tutorial).
 /// quest: no story entry and no quest names the other, so quests leave the scenes as they are.

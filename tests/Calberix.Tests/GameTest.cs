@@ -64,10 +64,14 @@ public abstract class GameTest : IDisposable
         Assert.True(Game.NewGameFromTitle());
     }
 
-    /// <summary>A start of the program, then Load Game on the title and the slot (0: the autosave), until the world is the player's.</summary>
-    protected static void LoadFromTitle(int slot)
+    /// <summary>
+    /// A start of the program (or the title the game quit to, with restart false), then Load Game on the title and the
+    /// slot (0: the autosave), until the world is the player's.
+    /// </summary>
+    protected static void LoadFromTitle(int slot, bool restart = true)
     {
-        StartAtTitle();
+        if (restart)
+            StartAtTitle();
         Game.Click(TitleSceneController.Instance.LoadGameButton);
         Engine.Step(2);
         Game.Click(TitleScene.Slot(slot).GetComponent<Button>());

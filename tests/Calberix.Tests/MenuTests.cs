@@ -194,6 +194,63 @@ public class MenuTests : GameTest
     }
 
     [Fact]
+    public void SavingQuittingToTheTitleAndLoadingBringsBackTheParty_ItsFormationAndReserve_ItemsGoldLevelsFactsQuestAndPlace()
+    {
+        var party = PartyManager.Instance;
+        party.AddNewCharacter(GameData.Companion);
+        party.AddNewCharacter(GameData.Reserve);
+        OpenMenuAt(2);
+        Assert.Equal("Grid1", Selected.name);
+        Press("Confirm");
+        Move(MoveDirection.Up);
+        Move(MoveDirection.Right);
+        Press("Confirm");
+        Press("Cancel");
+        Press("Menu");
+        Engine.Step(2);
+        Item potion = CalberixBackend.Instance.ItemData[GameData.Potion];
+        party.Inventory.AddItems(potion, 2);
+        Leader.AddItems(potion, 0);
+        party.Inventory.Gold += 25;
+        party.Storage.AddItems(CalberixBackend.Instance.ItemData[GameData.Iron], 3);
+        Leader.SetLevel(3);
+        Leader.SetATPoint(4);
+        Leader.LevelUp(Calberix.core.Attribute.STR, 2);
+        Leader.SetMaxAttribute(Calberix.core.Attribute.STR, 25);
+        Leader.SetGauge(40);
+        party.WorldInfo.NewFact(GameData.MetFinn, 1);
+        AreaController.Instance.CurrPlayer.transform.position = new Vector3(3f, 0f, 4f);
+        int strength = (int)Leader.BaseBattleAttributes[Calberix.core.Attribute.STR];
+        var cells = party.BattleFormations.Formations.Select(f => f.Character._ID + f.Position).ToArray();
+        Assert.True(CalberixBackend.Instance.SaveGame("Save 01"));
+
+        Press("Pause");
+        Game.Click(UnityEngine.Object.FindObjectOfType<PauseMenuController>().ExitTitleButton);
+        Engine.Step(15);
+        Game.Click(GameObject.Find("ChoicePopUp1").transform.Find("Yes").GetComponent<Button>());
+        Assert.True(Game.RunUntilScene(TitleScene.Name));
+        LoadFromTitle(1, restart: false);
+
+        party = PartyManager.Instance;
+        Assert.Equal(new[] { GameData.Leader, GameData.Companion, GameData.Reserve }, party.CharacterParty.Select(c => c._ID));
+        Assert.Equal(new[] { GameData.Leader + new Vector2(0, 0), GameData.Companion + new Vector2(2, 1) }, cells);
+        Assert.Equal(cells, party.BattleFormations.Formations.Select(f => f.Character._ID + f.Position));
+        Assert.Equal(2, party.Inventory.GetStackItem(potion));
+        Assert.Same(party.Inventory.GetItem(GameData.Potion), Leader.Items[0]);
+        Assert.Equal(GameData.StartItemStack, party.Inventory.GetStackItem(CalberixBackend.Instance.ItemData[GameData.StartItem]));
+        Assert.Equal(3, party.Storage.GetStackItem(CalberixBackend.Instance.ItemData[GameData.Iron]));
+        Assert.Equal(GameData.NewGameCash + 25, party.Inventory.Gold);
+        Assert.Equal((3, 4, strength, 40), (Leader.Level, Leader.AttributePoint, (int)Leader.BaseBattleAttributes[Calberix.core.Attribute.STR], Leader.Gauge));
+        // A saved max above 10 stays; one of 10 or less is the attribute's base value.
+        Assert.Equal(25, Leader.MaxAttributes[(int)Calberix.core.Attribute.STR]);
+        Assert.Equal(Leader.BaseStats[(int)Calberix.core.Attribute.AGI], Leader.MaxAttributes[(int)Calberix.core.Attribute.AGI]);
+        Assert.Equal(1d, party.WorldInfo.GetFact(GameData.MetFinn).Value);
+        Assert.Equal(GameData.FirstQuest, Assert.Single(QuestManager.Instance.GetActiveQuest()).QuestID);
+        Assert.Equal(GameData.StartRoom, AreaController.Instance.CurrSubAreaData.prefabName);
+        Assert.Equal(new Vector3(3f, 0f, 4f), AreaController.Instance.CurrPlayer.transform.position);
+    }
+
+    [Fact]
     public void PauseStopsTheGameUnderThePausePanel_PauseAgainResumes_AndItsExitReturnsToTheTitle()
     {
         var pause = UnityEngine.Object.FindObjectOfType<PauseMenuController>();

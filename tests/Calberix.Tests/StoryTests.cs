@@ -220,10 +220,10 @@ public class StoryTests : GameTest
     [Fact]
     public void AnActiveStoryEventsTriggerPlaysTheVideoThenTheSequence_AndTheWorldComesBack()
     {
-        // The story's progress comes with a saved game.
-        PartyManager.Instance.StoryProgression.ActiveEventID.Add(GameData.FinnArrivesEvent);
-        Assert.True(CalberixBackend.Instance.SaveGame("Save 01"));
-        LoadFromTitle(1);
+        // The new game's own world holds no active story event; its autosave, loaded, starts the story's first one.
+        Assert.Empty(PartyManager.Instance.StoryProgression.ActiveEventID);
+        LoadFromTitle(0);
+        Assert.Equal(new[] { GameData.FinnArrivesEvent }, PartyManager.Instance.StoryProgression.ActiveEventID);
 
         InRoom(Story.StoryTriggerName).SendMessage("OnTriggerEnter", LeaderBody);
         Assert.Contains(GameData.FinnArrivesEvent, PartyManager.Instance.StoryProgression.FinishedEventID);
@@ -245,6 +245,12 @@ public class StoryTests : GameTest
         Assert.True(AreaController.Instance.CurrPrefab.activeInHierarchy);
         Assert.Null(UnityEngine.Object.FindObjectOfType<Flux.FSequence>());
         Assert.Null(UnityEngine.Object.FindObjectOfType<SequencePlayerFlux>());
+
+        // Played, it opens the next one (its SceneActiveAfterTrigger) in the game saved and loaded after it.
+        Assert.True(CalberixBackend.Instance.SaveGame("Save 01"));
+        LoadFromTitle(1);
+        Assert.Equal(new[] { GameData.GateClosesEvent }, PartyManager.Instance.StoryProgression.ActiveEventID);
+        Assert.Equal(new[] { GameData.FinnArrivesEvent }, PartyManager.Instance.StoryProgression.FinishedEventID);
     }
 
     [Fact]
