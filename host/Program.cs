@@ -7,6 +7,7 @@
 //   --explore      once the world has started, the leader walks from the market into the cave and on (Explore)
 //   --minigame N   once the world has started, start minigame N (MiniGameType: 4 the shopping game) as a dialogue does
 //   --talk         once the world has started, talk to Finn twice and answer Yes (with --new-game or --load)
+//   --story        once the world has started, the leader steps into the start room's story trigger (with --load)
 //   --shop         once the world has started, buy two potions from the shop keeper and use one from the menu
 //   --settings     open Settings on the title, print each tab's options, go Back
 //   --battle       a new game; the party meets the wolf in its den and fights it to the results and back (BattleDemo)
@@ -30,6 +31,7 @@ public static class Program
             else if (args[i] == "--explore") Explore.Tour = true;
             else if (args[i] == "--minigame" && i + 1 < args.Length) MiniGames.StartGame = int.Parse(args[++i]);
             else if (args[i] == "--talk") Story.TalkAtStart = true;
+            else if (args[i] == "--story") Story.TriggerAtStart = true;
             else if (args[i] == "--shop") WorldMenus.ShopAtStart = true;
             else if (args[i] == "--settings") SettingsScreen.ShowOnTitle = true;
             else if (args[i] == "--battle") newGame = BattleDemo.PlayAtStart = true;

@@ -29,11 +29,15 @@ public static class Story
 
     /// <summary>The host's --talk option: once the world has started, the leader talks to Finn (twice, answering Yes).</summary>
     public static bool TalkAtStart;
+    /// <summary>The --story option: once the world has started, the leader steps into the story trigger (StepIntoStory).</summary>
+    public static bool TriggerAtStart;
 
     public static void Build()
     {
         if (TalkAtStart)
             new GameObject("TalkAtStart").AddComponent<TalkToFinn>();
+        if (TriggerAtStart)
+            new GameObject("StoryAtStart").AddComponent<StepIntoStory>();
         var canvas = GameObject.Find("WorldCanvas").transform;
         DialogueWindow(canvas);
         TreasureWindow(canvas);
@@ -463,5 +467,54 @@ public class TalkToFinn : MonoBehaviour
     static void Print(DialoguerTextData data)
     {
         System.Console.WriteLine("[story] " + data.name + ": " + data.text + (data.choices.Length > 0 ? " [" + string.Join(" / ", data.choices) + "]" : ""));
+    }
+}
+
+/// <summary>
+/// The --story option: once the leader is the player's, prints the story's active events, walks the leader's body into
+/// the start room's story trigger (the physics engine's message), prints the video and the lines that follow, going
+/// on with Confirm, then the story's events again.
+/// </summary>
+public class StepIntoStory : MonoBehaviour
+{
+    System.Collections.IEnumerator Start()
+    {
+        yield return new WaitUntil(() => Game.InControl() && GlobalGameStatus.Instance.IsStateNormal());
+        Print();
+        Dialoguer.events.onTextPhase += Line;
+        var leader = AreaController.Instance.CurrPlayer;
+        AreaController.Instance.CurrRoom.transform.Find(Story.StoryTriggerName).SendMessage("OnTriggerEnter", leader.GetComponent<Collider>());
+        RenderHeads.Media.AVProVideo.MediaPlayer video = null;
+        float until = Time.time + 5f;
+        yield return new WaitUntil(() => Time.time > until || Dialoguer.IsRunning || ((video = FindObjectOfType<RenderHeads.Media.AVProVideo.MediaPlayer>()) != null && video.Control.IsPlaying()));
+        if (Time.time > until)
+        {
+            System.Console.WriteLine("[story] nothing plays");
+            yield break;
+        }
+        if (video != null)
+            System.Console.WriteLine("[story] video playing, subtitles " + video.SubtitlePath);
+        yield return new WaitUntil(() => Dialoguer.IsRunning);
+        while (Dialoguer.IsRunning)
+        {
+            yield return new WaitForSeconds(0.5f);
+            Rewired.ReInput.PressAction("Confirm");
+            yield return null;
+            Rewired.ReInput.ReleaseAction("Confirm");
+        }
+        yield return new WaitUntil(() => Game.InControl() && GlobalGameStatus.Instance.IsStateNormal());
+        Dialoguer.events.onTextPhase -= Line;
+        Print();
+    }
+
+    static void Print()
+    {
+        var story = PartyManager.Instance.StoryProgression;
+        System.Console.WriteLine("[story] active events: " + string.Join(", ", story.ActiveEventID) + "; finished: " + string.Join(", ", story.FinishedEventID));
+    }
+
+    static void Line(DialoguerTextData data)
+    {
+        System.Console.WriteLine("[story] " + data.name + ": " + data.text);
     }
 }
