@@ -194,7 +194,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void SavingQuittingToTheTitleAndLoadingBringsBackTheParty_ItsFormationAndReserve_ItemsGoldLevelsFactsQuestAndPlace()
+    public void SavingQuittingToTheTitleAndLoadingBringsBackTheParty_ItsFormationAndReserve_ItemsGoldLevelsFactsQuestAndPlace_AndANewGameAfterStartsAfresh()
     {
         var party = PartyManager.Instance;
         party.AddNewCharacter(GameData.Companion);
@@ -224,11 +224,15 @@ public class MenuTests : GameTest
         var cells = party.BattleFormations.Formations.Select(f => f.Character._ID + f.Position).ToArray();
         Assert.True(CalberixBackend.Instance.SaveGame("Save 01"));
 
-        Press("Pause");
-        Game.Click(UnityEngine.Object.FindObjectOfType<PauseMenuController>().ExitTitleButton);
-        Engine.Step(15);
-        Game.Click(GameObject.Find("ChoicePopUp1").transform.Find("Yes").GetComponent<Button>());
-        Assert.True(Game.RunUntilScene(TitleScene.Name));
+        void QuitToTitle()
+        {
+            Press("Pause");
+            Game.Click(UnityEngine.Object.FindObjectOfType<PauseMenuController>().ExitTitleButton);
+            Engine.Step(15);
+            Game.Click(GameObject.Find("ChoicePopUp1").transform.Find("Yes").GetComponent<Button>());
+            Assert.True(Game.RunUntilScene(TitleScene.Name));
+        }
+        QuitToTitle();
         LoadFromTitle(1, restart: false);
 
         party = PartyManager.Instance;
@@ -248,6 +252,12 @@ public class MenuTests : GameTest
         Assert.Equal(GameData.FirstQuest, Assert.Single(QuestManager.Instance.GetActiveQuest()).QuestID);
         Assert.Equal(GameData.StartRoom, AreaController.Instance.CurrSubAreaData.prefabName);
         Assert.Equal(new Vector3(3f, 0f, 4f), AreaController.Instance.CurrPlayer.transform.position);
+
+        // A new game after it starts with the new game's own items again.
+        QuitToTitle();
+        Assert.True(Game.NewGameFromTitle());
+        Assert.Equal(0, PartyManager.Instance.Inventory.GetStackItem(potion));
+        Assert.Equal(GameData.NewGameCash, PartyManager.Instance.Inventory.Gold);
     }
 
     [Fact]

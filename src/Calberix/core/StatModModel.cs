@@ -18,12 +18,13 @@ namespace Calberix.core
         }
 
         /// <summary>
-        /// Sets the base value of an attribute the member has (MainCharacter.ChangeBaseAttribute);
-        /// one it has none of is left out.
+        /// Sets the base value of an attribute the member has (one it has none of is left out); its
+        /// attributes are worked out again when it takes up its weapon (SelectLoadedEquippedWeapon).
         /// </summary>
         public void SetAttributeBaseValue(Attribute type, int value)
         {
-            _Character.ChangeBaseAttribute(type, value);
+            if (_Character.BaseBattleAttributes.ContainsKey(type))
+                _Character.BaseBattleAttributes[type] = value;
         }
     }
 }
