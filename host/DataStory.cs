@@ -44,6 +44,8 @@ public static partial class GameData
     /// <summary>The story event whose trigger plays the opening video, which the Finn Arrives sequence follows.</summary>
     public const string FinnArrivesEvent = "E-0101";
     public const string FinnArrivesTrigger = "FinnArrives";
+    /// <summary>The story's next event, which the first one opens once triggered (no room here holds its trigger).</summary>
+    public const string GateClosesEvent = "E-0102";
     public const string FinnArrivesCutscene = "Story/Finn Arrives";
     public const string OpeningVideo = "Story/Opening Video";
     /// <summary>A cutscene whose end hands the world back through the gate's warning.</summary>
@@ -60,9 +62,12 @@ public static partial class GameData
             Treasures = new List<TreasureChest> { new TreasureChest { AllItemID = StartItem, Amount = ArenaChestStack } }
         });
         db.TutorialData.AddValue(new TutorialSteps { Name = TalkingTutorial, Title = TalkingTutorial, TutorialPrefab = TalkingTutorial });
-        db.storyData.AddValue(new StoryData { ID = FinnArrivesEvent, Scene = new QuestWorldEvents(FinnArrivesTrigger, OpeningVideo) });
+        var next = new QuestWorldEvents(GateTrigger, GateCloses);
+        db.storyData.AddValue(new StoryData { ID = FinnArrivesEvent, Scene = new QuestWorldEvents(FinnArrivesTrigger, OpeningVideo), SceneActiveAfterTrigger = { next } });
+        var gate = new StoryData { ID = GateClosesEvent, Scene = next };
+        db.storyData.AddValue(gate);
         AddDialogues();
-        AddJoinAndEnding(db);
+        AddJoinAndEnding(db, gate);
     }
 
     // ---- the companions joining and the ending (StoryCutscenes) ----
@@ -71,14 +76,18 @@ public static partial class GameData
     /// <summary>The herald asks whether the journey ends: Yes plays the ending.</summary>
     public const int HeraldAsks = 181;
     public const string CompanionsJoined = "CompanionsJoined";
-    /// <summary>The story events whose triggers play the two cutscenes.</summary>
-    public const string CompanionsJoinEvent = "E-0102", EndingEvent = "E-0199";
+    /// <summary>The story events whose triggers play the two cutscenes: the gate's event opens the joining, which opens the ending.</summary>
+    public const string CompanionsJoinEvent = "E-0103", EndingEvent = "E-0199";
     public const string CompanionsJoinTrigger = "CompanionsJoin", EndingTrigger = "Ending";
 
-    static void AddJoinAndEnding(Database db)
+    static void AddJoinAndEnding(Database db, StoryData before)
     {
-        db.storyData.AddValue(new StoryData { ID = CompanionsJoinEvent, Scene = new QuestWorldEvents(CompanionsJoinTrigger, StoryCutscenes.CompanionsJoin) });
-        db.storyData.AddValue(new StoryData { ID = EndingEvent, Scene = new QuestWorldEvents(EndingTrigger, StoryCutscenes.Ending) });
+        var join = new StoryData { ID = CompanionsJoinEvent, Scene = new QuestWorldEvents(CompanionsJoinTrigger, StoryCutscenes.CompanionsJoin) };
+        var ending = new QuestWorldEvents(EndingTrigger, StoryCutscenes.Ending);
+        before.SceneActiveAfterTrigger.Add(join.Scene);
+        join.SceneActiveAfterTrigger.Add(ending);
+        db.storyData.AddValue(join);
+        db.storyData.AddValue(new StoryData { ID = EndingEvent, Scene = ending });
         Dialogue(CompanionsAsk,
             new TextPhase { name = "Aria", text = "May Bram and I travel with you?", choices = new[] { "Yes", "No" }, choiceNext = new[] { 1, 3 } },
             new SendMessagePhase { message = "AddFact", metadata = CompanionsJoined + "|1", next = 2 },
