@@ -1,7 +1,7 @@
 // The menus' data as the game's assets would hold it, only what the menu jobs' code paths read: the leader's first
 // weapon, magic and a grimoire, a potion the shop sells, a herb the alchemist makes it from, iron the blacksmith
 // forges the leader's sword from, their recipes, the shop and the blacksmith's level with the recipes he teaches
-// (one above his level), two companions who can join the party (with their character prefabs), and the dialogues of
+// (one above his level), the alchemist's level with the recipe she teaches, two companions who can join the party (with their character prefabs), and the dialogues of
 // the start room's merchants. Named plainly; nothing else is made up.
 using System.Collections.Generic;
 using Calberix.core;
@@ -15,6 +15,8 @@ public static partial class GameData
     public const int PotionPrice = 30, HerbPrice = 4;
     /// <summary>The leader's first weapon, and the one the blacksmith forges for him.</summary>
     public const string WoodenSword = "Wooden_Sword", Sword = "Iron_Sword";
+    /// <summary>What the swords add to their wielder (the iron one adds to his attack and, heavier, takes from his agility).</summary>
+    public const int WoodenSwordStrength = 2, SwordAttack = 5, SwordAgility = -1;
     /// <summary>A sword the blacksmith teaches but cannot forge yet (its recipe is above his level).</summary>
     public const string SteelSword = "Steel_Sword";
     /// <summary>The leader's element (the battle's data gives it him), and the magic he knows from the start (a locked magic without requirements).</summary>
@@ -27,7 +29,7 @@ public static partial class GameData
     public const int LeaderIntelligence = 5, GrimoireIntelligence = 8;
     public const string PotionRecipe = "BP_Potion", SwordRecipe = "BP_Iron_Sword", SteelSwordRecipe = "BP_Steel_Sword";
     public const int PotionRecipePrice = 5, SwordRecipePrice = 40;
-    public const string Shop = "Shop_Tel_Harran", Smith = "Smith_Tel_Harran";
+    public const string Shop = "Shop_Tel_Harran", Smith = "Smith_Tel_Harran", Alchemist = "Alchemist_Tel_Harran";
     public const int AlchemistLevel = 1;
     /// <summary>Companions who can join (PartyManager.AddNewCharacter): one into the formation, one into the reserve.</summary>
     public const string Companion = "1", Reserve = "2";
@@ -39,6 +41,8 @@ public static partial class GameData
     public const int SmithTalk = 41;
     /// <summary>The storage chest opens storage.</summary>
     public const int StorageChestTalk = 42;
+    /// <summary>The alchemist opens her screen (teaching her recipe on the first visit).</summary>
+    public const int AlchemistTalk = 43;
 
     /// <summary>The menus' entries of the Database (called from Build).</summary>
     public static void AddMenus(Database db)
@@ -49,8 +53,12 @@ public static partial class GameData
         db.MaterialItemData.AddValue(new CraftingMaterial { _ID = Herb, Name = Herb, ItemType = Item.Type.CraftingMaterial, Weight = 1, BuyPrice = HerbPrice, SellPrice = HerbPrice / 2 });
         db.MaterialItemData.AddValue(new CraftingMaterial { _ID = Iron, Name = Iron, ItemType = Item.Type.CraftingMaterial, Weight = 2 });
         var woodenSword = new EquipmentDataModel { ID = WoodenSword, Name = "Wooden Sword" };
+        woodenSword.Attributes.Add(new AttributeValue { AttributeType = Attribute.STR, value = WoodenSwordStrength });
         db.EquipmentDatabase.AddValue(woodenSword);
-        db.EquipmentDatabase.AddValue(new EquipmentDataModel { ID = Sword, Name = "Iron Sword" });
+        var sword = new EquipmentDataModel { ID = Sword, Name = "Iron Sword" };
+        sword.Attributes.Add(new AttributeValue { AttributeType = Attribute.PhysicalAttack, value = SwordAttack });
+        sword.Attributes.Add(new AttributeValue { AttributeType = Attribute.AGI, value = SwordAgility });
+        db.EquipmentDatabase.AddValue(sword);
         db.EquipmentDatabase.AddValue(new EquipmentDataModel { ID = SteelSword, Name = "Steel Sword" });
         db.ShopModelData.AddValue(new ShopDataModelTest { _ID = Shop, AllItemID = new List<string> { Potion, Herb } });
         db.BlueprintData.AddValue(Recipe(PotionRecipe, BluePrint.Type.Alchemy, Potion, PotionRecipePrice, Herb, 2, string.Empty));
@@ -59,6 +67,7 @@ public static partial class GameData
         steel.Level = 2;
         db.BlueprintData.AddValue(steel);
         db.MerchantLevelDatabase.AddValue(new MerchantLevel { ID = Smith, Level = 1, BasicRecipes = new List<string> { SwordRecipe, SteelSwordRecipe } });
+        db.MerchantLevelDatabase.AddValue(new MerchantLevel { ID = Alchemist, Level = AlchemistLevel, BasicRecipes = new List<string> { PotionRecipe } });
 
         for (int i = 0; i < db.PartyData.Count; i++)
         {
@@ -95,6 +104,9 @@ public static partial class GameData
             new EndPhase());
         Dialogue(SmithTalk,
             new SendMessagePhase { message = "OpenBlacksmith", metadata = Smith, next = 1 },
+            new EndPhase());
+        Dialogue(AlchemistTalk,
+            new SendMessagePhase { message = "OpenAlchemy", metadata = Alchemist, next = 1 },
             new EndPhase());
         Dialogue(StorageChestTalk,
             new SendMessagePhase { message = "OpenStorage", metadata = string.Empty, next = 1 },

@@ -586,6 +586,7 @@ public static class Explore
         var wish = menu.AddComponent<WishingWellAttribute>();
         wish.btn = Game.Button("Pay", menu.transform);
         PersistentCall.On(wish.btn, wish, "DoPay");
+        SavedEntry.On(wish.btn.gameObject, SavedEntry.Kind.Cancel, wish, "CancelPay", false);
         wish.btnLeft = Game.UI("Less", menu.transform).AddComponent<Image>();
         wish.btnRight = Game.UI("More", menu.transform).AddComponent<Image>();
         wish.money = Game.Label("Money", menu.transform);

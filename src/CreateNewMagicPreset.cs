@@ -20,7 +20,7 @@ public class CreateNewMagicPreset : MonoBehaviour {
 		Magic newMagic = new Magic();
 		// Uses the character's first element, so Elements must not be empty.
 		newMagic.Element = selectedChar.CharacterElements.Elements[0];
-		newMagic.MagicDamageModifier = 100.0f;
+		newMagic.MagicDamageModifier = 1.0f;
 		newMagic.InteruptChance = 65;
 		newMagic.MagicTargetType = TargetType.Single;
 		newMagic.Name = GenerateMagicName.GenerateNameAttackMagic(newMagic);

@@ -154,9 +154,37 @@ public class PauseMenuController : MonoBehaviour
 		Cursor.visible = GameSetting.MouseCompeleteDisable && GameSetting.MouseSupport;
 	}
 
+	/// <summary>
+	/// Opens the scene's save/load screen in place of the panel; once that screen closes, the panel
+	/// comes back with the focus on its Save/Load button.
+	/// </summary>
 	public void GoToSaveLoad()
 	{
+		HaltInput();
 
+		Panel.SetActive(false);
+		GameObject saveLoad = SaveLoadController.instance.gameObject;
+		saveLoad.SetActive(true);
+		// A game loaded from there leaves the pause, as the exit to the title does.
+		LoadingManager._Instance.OnStartLoading += ResumeToLoad;
+		StartCoroutine(WaitToExitSaveLoad(saveLoad));
+	}
+
+	IEnumerator WaitToExitSaveLoad(GameObject saveLoad)
+	{
+		yield return new WaitWhile(() => saveLoad.activeSelf);
+		LoadingManager._Instance.OnStartLoading -= ResumeToLoad;
+		Panel.SetActive(true);
+		SaveLoadButton.Select();
+
+		AllowInput();
+	}
+
+	void ResumeToLoad()
+	{
+		LoadingManager._Instance.OnStartLoading -= ResumeToLoad;
+		AllowInput();
+		Resume();
 	}
 
 	public void GoToSettings()

@@ -331,7 +331,7 @@ public class TransactionController : MonoBehaviour
 				return false;
 		}
 
-        amountInv = (PartyManager.Instance.Inventory.Contains(item) ? PartyManager.Instance.Inventory.GetItem(itemID).Stack : 0)
+        amountInv = (PartyManager.Instance.Inventory.Contains(item) ? PartyManager.Instance.Inventory.GetItem(itemID, item.ItemType).Stack : 0)
                     + (_ItemCart[0].ContainsKey(itemID) ? _ItemCart[0][itemID] : 0)
                     - (_ItemCart[1].ContainsKey(itemID) ? _ItemCart[1][itemID] : 0);
 

@@ -1,5 +1,5 @@
 // TitleScene: the title menu (New Game, Load Game, Settings), its cover and verse background, and the save/load
-// screen that Load Game opens (the slots "Save 00", the autosave, to "Save 03").
+// screen that Load Game opens (the slots "Save 00", the autosave, to "Save 03"; Cancel goes back to the title menu).
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -50,7 +50,7 @@ public static class TitleScene
         newGame.Select();
     }
 
-    /// <summary>The save slots of a save/load screen; the first one gets the controller's first focus.</summary>
+    /// <summary>The save slots of a save/load screen (cancel on one goes back a page); slot 1, the first a player saves to, gets the controller's first focus.</summary>
     public static List<SaveLoad> SaveSlots(SaveLoadController controller, Transform parent, bool isLoad)
     {
         var slots = new List<SaveLoad>();
@@ -58,6 +58,7 @@ public static class TitleScene
         {
             var slotObject = Game.UI("Save " + i.ToString("00"), parent);
             slotObject.SetActive(false);
+            slotObject.transform.localPosition = new Vector3(0f, -60f * i, 0f);
             var slot = slotObject.AddComponent<SaveLoad>();
             Game.Set(slot, "Controller", controller);
             slot.SaveSlot = i;
@@ -73,6 +74,7 @@ public static class TitleScene
             slot.CoverImage = Game.UI("Cover", slotObject.transform).AddComponent<Image>();
             var button = slotObject.AddComponent<Button>();
             button.onClick.AddListener(slot.SaveLoadAction);
+            SavedEntry.On(slotObject, SavedEntry.Kind.Cancel, controller, "OnCancel", false);
             if (i == 1 || (i == 0 && controller.FirstSlot == null))
                 controller.FirstSlot = button;
             slotObject.SetActive(true);

@@ -22,6 +22,8 @@ public static class WorldMenus
         StorageChestName = "StorageChest";
     /// <summary>The attribute rows of the status page, top to bottom.</summary>
     public static readonly Attribute[] AttributeRows = { Attribute.STR, Attribute.VIT, Attribute.AGI, Attribute.INT, Attribute.LUCK };
+    /// <summary>The rows of the equipment page: what the member's equipment adds to each attribute and to his attack.</summary>
+    public static readonly Attribute[] EquipmentRows = { Attribute.STR, Attribute.VIT, Attribute.AGI, Attribute.INT, Attribute.LUCK, Attribute.PhysicalAttack };
 
     /// <summary>The host's --shop option: once the world has started, the leader buys and uses potions.</summary>
     public static bool ShopAtStart;
@@ -45,6 +47,7 @@ public static class WorldMenus
         Game.Set(ui, "FastTravelUI", canvas.Find(Explore.FastTravelScreenName).gameObject);
         root.SetActive(true);
 
+        SaveLoadScreen(canvas);
         IdleOverlay(canvas);
         AmountPopUp();
         StartRoomPeople();
@@ -134,7 +137,9 @@ public static class WorldMenus
         {
             row.gameObject.AddComponent<SelectCharacter>();
         }
-        return Game.Prefab(row.gameObject).GetComponent<Button>();
+        // Kept inactive: a copy wakes once GenerateCharacterSelection has given it its member.
+        Engine.MakePrefab(row.gameObject);
+        return row;
     }
 
     static GenerateCharacterSelection MemberList(string name, Transform parent, Button row, GenerateCharacterSelection.ShowMemberFormation shown)
@@ -285,6 +290,8 @@ public static class WorldMenus
         Game.Set(simulation, "RadarGraph", Game.UI("Radar", page.transform).AddComponent<RadarGraphUI>());
         var controller = page.AddComponent<PanelCharacterController>();
         controller.SimulatedController = simulation;
+        foreach (var row in rows)
+            SavedEntry.On(row.gameObject, SavedEntry.Kind.Cancel, simulation, "CancelSimulation", false).PassTrue = true;
         controller.NextGrimoireGenerator = NextGrimoires(page.transform);
         Game.Set(simulation, "PanelController", controller);
         Game.Set(page.AddComponent<PanelChildren>(), "FirstSelectable", rows[0].GetComponent<Button>());
@@ -334,16 +341,27 @@ public static class WorldMenus
         listObject.SetActive(true);
         page.AddComponent<PanelMagicChildren>().panelMagicList = listObject;
         listObject.transform.localPosition = new Vector3(200f, 0f, 0f);
+        // The new preset button above the list (the list's rows go round among themselves: the pointer clicks it).
+        var newPreset = At(Game.Button("NewPreset", page.transform), 200, 100);
+        newPreset.onClick.AddListener(newPreset.gameObject.AddComponent<CreateNewMagicPreset>().CreateNewMagic);
+        newPreset.gameObject.AddComponent<CancelMagicList>();
         page.SetActive(true);
 
         var tweaker = Game.UI("Tweaker", parent.parent);
         tweaker.SetActive(false);
+        tweaker.transform.localPosition = new Vector3(-400f, 0f, 0f);
         var children = tweaker.AddComponent<PanelChildren>();
-        tweaker.AddComponent<CancelDataTweak>();
+        var cancel = tweaker.AddComponent<CancelDataTweak>();
         var data = tweaker.AddComponent<DataTweakMagic>();
         var sliders = Game.UI("Sliders", tweaker.transform);
         var damage = Slider(sliders, "Damage", 1, 4, 100);
-        Game.Set(data, "listTweakSlider", new[] { damage, Slider(sliders, "Interrupt", 0, 8, 50), Slider(sliders, "Cost", 0, 8, 0) });
+        var tweaks = new[] { damage, Slider(sliders, "Interrupt", 0, 8, 50), Slider(sliders, "Cost", 0, 8, 0) };
+        foreach (var slider in tweaks)
+        {
+            slider.onValueChanged.AddListener(value => data.ChangeDataMagicTweaker());
+            SavedEntry.On(slider.gameObject, SavedEntry.Kind.Cancel, cancel, "OnCancel", false);
+        }
+        Game.Set(data, "listTweakSlider", tweaks);
         Game.Set(children, "FirstSelectable", damage);
         Game.Set(data, "listValueText", new[] { Game.Label("DamageValue", tweaker.transform), Game.Label("InterruptValue", tweaker.transform), Game.Label("CostValue", tweaker.transform) });
         data.magicElementIconList = Game.UI("Elements", tweaker.transform);
@@ -361,6 +379,7 @@ public static class WorldMenus
             tweak.magicTarget = target;
             tweak.ImageTarget = button.GetComponent<Image>();
             tweak.textTarget = Game.Label("Text", button.transform);
+            SavedEntry.On(button.gameObject, SavedEntry.Kind.Cancel, cancel, "OnCancel", false);
             data.listTargetObject.Add(button.gameObject);
         }
         children.ObjectChildren = new[] { sliders, targets };
@@ -374,16 +393,25 @@ public static class WorldMenus
         slider.transform.localPosition = new Vector3(0f, y, 0f);
         slider.minValue = min;
         slider.maxValue = max;
+        slider.wholeNumbers = true;
         return slider;
     }
 
+    /// <summary>
+    /// The equipment page: the member's weapon, its picture and what it adds, a row per attribute (a row whose bonus
+    /// is nothing hides). The page shows; the blacksmith's forging changes the weapon.
+    /// </summary>
     static GameObject EquipmentPage(Transform parent)
     {
         var page = Game.UI("Equipment", parent);
         page.SetActive(false);
         var show = page.AddComponent<ShowEquipmentCharacter>();
+        Game.Set(show, "EquipmentImage", Game.UI("Picture", page.transform).AddComponent<Image>());
         Game.Set(show, "EquipmentName", Game.Label("Name", page.transform));
-        Game.Set(show, "ObjectAttributes", new List<ShowEquipmentCharacter.ObjectAttribute>());
+        var rows = new List<ShowEquipmentCharacter.ObjectAttribute>();
+        foreach (Attribute attribute in EquipmentRows)
+            rows.Add(new ShowEquipmentCharacter.ObjectAttribute { Attribute = attribute, ValueText = Game.Label(attribute.ToString(), page.transform) });
+        Game.Set(show, "ObjectAttributes", rows);
         Game.Set(show, "IsHandleChangeChar", true);
         page.SetActive(true);
         return page;
@@ -455,6 +483,7 @@ public static class WorldMenus
         log.QuestTypes = new List<QuestEnums.StoryType> { QuestEnums.StoryType.Main, QuestEnums.StoryType.Side };
         log.QuestStatus = new List<QuestEnums.Status> { QuestEnums.Status.OnGoing, QuestEnums.Status.Done };
         log.scrollBarQuestLog = Game.UI("Scroll", logObject.transform).AddComponent<Scrollbar>();
+        log.scrollBarQuestLog.navigation = new Navigation { mode = Navigation.Mode.None };
         quests.PanelQuestList = logObject;
 
         var mainObjective = At(Game.Button("MainQuest", page.transform), 0, 100);
@@ -462,6 +491,7 @@ public static class WorldMenus
         main.AsMainQuestData = true;
         main.TextQuestName = Game.Label("Name", mainObjective.transform);
         quests.MainObjectiveBtn = mainObjective;
+        SavedEntry.On(mainObjective.gameObject, SavedEntry.Kind.Cancel, quests, "GoToMain", false);
         log.TargetCancelButton = mainObjective;
         logObject.SetActive(true);
         page.SetActive(true);
@@ -607,6 +637,29 @@ public static class WorldMenus
         return list;
     }
 
+    // ---- the pause menu's save/load screen ----
+
+    /// <summary>
+    /// The save/load screen that the pause menu's Save/Load button opens (the world's SaveLoadController, beside the
+    /// pause panel): Save, Load and Delete choose what a slot does; cancel goes back a page, from the first one it
+    /// closes the screen.
+    /// </summary>
+    static void SaveLoadScreen(Transform canvas)
+    {
+        var screen = Game.UI("SaveLoad", canvas.Find("PauseMenu"));
+        var saveLoad = screen.AddComponent<SaveLoadController>();
+        saveLoad.SaveLoadLabel = Game.Label("SaveLoadLabel", screen.transform);
+        saveLoad.SaveButton = Game.Button("Save", screen.transform, saveLoad.ChangeToSave);
+        saveLoad.LoadButton = At(Game.Button("Load", screen.transform, saveLoad.ChangeToLoad), 0, -60);
+        saveLoad.DeleteButton = At(Game.Button("Delete", screen.transform, saveLoad.ChangeToDelete), 0, -120);
+        foreach (var button in new[] { saveLoad.SaveButton, saveLoad.LoadButton, saveLoad.DeleteButton })
+            SavedEntry.On(button.gameObject, SavedEntry.Kind.Cancel, saveLoad, "OnCancel", false);
+        var slots = Game.UI("Slots", screen.transform);
+        slots.transform.localPosition = new Vector3(300f, 0f, 0f);
+        TitleScene.SaveSlots(saveLoad, slots.transform, false);
+        screen.SetActive(false);
+    }
+
     // ---- the idle overlay and the amount pop-up ----
 
     /// <summary>The overlay that shows the gold, the area and the main quest while the player stands idle; the icon that shows the party carries too much.</summary>
@@ -663,9 +716,8 @@ public static class WorldMenus
     // ---- the people of the start room ----
 
     /// <summary>
-    /// Adds the merchants to the start room's prefab: the shop keeper and the blacksmith talk
-    /// (their dialogues open the screens), the alchemist opens hers when the player comes near, the storage chest
-    /// opens storage when used.
+    /// Adds the merchants to the start room's prefab: the shop keeper, the blacksmith and the alchemist talk
+    /// (their dialogues open the screens), the storage chest opens storage when used.
     /// </summary>
     static void StartRoomPeople()
     {
@@ -673,9 +725,7 @@ public static class WorldMenus
         Talker(ShopKeeperName, room.transform, new Vector3(3f, 0f, 6f), GameData.ShopKeeperTalk);
         Talker(SmithName, room.transform, new Vector3(6f, 0f, 6f), GameData.SmithTalk);
 
-        var alchemist = Story.Child(AlchemistName, room.transform, new Vector3(9f, 0f, 6f));
-        alchemist.AddComponent<BoxCollider>().isTrigger = true;
-        alchemist.AddComponent<AlchemistNPC>().Level = GameData.AlchemistLevel;
+        Talker(AlchemistName, room.transform, new Vector3(9f, 0f, 6f), GameData.AlchemistTalk);
 
         var chest = Story.Child(StorageChestName, room.transform, new Vector3(-6f, 0f, 6f));
         chest.AddComponent<BoxCollider>().isTrigger = true;
@@ -713,6 +763,8 @@ public class SavedEntry : MonoBehaviour, ISelectHandler, ICancelHandler
     public MonoBehaviour Target;
     public string Method;
     public bool PassSelf;
+    /// <summary>The entry passes true to a method that takes a bool (the box ticked in the editor).</summary>
+    public bool PassTrue;
 
     public void OnSelect(BaseEventData eventData)
     {
@@ -728,18 +780,19 @@ public class SavedEntry : MonoBehaviour, ISelectHandler, ICancelHandler
 
     void Call()
     {
-        System.Type[] types = PassSelf ? new[] { typeof(GameObject) } : System.Type.EmptyTypes;
+        System.Type[] types = PassSelf ? new[] { typeof(GameObject) } : PassTrue ? new[] { typeof(bool) } : System.Type.EmptyTypes;
         MethodInfo method = Target.GetType().GetMethod(Method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, types, null);
-        method.Invoke(Target, PassSelf ? new object[] { gameObject } : null);
+        method.Invoke(Target, PassSelf ? new object[] { gameObject } : PassTrue ? new object[] { true } : null);
     }
 
-    public static void On(GameObject control, Kind kind, MonoBehaviour target, string method, bool passSelf)
+    public static SavedEntry On(GameObject control, Kind kind, MonoBehaviour target, string method, bool passSelf)
     {
         var entry = control.AddComponent<SavedEntry>();
         entry.When = kind;
         entry.Target = target;
         entry.Method = method;
         entry.PassSelf = passSelf;
+        return entry;
     }
 }
 

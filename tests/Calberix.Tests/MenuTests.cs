@@ -9,7 +9,7 @@ using Xunit;
 /// <summary>
 /// The menu jobs in the world a new game reaches, through the controls the player uses: inventory and items (9),
 /// equipment (10), magic presets (11), shops (12), crafting and alchemy (13), storage (14), party and formation (15),
-/// attribute points (16), fast travel (19) and the pause menu (35).
+/// attribute points (16), quests (17), fast travel (19), saving by hand (3) and the pause menu (35).
 /// </summary>
 public class MenuTests : GameTest
 {
@@ -77,12 +77,25 @@ public class MenuTests : GameTest
         Assert.Equal(PauseUIController.PauseUIControllerState.Status, Menu.PauseUIState);
     }
 
+    /// <summary>Opens the save/load screen from the pause menu's second button.</summary>
+    static void OpenSaveLoad()
+    {
+        Press("Pause");
+        Move(MoveDirection.Down);
+        Assert.Equal("SaveLoad", Selected.name);
+        Press("Confirm");
+        Engine.Step(2);
+        Assert.Equal("Save", Selected.name);
+    }
+
     // ---- the jobs ----
 
     [Fact]
-    public void AnItemIsUsedFromTheInventoryOnTheMemberChosen()
+    public void AnItemIsUsedFromTheInventoryOnTheMemberChosen_OneWhoHasJustJoined()
     {
-        Leader.Health.ChangeCurrentValue(Leader.Health.MaxValue / 2);
+        PartyManager.Instance.AddNewCharacter(GameData.Companion);
+        var companion = PartyManager.Instance.GetCharacter(GameData.Companion);
+        companion.Health.ChangeCurrentValue(companion.Health.MaxValue / 2);
         OpenMenuAt(0);
         Assert.Equal(PauseUIController.PauseUIControllerState.Inventory, Menu.PauseUIState);
         Assert.Equal(GameData.StartItem, Selected.name);
@@ -91,9 +104,11 @@ public class MenuTests : GameTest
         Assert.Equal("Use", Selected.name);
         Press("Confirm");
         Assert.Equal(GameData.Leader, Selected.GetComponent<IDChar>()._ID);
+        Move(MoveDirection.Down);
+        Assert.Equal(GameData.Companion, Selected.GetComponent<IDChar>()._ID);
         Press("Confirm");
 
-        Assert.Equal(Leader.Health.MaxValue * 0.6f, Leader.Health.Value, 3);
+        Assert.Equal(companion.Health.MaxValue * 0.6f, companion.Health.Value, 3);
         Assert.Equal(GameData.StartItemStack - 1, PartyManager.Instance.Inventory.GetStackItem(GameData.StartItem));
     }
 
@@ -119,6 +134,27 @@ public class MenuTests : GameTest
         Assert.Equal(GameData.GrimoireIntelligence, (int)Leader.BaseBattleAttributes[Calberix.core.Attribute.INT]);
         Assert.NotNull(Leader.Magics.GetMagicPreset(GameData.GrimoireMagic));
         Assert.Equal(0, Leader.AttributePoint);
+
+        Press("Cancel");
+        Assert.Equal(PauseUIController.PauseUIControllerState.MainMenu, Menu.PauseUIState);
+        Press("Cancel");
+        Press("Cancel");
+        Assert.False(Menu.gameObject.activeInHierarchy);
+    }
+
+    [Fact]
+    public void CancelOnTheStatusPageWithPointsTriedAsksFirst_NoStays_YesLeavesWithNothingSpent()
+    {
+        Leader.AttributePoint = 1;
+        OpenLeadersPages();
+        Tilt(1f, 1);
+        Press("Cancel");
+        Answer(false);
+        Assert.Equal(PauseUIController.PauseUIControllerState.Status, Menu.PauseUIState);
+        Press("Cancel");
+        Answer(true);
+        Assert.True(Engine.RunUntil(() => Menu.PauseUIState == PauseUIController.PauseUIControllerState.MainMenu, 10));
+        Assert.Equal(1, Leader.AttributePoint);
     }
 
     [Fact]
@@ -131,7 +167,10 @@ public class MenuTests : GameTest
         Move(MoveDirection.Left);
         Assert.Equal("EquipmentTab", Selected.name);
         Assert.Equal(PauseUIController.PauseUIControllerState.Equipment, Menu.PauseUIState);
-        Assert.Equal("Wooden Sword", TabPanelController.instance.panelEquipment.transform.Find("Name").GetComponent<Text>().text);
+        var page = TabPanelController.instance.panelEquipment.transform;
+        Assert.Equal("Wooden Sword", page.Find("Name").GetComponent<Text>().text);
+        Assert.Equal("+" + GameData.WoodenSwordStrength, page.Find("STR").GetComponent<Text>().text);
+        Assert.Equal(new[] { "STR" }, WorldMenus.EquipmentRows.Select(a => page.Find(a.ToString())).Where(t => t.gameObject.activeSelf).Select(t => t.name).ToArray());
 
         Press("Cancel");
         Assert.Equal(PauseUIController.PauseUIControllerState.MainMenu, Menu.PauseUIState);
@@ -145,12 +184,18 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void TheQuestLogListsTheNewGamesQuest()
+    public void TheQuestLogListsTheNewGamesQuest_CancelLeavesIt()
     {
         OpenMenuAt(3);
         Assert.Equal(PauseUIController.PauseUIControllerState.QuestLog, Menu.PauseUIState);
         var log = UnityEngine.Object.FindObjectOfType<GenerateQuestLog>();
         Assert.Equal(new[] { GameData.FirstQuest }, log.GetComponentsInChildren<QuestLogData>().Select(q => q.name).ToArray());
+
+        Press("Cancel");
+        Assert.Equal(PauseUIController.PauseUIControllerState.MainMenu, Menu.PauseUIState);
+        Assert.Equal("Quests", Selected.name);
+        Press("Cancel");
+        Assert.False(Menu.gameObject.activeInHierarchy);
     }
 
     [Fact]
@@ -220,7 +265,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void AMagicPresetIsTweakedAndSavedWithTheTargetChosen()
+    public void AMagicPresetIsTweakedAndSavedWithTheTargetChosen_ANewOneIsMadeTheSameWay()
     {
         OpenLeadersPages();
         Move(MoveDirection.Up);
@@ -231,13 +276,38 @@ public class MenuTests : GameTest
         Press("Confirm");
         Assert.Equal(PauseUIController.PauseUIControllerState.MagicTweaker, Menu.PauseUIState);
         Assert.Equal("Damage", Selected.name);
+        Move(MoveDirection.Right);
         Move(MoveDirection.Down, 3);
         Assert.Equal("Single", Selected.name);
         Move(MoveDirection.Right);
         Press("Confirm");
 
         Assert.Equal(PauseUIController.PauseUIControllerState.MagicPreset, Menu.PauseUIState);
-        Assert.Equal(TargetType.All, Leader.Magics.GetMagicPreset(GameData.FirstMagic).MagicPreset.MagicTargetType);
+        Magic tweaked = Leader.Magics.GetMagicPreset(GameData.FirstMagic).MagicPreset;
+        Assert.Equal(TargetType.All, tweaked.MagicTargetType);
+        Assert.Equal(2f, tweaked.MagicDamageModifier);
+
+        // The page's new preset button (clicked) opens the tweaker on a new magic of the member's element.
+        Game.Click(TabPanelController.instance.panelMagicPreset.transform.Find("NewPreset").GetComponent<Button>());
+        Assert.Equal(PauseUIController.PauseUIControllerState.MagicTweaker, Menu.PauseUIState);
+        Assert.True(Engine.RunUntil(() => Selected.name == "Damage", 5));
+        Move(MoveDirection.Right, 2);
+        Move(MoveDirection.Down, 3);
+        Press("Confirm");
+        Assert.Equal(PauseUIController.PauseUIControllerState.MagicPreset, Menu.PauseUIState);
+        Magic made = Leader.Magics.MagicPresets.Last().MagicPreset;
+        Assert.Equal(2, Leader.Magics.MagicPresets.Count);
+        Assert.Equal(3f, made.MagicDamageModifier);
+        Assert.Equal(GameData.LeaderElement, made.Element);
+
+        // Cancel in the tweaker leaves the preset as it was, then the page.
+        Press("Confirm");
+        Move(MoveDirection.Right);
+        Press("Cancel");
+        Assert.Equal(PauseUIController.PauseUIControllerState.MagicPreset, Menu.PauseUIState);
+        Assert.Equal(2f, tweaked.MagicDamageModifier);
+        Press("Cancel");
+        Assert.Equal(PauseUIController.PauseUIControllerState.MainMenu, Menu.PauseUIState);
     }
 
     [Fact]
@@ -281,14 +351,15 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void TheAlchemistMakesTheAmountChosen_PayingAndUsingMaterialsFromInventoryThenStorage()
+    public void TheAlchemistTeachesHerRecipeOnTheFirstVisit_AndMakesTheAmountChosen_PayingAndUsingMaterialsFromInventoryThenStorage()
     {
-        PartyManager.Instance.UnlockBlueprint(CalberixBackend.Instance.GetBlueprint(GameData.PotionRecipe));
         PartyManager.Instance.Inventory.AddItems(GameData.Herb, 3);
         PartyManager.Instance.Storage.AddItems(CalberixBackend.Instance.ItemData[GameData.Herb], 2);
-        AreaController.Instance.CurrRoom.transform.Find(WorldMenus.AlchemistName).SendMessage("OnTriggerEnter", Reach);
+        TalkTo(WorldMenus.AlchemistName);
+        Answer(true);
+        Assert.NotNull(PartyManager.Instance.UnlockedBlueprints.Find(b => b.ID == GameData.PotionRecipe));
+        Assert.True(Engine.RunUntil(() => Screen("AlchemistUI").activeSelf, 60));
         Engine.Step(2);
-        Assert.True(Screen("AlchemistUI").activeSelf);
         Assert.Equal(GameData.PotionRecipe, Selected.name);
 
         Press("Confirm");
@@ -310,9 +381,10 @@ public class MenuTests : GameTest
     [Fact]
     public void CancelWhileChoosingHowManyToMakeClosesTheChoiceButNotTheAlchemist()
     {
-        PartyManager.Instance.UnlockBlueprint(CalberixBackend.Instance.GetBlueprint(GameData.PotionRecipe));
         PartyManager.Instance.Inventory.AddItems(GameData.Herb, 2);
-        AreaController.Instance.CurrRoom.transform.Find(WorldMenus.AlchemistName).SendMessage("OnTriggerEnter", Reach);
+        TalkTo(WorldMenus.AlchemistName);
+        Answer(true);
+        Assert.True(Engine.RunUntil(() => Screen("AlchemistUI").activeSelf, 60));
         Engine.Step(2);
         Press("Confirm");
         Assert.Equal("Amount", Selected.name);
@@ -382,6 +454,22 @@ public class MenuTests : GameTest
         Assert.Equal("Slot1", Selected.name);
         Press("Confirm");
         Assert.Equal((int)CommandTypes.None, Leader.GetCommand(CommandPos.Up, CommandPos.Right).CommandType);
+    }
+
+    [Fact]
+    public void TheShopSellsAMaterialThePartyAlreadyHas()
+    {
+        PartyManager.Instance.Inventory.AddItems(GameData.Herb, 1);
+        TalkTo(WorldMenus.ShopKeeperName);
+        Press("Confirm");
+        Engine.Step(2);
+        Move(MoveDirection.Down);
+        Assert.Equal(GameData.Herb, Selected.GetComponent<ItemShopData>().ItemData._ID);
+        Tilt(1f, 2);
+        Press("Confirm");
+        Answer(true);
+        Assert.Equal(3, PartyManager.Instance.Inventory.GetStackItem(CalberixBackend.Instance.ItemData[GameData.Herb]));
+        Assert.Equal(GameData.NewGameCash - 2 * GameData.HerbPrice, PartyManager.Instance.Inventory.Gold);
     }
 
     [Fact]
@@ -456,5 +544,71 @@ public class MenuTests : GameTest
         Press("Cancel");
         Assert.False(Screen("StorageUI").activeSelf);
         Assert.Equal(1f, Time.timeScale);
+    }
+
+    [Fact]
+    public void TheGameIsSavedByHandToTheSlotChosen_OverwritingAsksFirst_AndLoadsFromThePauseMenuLeavingThePause()
+    {
+        var pause = UnityEngine.Object.FindObjectOfType<PauseMenuController>();
+        OpenSaveLoad();
+        Assert.False(pause.Panel.activeSelf);
+        Press("Confirm");
+        Assert.Equal("Save 01", Selected.name);
+        Move(MoveDirection.Down);
+        Press("Confirm");
+        Answer(true);
+        WorldState saved;
+        System.Collections.Generic.List<CharacterModel> members;
+        Assert.True(CalberixBackend.Instance.GetSaveGameData("Save 02", out saved, out members));
+        Assert.Equal(GameData.NewGameCash, saved.currGold);
+
+        PartyManager.Instance.Inventory.Gold += 25;
+        Assert.Equal("Save 02", Selected.name);
+        Press("Confirm");
+        Answer(false);
+        Assert.True(CalberixBackend.Instance.GetSaveGameData("Save 02", out saved, out members));
+        Assert.Equal(GameData.NewGameCash, saved.currGold);
+
+        Press("Cancel");
+        Assert.Equal("Save", Selected.name);
+        Press("Cancel");
+        Assert.True(pause.Panel.activeSelf);
+        Assert.Equal("SaveLoad", Selected.name);
+
+        Press("Confirm");
+        Move(MoveDirection.Down);
+        Assert.Equal("Load", Selected.name);
+        Press("Confirm");
+        Move(MoveDirection.Down);
+        Press("Confirm");
+        Assert.True(Engine.RunUntil(() => pause == null && Free(), 3000));
+        Assert.Equal(GameData.NewGameCash, PartyManager.Instance.Inventory.Gold);
+        Assert.False(GlobalGameStatus.Instance.StateStatus[(int)GlobalGameStatus.GameState.PAUSE]);
+        Assert.Equal(1f, Time.timeScale);
+    }
+
+    [Fact]
+    public void TheTitlesLoadGameCancelsBackToItsMenu_AndLoadsTheSlotSavedByHand()
+    {
+        OpenSaveLoad();
+        Press("Confirm");
+        Press("Confirm");
+        Answer(true);
+        PartyManager.Instance.Inventory.Gold += 25;
+
+        StartAtTitle();
+        Game.Click(TitleSceneController.Instance.LoadGameButton);
+        Engine.Step(2);
+        Assert.Equal("Save 01", Selected.name);
+        Press("Cancel");
+        Assert.True(TitleScene.NewGameButton.gameObject.activeInHierarchy);
+        Assert.Equal("LoadGameButton", Selected.name);
+
+        Press("Confirm");
+        Engine.Step(2);
+        Press("Confirm");
+        Assert.True(Game.RunUntilScene(WorldScene.Name));
+        Assert.True(Engine.RunUntil(Free, 3000));
+        Assert.Equal(GameData.NewGameCash, PartyManager.Instance.Inventory.Gold);
     }
 }

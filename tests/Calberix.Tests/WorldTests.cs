@@ -340,7 +340,7 @@ public class WorldTests : GameTest
     }
 
     [Fact]
-    public void TheWishingWellTakesADonationOfItsBandForItsPrize_LessThanTheBandGivesNothingAndCostsNothing()
+    public void TheWishingWellTakesADonationOfItsBandForItsPrize_LessThanTheBandGivesNothingAndCostsNothing_CancelLeavesIt()
     {
         Teleport(Explore.Square, Explore.FastTravelPortal);
         var inventory = PartyManager.Instance.Inventory;
@@ -370,6 +370,14 @@ public class WorldTests : GameTest
         Arrive(Explore.Square);
         Assert.Equal(gold - 51, inventory.Gold);
         Assert.Equal(1, inventory.GetStackItem(Explore.WishPrize));
+
+        // Cancel leaves the menu and gives nothing, paying nothing.
+        Confirm();
+        Assert.True(menu.gameObject.activeSelf);
+        Game.PressAction("Cancel");
+        Assert.False(menu.gameObject.activeSelf);
+        Arrive(Explore.Square);
+        Assert.Equal(gold - 51, inventory.Gold);
     }
 
     [Fact]

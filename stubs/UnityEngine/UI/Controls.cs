@@ -1,7 +1,7 @@
 // Stand-in for Unity's UnityEngine.UI Toggle, Slider, Scrollbar, Dropdown and InputField, not Unity itself.
 // They keep their values and call their onValueChanged listeners when a value changes. A submit flips a Toggle;
-// a horizontal Slider with automatic navigation takes left/right moves as steps of a tenth of its range. A
-// Dropdown opens on submit: it builds a "Dropdown List" child with one Toggle per option and a "Blocker" under
+// a horizontal Slider with automatic navigation takes left/right moves as steps of a tenth of its range (of one
+// with whole numbers). A Dropdown opens on submit: it builds a "Dropdown List" child with one Toggle per option and a "Blocker" under
 // the root Canvas, and closes when an option is submitted (which becomes its value) or on cancel. An InputField
 // takes focus when selected and, while focused, takes the typed characters from Input.inputString; a newline or
 // losing focus ends the edit and calls onEndEdit.
@@ -50,6 +50,11 @@ namespace UnityEngine.UI
         [SerializeField] float m_Value;
         [SerializeField] SliderEvent m_OnValueChanged = new SliderEvent();
 
+        [SerializeField] bool m_WholeNumbers;
+
+        public SliderEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
+        /// <summary>The value is rounded to whole numbers, and a move steps it by one.</summary>
+        public bool wholeNumbers { get { return m_WholeNumbers; } set { m_WholeNumbers = value; Set(m_Value, false); } }
         public float minValue { get { return m_MinValue; } set { m_MinValue = value; Set(m_Value, false); } }
         public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; Set(m_Value, false); } }
         /// <summary>Kept between minValue and maxValue; a change calls the onValueChanged listeners.</summary>
@@ -58,6 +63,7 @@ namespace UnityEngine.UI
         void Set(float input, bool sendCallback)
         {
             float v = Mathf.Clamp(input, Mathf.Min(m_MinValue, m_MaxValue), Mathf.Max(m_MinValue, m_MaxValue));
+            if (m_WholeNumbers) v = Mathf.Round(v);
             if (m_Value == v) return;
             m_Value = v;
             if (sendCallback) m_OnValueChanged.Invoke(v);
@@ -71,7 +77,7 @@ namespace UnityEngine.UI
         public override void OnMove(AxisEventData eventData)
         {
             if (!IsActive() || !IsInteractable()) { base.OnMove(eventData); return; }
-            float step = (m_MaxValue - m_MinValue) * 0.1f;
+            float step = m_WholeNumbers ? 1f : (m_MaxValue - m_MinValue) * 0.1f;
             if (eventData.moveDir == MoveDirection.Left && FindSelectableOnLeft() == null) value = m_Value - step;
             else if (eventData.moveDir == MoveDirection.Right && FindSelectableOnRight() == null) value = m_Value + step;
             else base.OnMove(eventData);
