@@ -2,12 +2,13 @@
 // each scene change and what the scene holds. Options go further through the game's own menus:
 //   --frames N     frames to run at most (default 1200)
 //   --new-game     confirm the language and press New Game on the title, into the world
-//   --load N       open Load Game on the title and load save slot N
+//   --load N       open Load Game on the title, Cancel back to the title menu, open it again and load save slot N
 //   --console LINE type LINE into the developer console once the world has started (with --new-game or --load)
 //   --explore      once the world has started, the leader walks from the market into the cave and on (Explore)
 //   --minigame N   once the world has started, start minigame N (MiniGameType: 4 the shopping game) as a dialogue does
 //   --talk         once the world has started, talk to Finn twice and answer Yes (with --new-game or --load)
 //   --shop         once the world has started, buy two potions from the shop keeper and use one from the menu
+//   --menus        once the world has started, go through the menus and save by hand to slot 1 (MenuTour)
 //   --settings     open Settings on the title, print each tab's options, go Back
 //   --battle       a new game; the party meets the wolf in its den and fights it to the results and back (BattleDemo)
 using System;
@@ -31,6 +32,7 @@ public static class Program
             else if (args[i] == "--minigame" && i + 1 < args.Length) MiniGames.StartGame = int.Parse(args[++i]);
             else if (args[i] == "--talk") Story.TalkAtStart = true;
             else if (args[i] == "--shop") WorldMenus.ShopAtStart = true;
+            else if (args[i] == "--menus") WorldMenus.TourAtStart = true;
             else if (args[i] == "--settings") SettingsScreen.ShowOnTitle = true;
             else if (args[i] == "--battle") newGame = BattleDemo.PlayAtStart = true;
         }
@@ -80,6 +82,11 @@ public static class Program
             }
             if (load < 0)
                 return true;
+            Console.WriteLine("[host] title: Load Game, Cancel");
+            Game.Click(title.LoadGameButton);
+            Engine.Step(2);
+            Game.PressAction("Cancel");
+            Console.WriteLine("[host] title: menu shown " + title.MainCanvas.activeSelf + ", focus " + UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject.name);
             Console.WriteLine("[host] title: Load Game, slot " + load);
             Game.Click(title.LoadGameButton);
             Engine.Step(2);

@@ -3,8 +3,8 @@
 // the main page with its member list, the inventory, the character pages under their tabs (status with the
 // attribute points, commands, magic presets with the tweaker, equipment), the battle formation and the quest log),
 // the item shop, the alchemist's and the blacksmith's recipe screens and storage, and the world's fast travel screen
-// (Explore builds it); the idle overlay (gold, area, quest) and the overweight icon; the amount pop-up of the kept pop-up GUI; and the people
-// of the start room who open the screens (a shop keeper, the alchemist, the blacksmith, a storage chest). WorldScene
+// (Explore builds it); the pause menu's save/load screen; the idle overlay (gold, area, quest) and the overweight icon; the amount pop-up of
+// the kept pop-up GUI; and the people of the start room who open the screens (a shop keeper, the alchemist, the blacksmith, a storage chest). WorldScene
 // calls Build once the world's and the story's parts stand: these dialogues show in the story's dialogue window.
 // Controls sit where a layout would put them (lists and columns top to bottom, tabs left to right), so that the
 // event system's moves find their neighbours as on screen.
@@ -27,11 +27,15 @@ public static class WorldMenus
 
     /// <summary>The host's --shop option: once the world has started, the leader buys and uses potions.</summary>
     public static bool ShopAtStart;
+    /// <summary>The host's --menus option: once the world has started, the leader goes through the menus (MenuTour).</summary>
+    public static bool TourAtStart;
 
     public static void Build()
     {
         if (ShopAtStart)
             new GameObject("ShopAtStart").AddComponent<Shopper>();
+        if (TourAtStart)
+            new GameObject("TourAtStart").AddComponent<MenuTour>();
         var canvas = GameObject.Find("WorldCanvas").transform;
         var root = Game.UI("UI", canvas);
         root.SetActive(false);
@@ -844,7 +848,7 @@ public class Shopper : MonoBehaviour
         yield return Press("Menu");
     }
 
-    static System.Collections.IEnumerator Press(string action)
+    internal static System.Collections.IEnumerator Press(string action)
     {
         Rewired.ReInput.PressAction(action);
         yield return null;
@@ -852,7 +856,7 @@ public class Shopper : MonoBehaviour
         yield return null;
     }
 
-    static System.Collections.IEnumerator Answer()
+    internal static System.Collections.IEnumerator Answer()
     {
         yield return new WaitUntil(() => Selected != null && Selected.GetComponent<Button>() != null && Selected.GetComponentInParent<PopUpObject>() != null);
         yield return Press("Confirm");
@@ -861,5 +865,215 @@ public class Shopper : MonoBehaviour
     static void Print(string what)
     {
         System.Console.WriteLine("[shop] " + what + ": gold " + PartyManager.Instance.Inventory.Gold + ", potions " + PartyManager.Instance.Inventory.GetStackItem(GameData.Potion));
+    }
+}
+
+/// <summary>
+/// The --menus option's player: once the leader is the player's, buys a herb from the shop keeper and then two more
+/// (a material the party has), learns the alchemist's recipe and makes a potion, gives a companion who has just joined
+/// a potion from the inventory, tweaks the leader's magic preset and makes a new one, leaves the status page and the
+/// quest log with Cancel, saves by hand to slot 1 from the pause menu (asked first when it is taken), and opens the
+/// harbour's wishing well, printing each step. Each screen is left with Cancel.
+/// </summary>
+public class MenuTour : MonoBehaviour
+{
+    static GameObject Selected { get { return EventSystem.current.currentSelectedGameObject; } }
+
+    static System.Collections.IEnumerator Press(string action) { return Shopper.Press(action); }
+
+    static System.Collections.IEnumerator Move(MoveDirection direction, int times = 1)
+    {
+        for (int i = 0; i < times; i++)
+        {
+            EventSystem.current.Move(direction);
+            yield return null;
+        }
+    }
+
+    static System.Collections.IEnumerator Tilt(int times)
+    {
+        for (int i = 0; i < times; i++)
+        {
+            Rewired.ReInput.SetActionAxis("Horizontal", 1f);
+            yield return null;
+            Rewired.ReInput.SetActionAxis("Horizontal", 0f);
+            yield return null;
+        }
+    }
+
+    static bool Free() { return Game.InControl() && GlobalGameStatus.Instance.IsStateNormal(); }
+
+    static void Print(string what)
+    {
+        System.Console.WriteLine("[menus] " + what);
+    }
+
+    static int Stack(string item)
+    {
+        return PartyManager.Instance.Inventory.GetStackItem(CalberixBackend.Instance.ItemData[item]);
+    }
+
+    static string State()
+    {
+        var menu = PauseUIController.Instance;
+        return menu && menu.gameObject.activeInHierarchy ? "menu " + menu.PauseUIState : "menu closed";
+    }
+
+    /// <summary>Cancel until the in-game menu's main page, printing each step.</summary>
+    static System.Collections.IEnumerator BackToMain()
+    {
+        while (PauseUIController.Instance.PauseUIState != PauseUIController.PauseUIControllerState.MainMenu || Selected.transform.parent.name != "Main")
+        {
+            yield return Press("Cancel");
+            Print("Cancel: " + State() + ", focus " + Selected.name);
+        }
+    }
+
+    static System.Collections.IEnumerator TalkTo(string name)
+    {
+        yield return new WaitUntil(Free);
+        var reach = AreaController.Instance.CurrPlayer.transform.Find("Interaction").GetComponent<Collider>();
+        var trigger = AreaController.Instance.CurrRoom.transform.Find(name + "/TalkTrigger");
+        var npc = trigger.GetComponentInParent<NPCBehaviour>();
+        trigger.SendMessage("OnTriggerExit", reach);
+        yield return new WaitUntil(() => npc.State != NPC.NPCState.Talking);
+
+        trigger.SendMessage("OnTriggerEnter", reach);
+        yield return Press("Confirm");
+        yield return new WaitForSeconds(0.6f);
+    }
+
+    System.Collections.IEnumerator Start()
+    {
+        yield return new WaitUntil(Free);
+        yield return new WaitForSeconds(1f);
+        var inventory = PartyManager.Instance.Inventory;
+
+        // The shop: one herb, then two more of the herb the party has.
+        for (int amount = 1; amount <= 2; amount++)
+        {
+            yield return TalkTo(WorldMenus.ShopKeeperName);
+            yield return Press("Confirm");
+
+            yield return new WaitUntil(() => Selected != null && Selected.GetComponent<ItemShopData>() != null);
+            yield return Move(MoveDirection.Down);
+            yield return Tilt(amount);
+            yield return Press("Confirm");
+            yield return Shopper.Answer();
+            Print("bought " + amount + " " + Selected.GetComponent<ItemShopData>().ItemData._ID + ": herbs " + Stack(GameData.Herb) + ", gold " + inventory.Gold);
+            yield return Press("Cancel");
+        }
+
+        // The alchemist: her recipe on the first visit, then a potion from two herbs.
+        yield return TalkTo(WorldMenus.AlchemistName);
+        yield return Shopper.Answer();
+        Print("learnt " + string.Join(", ", PartyManager.Instance.UnlockedBlueprints.ConvertAll(b => b.ID)));
+        yield return new WaitUntil(() => Selected != null && Selected.name == GameData.PotionRecipe);
+        yield return Press("Confirm");
+        yield return Press("Confirm");
+        Print("made: potions " + Stack(GameData.Potion) + ", herbs " + Stack(GameData.Herb) + ", gold " + inventory.Gold);
+        yield return Press("Cancel");
+
+        // A companion joins (as a cutscene's Add Member event has him) and takes a potion from the inventory.
+        yield return new WaitUntil(Free);
+        var companion = PartyManager.Instance.AddNewCharacter(GameData.Companion);
+        companion.Health.ChangeCurrentValue(companion.Health.MaxValue / 2);
+        Print(companion.GetName() + " joins, health " + companion.Health.Value + " of " + companion.Health.MaxValue);
+        yield return Press("Menu");
+        yield return Press("Confirm");
+        while (Selected.name != GameData.Potion)
+            yield return Move(MoveDirection.Down);
+        yield return Press("Confirm");
+        yield return Press("Confirm");
+        yield return Move(MoveDirection.Down);
+        Print("on " + Selected.name);
+        yield return Press("Confirm");
+        Print(companion.GetName() + " health " + companion.Health.Value + " of " + companion.Health.MaxValue + ", potions " + Stack(GameData.Potion));
+        yield return BackToMain();
+
+        // The leader's pages: Cancel on the status page; the magic preset tweaked, a new one made.
+        while (Selected.name != "Character")
+            yield return Move(MoveDirection.Down);
+        yield return Press("Confirm");
+        yield return Press("Confirm");
+        Print(State() + ", focus " + Selected.name + "; Cancel");
+        yield return Press("Cancel");
+        Print(State() + ", focus " + Selected.name);
+        yield return Press("Confirm");
+        yield return Move(MoveDirection.Up);
+        yield return Move(MoveDirection.Right, 2);
+        yield return null;
+        Print(State() + ", focus " + Selected.name + "; Confirm, damage one more, target Single, Confirm");
+        yield return Press("Confirm");
+        yield return Move(MoveDirection.Right);
+        yield return Move(MoveDirection.Down, 3);
+        yield return Press("Confirm");
+        Game.Click(TabPanelController.instance.panelMagicPreset.transform.Find("NewPreset").GetComponent<Button>());
+        yield return null;
+        Print("new preset: " + State() + "; damage two more, target Single, Confirm");
+        yield return Move(MoveDirection.Right, 2);
+        yield return Move(MoveDirection.Down, 3);
+        yield return Press("Confirm");
+        foreach (var preset in PartyManager.Instance.GetCharacter(GameData.Leader).Magics.MagicPresets)
+            Print("preset " + preset.MagicPreset.Name + ": damage " + preset.MagicPreset.MagicDamageModifier + ", " + preset.MagicPreset.Element + ", " + preset.MagicPreset.MagicTargetType);
+        yield return BackToMain();
+
+        // The quest log, left with Cancel; Cancel on the main page closes the menu.
+        while (Selected.name != "Quests")
+            yield return Move(MoveDirection.Down);
+        yield return Press("Confirm");
+        yield return null;
+        Print(State() + ", focus " + Selected.name + "; Cancel");
+        yield return BackToMain();
+        yield return Press("Cancel");
+        Print("Cancel: " + State());
+
+        // Saving by hand: the pause menu's Save/Load, Save, slot 1 (asked first if it is taken), back with Cancel.
+        yield return new WaitUntil(Free);
+        yield return Press("Pause");
+        yield return Move(MoveDirection.Down);
+        yield return Press("Confirm");
+        yield return null;
+        yield return Press("Confirm");
+        Print("Save/Load, Save: focus " + Selected.name);
+        bool taken = CalberixBackend.Instance.IsSaveGameDataExist("Save 01");
+        yield return Press("Confirm");
+        if (taken)
+        {
+            Print("slot taken: overwrite? Yes");
+            yield return Shopper.Answer();
+        }
+        yield return Shopper.Answer();
+        Print("saved Save 01 with gold " + inventory.Gold);
+        yield return Press("Cancel");
+        yield return Press("Cancel");
+        Print("Cancel, Cancel: focus " + Selected.name);
+        yield return Press("Pause");
+        yield return new WaitUntil(Free);
+        Print("resumed, time scale " + Time.timeScale);
+
+        // The wishing well of the harbour square (the game's teleport takes the party there): its menu, left with Cancel.
+        CalberixSharedEvents.Teleport(Explore.Square + "," + Explore.FastTravelPortal);
+        yield return new WaitUntil(() => AreaController.Instance.CurrPrefab != null && AreaController.Instance.CurrPrefab.name == Explore.Square && Free());
+        var well = AreaController.Instance.CurrRoom.transform.Find("Wishing_Well");
+        var leader = AreaController.Instance.CurrPlayer.transform;
+        Vector3 way = Vector3.one;
+        while (way.magnitude >= 0.15f)
+        {
+            way = well.position + new Vector3(0f, 0f, -1.2f) - leader.position;
+            way.y = 0f;
+            Rewired.ReInput.SetActionAxis("Horizontal", way.normalized.x);
+            Rewired.ReInput.SetActionAxis("Vertical", way.normalized.z);
+            yield return null;
+            Contacts.Step(leader.gameObject);
+        }
+        Rewired.ReInput.SetActionAxis("Horizontal", 0f);
+        Rewired.ReInput.SetActionAxis("Vertical", 0f);
+        yield return Press("Confirm");
+        var wish = well.Find("Well_Menu").gameObject;
+        Print("wishing well: menu shown " + wish.activeSelf + ", focus " + Selected.name + "; Cancel");
+        yield return Press("Cancel");
+        yield return new WaitUntil(Free);
+        Print("menu shown " + wish.activeSelf + ", gold " + inventory.Gold + ", the leader's again");
     }
 }
