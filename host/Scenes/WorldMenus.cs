@@ -303,7 +303,7 @@ public static class WorldMenus
         return page;
     }
 
-    /// <summary>The preview of the grimoires the attribute in focus leads to, beside the attribute rows.</summary>
+    /// <summary>The preview of the grimoires the attribute in focus leads to, beside the attribute rows (the Menu button focuses it).</summary>
     static ShowNextGrimoire NextGrimoires(Transform page)
     {
         var row = Game.Button("GrimoireRow", null);
@@ -320,6 +320,8 @@ public static class WorldMenus
         var preview = list.AddComponent<ShowNextGrimoire>();
         preview.PreviewHolder = Game.UI("Preview", list.transform);
         preview.ButtonParent = preview.PreviewHolder.transform;
+        // Cancel in the preview gives the focus back to the attribute row, as the Menu button does.
+        SavedEntry.On(row.gameObject, SavedEntry.Kind.Cancel, preview, "OnCancel", false);
         preview.ButtonPrefab = Game.Prefab(row.gameObject).GetComponent<Button>();
         list.SetActive(true);
         return preview;

@@ -124,6 +124,10 @@ public class MenuTests : GameTest
         Assert.Equal("INT", Selected.name);
         Assert.True(preview.PreviewHolder.activeSelf);
         Assert.Equal(new[] { GameData.GrimoireMagicName }, preview.GetComponentsInChildren<MagicSkillData>().Select(m => m.name).ToArray());
+        Press("Menu");
+        Assert.Equal(GameData.GrimoireMagicName, Selected.name);
+        Press("Cancel");
+        Assert.Equal("INT", Selected.name);
 
         // One push more than there are points; nothing is spent before the choice is confirmed.
         Tilt(1f, Leader.AttributePoint + 1);
@@ -547,7 +551,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void TheGameIsSavedByHandToTheSlotChosen_OverwritingAsksFirst_AndLoadsFromThePauseMenuLeavingThePause()
+    public void TheGameIsSavedByHandToTheSlotChosen_OverwritingAsksFirst_LoadsFromThePauseMenuLeavingThePause_AndIsDeleted()
     {
         var pause = UnityEngine.Object.FindObjectOfType<PauseMenuController>();
         OpenSaveLoad();
@@ -585,6 +589,14 @@ public class MenuTests : GameTest
         Assert.Equal(GameData.NewGameCash, PartyManager.Instance.Inventory.Gold);
         Assert.False(GlobalGameStatus.Instance.StateStatus[(int)GlobalGameStatus.GameState.PAUSE]);
         Assert.Equal(1f, Time.timeScale);
+
+        OpenSaveLoad();
+        Move(MoveDirection.Down, 2);
+        Assert.Equal("Delete", Selected.name);
+        Press("Confirm");
+        Move(MoveDirection.Down);
+        Press("Confirm");
+        Assert.False(CalberixBackend.Instance.IsSaveGameDataExist("Save 02"));
     }
 
     [Fact]
