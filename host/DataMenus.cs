@@ -1,8 +1,9 @@
 // The menus' data as the game's assets would hold it, only what the menu jobs' code paths read: the leader's first
 // weapon, magic and a grimoire, a potion the shop sells, a herb the alchemist makes it from, iron the blacksmith
-// forges the leader's sword from, their recipes, the shop and the blacksmith's level with the recipes he teaches
-// (one above his level), the alchemist's level with the recipe she teaches, two companions who can join the party (with their character prefabs), and the dialogues of
-// the start room's merchants. Named plainly; nothing else is made up.
+// forges the leader's sword from, their recipes, what the swords add, the shop and the blacksmith's level with the
+// recipes he teaches (one above his level), the alchemist's level with the recipe she teaches, two companions who can
+// join the party (with their character prefabs), and the dialogues of the start room's merchants. Named plainly;
+// nothing else is made up.
 using System.Collections.Generic;
 using Calberix.core;
 using Calberix.database;

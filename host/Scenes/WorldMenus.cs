@@ -3,9 +3,10 @@
 // the main page with its member list, the inventory, the character pages under their tabs (status with the
 // attribute points, commands, magic presets with the tweaker, equipment), the battle formation and the quest log),
 // the item shop, the alchemist's and the blacksmith's recipe screens and storage, and the world's fast travel screen
-// (Explore builds it); the pause menu's save/load screen; the idle overlay (gold, area, quest) and the overweight icon; the amount pop-up of
-// the kept pop-up GUI; and the people of the start room who open the screens (a shop keeper, the alchemist, the blacksmith, a storage chest). WorldScene
-// calls Build once the world's and the story's parts stand: these dialogues show in the story's dialogue window.
+// (Explore builds it); the pause menu's save/load screen; the idle overlay (gold, area, quest) and the overweight
+// icon; the amount pop-up of the kept pop-up GUI; and the people of the start room who open the screens (a shop keeper,
+// the alchemist, the blacksmith, a storage chest). WorldScene calls Build once the world's and the story's parts
+// stand: these dialogues show in the story's dialogue window.
 // Controls sit where a layout would put them (lists and columns top to bottom, tabs left to right), so that the
 // event system's moves find their neighbours as on screen.
 using System.Collections.Generic;
