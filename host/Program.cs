@@ -2,13 +2,14 @@
 // each scene change and what the scene holds. Options go further through the game's own menus:
 //   --frames N     frames to run at most (default 1200)
 //   --new-game     confirm the language and press New Game on the title, into the world
-//   --load N       open Load Game on the title and load save slot N
+//   --load N       open Load Game on the title, Cancel back to the title menu, open it again and load save slot N
 //   --console LINE type LINE into the developer console once the world has started (with --new-game or --load)
 //   --explore      once the world has started, the leader walks from the start room through the market into the cave and on (Explore)
 //   --minigame N   once the world has started, start minigame N (MiniGameType: 4 the shopping game) as a dialogue does
 //   --talk         once the world has started, talk to Finn twice and answer Yes (with --new-game or --load)
 //   --story        once the world has started, the leader steps into the start room's story trigger (with --load)
 //   --shop         once the world has started, buy two potions from the shop keeper and use one from the menu
+//   --menus        once the world has started, go through the menus and save by hand to slot 1 (MenuTour)
 //   --settings     open Settings on the title, print each tab's options, go Back; before the print, with
 //                  --language NAME choose and apply NAME, go Back and open Settings again; with --bind DIR KEY rebind
 //                  the keyboard panel's direction DIR (Forward, Backward, Left, Right) to KEY and apply; with --reset
@@ -36,6 +37,7 @@ public static class Program
             else if (args[i] == "--talk") Story.TalkAtStart = true;
             else if (args[i] == "--story") Story.TriggerAtStart = true;
             else if (args[i] == "--shop") WorldMenus.ShopAtStart = true;
+            else if (args[i] == "--menus") WorldMenus.TourAtStart = true;
             else if (args[i] == "--settings") SettingsScreen.ShowOnTitle = true;
             else if (args[i] == "--language" && i + 1 < args.Length) SettingsScreen.ChooseLanguage = args[++i];
             else if (args[i] == "--bind" && i + 2 < args.Length) { SettingsScreen.BindDirection = args[++i]; SettingsScreen.BindKey = args[++i]; }
@@ -88,6 +90,11 @@ public static class Program
             }
             if (load < 0)
                 return true;
+            Console.WriteLine("[host] title: Load Game, Cancel");
+            Game.Click(title.LoadGameButton);
+            Engine.Step(2);
+            Game.PressAction("Cancel");
+            Console.WriteLine("[host] title: menu shown " + title.MainCanvas.activeSelf + ", focus " + UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject.name);
             Console.WriteLine("[host] title: Load Game, slot " + load);
             Game.Click(title.LoadGameButton);
             Engine.Step(2);

@@ -3,9 +3,10 @@
 // the main page with its member list, the inventory, the character pages under their tabs (status with the
 // attribute points, commands, magic presets with the tweaker, equipment), the battle formation and the quest log),
 // the item shop, the alchemist's and the blacksmith's recipe screens and storage, and the world's fast travel screen
-// (Explore builds it); the idle overlay (gold, area, quest) and the overweight icon; the amount pop-up of the kept pop-up GUI; and the people
-// of the start room who open the screens (a shop keeper, the alchemist, the blacksmith, a storage chest). WorldScene
-// calls Build once the world's and the story's parts stand: these dialogues show in the story's dialogue window.
+// (Explore builds it); the pause menu's save/load screen; the idle overlay (gold, area, quest) and the overweight
+// icon; the amount pop-up of the kept pop-up GUI; and the people of the start room who open the screens (a shop keeper,
+// the alchemist, the blacksmith, a storage chest). WorldScene calls Build once the world's and the story's parts
+// stand: these dialogues show in the story's dialogue window.
 // Controls sit where a layout would put them (lists and columns top to bottom, tabs left to right), so that the
 // event system's moves find their neighbours as on screen.
 using System.Collections.Generic;
@@ -22,14 +23,20 @@ public static class WorldMenus
         StorageChestName = "StorageChest";
     /// <summary>The attribute rows of the status page, top to bottom.</summary>
     public static readonly Attribute[] AttributeRows = { Attribute.STR, Attribute.VIT, Attribute.AGI, Attribute.INT, Attribute.LUCK };
+    /// <summary>The rows of the equipment page: what the member's equipment adds to each attribute and to his attack.</summary>
+    public static readonly Attribute[] EquipmentRows = { Attribute.STR, Attribute.VIT, Attribute.AGI, Attribute.INT, Attribute.LUCK, Attribute.PhysicalAttack };
 
     /// <summary>The host's --shop option: once the world has started, the leader buys and uses potions.</summary>
     public static bool ShopAtStart;
+    /// <summary>The host's --menus option: once the world has started, the leader goes through the menus (MenuTour).</summary>
+    public static bool TourAtStart;
 
     public static void Build()
     {
         if (ShopAtStart)
             new GameObject("ShopAtStart").AddComponent<Shopper>();
+        if (TourAtStart)
+            new GameObject("TourAtStart").AddComponent<MenuTour>();
         var canvas = GameObject.Find("WorldCanvas").transform;
         var root = Game.UI("UI", canvas);
         root.SetActive(false);
@@ -45,6 +52,7 @@ public static class WorldMenus
         Game.Set(ui, "FastTravelUI", canvas.Find(Explore.FastTravelScreenName).gameObject);
         root.SetActive(true);
 
+        SaveLoadScreen(canvas);
         IdleOverlay(canvas);
         AmountPopUp();
         StartRoomPeople();
@@ -134,7 +142,9 @@ public static class WorldMenus
         {
             row.gameObject.AddComponent<SelectCharacter>();
         }
-        return Game.Prefab(row.gameObject).GetComponent<Button>();
+        // Kept inactive: a copy wakes once GenerateCharacterSelection has given it its member.
+        Engine.MakePrefab(row.gameObject);
+        return row;
     }
 
     static GenerateCharacterSelection MemberList(string name, Transform parent, Button row, GenerateCharacterSelection.ShowMemberFormation shown)
@@ -285,6 +295,8 @@ public static class WorldMenus
         Game.Set(simulation, "RadarGraph", Game.UI("Radar", page.transform).AddComponent<RadarGraphUI>());
         var controller = page.AddComponent<PanelCharacterController>();
         controller.SimulatedController = simulation;
+        foreach (var row in rows)
+            SavedEntry.On(row.gameObject, SavedEntry.Kind.Cancel, simulation, "CancelSimulation", false).PassTrue = true;
         controller.NextGrimoireGenerator = NextGrimoires(page.transform);
         Game.Set(simulation, "PanelController", controller);
         Game.Set(page.AddComponent<PanelChildren>(), "FirstSelectable", rows[0].GetComponent<Button>());
@@ -292,7 +304,7 @@ public static class WorldMenus
         return page;
     }
 
-    /// <summary>The preview of the grimoires the attribute in focus leads to, beside the attribute rows.</summary>
+    /// <summary>The preview of the grimoires the attribute in focus leads to, beside the attribute rows (the Menu button focuses it).</summary>
     static ShowNextGrimoire NextGrimoires(Transform page)
     {
         var row = Game.Button("GrimoireRow", null);
@@ -309,6 +321,8 @@ public static class WorldMenus
         var preview = list.AddComponent<ShowNextGrimoire>();
         preview.PreviewHolder = Game.UI("Preview", list.transform);
         preview.ButtonParent = preview.PreviewHolder.transform;
+        // Cancel in the preview gives the focus back to the attribute row, as the Menu button does.
+        SavedEntry.On(row.gameObject, SavedEntry.Kind.Cancel, preview, "OnCancel", false);
         preview.ButtonPrefab = Game.Prefab(row.gameObject).GetComponent<Button>();
         list.SetActive(true);
         return preview;
@@ -334,16 +348,27 @@ public static class WorldMenus
         listObject.SetActive(true);
         page.AddComponent<PanelMagicChildren>().panelMagicList = listObject;
         listObject.transform.localPosition = new Vector3(200f, 0f, 0f);
+        // The new preset button above the list (the list's rows go round among themselves: the pointer clicks it).
+        var newPreset = At(Game.Button("NewPreset", page.transform), 200, 100);
+        newPreset.onClick.AddListener(newPreset.gameObject.AddComponent<CreateNewMagicPreset>().CreateNewMagic);
+        newPreset.gameObject.AddComponent<CancelMagicList>();
         page.SetActive(true);
 
         var tweaker = Game.UI("Tweaker", parent.parent);
         tweaker.SetActive(false);
+        tweaker.transform.localPosition = new Vector3(-400f, 0f, 0f);
         var children = tweaker.AddComponent<PanelChildren>();
-        tweaker.AddComponent<CancelDataTweak>();
+        var cancel = tweaker.AddComponent<CancelDataTweak>();
         var data = tweaker.AddComponent<DataTweakMagic>();
         var sliders = Game.UI("Sliders", tweaker.transform);
         var damage = Slider(sliders, "Damage", 1, 4, 100);
-        Game.Set(data, "listTweakSlider", new[] { damage, Slider(sliders, "Interrupt", 0, 8, 50), Slider(sliders, "Cost", 0, 8, 0) });
+        var tweaks = new[] { damage, Slider(sliders, "Interrupt", 0, 8, 50), Slider(sliders, "Cost", 0, 8, 0) };
+        foreach (var slider in tweaks)
+        {
+            slider.onValueChanged.AddListener(value => data.ChangeDataMagicTweaker());
+            SavedEntry.On(slider.gameObject, SavedEntry.Kind.Cancel, cancel, "OnCancel", false);
+        }
+        Game.Set(data, "listTweakSlider", tweaks);
         Game.Set(children, "FirstSelectable", damage);
         Game.Set(data, "listValueText", new[] { Game.Label("DamageValue", tweaker.transform), Game.Label("InterruptValue", tweaker.transform), Game.Label("CostValue", tweaker.transform) });
         data.magicElementIconList = Game.UI("Elements", tweaker.transform);
@@ -361,6 +386,7 @@ public static class WorldMenus
             tweak.magicTarget = target;
             tweak.ImageTarget = button.GetComponent<Image>();
             tweak.textTarget = Game.Label("Text", button.transform);
+            SavedEntry.On(button.gameObject, SavedEntry.Kind.Cancel, cancel, "OnCancel", false);
             data.listTargetObject.Add(button.gameObject);
         }
         children.ObjectChildren = new[] { sliders, targets };
@@ -374,16 +400,25 @@ public static class WorldMenus
         slider.transform.localPosition = new Vector3(0f, y, 0f);
         slider.minValue = min;
         slider.maxValue = max;
+        slider.wholeNumbers = true;
         return slider;
     }
 
+    /// <summary>
+    /// The equipment page: the member's weapon, its picture and what it adds, a row per attribute (a row whose bonus
+    /// is nothing hides). The page shows; the blacksmith's forging changes the weapon.
+    /// </summary>
     static GameObject EquipmentPage(Transform parent)
     {
         var page = Game.UI("Equipment", parent);
         page.SetActive(false);
         var show = page.AddComponent<ShowEquipmentCharacter>();
+        Game.Set(show, "EquipmentImage", Game.UI("Picture", page.transform).AddComponent<Image>());
         Game.Set(show, "EquipmentName", Game.Label("Name", page.transform));
-        Game.Set(show, "ObjectAttributes", new List<ShowEquipmentCharacter.ObjectAttribute>());
+        var rows = new List<ShowEquipmentCharacter.ObjectAttribute>();
+        foreach (Attribute attribute in EquipmentRows)
+            rows.Add(new ShowEquipmentCharacter.ObjectAttribute { Attribute = attribute, ValueText = Game.Label(attribute.ToString(), page.transform) });
+        Game.Set(show, "ObjectAttributes", rows);
         Game.Set(show, "IsHandleChangeChar", true);
         page.SetActive(true);
         return page;
@@ -455,6 +490,7 @@ public static class WorldMenus
         log.QuestTypes = new List<QuestEnums.StoryType> { QuestEnums.StoryType.Main, QuestEnums.StoryType.Side };
         log.QuestStatus = new List<QuestEnums.Status> { QuestEnums.Status.OnGoing, QuestEnums.Status.Done };
         log.scrollBarQuestLog = Game.UI("Scroll", logObject.transform).AddComponent<Scrollbar>();
+        log.scrollBarQuestLog.navigation = new Navigation { mode = Navigation.Mode.None };
         quests.PanelQuestList = logObject;
 
         var mainObjective = At(Game.Button("MainQuest", page.transform), 0, 100);
@@ -462,6 +498,7 @@ public static class WorldMenus
         main.AsMainQuestData = true;
         main.TextQuestName = Game.Label("Name", mainObjective.transform);
         quests.MainObjectiveBtn = mainObjective;
+        SavedEntry.On(mainObjective.gameObject, SavedEntry.Kind.Cancel, quests, "GoToMain", false);
         log.TargetCancelButton = mainObjective;
         logObject.SetActive(true);
         page.SetActive(true);
@@ -607,6 +644,29 @@ public static class WorldMenus
         return list;
     }
 
+    // ---- the pause menu's save/load screen ----
+
+    /// <summary>
+    /// The save/load screen that the pause menu's Save/Load button opens (the world's SaveLoadController, beside the
+    /// pause panel): Save, Load and Delete choose what a slot does; cancel goes back a page, from the first one it
+    /// closes the screen.
+    /// </summary>
+    static void SaveLoadScreen(Transform canvas)
+    {
+        var screen = Game.UI("SaveLoad", canvas.Find("PauseMenu"));
+        var saveLoad = screen.AddComponent<SaveLoadController>();
+        saveLoad.SaveLoadLabel = Game.Label("SaveLoadLabel", screen.transform);
+        saveLoad.SaveButton = Game.Button("Save", screen.transform, saveLoad.ChangeToSave);
+        saveLoad.LoadButton = At(Game.Button("Load", screen.transform, saveLoad.ChangeToLoad), 0, -60);
+        saveLoad.DeleteButton = At(Game.Button("Delete", screen.transform, saveLoad.ChangeToDelete), 0, -120);
+        foreach (var button in new[] { saveLoad.SaveButton, saveLoad.LoadButton, saveLoad.DeleteButton })
+            SavedEntry.On(button.gameObject, SavedEntry.Kind.Cancel, saveLoad, "OnCancel", false);
+        var slots = Game.UI("Slots", screen.transform);
+        slots.transform.localPosition = new Vector3(300f, 0f, 0f);
+        TitleScene.SaveSlots(saveLoad, slots.transform, false);
+        screen.SetActive(false);
+    }
+
     // ---- the idle overlay and the amount pop-up ----
 
     /// <summary>The overlay that shows the gold, the area and the main quest while the player stands idle; the icon that shows the party carries too much.</summary>
@@ -663,9 +723,8 @@ public static class WorldMenus
     // ---- the people of the start room ----
 
     /// <summary>
-    /// Adds the merchants to the start room's prefab: the shop keeper and the blacksmith talk
-    /// (their dialogues open the screens), the alchemist opens hers when the player comes near, the storage chest
-    /// opens storage when used.
+    /// Adds the merchants to the start room's prefab: the shop keeper, the blacksmith and the alchemist talk
+    /// (their dialogues open the screens), the storage chest opens storage when used.
     /// </summary>
     static void StartRoomPeople()
     {
@@ -673,9 +732,7 @@ public static class WorldMenus
         Talker(ShopKeeperName, room.transform, new Vector3(3f, 0f, 6f), GameData.ShopKeeperTalk);
         Talker(SmithName, room.transform, new Vector3(6f, 0f, 6f), GameData.SmithTalk);
 
-        var alchemist = Story.Child(AlchemistName, room.transform, new Vector3(9f, 0f, 6f));
-        alchemist.AddComponent<BoxCollider>().isTrigger = true;
-        alchemist.AddComponent<AlchemistNPC>().Level = GameData.AlchemistLevel;
+        Talker(AlchemistName, room.transform, new Vector3(9f, 0f, 6f), GameData.AlchemistTalk);
 
         var chest = Story.Child(StorageChestName, room.transform, new Vector3(-6f, 0f, 6f));
         chest.AddComponent<BoxCollider>().isTrigger = true;
@@ -713,6 +770,8 @@ public class SavedEntry : MonoBehaviour, ISelectHandler, ICancelHandler
     public MonoBehaviour Target;
     public string Method;
     public bool PassSelf;
+    /// <summary>The entry passes true to a method that takes a bool (the box ticked in the editor).</summary>
+    public bool PassTrue;
 
     public void OnSelect(BaseEventData eventData)
     {
@@ -728,18 +787,19 @@ public class SavedEntry : MonoBehaviour, ISelectHandler, ICancelHandler
 
     void Call()
     {
-        System.Type[] types = PassSelf ? new[] { typeof(GameObject) } : System.Type.EmptyTypes;
+        System.Type[] types = PassSelf ? new[] { typeof(GameObject) } : PassTrue ? new[] { typeof(bool) } : System.Type.EmptyTypes;
         MethodInfo method = Target.GetType().GetMethod(Method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, types, null);
-        method.Invoke(Target, PassSelf ? new object[] { gameObject } : null);
+        method.Invoke(Target, PassSelf ? new object[] { gameObject } : PassTrue ? new object[] { true } : null);
     }
 
-    public static void On(GameObject control, Kind kind, MonoBehaviour target, string method, bool passSelf)
+    public static SavedEntry On(GameObject control, Kind kind, MonoBehaviour target, string method, bool passSelf)
     {
         var entry = control.AddComponent<SavedEntry>();
         entry.When = kind;
         entry.Target = target;
         entry.Method = method;
         entry.PassSelf = passSelf;
+        return entry;
     }
 }
 
@@ -791,7 +851,7 @@ public class Shopper : MonoBehaviour
         yield return Press("Menu");
     }
 
-    static System.Collections.IEnumerator Press(string action)
+    internal static System.Collections.IEnumerator Press(string action)
     {
         Rewired.ReInput.PressAction(action);
         yield return null;
@@ -799,7 +859,7 @@ public class Shopper : MonoBehaviour
         yield return null;
     }
 
-    static System.Collections.IEnumerator Answer()
+    internal static System.Collections.IEnumerator Answer()
     {
         yield return new WaitUntil(() => Selected != null && Selected.GetComponent<Button>() != null && Selected.GetComponentInParent<PopUpObject>() != null);
         yield return Press("Confirm");
@@ -808,5 +868,215 @@ public class Shopper : MonoBehaviour
     static void Print(string what)
     {
         System.Console.WriteLine("[shop] " + what + ": gold " + PartyManager.Instance.Inventory.Gold + ", potions " + PartyManager.Instance.Inventory.GetStackItem(GameData.Potion));
+    }
+}
+
+/// <summary>
+/// The --menus option's player: once the leader is the player's, buys a herb from the shop keeper and then two more
+/// (a material the party has), learns the alchemist's recipe and makes a potion, gives a companion who has just joined
+/// a potion from the inventory, tweaks the leader's magic preset and makes a new one, leaves the status page and the
+/// quest log with Cancel, saves by hand to slot 1 from the pause menu (asked first when it is taken), and opens the
+/// harbour's wishing well, printing each step. Each screen is left with Cancel.
+/// </summary>
+public class MenuTour : MonoBehaviour
+{
+    static GameObject Selected { get { return EventSystem.current.currentSelectedGameObject; } }
+
+    static System.Collections.IEnumerator Press(string action) { return Shopper.Press(action); }
+
+    static System.Collections.IEnumerator Move(MoveDirection direction, int times = 1)
+    {
+        for (int i = 0; i < times; i++)
+        {
+            EventSystem.current.Move(direction);
+            yield return null;
+        }
+    }
+
+    static System.Collections.IEnumerator Tilt(int times)
+    {
+        for (int i = 0; i < times; i++)
+        {
+            Rewired.ReInput.SetActionAxis("Horizontal", 1f);
+            yield return null;
+            Rewired.ReInput.SetActionAxis("Horizontal", 0f);
+            yield return null;
+        }
+    }
+
+    static bool Free() { return Game.InControl() && GlobalGameStatus.Instance.IsStateNormal(); }
+
+    static void Print(string what)
+    {
+        System.Console.WriteLine("[menus] " + what);
+    }
+
+    static int Stack(string item)
+    {
+        return PartyManager.Instance.Inventory.GetStackItem(CalberixBackend.Instance.ItemData[item]);
+    }
+
+    static string State()
+    {
+        var menu = PauseUIController.Instance;
+        return menu && menu.gameObject.activeInHierarchy ? "menu " + menu.PauseUIState : "menu closed";
+    }
+
+    /// <summary>Cancel until the in-game menu's main page, printing each step.</summary>
+    static System.Collections.IEnumerator BackToMain()
+    {
+        while (PauseUIController.Instance.PauseUIState != PauseUIController.PauseUIControllerState.MainMenu || Selected.transform.parent.name != "Main")
+        {
+            yield return Press("Cancel");
+            Print("Cancel: " + State() + ", focus " + Selected.name);
+        }
+    }
+
+    static System.Collections.IEnumerator TalkTo(string name)
+    {
+        yield return new WaitUntil(Free);
+        var reach = AreaController.Instance.CurrPlayer.transform.Find("Interaction").GetComponent<Collider>();
+        var trigger = AreaController.Instance.CurrRoom.transform.Find(name + "/TalkTrigger");
+        var npc = trigger.GetComponentInParent<NPCBehaviour>();
+        trigger.SendMessage("OnTriggerExit", reach);
+        yield return new WaitUntil(() => npc.State != NPC.NPCState.Talking);
+
+        trigger.SendMessage("OnTriggerEnter", reach);
+        yield return Press("Confirm");
+        yield return new WaitForSeconds(0.6f);
+    }
+
+    System.Collections.IEnumerator Start()
+    {
+        yield return new WaitUntil(Free);
+        yield return new WaitForSeconds(1f);
+        var inventory = PartyManager.Instance.Inventory;
+
+        // The shop: one herb, then two more of the herb the party has.
+        for (int amount = 1; amount <= 2; amount++)
+        {
+            yield return TalkTo(WorldMenus.ShopKeeperName);
+            yield return Press("Confirm");
+
+            yield return new WaitUntil(() => Selected != null && Selected.GetComponent<ItemShopData>() != null);
+            yield return Move(MoveDirection.Down);
+            yield return Tilt(amount);
+            yield return Press("Confirm");
+            yield return Shopper.Answer();
+            Print("bought " + amount + " " + Selected.GetComponent<ItemShopData>().ItemData._ID + ": herbs " + Stack(GameData.Herb) + ", gold " + inventory.Gold);
+            yield return Press("Cancel");
+        }
+
+        // The alchemist: her recipe on the first visit, then a potion from two herbs.
+        yield return TalkTo(WorldMenus.AlchemistName);
+        yield return Shopper.Answer();
+        Print("learnt " + string.Join(", ", PartyManager.Instance.UnlockedBlueprints.ConvertAll(b => b.ID)));
+        yield return new WaitUntil(() => Selected != null && Selected.name == GameData.PotionRecipe);
+        yield return Press("Confirm");
+        yield return Press("Confirm");
+        Print("made: potions " + Stack(GameData.Potion) + ", herbs " + Stack(GameData.Herb) + ", gold " + inventory.Gold);
+        yield return Press("Cancel");
+
+        // A companion joins (as a cutscene's Add Member event has him) and takes a potion from the inventory.
+        yield return new WaitUntil(Free);
+        var companion = PartyManager.Instance.AddNewCharacter(GameData.Companion);
+        companion.Health.ChangeCurrentValue(companion.Health.MaxValue / 2);
+        Print(companion.GetName() + " joins, health " + companion.Health.Value + " of " + companion.Health.MaxValue);
+        yield return Press("Menu");
+        yield return Press("Confirm");
+        while (Selected.name != GameData.Potion)
+            yield return Move(MoveDirection.Down);
+        yield return Press("Confirm");
+        yield return Press("Confirm");
+        yield return Move(MoveDirection.Down);
+        Print("on " + Selected.name);
+        yield return Press("Confirm");
+        Print(companion.GetName() + " health " + companion.Health.Value + " of " + companion.Health.MaxValue + ", potions " + Stack(GameData.Potion));
+        yield return BackToMain();
+
+        // The leader's pages: Cancel on the status page; the magic preset tweaked, a new one made.
+        while (Selected.name != "Character")
+            yield return Move(MoveDirection.Down);
+        yield return Press("Confirm");
+        yield return Press("Confirm");
+        Print(State() + ", focus " + Selected.name + "; Cancel");
+        yield return Press("Cancel");
+        Print(State() + ", focus " + Selected.name);
+        yield return Press("Confirm");
+        yield return Move(MoveDirection.Up);
+        yield return Move(MoveDirection.Right, 2);
+        yield return null;
+        Print(State() + ", focus " + Selected.name + "; Confirm, damage one more, target Single, Confirm");
+        yield return Press("Confirm");
+        yield return Move(MoveDirection.Right);
+        yield return Move(MoveDirection.Down, 3);
+        yield return Press("Confirm");
+        Game.Click(TabPanelController.instance.panelMagicPreset.transform.Find("NewPreset").GetComponent<Button>());
+        yield return null;
+        Print("new preset: " + State() + "; damage two more, target Single, Confirm");
+        yield return Move(MoveDirection.Right, 2);
+        yield return Move(MoveDirection.Down, 3);
+        yield return Press("Confirm");
+        foreach (var preset in PartyManager.Instance.GetCharacter(GameData.Leader).Magics.MagicPresets)
+            Print("preset " + preset.MagicPreset.Name + ": damage " + preset.MagicPreset.MagicDamageModifier + ", " + preset.MagicPreset.Element + ", " + preset.MagicPreset.MagicTargetType);
+        yield return BackToMain();
+
+        // The quest log, left with Cancel; Cancel on the main page closes the menu.
+        while (Selected.name != "Quests")
+            yield return Move(MoveDirection.Down);
+        yield return Press("Confirm");
+        yield return null;
+        Print(State() + ", focus " + Selected.name + "; Cancel");
+        yield return BackToMain();
+        yield return Press("Cancel");
+        Print("Cancel: " + State());
+
+        // Saving by hand: the pause menu's Save/Load, Save, slot 1 (asked first if it is taken), back with Cancel.
+        yield return new WaitUntil(Free);
+        yield return Press("Pause");
+        yield return Move(MoveDirection.Down);
+        yield return Press("Confirm");
+        yield return null;
+        yield return Press("Confirm");
+        Print("Save/Load, Save: focus " + Selected.name);
+        bool taken = CalberixBackend.Instance.IsSaveGameDataExist("Save 01");
+        yield return Press("Confirm");
+        if (taken)
+        {
+            Print("slot taken: overwrite? Yes");
+            yield return Shopper.Answer();
+        }
+        yield return Shopper.Answer();
+        Print("saved Save 01 with gold " + inventory.Gold);
+        yield return Press("Cancel");
+        yield return Press("Cancel");
+        Print("Cancel, Cancel: focus " + Selected.name);
+        yield return Press("Pause");
+        yield return new WaitUntil(Free);
+        Print("resumed, time scale " + Time.timeScale);
+
+        // The wishing well of the harbour square (the game's teleport takes the party there): its menu, left with Cancel.
+        CalberixSharedEvents.Teleport(Explore.Square + "," + Explore.FastTravelPortal);
+        yield return new WaitUntil(() => AreaController.Instance.CurrPrefab != null && AreaController.Instance.CurrPrefab.name == Explore.Square && Free());
+        var well = AreaController.Instance.CurrRoom.transform.Find("Wishing_Well");
+        var leader = AreaController.Instance.CurrPlayer.transform;
+        Vector3 way = Vector3.one;
+        while (way.magnitude >= 0.15f)
+        {
+            way = well.position + new Vector3(0f, 0f, -1.2f) - leader.position;
+            way.y = 0f;
+            Rewired.ReInput.SetActionAxis("Horizontal", way.normalized.x);
+            Rewired.ReInput.SetActionAxis("Vertical", way.normalized.z);
+            yield return null;
+            Contacts.Step(leader.gameObject);
+        }
+        Rewired.ReInput.SetActionAxis("Horizontal", 0f);
+        Rewired.ReInput.SetActionAxis("Vertical", 0f);
+        yield return Press("Confirm");
+        var wish = well.Find("Well_Menu").gameObject;
+        Print("wishing well: menu shown " + wish.activeSelf + ", focus " + Selected.name + "; Cancel");
+        yield return Press("Cancel");
+        yield return new WaitUntil(Free);
+        Print("menu shown " + wish.activeSelf + ", gold " + inventory.Gold + ", the leader's again");
     }
 }
