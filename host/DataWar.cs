@@ -7,6 +7,23 @@ using Calberix.War;
 public static partial class GameData
 {
     public const string WarAlly = "W-ALLY", WarEnemy = "W-ENEMY", WarAllyUnit = "ALLY-1", WarEnemyUnit = "ENEMY-1";
+    /// <summary>The buffs a defending general takes (DefendState: every class, and a pikeman's two more).</summary>
+    public const string WarDefendBuff = "WB-DEFEND", WarPikemanStrBuff = "WB-PIKE-STR", WarPikemanCounterBuff = "WB-PIKE-COUNTER";
+    /// <summary>The ally's arcana: a charge at a general one road away, and its particle in the war's pool.</summary>
+    public const string WarArcana = "WA-CHARGE", WarArcanaParticle = "WarChargeParticle";
+
+    public static IEnumerable<WarBuff> WarBuffs()
+    {
+        yield return WarBuff(WarDefendBuff, Calberix.core.WarAttribute.DEF, 0.3f);
+        yield return WarBuff(WarPikemanStrBuff, Calberix.core.WarAttribute.STR, 0.2f);
+        yield return WarBuff(WarPikemanCounterBuff, Calberix.core.WarAttribute.HIT, 0.2f);
+    }
+
+    static WarBuff WarBuff(string id, Calberix.core.WarAttribute attribute, float modifier)
+    {
+        return new WarBuff { ID = id, Name = id, IsBuff = true, Type = WarBuffType.StatModifier, AttributeModified = attribute, modifier = modifier,
+            triggerType = WarBuffTriggerType.DefendBuff, duration = 1, popupText = id, popupColor_G = 1f };
+    }
 
     public static IEnumerable<WarClassDataModel> WarClasses()
     {
@@ -17,7 +34,10 @@ public static partial class GameData
 
     public static IEnumerable<WarCharacterDataModel> WarGenerals()
     {
-        yield return new WarCharacterDataModel { ID = WarAlly, Name = "Ally", Class = Calberix.War.WarClass.Cavalry, ModelPrefabID = "Knight", MaxAP = 50 };
+        // The ally's arcana is ready from the start (its points full).
+        yield return new WarCharacterDataModel { ID = WarAlly, Name = "Ally", Class = Calberix.War.WarClass.Cavalry, ModelPrefabID = "Knight", MaxAP = 50, AP = 50,
+            Arcana = new WarArcanaDataModel { ID = WarArcana, Name = WarArcana, Description = WarArcana, TargetRange = 1, DamageModifier = 1.5f, ParticleName = WarArcanaParticle,
+                ArcanaEffects = new List<WarArcanaEffect>() } };
         yield return new WarCharacterDataModel { ID = WarEnemy, Name = "Enemy", Class = Calberix.War.WarClass.Pikeman, ModelPrefabID = "Soldier", MaxAP = 50, HP = 1 };
     }
 
@@ -32,5 +52,18 @@ public static partial class GameData
         };
         data.PassiveSkill.Add(new PassiveTypeAndChance { Name = "P", Type = PassiveSkillType.Counter, Chance = 0 });
         return data;
+    }
+
+    /// <summary>The soldier at Ostia: a word, then the dialogue's PlayCutscene message plays the war's cutscene.</summary>
+    public static void AddWarDialogues()
+    {
+        var talk = new DialoguerCore.DialoguerDialogue { name = WarBoard.OstiaSoldierTalk.ToString() };
+        talk.phases.AddRange(new DialoguerCore.DialoguePhase[]
+        {
+            new DialoguerCore.TextPhase { name = WarBoard.OstiaSoldier, text = "The enemy is at the gates!", next = 1 },
+            new DialoguerCore.SendMessagePhase { message = "PlayCutscene", metadata = WarBoard.OstiaCutscene, next = 2 },
+            new DialoguerCore.EndPhase(),
+        });
+        DialoguerCore.DialoguerDataManager.AddDialogue(WarBoard.OstiaSoldierTalk, talk);
     }
 }

@@ -10,6 +10,8 @@
 //   --shop         once the world has started, buy two potions from the shop keeper and use one from the menu
 //   --settings     open Settings on the title, print each tab's options, go Back
 //   --battle       a new game; the party meets the wolf in its den and fights it to the results and back (BattleDemo)
+//   --war NAME     a new game; the war "skirmish" (through the arena's board) or MW-01 (the soldier at Ostia) is played
+//                  to its end (WarDemo); with --war-lose the ally falls, retries once (Yes) and then gives up (No)
 using System;
 using System.Linq;
 using UnityEngine;
@@ -33,6 +35,8 @@ public static class Program
             else if (args[i] == "--shop") WorldMenus.ShopAtStart = true;
             else if (args[i] == "--settings") SettingsScreen.ShowOnTitle = true;
             else if (args[i] == "--battle") newGame = BattleDemo.PlayAtStart = true;
+            else if (args[i] == "--war" && i + 1 < args.Length) { newGame = true; WarDemo.Play = args[++i]; }
+            else if (args[i] == "--war-lose") WarDemo.Lose = true;
         }
 
         // The saves go under the user's documents folder (CalberixBackend.SavePath), which a player's machine has.

@@ -18,6 +18,9 @@ public static class WarBoard
 {
     /// <summary>The war a cutscene starts at Ostia (StartWarFlux, WarLocation.WarLocationName.Ostia).</summary>
     public static readonly string MainWar = WarLocation.ReturnLocationName(WarLocation.WarLocationName.Ostia);
+    /// <summary>The Ostia war's cutscene (under Resources "Cinematics/"), and the soldier at Ostia whose dialogue plays it.</summary>
+    public const string OstiaCutscene = "War/Ostia War", OstiaSoldier = "Ostia Soldier";
+    public const int OstiaSoldierTalk = 130;
 
     public static void Register()
     {
@@ -29,6 +32,55 @@ public static class WarBoard
         var gridBody = new GameObject("Grid Body");
         gridBody.AddComponent<SpriteRenderer>();
         Resources.Register("wararena/Grid Body", Engine.MakePrefab(gridBody));
+        // The hit every class's attack shows (WarClassDataModel.HitParticleName), an arcana's casting and the ally's arcana, from the particle bundle.
+        foreach (var particle in new[] { "WarHitParticle", "ArcanaCastParticle", GameData.WarArcanaParticle })
+            Resources.Register("particle/" + particle, Engine.MakePrefab(new GameObject(particle)));
+        Resources.Register(WorldSceneManager.PathToScene + OstiaCutscene, WarCutscene());
+        GameData.AddWarDialogues();
+        if (WarDemo.Play != null)
+            new GameObject("WarDemo").AddComponent<WarDemo>();
+    }
+
+    // ---- the war reached from play ----
+
+    /// <summary>
+    /// The Ostia war's cutscene: a Flux sequence whose StartWarFlux (fired by a send-message event, as the timeline
+    /// does) takes the party into the war at Ostia; after it the party is back in the arena.
+    /// </summary>
+    static GameObject WarCutscene()
+    {
+        var sequence = new GameObject("Ostia War Sequence");
+        sequence.SetActive(false);
+        sequence.AddComponent<Flux.FSequence>();
+        var start = Cutscenes.Event<Flux.FSendMessageEvent>(sequence, "Start War", Cutscenes.BlankLength);
+        start.MethodName = "FireEvent";
+        var war = start.gameObject.AddComponent<StartWarFlux>();
+        war.Area = WarLocation.WarLocationName.Ostia;
+        war.TransData = new TransitionData { AfterFinishedGoTo = GameplayType.World, WorldDestination = GameData.ArenaRoom + "," + GameData.ArenaPortal };
+        var cutscene = new GameObject("Ostia War");
+        cutscene.SetActive(false);
+        var player = cutscene.AddComponent<SequencePlayerFlux>();
+        player.Sequencer = Game.Prefab(sequence);
+        player.DestroySequenceOnDestroy = true;
+        return Game.Prefab(cutscene);
+    }
+
+    /// <summary>
+    /// The arena's objects for the war (the arena room's builder calls this): the skirmish board, which opens the
+    /// skirmish menu when the leader interacts with it, and a soldier whose talk plays the Ostia war's cutscene.
+    /// </summary>
+    public static void Arena(GameObject room)
+    {
+        var board = BattleArena.Child(room, "SkirmishBoard");
+        board.transform.localPosition = new Vector3(3f, 0f, 0f);
+        board.AddComponent<BoxCollider>().isTrigger = true;
+        board.AddComponent<SkirmishBoard>();
+        var soldier = BattleArena.Child(room, OstiaSoldier);
+        soldier.transform.localPosition = new Vector3(-3f, 0f, 0f);
+        soldier.AddComponent<NormalNPC>().DialogueIdNames.Add(OstiaSoldierTalk.ToString());
+        var talk = BattleArena.Child(soldier, "TalkTrigger");
+        talk.AddComponent<BoxCollider>().isTrigger = true;
+        talk.AddComponent<NPCDialogTriggerEvent>();
     }
 
     // ---- the board ----
@@ -63,7 +115,6 @@ public static class WarBoard
         State<CheckDeadState>(WarStateEnum.CheckChracterDead);
         State<WarSpecialEventState>(WarStateEnum.WarSpecialEvent).OutpostIdx = new List<int>();
         EndAnimation(State<EndWarState>(WarStateEnum.WarEnd));
-        states.WarStates = list.ToArray();
 
         // The interface.
         var ui = BattleArena.Child(root, "UI");
@@ -105,6 +156,37 @@ public static class WarBoard
         command.selectionPanel = selection;
         command.objectivePanel = Ui<ObjectivePanel>(ui, "Objectives");
 
+        // The states the war's code changes to beside these: moving (the path's choice and its walk), turning,
+        // defending (its buffs by ID in the war database), the arcana's aim and its cast, looking round the board,
+        // the turn order, a general's details, and the preparation before a war (opening, deployment).
+        var fieldInfo = Ui<WarFieldInfo>(root, "FieldInfo");
+        var move = State<MoveState>(WarStateEnum.ChooseMove);
+        Game.Set(move, "FieldInfo", fieldInfo);
+        State<CommandMoveAnimationState>(WarStateEnum.CommandMoveAnimation);
+        State<RotationState>(WarStateEnum.Rotation);
+        var defend = State<DefendState>(WarStateEnum.Defend);
+        defend.defendBuffID = GameData.WarDefendBuff;
+        defend.mercenaryDefendBuffID = GameData.WarDefendBuff;
+        defend.pikemanSTRBuffID = GameData.WarPikemanStrBuff;
+        defend.pikemanCounterBuffID = GameData.WarPikemanCounterBuff;
+        var arcana = State<ChooseArcanaState>(WarStateEnum.ChooseArcana);
+        Game.Set(arcana, "AllyInfoPanel", Ui<ArcanaInfoPanel>(ui, "AllyArcana"));
+        Game.Set(arcana, "EnemyInfoPanel", Ui<ArcanaInfoPanel>(ui, "EnemyArcana"));
+        State<ExecuteArcanaState>(WarStateEnum.ArcanaExecute);
+        var roaming = State<RoamingState>(WarStateEnum.Roaming);
+        roaming.fieldInfo = fieldInfo;
+        var pointer = Add<RoamingPointer>(statesObject, "RoamingPointer");
+        pointer.RoamingState = roaming;
+        Game.Set(roaming, "roamingPointer", pointer);
+        Game.Set(roaming, "objectivePanel", command.objectivePanel);
+        State<CheckTurnState>(WarStateEnum.CheckTurn).Pointer = Card(ui, "TurnPointer");
+        State<CheckDetailState>(WarStateEnum.CheckDetail).panel = new[] { Ui<GeneralDetailPanel>(ui, "AllyDetail"), Ui<GeneralDetailPanel>(ui, "EnemyDetail") };
+        State<OpeningState>(WarStateEnum.Opening);
+        State<PreparationState>(WarStateEnum.Preparation);
+        State<DeploymentState>(WarStateEnum.Deployment);
+        State<ConfirmPreparationState>(WarStateEnum.ConfirmPreparation).panel = selection;
+        states.WarStates = list.ToArray();
+
         // The turn cards.
         var turns = Add<WarTurnController>(root, "Turns");
         var cards = turns.CardController = Add<CardsController>(ui, "Cards");
@@ -130,6 +212,22 @@ public static class WarBoard
         cursor.AddComponent<SpriteRenderer>();
         prefabs.WarCursorItem = new BattlePoolingSystem.PoolingItems(Engine.MakePrefab(cursor), 4);
         Resources.Register("particle/" + cursor.name, cursor);
+        // The small panels a grid shows over its generals (on the interface's scaled canvas), and the buffs' pop-ups.
+        var smallPanels = BattleArena.Child(ui, "SmallPanels");
+        smallPanels.AddComponent<CanvasScaler>();
+        var smallPanel = new GameObject("War Small Panel");
+        smallPanel.SetActive(false);
+        smallPanel.AddComponent<RectTransform>();
+        BattleArena.Fill(smallPanel.AddComponent<SmallCharacterPanel>(), true);
+        prefabs.SmallPanelItem = new BattlePoolingSystem.PoolingItems(Game.Prefab(smallPanel), 2) { parent = smallPanels };
+        var popup = new GameObject("War Buff Popup");
+        popup.SetActive(false);
+        popup.AddComponent<RectTransform>();
+        popup.AddComponent<TMPro.TextMeshProUGUI>();
+        popup.AddComponent<BuffTextPopup>();
+        prefabs.BuffPopupItem = new BattlePoolingSystem.PoolingItems(Game.Prefab(popup), 2) { parent = uiController.WorldSpaceCanvas };
+        foreach (var item in new[] { prefabs.SmallPanelItem, prefabs.BuffPopupItem })
+            Resources.Register("particle/" + item.prefabname, item.prefab);
         return root;
     }
 
@@ -161,6 +259,8 @@ public static class WarBoard
             db.WarClassDB.AddValue(c);
         foreach (var g in GameData.WarGenerals())
             db.WarCharacterDB.AddValue(g);
+        foreach (var b in GameData.WarBuffs())
+            db.WarbuffDB.AddValue(b);
     }
 
     /// <summary>
@@ -333,11 +433,15 @@ public static class WarBoard
         return BattleArena.Child(parent, name).AddComponent<CanvasGroup>();
     }
 
-    /// <summary>A general's panel; the icon of the enemy's class sits in its own group, which the panel shows and hides.</summary>
+    /// <summary>
+    /// A general's panel; the icon of the enemy's class and the damage and trigger texts sit each in its own group,
+    /// which the panel shows and hides.
+    /// </summary>
     static CharacterPanel Panel(GameObject parent, string name)
     {
         var panel = Ui<CharacterPanel>(parent, name);
-        panel.EnemyClassIcon.transform.SetParent(BattleArena.Child(panel.gameObject, "EnemyClass").transform, false);
+        foreach (Component part in new Component[] { panel.EnemyClassIcon, panel.DamageText, panel.TroopDamageText, panel.TriggerInfoText })
+            part.transform.SetParent(BattleArena.Child(panel.gameObject, part.name + "Group").transform, false);
         return panel;
     }
 
@@ -370,5 +474,48 @@ public static class WarBoard
         character.ParticleSpot = BattleArena.Child(go, "ParticleSpot").transform;
         character.Passive = new List<PassiveTypeAndChance>();
         return Game.Prefab(go);
+    }
+}
+
+/// <summary>
+/// The arena's skirmish board as its scene holds it: while the leader's reach ("Interaction") is on it, its talk mark
+/// shows and the leader's interaction opens the skirmish menu (SkirmishUIEvent).
+/// </summary>
+public class SkirmishBoard : InteractionTrigger
+{
+    void OnTriggerEnter(Collider c)
+    {
+        if (c.tag != "Interaction")
+            return;
+        c.GetComponent<InteractionListener>().AddEvent(this);
+        if (!EventManager.Instance.HasListener<Interact>(Open))
+            EventManager.Instance.AddListener<Interact>(Open);
+        PopUpUI.CallDialogueMarkPopUp(c.GetComponent<DialogueHelperReference>().helper, true, true);
+    }
+
+    void OnTriggerExit(Collider c)
+    {
+        if (c.tag != "Interaction")
+            return;
+        c.GetComponent<InteractionListener>().RemoveEvent(this);
+        RemoveListener();
+    }
+
+    void OnDisable()
+    {
+        RemoveListener();
+    }
+
+    public override void RemoveListener()
+    {
+        if (EventManager.Instance != null)
+            EventManager.Instance.RemoveListener<Interact>(Open);
+        PopUpUI.CallDialogueMarkPopUp(null, false);
+    }
+
+    void Open(Interact e)
+    {
+        RemoveListener();
+        EventManager.Instance.TriggerEvent(new SkirmishUIEvent(true));
     }
 }

@@ -428,6 +428,7 @@ public static class MiniGames
         var controller = duel.AddComponent<DuelController>();
         controller.Fighter1 = Fighter("Fighter1", duel.transform, new Vector3(-1f, 0f, 0f));
         controller.Fighter2 = Fighter("Fighter2", duel.transform, new Vector3(1f, 0f, 0f));
+        WarBoard.Arena(room);
         return Engine.MakePrefab(room);
     }
 

@@ -1,0 +1,220 @@
+// The host's --war option: once a new game has started, the game's teleport takes the party to the arena at Ostia,
+// and the war is reached as a player reaches it: for "skirmish" the leader interacts with the arena's skirmish board
+// and picks the skirmish in its menu; for the war at Ostia (its ID, MW-01) he talks to the soldier there, whose
+// dialogue plays the war's cutscene. The war is then played on its board with the player's keys: on each of the ally's
+// turns the command menu's Arcana (while its points are full), Move, Attack and Defend, then End Turn, the enemy's
+// AI playing its own turns. With --war-lose the ally holds back (he casts and moves, then only defends) and falls; the
+// end asks to retry: Yes the first time (the war starts again), No the second (for the war at Ostia, the title; for a
+// skirmish, back in the arena). Each step is printed.
+using System.Collections;
+using System.Linq;
+using Calberix.War;
+using Rewired;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+public class WarDemo : MonoBehaviour
+{
+    /// <summary>Set by the host's --war option: "skirmish" or the war's ID; and --war-lose.</summary>
+    public static string Play;
+    public static bool Lose;
+
+    static void Print(string line)
+    {
+        System.Console.WriteLine("[host] war: " + line);
+    }
+
+    static WarStateEnum State { get { return WarInfo.StateController.CurrentState.StateEnum; } }
+
+    IEnumerator Start()
+    {
+        DontDestroyOnLoad(gameObject);
+        int calm = 0;
+        yield return new WaitUntil(() => (calm = Game.InControl() && GlobalGameStatus.Instance.IsStateNormal() ? calm + 1 : 0) > 30);
+        CalberixSharedEvents.Teleport(GameData.ArenaRoom + "," + GameData.ArenaPortal);
+        var area = AreaController.Instance;
+        yield return new WaitUntil(() => area.CurrPrefab != null && area.CurrPrefab.name == GameData.ArenaRoom && Game.InControl() && GlobalGameStatus.Instance.IsStateNormal());
+        yield return new WaitForSeconds(1f);
+        var reach = area.CurrPlayer.transform.Find("Interaction").GetComponent<Collider>();
+        if (Play == "skirmish")
+        {
+            Print("the leader interacts with the skirmish board in " + GameData.ArenaRoom);
+            area.CurrPrefab.transform.Find("SkirmishBoard").SendMessage("OnTriggerEnter", reach);
+            yield return Press("Confirm");
+            var skirmish = MiniGames.Skirmish;
+            yield return new WaitUntil(() => skirmish.SkirmishUI.activeInHierarchy);
+            yield return new WaitForSeconds(0.5f);
+            Print("the skirmish menu: " + string.Join(", ", skirmish.ListGenerator.ButtonParent.GetComponentsInChildren<SkirmishData>().Select(d => d.NameText.text)) + "; the first is chosen");
+            Game.Click(skirmish.ListGenerator.ButtonParent.GetChild(0).GetComponent<Button>());
+            yield return new WaitForSeconds(0.5f);
+            EventSystem.current.Submit();
+        }
+        else
+        {
+            Print("the leader talks to the " + WarBoard.OstiaSoldier + " in " + GameData.ArenaRoom);
+            Dialoguer.events.onTextPhase += Said;
+            area.CurrPrefab.transform.Find(WarBoard.OstiaSoldier + "/TalkTrigger").SendMessage("OnTriggerEnter", reach);
+            yield return Press("Confirm");
+            yield return new WaitUntil(() => Dialoguer.IsRunning);
+            while (Dialoguer.IsRunning)
+            {
+                yield return new WaitForSeconds(0.5f);
+                yield return Press("Confirm");
+            }
+            Dialoguer.events.onTextPhase -= Said;
+        }
+
+        for (int round = 0; ; round++)
+        {
+            yield return new WaitUntil(() => WarInfo.StateController != null && WarInfo.WarDataComplete());
+            Print("the war " + WarInfo.CurrentWarID + " begins");
+            yield return War();
+            var end = (EndWarState)WarInfo.StateController.CurrentState.State;
+            Print("the war is " + (end.isVictory ? "won" : "lost") + " after " + WarInfo.TurnController.currentTurn + " turns");
+            if (end.isVictory)
+            {
+                yield return new WaitUntil(() => Game.InControl() || MiniGames.Skirmish.RewardUI.activeInHierarchy);
+                if (MiniGames.Skirmish.RewardUI.activeInHierarchy)
+                {
+                    Print("the skirmish's reward: gold " + PartyManager.Instance.Inventory.Gold);
+                    yield return new WaitForSeconds(0.5f);
+                    yield return Press("Confirm");
+                }
+                yield return new WaitUntil(() => Game.InControl() && GlobalGameStatus.Instance.IsStateNormal());
+                Print("back in " + AreaController.Instance.CurrPrefab.name);
+                yield break;
+            }
+            PopUpObject retry = null;
+            yield return new WaitUntil(() => (retry = FindObjectsOfType<PopUpObject>().FirstOrDefault(p => p.gameObject.activeInHierarchy)) != null);
+            yield return new WaitForSeconds(0.5f);
+            Print("retry? " + (round == 0 ? "Yes" : "No"));
+            Game.Click(retry.GetComponentsInChildren<Button>()[round == 0 ? 0 : 1]);
+            if (round > 0)
+            {
+                yield return new WaitUntil(() => Game.SceneName == TitleScene.Name || Game.InControl());
+                Print(Game.SceneName == TitleScene.Name ? "back on the title" : "back in " + AreaController.Instance.CurrPrefab.name);
+                yield break;
+            }
+            yield return new WaitUntil(() => WarInfo.StateController == null || State != WarStateEnum.WarEnd);
+        }
+    }
+
+    static void Said(DialoguerTextData data)
+    {
+        Print(data.name + ": " + data.text);
+    }
+
+    /// <summary>Plays the war to its end: the ally's turns with the keys, the enemy's by its AI.</summary>
+    IEnumerator War()
+    {
+        bool moved = false, attacked = false, defended = false;
+        while (State != WarStateEnum.WarEnd)
+        {
+            var played = WarInfo.TurnController.PlayedCharacter;
+            if (State != WarStateEnum.Command || played == null || !played.Controllable || !played.turnStarted
+                || EventSystem.current.currentSelectedGameObject == null || EventSystem.current.currentSelectedGameObject.GetComponentInParent<WarCommandController>() == null)
+            {
+                yield return null;
+                continue;
+            }
+            yield return new WaitForSeconds(0.5f);
+            WarCharacter enemy = WarInfo.WarParticipant.Participants[WarFaction.Enemy1].Select(m => m.ParticipantObject.GetComponent<WarCharacter>()).First(c => c.Health.Value > 0);
+            var commands = Object.FindObjectOfType<WarCommandController>();
+            bool Can(WarCommand c) { return commands.CommandButton[(int)c].CommandButton.interactable; }
+            bool near = played.CurrentGrid.ParentGrid.GetAttackableGrids(played).Contains(enemy.CurrentGrid.ParentGrid);
+            int toward = enemy.transform.position.x > played.transform.position.x ? 1 : -1;
+            Print("turn " + WarInfo.TurnController.currentTurn + ": ally " + played.Health.Value + " HP, " + played.Troops + " troops, AC " + played.AC + ", AP " + played.AP
+                + "; enemy " + enemy.Health.Value + " HP, " + enemy.Troops + " troops, on grid " + enemy.CurrentGrid.ParentGrid.ID + (near ? " (within reach)" : ""));
+
+            WarCommand command;
+            if (Can(WarCommand.Arcana) && near) command = WarCommand.Arcana;
+            else if (!moved && Can(WarCommand.Move)) command = WarCommand.Move;
+            else if (!Lose && near && Can(WarCommand.Attack) || !attacked && near && Can(WarCommand.Attack)) command = WarCommand.Attack;
+            else if (!Lose && !near && Can(WarCommand.Move)) command = WarCommand.Move;
+            else if ((Lose || !defended) && Can(WarCommand.Defend)) command = WarCommand.Defend;
+            else command = WarCommand.EndTurn;
+            Print(command.ToString());
+            yield return Choose(commands, command);
+            switch (command)
+            {
+                case WarCommand.Arcana:
+                    yield return new WaitUntil(() => State == WarStateEnum.ChooseArcana);
+                    yield return new WaitForSeconds(0.5f);
+                    yield return Push("Horizontal", toward);
+                    yield return new WaitForSeconds(0.3f);
+                    yield return Press("Confirm");
+                    break;
+                case WarCommand.Move:
+                    // The first move steps away from the enemy when it is near, later ones towards it.
+                    moved = true;
+                    yield return new WaitUntil(() => State == WarStateEnum.ChooseMove);
+                    yield return new WaitForSeconds(0.5f);
+                    int way = near ? -toward : toward;
+                    if (played.CurrentGrid.ParentGrid.Neighbors.All(n => n.NeighborGrid.transform.position.x * way <= played.transform.position.x * way))
+                        way = -way;
+                    yield return Push("Horizontal", way);
+                    yield return new WaitForSeconds(0.3f);
+                    yield return Press("Confirm");
+                    int grid = played.CurrentGrid.ParentGrid.ID;
+                    yield return new WaitUntil(() => State == WarStateEnum.Rotation || State == WarStateEnum.Command);
+                    if (State == WarStateEnum.Rotation)
+                    {
+                        yield return new WaitForSeconds(0.5f);
+                        yield return Press("Confirm");
+                    }
+                    break;
+                case WarCommand.Attack:
+                    attacked = true;
+                    yield return new WaitUntil(() => State == WarStateEnum.ChooseAttack);
+                    yield return new WaitForSeconds(0.5f);
+                    yield return Press("Confirm");
+                    break;
+                case WarCommand.Defend:
+                    defended = true;
+                    yield return new WaitUntil(() => State == WarStateEnum.Rotation || State == WarStateEnum.Defend);
+                    if (State == WarStateEnum.Rotation)
+                    {
+                        yield return new WaitForSeconds(0.5f);
+                        yield return Press("Confirm");
+                    }
+                    break;
+            }
+            yield return new WaitUntil(() => State != WarStateEnum.Command || EventSystem.current.currentSelectedGameObject == null);
+            if (command == WarCommand.Move)
+                Print("the ally is on grid " + played.CurrentGrid.ParentGrid.ID);
+        }
+    }
+
+    /// <summary>Moves the menu's cursor to the command with the keys and confirms it.</summary>
+    static IEnumerator Choose(WarCommandController commands, WarCommand command)
+    {
+        var target = commands.CommandButton[(int)command].CommandButton.gameObject;
+        for (int i = 0; i < 10 && EventSystem.current.currentSelectedGameObject != target; i++)
+        {
+            var current = commands.CommandButton.FirstOrDefault(b => b.CommandButton.gameObject == EventSystem.current.currentSelectedGameObject);
+            yield return Push("Horizontal", current == null || (int)current.CommandType < (int)command ? 1 : -1);
+            yield return new WaitForSeconds(0.1f);
+        }
+        yield return Press("Confirm");
+    }
+
+    /// <summary>An action held through the next frame (a press made during a frame counts from the next one).</summary>
+    static IEnumerator Press(string action)
+    {
+        ReInput.PressAction(action);
+        yield return null;
+        yield return null;
+        ReInput.ReleaseAction(action);
+        yield return null;
+    }
+
+    static IEnumerator Push(string axis, float value)
+    {
+        ReInput.SetActionAxis(axis, value);
+        yield return null;
+        yield return null;
+        ReInput.SetActionAxis(axis, 0f);
+        yield return null;
+    }
+}
