@@ -38,7 +38,7 @@ public static partial class GameData
         yield return new WarCharacterDataModel { ID = WarAlly, Name = "Ally", Class = Calberix.War.WarClass.Cavalry, ModelPrefabID = "Knight", MaxAP = 50, AP = 50,
             Arcana = new WarArcanaDataModel { ID = WarArcana, Name = WarArcana, Description = WarArcana, TargetRange = 1, DamageModifier = 1.5f, ParticleName = WarArcanaParticle,
                 ArcanaEffects = new List<WarArcanaEffect>() } };
-        yield return new WarCharacterDataModel { ID = WarEnemy, Name = "Enemy", Class = Calberix.War.WarClass.Pikeman, ModelPrefabID = "Soldier", MaxAP = 50, HP = 1 };
+        yield return new WarCharacterDataModel { ID = WarEnemy, Name = "Enemy", Class = Calberix.War.WarClass.Pikeman, ModelPrefabID = "Soldier", MaxAP = 50 };
     }
 
     static WarClassDataModel WarClass(WarClass warClass, int str, int def, int agi, int hit)

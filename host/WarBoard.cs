@@ -126,8 +126,8 @@ public static class WarBoard
         foreach (var bar in new[] { "LeftFactionBar", "RightFactionBar", "MidLeftFactionBar", "MidRightFactionBar" })
             Game.Set(morale, bar, BattleArena.Child(morale.gameObject, bar).AddComponent<Image>().rectTransform);
         var panels = Add<CharacterPanelController>(ui, "CharacterPanels");
-        Game.Set(panels, "AllyPanels", Enumerable.Range(0, 3).Select(i => Panel(panels.gameObject, "Ally" + i)).ToArray());
-        Game.Set(panels, "EnemyPanels", Enumerable.Range(0, 3).Select(i => Panel(panels.gameObject, "Enemy" + i)).ToArray());
+        Game.Set(panels, "AllyPanels", Enumerable.Range(0, 3).Select(i => Panel(panels.gameObject, "Ally" + i, 300f)).ToArray());
+        Game.Set(panels, "EnemyPanels", Enumerable.Range(0, 3).Select(i => Panel(panels.gameObject, "Enemy" + i, -300f)).ToArray());
         var triggers = BattleArena.Child(ui, "Triggers");
         triggers.AddComponent<Animator>();
         triggers.AddComponent<CanvasGroup>();
@@ -435,13 +435,18 @@ public static class WarBoard
 
     /// <summary>
     /// A general's panel; the icon of the enemy's class and the damage and trigger texts sit each in its own group,
-    /// which the panel shows and hides.
+    /// which the panel shows (they start hidden); the panel slides in from off the screen's side to its place.
     /// </summary>
-    static CharacterPanel Panel(GameObject parent, string name)
+    static CharacterPanel Panel(GameObject parent, string name, float x)
     {
         var panel = Ui<CharacterPanel>(parent, name);
+        panel.ShowXPosition = x;
+        panel.HideXPosition = -x;
         foreach (Component part in new Component[] { panel.EnemyClassIcon, panel.DamageText, panel.TroopDamageText, panel.TriggerInfoText })
+        {
             part.transform.SetParent(BattleArena.Child(panel.gameObject, part.name + "Group").transform, false);
+            part.transform.parent.gameObject.SetActive(false);
+        }
         return panel;
     }
 

@@ -27,6 +27,19 @@ public class WarDemo : MonoBehaviour
 
     static WarStateEnum State { get { return WarInfo.StateController.CurrentState.StateEnum; } }
 
+    /// <summary>Prints what the enemy's AI chooses on its turns.</summary>
+    void Update()
+    {
+        if (WarInfo.StateController == null || WarInfo.StateController.CurrentState.State == null || State == last)
+            return;
+        last = State;
+        var played = WarInfo.TurnController.PlayedCharacter;
+        if (played != null && !played.Controllable && (last == WarStateEnum.ChooseMove || last == WarStateEnum.ChooseAttack || last == WarStateEnum.Defend || last == WarStateEnum.ChooseArcana))
+            Print("the enemy's AI: " + last + " (AC " + played.AC + ")");
+    }
+
+    WarStateEnum last;
+
     IEnumerator Start()
     {
         DontDestroyOnLoad(gameObject);
@@ -108,7 +121,7 @@ public class WarDemo : MonoBehaviour
     /// <summary>Plays the war to its end: the ally's turns with the keys, the enemy's by its AI.</summary>
     IEnumerator War()
     {
-        bool moved = false, attacked = false, defended = false;
+        bool cast = false, moved = false, attacked = false, defended = false;
         while (State != WarStateEnum.WarEnd)
         {
             var played = WarInfo.TurnController.PlayedCharacter;
@@ -128,7 +141,7 @@ public class WarDemo : MonoBehaviour
                 + "; enemy " + enemy.Health.Value + " HP, " + enemy.Troops + " troops, on grid " + enemy.CurrentGrid.ParentGrid.ID + (near ? " (within reach)" : ""));
 
             WarCommand command;
-            if (Can(WarCommand.Arcana) && near) command = WarCommand.Arcana;
+            if (!cast && Can(WarCommand.Arcana) && near) command = WarCommand.Arcana;
             else if (!moved && Can(WarCommand.Move)) command = WarCommand.Move;
             else if (!Lose && near && Can(WarCommand.Attack) || !attacked && near && Can(WarCommand.Attack)) command = WarCommand.Attack;
             else if (!Lose && !near && Can(WarCommand.Move)) command = WarCommand.Move;
@@ -139,6 +152,7 @@ public class WarDemo : MonoBehaviour
             switch (command)
             {
                 case WarCommand.Arcana:
+                    cast = true;
                     yield return new WaitUntil(() => State == WarStateEnum.ChooseArcana);
                     yield return new WaitForSeconds(0.5f);
                     yield return Push("Horizontal", toward);
@@ -156,7 +170,6 @@ public class WarDemo : MonoBehaviour
                     yield return Push("Horizontal", way);
                     yield return new WaitForSeconds(0.3f);
                     yield return Press("Confirm");
-                    int grid = played.CurrentGrid.ParentGrid.ID;
                     yield return new WaitUntil(() => State == WarStateEnum.Rotation || State == WarStateEnum.Command);
                     if (State == WarStateEnum.Rotation)
                     {
@@ -180,9 +193,12 @@ public class WarDemo : MonoBehaviour
                     }
                     break;
             }
-            yield return new WaitUntil(() => State != WarStateEnum.Command || EventSystem.current.currentSelectedGameObject == null);
             if (command == WarCommand.Move)
-                Print("the ally is on grid " + played.CurrentGrid.ParentGrid.ID);
+            {
+                yield return new WaitUntil(() => State == WarStateEnum.Command);
+                Print("the ally is on grid " + played.CurrentGrid.ParentGrid.ID + " with AC " + played.AC);
+            }
+            yield return new WaitForSeconds(1f);
         }
     }
 

@@ -250,7 +250,7 @@ namespace Calberix.War
 				_currentCharacter.VisionHandler.FogUpdating = false;
 			}
 			WarInfo.CharacterPanelController.CharacterStatUpdated (_currentCharacter);
-			WarInfo.StateController.ChangeState (WarStateEnum.WarSpecialEvent);
+			WarInfo.StateController.ChangeState (WarStateEnum.WarSpecialEvent, false);
 			WarSpecialEventState tempState = (WarSpecialEventState) WarInfo.StateController.CurrentState.State;
 			tempState.StateEnd = FinishCheckingPostMove;
 			tempState.ScenarioTrigger = ScenarioTriggerType.PostMove;
@@ -263,7 +263,7 @@ namespace Calberix.War
 		/// </summary>
 		void FinishCheckingPostMove(){
 			if (!StoppedAndSkipped) {
-				WarInfo.StateController.ChangeState (WarStateEnum.Rotation);
+				WarInfo.StateController.ChangeState (WarStateEnum.Rotation, false);
 				RotationState tempState = (RotationState)WarInfo.StateController.CurrentState.State;
 				tempState.OnCancelEvent = null;
 				WarInfo.StateController.CurrentState.State.StateEnd = ChangeToCommand;
@@ -277,7 +277,7 @@ namespace Calberix.War
 			}
 			WarInfo.TurnController.PlayedCharacter.EndTurn ();
 			WarInfo.TurnController.EndCharacterTurn ();
-			WarInfo.StateController.ChangeState (WarStateEnum.WarSpecialEvent);
+			WarInfo.StateController.ChangeState (WarStateEnum.WarSpecialEvent, false);
 			WarSpecialEventState warStateTemp = (WarSpecialEventState) WarInfo.StateController.CurrentState.State;
 			warStateTemp.ScenarioTrigger = ScenarioTriggerType.EndGameTurn;
 			warStateTemp.StateEnd = ToCommandNextTurn;
@@ -286,7 +286,7 @@ namespace Calberix.War
 
 		void ToCommandNextTurn(){
 			WarInfo.TurnController.StartNewTurn ();
-			WarInfo.StateController.ChangeState (WarStateEnum.Command);
+			WarInfo.StateController.ChangeState (WarStateEnum.Command, false);
 			CommandState cmdState = (CommandState) WarInfo.StateController.CurrentState.State;
 			cmdState.selectionPanel.LastActive = cmdState.WarCommandController.CommandButton [0].CommandButton.gameObject;
 			WarInfo.StateController.StartState ();
@@ -297,7 +297,7 @@ namespace Calberix.War
 			EndState ();
 			WarInfo.TurnController.PlayedCharacter.EndTurn ();
 			WarInfo.TurnController.EndCharacterTurn ();
-			WarInfo.StateController.ChangeState (WarStateEnum.CheckChracterDead);
+			WarInfo.StateController.ChangeState (WarStateEnum.CheckChracterDead, false);
 			CheckDeadState tempState = (CheckDeadState) WarInfo.StateController.CurrentState.State;
 			// The moving unit is passed as the attacker with no targets, so the death check covers
 			// only this unit.
@@ -312,7 +312,7 @@ namespace Calberix.War
 		/// before the next turn.
 		/// </summary>
 		void DeadEndTurnEventCheck(){
-			WarInfo.StateController.ChangeState (WarStateEnum.WarSpecialEvent);
+			WarInfo.StateController.ChangeState (WarStateEnum.WarSpecialEvent, false);
 			WarSpecialEventState warStateTemp = (WarSpecialEventState) WarInfo.StateController.CurrentState.State;
 			warStateTemp.ScenarioTrigger = ScenarioTriggerType.EndGameTurn;
 			warStateTemp.StateEnd = PostDeadEventCheck;
@@ -320,7 +320,7 @@ namespace Calberix.War
 		}
 
 		void PostDeadEventCheck(){
-			WarInfo.StateController.ChangeState (WarStateEnum.WarSpecialEvent);
+			WarInfo.StateController.ChangeState (WarStateEnum.WarSpecialEvent, false);
 			WarSpecialEventState warStateTemp = (WarSpecialEventState) WarInfo.StateController.CurrentState.State;
 			warStateTemp.ScenarioTrigger = ScenarioTriggerType.PostDead;
 			warStateTemp.StateEnd = ToCommandNextTurn;
@@ -328,7 +328,7 @@ namespace Calberix.War
 		}
 
 		void ToCheckDead(){
-			WarInfo.StateController.ChangeState (WarStateEnum.CheckChracterDead);
+			WarInfo.StateController.ChangeState (WarStateEnum.CheckChracterDead, false);
 			CheckDeadState tempState = (CheckDeadState) WarInfo.StateController.CurrentState.State;
 			tempState.AttackingCharacter = new List<WarCharacter> (){	_currentCharacter	};
 			tempState.AttackedCharacter = new List<WarCharacter> ();

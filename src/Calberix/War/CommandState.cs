@@ -143,7 +143,7 @@ namespace Calberix.War
 		}
 
 		void FinishWar(bool IsVictory){
-			WarInfo.StateController.ChangeState (WarStateEnum.WarEnd);
+			WarInfo.StateController.ChangeState (WarStateEnum.WarEnd, false);
 			EndWarState tempState = ((EndWarState)WarInfo.StateController.CurrentState.State);
 			tempState.isVictory = IsVictory;
 			tempState.StateEnd = null;
@@ -328,7 +328,7 @@ namespace Calberix.War
 			WarInfo.TurnController.PlayedCharacter.EndTurn ();
 			WarInfo.TurnController.EndCharacterTurn ();
 
-			WarInfo.StateController.ChangeState (WarStateEnum.WarSpecialEvent);
+			WarInfo.StateController.ChangeState (WarStateEnum.WarSpecialEvent, false);
 			WarSpecialEventState tempState = (WarSpecialEventState) WarInfo.StateController.CurrentState.State;
 			tempState.ScenarioTrigger = ScenarioTriggerType.EndGameTurn;
 			tempState.StateEnd = NewTurnCommand;
@@ -347,7 +347,7 @@ namespace Calberix.War
 
 		void ChangeToRotateDefend(){
 			EndState ();
-			WarInfo.StateController.ChangeState (WarStateEnum.Rotation);
+			WarInfo.StateController.ChangeState (WarStateEnum.Rotation, false);
 			RotationState tempState = (RotationState) WarInfo.StateController.CurrentState.State;
 			tempState.FocusedCharacter = WarInfo.TurnController.PlayedCharacter;
 			tempState.OnCancelEvent = ChangeToCommand;
@@ -358,7 +358,7 @@ namespace Calberix.War
 		void ChangeToRoaming(){
 			WarInfo.CharacterPanelController.HideAllyPanel ();
 			EndState ();
-			WarInfo.StateController.ChangeState (WarStateEnum.Roaming);
+			WarInfo.StateController.ChangeState (WarStateEnum.Roaming, false);
 			RoamingState tempState = (RoamingState) WarInfo.StateController.CurrentState.State;
 			tempState._currentGrid = WarInfo.TurnController.PlayedCharacter.CurrentGrid.ParentGrid;
 			WarInfo.StateController.CurrentState.State.StateEnd = ChangeToCommand;
@@ -367,7 +367,7 @@ namespace Calberix.War
 
 		void ChangeToCheckTurn(){
 			EndState ();
-			WarInfo.StateController.ChangeState (WarStateEnum.CheckTurn);
+			WarInfo.StateController.ChangeState (WarStateEnum.CheckTurn, false);
 			CheckTurnState tempState = (CheckTurnState)WarInfo.StateController.CurrentState.State;
 			tempState.newIdx = 0;
 			WarInfo.StateController.StartState ();
@@ -382,7 +382,7 @@ namespace Calberix.War
 			WarInfo.TurnController.PlayedCharacter.EndTurn ();
 			WarInfo.TurnController.EndCharacterTurn ();
 
-			WarInfo.StateController.ChangeState (WarStateEnum.WarSpecialEvent);
+			WarInfo.StateController.ChangeState (WarStateEnum.WarSpecialEvent, false);
 			WarSpecialEventState tempState = (WarSpecialEventState) WarInfo.StateController.CurrentState.State;
 			WarCommandController.SetActive (false);
 			selectionPanel.LastActive = WarCommandController.CommandButton [0].CommandButton.gameObject;
@@ -392,7 +392,7 @@ namespace Calberix.War
 		}
 
 		void ToCheckDead(){
-			WarInfo.StateController.ChangeState (WarStateEnum.CheckChracterDead);
+			WarInfo.StateController.ChangeState (WarStateEnum.CheckChracterDead, false);
 			CheckDeadState tempState = (CheckDeadState) WarInfo.StateController.CurrentState.State;
 			tempState.AttackingCharacter = new List<WarCharacter> (){	WarInfo.TurnController.PlayedCharacter	};
 			tempState.AttackedCharacter = new List<WarCharacter> ();

@@ -112,7 +112,7 @@ namespace Calberix.War
         }
         
         void CheckCharacterDeadState () {
-            WarInfo.StateController.ChangeState(WarStateEnum.CheckChracterDead);
+            WarInfo.StateController.ChangeState(WarStateEnum.CheckChracterDead, false);
             var deadState = (CheckDeadState)WarInfo.StateController.CurrentState.State;
             // Characters killed by the scenario are passed as the attacking list, and the attacked
             // list is left empty.
