@@ -45,7 +45,7 @@ public static class Program
         Game.LoadScene(SplashScene.Name);
         string scene = null;
         bool acted = false;
-        for (int i = 0; i < frames && !Application.quitRequested; i++)
+        for (int i = 0; i < frames && !Application.quitRequested && !WarDemo.Over; i++)
         {
             Engine.Step(1);
             if (Game.SceneName != scene)

@@ -362,7 +362,8 @@ public static class WarBoard
         var scenarios = Add<WarScenarioController>(root, "Scenarios");
         scenarios.InitialScenariosPrefabs = new List<GameObject> { Scenario(scenarios, "WIN", true), Scenario(scenarios, "LOSE", false) };
         scenarios.ReservedScenariosPrefabs = new List<GameObject>();
-        scenarios.WarReward = new List<VectorStringInteger>();
+        // A war (not a skirmish, whose reward is the menu's) gives its treasure.
+        scenarios.WarReward = skirmish ? new List<VectorStringInteger>() : new List<VectorStringInteger> { new VectorStringInteger { x = GameData.StartItem, y = 1 } };
         return root;
     }
 

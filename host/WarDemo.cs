@@ -3,9 +3,9 @@
 // and picks the skirmish in its menu; for the war at Ostia (its ID, MW-01) he talks to the soldier there, whose
 // dialogue plays the war's cutscene. The war is then played on its board with the player's keys: on each of the ally's
 // turns the command menu's Arcana (while its points are full), Move, Attack and Defend, then End Turn, the enemy's
-// AI playing its own turns. With --war-lose the ally holds back (he casts and moves, then only defends) and falls; the
-// end asks to retry: Yes the first time (the war starts again), No the second (for the war at Ostia, the title; for a
-// skirmish, back in the arena). Each step is printed.
+// AI playing its own turns. With --war-lose the ally holds back (he only moves and defends). A lost war asks to retry:
+// Yes the first time (the war starts again), No the second (for the war at Ostia, the title; for a skirmish, back in
+// the arena). Each step is printed.
 using System.Collections;
 using System.Linq;
 using Calberix.War;
@@ -19,6 +19,8 @@ public class WarDemo : MonoBehaviour
     /// <summary>Set by the host's --war option: "skirmish" or the war's ID; and --war-lose.</summary>
     public static string Play;
     public static bool Lose;
+    /// <summary>Set once the war is over and the party is back (in the world, or on the title).</summary>
+    public static bool Over;
 
     static void Print(string line)
     {
@@ -43,6 +45,7 @@ public class WarDemo : MonoBehaviour
     IEnumerator Start()
     {
         DontDestroyOnLoad(gameObject);
+        Over = false;
         int calm = 0;
         yield return new WaitUntil(() => (calm = Game.InControl() && GlobalGameStatus.Instance.IsStateNormal() ? calm + 1 : 0) > 30);
         CalberixSharedEvents.Teleport(GameData.ArenaRoom + "," + GameData.ArenaPortal);
@@ -87,15 +90,17 @@ public class WarDemo : MonoBehaviour
             Print("the war is " + (end.isVictory ? "won" : "lost") + " after " + WarInfo.TurnController.currentTurn + " turns");
             if (end.isVictory)
             {
-                yield return new WaitUntil(() => Game.InControl() || MiniGames.Skirmish.RewardUI.activeInHierarchy);
-                if (MiniGames.Skirmish.RewardUI.activeInHierarchy)
+                // The reward (a skirmish's money and items, a war's treasure) is confirmed until the party is back.
+                int gold = PartyManager.Instance.Inventory.Gold, items = PartyManager.Instance.Inventory.GetStackItem(GameData.StartItem);
+                for (int i = 0; i < 20 && !(Game.InControl() && GlobalGameStatus.Instance.IsStateNormal()); i++)
                 {
-                    Print("the skirmish's reward: gold " + PartyManager.Instance.Inventory.Gold);
-                    yield return new WaitForSeconds(0.5f);
-                    yield return Press("Confirm");
+                    yield return new WaitForSeconds(1f);
+                    if (!Game.InControl())
+                        yield return Press("Confirm");
                 }
-                yield return new WaitUntil(() => Game.InControl() && GlobalGameStatus.Instance.IsStateNormal());
-                Print("back in " + AreaController.Instance.CurrPrefab.name);
+                Print("back in " + AreaController.Instance.CurrPrefab.name + "; gold " + gold + " -> " + PartyManager.Instance.Inventory.Gold + ", "
+                    + GameData.StartItem + " " + items + " -> " + PartyManager.Instance.Inventory.GetStackItem(GameData.StartItem));
+                Over = true;
                 yield break;
             }
             PopUpObject retry = null;
@@ -107,6 +112,7 @@ public class WarDemo : MonoBehaviour
             {
                 yield return new WaitUntil(() => Game.SceneName == TitleScene.Name || Game.InControl());
                 Print(Game.SceneName == TitleScene.Name ? "back on the title" : "back in " + AreaController.Instance.CurrPrefab.name);
+                Over = true;
                 yield break;
             }
             yield return new WaitUntil(() => WarInfo.StateController == null || State != WarStateEnum.WarEnd);
@@ -121,7 +127,7 @@ public class WarDemo : MonoBehaviour
     /// <summary>Plays the war to its end: the ally's turns with the keys, the enemy's by its AI.</summary>
     IEnumerator War()
     {
-        bool cast = false, moved = false, attacked = false, defended = false;
+        bool cast = false, moved = false, defended = false;
         while (State != WarStateEnum.WarEnd)
         {
             var played = WarInfo.TurnController.PlayedCharacter;
@@ -140,11 +146,13 @@ public class WarDemo : MonoBehaviour
             Print("turn " + WarInfo.TurnController.currentTurn + ": ally " + played.Health.Value + " HP, " + played.Troops + " troops, AC " + played.AC + ", AP " + played.AP
                 + "; enemy " + enemy.Health.Value + " HP, " + enemy.Troops + " troops, on grid " + enemy.CurrentGrid.ParentGrid.ID + (near ? " (within reach)" : ""));
 
+            // Arcana once while its points are full; a first move (away from the enemy when it is near), then towards it;
+            // the attack while the enemy is near; defend once. Holding back, he only moves and defends.
             WarCommand command;
-            if (!cast && Can(WarCommand.Arcana) && near) command = WarCommand.Arcana;
+            if (!Lose && !cast && Can(WarCommand.Arcana) && near) command = WarCommand.Arcana;
             else if (!moved && Can(WarCommand.Move)) command = WarCommand.Move;
-            else if (!Lose && near && Can(WarCommand.Attack) || !attacked && near && Can(WarCommand.Attack)) command = WarCommand.Attack;
-            else if (!Lose && !near && Can(WarCommand.Move)) command = WarCommand.Move;
+            else if (!near && Can(WarCommand.Move)) command = WarCommand.Move;
+            else if (!Lose && near && Can(WarCommand.Attack)) command = WarCommand.Attack;
             else if ((Lose || !defended) && Can(WarCommand.Defend)) command = WarCommand.Defend;
             else command = WarCommand.EndTurn;
             Print(command.ToString());
@@ -178,7 +186,6 @@ public class WarDemo : MonoBehaviour
                     }
                     break;
                 case WarCommand.Attack:
-                    attacked = true;
                     yield return new WaitUntil(() => State == WarStateEnum.ChooseAttack);
                     yield return new WaitForSeconds(0.5f);
                     yield return Press("Confirm");

@@ -180,6 +180,8 @@ namespace UnityEngine
         public void SetIKRotation(AvatarIKGoal goal, Quaternion goalRotation) { }
         public void SetIKRotationWeight(AvatarIKGoal goal, float value) { }
         public void Rebind() { m_States.Clear(); m_Played.Clear(); }
+        /// <summary>Disabled (or its object deactivated), an animator goes back to its default state unless told to keep it.</summary>
+        internal override void InternalEnabled(bool on) { if (!on && !keepAnimatorControllerStateOnDisable) Rebind(); }
         public void Update(float deltaTime) { }
         public void StopPlayback() { }
         public void StartPlayback() { }

@@ -369,25 +369,6 @@ public class MinigameMenuTests : GameTest
         Assert.Equal(PlayerController.PlayerControllerState.Normal, Player.ControllerState);
     }
 
-    [Fact]
-    public void ASkirmishLostInTheWarGivesNothing()
-    {
-        int gold = PartyManager.Instance.Inventory.Gold;
-        EventManager.Instance.TriggerEvent(new SkirmishUIEvent(true));
-        Engine.Step(2);
-        Game.Click(Rows(MiniGames.Skirmish.ListGenerator).GetChild(0).GetComponent<Button>());
-        Sure();
-        string war, party;
-        var data = TakeHandOver(out war, out party);
-
-        Return(data, "EndLose", false);
-        Assert.True(Engine.RunUntil(() => Game.InControl() && !GlobalGameStatus.Instance.StateStatus[(int)GameState.State.OnlyMovement], 1200));
-        Engine.Step(30);
-        Assert.False(MiniGames.Skirmish.RewardUI.activeInHierarchy);
-        Assert.Equal(gold, PartyManager.Instance.Inventory.Gold);
-        Assert.Equal(0, Fact("Skirmish " + GameData.TestSkirmish));
-    }
-
     // ---- the NPC duel in the arena ----
 
     /// <summary>Walks the player into the arena room (through the game's teleport) and returns its duel.</summary>

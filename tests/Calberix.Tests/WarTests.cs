@@ -8,9 +8,11 @@ using Xunit;
 using Grid = Calberix.War.Grid;
 
 /// <summary>
-/// The war, grid tactical battles (job 22; host/WarBoard.cs), and the game over of a lost war (35): a skirmish chosen
-/// in the arena's menu, and the war a cutscene starts at Ostia (StartWarFlux), in a new game; the war's table is the
-/// one the war arena bundle holds, changed by a test where its rule needs it. Then the facing rules of the grid.
+/// The war, grid tactical battles (job 22; host/WarBoard.cs), and the game over of a lost war (35), reached from play in
+/// a new game: a skirmish from the arena's board, and the war at Ostia from its cutscene (played by the soldier's
+/// dialogue there, or by the developer console's `cutscene`), each played with the host's --war option (WarDemo, the
+/// player's keys); the war's table is the one the war arena bundle holds, changed by a test where its rule needs it.
+/// Then the facing rules of the grid.
 /// </summary>
 public class WarTests : GameTest
 {
@@ -42,63 +44,104 @@ public class WarTests : GameTest
             && Playing.turnStarted && (!Playing.Controllable || EventSystem.current.currentSelectedGameObject != null), 3000), "no turn");
     }
 
-    /// <summary>The cutscene's event that starts the war at Ostia, as its timeline fires it.</summary>
+    /// <summary>The Ostia war's cutscene, played by the developer console's `cutscene` command, starts the war at Ostia.</summary>
     static void StartWar()
     {
-        var cutscene = new GameObject("Cutscene").AddComponent<StartWarFlux>();
-        cutscene.Area = WarLocation.WarLocationName.Ostia;
-        cutscene.TransData = new TransitionData { AfterFinishedGoTo = GameplayType.World };
-        cutscene.FireEvent();
+        Minigames.Tap(KeyCode.BackQuote);
+        Input.Type("cutscene " + WarBoard.OstiaCutscene);
+        Engine.Step(1);
+        Minigames.Tap(KeyCode.Return);
+        Minigames.Tap(KeyCode.BackQuote);
         TurnBegun();
+        Assert.Equal(WarBoard.MainWar, WarInfo.CurrentWarID);
     }
 
     /// <summary>
-    /// Job 22: the skirmish chosen in the arena's menu goes to its war table, where the enemy is drawn next to the
-    /// ally's cavalry; on the ally's turn the menu's Attack is chosen and the enemy confirmed, the enemy falls, the
-    /// war is won, and the party is back in the arena with the skirmish's reward.
+    /// Plays the war the host's --war option names (WarDemo: the way in, then the player's keys) to its end, and gives
+    /// each state the war went through, told apart by whose turn it was (true for the ally's).
+    /// </summary>
+    static System.Collections.Generic.List<(bool ally, WarStateEnum state)> PlayWar(string war, bool lose)
+    {
+        var seen = new System.Collections.Generic.List<(bool, WarStateEnum)>();
+        WarDemo.Play = war;
+        WarDemo.Lose = lose;
+        try
+        {
+            NewGame();
+            Assert.True(Engine.RunUntil(() =>
+            {
+                var states = WarInfo.StateController;
+                if (states != null && states.CurrentState.State != null && WarInfo.TurnController != null && Playing != null)
+                {
+                    var now = (Playing.Controllable, states.CurrentState.StateEnum);
+                    if (seen.Count == 0 || !seen[seen.Count - 1].Equals(now))
+                        seen.Add(now);
+                }
+                return WarDemo.Over;
+            }, 40000), "the war was not played to its end");
+        }
+        finally
+        {
+            WarDemo.Play = null;
+            WarDemo.Lose = false;
+        }
+        return seen;
+    }
+
+    /// <summary>
+    /// Job 22: the leader interacts with the arena's skirmish board, picks the skirmish in its menu and plays it on its
+    /// war table: the ally casts his arcana, moves off and back, defends and attacks over several turns while the
+    /// enemy's AI attacks and defends on its own; the enemy falls, and the party is back in the arena with the
+    /// skirmish's reward.
     /// </summary>
     [Fact]
-    public void ASkirmishIsWonOnItsWarTableAndThePartyIsBackInTheArenaWithItsReward()
+    public void ASkirmishFromTheArenasBoardIsPlayedWithEveryCommandAgainstTheAIAndWon()
     {
-        NewGame();
-        int gold = PartyManager.Instance.Inventory.Gold;
-        var skirmish = MiniGames.Skirmish;
-        EventManager.Instance.TriggerEvent(new SkirmishUIEvent(true));
-        Assert.True(GlobalGameStatus.Instance.StateStatus[(int)GameState.State.FreezeWorldEvent]);
-        Engine.Step(2);
-        var display = skirmish.SkirmishUI.GetComponentInChildren<SkirmishUIDisplay>();
-        Assert.Equal(GameData.TestSkirmish.ToLower(), display.SkirmishName.text);
-        Assert.Equal(GameData.TestSkirmishMoney.ToString(), display.MoneyReward.text);
-        Game.Click(skirmish.ListGenerator.ButtonParent.GetChild(0).GetComponent<Button>());
-        Engine.RunSeconds(0.5f);
-        EventSystem.current.Submit();
-        TurnBegun();
-        Assert.False(skirmish.SkirmishUI.activeInHierarchy);
-        Assert.False(GlobalGameStatus.Instance.StateStatus[(int)GameState.State.FreezeWorldEvent]);
-        WarCharacter ally = Unit(GameData.WarAllyUnit), enemy = WarInfo.WarParticipant.Participants[WarFaction.Enemy1][0].ParticipantObject.GetComponent<WarCharacter>();
-        Assert.Same(ally, Playing);
-        Assert.Equal(2, enemy.CurrentGrid.ParentGrid.ID);
+        var seen = PlayWar("skirmish", false);
+        foreach (var state in new[] { WarStateEnum.ChooseArcana, WarStateEnum.ArcanaExecute, WarStateEnum.ChooseMove, WarStateEnum.CommandMoveAnimation,
+            WarStateEnum.Rotation, WarStateEnum.Defend, WarStateEnum.ChooseAttack, WarStateEnum.Battle })
+            Assert.Contains((true, state), seen);
+        Assert.Contains((false, WarStateEnum.ChooseAttack), seen);
+        Assert.Contains((false, WarStateEnum.Defend), seen);
+        Assert.True(seen.Count(s => s.ally && s.state == WarStateEnum.ChooseAttack) > 0 && seen.IndexOf((false, WarStateEnum.ChooseAttack)) < seen.LastIndexOf((true, WarStateEnum.ChooseAttack)));
 
-        // The menu opens on Move; Attack is next to it. The pointer is on the enemy the general faces.
-        Engine.RunSeconds(0.5f);
-        Game.PressAction("Horizontal");
-        Game.PressAction("Confirm");
-        Assert.Equal(WarStateEnum.ChooseAttack, WarInfo.StateController.CurrentState.StateEnum);
-        Engine.RunSeconds(0.5f);
-        Game.PressAction("Confirm");
-        Assert.True(Engine.RunUntil(() => WarInfo.StateController.CurrentState.StateEnum == WarStateEnum.WarEnd, 3000), "the war did not end");
-        Assert.Equal(0f, enemy.Health.Value);
-        Assert.True(((EndWarState)State).isVictory);
-
-        Assert.True(Engine.RunUntil(() => skirmish.RewardUI.activeInHierarchy, 3000), "no reward");
         Assert.Equal(GameData.ArenaRoom, AreaController.Instance.CurrSubAreaData.prefabName);
-        Assert.Equal(gold + GameData.TestSkirmishMoney, PartyManager.Instance.Inventory.Gold);
+        Assert.Equal(GameData.NewGameCash + GameData.TestSkirmishMoney, PartyManager.Instance.Inventory.Gold);
         Assert.Equal(1, PartyManager.Instance.Inventory.GetStackItem(GameData.RewardPotion));
         Assert.Equal(1, PartyManager.Instance.WorldInfo.GetFact("SkirmishComplete " + GameData.TestSkirmish).Value);
         Assert.Equal(1, PartyManager.Instance.WorldInfo.GetFact("Skirmish " + GameData.TestSkirmish).Value);
-        Game.PressAction("Confirm");
-        Assert.True(Engine.RunUntil(Game.InControl, 600));
         Assert.False(GlobalGameStatus.Instance.StateStatus[(int)GameState.State.OnlyMovement]);
+    }
+
+    /// <summary>
+    /// Jobs 22 and 35, from the story: the soldier at Ostia's dialogue plays the war's cutscene, which starts the war;
+    /// the ally holds back (moves and defends) and falls. Retry's Yes starts the same war again on the board the pool
+    /// gives back, and No then goes back to the title.
+    /// </summary>
+    [Fact]
+    public void TheOstiaWarFromTheSoldiersCutsceneIsLostRetriedWithYesAndLeftWithNo()
+    {
+        var seen = PlayWar(WarBoard.MainWar, true);
+        Assert.Equal(2, seen.Count(s => s.state == WarStateEnum.WarStart));
+        Assert.Contains((true, WarStateEnum.ChooseMove), seen);
+        Assert.Contains((true, WarStateEnum.Defend), seen);
+        Assert.Contains((false, WarStateEnum.ChooseAttack), seen);
+        Assert.Equal(TitleScene.Name, Game.SceneName);
+    }
+
+    /// <summary>
+    /// A skirmish lost gives nothing: after No the party is back in the arena, with the gold it had and no record of the
+    /// skirmish.
+    /// </summary>
+    [Fact]
+    public void ASkirmishLostAndLeftGivesNothing()
+    {
+        PlayWar("skirmish", true);
+        Assert.Equal(GameData.ArenaRoom, AreaController.Instance.CurrSubAreaData.prefabName);
+        Assert.False(MiniGames.Skirmish.RewardUI.activeInHierarchy);
+        Assert.Equal(GameData.NewGameCash, PartyManager.Instance.Inventory.Gold);
+        Assert.Null(PartyManager.Instance.WorldInfo.GetFact("Skirmish " + GameData.TestSkirmish));
+        Assert.Equal(PlayerController.PlayerControllerState.Normal, AreaController.Instance.CurrPlayer.GetComponent<PlayerController>().ControllerState);
     }
 
     /// <summary>
@@ -232,29 +275,6 @@ public class WarTests : GameTest
         }
         int strong = Damage("Cavalry"), even = Damage("Pikeman"), weak = Damage("Archer");
         Assert.True(strong > even && even > weak, strong + " " + even + " " + weak);
-    }
-
-    /// <summary>
-    /// Job 35, from a war: a strong, fast enemy strikes the ally's last general down on its first turn; the war is
-    /// lost, and its end asks to retry, where No goes back to the title.
-    /// </summary>
-    [Fact]
-    public void ALostWarAsksToRetryAndNoGoesBackToTheTitle()
-    {
-        NewGame();
-        var strong = General("W-STRONG", WarClass.Pikeman, 20);
-        strong.HP = 100;
-        strong.STR = 500;
-        Generals.EnemyParticipants[0].ID = strong.ID;
-        StartWar();
-        Assert.True(Engine.RunUntil(() => WarInfo.StateController.CurrentState.StateEnum == WarStateEnum.WarEnd, 3000), "the war did not end");
-        Assert.False(((EndWarState)State).isVictory);
-
-        PopUpObject retry = null;
-        Assert.True(Engine.RunUntil(() => (retry = UnityEngine.Object.FindObjectsOfType<PopUpObject>().FirstOrDefault(p => p.gameObject.activeInHierarchy)) != null, 600));
-        Engine.RunSeconds(0.5f);
-        Game.Click(retry.GetComponentsInChildren<Button>()[1]);
-        Assert.True(Game.RunUntilScene(TitleScene.Name), "scene " + Game.SceneName);
     }
 
     [Fact]

@@ -91,12 +91,12 @@ namespace Calberix.War {
             // the overload that carries TransData.
             if (transData.AfterFinishedGoTo == GameplayType.World) {
                 if (transData.WorldDialogName != string.Empty || transData.WorldDestination != string.Empty) {
-                    WorldSceneManager.TransToWorld(transData);
+                    WorldSceneManager.TransToWorld(transData, true);
                 } else {
-                    WorldSceneManager.TransToWorld(null);
+                    WorldSceneManager.TransToWorld(null, true);
                 }
             } else if(transData.AfterFinishedGoTo == GameplayType.Sequence) {
-                WorldSceneManager.TransNonWorldToSequence(transData.SequenceName);
+                WorldSceneManager.TransNonWorldToSequence(transData.SequenceName, true);
             }
 
         }
@@ -126,12 +126,12 @@ namespace Calberix.War {
 				transData.Message = "EndLose";
 				if (transData.AfterFinishedGoTo == GameplayType.World) {
 					if (transData.WorldDialogName != string.Empty || transData.WorldDestination != string.Empty) {
-						WorldSceneManager.TransToWorld(transData);
+						WorldSceneManager.TransToWorld(transData, true);
 					} else {
-						WorldSceneManager.TransToWorld(null);
+						WorldSceneManager.TransToWorld(null, true);
 					}
 				} else if (transData.AfterFinishedGoTo == GameplayType.Sequence) {
-					WorldSceneManager.TransNonWorldToSequence(transData.SequenceName);
+					WorldSceneManager.TransNonWorldToSequence(transData.SequenceName, true);
 				}
 			} else {
 				SceneManager.SwitchScene("TitleScene");
@@ -144,7 +144,7 @@ namespace Calberix.War {
         private void RetryWar() {
             var transData = WarInfo.TransData;
             WwiseManager.Instance.StopAll();
-            WorldSceneManager.TransNonWorldToWar(WarInfo.CurrentWarID, transData);
+            WorldSceneManager.TransNonWorldToWar(WarInfo.CurrentWarID, transData, true);
         }
 
         private void ConfirmedTakenItem(TreasureChestEndEvent e) {

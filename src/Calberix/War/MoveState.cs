@@ -631,15 +631,19 @@ namespace Calberix.War
 
 		private void ShowCharacterInsidePanel(Grid gridToCheck)
 		{
+			// The mover keeps the first panel of its side, where the stat preview shows; the grid's
+			// others follow it.
 			if (_currentCharacter.FactionType == WarFaction.Enemy1)
 			{
 				WarInfo.CharacterPanelController.HideEnemyPanel();
 				WarInfo.CharacterPanelController.ClearEnemyPanel();
+				WarInfo.CharacterPanelController.UpdateEnemyPanel(0, _currentCharacter);
 			}
 			else
 			{
 				WarInfo.CharacterPanelController.HideAllyPanel();
 				WarInfo.CharacterPanelController.ClearAllyPanel();
+				WarInfo.CharacterPanelController.UpdateAllyPanel(0, _currentCharacter);
 			}
 			foreach (WarCharacter item in gridToCheck.GetCharacterInsideGrid())
 			{
