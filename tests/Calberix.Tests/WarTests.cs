@@ -169,6 +169,52 @@ public class WarTests : GameTest
     }
 
     /// <summary>
+    /// Move's path is chosen with the keys: a step onto the enemy's grid cannot be confirmed, Cancel goes back to the
+    /// command menu with nothing spent, and a step onto a free grid walks there for its cost and asks for a facing.
+    /// </summary>
+    [Fact]
+    public void AMoveCannotEndOnTheEnemysGridIsCancelledForFreeAndWalksToAFreeGrid()
+    {
+        NewGame();
+        StartWar();
+        WarCharacter ally = Unit(GameData.WarAllyUnit);
+        Assert.Same(ally, Playing);
+        int ac = ally.AC;
+        void Push(float x)
+        {
+            Rewired.ReInput.SetActionAxis("Horizontal", x);
+            Engine.Step(2);
+            Rewired.ReInput.SetActionAxis("Horizontal", 0f);
+            Engine.Step(1);
+        }
+        void MoveTowards(float x)
+        {
+            Engine.RunSeconds(0.5f);
+            Game.PressAction("Confirm");
+            Assert.Equal(WarStateEnum.ChooseMove, WarInfo.StateController.CurrentState.StateEnum);
+            Engine.RunSeconds(0.5f);
+            Push(x);
+            Game.PressAction("Confirm");
+        }
+
+        MoveTowards(1f);
+        Engine.RunSeconds(0.5f);
+        Assert.Equal(WarStateEnum.ChooseMove, WarInfo.StateController.CurrentState.StateEnum);
+        Game.PressAction("Cancel");
+        TurnBegun();
+        Assert.Equal(ac, ally.AC);
+        Assert.Equal(1, ally.CurrentGrid.ParentGrid.ID);
+
+        MoveTowards(-1f);
+        Assert.True(Engine.RunUntil(() => WarInfo.StateController.CurrentState.StateEnum == WarStateEnum.Rotation, 600), "no facing asked");
+        Engine.RunSeconds(0.5f);
+        Game.PressAction("Confirm");
+        TurnBegun();
+        Assert.Equal(0, ally.CurrentGrid.ParentGrid.ID);
+        Assert.Equal(ac - 1, ally.AC);
+    }
+
+    /// <summary>
     /// The fastest general acts first, an ally before an enemy of the same speed; a general that has acted waits for
     /// the next round, where the ones whose actions cost least go first whatever their speed.
     /// </summary>
