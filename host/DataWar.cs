@@ -34,8 +34,8 @@ public static partial class GameData
 
     public static IEnumerable<WarCharacterDataModel> WarGenerals()
     {
-        // The ally's arcana is ready from the start (its points full).
-        yield return new WarCharacterDataModel { ID = WarAlly, Name = "Ally", Class = Calberix.War.WarClass.Cavalry, ModelPrefabID = "Knight", MaxAP = 50, AP = 50,
+        // The ally's arcana is ready from the start (its points full); he stands two of the pikeman's blows.
+        yield return new WarCharacterDataModel { ID = WarAlly, Name = "Ally", Class = Calberix.War.WarClass.Cavalry, ModelPrefabID = "Knight", MaxAP = 50, AP = 50, HP = 150,
             Arcana = new WarArcanaDataModel { ID = WarArcana, Name = WarArcana, Description = WarArcana, TargetRange = 1, DamageModifier = 1.5f, ParticleName = WarArcanaParticle,
                 ArcanaEffects = new List<WarArcanaEffect>() } };
         yield return new WarCharacterDataModel { ID = WarEnemy, Name = "Enemy", Class = Calberix.War.WarClass.Pikeman, ModelPrefabID = "Soldier", MaxAP = 50 };

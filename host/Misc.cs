@@ -43,7 +43,7 @@ public static class Misc
         IEnumerator Start()
         {
             yield return new WaitUntil(() => PartyManager.Instance._ReadyToPlay && AreaController.Instance != null
-                && AreaController.Instance.CurrPlayer != null);
+                && AreaController.Instance.CurrPlayer != null && Game.InControl());
             yield return Key(KeyCode.BackQuote);
             Input.Type(StartLine);
             yield return null;

@@ -10,8 +10,9 @@
 //   --shop         once the world has started, buy two potions from the shop keeper and use one from the menu
 //   --settings     open Settings on the title, print each tab's options, go Back
 //   --battle       a new game; the party meets the wolf in its den and fights it to the results and back (BattleDemo)
-//   --war NAME     a new game; the war "skirmish" (through the arena's board) or MW-01 (the soldier at Ostia) is played
-//                  to its end (WarDemo); with --war-lose the ally falls, retries once (Yes) and then gives up (No)
+//   --war NAME     a new game; the war "skirmish" (the arena's board), MW-01 (the soldier at Ostia) or "console" (the
+//                  war a --console line's cutscene starts) is played to its end (WarDemo); with --war-lose the ally
+//                  falls; a lost war is retried once (Yes), then left (No)
 using System;
 using System.Linq;
 using UnityEngine;

@@ -1,7 +1,8 @@
 // The host's --war option: once a new game has started, the game's teleport takes the party to the arena at Ostia,
 // and the war is reached as a player reaches it: for "skirmish" the leader interacts with the arena's skirmish board
 // and picks the skirmish in its menu; for the war at Ostia (its ID, MW-01) he talks to the soldier there, whose
-// dialogue plays the war's cutscene. The war is then played on its board with the player's keys: on each of the ally's
+// dialogue plays the war's cutscene; for "console", the war the --console line starts ("cutscene War/Ostia War"). The
+// war is then played on its board with the player's keys: on each of the ally's
 // turns the command menu's Arcana (while its points are full), Move, Attack and Defend, then End Turn, the enemy's
 // AI playing its own turns. With --war-lose the ally holds back (he only moves and defends). A lost war asks to retry:
 // Yes the first time (the war starts again), No the second (for the war at Ostia, the title; for a skirmish, back in
@@ -46,6 +47,16 @@ public class WarDemo : MonoBehaviour
     {
         DontDestroyOnLoad(gameObject);
         Over = false;
+        if (Play == "console")
+            Print("the war comes from the console's line (--console)");
+        else
+            yield return WayIn();
+        yield return Wars();
+    }
+
+    /// <summary>The way into the war: the arena at Ostia, then its skirmish board or its soldier.</summary>
+    IEnumerator WayIn()
+    {
         int calm = 0;
         yield return new WaitUntil(() => (calm = Game.InControl() && GlobalGameStatus.Instance.IsStateNormal() ? calm + 1 : 0) > 30);
         CalberixSharedEvents.Teleport(GameData.ArenaRoom + "," + GameData.ArenaPortal);
@@ -80,7 +91,11 @@ public class WarDemo : MonoBehaviour
             }
             Dialoguer.events.onTextPhase -= Said;
         }
+    }
 
+    /// <summary>Each war played to its end; a lost one retried once (Yes), then left (No).</summary>
+    IEnumerator Wars()
+    {
         for (int round = 0; ; round++)
         {
             yield return new WaitUntil(() => WarInfo.StateController != null && WarInfo.WarDataComplete());
