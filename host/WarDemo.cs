@@ -17,7 +17,7 @@ using UnityEngine.UI;
 
 public class WarDemo : MonoBehaviour
 {
-    /// <summary>Set by the host's --war option: "skirmish" or the war's ID; and --war-lose.</summary>
+    /// <summary>Set by the host's --war option: "skirmish", the war's ID or "console"; and --war-lose.</summary>
     public static string Play;
     public static bool Lose;
     /// <summary>Set once the war is over and the party is back (in the world, or on the title).</summary>
