@@ -1,6 +1,7 @@
 // The war's entries of the war database as the host makes them (the real asset is not here): three classes (cavalry,
 // pikemen and archers, each with its passive, which never fires here) and the two generals of the skirmish, the
-// ally's knight on horse and the enemy's pikeman. Named plainly; the numbers are the host's, not the game's.
+// ally's knight on horse (with his arcana) and the enemy's pikeman, the buffs a defending general takes, and the
+// dialogue of the soldier at Ostia. Named plainly; the numbers are the host's, not the game's.
 using System.Collections.Generic;
 using Calberix.War;
 

@@ -4,7 +4,9 @@
 // and their troops, the scenario that ends the war, the AI), which the igniter puts on the board; the generals'
 // models are in the "wargeneral" bundle. The world scene calls Register. Two tables: the skirmish's, which draws its
 // enemy at random (SkirmishSetter) on the east end of a row of grids joined by roads, the ally's cavalry standing next
-// to it; and the war a cutscene starts at Ostia, with its enemy placed there.
+// to it; and the war a cutscene starts at Ostia, with its enemy placed there. The war is reached from play: the arena
+// room (its builder calls Arena) holds the skirmish board and a soldier whose dialogue plays the Ostia war's cutscene,
+// one of the cutscene assets Register adds.
 // Art is blank: references a script holds that are not other parts of the game are plain objects (BattleArena.Fill).
 using System;
 using System.Collections.Generic;
