@@ -15,6 +15,9 @@
 //                  the keyboard panel's direction DIR (Forward, Backward, Left, Right) to KEY and apply; with --reset
 //                  press Reset and apply
 //   --battle       a new game; the party meets the wolf in its den and fights it to the results and back (BattleDemo)
+//   --war NAME     a new game; the war "skirmish" (the arena's board), MW-01 (the soldier at Ostia) or "console" (the
+//                  war a --console line's cutscene starts) is played to its end (WarDemo); with --war-lose the ally
+//                  falls; a lost war is retried once (Yes), then left (No)
 using System;
 using System.Linq;
 using UnityEngine;
@@ -43,6 +46,8 @@ public static class Program
             else if (args[i] == "--bind" && i + 2 < args.Length) { SettingsScreen.BindDirection = args[++i]; SettingsScreen.BindKey = args[++i]; }
             else if (args[i] == "--reset") SettingsScreen.ResetAndApply = true;
             else if (args[i] == "--battle") newGame = BattleDemo.PlayAtStart = true;
+            else if (args[i] == "--war" && i + 1 < args.Length) { newGame = true; WarDemo.Play = args[++i]; }
+            else if (args[i] == "--war-lose") WarDemo.Lose = true;
         }
 
         // The saves go under the user's documents folder (CalberixBackend.SavePath), which a player's machine has.
@@ -51,7 +56,7 @@ public static class Program
         Game.LoadScene(SplashScene.Name);
         string scene = null;
         bool acted = false;
-        for (int i = 0; i < frames && !Application.quitRequested; i++)
+        for (int i = 0; i < frames && !Application.quitRequested && !WarDemo.Over; i++)
         {
             Engine.Step(1);
             if (Game.SceneName != scene)
