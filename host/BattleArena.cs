@@ -34,9 +34,12 @@ public static class BattleArena
         Resources.Register("particle/DamagePopUp", Pooled<BattleTextPopUpPro>("DamagePopUp"));
         Resources.Register("particle/HealthPopUp", Pooled<EncounterHealthBar>("HealthPopUp"));
         Resources.Register("particle/Bolt Melee", Pooled<BattleParticle>("Bolt Melee"));
-        var heal = Pooled<BattleParticleStay>(GameData.HealEffect);
-        heal.GetComponent<BattleParticleStay>().TimeToDone = 0.5f;
-        Resources.Register("particle/" + GameData.HealEffect, heal);
+        foreach (string stay in new[] { GameData.HealEffect, GameData.SkillEffect })
+        {
+            var effect = Pooled<BattleParticleStay>(stay);
+            effect.GetComponent<BattleParticleStay>().TimeToDone = 0.5f;
+            Resources.Register("particle/" + stay, effect);
+        }
         foreach (string model in GameData.MonsterModels)
             Resources.Register("encounter/" + model, Monster(model));
         new GameObject("PlayerEncounterController").AddComponent<PlayerEncounterController>();
@@ -208,11 +211,15 @@ public static class BattleArena
         Game.Set(screen, "LevelUpPanel", levelUpPanel);
         Game.Set(screen, "TargetBattler", Fill(Child(levelUpPanel, "Member").AddComponent<ResultBattlerExp>()));
         var rows = new List<DistributeExp>();
-        foreach (var attribute in new[] { Calberix.core.Attribute.STR, Calberix.core.Attribute.VIT, Calberix.core.Attribute.AGI, Calberix.core.Attribute.INT, Calberix.core.Attribute.LUCK })
+        // A row per attribute, one under the other as the prefab lays them out; left and right try points on the row,
+        // so the row moves the focus only up and down.
+        for (int i = 0; i < WorldMenus.AttributeRows.Length; i++)
         {
-            var row = Game.Button(attribute.ToString(), levelUpPanel.transform);
+            var row = Game.Button(WorldMenus.AttributeRows[i].ToString(), levelUpPanel.transform);
+            row.transform.localPosition = new Vector3(0f, 200f - 50f * i, 0f);
+            row.navigation = new Navigation { mode = Navigation.Mode.Vertical };
             var distribute = row.gameObject.AddComponent<DistributeExp>();
-            distribute.DistributeAtt = attribute;
+            distribute.DistributeAtt = WorldMenus.AttributeRows[i];
             Game.Set(distribute, "AttribValueText", Game.Label("Value", row.transform));
             Game.Set(distribute, "AttribSimulatedValueText", Game.Label("Simulated", row.transform));
             rows.Add(distribute);

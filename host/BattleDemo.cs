@@ -1,7 +1,10 @@
 // The host's --battle option: once a new game has started, the game's teleport takes the party to the wolf den (as a
 // dialogue sends it), the leader stands before the wolf and touches it (the physics engine's collision message), and
-// the battle is played on its own UI with the player's actions: the attack from the command panel on each turn, the
-// results, the level-up screen (the points on strength, confirmed), and back in the world. Each step is printed.
+// the battle is played on its own UI with the player's actions. The first battle: a guard whose timed ring is pressed in
+// its good band, the start item, the leader's spell, his two skills and an attack from the command panel, then flee,
+// refused once and granted the next turn. The second: the attack on each turn, the results, the level-up screen (the
+// points on strength and vitality, confirmed), back in the den. The third, back in the den with the leader on his last
+// health point: the game over and its choice (Confirm) to the title. Each step is printed.
 using System.Collections;
 using Calberix.battle;
 using Calberix.core;
@@ -19,10 +22,104 @@ public class BattleDemo : MonoBehaviour
         System.Console.WriteLine("[host] battle: " + line);
     }
 
+    BattleController controller;
+    Battler hero, foe;
+
     IEnumerator Start()
     {
+        DontDestroyOnLoad(gameObject);
+        Minigames.MapKeys();
         int calm = 0;
         yield return new WaitUntil(() => (calm = Game.InControl() && GlobalGameStatus.Instance.IsStateNormal() ? calm + 1 : 0) > 30);
+
+        yield return Meet();
+        Print("the wolf's odds of a flee are " + hero.FleeChance);
+        yield return Turn("guard", "Down", "Confirm", "Up", "Confirm");
+        TimedHitController ring = hero.TimedHit;
+        yield return new WaitUntil(() => ring.OnTimed && Game.Get<int>(ring, "Phase") == 1);
+        Vector2 band = Game.Get<Vector2>(ring, "_FirstGoodArea");
+        yield return new WaitUntil(() => (360 - ring.HitIndicator.eulerAngles.z) % 360 is float at && at > band.x + 6 && at < band.y - 6);
+        Input.Press(Arrows[ring.hitButtonId]);
+        yield return null;
+        Input.Release(Arrows[ring.hitButtonId]);
+        yield return new WaitUntil(() => !ring.OnTimed);
+        Print("the wolf strikes the guarding leader: the button pressed in the ring's good band makes a " + ring.DefendHitState + " guard");
+        yield return Played();
+        yield return Turn("the start item on himself (" + PartyManager.Instance.Inventory.GetStackItem(GameData.StartItem) + " in the bag)", "Left", "Confirm", "Up", "Confirm", "Confirm");
+        yield return Played();
+        yield return Turn("the spell " + GameData.FirstMagicName, "Left", "Confirm", "Right", "Confirm", "Confirm");
+        yield return Played();
+        yield return Turn("the skill " + GameData.BiteSkill + " (" + GameData.BitePercent + "% of the foe's most health)", "Left", "Confirm", "Down", "Confirm", "Confirm");
+        yield return Played();
+        yield return Turn("the skill " + GameData.StrikeSkill + " (" + GameData.StrikeDamage + " damage)", "Left", "Confirm", "Left", "Confirm", "Confirm");
+        yield return Played();
+        yield return Turn("attack", "Right", "Confirm", "Confirm");
+        yield return Played();
+        // The dice's part: the first flee is rolled against odds of none, the second against sure odds.
+        hero.FleeChance = 0;
+        yield return Turn("flee, at odds of 0", "Down", "Confirm", "Right", "Confirm");
+        yield return Played();
+        hero.FleeChance = 100;
+        yield return Turn("flee, at odds of 100", "Down", "Confirm", "Right", "Confirm");
+        yield return new WaitUntil(() => Game.InControl() && GlobalGameStatus.Instance.IsStateNormal());
+        Print("fled: back in " + AreaController.Instance.CurrPrefab.name + "; the leader has " + PartyManager.Instance.CharacterParty[0].Health.Value + " HP and " + PartyManager.Instance.Inventory.GetStackItem(GameData.StartItem) + " start items");
+
+        yield return Meet();
+        while (controller.phase != BattlePhase.ResultScreen && controller.phase != BattlePhase.EndLose)
+        {
+            if (controller.phase == BattlePhase.Command)
+                yield return Turn("attack", "Right", "Confirm", "Confirm");
+            yield return null;
+        }
+        var results = Battle.Instance.ResultScreen.GetComponentInChildren<ResultScreenController>();
+        yield return new WaitUntil(results.IsAnimationFinished);
+        MainCharacter character = hero.Character as MainCharacter;
+        Print("won: " + results.EXP + " experience; the leader is level " + character.Level + " with " + character.AttributePoint + " attribute points");
+        yield return new WaitForSeconds(0.5f);
+        yield return Press("Confirm");
+        yield return new WaitUntil(() => EventSystem.current.currentSelectedGameObject != null && EventSystem.current.currentSelectedGameObject.name == "STR");
+        int points = character.AttributePoint;
+        for (int i = 0; i < points; i++)
+        {
+            if (i == points - 1)
+                yield return Push("Vertical", -1f);
+            Print("level-up: a point on " + EventSystem.current.currentSelectedGameObject.name);
+            yield return Push("Horizontal", 1f);
+        }
+        EventSystem.current.Submit();
+        yield return new WaitForSeconds(0.5f);
+        EventSystem.current.Submit();
+        Print("level-up: strength " + character.BaseBattleAttributes[Calberix.core.Attribute.STR] + ", vitality " + character.BaseBattleAttributes[Calberix.core.Attribute.VIT] + ", " + character.AttributePoint + " points left");
+        yield return new WaitUntil(() => Game.InControl() && GlobalGameStatus.Instance.IsStateNormal());
+        Print("back in " + AreaController.Instance.CurrPrefab.name + "; the wolf is " + (AreaController.Instance.CurrPrefab.transform.Find(GameData.WolfModel).gameObject.activeSelf ? "still there" : "gone"));
+
+        // A fallen monster of a dungeon is back once its room has been left twice.
+        CalberixSharedEvents.Teleport(GameData.DenRoom + "," + GameData.DenPortal);
+        yield return new WaitForSeconds(1f);
+        yield return new WaitUntil(() => Game.InControl() && GlobalGameStatus.Instance.IsStateNormal());
+        character.Health.Decrease(character.Health.Value - 1);
+        Print("the leader, down to 1 HP, leaves the hall twice, and the wolf is back");
+        yield return Meet();
+        while (controller.phase != BattlePhase.EndLose)
+        {
+            if (controller.phase == BattlePhase.Command)
+                yield return Turn("attack", "Right", "Confirm", "Confirm");
+            yield return null;
+        }
+        GameOverBar gameOver = Battle.Instance.GameOverScreen;
+        yield return new WaitForSeconds(1f);
+        Print("the party has fallen: game over; the game-over image is " + (gameOver.GameOverText.gameObject.activeInHierarchy ? "shown, colour " + gameOver.GameOverText.color : "hidden"));
+        yield return Press("Confirm");
+        yield return new WaitUntil(() => Game.SceneName == TitleScene.Name);
+        Print("Confirm: the title");
+        Destroy(gameObject);
+    }
+
+    static readonly KeyCode[] Arrows = { KeyCode.UpArrow, KeyCode.RightArrow, KeyCode.DownArrow, KeyCode.LeftArrow };
+
+    /// <summary>The game's teleport to the den; the leader touches the wolf; runs until the first command is asked.</summary>
+    IEnumerator Meet()
+    {
         CalberixSharedEvents.Teleport(GameData.DenRoom + "," + GameData.DenPortal);
         var area = AreaController.Instance;
         yield return new WaitUntil(() => area.CurrPrefab != null && area.CurrPrefab.name == GameData.DenRoom && Game.InControl() && GlobalGameStatus.Instance.IsStateNormal());
@@ -31,48 +128,33 @@ public class BattleDemo : MonoBehaviour
         leader.transform.LookAt(wolf.transform.position);
         Print("the leader touches the wolf in " + GameData.DenRoom + " at " + leader.transform.position);
         wolf.SendMessage("OnCollisionEnter", new Collision(leader.GetComponent<Collider>()) { contacts = new[] { new ContactPoint { point = wolf.transform.position } } });
-
         yield return new WaitUntil(() => Battle.Instance != null && Battle.Instance.Controller != null && Battle.Instance.Controller.phase == BattlePhase.Command);
-        BattleController controller = Battle.Instance.Controller;
-        Battler hero = Battle.Instance.charList[0], foe = Battle.Instance.encounterList[0];
-        while (controller.phase != BattlePhase.ResultScreen && controller.phase != BattlePhase.EndLose)
-        {
-            if (controller.phase == BattlePhase.Command)
-            {
-                yield return new WaitForSeconds(0.5f);
-                Print("turn " + controller.ITurn + ": leader " + hero.Health.Value + " HP, wolf " + foe.Health.Value + " HP; attack");
-                yield return Push("Horizontal", 1f);
-                yield return Press("Confirm");
-                yield return Press("Confirm");
-                yield return new WaitUntil(() => controller.phase != BattlePhase.Command);
-            }
-            yield return null;
-        }
-        if (controller.phase == BattlePhase.EndLose)
-        {
-            Print("the party has fallen: game over");
-            yield break;
-        }
+        controller = Battle.Instance.Controller;
+        hero = Battle.Instance.charList[0];
+        foe = Battle.Instance.encounterList[0];
+    }
 
-        var results = Battle.Instance.ResultScreen.GetComponentInChildren<ResultScreenController>();
-        yield return new WaitUntil(results.IsAnimationFinished);
-        MainCharacter character = hero.Character as MainCharacter;
-        Print("won: " + results.EXP + " experience; the leader is level " + character.Level + " with " + character.AttributePoint + " attribute points");
+    /// <summary>Waits until the turn has been played (the next command is asked) and prints where the fight stands.</summary>
+    IEnumerator Played()
+    {
+        yield return new WaitUntil(() => controller.phase == BattlePhase.Command);
+        Print("  then: leader " + hero.Health.Value + " HP, wolf " + foe.Health.Value + " HP; " + PartyManager.Instance.Inventory.GetStackItem(GameData.StartItem) + " start items in the bag");
+    }
+
+    /// <summary>Waits for the command to be asked and gives it with the inputs.</summary>
+    IEnumerator Turn(string command, params string[] inputs)
+    {
+        yield return new WaitUntil(() => controller.phase == BattlePhase.Command);
         yield return new WaitForSeconds(0.5f);
-        yield return Press("Confirm");
-        if (character.AttributePoint > 0)
+        Print("turn " + controller.ITurn + ": leader " + hero.Health.Value + " HP, wolf " + foe.Health.Value + " HP; " + command);
+        foreach (string input in inputs)
         {
-            yield return new WaitUntil(() => EventSystem.current.currentSelectedGameObject != null && EventSystem.current.currentSelectedGameObject.name == "STR");
-            int points = character.AttributePoint;
-            for (int i = 0; i < points; i++)
-                yield return Push("Horizontal", 1f);
-            EventSystem.current.Submit();
-            yield return new WaitForSeconds(0.5f);
-            EventSystem.current.Submit();
-            Print("level-up: strength " + character.BaseBattleAttributes[Calberix.core.Attribute.STR] + ", " + character.AttributePoint + " points left");
+            if (input == "Confirm")
+                yield return Press(input);
+            else
+                yield return Push(input == "Right" || input == "Left" ? "Horizontal" : "Vertical", input == "Right" || input == "Up" ? 1f : -1f);
         }
-        yield return new WaitUntil(() => Game.InControl() && GlobalGameStatus.Instance.IsStateNormal());
-        Print("back in " + AreaController.Instance.CurrPrefab.name + " at " + leader.transform.position + "; the wolf is " + (wolf.activeSelf ? "still there" : "gone"));
+        yield return new WaitUntil(() => controller.phase != BattlePhase.Command);
     }
 
     /// <summary>An action held through the next frame (a press made during a frame counts from the next one).</summary>

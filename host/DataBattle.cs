@@ -13,10 +13,19 @@ public static partial class GameData
     public const string DenArea = "Wolf Den", DenRoom = "Wolf_Den_Hall", DenPortal = "Portal_south";
     public const string TestWolf = "TestWolf", WolfModel = "Wolf";
     /// <summary>The wolf's health, its pack's bonus experience (enough for the leader's second level).</summary>
-    public const int WolfHealth = 12, WolfPackExp = 15, Level2Points = 3;
+    public const int WolfHealth = 16, WolfPackExp = 15, Level2Points = 3;
 
-    /// <summary>The battle's healing effect (pooled), which an item or skill may show.</summary>
-    public const string HealEffect = "Heal";
+    /// <summary>The battle's healing effect and the skills' hit (pooled), which an item or skill may show.</summary>
+    public const string HealEffect = "Heal", SkillEffect = "Skill Hit";
+    /// <summary>
+    /// The leader's two skills: a bite that takes a share of the foe's most health (percent), a strike of a set damage.
+    /// </summary>
+    public const string BiteSkill = "Rending_Bite", StrikeSkill = "Stone_Strike";
+    public const int BitePercent = 5, StrikeDamage = 2;
+    /// <summary>The leader's vitality, enough to last a battle of eight turns against the wolf.</summary>
+    public const int LeaderVitality = 2;
+    /// <summary>The power of the leader's first spell in battle.</summary>
+    public const int SpellPower = 4;
 
     /// <summary>The arenas in the battle arena bundle: the den's, and the arena city's (tournament rounds).</summary>
     public static readonly string[] Arenas = { "Arena " + DenArea, "Arena " + ArenaArea };
@@ -38,12 +47,22 @@ public static partial class GameData
         AddTutorial(db, "Interrupt");
 
         // The leader's element (the status bar shows it) and command panel: attack on the main panel's right, guard and
-        // flee on the down panel. The companions have an element too, and the attack and the guard.
+        // flee on the down panel; on the left panel the start item (slot 0) and his first spell (AddLeaderSkills puts two
+        // skills beside them). The companions have an element too, and the attack and the guard.
         PartyDataModelTest leader = db.PartyData.Get(0);
         leader.NewGameCharacterElements.Add(new ElementModelTest { Element = Element.Fire });
         leader.NewGameCommands.Add(new CommandDataTest { PanelPos = CommandPos.Right, SlotPos = CommandPos.Right, CommandType = CommandTypes.Attack, CommandValue = 1 });
         leader.NewGameCommands.Add(new CommandDataTest { PanelPos = CommandPos.Down, SlotPos = CommandPos.Up, CommandType = CommandTypes.Guard });
         leader.NewGameCommands.Add(new CommandDataTest { PanelPos = CommandPos.Down, SlotPos = CommandPos.Right, CommandType = CommandTypes.Flee });
+        leader.NewGameCharacterItems.Add(new CharacterItemModelTest { Index = 0, HealingAndMagicItemID = StartItem, Stack = 0 });
+        leader.NewGameCommands.Add(new CommandDataTest { PanelPos = CommandPos.Left, SlotPos = CommandPos.Up, CommandType = CommandTypes.Item, CommandValue = 0 });
+        leader.NewGameCommands.Add(new CommandDataTest { PanelPos = CommandPos.Left, SlotPos = CommandPos.Right, CommandType = CommandTypes.Magic, CommandValue = FirstMagic });
+        Magic spell = leader.LockedMagic.Find(m => m.Magic.ID == FirstMagic).Magic;
+        spell.CastingMagicEffect = "Casting";
+        spell.AttackMagicEffect = "Bolt";
+        spell.HitPercentage = 100;
+        spell.MagicDamageModifier = SpellPower;
+        leader.NewGameBattleAttributes.Add(new BattleAttributeTest { _Attribute = Attribute.VIT, _Value = LeaderVitality });
         for (int i = 1; i < db.PartyData.Count; i++)
         {
             PartyDataModelTest member = db.PartyData.Get(i);
@@ -57,6 +76,22 @@ public static partial class GameData
         var pack = new EncounterPartyDataModelTest { _ID = TestWolfPack, Name = TestWolfPack, ExperiencePoint = WolfPackExp };
         pack.Formations.Add(new EncounterFormationTest { Monster = wolf, Position = new Vector2(1, 1), ReplaceHealth = true, HealthMonster = WolfHealth });
         db.EncounterPartyData.AddValue(pack);
+    }
+
+    /// <summary>
+    /// The leader's two skills, known from the start, on the left panel's down and left slots (the --battle option and
+    /// the battle tests; a played game teaches skills later).
+    /// </summary>
+    public static void AddLeaderSkills(Database db)
+    {
+        PartyDataModelTest leader = db.PartyData.Get(0);
+        foreach (var (id, type, value, pos) in new[] { (BiteSkill, BuffType.DAMAGE_TARGET_MAXHP_PRECENTAGE, -BitePercent, CommandPos.Down), (StrikeSkill, BuffType.INSTANT_DAMAGE, StrikeDamage, CommandPos.Left) })
+        {
+            var skill = new NormalSkill { IdSkill = id, Name = id, NormalSkillParticle = SkillEffect, CommandValue = CalberixUtility.GetUniqueSymbol(id) };
+            skill.BuffsChance.Add(new BuffChance { Chance = 100, BuffEffect = new Buff { _ID = 90 + (int)pos, _MetaId = 90 + (int)pos, Name = id, Type = type, value = value, StatusType = StatusType.Debuff } });
+            leader.LockedSkill.Add(new LockedSkill { Skill = skill });
+            leader.NewGameCommands.Add(new CommandDataTest { PanelPos = CommandPos.Left, SlotPos = pos, CommandType = CommandTypes.Skill, CommandValue = skill.CommandValue });
+        }
     }
 
     /// <summary>The den on the map: its room, where the wolf pack roams, and the way back to the start room.</summary>

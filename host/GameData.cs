@@ -76,10 +76,10 @@ public static partial class GameData
         db.PartyData.AddValue(character);
     }
 
-    /// <summary>A healing consumable that restores a percent of health.</summary>
+    /// <summary>A healing consumable that restores a percent of health, shown in battle with the healing effect.</summary>
     public static ConsumableHealing AddHealingItem(Database db, string id, int healthPercent)
     {
-        var item = new ConsumableHealing { _ID = id, Name = id, Weight = 1 };
+        var item = new ConsumableHealing { _ID = id, Name = id, Weight = 1, ItemParticle = "Particle/Item/Healing/" + HealEffect };
         item.RestoredAttributes.Add(new ConsumableHealing.RestoredAttribute { ItemID = id, _Attribute = Calberix.core.Attribute.Health, Value = healthPercent });
         db.ConsumableHealingItemData.AddValue(item);
         return item;

@@ -9,7 +9,7 @@
 //   --talk         once the world has started, talk to Finn twice and answer Yes (with --new-game or --load)
 //   --shop         once the world has started, buy two potions from the shop keeper and use one from the menu
 //   --settings     open Settings on the title, print each tab's options, go Back
-//   --battle       a new game; the party meets the wolf in its den and fights it to the results and back (BattleDemo)
+//   --battle       a new game, the leader knowing two skills; the party meets the wolf in its den and fights it (BattleDemo)
 using System;
 using System.Linq;
 using UnityEngine;
@@ -37,7 +37,7 @@ public static class Program
 
         // The saves go under the user's documents folder (CalberixBackend.SavePath), which a player's machine has.
         System.IO.Directory.CreateDirectory(System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "Documents"));
-        Game.Boot();
+        Game.Boot(BattleDemo.PlayAtStart ? GameData.AddLeaderSkills : null);
         Game.LoadScene(SplashScene.Name);
         string scene = null;
         bool acted = false;

@@ -104,17 +104,20 @@ public class BattleTests : GameTest
         Assert.Equal(2, Hero.Level);
         Assert.Equal(GameData.Level2Points, Hero.AttributePoint);
 
-        // Confirm opens the level-up screen on the strength row: three pushes right, submit, and Yes.
+        // Confirm opens the level-up screen on the strength row: two pushes right, down to vitality, one push right,
+        // submit, and Yes.
+        int vitality = (int)Hero.BaseBattleAttributes[Calberix.core.Attribute.VIT];
         Engine.RunSeconds(0.5f);
         Input("Confirm");
         Assert.True(Engine.RunUntil(() => results.LevelUpController.isActiveAndEnabled && EventSystem.current.currentSelectedGameObject != null
             && EventSystem.current.currentSelectedGameObject.name == "STR", 300));
-        Input("Right", "Right", "Right");
+        Input("Right", "Right", "Down", "Right");
         EventSystem.current.Submit();
         Engine.RunSeconds(0.5f);
         EventSystem.current.Submit();
         Engine.Step(2);
-        Assert.Equal(strength + GameData.Level2Points, (int)Hero.BaseBattleAttributes[Calberix.core.Attribute.STR]);
+        Assert.Equal(strength + GameData.Level2Points - 1, (int)Hero.BaseBattleAttributes[Calberix.core.Attribute.STR]);
+        Assert.Equal(vitality + 1, (int)Hero.BaseBattleAttributes[Calberix.core.Attribute.VIT]);
         Assert.Equal(0, Hero.AttributePoint);
 
         Assert.True(Engine.RunUntil(Free, 3000), "not back in the world");
@@ -137,21 +140,30 @@ public class BattleTests : GameTest
         Assert.True(Battle.GameOverScreen.isActiveAndEnabled);
 
         Engine.RunSeconds(1);
+        Assert.True(Battle.GameOverScreen.GameOverText.gameObject.activeInHierarchy, "no game-over image");
+        Assert.Equal(Color.white, Battle.GameOverScreen.GameOverText.color);
         Input("Confirm");
         Assert.True(Game.RunUntilScene(TitleScene.Name), "scene " + Game.SceneName);
     }
 
-    /// <summary>Job 8, flee: the down panel's right slot; fifteen levels above the wolf the party gets away on its first try.</summary>
+    /// <summary>
+    /// Job 8, flee: the down panel's right slot. Refused (at odds of none), the battle goes on to the next turn; granted
+    /// (at sure odds), the party is back in the world with nothing won.
+    /// </summary>
     [Fact]
-    public void ThePartyRunsFromTheBattleWithTheFleeCommand()
+    public void ThePartyRunsFromTheBattleWithTheFleeCommandOnceItIsGranted()
     {
-        NewGame(db => db.PartyData.Get(0).Level = 16);
+        NewGame();
         MeetWolf();
-        Assert.Equal(80, Battle.charList[0].FleeChance);
+        Assert.Equal(50, Battle.charList[0].FleeChance);
+        Battle.charList[0].FleeChance = 0;
+        PlayTurns(1, "Down", "Confirm", "Right", "Confirm");
+        Assert.True(Engine.RunUntil(() => Controller.phase == BattlePhase.Command, 3000), "the battle did not go on");
+        Battle.charList[0].FleeChance = 100;
         PlayTurns(1, "Down", "Confirm", "Right", "Confirm");
         Assert.True(Engine.RunUntil(() => Game.InControl(), 3000), "not back in the world");
         Assert.Equal(0.0, PartyManager.Instance.WorldInfo.GetMonsterKillCount(GameData.TestWolf));
-        Assert.Equal(16, Hero.Level);
+        Assert.Equal(1, Hero.Level);
     }
 
     /// <summary>
@@ -190,46 +202,41 @@ public class BattleTests : GameTest
         Assert.True(Engine.RunUntil(() => Controller.phase == BattlePhase.Command, 2000), "the turn did not end");
     }
 
-    const string Draught = "Healing_Draught";
-    const int DraughtHealth = 30, SkillHealth = 20;
-
     /// <summary>
-    /// Job 8, items and skills: the leader's item slot holds a healing draught, and he knows Second Wind (a heal on
-    /// himself); the left panel's up slot uses the draught on him (the cursor starts on him), which gives him its share
-    /// of health and leaves the inventory; its right slot is the skill, which heals him by its own share.
+    /// Job 8, items, spells and skills from the leader's left panel (the host's data): the start item on himself (the
+    /// cursor starts on him) gives him its share of health and leaves the bag; the spell hurts the wolf; the bite takes
+    /// its share of the wolf's most health and the strike its set damage, and after each the battle asks the next command.
     /// </summary>
     [Fact]
-    public void TheDraughtAndTheSkillOfTheLeftPanelHealTheLeaderAndTheDraughtIsUsedUp()
+    public void TheLeftPanelsItemSpellAndSkillsActAndTheBattleGoesOn()
     {
+        const int wolfHealth = 1000;
         NewGame(db =>
         {
-            WolfPack(db).Formations[0].HealthMonster = 1000;
-            PartyDataModelTest leader = db.PartyData.Get(0);
-            GameData.AddHealingItem(db, Draught, DraughtHealth).ItemParticle = "Particle/Item/Healing/" + GameData.HealEffect;
-            leader.NewGameCharacterItems.Add(new CharacterItemModelTest { Index = 0, HealingAndMagicItemID = Draught, Stack = 1 });
-            leader.NewGameCommands.Add(new CommandDataTest { PanelPos = CommandPos.Left, SlotPos = CommandPos.Up, CommandType = CommandTypes.Item, CommandValue = 0 });
-            var skill = new NormalSkill { IdSkill = "Second_Wind", Name = "Second Wind", TargetFormationType = TargetFormation.Self, NormalSkillParticle = GameData.HealEffect };
-            skill.CommandValue = CalberixUtility.GetUniqueSymbol(skill.IdSkill);
-            skill.BuffsChance.Add(new BuffChance { Chance = 100, BuffEffect = new Buff { _ID = 90, _MetaId = 90, Name = skill.Name, Type = BuffType.HEAL, value = SkillHealth } });
-            leader.LockedSkill.Add(new LockedSkill { Skill = skill });
-            leader.NewGameCommands.Add(new CommandDataTest { PanelPos = CommandPos.Left, SlotPos = CommandPos.Right, CommandType = CommandTypes.Skill, CommandValue = skill.CommandValue });
+            WolfPack(db).Formations[0].HealthMonster = wolfHealth;
+            GameData.AddLeaderSkills(db);
         });
-        Hero.Health.Decrease(Hero.Health.Value - 10);
+        Hero.Health.Decrease(Hero.Health.Value / 2);
         MeetWolf();
-        Battler hero = Battle.charList[0];
-        Assert.Equal(1, PartyManager.Instance.Inventory.GetStackItem(Draught));
+        Battler hero = Battle.charList[0], wolf = Battle.encounterList[0];
+        Assert.Equal(GameData.StartItemStack, PartyManager.Instance.Inventory.GetStackItem(GameData.StartItem));
 
         float before = hero.Health.Value;
         PlayTurns(1, "Left", "Confirm", "Up", "Confirm", "Confirm");
-        Assert.True(Engine.RunUntil(() => hero.Health.Value > before, 600), "the draught did not heal");
-        Assert.Equal(before + hero.Health.MaxValue * DraughtHealth / 100, hero.Health.Value, 1);
-        Assert.Equal(0, PartyManager.Instance.Inventory.GetStackItem(Draught));
+        Assert.True(Engine.RunUntil(() => hero.Health.Value > before, 600), "the item did not heal");
+        Assert.Equal(before + Mathf.Round(hero.Health.MaxValue * 10 / 100), hero.Health.Value, 1);
+        Assert.Equal(GameData.StartItemStack - 1, PartyManager.Instance.Inventory.GetStackItem(GameData.StartItem));
 
-        Assert.True(Engine.RunUntil(() => Controller.phase == BattlePhase.Command, 3000));
-        before = hero.Health.Value;
-        PlayTurns(1, "Left", "Confirm", "Right", "Confirm", "Confirm");
-        Assert.True(Engine.RunUntil(() => hero.Health.Value > before, 600), "the skill did not heal");
-        Assert.Equal(before + hero.Health.MaxValue * SkillHealth / 100, hero.Health.Value, 1);
+        foreach (var (slot, damage) in new[] { ("Right", -1), ("Down", wolfHealth * GameData.BitePercent / 100), ("Left", GameData.StrikeDamage) })
+        {
+            Assert.True(Engine.RunUntil(() => Controller.phase == BattlePhase.Command, 3000), "no command asked before " + slot);
+            before = wolf.Health.Value;
+            PlayTurns(1, "Left", "Confirm", slot, "Confirm", "Confirm");
+            Assert.True(Engine.RunUntil(() => wolf.Health.Value < before, 600), slot + " did not hurt the wolf");
+            if (damage > 0)
+                Assert.Equal(before - damage, wolf.Health.Value);
+        }
+        Assert.True(Engine.RunUntil(() => Controller.phase == BattlePhase.Command, 3000), "the battle stopped in " + Controller.phase);
     }
 
     /// <summary>

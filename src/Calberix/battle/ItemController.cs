@@ -510,6 +510,10 @@ namespace Calberix.battle
                     target.Health.Decrease(damage);
                     target.PopUp(damage.ToString(), (int)BattleTextPopUp.BattleTextType.Debuff);
                     break;
+                case BuffType.INSTANT_DAMAGE:
+                    target.Health.Decrease(Mathf.Abs(buff.value));
+                    target.PopUp(Mathf.Abs(buff.value).ToString(), (int)BattleTextPopUp.BattleTextType.Debuff);
+                    break;
                 case BuffType.GUARD_PROVOKE:
                     target.BaseAgro += buff.value;
                     break;

@@ -762,7 +762,7 @@ namespace Calberix.core
         /// </summary>
         public bool UseItem(int index, List<Battler> targets, Battler source)
         {
-            if(index < Items.Count && Items[index] != null && Items[index].ItemMaster != null &&
+            if(index >= 0 && index < Items.Count && Items[index] != null && Items[index].ItemMaster != null &&
                 PartyManager.Instance.Inventory.GetStackItem(Items[index].ItemMaster) > 0)
             {
                 bool isSuccess = false;
