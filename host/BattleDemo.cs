@@ -1,10 +1,11 @@
 // The host's --battle option: once a new game has started, the game's teleport takes the party to the wolf den (as a
 // dialogue sends it), the leader stands before the wolf and touches it (the physics engine's collision message), and
-// the battle is played on its own UI with the player's actions. The first battle: a guard whose timed ring is pressed in
-// its good band, the start item, the leader's spell, his two skills and an attack from the command panel, then flee,
-// refused once and granted the next turn. The second: the attack on each turn, the results, the level-up screen (the
-// points on strength and vitality, confirmed), back in the den. The third, back in the den with the leader on his last
-// health point: the game over and its choice (Confirm) to the title. Each step is printed.
+// the battle is played on its own UI with the player's actions. The first battle: the attack on each turn, the results,
+// the level-up screen (the points on strength and vitality, confirmed), back in the den. The second, the den left twice
+// (the wolf is back) and the leader on his last health point: the game over and its choice (Confirm) to the title, where
+// the host presses New Game again. The third, in the new game: a guard whose timed ring is pressed in its good band, the
+// start item, the leader's spell, his two skills and an attack from the command panel, then flee, refused once and
+// granted the next turn. Each step is printed.
 using System.Collections;
 using Calberix.battle;
 using Calberix.core;
@@ -83,6 +84,7 @@ public class BattleDemo : MonoBehaviour
         {
             if (i == points - 1)
                 yield return Push("Vertical", -1f);
+            yield return new WaitForSeconds(0.2f);
             Print("level-up: a point on " + EventSystem.current.currentSelectedGameObject.name);
             yield return Push("Horizontal", 1f);
         }
@@ -111,7 +113,9 @@ public class BattleDemo : MonoBehaviour
         Print("the party has fallen: game over; the game-over image is " + (gameOver.GameOverText.gameObject.activeInHierarchy ? "shown, colour " + gameOver.GameOverText.color : "hidden"));
         yield return Press("Confirm");
         yield return new WaitUntil(() => Game.SceneName == TitleScene.Name);
-        Print("Confirm: the title");
+        Print("Confirm: the title; a new game");
+        yield return new WaitUntil(() => Game.SceneName == WorldScene.Name);
+        yield return new WaitUntil(() => (calm = Game.InControl() && GlobalGameStatus.Instance.IsStateNormal() ? calm + 1 : 0) > 30);
         Destroy(gameObject);
     }
 
@@ -128,7 +132,14 @@ public class BattleDemo : MonoBehaviour
         leader.transform.LookAt(wolf.transform.position);
         Print("the leader touches the wolf in " + GameData.DenRoom + " at " + leader.transform.position);
         wolf.SendMessage("OnCollisionEnter", new Collision(leader.GetComponent<Collider>()) { contacts = new[] { new ContactPoint { point = wolf.transform.position } } });
-        yield return new WaitUntil(() => Battle.Instance != null && Battle.Instance.Controller != null && Battle.Instance.Controller.phase == BattlePhase.Command);
+        float since = Time.time;
+        yield return new WaitUntil(() => Battle.Instance != null && Battle.Instance.Controller != null && Battle.Instance.Controller.phase == BattlePhase.Command || Time.time - since > 10f);
+        if (Time.time - since > 10f)
+        {
+            Print("no command is asked: the battle stays in phase " + Battle.Instance.Controller.phase + " (a second battle in one game does not start)");
+            StopAllCoroutines();
+            yield break;
+        }
         controller = Battle.Instance.Controller;
         hero = Battle.Instance.charList[0];
         foe = Battle.Instance.encounterList[0];
