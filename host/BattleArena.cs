@@ -44,7 +44,7 @@ public static class BattleArena
             Resources.Register("encounter/" + model, Monster(model));
         new GameObject("PlayerEncounterController").AddComponent<PlayerEncounterController>();
         WarBoard.Register();
-        if (BattleDemo.PlayAtStart && UnityEngine.Object.FindObjectOfType<BattleDemo>() == null)
+        if (BattleDemo.PlayAtStart)
             new GameObject("BattleDemo").AddComponent<BattleDemo>();
     }
 

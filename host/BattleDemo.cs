@@ -1,11 +1,11 @@
 // The host's --battle option: once a new game has started, the game's teleport takes the party to the wolf den (as a
 // dialogue sends it), the leader stands before the wolf and touches it (the physics engine's collision message), and
-// the battle is played on its own UI with the player's actions. The first battle: the attack on each turn, the results,
-// the level-up screen (the points on strength and vitality, confirmed), back in the den. The second, the den left twice
-// (the wolf is back) and the leader on his last health point: the game over and its choice (Confirm) to the title, where
-// the host presses New Game again. The third, in the new game: a guard whose timed ring is pressed in its good band, the
-// start item, the leader's spell, his two skills and an attack from the command panel, then flee, refused once and
-// granted the next turn. Each step is printed.
+// the battle is played on its own UI with the player's actions. The first battle: a guard whose timed ring is pressed in
+// its good band, the start item, the leader's spell, his two skills and an attack from the command panel, then flee,
+// refused once and granted the next turn. Then the pause menu's Exit to Title and New Game (the host presses it), and
+// the second battle: the attack on each turn, the results, the level-up screen (two points on strength, one on
+// vitality, confirmed), back in the den. Again to the title and a new game, and the third, the leader on his last health
+// point: the game over and its choice (Confirm) to the title. Each step is printed.
 using System.Collections;
 using Calberix.battle;
 using Calberix.core;
@@ -28,7 +28,9 @@ public class BattleDemo : MonoBehaviour
 
     IEnumerator Start()
     {
+        // Kept to the title after the game over; the new game the host starts there plays no second demo.
         DontDestroyOnLoad(gameObject);
+        PlayAtStart = false;
         Minigames.MapKeys();
         int calm = 0;
         yield return new WaitUntil(() => (calm = Game.InControl() && GlobalGameStatus.Instance.IsStateNormal() ? calm + 1 : 0) > 30);
@@ -64,6 +66,7 @@ public class BattleDemo : MonoBehaviour
         yield return Turn("flee, at odds of 100", "Down", "Confirm", "Right", "Confirm");
         yield return new WaitUntil(() => Game.InControl() && GlobalGameStatus.Instance.IsStateNormal());
         Print("fled: back in " + AreaController.Instance.CurrPrefab.name + "; the leader has " + PartyManager.Instance.CharacterParty[0].Health.Value + " HP and " + PartyManager.Instance.Inventory.GetStackItem(GameData.StartItem) + " start items");
+        yield return NewGame();
 
         yield return Meet();
         while (controller.phase != BattlePhase.ResultScreen && controller.phase != BattlePhase.EndLose)
@@ -75,7 +78,7 @@ public class BattleDemo : MonoBehaviour
         var results = Battle.Instance.ResultScreen.GetComponentInChildren<ResultScreenController>();
         yield return new WaitUntil(results.IsAnimationFinished);
         MainCharacter character = hero.Character as MainCharacter;
-        Print("won: " + results.EXP + " experience; the leader is level " + character.Level + " with " + character.AttributePoint + " attribute points");
+        Print("won: " + results.EXP + " experience; the leader is level " + character.Level + " with " + character.AttributePoint + " attribute points, strength " + character.BaseBattleAttributes[Calberix.core.Attribute.STR] + ", vitality " + character.BaseBattleAttributes[Calberix.core.Attribute.VIT]);
         yield return new WaitForSeconds(0.5f);
         yield return Press("Confirm");
         yield return new WaitUntil(() => EventSystem.current.currentSelectedGameObject != null && EventSystem.current.currentSelectedGameObject.name == "STR");
@@ -83,10 +86,9 @@ public class BattleDemo : MonoBehaviour
         for (int i = 0; i < points; i++)
         {
             if (i == points - 1)
-                yield return Push("Vertical", -1f);
-            yield return new WaitForSeconds(0.2f);
+                yield return Push("Vertical", -1f, 1);
             Print("level-up: a point on " + EventSystem.current.currentSelectedGameObject.name);
-            yield return Push("Horizontal", 1f);
+            yield return Push("Horizontal", 1f, 1);
         }
         EventSystem.current.Submit();
         yield return new WaitForSeconds(0.5f);
@@ -95,12 +97,9 @@ public class BattleDemo : MonoBehaviour
         yield return new WaitUntil(() => Game.InControl() && GlobalGameStatus.Instance.IsStateNormal());
         Print("back in " + AreaController.Instance.CurrPrefab.name + "; the wolf is " + (AreaController.Instance.CurrPrefab.transform.Find(GameData.WolfModel).gameObject.activeSelf ? "still there" : "gone"));
 
-        // A fallen monster of a dungeon is back once its room has been left twice.
-        CalberixSharedEvents.Teleport(GameData.DenRoom + "," + GameData.DenPortal);
-        yield return new WaitForSeconds(1f);
-        yield return new WaitUntil(() => Game.InControl() && GlobalGameStatus.Instance.IsStateNormal());
-        character.Health.Decrease(character.Health.Value - 1);
-        Print("the leader, down to 1 HP, leaves the hall twice, and the wolf is back");
+        yield return NewGame();
+        PartyManager.Instance.CharacterParty[0].Health.Decrease(PartyManager.Instance.CharacterParty[0].Health.Value - 1);
+        Print("the leader is down to 1 HP");
         yield return Meet();
         while (controller.phase != BattlePhase.EndLose)
         {
@@ -113,9 +112,7 @@ public class BattleDemo : MonoBehaviour
         Print("the party has fallen: game over; the game-over image is " + (gameOver.GameOverText.gameObject.activeInHierarchy ? "shown, colour " + gameOver.GameOverText.color : "hidden"));
         yield return Press("Confirm");
         yield return new WaitUntil(() => Game.SceneName == TitleScene.Name);
-        Print("Confirm: the title; a new game");
-        yield return new WaitUntil(() => Game.SceneName == WorldScene.Name);
-        yield return new WaitUntil(() => (calm = Game.InControl() && GlobalGameStatus.Instance.IsStateNormal() ? calm + 1 : 0) > 30);
+        Print("Confirm: the title");
         Destroy(gameObject);
     }
 
@@ -132,14 +129,7 @@ public class BattleDemo : MonoBehaviour
         leader.transform.LookAt(wolf.transform.position);
         Print("the leader touches the wolf in " + GameData.DenRoom + " at " + leader.transform.position);
         wolf.SendMessage("OnCollisionEnter", new Collision(leader.GetComponent<Collider>()) { contacts = new[] { new ContactPoint { point = wolf.transform.position } } });
-        float since = Time.time;
-        yield return new WaitUntil(() => Battle.Instance != null && Battle.Instance.Controller != null && Battle.Instance.Controller.phase == BattlePhase.Command || Time.time - since > 10f);
-        if (Time.time - since > 10f)
-        {
-            Print("no command is asked: the battle stays in phase " + Battle.Instance.Controller.phase + " (a second battle in one game does not start)");
-            StopAllCoroutines();
-            yield break;
-        }
+        yield return new WaitUntil(() => Battle.Instance != null && Battle.Instance.Controller != null && Battle.Instance.Controller.phase == BattlePhase.Command);
         controller = Battle.Instance.Controller;
         hero = Battle.Instance.charList[0];
         foe = Battle.Instance.encounterList[0];
@@ -168,6 +158,24 @@ public class BattleDemo : MonoBehaviour
         yield return new WaitUntil(() => controller.phase != BattlePhase.Command);
     }
 
+    /// <summary>
+    /// The pause menu's Exit to Title, answered Yes; the host presses New Game there and the next battle is the first of
+    /// a new game. (In one game a second battle in the same arena asks for no command: see the README.)
+    /// </summary>
+    IEnumerator NewGame()
+    {
+        yield return Press("Pause");
+        yield return new WaitForSecondsRealtime(0.5f);
+        Game.Click(FindObjectOfType<PauseMenuController>().ExitTitleButton);
+        yield return new WaitForSecondsRealtime(0.5f);
+        Game.Click(GameObject.Find("ChoicePopUp1").transform.Find("Yes").GetComponent<UnityEngine.UI.Button>());
+        Print("the pause menu: Exit to Title, Yes; New Game");
+        yield return new WaitUntil(() => Game.SceneName == TitleScene.Name);
+        yield return new WaitUntil(() => Game.SceneName == WorldScene.Name);
+        int calm = 0;
+        yield return new WaitUntil(() => (calm = Game.InControl() && GlobalGameStatus.Instance.IsStateNormal() ? calm + 1 : 0) > 30);
+    }
+
     /// <summary>An action held through the next frame (a press made during a frame counts from the next one).</summary>
     static IEnumerator Press(string action)
     {
@@ -178,11 +186,11 @@ public class BattleDemo : MonoBehaviour
         yield return null;
     }
 
-    static IEnumerator Push(string axis, float value)
+    static IEnumerator Push(string axis, float value, int frames = 2)
     {
         ReInput.SetActionAxis(axis, value);
-        yield return null;
-        yield return null;
+        for (int i = 0; i < frames; i++)
+            yield return null;
         ReInput.SetActionAxis(axis, 0f);
         yield return null;
     }
