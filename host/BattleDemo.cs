@@ -36,7 +36,7 @@ public class BattleDemo : MonoBehaviour
         yield return new WaitUntil(() => (calm = Game.InControl() && GlobalGameStatus.Instance.IsStateNormal() ? calm + 1 : 0) > 30);
 
         yield return Meet();
-        Print("the wolf's odds of a flee are " + hero.FleeChance);
+        Print("the party's odds of a flee are " + hero.FleeChance);
         yield return Turn("guard", "Down", "Confirm", "Up", "Confirm");
         TimedHitController ring = hero.TimedHit;
         yield return new WaitUntil(() => ring.OnTimed && Game.Get<int>(ring, "Phase") == 1);
