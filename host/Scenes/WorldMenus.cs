@@ -1006,9 +1006,9 @@ public class MenuTour : MonoBehaviour
         yield return Move(MoveDirection.Up);
         yield return Move(MoveDirection.Right, 2);
         yield return null;
-        Print(State() + ", focus " + Selected.name + "; Confirm, damage one more, target Single, Confirm");
+        Print(State() + ", focus " + Selected.name + "; Confirm, damage one less, target Single, Confirm");
         yield return Press("Confirm");
-        yield return Move(MoveDirection.Right);
+        yield return Move(MoveDirection.Left);
         yield return Move(MoveDirection.Down, 3);
         yield return Press("Confirm");
         Game.Click(TabPanelController.instance.panelMagicPreset.transform.Find("NewPreset").GetComponent<Button>());

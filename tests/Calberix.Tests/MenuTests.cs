@@ -352,7 +352,7 @@ public class MenuTests : GameTest
         Press("Confirm");
         Assert.Equal(PauseUIController.PauseUIControllerState.MagicTweaker, Menu.PauseUIState);
         Assert.Equal("Damage", Selected.name);
-        Move(MoveDirection.Right);
+        Move(MoveDirection.Left);
         Move(MoveDirection.Down, 3);
         Assert.Equal("Single", Selected.name);
         Move(MoveDirection.Right);
@@ -361,7 +361,7 @@ public class MenuTests : GameTest
         Assert.Equal(PauseUIController.PauseUIControllerState.MagicPreset, Menu.PauseUIState);
         Magic tweaked = Leader.Magics.GetMagicPreset(GameData.FirstMagic).MagicPreset;
         Assert.Equal(TargetType.All, tweaked.MagicTargetType);
-        Assert.Equal(2f, tweaked.MagicDamageModifier);
+        Assert.Equal(GameData.SpellPower - 1f, tweaked.MagicDamageModifier);
 
         // The page's new preset button (clicked) opens the tweaker on a new magic of the member's element.
         Game.Click(TabPanelController.instance.panelMagicPreset.transform.Find("NewPreset").GetComponent<Button>());
@@ -381,7 +381,7 @@ public class MenuTests : GameTest
         Move(MoveDirection.Right);
         Press("Cancel");
         Assert.Equal(PauseUIController.PauseUIControllerState.MagicPreset, Menu.PauseUIState);
-        Assert.Equal(2f, tweaked.MagicDamageModifier);
+        Assert.Equal(GameData.SpellPower - 1f, tweaked.MagicDamageModifier);
         Press("Cancel");
         Assert.Equal(PauseUIController.PauseUIControllerState.MainMenu, Menu.PauseUIState);
     }
