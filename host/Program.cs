@@ -14,6 +14,8 @@
 //                  --language NAME choose and apply NAME, go Back and open Settings again; with --bind DIR KEY rebind
 //                  the keyboard panel's direction DIR (Forward, Backward, Left, Right) to KEY and apply; with --reset
 //                  press Reset and apply
+//   --keys SCRIPT  play a script of key presses from the start (KeyScript: steps such as "until TitleScene; Return";
+//                  @FILE reads it from a file, - from standard input)
 //   --battle       a new game, the leader knowing two skills; the party meets the wolf in its den and fights it (BattleDemo)
 //   --war NAME     a new game; the war "skirmish" (the arena's board), MW-01 (the soldier at Ostia) or "console" (the
 //                  war a --console line's cutscene starts) is played to its end (WarDemo); with --war-lose the ally
@@ -48,11 +50,18 @@ public static class Program
             else if (args[i] == "--battle") newGame = BattleDemo.PlayAtStart = true;
             else if (args[i] == "--war" && i + 1 < args.Length) { newGame = true; WarDemo.Play = args[++i]; }
             else if (args[i] == "--war-lose") WarDemo.Lose = true;
+            else if (args[i] == "--keys" && i + 1 < args.Length)
+            {
+                string script = args[++i];
+                KeyScript.Script = script == "-" ? Console.In.ReadToEnd() : script.StartsWith("@") ? System.IO.File.ReadAllText(script.Substring(1)) : script;
+            }
         }
 
         // The saves go under the user's documents folder (CalberixBackend.SavePath), which a player's machine has.
         System.IO.Directory.CreateDirectory(System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "Documents"));
         Game.Boot(BattleDemo.PlayAtStart ? GameData.AddLeaderSkills : null);
+        if (KeyScript.Script != null)
+            Game.Root.AddComponent<KeyScript>();
         Game.LoadScene(SplashScene.Name);
         string scene = null;
         bool acted = false;

@@ -1,0 +1,71 @@
+// The host's --keys option: the player's keyboard. A script of steps, played from the start (Game.Boot) on the
+// frame loop, presses the keys that Game.Boot maps to the game's actions (Game.Keys: Return confirms, Backspace
+// cancels, the arrows move, Escape pauses, M opens the menu, Space attacks or interacts ...) and prints where the
+// focus and the leader are after each press. Steps are separated by ';' or new lines:
+//   KEY        press and release a key (a Unity KeyCode name: Return, UpArrow, Space, BackQuote, A ...)
+//   KEY*N      press it N times
+//   KEY+N      hold it for N frames (walking: UpArrow+120)
+//   wait N     run N frames
+//   until S    run frames until scene S is active, or until the leader is the player's (S = control)
+//   type TEXT  type TEXT into the focused field (the console's command line)
+//   print      print the scene, the leader's place, the gold and the party
+using System;
+using System.Collections;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+public class KeyScript : MonoBehaviour
+{
+    /// <summary>The script of the --keys option (a file's text, standard input's or the option's own).</summary>
+    public static string Script;
+
+    IEnumerator Start()
+    {
+        foreach (string raw in Script.Split(new[] { ';', '\n' }, StringSplitOptions.RemoveEmptyEntries))
+        {
+            string step = raw.Trim();
+            if (step.Length == 0)
+                continue;
+            string[] words = step.Split(new[] { ' ' }, 2);
+            if (words[0] == "wait")
+                for (int i = int.Parse(words[1]); i > 0; i--) yield return null;
+            else if (words[0] == "until")
+                yield return new WaitUntil(() => words[1] == "control" ? Game.InControl() : Game.SceneName == words[1]);
+            else if (words[0] == "type")
+            {
+                Input.Type(words[1]);
+                yield return null;
+            }
+            else if (words[0] == "print")
+                Print(step);
+            else
+            {
+                string[] held = step.Split('+');
+                string[] times = held[0].Split('*');
+                var key = (KeyCode)Enum.Parse(typeof(KeyCode), times[0], true);
+                for (int n = times.Length > 1 ? int.Parse(times[1]) : 1; n > 0; n--)
+                {
+                    Input.Press(key);
+                    for (int f = held.Length > 1 ? int.Parse(held[1]) : 1; f > 0; f--) yield return null;
+                    Input.Release(key);
+                    yield return null;
+                    yield return null;
+                }
+                Print(step);
+            }
+        }
+    }
+
+    static void Print(string step)
+    {
+        GameObject focus = EventSystem.current != null ? EventSystem.current.currentSelectedGameObject : null;
+        var label = focus != null ? focus.GetComponentInChildren<UnityEngine.UI.Text>() : null;
+        string place = "";
+        if (PartyManager.Instance != null && PartyManager.Instance._ReadyToPlay && AreaController.Instance != null && AreaController.Instance.CurrPlayer != null)
+            place = "; leader in " + AreaController.Instance.CurrSubAreaData?.prefabName + " at " + AreaController.Instance.CurrPlayer.transform.position
+                + (Game.InControl() ? " (the player's)" : "") + "; gold " + PartyManager.Instance.Inventory.Gold + "; party " + string.Join(", ", PartyManager.Instance.CharacterParty.Select(c => c._ID));
+        Console.WriteLine("[keys] " + step + ": frame " + Time.frameCount + ", scene " + Game.SceneName + "; focus " + (focus != null ? focus.name : "none")
+            + (label != null && label.text != "" ? " \"" + label.text + "\"" : "") + place);
+    }
+}
