@@ -42,6 +42,7 @@ public static partial class Game
     {
         // A new process starts with the game's static counters empty; tests boot again in one process.
         RunInfo.runners.Clear();
+        Controls();
 
         Database = GameData.Build();
         if (addData != null)
@@ -105,6 +106,47 @@ public static partial class Game
         Root.SetActive(true);
 
         RegisterScenes();
+    }
+
+    /// <summary>The keys of the keyboard map, by action (the second key of a direction is its negative pole).</summary>
+    public static readonly (string action, KeyCode key, KeyCode negative)[] Keys =
+    {
+        ("Confirm", KeyCode.Return, KeyCode.None), ("Cancel", KeyCode.Backspace, KeyCode.None), ("Pause", KeyCode.Escape, KeyCode.None),
+        ("Menu", KeyCode.M, KeyCode.None), ("Delete", KeyCode.Delete, KeyCode.None), ("ChangeTabL", KeyCode.Q, KeyCode.None),
+        ("ChangeTabR", KeyCode.E, KeyCode.None), ("Attack", KeyCode.Space, KeyCode.None), ("Dash", KeyCode.LeftShift, KeyCode.None),
+        ("Portal Toggle", KeyCode.F, KeyCode.None), ("LeftTrigger", KeyCode.PageUp, KeyCode.None), ("RightTrigger", KeyCode.PageDown, KeyCode.None),
+        ("Vertical", KeyCode.UpArrow, KeyCode.DownArrow), ("Horizontal", KeyCode.RightArrow, KeyCode.LeftArrow),
+        ("AltVertical", KeyCode.W, KeyCode.S), ("AltHorizontal", KeyCode.D, KeyCode.A), ("LookHorizontal", KeyCode.C, KeyCode.X),
+    };
+
+    /// <summary>The pad's buttons by action (an Xbox pad's order: A, B, X, Y, LB, RB, Back, Start).</summary>
+    public static readonly (string action, int button)[] PadButtons =
+    {
+        ("Confirm", 0), ("Dash", 0), ("Cancel", 1), ("Delete", 2), ("Attack", 2), ("Menu", 3), ("ChangeTabL", 4), ("ChangeTabR", 5),
+        ("Portal Toggle", 6), ("Pause", 7),
+    };
+
+    /// <summary>The pad's axes by action: the left stick (0, 1; down is positive on 1), the right stick's x (3), the d-pad (5, 6), the triggers (8, 9).</summary>
+    public static readonly (string action, int axis, Rewired.Pole pole)[] PadAxes =
+    {
+        ("Horizontal", 0, Rewired.Pole.Positive), ("Vertical", 1, Rewired.Pole.Negative), ("LookHorizontal", 3, Rewired.Pole.Positive),
+        ("AltHorizontal", 5, Rewired.Pole.Positive), ("AltVertical", 6, Rewired.Pole.Positive),
+        ("LeftTrigger", 8, Rewired.Pole.Positive), ("RightTrigger", 9, Rewired.Pole.Positive),
+    };
+
+    /// <summary>Rewired's keyboard and pad maps of every action the game reads, as the editor's input data holds them.</summary>
+    static void Controls()
+    {
+        foreach (var k in Keys)
+        {
+            Rewired.ReInput.MapKey(k.action, k.key);
+            if (k.negative != KeyCode.None)
+                Rewired.ReInput.MapKey(k.action, k.negative, Rewired.Pole.Negative);
+        }
+        foreach (var b in PadButtons)
+            Rewired.ReInput.MapJoystickButton(b.action, b.button, "Button " + b.button);
+        foreach (var a in PadAxes)
+            Rewired.ReInput.MapJoystickAxis(a.action, a.axis, "Axis " + a.axis, a.pole);
     }
 
     /// <summary>The scenes the host can build, by the names the game loads them by.</summary>

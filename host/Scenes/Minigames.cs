@@ -2,10 +2,9 @@
 // host and tests use to play them. Join adds them to the world's minigame menu (MiniGames.MenuObjects calls it): each
 // minigame's object under the world's "Minigames" holder, listed in the menu's MiniGameObjects as the scene lists
 // them, and the fencing area that the menu's fencing event (the endless mode) and the challenger's duel start. Play starts a minigame as an
-// NPC's dialogue does (its PlayMiniGame metadata); the direction keys are bound to Rewired's Vertical and Horizontal
-// actions as the game's input data binds them.
+// NPC's dialogue does (its PlayMiniGame metadata); the direction keys are Rewired's Vertical and Horizontal actions
+// in the keyboard map that Game.Boot lays.
 using System.Collections.Generic;
-using Rewired;
 using UnityEngine;
 
 public static class Minigames
@@ -56,21 +55,8 @@ public static class Minigames
     /// <summary>Starts the minigame as an NPC's dialogue does and waits for the menu to open it (two fades).</summary>
     public static void Play(MiniGameType type)
     {
-        MapKeys();
         CalberixSharedEvents.PlayMiniGame(((int)type).ToString());
         Engine.RunSeconds(2.1f);
-    }
-
-    /// <summary>The arrow keys on the Vertical and Horizontal actions, unless the keyboard is bound already.</summary>
-    public static void MapKeys()
-    {
-        var player = ReInput.players.GetPlayer(0);
-        foreach (var map in player.controllers.maps.ButtonMapsWithAction(Rewired.ControllerType.Keyboard, "Vertical", false))
-            return;
-        ReInput.MapKey("Vertical", KeyCode.UpArrow);
-        ReInput.MapKey("Vertical", KeyCode.DownArrow, Pole.Negative);
-        ReInput.MapKey("Horizontal", KeyCode.RightArrow);
-        ReInput.MapKey("Horizontal", KeyCode.LeftArrow, Pole.Negative);
     }
 
     /// <summary>A key pressed for one frame and let go.</summary>

@@ -116,6 +116,20 @@ namespace Rewired
                 key.ToString(), (int)key, contribution));
         }
 
+        public static void MapJoystickButton(string action, int button, string elementName, Pole contribution = Pole.Positive, int playerId = 0)
+        {
+            Check();
+            playerHelper.GetPlayer(playerId).maps.Add(new ActionElementMap(action, ControllerType.Joystick, false, KeyCode.None,
+                elementName, button, contribution));
+        }
+
+        public static void MapJoystickAxis(string action, int axis, string elementName, Pole contribution = Pole.Positive, int playerId = 0)
+        {
+            Check();
+            playerHelper.GetPlayer(playerId).maps.Add(new ActionElementMap(action, ControllerType.Joystick, true, KeyCode.None,
+                elementName, axis, contribution));
+        }
+
         public static void PressAction(string action, int playerId = 0)
         {
             SetActionAxis(action, 1f, playerId);

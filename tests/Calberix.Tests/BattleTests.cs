@@ -36,7 +36,6 @@ public class BattleTests : GameTest
     /// </summary>
     static GameObject MeetWolf()
     {
-        Minigames.MapKeys();
         CalberixSharedEvents.Teleport(GameData.DenRoom + "," + GameData.DenPortal);
         var area = AreaController.Instance;
         Assert.True(Engine.RunUntil(() => area.CurrPrefab != null && area.CurrPrefab.name == GameData.DenRoom && Free(), 3000));

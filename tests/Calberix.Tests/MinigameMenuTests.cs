@@ -15,9 +15,6 @@ public class MinigameMenuTests : GameTest
     public MinigameMenuTests()
     {
         NewGame();
-        // The editor's input data: the arrow keys move the directions that the battle row reads, Return confirms.
-        Minigames.MapKeys();
-        ReInput.MapKey("Confirm", KeyCode.Return);
     }
 
     static PlayerController Player

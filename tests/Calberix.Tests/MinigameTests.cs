@@ -359,7 +359,6 @@ public class MinigameTests : GameTest
     /// <summary>The leader bumps into the challenger; after the world's fade the duel (a single fight) begins.</summary>
     static FencingController Challenge()
     {
-        Minigames.MapKeys();
         var leader = AreaController.Instance.CurrPlayer;
         Minigames.Fencer.SendMessage("OnCollisionEnter", new Collision(leader.GetComponent<Collider>()));
         Assert.True(Engine.RunUntil(() => Minigames.FencingArea.MinigameBattle.activeSelf, 600));

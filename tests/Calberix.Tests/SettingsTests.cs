@@ -51,7 +51,6 @@ public class SettingsTests : GameTest
     /// <summary>The next-tab button, pressed the given number of times.</summary>
     static void NextTab(int times)
     {
-        ReInput.MapKey("ChangeTabR", KeyCode.E);
         for (int i = 0; i < times; i++)
             Minigames.Tap(KeyCode.E);
         Engine.Step(1);
@@ -82,7 +81,6 @@ public class SettingsTests : GameTest
         Game.Click(Option<Button>("RandomActPosition"));
         NextTab(3);
         Option<Button>("ControllerPreset").Select();
-        ReInput.MapKey("Horizontal", KeyCode.RightArrow);
         Minigames.Hold(KeyCode.RightArrow, 0.25f);
         Game.Click(Named("Apply"));
         Assert.True(File.Exists(SettingsFile));
@@ -216,8 +214,6 @@ public class SettingsTests : GameTest
     {
         StartAtTitle();
         var input = GameplayInputManager.Instance;
-        ReInput.MapKey("Vertical", KeyCode.UpArrow);
-        ReInput.MapKey("Vertical", KeyCode.DownArrow, Pole.Negative);
         UnityEngine.Input.Press(KeyCode.UpArrow);
         Engine.Step(1);
         Assert.True(input.GetButtonDown(ControlType.Forward, ControllerFor.Battle));
@@ -259,7 +255,6 @@ public class SettingsTests : GameTest
         Assert.Same(music.gameObject, EventSystem.current.currentSelectedGameObject);
 
         // A step every 0.2 s of holding: two steps of 10 in half a second.
-        ReInput.MapKey("Horizontal", KeyCode.LeftArrow, Pole.Negative);
         Minigames.Hold(KeyCode.LeftArrow, 0.5f);
         Assert.Equal(80f, GameSetting.Volume[0], 3);
         Assert.Equal(80f, AkSoundEngine.RTPCValue("BGM").Value, 3);
