@@ -247,7 +247,7 @@ public static class BattleArena
     }
 
     /// <summary>A monster's model as the encounter bundle holds it: the Encounter script, its anchors and animator.</summary>
-    static GameObject Monster(string name)
+    internal static GameObject Monster(string name)
     {
         var go = new GameObject(name);
         go.SetActive(false);

@@ -1,10 +1,11 @@
 // The minigames' entries of the game's data as the host makes it (the real asset is not here): the score table that
 // the minigame menu and the shopping game read, the trade-point rewards, the leaderboard's rivals for the shopping
-// game, a few plain consumables for the shopping game to pick from, a one-round tournament and a locked two-round one, a skirmish, with their rewards,
-// the tournament's target encounter, and the few texts whose wording the code fills in. Named plainly; the numbers
-// are the host's, not the game's.
+// game, a few plain consumables for the shopping game to pick from, a one-round tournament and a locked two-round one
+// (the Munerator's words after a win open it), a skirmish, with their rewards, the tournament's bear and its pack,
+// and the few texts whose wording the code fills in. Named plainly; the numbers are the host's, not the game's.
 using System.Collections.Generic;
 using Calberix.database;
+using DialoguerCore;
 using UnityEngine;
 
 public static partial class GameData
@@ -25,6 +26,8 @@ public static partial class GameData
     public const string TestCup = "TestCup", TestCupLocked = "MastersCup", TestCupFact = "ArenaOpened";
     public const string TestWolfPack = "TestWolfPack", TestBearPack = "TestBearPack", TestBear = "TestBear";
     public const int TestCupMoney = 500;
+    /// <summary>The Munerator's words after a tournament won (TournamentController.EndWinDialogue): the masters' cup opens.</summary>
+    public const int MuneratorWin = 60;
     public const string TestSkirmish = "TestSkirmish";
     public const int TestSkirmishMoney = 300;
 
@@ -50,7 +53,11 @@ public static partial class GameData
         for (int i = 0; i < ShoppingRivalScores.Length; i++)
             db.MiniGameLeaderboard.AddValue(new MiniGameData("Rival" + (i + 1), "Rival" + (i + 1), ShoppingRivalScores[i], i + 1, MiniGameType.BuyThing));
 
-        db.EncounterData.AddValue(new EncounterDataModel { ID = TestBear, Name = TestBear, PrefabName = TestBear });
+        var bear = new EncounterDataModel { ID = TestBear, Name = TestBear, PrefabName = TestBear, baseLevel = 1, BattleGrowth = new List<BattleGrowthDataTest>() };
+        db.EncounterData.AddValue(bear);
+        var bears = new EncounterPartyDataModelTest { _ID = TestBearPack, Name = TestBearPack, ExperiencePoint = WolfPackExp };
+        bears.Formations.Add(new EncounterFormationTest { Monster = bear, Position = new Vector2(1, 1), ReplaceHealth = true, HealthMonster = WolfHealth });
+        db.EncounterPartyData.AddValue(bears);
         var cup = new Tournament { _ID = TestCup, Name = TestCup, TargetEncounterID = TestBear };
         cup.EncounterPartyOrder.Add(TestWolfPack);
         cup.Reward.Money = TestCupMoney;
@@ -67,6 +74,10 @@ public static partial class GameData
         db.SkirmishDatabase.AddValue(skirmish);
 
         AddText(db, "L_TournamentNextRound", (Language.ENGLISH, "Round </RoundNumber> awaits"));
+        Dialogue(MuneratorWin,
+            new TextPhase { name = "Munerator", text = "The masters will fight you now.", next = 1 },
+            new SendMessagePhase { message = "AddFact", metadata = TestCupFact + "|1", next = 2 },
+            new EndPhase());
     }
 
     static void AddScore(Database db, string id, float value)

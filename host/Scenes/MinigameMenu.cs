@@ -13,6 +13,8 @@ public static class MiniGames
     public static ShoppingGame Shopping { get; private set; }
     public static TournamentController Tournament { get; private set; }
     public static SkirmishController Skirmish { get; private set; }
+    /// <summary>The arena room's board that opens the tournament menu.</summary>
+    public const string TournamentBoard = "TournamentBoard";
 
     /// <summary>The shopping game's grid templates by name: the one to follow, two strangers and the BauBau.</summary>
     public const string Mother = "Mother", Merchant = "Merchant", Guard = "Guard", BauBau = "BauBau";
@@ -26,7 +28,7 @@ public static class MiniGames
         var arena = GameData.AddArea(map, GameData.ArenaArea, AreaTest.AreaTypes.City);
         GameData.AddRoom(map, arena, GameData.ArenaRoom);
         Rooms.Register(GameData.ArenaArea, AreaTest.AreaTypes.City, ArenaRoom());
-        Resources.Register("encounter/" + GameData.TestBear, EncounterPrefab(GameData.TestBear));
+        Resources.Register("encounter/" + GameData.TestBear, BattleArena.Monster(GameData.TestBear));
 
         var canvas = Game.UI("MiniGameCanvas", null);
         canvas.SetActive(false);
@@ -341,7 +343,7 @@ public static class MiniGames
         controller.RewardUIHolder = Game.UI("TournamentReward", go.transform);
         controller.TournamentGenerator = list;
         controller.EndBattleDest = GameData.ArenaRoom + "," + GameData.ArenaPortal;
-        controller.EndWinDialogue = string.Empty;
+        controller.EndWinDialogue = GameData.MuneratorWin.ToString();
         controller.EndLoseDialogue = string.Empty;
         var preview = new GameObject("EncounterPreview");
         preview.transform.SetParent(go.transform, false);
@@ -397,16 +399,6 @@ public static class MiniGames
         return controller;
     }
 
-    /// <summary>The tournament's target as the encounter bundle holds it: the model with its animator.</summary>
-    static GameObject EncounterPrefab(string name)
-    {
-        var go = new GameObject(name);
-        go.SetActive(false);
-        go.AddComponent<Animator>();
-        go.AddComponent<Calberix.core.Encounter>();
-        return Engine.MakePrefab(go);
-    }
-
     // ---- the arena room ----
 
     /// <summary>The arena's back room: its trainer portal, and two NPC fencers duelling, each with its animated model.</summary>
@@ -422,6 +414,13 @@ public static class MiniGames
         portal.transform.localPosition = new Vector3(0f, 0f, -8f);
         portal.AddComponent<BoxCollider>().isTrigger = true;
         portal.AddComponent<PortalTrigger>();
+
+        // The tournament's board: at it, the player's interact opens the tournament menu.
+        var board = new GameObject(TournamentBoard);
+        board.transform.SetParent(room.transform, false);
+        board.transform.localPosition = new Vector3(-3f, 0f, 3f);
+        board.AddComponent<BoxCollider>().isTrigger = true;
+        board.AddComponent<ArenaBoard>().Menu = nameof(TournamentUIEvent);
 
         var duel = new GameObject("Duel");
         duel.transform.SetParent(room.transform, false);
@@ -439,6 +438,40 @@ public static class MiniGames
         var model = new GameObject("Model");
         model.transform.SetParent(fighter.transform, false);
         model.AddComponent<Animator>();
+        model.AddComponent<FencerClips>();
         return fighter;
+    }
+}
+
+/// <summary>
+/// A board of the arena, as its scene object does it: while the leader's reach is at it, the player's interact
+/// (Confirm) opens the board's menu by raising the UI event (named by Menu, opened with true) that the menu's
+/// controller listens to.
+/// </summary>
+public class ArenaBoard : MonoBehaviour
+{
+    public string Menu;
+
+    void OnTriggerEnter(Collider other)
+    {
+        if (other.tag == "Interaction" && !EventManager.Instance.HasListener<Interact>(Open))
+            EventManager.Instance.AddListener<Interact>(Open);
+    }
+
+    void OnTriggerExit(Collider other)
+    {
+        if (other.tag == "Interaction")
+            EventManager.Instance.RemoveListener<Interact>(Open);
+    }
+
+    void OnDisable()
+    {
+        if (EventManager.Instance)
+            EventManager.Instance.RemoveListener<Interact>(Open);
+    }
+
+    void Open(Interact e)
+    {
+        EventManager.Instance.TriggerEvent((GameEvent)System.Activator.CreateInstance(typeof(GameEvent).Assembly.GetType(Menu), new object[] { true }));
     }
 }

@@ -1,13 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Rewired;
+using Calberix.battle;
+using UnityEngine.EventSystems;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The shopping game (job 27), duels, tournament and a lost skirmish up to the battle or war hand-over and back (28), and
+/// The shopping game (job 27), the NPC duel, the tournament fought in battle and a lost skirmish up to the war hand-over and back (28), and
 /// the minigame menu with its rewards and leaderboard (30), in the world of a new game started from the title.
 /// </summary>
 public class MinigameMenuTests : GameTest
@@ -288,85 +289,6 @@ public class MinigameMenuTests : GameTest
     }
 
     [Fact]
-    public void ATournamentWonInTheArenaPaysItsRewardAndIsMarkedComplete()
-    {
-        int gold = PartyManager.Instance.Inventory.Gold;
-        var tournament = MiniGames.Tournament;
-        EventManager.Instance.TriggerEvent(new TournamentUIEvent(true));
-        Assert.True(tournament.TournamentUIHolder.activeInHierarchy);
-        Assert.Equal(PlayerController.PlayerControllerState.Sequence, Player.ControllerState);
-        Engine.Step(2);
-
-        // Only the open tournament is listed; selecting it shows its details and its last opponent.
-        var rows = Rows(tournament.TournamentGenerator);
-        Assert.Equal(1, rows.childCount);
-        var row = rows.GetChild(0).GetComponent<TournamentData>();
-        Assert.Equal(GameData.TestCup, row.NameText.text);
-        Assert.False(row.IsComplete.gameObject.activeSelf);
-        var inspect = tournament.TournamentUIHolder.GetComponentInChildren<InspectTournament>();
-        Assert.Equal(GameData.TestCup.ToLower(), inspect.NameText.text);
-        Assert.Equal("1", inspect.RoundAmountText.text);
-        Assert.Equal(GameData.TestCupMoney.ToString(), inspect.MoneyRewardText.text);
-        Assert.Equal(GameData.TestBear, tournament.PosTargetEncounter.GetChild(0).name);
-
-        // Entering it hands the first round to the battle, which brings the player back to the arena.
-        Game.Click(row.GetComponent<Button>());
-        Sure();
-        string arena, party;
-        var data = TakeHandOver(out arena, out party);
-        Assert.Equal("Arena Ostia", arena);
-        Assert.Equal(GameData.TestWolfPack, party);
-        Assert.Equal("Tournament", data.Message);
-        Assert.True(data.mustLose);
-        Assert.Equal(GameData.ArenaRoom + "," + GameData.ArenaPortal, data.WorldDestination);
-        Assert.False(tournament.TournamentUIHolder.activeInHierarchy);
-
-        Return(data, "EndWin");
-        Assert.True(Engine.RunUntil(() => tournament.RewardUIHolder.activeInHierarchy, 1200));
-        Assert.Equal(GameData.ArenaRoom, AreaController.Instance.CurrSubAreaData.prefabName);
-        Assert.Equal(gold + GameData.TestCupMoney, PartyManager.Instance.Inventory.Gold);
-        Assert.Equal(2, PartyManager.Instance.Inventory.GetStackItem(GameData.RewardPotion));
-        Assert.Equal(1, Fact("TournamentComplete " + GameData.TestCup));
-
-        // Confirm closes the reward; the player walks again and the list marks the tournament done.
-        Minigames.Tap(KeyCode.Return);
-        Assert.True(Engine.RunUntil(() => Game.InControl(), 300));
-        Assert.False(tournament.RewardUIHolder.activeInHierarchy);
-        EventManager.Instance.TriggerEvent(new TournamentUIEvent(true));
-        Engine.Step(2);
-        Assert.True(rows.GetChild(0).GetComponent<TournamentData>().IsComplete.gameObject.activeSelf);
-    }
-
-    [Fact]
-    public void AnUnlockedTournamentLostGivesNothingAndFreesThePlayer()
-    {
-        int gold = PartyManager.Instance.Inventory.Gold;
-        var tournament = MiniGames.Tournament;
-        PartyManager.Instance.WorldInfo.NewFact(GameData.TestCupFact, 1);
-        EventManager.Instance.TriggerEvent(new TournamentUIEvent(true));
-        Engine.Step(2);
-        var rows = Rows(tournament.TournamentGenerator);
-        Assert.Equal(2, rows.childCount);
-        var masters = rows.GetChild(1).GetComponent<TournamentData>();
-        Assert.Equal(GameData.TestCupLocked, masters.NameText.text);
-
-        Game.Click(masters.GetComponent<Button>());
-        Sure();
-        string arena, party;
-        var data = TakeHandOver(out arena, out party);
-        Assert.Equal(GameData.TestWolfPack, party);
-        Assert.True(GlobalGameStatus.Instance.StateStatus[(int)GlobalGameStatus.GameState.LOCK_MOVEMENT]);
-
-        Return(data, "EndLose");
-        Assert.True(Engine.RunUntil(() => Game.InControl() && !GlobalGameStatus.Instance.StateStatus[(int)GlobalGameStatus.GameState.LOCK_MOVEMENT], 1200));
-        Engine.Step(30);
-        Assert.False(tournament.RewardUIHolder.activeInHierarchy);
-        Assert.Equal(gold, PartyManager.Instance.Inventory.Gold);
-        Assert.Equal(0, Fact("Tournament " + GameData.TestCupLocked));
-        Assert.Equal(PlayerController.PlayerControllerState.Normal, Player.ControllerState);
-    }
-
-    [Fact]
     public void ASkirmishLostInTheWarGivesNothing()
     {
         int gold = PartyManager.Instance.Inventory.Gold;
@@ -385,112 +307,171 @@ public class MinigameMenuTests : GameTest
         Assert.Equal(0, Fact("Skirmish " + GameData.TestSkirmish));
     }
 
+    // ---- the tournament, opened at the arena's board and fought through the battle ----
+
+    /// <summary>The game's teleport into the arena room; the leader's reach at the tournament board and Return: the menu.</summary>
+    static TournamentController OpenTournament()
+    {
+        if (AreaController.Instance.CurrSubAreaData.prefabName != GameData.ArenaRoom)
+        {
+            CalberixSharedEvents.Teleport(GameData.ArenaRoom + "," + GameData.ArenaPortal);
+            Assert.True(Engine.RunUntil(() => AreaController.Instance.CurrSubAreaData.prefabName == GameData.ArenaRoom && Free(), 1200));
+        }
+        AreaController.Instance.CurrRoom.transform.Find(MiniGames.TournamentBoard).SendMessage("OnTriggerEnter", Reach);
+        Minigames.Tap(KeyCode.Return);
+        var tournament = MiniGames.Tournament;
+        Assert.True(tournament.TournamentUIHolder.activeInHierarchy);
+        Assert.Equal(PlayerController.PlayerControllerState.Sequence, Player.ControllerState);
+        Engine.Step(2);
+        return tournament;
+    }
+
+    static bool Over(BattleController controller)
+    {
+        var p = controller.phase;
+        return p == BattlePhase.EndWin || p == BattlePhase.EndLose || p == BattlePhase.CalculateResult || p == BattlePhase.ResultScreen;
+    }
+
+    /// <summary>
+    /// The round's battle, from the keyboard: on each turn the attack (right, Return on the command and on the foe the
+    /// cursor starts on) until it ends; a win's results are confirmed, and the level-up's points put on strength.
+    /// Returns the foe met.
+    /// </summary>
+    static string Fight()
+    {
+        Assert.True(Engine.RunUntil(() => Battle.Instance != null && Battle.Instance.Controller != null && Battle.Instance.Controller.phase == BattlePhase.Command, 3000));
+        var controller = Battle.Instance.Controller;
+        string foe = Battle.Instance.encounterList[0].Character._ID;
+        for (int turn = 0; turn < 10 && Engine.RunUntil(() => controller.phase == BattlePhase.Command || Over(controller), 5000) && !Over(controller); turn++)
+        {
+            Engine.RunSeconds(0.5f);
+            Minigames.Tap(KeyCode.RightArrow);
+            Minigames.Tap(KeyCode.Return);
+            Minigames.Tap(KeyCode.Return);
+            Assert.True(Engine.RunUntil(() => controller.phase != BattlePhase.Command, 600), "the command was not taken");
+        }
+        Assert.True(Engine.RunUntil(() => Over(controller), 5000));
+        if (controller.phase == BattlePhase.EndLose)
+            return foe;
+        var results = Battle.Instance.ResultScreen.GetComponentInChildren<ResultScreenController>();
+        Assert.True(Engine.RunUntil(() => controller.phase == BattlePhase.ResultScreen && results.IsAnimationFinished(), 8000));
+        Engine.RunSeconds(0.5f);
+        Minigames.Tap(KeyCode.Return);
+        var hero = PartyManager.Instance.CharacterParty[0];
+        if (hero.AttributePoint > 0)
+        {
+            Assert.True(Engine.RunUntil(() => EventSystem.current.currentSelectedGameObject != null && EventSystem.current.currentSelectedGameObject.name == "STR", 300));
+            while (hero.AttributePoint > 0 && EventSystem.current.currentSelectedGameObject.name == "STR")
+            {
+                int points = hero.AttributePoint;
+                Minigames.Tap(KeyCode.RightArrow);
+                Minigames.Tap(KeyCode.Return);
+                Engine.RunSeconds(0.5f);
+                Minigames.Tap(KeyCode.Return);
+                Engine.Step(2);
+                if (hero.AttributePoint == points)
+                    break;
+            }
+        }
+        return foe;
+    }
+
+    /// <summary>
+    /// Job 28: at the arena's board the one open tournament is entered; its round is the real battle against the wolf
+    /// pack, won; back in the arena the Munerator's words open the masters' cup, the reward is paid and Return closes it,
+    /// and the board lists both cups, the first one done.
+    /// </summary>
+    [Fact]
+    public void ATournamentEnteredAtTheArenaBoardIsWonInBattleAndTheMunaratorOpensTheMastersCup()
+    {
+        int gold = PartyManager.Instance.Inventory.Gold;
+        var tournament = OpenTournament();
+        var rows = Rows(tournament.TournamentGenerator);
+        Assert.Equal(1, rows.childCount);
+        var row = rows.GetChild(0).GetComponent<TournamentData>();
+        Assert.Equal(GameData.TestCup, row.NameText.text);
+        var inspect = tournament.TournamentUIHolder.GetComponentInChildren<InspectTournament>();
+        Assert.Equal("1", inspect.RoundAmountText.text);
+        Assert.Equal(GameData.TestBear, tournament.PosTargetEncounter.GetChild(0).name);
+
+        Game.Click(row.GetComponent<Button>());
+        Sure();
+        Assert.Equal(GameData.TestWolf, Fight());
+        Assert.True(Engine.RunUntil(() => Game.Get<GameObject>(UnityEngine.Object.FindObjectOfType<CalberixDialogueGUI>(), "DialogueWindow").activeInHierarchy, 3000));
+        Assert.Equal(GameData.ArenaRoom, AreaController.Instance.CurrSubAreaData.prefabName);
+        Assert.Equal(0, Fact(GameData.TestCupFact));
+        Minigames.Tap(KeyCode.Return);
+        Assert.True(Engine.RunUntil(() => tournament.RewardUIHolder.activeInHierarchy, 600));
+        Assert.Equal(1, Fact(GameData.TestCupFact));
+        Assert.Equal(gold + GameData.TestCupMoney, PartyManager.Instance.Inventory.Gold);
+        Assert.Equal(2, PartyManager.Instance.Inventory.GetStackItem(GameData.RewardPotion));
+        Assert.Equal(1, Fact("TournamentComplete " + GameData.TestCup));
+
+        Minigames.Tap(KeyCode.Return);
+        Assert.True(Engine.RunUntil(Free, 300));
+        OpenTournament();
+        Assert.Equal(2, rows.childCount);
+        Assert.True(rows.GetChild(0).GetComponent<TournamentData>().IsComplete.gameObject.activeSelf);
+        Assert.Equal(GameData.TestCupLocked, rows.GetChild(1).GetComponent<TournamentData>().NameText.text);
+    }
+
+    /// <summary>
+    /// Job 28: the masters' cup, open: its first round won in battle, the Munerator calls round 2 and Return starts it
+    /// against the bears; the leader comes to it on his last health point and falls: no reward, the player is free.
+    /// </summary>
+    [Fact]
+    public void TheMastersCupsSecondRoundAgainstTheBearsLostInBattleGivesNothingAndFreesThePlayer()
+    {
+        int gold = PartyManager.Instance.Inventory.Gold;
+        PartyManager.Instance.WorldInfo.NewFact(GameData.TestCupFact, 1);
+        var tournament = OpenTournament();
+        Game.Click(Rows(tournament.TournamentGenerator).GetChild(1).GetComponent<Button>());
+        Sure();
+        Assert.Equal(GameData.TestWolf, Fight());
+
+        DialoguePopUp balloon = null;
+        Assert.True(Engine.RunUntil(() => (balloon = UnityEngine.Object.FindObjectOfType<DialoguePopUp>()) != null, 3000));
+        Assert.Equal("Round 2 awaits", balloon.DialogueText.text);
+        Assert.Same(GlobalGameStatus.Instance.RegisteredObject["Munerator"], balloon.TalkingObj1);
+        var hero = PartyManager.Instance.CharacterParty[0];
+        hero.Health.Decrease(hero.Health.Value - 1);
+        Engine.Step(30);
+        Minigames.Tap(KeyCode.Return);
+        Assert.Equal(GameData.TestBear, Fight());
+
+        Assert.True(Engine.RunUntil(() => Free() && AreaController.Instance.CurrSubAreaData.prefabName == GameData.ArenaRoom, 3000));
+        Engine.Step(30);
+        Assert.False(tournament.RewardUIHolder.activeInHierarchy);
+        Assert.Equal(gold, PartyManager.Instance.Inventory.Gold);
+        Assert.Equal(0, Fact("TournamentComplete " + GameData.TestCupLocked));
+    }
+
     // ---- the NPC duel in the arena ----
 
-    /// <summary>Walks the player into the arena room (through the game's teleport) and returns its duel.</summary>
-    static DuelController ArenaDuel()
+    /// <summary>
+    /// Job 28: two NPCs duel in the arena room, played by their clips' events: each turn the moves clash, the winner's
+    /// strike hits the other (a lower move beats the next, the last beats the first), both go back to rest and duel on.
+    /// </summary>
+    [Fact]
+    public void TwoNpcsDuelInTheArenaTurnAfterTurn_EachMoveBeatsTheNextAndTheLastBeatsTheFirst()
     {
         CalberixSharedEvents.Teleport(GameData.ArenaRoom + "," + GameData.ArenaPortal);
         DuelController duel = null;
         Assert.True(Engine.RunUntil(() => AreaController.Instance.CurrPrefab != null &&
-            (duel = AreaController.Instance.CurrPrefab.GetComponentInChildren<DuelController>()) != null && Game.InControl(), 1200));
-        return duel;
-    }
-
-    /// <summary>The fighter's animation event, as its clip would send it.</summary>
-    static void Event(GameObject fighter, string message)
-    {
-        fighter.GetComponentInChildren<NPCDuelerStatus>().SendMessage(message);
-    }
-
-    /// <summary>
-    /// One turn with the moves given (the duel's test command): waits for the moves, ends the clash animations,
-    /// sends the winner's hit, ends the last animations and readies both. Returns the fighter hit (0 on a draw).
-    /// </summary>
-    static int Turn(DuelController duel, int move1, int move2)
-    {
-        duel.TestCommand = true;
-        duel.CommandF1 = move1;
-        duel.CommandF2 = move2;
+            (duel = AreaController.Instance.CurrPrefab.GetComponentInChildren<DuelController>()) != null && Free(), 1200));
         Animator a1 = duel.Fighter1.GetComponentInChildren<Animator>(), a2 = duel.Fighter2.GetComponentInChildren<Animator>();
-        Assert.True(Engine.RunUntil(() => a1.GetInteger("State") == move1 + 1 && a2.GetInteger("State") == move2 + 1, 600));
-        Assert.False(duel.Fighter1.GetComponentInChildren<NPCDuelerStatus>().IsReadyNextTurn);
-        a1.ResetTrigger("Continue");
-        a2.ResetTrigger("Continue");
-        Event(duel.Fighter1, "FinishAnimationState");
-        Event(duel.Fighter2, "FinishAnimationState");
-        Engine.Step(2);
-
-        int hit = a1.GetInteger("State") == 5 ? 1 : a2.GetInteger("State") == 5 ? 2 : 0;
-        if (hit == 0)
+        duel.TestCommand = true;
+        foreach (var (move1, move2, hit) in new[] { (0, 1, 2), (0, 2, 1), (2, 1, 1), (1, 1, 0) })
         {
-            Assert.Equal(4, a1.GetInteger("State"));
-            Assert.Equal(4, a2.GetInteger("State"));
-            Assert.True(a1.GetBool("Continue") && a2.GetBool("Continue"));
+            duel.CommandF1 = move1;
+            duel.CommandF2 = move2;
+            Assert.True(Engine.RunUntil(() => a1.GetInteger("State") == move1 + 1 && a2.GetInteger("State") == move2 + 1, 600));
+            // The clash ends; the one hit (state 5) or both on a draw (state 4); then both at rest, ready again.
+            Assert.True(Engine.RunUntil(() => a1.GetInteger("State") >= 4 || a2.GetInteger("State") >= 4, 120));
+            Assert.Equal(hit, a1.GetInteger("State") == 5 ? 1 : a2.GetInteger("State") == 5 ? 2 : 0);
+            Assert.True(Engine.RunUntil(() => a1.GetInteger("State") == 0 && a2.GetInteger("State") == 0, 120));
+            Assert.True(Engine.RunUntil(() => duel.Fighter1.GetComponentInChildren<NPCDuelerStatus>().IsReadyNextTurn
+                && duel.Fighter2.GetComponentInChildren<NPCDuelerStatus>().IsReadyNextTurn, 120));
         }
-        else
-        {
-            // The winner strikes on; the one hit waits for the strike's hit event.
-            Animator winner = hit == 1 ? a2 : a1, loser = hit == 1 ? a1 : a2;
-            Assert.True(winner.GetBool("Continue"));
-            Assert.False(loser.GetBool("Continue"));
-            Event(hit == 1 ? duel.Fighter2 : duel.Fighter1, "SendHitEvent");
-            Assert.True(loser.GetBool("Continue"));
-        }
-        Event(duel.Fighter1, "FinishAnimationState");
-        Event(duel.Fighter2, "FinishAnimationState");
-        Engine.Step(2);
-        Assert.Equal(0, a1.GetInteger("State"));
-        Assert.Equal(0, a2.GetInteger("State"));
-        Event(duel.Fighter1, "ReadyNextTurn");
-        Event(duel.Fighter2, "ReadyNextTurn");
-        Engine.Step(2);
-        return hit;
-    }
-
-    [Fact]
-    public void TwoNpcsDuelInTheArenaTurnAfterTurn_EachMoveBeatsTheNextAndTheLastBeatsTheFirst()
-    {
-        var duel = ArenaDuel();
-        Assert.NotNull(duel.Fighter1.GetComponentInChildren<NPCDuelerStatus>());
-        Assert.Equal(0, duel.Fighter1.GetComponentInChildren<Animator>().GetInteger("State"));
-        Assert.Equal(2, Turn(duel, 0, 1));
-        Assert.Equal(1, Turn(duel, 0, 2));
-        Assert.Equal(1, Turn(duel, 2, 1));
-        Assert.Equal(0, Turn(duel, 1, 1));
-    }
-
-    [Fact]
-    public void BetweenRoundsTheArenaMasterCallsTheNextRoundAndTheLastWinEndsTheTournament()
-    {
-        int gold = PartyManager.Instance.Inventory.Gold;
-        var tournament = MiniGames.Tournament;
-        PartyManager.Instance.WorldInfo.NewFact(GameData.TestCupFact, 1);
-        EventManager.Instance.TriggerEvent(new TournamentUIEvent(true));
-        Engine.Step(2);
-        Game.Click(Rows(tournament.TournamentGenerator).GetChild(1).GetComponent<Button>());
-        Sure();
-        string arena, party;
-        Return(TakeHandOver(out arena, out party), "EndWin");
-
-        // Back in the arena the Munerator announces round 2 and waits for Confirm.
-        DialoguePopUp balloon = null;
-        Assert.True(Engine.RunUntil(() => (balloon = UnityEngine.Object.FindObjectOfType<DialoguePopUp>()) != null, 1200));
-        Assert.Equal("Round 2 awaits", balloon.DialogueText.text);
-        Assert.Same(GlobalGameStatus.Instance.RegisteredObject["Munerator"], balloon.TalkingObj1);
-        Engine.Step(30);
-        Assert.Null(Game.Get<string>(WorldSceneManager._Instance, "_NextResourceToLoad"));
-        // Confirm asks for the next battle; the test takes it before the world manager acts on it.
-        UnityEngine.Input.Press(KeyCode.Return);
-        Engine.Step(1);
-        UnityEngine.Input.Release(KeyCode.Return);
-        var data = TakeHandOver(out arena, out party);
-        Assert.Equal(GameData.TestBearPack, party);
-        Assert.False(tournament.RewardUIHolder.activeInHierarchy);
-
-        Return(data, "EndWin");
-        Assert.True(Engine.RunUntil(() => tournament.RewardUIHolder.activeInHierarchy, 1200));
-        Assert.Equal(gold, PartyManager.Instance.Inventory.Gold);
-        Assert.Equal(1, Fact("TournamentComplete " + GameData.TestCupLocked));
     }
 }
