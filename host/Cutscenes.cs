@@ -1,7 +1,7 @@
 // The cutscene assets (Flux sequences under Resources "Cinematics/...") are not here. A blank one stands in for each
-// cutscene the start reaches: its Flux sequence shows nothing for its length, sets the story progress the cutscene
-// sets (the party leader's model set), and then ends the way the game's cutscenes end, with EndCinematicsFlux
-// (autosave in a safe room, back to the world).
+// cutscene the start reaches: its Flux sequence shows nothing for its length, sets the party leader's model set as the
+// cutscene does (its ModelChanger and the story progress), and then ends the way the game's cutscenes end, with
+// EndCinematicsFlux (autosave in a safe room, back to the world).
 using Flux;
 using UnityEngine;
 
@@ -19,8 +19,8 @@ public static class Cutscenes
         var sequenceRoot = new GameObject(name + " Sequence");
         sequenceRoot.SetActive(false);
         sequenceRoot.AddComponent<FSequence>();
-        var progress = Event<FSetStoryProgression>(sequenceRoot, "Story Progression", 0f);
-        progress.DataSet = new[] { new Vector2Integer { x = (int)PartyMember.Leader, y = LeaderModelSet } };
+        var model = Event<FSetModel>(sequenceRoot, "Set Character Model", 0f);
+        model.Sets = new[] { new FSetModel.ModelSet { ModelID = GameData.Leader, NewModelType = LeaderModelSet } };
         Resources.Register(WorldSceneManager.PathToScene + path, Player(name, sequenceRoot, BlankLength));
     }
 

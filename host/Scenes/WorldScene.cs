@@ -103,6 +103,7 @@ public static class WorldScene
         pivot.transform.SetParent(leader.transform, false);
         leader.AddComponent<Animator>();
         leader.AddComponent<AkAudioListener>();
+        Characters.ModelSets(leader, GameData.Leader);
         var player = leader.AddComponent<PlayerController>();
         player.walkSpeed = 2f;
         player.runSpeed = 5f;

@@ -16,8 +16,6 @@ public class MinigameTests : GameTest
     public MinigameTests()
     {
         NewGame();
-        // The leader's model set as the story leaves it after the opening (whose blank stand-in sets none).
-        PartyManager.Instance.StoryProgression.ChangeModelData(GameData.Leader, 1);
         EventManager.Instance.AddListener<CloseMiniGameScoreEvent>(e => scores.Add(e));
     }
 
@@ -80,7 +78,10 @@ public class MinigameTests : GameTest
     [Fact]
     public void ArcheryRoundScoresTheFoesHitAndEndsWithItsScoreWhenTheClockRunsOut()
     {
+        // The opening set the leader's outfit through his ModelChanger; archery shows the thrower in it.
+        Assert.Equal(Cutscenes.LeaderModelSet, PartyManager.Instance.CharacterParty[0].GetComponent<ModelChanger>().CurrentModelSet);
         var game = StartArchery();
+        Assert.True(game.transform.Find("PlayerModel" + Cutscenes.LeaderModelSet).gameObject.activeSelf);
         Assert.Equal(4, Field(game).Count);
         Assert.Single(Field(game).FindAll(t => t.Dis >= 0));
         // The noble stands on the gold pillar.
