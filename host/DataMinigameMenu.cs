@@ -53,6 +53,9 @@ public static partial class GameData
         for (int i = 0; i < ShoppingRivalScores.Length; i++)
             db.MiniGameLeaderboard.AddValue(new MiniGameData("Rival" + (i + 1), "Rival" + (i + 1), ShoppingRivalScores[i], i + 1, MiniGameType.BuyThing));
 
+        // The tournaments' rounds take the leader past level 2: the points of the next levels.
+        for (int level = 3; level <= 5; level++)
+            db.AttributePointData.AddValue(new AttributePoint { Level = level, Point = Level2Points });
         var bear = new EncounterDataModel { ID = TestBear, Name = TestBear, PrefabName = TestBear, baseLevel = 1, BattleGrowth = new List<BattleGrowthDataTest>() };
         db.EncounterData.AddValue(bear);
         var bears = new EncounterPartyDataModelTest { _ID = TestBearPack, Name = TestBearPack, ExperiencePoint = WolfPackExp };

@@ -10,6 +10,7 @@
 //   --shop         once the world has started, buy two potions from the shop keeper and use one from the menu
 //   --settings     open Settings on the title, print each tab's options, go Back
 //   --battle       a new game; the party meets the wolf in its den and fights it to the results and back (BattleDemo)
+//   --arena        a new game; in the arena room the NPCs duel, and the tournaments are played from the board (ArenaDemo)
 using System;
 using System.Linq;
 using UnityEngine;
@@ -33,6 +34,7 @@ public static class Program
             else if (args[i] == "--shop") WorldMenus.ShopAtStart = true;
             else if (args[i] == "--settings") SettingsScreen.ShowOnTitle = true;
             else if (args[i] == "--battle") newGame = BattleDemo.PlayAtStart = true;
+            else if (args[i] == "--arena") newGame = ArenaDemo.PlayAtStart = true;
         }
 
         // The saves go under the user's documents folder (CalberixBackend.SavePath), which a player's machine has.

@@ -45,6 +45,8 @@ public static class MiniGames
             Game.Set(popUps, "DialoguePopUpObj", Balloon());
         if (StartGame >= 0)
             canvas.AddComponent<PlayAtStart>();
+        if (ArenaDemo.PlayAtStart)
+            new GameObject("ArenaDemo").AddComponent<ArenaDemo>();
     }
 
     /// <summary>The host's --minigame option: the minigame (MiniGameType number) that a dialogue starts once the world has started.</summary>

@@ -361,17 +361,13 @@ public class MinigameMenuTests : GameTest
         if (hero.AttributePoint > 0)
         {
             Assert.True(Engine.RunUntil(() => EventSystem.current.currentSelectedGameObject != null && EventSystem.current.currentSelectedGameObject.name == "STR", 300));
-            while (hero.AttributePoint > 0 && EventSystem.current.currentSelectedGameObject.name == "STR")
-            {
-                int points = hero.AttributePoint;
+            for (int points = hero.AttributePoint; points > 0; points--)
                 Minigames.Tap(KeyCode.RightArrow);
-                Minigames.Tap(KeyCode.Return);
-                Engine.RunSeconds(0.5f);
-                Minigames.Tap(KeyCode.Return);
-                Engine.Step(2);
-                if (hero.AttributePoint == points)
-                    break;
-            }
+            Minigames.Tap(KeyCode.Return);
+            Engine.RunSeconds(0.5f);
+            Minigames.Tap(KeyCode.Return);
+            Engine.Step(2);
+            Assert.Equal(0, hero.AttributePoint);
         }
         return foe;
     }
