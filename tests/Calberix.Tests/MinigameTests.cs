@@ -432,10 +432,10 @@ public class MinigameTests : GameTest
         return Game.Get<int>(arena, "Points");
     }
 
-    /// <summary>The brawler's slash (Attack pressed and let go) lands on the monster: the sword's hit box touches its model.</summary>
+    /// <summary>The brawler's slash (Attack, the space bar, pressed and let go) lands on the monster: the sword's hit box touches its model.</summary>
     static void Slash(BEU_Manager arena, BEU_Enemy monster)
     {
-        Game.PressAction("Attack");
+        Minigames.Tap(KeyCode.Space);
         Brawler(arena).MeleeCollider.SendMessage("OnTriggerEnter", monster.GetComponentsInChildren<Collider>()[1]);
         Engine.RunSeconds(BrawlerClips.SwingLength);
     }
@@ -551,10 +551,10 @@ public class MinigameTests : GameTest
         // Held 2.5 s (of the 5 that give the full blow), the charge drains 2 AP a second and deals half the damage.
         Engine.RunSeconds(3f);
         Assert.Equal(MonsterArena.MaxAP, brawler.AP);
-        Rewired.ReInput.PressAction("Attack");
+        Input.Press(KeyCode.Space);
         Engine.RunSeconds(2.5f);
         Assert.InRange(brawler.AP, 4.9f, 5.1f);
-        Rewired.ReInput.ReleaseAction("Attack");
+        Input.Release(KeyCode.Space);
         Engine.RunSeconds(0.2f);
         brawler.MeleeCollider.SendMessage("OnTriggerEnter", golem.GetComponentsInChildren<Collider>()[1]);
         Assert.InRange(golem.Health, golem.MaxHealth - MonsterArena.ChargeDamage / 2, golem.MaxHealth - MonsterArena.ChargeDamage / 2 + 1);
@@ -586,11 +586,11 @@ public class MinigameTests : GameTest
         arena._TrapOnField[arena._TrapOnField.Count - 1].SendMessage("OnTriggerEnter", body);
         Assert.NotNull(brawler.GetComponentInChildren<BEU_RemoveStatusEffect>());
         var start = brawler.transform.position;
-        Rewired.ReInput.SetActionAxis("Vertical", 1f);
+        Input.Press(KeyCode.UpArrow);
         Engine.RunSeconds(1.5f);
         Assert.Equal(start, brawler.transform.position);
         Engine.RunSeconds(1f);
-        Rewired.ReInput.SetActionAxis("Vertical", 0f);
+        Input.Release(KeyCode.UpArrow);
         Assert.NotEqual(start, brawler.transform.position);
         Assert.Null(brawler.GetComponentInChildren<BEU_RemoveStatusEffect>());
 
