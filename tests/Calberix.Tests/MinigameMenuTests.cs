@@ -309,8 +309,8 @@ public class MinigameMenuTests : GameTest
 
     // ---- the tournament, opened at the arena's board and fought through the battle ----
 
-    /// <summary>The game's teleport into the arena room; the leader's reach at the tournament board and Return: the menu.</summary>
-    static TournamentController OpenTournament()
+    /// <summary>The game's teleport into the arena room; the leader's reach at the tournament board and Return (or the key given): the menu.</summary>
+    static TournamentController OpenTournament(KeyCode confirm = KeyCode.Return)
     {
         if (AreaController.Instance.CurrSubAreaData.prefabName != GameData.ArenaRoom)
         {
@@ -318,7 +318,7 @@ public class MinigameMenuTests : GameTest
             Assert.True(Engine.RunUntil(() => AreaController.Instance.CurrSubAreaData.prefabName == GameData.ArenaRoom && Free(), 1200));
         }
         AreaController.Instance.CurrRoom.transform.Find(MiniGames.TournamentBoard).SendMessage("OnTriggerEnter", Reach);
-        Minigames.Tap(KeyCode.Return);
+        Minigames.Tap(confirm);
         var tournament = MiniGames.Tournament;
         Assert.True(tournament.TournamentUIHolder.activeInHierarchy);
         Assert.Equal(PlayerController.PlayerControllerState.Sequence, Player.ControllerState);
@@ -414,13 +414,15 @@ public class MinigameMenuTests : GameTest
     /// <summary>
     /// Job 28: the masters' cup, open: its first round won in battle, the Munerator calls round 2 and Return starts it
     /// against the bears; the leader comes to it on his last health point and falls: no reward, the player is free.
+    /// The board is opened with a pad's A button (Confirm in the pad's map).
     /// </summary>
     [Fact]
     public void TheMastersCupsSecondRoundAgainstTheBearsLostInBattleGivesNothingAndFreesThePlayer()
     {
         int gold = PartyManager.Instance.Inventory.Gold;
         PartyManager.Instance.WorldInfo.NewFact(GameData.TestCupFact, 1);
-        var tournament = OpenTournament();
+        Rewired.ReInput.ConnectJoystick("Xbox Controller");
+        var tournament = OpenTournament(KeyCode.JoystickButton0);
         Game.Click(Rows(tournament.TournamentGenerator).GetChild(1).GetComponent<Button>());
         Sure();
         Assert.Equal(GameData.TestWolf, Fight());
