@@ -6,6 +6,7 @@
 //   --console LINE type LINE into the developer console once the world has started (with --new-game or --load)
 //   --explore      once the world has started, the leader walks from the market into the cave and on (Explore)
 //   --minigame N   once the world has started, start minigame N (MiniGameType: 4 the shopping game) as a dialogue does
+//   --play         with --minigame N: a player answers at the keyboard (knife throwing, fencing, shopping game)
 //   --talk         once the world has started, talk to Finn twice and answer Yes (with --new-game or --load)
 //   --shop         once the world has started, buy two potions from the shop keeper and use one from the menu
 //   --settings     open Settings on the title, print each tab's options, go Back
@@ -30,6 +31,7 @@ public static class Program
             else if (args[i] == "--console" && i + 1 < args.Length) Misc.StartLine = args[++i];
             else if (args[i] == "--explore") Explore.Tour = true;
             else if (args[i] == "--minigame" && i + 1 < args.Length) MiniGames.StartGame = int.Parse(args[++i]);
+            else if (args[i] == "--play") MinigamePlayer.PlayAtStart = true;
             else if (args[i] == "--talk") Story.TalkAtStart = true;
             else if (args[i] == "--shop") WorldMenus.ShopAtStart = true;
             else if (args[i] == "--settings") SettingsScreen.ShowOnTitle = true;

@@ -45,6 +45,8 @@ public static class MiniGames
             Game.Set(popUps, "DialoguePopUpObj", Balloon());
         if (StartGame >= 0)
             canvas.AddComponent<PlayAtStart>();
+        if (MinigamePlayer.PlayAtStart)
+            new GameObject("MinigamePlayer").AddComponent<MinigamePlayer>();
         if (ArenaDemo.PlayAtStart)
             new GameObject("ArenaDemo").AddComponent<ArenaDemo>();
     }

@@ -1,0 +1,119 @@
+// The host's --play option (with --minigame N): a player at the keyboard for the minigames that keys alone play in the
+// host (knife throwing, fencing, the shopping game). He reads what the screen shows (the foe's spot, the fencer's
+// stance, the item the one to follow held), answers well for a while to score, then badly (or not at all) till the
+// game is lost, and confirms its notes with Return. Each key is printed.
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class MinigamePlayer : MonoBehaviour
+{
+    /// <summary>Set by the host's --play option.</summary>
+    public static bool PlayAtStart;
+
+    /// <summary>The good answers before the player stops playing well.</summary>
+    const int GoodAnswers = 3;
+
+    static void Print(string line)
+    {
+        System.Console.WriteLine("[host] player: " + line);
+    }
+
+    IEnumerator Start()
+    {
+        yield return new WaitUntil(() => MiniGames.StartGame >= 0 && Game.InControl());
+        yield return new WaitForSecondsRealtime(3f);
+        switch ((MiniGameType)MiniGames.StartGame)
+        {
+            case MiniGameType.KniveThrowing: yield return Archery(); break;
+            case MiniGameType.Fencing: yield return Fencing(); break;
+            case MiniGameType.BuyThing: yield return Shopping(); break;
+            default: Print("no keyboard player for " + (MiniGameType)MiniGames.StartGame); break;
+        }
+    }
+
+    /// <summary>Throws at the foe's spot while the round waits for a throw; after the good throws, at a bystander's.</summary>
+    IEnumerator Archery()
+    {
+        var game = Minigames.Archery;
+        int throws = 0;
+        while (game.gameObject.activeInHierarchy && !game.isGameover)
+        {
+            yield return null;
+            if (game.gamePhases != PhasesArchery.ONNORMAL)
+                continue;
+            var field = Game.Get<List<ArcheryTargetStatus>>(game, "TargetOnField");
+            bool foe = throws++ < GoodAnswers;
+            int spot = field.FindIndex(t => (t.Dis >= 0) == foe);
+            if (spot < 0)
+                continue;
+            yield return Tap(Minigames.ArcheryKeys[spot], (foe ? "the foe's spot: " : "a bystander's spot: "));
+            yield return new WaitForSeconds(0.5f);
+        }
+    }
+
+    /// <summary>Answers the foe's stance with the move that beats it, later with the one it beats; notes confirmed.</summary>
+    IEnumerator Fencing()
+    {
+        KeyCode[] moves = { KeyCode.UpArrow, KeyCode.RightArrow, KeyCode.DownArrow };
+        yield return new WaitUntil(() => Minigames.FencingArea.MinigameBattle != null && Minigames.FencingArea.MinigameBattle.activeInHierarchy);
+        var duel = Minigames.Fencing;
+        int turn = 0;
+        while (duel.gameObject.activeInHierarchy)
+        {
+            yield return null;
+            yield return Confirm();
+            if (Game.Get<object>(duel, "currState").ToString() != "Preparation" || !Game.Get<bool>(duel, "enemyAttackChoiced"))
+                continue;
+            int foe = Game.Get<int>(duel, "enemyAttack");
+            bool win = turn++ < GoodAnswers;
+            yield return Tap(moves[win ? (foe + 2) % 3 : (foe + 1) % 3], win ? "the move that beats the stance: " : "the move it beats: ");
+            yield return new WaitUntil(() => !duel.gameObject.activeInHierarchy || Game.Get<object>(duel, "currState").ToString() != "Preparation");
+        }
+    }
+
+    /// <summary>Picks the item that the one to follow held, remembered from the flash; then lets the answers time out.</summary>
+    IEnumerator Shopping()
+    {
+        KeyCode[] directions = { KeyCode.UpArrow, KeyCode.LeftArrow, KeyCode.DownArrow, KeyCode.RightArrow };
+        var game = MiniGames.Shopping;
+        var panel = Game.Get<GameObject>(Game.Get<ShoppingGameInputPanel>(game, "InputPanel"), "InputPanel");
+        int picks = 0;
+        while (game.gameObject.activeInHierarchy)
+        {
+            yield return null;
+            yield return Confirm();
+            if (!panel.activeInHierarchy || picks >= GoodAnswers)
+                continue;
+            var rounds = Game.Get<List<ShoppingGame.Round>>(game, "Rounds");
+            var shown = rounds[Game.Get<int>(game, "CurrRound")].Rounds[Game.Get<int>(game, "inputIndex")];
+            Sprite remembered = shown.Grids.First(g => g.State == ShoppingGame.GridState.True).ItemIcon;
+            int slot = System.Array.FindIndex(Game.Get<Image[]>(game, "InputImages"), image => image.sprite == remembered);
+            picks++;
+            yield return Tap(directions[slot], "the item the mother held: ");
+            yield return new WaitWhile(() => panel.activeInHierarchy && game.gameObject.activeInHierarchy);
+        }
+    }
+
+    /// <summary>Return on a note (a pop-up with its button in focus), as the player reads it.</summary>
+    static IEnumerator Confirm()
+    {
+        var selected = UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject;
+        if (selected == null || selected.GetComponentInParent<PopUpObject>() == null)
+            yield break;
+        yield return new WaitForSecondsRealtime(0.5f);
+        yield return Tap(KeyCode.Return, "the note \"" + selected.GetComponentInParent<PopUpObject>().GetComponentInChildren<Text>().text + "\": ");
+    }
+
+    static IEnumerator Tap(KeyCode key, string why)
+    {
+        Print(why + key);
+        Input.Press(key);
+        yield return null;
+        yield return null;
+        Input.Release(key);
+        yield return null;
+    }
+}
