@@ -1,10 +1,10 @@
-// The engine's part of a fencer's animator controller: the Animator stand-in plays nothing, and fencing goes on only
-// through the events of its clips (FencingAnimEventConnector's StartAnimationState, SendHitEvent,
-// FinishAnimationState, ReadyNextTurn). This plays the clips the controller's parameters choose and sends their events
-// (SendMessage, as Unity's animation events do): a move or the hit reaction (the "State" set to 1..6) ends with
-// FinishAnimationState; "Continue" plays the move on (its strike sends SendHitEvent, then it ends) or the recovery
-// from a hit; back at rest ("State" 0) the fencer is ready for the next turn. A new clip drops the events of the one
-// before. Clip time runs at the animator's speed.
+// The engine's part of a fencer's animator controller (the fencing minigame's and the arena's NPC duelers'): the
+// Animator stand-in plays nothing, and a duel goes on only through the events of its clips (FencingAnimEventConnector's
+// or NPCDuelerStatus's StartAnimationState, SendHitEvent, FinishAnimationState, ReadyNextTurn). This plays the clips
+// the controller's parameters choose and sends their events (SendMessage, as Unity's animation events do): a move or
+// the hit reaction (the "State" set to 1..6) ends with FinishAnimationState; "Continue" plays the move on (its strike
+// sends SendHitEvent, then it ends) or the recovery from a hit; back at rest ("State" 0) the fencer is ready for the
+// next turn. A new clip drops the events of the one before. Clip time runs at the animator's speed.
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,8 +1,8 @@
 // The world scene's minigame part, built from the game's classes as the scene wires them: the minigame menu (the
 // leaderboard menu, the result and high-score panels, the trade-point reward shop) with the shopping game it starts,
 // the tournament and skirmish menus with their controllers, the arena master ("Munerator") that the tournament talks
-// through, and the arena room (its own area) where two NPCs duel and where tournament battles and skirmishes
-// return. WorldScene.Build calls Build with the map tables before the area controller wakes.
+// through, and the arena room (its own area) with the tournament's board, where two NPCs duel and where tournament
+// battles and skirmishes return. WorldScene.Build calls Build with the map tables before the area controller wakes.
 using Calberix.database;
 using UnityEngine;
 using UnityEngine.UI;
@@ -405,7 +405,10 @@ public static class MiniGames
 
     // ---- the arena room ----
 
-    /// <summary>The arena's back room: its trainer portal, and two NPC fencers duelling, each with its animated model.</summary>
+    /// <summary>
+    /// The arena's back room: its trainer portal, the tournament's board, and two NPC fencers duelling, each with its
+    /// animated model (FencerClips plays its clips' events).
+    /// </summary>
     static GameObject ArenaRoom()
     {
         var room = new GameObject(GameData.ArenaRoom);

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Rewired;
 using UnityEngine;
 using Xunit;
 
