@@ -1,5 +1,5 @@
 // The host's --play option (with --minigame N): a player at the keyboard for the minigames that keys alone play in the
-// host (knife throwing, fencing, the shopping game). He reads what the screen shows (the foe's spot, the fencer's
+// host (fencing, knife throwing, fishing, the shopping game). He reads what the screen shows (the foe's spot, the fencer's
 // stance, the item the one to follow held), answers well for a while to score, then badly (or not at all) till the
 // game is lost, and confirms its notes with Return. Each key is printed.
 using System.Collections;
@@ -29,6 +29,7 @@ public class MinigamePlayer : MonoBehaviour
         {
             case MiniGameType.KniveThrowing: yield return Archery(); break;
             case MiniGameType.Fencing: yield return Fencing(); break;
+            case MiniGameType.Fishing: yield return Fishing(); break;
             case MiniGameType.BuyThing: yield return Shopping(); break;
             default: Print("no keyboard player for " + (MiniGameType)MiniGames.StartGame); break;
         }
@@ -51,6 +52,34 @@ public class MinigamePlayer : MonoBehaviour
                 continue;
             yield return Tap(Minigames.ArcheryKeys[spot], (foe ? "the foe's spot: " : "a bystander's spot: "));
             yield return new WaitForSeconds(0.5f);
+        }
+    }
+
+    /// <summary>
+    /// Lets each cast's meter run (a small fish bites), then presses the prompted arrow as the marker crosses the
+    /// perfect zone till the fish is landed; after the good casts, leaves the bar to run out.
+    /// </summary>
+    IEnumerator Fishing()
+    {
+        var game = Minigames.Fishing;
+        Transform marker = game.transform.Find("Canvas/TurnBar/Marker"), perfect = game.transform.Find("Canvas/TurnBar/Zones/Perfect");
+        float half = ((RectTransform)perfect).sizeDelta.x / 2f;
+        for (int casts = 0; game.gameObject.activeInHierarchy && !game.isGameOver; casts++)
+        {
+            yield return new WaitUntil(() => marker.gameObject.activeInHierarchy || game.isGameOver);
+            if (casts >= GoodAnswers)
+            {
+                Print("leaves the bar to run out");
+                yield return new WaitUntil(() => game.isGameOver);
+                break;
+            }
+            while (marker.gameObject.activeInHierarchy && !game.isGameOver)
+            {
+                yield return new WaitUntil(() => !marker.gameObject.activeInHierarchy || Mathf.Abs(marker.localPosition.x - perfect.localPosition.x) <= half);
+                if (marker.gameObject.activeInHierarchy)
+                    yield return Tap(Minigames.FishingKeys[game.RandomButtonId], "the prompted arrow on the perfect zone: ");
+                yield return new WaitForSeconds(0.4f);
+            }
         }
     }
 

@@ -14,6 +14,8 @@ public static class FishingPier
     /// <summary>How long the timed bar runs before it ends as a miss (its clip's length).</summary>
     public const float BarSeconds = 2f;
     public static readonly string[] Zones = { "Poor", "Good", "Great", "Perfect" };
+    /// <summary>The zones' widths, each centred on the bar (from -300 to 300): the whole bar, then narrower ones.</summary>
+    public static readonly float[] ZoneWidths = { 600f, 300f, 150f, 50f };
 
     public static Fish Fish(FishType type, int hp, int point, int poorChances)
     {
@@ -119,6 +121,7 @@ public static class FishingPier
         {
             var zone = Game.UI(Zones[i], zones.transform);
             zone.AddComponent<BoxCollider2D>().isTrigger = true;
+            ((RectTransform)zone.transform).sizeDelta = new Vector2(ZoneWidths[i], 20f);
         }
         var first = Game.UI("First", turnBar.transform);
         first.transform.localPosition = new Vector3(-300, 0, 0);
@@ -129,6 +132,7 @@ public static class FishingPier
         var marker = Game.UI("Marker", turnBar.transform);
         marker.SetActive(false);
         marker.AddComponent<BoxCollider2D>();
+        marker.AddComponent<BarContacts>().Zones = zones.transform;
         var moveBar = marker.AddComponent<MoveBar>();
         Game.Set(moveBar, "xfirst", first);
         Game.Set(moveBar, "xlast", last);
