@@ -1,5 +1,6 @@
 // The host's --play option (with --minigame N): a player at the keyboard for the minigames that keys alone play in the
-// host (fencing, knife throwing, fishing, the shopping game). He reads what the screen shows (the foe's spot, the fencer's
+// host (fencing, knife throwing, fishing, the monster arena, the shopping game; the arena's sword sends its hit box's
+// trigger message, the physics' part, as the player's slash lands). He reads what the screen shows (the foe's spot, the fencer's
 // stance, the item the one to follow held), answers well for a while to score, then badly (or not at all) till the
 // game is lost, and confirms its notes with Return. Each key is printed.
 using System.Collections;
@@ -30,6 +31,7 @@ public class MinigamePlayer : MonoBehaviour
             case MiniGameType.KniveThrowing: yield return Archery(); break;
             case MiniGameType.Fencing: yield return Fencing(); break;
             case MiniGameType.Fishing: yield return Fishing(); break;
+            case MiniGameType.BattleArena: yield return Brawl(); break;
             case MiniGameType.BuyThing: yield return Shopping(); break;
             default: Print("no keyboard player for " + (MiniGameType)MiniGames.StartGame); break;
         }
@@ -81,6 +83,31 @@ public class MinigamePlayer : MonoBehaviour
                 yield return new WaitForSeconds(0.4f);
             }
         }
+    }
+
+    /// <summary>
+    /// Slashes (Space) the monster that comes within reach till it falls, the sword's hit box touching it (the physics'
+    /// trigger message); after the good kills, lays down the sword and the monsters fell the brawler.
+    /// </summary>
+    IEnumerator Brawl()
+    {
+        var arena = Minigames.Arena;
+        for (int kills = 0; kills < GoodAnswers && arena.gameObject.activeInHierarchy; kills++)
+        {
+            var brawler = arena.GetComponentInChildren<BEU_Player>();
+            BEU_Enemy monster = null;
+            yield return new WaitUntil(() => !arena.gameObject.activeInHierarchy || brawler.Dead
+                || (monster = arena._EnemyOnField.Find(m => !m.Dead && (m.transform.position - brawler.transform.position).magnitude < 2.5f)) != null);
+            if (monster == null)
+                yield break;
+            while (!monster.Dead && !brawler.Dead)
+            {
+                yield return Tap(KeyCode.Space, "a slash at the " + monster.name + ": ");
+                brawler.MeleeCollider.SendMessage("OnTriggerEnter", monster.GetComponentsInChildren<Collider>()[1]);
+                yield return new WaitForSeconds(BrawlerClips.SwingLength);
+            }
+        }
+        Print("lays down the sword");
     }
 
     /// <summary>Answers the foe's stance with the move that beats it, later with the one it beats; notes confirmed.</summary>

@@ -6,7 +6,7 @@
 //   --console LINE type LINE into the developer console once the world has started (with --new-game or --load)
 //   --explore      once the world has started, the leader walks from the market into the cave and on (Explore)
 //   --minigame N   once the world has started, start minigame N (MiniGameType: 4 the shopping game) as a dialogue does
-//   --play         with --minigame N: a player answers at the keyboard (fencing, knife throwing, fishing, shopping)
+//   --play         with --minigame N: a player at the keyboard scores, then loses the game (MinigamePlayer)
 //   --talk         once the world has started, talk to Finn twice and answer Yes (with --new-game or --load)
 //   --shop         once the world has started, buy two potions from the shop keeper and use one from the menu
 //   --settings     open Settings on the title, print each tab's options, go Back
