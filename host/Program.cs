@@ -6,6 +6,7 @@
 //   --console LINE type LINE into the developer console once the world has started (with --new-game or --load)
 //   --explore      once the world has started, the leader walks from the start room through the market into the cave and on (Explore)
 //   --minigame N   once the world has started, start minigame N (MiniGameType: 4 the shopping game) as a dialogue does
+//   --play         with --minigame N: a player at the keyboard scores, then loses the game (MinigamePlayer)
 //   --talk         once the world has started, talk to Finn twice and answer Yes (with --new-game or --load)
 //   --story        once the world has started, the leader steps into the start room's story trigger (with --load)
 //   --shop         once the world has started, buy two potions from the shop keeper and use one from the menu
@@ -20,6 +21,7 @@
 //   --war NAME     a new game; the war "skirmish" (the arena's board), MW-01 (the soldier at Ostia) or "console" (the
 //                  war a --console line's cutscene starts) is played to its end (WarDemo); with --war-lose the ally
 //                  falls; a lost war is retried once (Yes), then left (No)
+//   --arena        a new game; in the arena room the NPCs duel, and the tournaments are played from the board (ArenaDemo)
 using System;
 using System.Linq;
 using UnityEngine;
@@ -39,6 +41,7 @@ public static class Program
             else if (args[i] == "--console" && i + 1 < args.Length) Misc.StartLine = args[++i];
             else if (args[i] == "--explore") Explore.Tour = true;
             else if (args[i] == "--minigame" && i + 1 < args.Length) MiniGames.StartGame = int.Parse(args[++i]);
+            else if (args[i] == "--play") MinigamePlayer.PlayAtStart = true;
             else if (args[i] == "--talk") Story.TalkAtStart = true;
             else if (args[i] == "--story") Story.TriggerAtStart = true;
             else if (args[i] == "--shop") WorldMenus.ShopAtStart = true;
@@ -55,6 +58,7 @@ public static class Program
                 string script = args[++i];
                 KeyScript.Script = script == "-" ? Console.In.ReadToEnd() : script.StartsWith("@") ? System.IO.File.ReadAllText(script.Substring(1)) : script;
             }
+            else if (args[i] == "--arena") newGame = ArenaDemo.PlayAtStart = true;
         }
 
         // The saves go under the user's documents folder (CalberixBackend.SavePath), which a player's machine has.

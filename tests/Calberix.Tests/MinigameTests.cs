@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Rewired;
 using UnityEngine;
 using Xunit;
 
@@ -16,8 +15,6 @@ public class MinigameTests : GameTest
     public MinigameTests()
     {
         NewGame();
-        // The leader's model set as the story leaves it after the opening (whose blank stand-in sets none).
-        PartyManager.Instance.StoryProgression.ChangeModelData(GameData.Leader, 1);
         EventManager.Instance.AddListener<CloseMiniGameScoreEvent>(e => scores.Add(e));
     }
 
@@ -80,7 +77,10 @@ public class MinigameTests : GameTest
     [Fact]
     public void ArcheryRoundScoresTheFoesHitAndEndsWithItsScoreWhenTheClockRunsOut()
     {
+        // The opening set the leader's outfit through his ModelChanger; archery shows the thrower in it.
+        Assert.Equal(Cutscenes.LeaderModelSet, PartyManager.Instance.CharacterParty[0].GetComponent<ModelChanger>().CurrentModelSet);
         var game = StartArchery();
+        Assert.True(game.transform.Find("PlayerModel" + Cutscenes.LeaderModelSet).gameObject.activeSelf);
         Assert.Equal(4, Field(game).Count);
         Assert.Single(Field(game).FindAll(t => t.Dis >= 0));
         // The noble stands on the gold pillar.
@@ -359,7 +359,6 @@ public class MinigameTests : GameTest
     /// <summary>The leader bumps into the challenger; after the world's fade the duel (a single fight) begins.</summary>
     static FencingController Challenge()
     {
-        Minigames.MapKeys();
         var leader = AreaController.Instance.CurrPlayer;
         Minigames.Fencer.SendMessage("OnCollisionEnter", new Collision(leader.GetComponent<Collider>()));
         Assert.True(Engine.RunUntil(() => Minigames.FencingArea.MinigameBattle.activeSelf, 600));
@@ -432,10 +431,10 @@ public class MinigameTests : GameTest
         return Game.Get<int>(arena, "Points");
     }
 
-    /// <summary>The brawler's slash (Attack pressed and let go) lands on the monster: the sword's hit box touches its model.</summary>
+    /// <summary>The brawler's slash (Attack, the space bar, pressed and let go) lands on the monster: the sword's hit box touches its model.</summary>
     static void Slash(BEU_Manager arena, BEU_Enemy monster)
     {
-        Game.PressAction("Attack");
+        Minigames.Tap(KeyCode.Space);
         Brawler(arena).MeleeCollider.SendMessage("OnTriggerEnter", monster.GetComponentsInChildren<Collider>()[1]);
         Engine.RunSeconds(BrawlerClips.SwingLength);
     }
@@ -551,10 +550,10 @@ public class MinigameTests : GameTest
         // Held 2.5 s (of the 5 that give the full blow), the charge drains 2 AP a second and deals half the damage.
         Engine.RunSeconds(3f);
         Assert.Equal(MonsterArena.MaxAP, brawler.AP);
-        Rewired.ReInput.PressAction("Attack");
+        Input.Press(KeyCode.Space);
         Engine.RunSeconds(2.5f);
         Assert.InRange(brawler.AP, 4.9f, 5.1f);
-        Rewired.ReInput.ReleaseAction("Attack");
+        Input.Release(KeyCode.Space);
         Engine.RunSeconds(0.2f);
         brawler.MeleeCollider.SendMessage("OnTriggerEnter", golem.GetComponentsInChildren<Collider>()[1]);
         Assert.InRange(golem.Health, golem.MaxHealth - MonsterArena.ChargeDamage / 2, golem.MaxHealth - MonsterArena.ChargeDamage / 2 + 1);
@@ -586,11 +585,11 @@ public class MinigameTests : GameTest
         arena._TrapOnField[arena._TrapOnField.Count - 1].SendMessage("OnTriggerEnter", body);
         Assert.NotNull(brawler.GetComponentInChildren<BEU_RemoveStatusEffect>());
         var start = brawler.transform.position;
-        Rewired.ReInput.SetActionAxis("Vertical", 1f);
+        Input.Press(KeyCode.UpArrow);
         Engine.RunSeconds(1.5f);
         Assert.Equal(start, brawler.transform.position);
         Engine.RunSeconds(1f);
-        Rewired.ReInput.SetActionAxis("Vertical", 0f);
+        Input.Release(KeyCode.UpArrow);
         Assert.NotEqual(start, brawler.transform.position);
         Assert.Null(brawler.GetComponentInChildren<BEU_RemoveStatusEffect>());
 
