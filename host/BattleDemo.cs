@@ -31,7 +31,6 @@ public class BattleDemo : MonoBehaviour
         // Kept to the title after the game over; the new game the host starts there plays no second demo.
         DontDestroyOnLoad(gameObject);
         PlayAtStart = false;
-        Minigames.MapKeys();
         int calm = 0;
         yield return new WaitUntil(() => (calm = Game.InControl() && GlobalGameStatus.Instance.IsStateNormal() ? calm + 1 : 0) > 30);
 

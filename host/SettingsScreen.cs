@@ -170,7 +170,6 @@ public static class SettingsScreen
 
     public static void Show()
     {
-        Minigames.MapKeys();
         Game.Click(TitleSceneController.Instance.SettingGameButton);
         Engine.Step(2);
         var panel = Game.Get<GameObject>(Game.Settings, "GameSettingObj");

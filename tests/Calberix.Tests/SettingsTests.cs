@@ -118,8 +118,7 @@ public class SettingsTests : GameTest
     [Fact]
     public void AKeyBoundAndAppliedIsWhatTheBattleAndTheWorldReadAtOnceAndAfterARestartUntilReset()
     {
-        // Rewired's keyboard maps are laid during the boot, as the editor's input data holds them (Minigames.MapKeys).
-        StartAtTitle(_ => Minigames.MapKeys());
+        StartAtTitle();
         OpenFromTitle();
         NextTab(3);
         Game.Click(BindButtons(false)[2].GetComponent<Button>());
@@ -130,7 +129,7 @@ public class SettingsTests : GameTest
         Assert.Equal(-1f, Horizontal(KeyCode.A));
         Assert.Equal(0f, Horizontal(KeyCode.LeftArrow));
 
-        StartAtTitle(_ => Minigames.MapKeys());
+        StartAtTitle();
         Assert.True(Game.NewGameFromTitle());
         Assert.Equal(KeyCode.A, Game.Settings.GetbattleKeyCode(2));
         var leader = AreaController.Instance.CurrPlayer.transform;
