@@ -16,6 +16,7 @@ public static class SetLanguageScene
         var controller = panel.AddComponent<SetLanguageSceneController>();
         controller.LanguageOptionDropdown = Game.UI("LanguageDropdown", panel.transform).AddComponent<Dropdown>();
         controller.LanguageButton = Game.Button("LanguageButton", panel.transform, controller.ApplyLanguageSetting);
+        controller.LanguageButton.transform.localPosition = new Vector3(0f, -60f, 0f);
         panel.SetActive(true);
         controller.LanguageOptionDropdown.Select();
     }

@@ -37,6 +37,8 @@ public static class TitleScene
             menu.SetActive(false);
             title.OpenSetting();
         });
+        title.LoadGameButton.transform.localPosition = new Vector3(0f, -60f, 0f);
+        title.SettingGameButton.transform.localPosition = new Vector3(0f, -120f, 0f);
         title.cover = Game.UI("Cover", canvas.transform).AddComponent<Image>();
 
         var saveLoad = saveLoadObject.AddComponent<SaveLoadController>();
