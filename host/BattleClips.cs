@@ -11,8 +11,8 @@ public class BattleClips : MonoBehaviour
 {
     static readonly Dictionary<string, (float time, string method, object arg)[]> Clips = new Dictionary<string, (float, string, object)[]>
     {
-        { "CameraStart", new[] { (0.5f, "OnDoneCameraEvent", (object)null) } },
-        { "CameraStartMassive", new[] { (0.5f, "OnDoneCameraEvent", (object)null) } },
+        { "CameraStart", new[] { (0.5f, "HandleOnDoneCamera", (object)null) } },
+        { "CameraStartMassive", new[] { (0.5f, "HandleOnDoneCamera", (object)null) } },
         { "ATTACK", new[] { (0.2f, "OnStartAttackEvent", (object)null), (0.4f, "OnLastAttackEvent", (object)""), (0.6f, "DoneAttackEvent", (object)null) } },
         { "COMBO", new[] { (0.2f, "OnStartAttackEvent", (object)null), (0.3f, "OnAttackEvent", (object)""), (0.5f, "OnLastAttackEvent", (object)""), (0.7f, "DoneAttackEvent", (object)null) } },
         { "MAGIC", new[] { (0.3f, "OnAttackEvent", (object)""), (0.5f, "OnLastAttackEvent", (object)""), (0.7f, "DoneAttackEvent", (object)null) } },

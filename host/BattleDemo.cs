@@ -1,11 +1,11 @@
 // The host's --battle option: once a new game has started, the game's teleport takes the party to the wolf den (as a
 // dialogue sends it), the leader stands before the wolf and touches it (the physics engine's collision message), and
-// the battle is played on its own UI with the player's actions. The first battle: a guard whose timed ring is pressed in
-// its good band, the start item, the leader's spell, his two skills and an attack from the command panel, then flee,
-// refused once and granted the next turn. Then the pause menu's Exit to Title and New Game (the host presses it), and
-// the second battle: the attack on each turn, the results, the level-up screen (two points on strength, one on
-// vitality, confirmed), back in the den. Again to the title and a new game, and the third, the leader on his last health
-// point: the game over and its choice (Confirm) to the title. Each step is printed.
+// the battle is played on its own UI with the player's actions. Three battles in one game, in the same pooled arena.
+// The first: a guard whose timed ring is pressed in its good band, the start item, the leader's spell, his two skills
+// and an attack from the command panel, then flee, refused once and granted the next turn. The second: the attack on
+// each turn, the results, the level-up screen (two points on strength, one on vitality, confirmed), back in the den.
+// The third, the leader on his last health point: the game over and its choice (Confirm) to the title. Each step is
+// printed.
 using System.Collections;
 using Calberix.battle;
 using Calberix.core;
@@ -66,7 +66,6 @@ public class BattleDemo : MonoBehaviour
         yield return Turn("flee, at odds of 100", "Down", "Confirm", "Right", "Confirm");
         yield return new WaitUntil(() => Game.InControl() && GlobalGameStatus.Instance.IsStateNormal());
         Print("fled: back in " + AreaController.Instance.CurrPrefab.name + "; the leader has " + PartyManager.Instance.CharacterParty[0].Health.Value + " HP and " + PartyManager.Instance.Inventory.GetStackItem(GameData.StartItem) + " start items");
-        yield return NewGame();
 
         yield return Meet();
         while (controller.phase != BattlePhase.ResultScreen && controller.phase != BattlePhase.EndLose)
@@ -97,7 +96,6 @@ public class BattleDemo : MonoBehaviour
         yield return new WaitUntil(() => Game.InControl() && GlobalGameStatus.Instance.IsStateNormal());
         Print("back in " + AreaController.Instance.CurrPrefab.name + "; the wolf is " + (AreaController.Instance.CurrPrefab.transform.Find(GameData.WolfModel).gameObject.activeSelf ? "still there" : "gone"));
 
-        yield return NewGame();
         PartyManager.Instance.CharacterParty[0].Health.Decrease(PartyManager.Instance.CharacterParty[0].Health.Value - 1);
         Print("the leader is down to 1 HP");
         yield return Meet();
@@ -156,24 +154,6 @@ public class BattleDemo : MonoBehaviour
                 yield return Push(input == "Right" || input == "Left" ? "Horizontal" : "Vertical", input == "Right" || input == "Up" ? 1f : -1f);
         }
         yield return new WaitUntil(() => controller.phase != BattlePhase.Command);
-    }
-
-    /// <summary>
-    /// The pause menu's Exit to Title, answered Yes; the host presses New Game there and the next battle is the first of
-    /// a new game. (In one game a second battle in the same arena asks for no command: see the README.)
-    /// </summary>
-    IEnumerator NewGame()
-    {
-        yield return Press("Pause");
-        yield return new WaitForSecondsRealtime(0.5f);
-        Game.Click(FindObjectOfType<PauseMenuController>().ExitTitleButton);
-        yield return new WaitForSecondsRealtime(0.5f);
-        Game.Click(GameObject.Find("ChoicePopUp1").transform.Find("Yes").GetComponent<UnityEngine.UI.Button>());
-        Print("the pause menu: Exit to Title, Yes; New Game");
-        yield return new WaitUntil(() => Game.SceneName == TitleScene.Name);
-        yield return new WaitUntil(() => Game.SceneName == WorldScene.Name);
-        int calm = 0;
-        yield return new WaitUntil(() => (calm = Game.InControl() && GlobalGameStatus.Instance.IsStateNormal() ? calm + 1 : 0) > 30);
     }
 
     /// <summary>An action held through the next frame (a press made during a frame counts from the next one).</summary>

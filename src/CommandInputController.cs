@@ -103,7 +103,7 @@ public class CommandInputController
         _ButtonHelper.Description = Battle.Instance.StatusPanelGroup.Description;
 
         buttonArr.Clear();
-        buttonArr.AddRange(commandPanel.GetComponentsInChildren<CommandButton>());
+        buttonArr.AddRange(commandPanel.GetComponentsInChildren<CommandButton>(true));
 
         _MainPanelObject = commandPanel.transform.GetChild(0).gameObject;
         _UpPanel = commandPanel.transform.GetChild(1).gameObject;

@@ -148,13 +148,16 @@ public class BattleTests : GameTest
 
     /// <summary>
     /// Job 8, flee: the down panel's right slot. Refused (at odds of none), the battle goes on to the next turn; granted
-    /// (at sure odds), the party is back in the world with nothing won.
+    /// (at sure odds), the party is back in the world with nothing won. The wolf met again in the same game is fought in
+    /// the same pooled arena: the camera hands over, the command is asked and the attack (on the main panel, which the
+    /// flee left off) is taken.
     /// </summary>
     [Fact]
-    public void ThePartyRunsFromTheBattleWithTheFleeCommandOnceItIsGranted()
+    public void ThePartyRunsFromTheBattleWithTheFleeCommandOnceItIsGrantedAndFightsAgainInTheSameArena()
     {
         NewGame();
         MeetWolf();
+        Battle arena = Battle;
         Assert.Equal(50, Battle.charList[0].FleeChance);
         Battle.charList[0].FleeChance = 0;
         PlayTurns(1, "Down", "Confirm", "Right", "Confirm");
@@ -164,6 +167,11 @@ public class BattleTests : GameTest
         Assert.True(Engine.RunUntil(() => Game.InControl(), 3000), "not back in the world");
         Assert.Equal(0.0, PartyManager.Instance.WorldInfo.GetMonsterKillCount(GameData.TestWolf));
         Assert.Equal(1, Hero.Level);
+
+        MeetWolf();
+        Assert.Same(arena, Battle);
+        PlayTurns(1, Attack);
+        Assert.Equal((int)CommandTypes.Attack, Controller.CommandList.Find(c => c.attacker == Battle.charList[0]).commandData.CommandType);
     }
 
     /// <summary>
