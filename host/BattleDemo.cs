@@ -4,8 +4,8 @@
 // The first: a guard whose timed ring is pressed in its good band, the start item, the leader's spell, his two skills
 // and an attack from the command panel, then flee, refused once and granted the next turn. The second: the attack on
 // each turn, the results, the level-up screen (two points on strength, one on vitality, confirmed), back in the den.
-// The third, the leader on his last health point: the game over and its choice (Confirm) to the title. Each step is
-// printed.
+// The third, the leader on his last health point and guarding: the game over and its choice (Confirm) to the title.
+// Each step is printed.
 using System.Collections;
 using Calberix.battle;
 using Calberix.core;
@@ -99,10 +99,11 @@ public class BattleDemo : MonoBehaviour
         PartyManager.Instance.CharacterParty[0].Health.Decrease(PartyManager.Instance.CharacterParty[0].Health.Value - 1);
         Print("the leader is down to 1 HP");
         yield return Meet();
+        // A guard, its ring let go round: the leader's own attack could win the clash with the wolf's and fell it.
         while (controller.phase != BattlePhase.EndLose)
         {
             if (controller.phase == BattlePhase.Command)
-                yield return Turn("attack", "Right", "Confirm", "Confirm");
+                yield return Turn("guard", "Down", "Confirm", "Up", "Confirm");
             yield return null;
         }
         GameOverBar gameOver = Battle.Instance.GameOverScreen;

@@ -76,13 +76,14 @@ public static partial class GameData
         var pack = new EncounterPartyDataModelTest { _ID = TestWolfPack, Name = TestWolfPack, ExperiencePoint = WolfPackExp };
         pack.Formations.Add(new EncounterFormationTest { Monster = wolf, Position = new Vector2(1, 1), ReplaceHealth = true, HealthMonster = WolfHealth });
         db.EncounterPartyData.AddValue(pack);
+        AddLeaderSkills(db);
     }
 
     /// <summary>
-    /// The leader's two skills, known from the start, on the left panel's down and left slots (the --battle option and
-    /// the battle tests; a played game teaches skills later).
+    /// The leader's two skills, known from the start (no requirement to learn them), on the left panel's down and left
+    /// slots; the magic page lists them above his spells.
     /// </summary>
-    public static void AddLeaderSkills(Database db)
+    static void AddLeaderSkills(Database db)
     {
         PartyDataModelTest leader = db.PartyData.Get(0);
         foreach (var (id, type, value, pos) in new[] { (BiteSkill, BuffType.DAMAGE_TARGET_MAXHP_PRECENTAGE, -BitePercent, CommandPos.Down), (StrikeSkill, BuffType.INSTANT_DAMAGE, StrikeDamage, CommandPos.Left) })

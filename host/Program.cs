@@ -14,7 +14,7 @@
 //                  --language NAME choose and apply NAME, go Back and open Settings again; with --bind DIR KEY rebind
 //                  the keyboard panel's direction DIR (Forward, Backward, Left, Right) to KEY and apply; with --reset
 //                  press Reset and apply
-//   --battle       a new game, the leader knowing two skills; the party meets the wolf in its den and fights it (BattleDemo)
+//   --battle       a new game; the party meets the wolf in its den and fights it (BattleDemo)
 //   --war NAME     a new game; the war "skirmish" (the arena's board), MW-01 (the soldier at Ostia) or "console" (the
 //                  war a --console line's cutscene starts) is played to its end (WarDemo); with --war-lose the ally
 //                  falls; a lost war is retried once (Yes), then left (No)
@@ -52,7 +52,7 @@ public static class Program
 
         // The saves go under the user's documents folder (CalberixBackend.SavePath), which a player's machine has.
         System.IO.Directory.CreateDirectory(System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "Documents"));
-        Game.Boot(BattleDemo.PlayAtStart ? GameData.AddLeaderSkills : null);
+        Game.Boot();
         Game.LoadScene(SplashScene.Name);
         string scene = null;
         bool acted = false;

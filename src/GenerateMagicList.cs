@@ -114,6 +114,11 @@ public class GenerateMagicList : AbsObjectListGenerator {
 	}
 
 	public void UpdateListMagic() {
+		// The presets follow the remove button, the equipped commands and the skills: those rows are
+		// filled again first, so the presets take their own rows rather than adding to the list's end.
+		indexButton = RemoveButton ? 1 : 0;
+		UpdateListActiveCommandButton();
+		UpdateListSkillButton();
 		UpdateListMagicButton();
 
 		CalberixUtility.SetButtonsNavigationVertical(_ListButtons.ToArray(), false);
@@ -165,14 +170,14 @@ public class GenerateMagicList : AbsObjectListGenerator {
 	}
 
 	/// <summary>
-	/// Position i in selectedMagicPresets is taken as button i. Returns null when no preset has the
-	/// id.
+	/// The row that shows the preset with the id (the rows before the presets hold other commands).
+	/// Returns null when no preset has the id.
 	/// </summary>
 	public Button GetMagicPresetButton(int idMagic) {
 		int i = 0;
 		foreach(var selectedCharMagicPreset in selectedMagicPresets) {
 			if(selectedCharMagicPreset._ID == idMagic) {
-				return _ListButtons[i];
+				return _ListButtons.Find(b => b.GetComponent<MagicSkillData>().MagicPreset == selectedCharMagicPreset.MagicPreset);
 			}
 			i++;
 		}
@@ -181,13 +186,13 @@ public class GenerateMagicList : AbsObjectListGenerator {
 	}
 
 	/// <summary>
-	/// Same position mapping as GetMagicPresetButton. Returns false when the id is not found.
+	/// Focuses the row GetMagicPresetButton finds. Returns false when the id is not found.
 	/// </summary>
 	public bool FocusToIndexButton(int idMagic) {
 		int i = 0;
 		foreach (var selectedCharMagicPreset in selectedMagicPresets) {
 			if(selectedCharMagicPreset._ID == idMagic) {
-				_ListButtons[i].Select();
+				GetMagicPresetButton(idMagic).Select();
 				return true;
 			}
 

@@ -1006,6 +1006,9 @@ public class MenuTour : MonoBehaviour
         yield return Move(MoveDirection.Up);
         yield return Move(MoveDirection.Right, 2);
         yield return null;
+        // The leader's skills have the rows above his spell's.
+        while (Selected.GetComponent<MagicSkillData>().MagicPreset == null)
+            yield return Move(MoveDirection.Down);
         Print(State() + ", focus " + Selected.name + "; Confirm, damage one less, target Single, Confirm");
         yield return Press("Confirm");
         yield return Move(MoveDirection.Left);

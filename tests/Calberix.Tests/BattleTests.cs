@@ -219,11 +219,7 @@ public class BattleTests : GameTest
     public void TheLeftPanelsItemSpellAndSkillsActAndTheBattleGoesOn()
     {
         const int wolfHealth = 1000;
-        NewGame(db =>
-        {
-            WolfPack(db).Formations[0].HealthMonster = wolfHealth;
-            GameData.AddLeaderSkills(db);
-        });
+        NewGame(db => WolfPack(db).Formations[0].HealthMonster = wolfHealth);
         Hero.Health.Decrease(Hero.Health.Value / 2);
         MeetWolf();
         Battler hero = Battle.charList[0], wolf = Battle.encounterList[0];

@@ -340,6 +340,10 @@ public class MenuTests : GameTest
         Assert.False(GlobalGameStatus.Instance.StateStatus[(int)GlobalGameStatus.GameState.PAUSE]);
     }
 
+    /// <summary>
+    /// Job 11: the leader's two skills have rows before his spell's, and show no tweaker (Confirm does nothing); a preset
+    /// tweaked or made keeps its own row (one row each), which takes the focus back.
+    /// </summary>
     [Fact]
     public void AMagicPresetIsTweakedAndSavedWithTheTargetChosen_ANewOneIsMadeTheSameWay()
     {
@@ -347,7 +351,13 @@ public class MenuTests : GameTest
         Move(MoveDirection.Up);
         Move(MoveDirection.Right, 2);
         Assert.Equal(PauseUIController.PauseUIControllerState.MagicPreset, Menu.PauseUIState);
+        Assert.Equal(GameData.BiteSkill, Selected.GetComponentInChildren<Text>().text);
+        Assert.False(Menu.PanelAssignMgcSkill.activeSelf);
+        Press("Confirm");
+        Assert.Equal(PauseUIController.PauseUIControllerState.MagicPreset, Menu.PauseUIState);
+        Move(MoveDirection.Down, 2);
         Assert.Equal(GameData.FirstMagicName, Selected.GetComponentInChildren<Text>().text);
+        Assert.True(Menu.PanelAssignMgcSkill.activeSelf);
 
         Press("Confirm");
         Assert.Equal(PauseUIController.PauseUIControllerState.MagicTweaker, Menu.PauseUIState);
@@ -362,6 +372,7 @@ public class MenuTests : GameTest
         Magic tweaked = Leader.Magics.GetMagicPreset(GameData.FirstMagic).MagicPreset;
         Assert.Equal(TargetType.All, tweaked.MagicTargetType);
         Assert.Equal(GameData.SpellPower - 1f, tweaked.MagicDamageModifier);
+        Assert.Same(tweaked, Selected.GetComponent<MagicSkillData>().MagicPreset);
 
         // The page's new preset button (clicked) opens the tweaker on a new magic of the member's element.
         Game.Click(TabPanelController.instance.panelMagicPreset.transform.Find("NewPreset").GetComponent<Button>());
@@ -375,6 +386,9 @@ public class MenuTests : GameTest
         Assert.Equal(2, Leader.Magics.MagicPresets.Count);
         Assert.Equal(3f, made.MagicDamageModifier);
         Assert.Equal(GameData.LeaderElement, made.Element);
+        Assert.Same(made, Selected.GetComponent<MagicSkillData>().MagicPreset);
+        Assert.Equal(new[] { GameData.BiteSkill, GameData.StrikeSkill, tweaked.Name, made.Name },
+            Selected.transform.parent.GetComponentsInChildren<MagicSkillData>().Select(m => m.GetComponentInChildren<Text>().text));
 
         // Cancel in the tweaker leaves the preset as it was, then the page.
         Press("Confirm");
