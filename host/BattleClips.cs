@@ -11,6 +11,8 @@ public class BattleClips : MonoBehaviour
 {
     static readonly Dictionary<string, (float time, string method, object arg)[]> Clips = new Dictionary<string, (float, string, object)[]>
     {
+        // The camera's opening hands over through CameraEventListener's public handler: its event subscription is made
+        // once (Start), and a pooled arena's second battle needs the hand-off again.
         { "CameraStart", new[] { (0.5f, "HandleOnDoneCamera", (object)null) } },
         { "CameraStartMassive", new[] { (0.5f, "HandleOnDoneCamera", (object)null) } },
         { "ATTACK", new[] { (0.2f, "OnStartAttackEvent", (object)null), (0.4f, "OnLastAttackEvent", (object)""), (0.6f, "DoneAttackEvent", (object)null) } },
