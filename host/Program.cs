@@ -17,7 +17,7 @@
 //                  press Reset and apply
 //   --keys SCRIPT  play a script of key presses from the start (KeyScript: steps such as "until TitleScene; Return";
 //                  @FILE reads it from a file, - from standard input)
-//   --battle       a new game, the leader knowing two skills; the party meets the wolf in its den and fights it (BattleDemo)
+//   --battle       a new game; the party meets the wolf in its den and fights it (BattleDemo)
 //   --war NAME     a new game; the war "skirmish" (the arena's board), MW-01 (the soldier at Ostia) or "console" (the
 //                  war a --console line's cutscene starts) is played to its end (WarDemo); with --war-lose the ally
 //                  falls; a lost war is retried once (Yes), then left (No)
@@ -63,7 +63,7 @@ public static class Program
 
         // The saves go under the user's documents folder (CalberixBackend.SavePath), which a player's machine has.
         System.IO.Directory.CreateDirectory(System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "Documents"));
-        Game.Boot(BattleDemo.PlayAtStart ? GameData.AddLeaderSkills : null);
+        Game.Boot();
         if (KeyScript.Script != null)
             Game.Root.AddComponent<KeyScript>();
         Game.LoadScene(SplashScene.Name);
