@@ -12,14 +12,14 @@ namespace Calberix.battle
 
         public event CameraEvent OnDoneCamera;
 
-        void OnEnable()
+        void Start()
         {
             _Anim = this.GetComponent<Animator>();
             OnDoneCamera += HandleOnDoneCamera;
         }
 		
 		/// <summary>
-		/// Unsubscribes itself, so the hand-off only runs once each time the arena (pooled, one per battle) is enabled.
+		/// Unsubscribes itself, so the hand-off only runs once per Start.
 		/// </summary>
 		public void HandleOnDoneCamera(){
 			OnDoneCamera -= HandleOnDoneCamera;
