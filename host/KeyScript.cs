@@ -37,6 +37,19 @@ public class KeyScript : MonoBehaviour
                 Input.Type(words[1]);
                 yield return null;
             }
+            else if (step == "print party")
+            {
+                // Each member's level, points, attributes, weapon, formation cell and presets; the items carried and stored, the quests.
+                var party = PartyManager.Instance;
+                foreach (var c in party.CharacterParty)
+                    Console.WriteLine("[keys] member " + c._ID + " " + c.GetName() + ": level " + c.Level + ", exp " + c.CurrentEXP + ", points " + c.AttributePoint + ", health " + c.Health.Value + "/" + c.Health.MaxValue
+                        + ", " + string.Join(" ", WorldMenus.AttributeRows.Select(a => a + " " + c.BaseBattleAttributes[a])) + ", weapon " + c.Equipment()?.Name + ", cell " + party.BattleFormations.Formations.Find(f => f.Character._ID == c._ID)?.Position
+                        + ", presets " + string.Join(" / ", c.Magics.MagicPresets.Select(m => m.MagicPreset.Name + " damage " + m.MagicPreset.MagicDamageModifier + " " + m.MagicPreset.MagicTargetType)));
+                Console.WriteLine("[keys] items " + string.Join(", ", party.Inventory.Items.SelectMany(l => l).Select(i => i.ItemMaster._ID + " " + i.Stack)) + "; weight " + party.Inventory.CurrentWeight + " of " + party.Inventory.MaxWeight
+                    + (party.Inventory.IsOverWeight ? " (over)" : "") + "; stored " + string.Join(", ", party.Storage.Items.SelectMany(l => l).Select(i => i.ItemMaster._ID + " " + i.Stack)) + "; recipes " + string.Join(", ", party.UnlockedBlueprints.Select(b => b.ID))
+                    + "; quests " + string.Join(", ", QuestManager.Instance.GetActiveQuest().Select(q => q.QuestID)) + "; done " + string.Join(", ", QuestManager.Instance.GetFinishQuest().Select(q => q.QuestID))
+                    + "; facts " + string.Join(", ", party.WorldInfo.LatestFacts.Select(f => f.Name + "=" + f.Value)) + "; tutorials seen " + string.Join(", ", party.TutorialProgress.Where(t => t.Value).Select(t => t.Key)));
+            }
             else if (words[0] == "print")
                 Print(step);
             else
@@ -57,15 +70,22 @@ public class KeyScript : MonoBehaviour
         }
     }
 
+    // The physics engine's part while the keys walk the leader: his trigger messages each frame.
+    void LateUpdate()
+    {
+        if (AreaController.Instance != null)
+            Contacts.Step(AreaController.Instance.CurrPlayer);
+    }
+
     static void Print(string step)
     {
         GameObject focus = EventSystem.current != null ? EventSystem.current.currentSelectedGameObject : null;
-        var label = focus != null ? focus.GetComponentInChildren<UnityEngine.UI.Text>() : null;
+        string label = focus == null ? null : focus.GetComponentInChildren<UnityEngine.UI.Text>()?.text ?? focus.GetComponentInChildren<TMPro.TMP_Text>()?.text;
         string place = "";
         if (PartyManager.Instance != null && PartyManager.Instance._ReadyToPlay && AreaController.Instance != null && AreaController.Instance.CurrPlayer != null)
             place = "; leader in " + AreaController.Instance.CurrSubAreaData?.prefabName + " at " + AreaController.Instance.CurrPlayer.transform.position
                 + (Game.InControl() ? " (the player's)" : "") + "; gold " + PartyManager.Instance.Inventory.Gold + "; party " + string.Join(", ", PartyManager.Instance.CharacterParty.Select(c => c._ID));
         Console.WriteLine("[keys] " + step + ": frame " + Time.frameCount + ", scene " + Game.SceneName + "; focus " + (focus != null ? focus.name : "none")
-            + (label != null && label.text != "" ? " \"" + label.text + "\"" : "") + place);
+            + (!string.IsNullOrEmpty(label) ? " \"" + label + "\"" : "") + place);
     }
 }
