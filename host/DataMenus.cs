@@ -82,8 +82,8 @@ public static partial class GameData
             grimoire.AttributeRequirements.Add(new AttributeValue { AttributeType = Attribute.INT, value = GrimoireIntelligence });
             leader.LockedMagic.Add(grimoire);
         }
-        AddCharacter(db, new PartyDataModelTest { ID = Companion, Name = "Aria", Level = 1, Health = 100, Formation = new Vector2(1, 0) });
-        AddCharacter(db, new PartyDataModelTest { ID = Reserve, Name = "Bram", Level = 1, Health = 100, Formation = new Vector2(-1, -1) });
+        AddCharacter(db, new PartyDataModelTest { ID = Companion, Name = "Aria", Level = 1, Health = 0, Formation = new Vector2(1, 0) });
+        AddCharacter(db, new PartyDataModelTest { ID = Reserve, Name = "Bram", Level = 1, Health = 0, Formation = new Vector2(-1, -1) });
         Resources.Register("character/Char" + Companion, Characters.Character(Companion));
         Resources.Register("character/Char" + Reserve, Characters.Character(Reserve));
 

@@ -211,6 +211,7 @@ public class MenuTests : GameTest
         Assert.True(Engine.RunUntil(() => !AreaController.Instance.CurrPlayer.activeInHierarchy, 300));
         Assert.True(Engine.RunUntil(Free, 1200));
         Assert.Equal(new[] { GameData.Leader, GameData.Companion, GameData.Reserve }, PartyManager.Instance.CharacterParty.Select(c => c._ID));
+        Assert.All(PartyManager.Instance.CharacterParty, c => Assert.Equal(c.Health.MaxValue, c.Health.Value));
         Assert.False(AreaController.Instance.CurrRoom.transform.Find(Story.CompanionsName + "/Aria").gameObject.activeSelf);
         OpenMenuAt(2);
         Assert.Equal(PauseUIController.PauseUIControllerState.BattleFormation, Menu.PauseUIState);
