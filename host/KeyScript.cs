@@ -9,6 +9,9 @@
 //   until S    run frames until scene S is active, or until the leader is the player's (S = control)
 //   type TEXT  type TEXT into the focused field (the console's command line)
 //   print      print the scene, the leader's place, the gold and the party
+//   print party  print each member (level, points, attributes, weapon, formation cell, presets) and the items carried
+//              and stored, the recipes, the quests, the facts and the tutorials seen
+// While the script plays, the leader's trigger messages are sent each frame (Contacts, the physics engine's part).
 using System;
 using System.Collections;
 using System.Linq;
