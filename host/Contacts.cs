@@ -55,3 +55,13 @@ public static class Contacts
         if (Live(pair.body)) pair.body.gameObject.SendMessage(message, pair.other, SendMessageOptions.DontRequireReceiver);
     }
 }
+
+/// <summary>The physics engine's part while the player plays from the keyboard (--keys): the leader's trigger messages each frame.</summary>
+public class LeaderContacts : MonoBehaviour
+{
+    void LateUpdate()
+    {
+        if (AreaController.Instance != null && AreaController.Instance.CurrPlayer != null)
+            Contacts.Step(AreaController.Instance.CurrPlayer);
+    }
+}

@@ -154,6 +154,22 @@ public static class Explore
         }
     }
 
+    /// <summary>The --keys script's "print world": the party's health, the leader's run speed, the items and what the room holds switched off.</summary>
+    public static void PrintWorld()
+    {
+        if (AreaController.Instance == null || AreaController.Instance.CurrPlayer == null)
+            return;
+        var items = new List<string>();
+        foreach (var tab in PartyManager.Instance.Inventory.Items)
+            foreach (ItemSlot slot in tab)
+                if (slot.ItemMaster != null) items.Add(slot.ItemMaster._ID + " x" + slot.Stack);
+        var off = new List<string>();
+        foreach (Transform t in AreaController.Instance.CurrRoom.GetComponentsInChildren<Transform>(true))
+            if (!t.gameObject.activeSelf) off.Add(t.name);
+        System.Console.WriteLine("[keys] world: health " + string.Join(", ", PartyManager.Instance.CharacterParty.ConvertAll(c => c._ID + " " + c.GetHealth().Value + "/" + c.GetHealth().MaxValue))
+            + "; run speed " + AreaController.Instance.CurrPlayer.GetComponent<PlayerController>().runSpeed + "; items " + string.Join(", ", items) + "; switched off in the room: " + string.Join(", ", off));
+    }
+
     /// <summary>Walks the leader with the movement axes for some frames, the physics sending its trigger messages.</summary>
     public static void Walk(float horizontal, float vertical, int frames)
     {
@@ -381,7 +397,7 @@ public static class Explore
         Portal(room, "Portal_north", new Vector3(0f, 0f, 16f), new Vector3(0f, 0f, -2f));
 
         Ground(room, "Ground", new Vector3(0f, -0.5f, 4f), new Vector3(12f, 1f, 26f));
-        Ground(room, "Ground_Below", new Vector3(6f, -4.5f, 4f), new Vector3(4f, 1f, 4f));
+        Ground(room, "Ground_Below", new Vector3(6f, -4f, 4f), new Vector3(4f, 1f, 4f));
         var sand = Spot<Quicksand>(room, "Quicksand", new Vector3(0f, -0.5f, 4f), 3f, sphere: true);
         Game.Set(sand, "verticalSpeed", 0.5f);
         Game.Set(sand, "horizontalSpeed", 0.5f);

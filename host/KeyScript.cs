@@ -9,6 +9,7 @@
 //   until S    run frames until scene S is active, or until the leader is the player's (S = control)
 //   type TEXT  type TEXT into the focused field (the console's command line)
 //   print      print the scene, the leader's place, the gold and the party
+//   print world  also the party's health, the leader's run speed, the items and what the room holds switched off
 using System;
 using System.Collections;
 using System.Linq;
@@ -38,7 +39,11 @@ public class KeyScript : MonoBehaviour
                 yield return null;
             }
             else if (words[0] == "print")
+            {
                 Print(step);
+                if (step == "print world")
+                    Explore.PrintWorld();
+            }
             else
             {
                 string[] held = step.Split('+');

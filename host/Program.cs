@@ -65,7 +65,10 @@ public static class Program
         System.IO.Directory.CreateDirectory(System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "Documents"));
         Game.Boot(BattleDemo.PlayAtStart ? GameData.AddLeaderSkills : null);
         if (KeyScript.Script != null)
+        {
             Game.Root.AddComponent<KeyScript>();
+            Game.Root.AddComponent<LeaderContacts>();
+        }
         Game.LoadScene(SplashScene.Name);
         string scene = null;
         bool acted = false;
