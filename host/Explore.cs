@@ -154,7 +154,7 @@ public static class Explore
         }
     }
 
-    /// <summary>The --keys script's "print world": the party's health, the leader's run speed, the items and what the room holds switched off.</summary>
+    /// <summary>The --keys script's "print world": the party's health, the leader's run speed, the items, what the room holds switched off and the facts.</summary>
     public static void PrintWorld()
     {
         if (AreaController.Instance == null || AreaController.Instance.CurrPlayer == null)
@@ -165,9 +165,10 @@ public static class Explore
                 if (slot.ItemMaster != null) items.Add(slot.ItemMaster._ID + " x" + slot.Stack);
         var off = new List<string>();
         foreach (Transform t in AreaController.Instance.CurrRoom.GetComponentsInChildren<Transform>(true))
-            if (!t.gameObject.activeSelf) off.Add(t.name);
+            if (!t.gameObject.activeSelf) off.Add(t.parent.name + "/" + t.name);
         System.Console.WriteLine("[keys] world: health " + string.Join(", ", PartyManager.Instance.CharacterParty.ConvertAll(c => c._ID + " " + c.GetHealth().Value + "/" + c.GetHealth().MaxValue))
-            + "; run speed " + AreaController.Instance.CurrPlayer.GetComponent<PlayerController>().runSpeed + "; items " + string.Join(", ", items) + "; switched off in the room: " + string.Join(", ", off));
+            + "; run speed " + AreaController.Instance.CurrPlayer.GetComponent<PlayerController>().runSpeed + "; items " + string.Join(", ", items) + "; switched off in the room: " + string.Join(", ", off)
+            + "; facts " + string.Join(", ", PartyManager.Instance.WorldInfo.LatestFacts.ConvertAll(f => f.Name + "=" + f.Value)));
     }
 
     /// <summary>Walks the leader with the movement axes for some frames, the physics sending its trigger messages.</summary>

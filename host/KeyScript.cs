@@ -9,7 +9,7 @@
 //   until S    run frames until scene S is active, or until the leader is the player's (S = control)
 //   type TEXT  type TEXT into the focused field (the console's command line)
 //   print      print the scene, the leader's place, the gold and the party
-//   print world  also the party's health, the leader's run speed, the items and what the room holds switched off
+//   print world  also the party's health, the leader's run speed, the items, what the room holds switched off, the facts
 using System;
 using System.Collections;
 using System.Linq;
