@@ -83,6 +83,9 @@ public static class Explore
         Game.Set(travel, "FastTravelGenerator", points);
         Game.Set(travel, "FTAnimator", animator);
         Game.Button("Back", screen.transform, travel.Close);
+        // Cancel on a point, or on the scroll bar when there is none, closes the screen as Back does.
+        SavedEntry.On(points.ButtonPrefab.gameObject, SavedEntry.Kind.Cancel, travel, "Close", false);
+        SavedEntry.On(scroller.ScrollbarTarget.gameObject, SavedEntry.Kind.Cancel, travel, "Close", false);
         screen.AddComponent<MenuClips>();
         return travel;
     }
@@ -200,9 +203,12 @@ public static class Explore
             new TextPhase { name = "Keeper", text = "Shall I set the stones back?", choices = new[] { "Yes", "No" }, choiceNext = new[] { 1, 2 } },
             new SendMessagePhase { message = "ResetAlterPuzzle", metadata = "0", next = 2 },
             new EndPhase());
+        // The coachman's last words wait for his screen to close (the world's UIController sets global boolean 5 then).
         Dialogue(Coachman,
             new SendMessagePhase { message = "OpenFastTravel", next = 1 },
-            new TextPhase { name = "Coachman", text = "Safe travels.", next = 2 },
+            new WaitPhase { type = DialoguerWaitType.Seconds, duration = 0.1f, next = 2 },
+            new ConditionalPhase { type = DialoguerVariableType.Boolean, variable = 5, value = "true", next = 3, falseNext = 1 },
+            new TextPhase { name = "Coachman", text = "Safe travels.", next = 4 },
             new EndPhase());
     }
 

@@ -458,7 +458,7 @@ public class WorldTests : GameTest
         var npc = Find(person).GetComponent<NormalNPC>();
         Assert.True(Engine.RunUntil(() => npc.State == NPC.NPCState.Idle, 300));
         Confirm();
-        Assert.True(Engine.RunUntil(() => DialogueWindow.DialogueWindow.activeInHierarchy && DialogueWindow.DialogueText.text == words, 120));
+        Assert.True(words == null || Engine.RunUntil(() => DialogueWindow.DialogueWindow.activeInHierarchy && DialogueWindow.DialogueText.text == words, 120));
     }
 
     /// <summary>Clicks the dialogue's choice with the label.</summary>
@@ -501,31 +501,34 @@ public class WorldTests : GameTest
         var screen = InGameUI();
         var travelled = PartyManager.Instance.WorldInfo.UnlockedFastTravelPoints;
         Teleport(Explore.Square, Explore.FastTravelPortal);
-        TalkTo("Coachman", "Safe travels.");
+        TalkTo("Coachman", null);
         AnswerPopUp("L_FastTravelGranted");
-        Assert.True(Engine.RunUntil(() => screen.activeSelf, 60));
+        var focus = UnityEngine.EventSystems.EventSystem.current;
+        Assert.True(Engine.RunUntil(() => screen.activeSelf && focus.currentSelectedGameObject != null && focus.currentSelectedGameObject.name == "Scrollbar", 60));
         Assert.Equal(new[] { Explore.Harbor }, travelled.Select(p => p.Name));
         Assert.Empty(screen.transform.Find("Points").GetComponentsInChildren<Button>());
-        Game.Click(screen.transform.Find("Back").GetComponent<Button>());
-        Assert.True(Engine.RunUntil(() => !screen.activeSelf, 60));
+        // Cancel (on the scroll bar, with no point) closes the screen; his last words wait for it.
+        Game.PressAction("Cancel");
+        Assert.True(Engine.RunUntil(() => !screen.activeSelf && DialogueWindow.DialogueText.text == "Safe travels.", 60));
         Confirm();
         Arrive(Explore.Square);
 
         int gold = PartyManager.Instance.Inventory.Gold;
         Teleport(Explore.Market, "Portal_west");
-        TalkTo("Coachman", "Safe travels.");
+        TalkTo("Coachman", null);
         AnswerPopUp("L_FastTravelGranted");
-        var selected = UnityEngine.EventSystems.EventSystem.current;
-        Assert.True(Engine.RunUntil(() => screen.activeSelf && selected.currentSelectedGameObject != null
-            && selected.currentSelectedGameObject.name == Explore.Harbor, 60));
+        Assert.True(Engine.RunUntil(() => screen.activeSelf && focus.currentSelectedGameObject != null
+            && focus.currentSelectedGameObject.name == Explore.Harbor, 60));
         Engine.Step(1);
         Assert.Equal(Explore.Harbor, screen.transform.Find("CityInfo/Name").GetComponent<Text>().text);
-        Game.Click(selected.currentSelectedGameObject.GetComponent<Button>());
+        // The Confirm that chooses the city does not also end his words, which come once the screen has closed.
+        Confirm();
         Assert.Equal(gold - Explore.Fare, PartyManager.Instance.Inventory.Gold);
-        Assert.True(Engine.RunUntil(() => !screen.activeSelf, 60));
+        Assert.True(Engine.RunUntil(() => !screen.activeSelf && DialogueWindow.DialogueText.text == "Safe travels.", 60));
         Assert.Equal(Explore.Market, Area.CurrSubAreaData.prefabName);
 
-        // The coach leaves once the coachman has had his say.
+        // The coach leaves once the coachman has had his say (Confirm a moment after his words show).
+        Engine.Step(10);
         Confirm();
         Arrive(Explore.Square);
         Assert.Equal(Explore.Harbor, Area.CurrAreaData.AreaId);
