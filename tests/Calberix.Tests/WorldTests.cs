@@ -187,6 +187,9 @@ public class WorldTests : GameTest
         Assert.True(Vector3.Distance(landing.position, Leader.transform.position) < 1.5f);
         Assert.True(Leader.GetComponent<CapsuleCollider>().enabled && body.useGravity);
         Assert.False(landing.gameObject.activeSelf);
+        // He stands on the lower ground: not put back at the door as one off the ground for 2 s is.
+        Engine.Step(180);
+        Assert.True(Vector3.Distance(landing.position, Leader.transform.position) < 1.5f);
     }
 
     [Fact]
