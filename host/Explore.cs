@@ -157,7 +157,7 @@ public static class Explore
         }
     }
 
-    /// <summary>The --keys script's "print world": the party's health, the leader's run speed, the items, what the room holds switched off and the facts.</summary>
+    /// <summary>The --keys script's "print world": the party's health, the leader's run speed, the items, what the room holds switched off, what the windows show and the facts.</summary>
     public static void PrintWorld()
     {
         if (AreaController.Instance == null || AreaController.Instance.CurrPlayer == null)
@@ -169,8 +169,14 @@ public static class Explore
         var off = new List<string>();
         foreach (Transform t in AreaController.Instance.CurrRoom.GetComponentsInChildren<Transform>(true))
             if (!t.gameObject.activeSelf) off.Add(t.parent.name + "/" + t.name);
+        // What the windows show: the treasure window's rows, the world map's city name.
+        var shown = new List<string>();
+        foreach (TreasureItemData row in Object.FindObjectsOfType<TreasureItemData>())
+            shown.Add("the treasure window " + row.TreasureName.text + " x" + row.TreasureAmount.text);
+        foreach (WorldCityInfo city in Object.FindObjectsOfType<WorldCityInfo>())
+            shown.Add("City_Info " + city.GetComponentInChildren<Text>().text);
         System.Console.WriteLine("[keys] world: health " + string.Join(", ", PartyManager.Instance.CharacterParty.ConvertAll(c => c._ID + " " + c.GetHealth().Value + "/" + c.GetHealth().MaxValue))
-            + "; run speed " + AreaController.Instance.CurrPlayer.GetComponent<PlayerController>().runSpeed + "; items " + string.Join(", ", items) + "; switched off in the room: " + string.Join(", ", off)
+            + "; run speed " + AreaController.Instance.CurrPlayer.GetComponent<PlayerController>().runSpeed + "; items " + string.Join(", ", items) + "; switched off in the room: " + string.Join(", ", off) + (shown.Count > 0 ? "; shown: " + string.Join(", ", shown) : "")
             + "; facts " + string.Join(", ", PartyManager.Instance.WorldInfo.LatestFacts.ConvertAll(f => f.Name + "=" + f.Value)));
     }
 

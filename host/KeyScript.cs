@@ -9,7 +9,8 @@
 //   until S    run frames until scene S is active, or until the leader is the player's (S = control)
 //   type TEXT  type TEXT into the focused field (the console's command line)
 //   print      print the scene, the leader's place, the gold and the party
-//   print world  also the party's health, the leader's run speed, the items, what the room holds switched off, the facts
+//   print world  also the party's health, the leader's run speed, the items, what the room holds switched off, what
+//              the treasure window and the world map's city info show, the facts
 using System;
 using System.Collections;
 using System.Linq;
