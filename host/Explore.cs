@@ -83,6 +83,9 @@ public static class Explore
         Game.Set(travel, "FastTravelGenerator", points);
         Game.Set(travel, "FTAnimator", animator);
         Game.Button("Back", screen.transform, travel.Close);
+        // Cancel on a point, or on the scroll bar when there is none, closes the screen as Back does.
+        SavedEntry.On(points.ButtonPrefab.gameObject, SavedEntry.Kind.Cancel, travel, "Close", false);
+        SavedEntry.On(scroller.ScrollbarTarget.gameObject, SavedEntry.Kind.Cancel, travel, "Close", false);
         screen.AddComponent<MenuClips>();
         return travel;
     }
@@ -154,6 +157,29 @@ public static class Explore
         }
     }
 
+    /// <summary>The --keys script's "print world": the party's health, the leader's run speed, the items, what the room holds switched off, what the windows show and the facts.</summary>
+    public static void PrintWorld()
+    {
+        if (AreaController.Instance == null || AreaController.Instance.CurrPlayer == null)
+            return;
+        var items = new List<string>();
+        foreach (var tab in PartyManager.Instance.Inventory.Items)
+            foreach (ItemSlot slot in tab)
+                if (slot.ItemMaster != null) items.Add(slot.ItemMaster._ID + " x" + slot.Stack);
+        var off = new List<string>();
+        foreach (Transform t in AreaController.Instance.CurrRoom.GetComponentsInChildren<Transform>(true))
+            if (!t.gameObject.activeSelf) off.Add(t.parent.name + "/" + t.name);
+        // What the windows show: the treasure window's rows, the world map's city name.
+        var shown = new List<string>();
+        foreach (TreasureItemData row in Object.FindObjectsOfType<TreasureItemData>())
+            shown.Add("the treasure window " + row.TreasureName.text + " x" + row.TreasureAmount.text);
+        foreach (WorldCityInfo city in Object.FindObjectsOfType<WorldCityInfo>())
+            shown.Add("City_Info " + city.GetComponentInChildren<Text>().text);
+        System.Console.WriteLine("[keys] world: health " + string.Join(", ", PartyManager.Instance.CharacterParty.ConvertAll(c => c._ID + " " + c.GetHealth().Value + "/" + c.GetHealth().MaxValue))
+            + "; run speed " + AreaController.Instance.CurrPlayer.GetComponent<PlayerController>().runSpeed + "; items " + string.Join(", ", items) + "; switched off in the room: " + string.Join(", ", off) + (shown.Count > 0 ? "; shown: " + string.Join(", ", shown) : "")
+            + "; facts " + string.Join(", ", PartyManager.Instance.WorldInfo.LatestFacts.ConvertAll(f => f.Name + "=" + f.Value)));
+    }
+
     /// <summary>Walks the leader with the movement axes for some frames, the physics sending its trigger messages.</summary>
     public static void Walk(float horizontal, float vertical, int frames)
     {
@@ -183,9 +209,12 @@ public static class Explore
             new TextPhase { name = "Keeper", text = "Shall I set the stones back?", choices = new[] { "Yes", "No" }, choiceNext = new[] { 1, 2 } },
             new SendMessagePhase { message = "ResetAlterPuzzle", metadata = "0", next = 2 },
             new EndPhase());
+        // The coachman's last words wait for his screen to close (the world's UIController sets global boolean 5 then).
         Dialogue(Coachman,
             new SendMessagePhase { message = "OpenFastTravel", next = 1 },
-            new TextPhase { name = "Coachman", text = "Safe travels.", next = 2 },
+            new WaitPhase { type = DialoguerWaitType.Seconds, duration = 0.1f, next = 2 },
+            new ConditionalPhase { type = DialoguerVariableType.Boolean, variable = 5, value = "true", next = 3, falseNext = 1 },
+            new TextPhase { name = "Coachman", text = "Safe travels.", next = 4 },
             new EndPhase());
     }
 
@@ -381,7 +410,7 @@ public static class Explore
         Portal(room, "Portal_north", new Vector3(0f, 0f, 16f), new Vector3(0f, 0f, -2f));
 
         Ground(room, "Ground", new Vector3(0f, -0.5f, 4f), new Vector3(12f, 1f, 26f));
-        Ground(room, "Ground_Below", new Vector3(6f, -4.5f, 4f), new Vector3(4f, 1f, 4f));
+        Ground(room, "Ground_Below", new Vector3(6f, -4f, 4f), new Vector3(4f, 1f, 4f));
         var sand = Spot<Quicksand>(room, "Quicksand", new Vector3(0f, -0.5f, 4f), 3f, sphere: true);
         Game.Set(sand, "verticalSpeed", 0.5f);
         Game.Set(sand, "horizontalSpeed", 0.5f);

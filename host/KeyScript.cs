@@ -11,7 +11,9 @@
 //   print      print the scene, the leader's place, the gold and the party
 //   print party  print each member (level, points, attributes, weapon, formation cell, presets) and the items carried
 //              and stored, the recipes, the quests, the facts and the tutorials seen
-// While the script plays, the leader's trigger messages are sent each frame (Contacts, the physics engine's part).
+//   print world  also the party's health, the leader's run speed, the items, what the room holds switched off, what
+//              the treasure window and the world map's city info show, the facts
+// While the script plays, the leader's trigger messages are sent each frame (LeaderContacts, the physics engine's part).
 using System;
 using System.Collections;
 using System.Linq;
@@ -54,7 +56,11 @@ public class KeyScript : MonoBehaviour
                     + "; facts " + string.Join(", ", party.WorldInfo.LatestFacts.Select(f => f.Name + "=" + f.Value)) + "; tutorials seen " + string.Join(", ", party.TutorialProgress.Where(t => t.Value).Select(t => t.Key)));
             }
             else if (words[0] == "print")
+            {
                 Print(step);
+                if (step == "print world")
+                    Explore.PrintWorld();
+            }
             else
             {
                 string[] held = step.Split('+');
@@ -71,13 +77,6 @@ public class KeyScript : MonoBehaviour
                 Print(step);
             }
         }
-    }
-
-    // The physics engine's part while the keys walk the leader: his trigger messages each frame.
-    void LateUpdate()
-    {
-        if (AreaController.Instance != null)
-            Contacts.Step(AreaController.Instance.CurrPlayer);
     }
 
     static void Print(string step)
