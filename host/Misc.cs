@@ -87,13 +87,21 @@ public static class Misc
         Backer.PopupPanel = popup;
         Backer.PopupMessage = Game.Label("Message", popup.transform);
         Game.Button("Ok", popup.transform, () => popup.SetActive(false));
-        Game.Button("Submit", window.transform, Backer.Submit);
-        Game.Button("Close", window.transform, Backer.Close);
+        var submit = Game.Button("Submit", window.transform, Backer.Submit);
+        var close = Game.Button("Close", window.transform, Backer.Close);
         BackerButton = Game.Button("BackerPasswordButton", settingsPanel.transform, () =>
         {
             window.SetActive(true);
             Backer.UsernameInputField.Select();
         });
+        // Laid out beside the settings screen's bottom row, the window's controls one under another; closing hands the
+        // focus back to the button.
+        close.onClick.AddListener(BackerButton.Select);
+        BackerButton.transform.localPosition = new Vector3(240f, -300f, 0f);
+        window.transform.localPosition = new Vector3(400f, 0f, 0f);
+        Backer.PasswordInputField.transform.localPosition = new Vector3(0f, -60f, 0f);
+        submit.transform.localPosition = new Vector3(0f, -120f, 0f);
+        close.transform.localPosition = new Vector3(0f, -180f, 0f);
     }
 
     static InputField Field(string name, Transform parent)

@@ -62,7 +62,7 @@ public static class Program
         }
 
         // The saves go under the user's documents folder (CalberixBackend.SavePath), which a player's machine has.
-        System.IO.Directory.CreateDirectory(System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "Documents"));
+        System.IO.Directory.CreateDirectory(System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile, Environment.SpecialFolderOption.DoNotVerify), "Documents"));
         Game.Boot(BattleDemo.PlayAtStart ? GameData.AddLeaderSkills : null);
         if (KeyScript.Script != null)
             Game.Root.AddComponent<KeyScript>();

@@ -43,11 +43,14 @@ public static class SettingsScreen
         var options = root.AddComponent<OptionComponentHandler>();
         var controls = new GameObject[Keys.Length];
         var dropdowns = new List<Dropdown>();
+        var rows = new int[Tabs.Length];
         for (int i = 0; i < Keys.Length; i++)
         {
             string id = Keys[i];
             var button = Game.Button(id, tabs[TabOf[i]].transform);
             var go = controls[i] = button.gameObject;
+            go.transform.localPosition = new Vector3(0f, -60f * rows[TabOf[i]]++, 0f);
+            button.navigation = new Navigation { mode = Navigation.Mode.Vertical };
             if (i == 3 || i == 4 || i == 10)
             {
                 var dropdown = Game.UI("Dropdown", go.transform).AddComponent<Dropdown>();
@@ -131,6 +134,11 @@ public static class SettingsScreen
         handler.SaveDirectionToInputManager = true;
         var apply = Game.Button("Apply", panel.transform, handler.ApplyButton);
         var bottom = new[] { apply, Game.Button("Reset", panel.transform, handler.ResetAll), Game.Button("Back", panel.transform, handler.Exit) };
+        for (int b = 0; b < bottom.Length; b++)
+            bottom[b].transform.localPosition = new Vector3(120f * (b - 1), -300f, 0f);
+        foreach (var control in panel.GetComponentsInChildren<Button>(true))
+            if (control.GetComponent<ButtonBindInput>() == null)
+                CancelLeaves(control.gameObject, handler);
         Game.Set(dialog, "ApplySettingButton", Game.Button("Apply", dialogPanel.transform, dialog.YesButtonAction));
 
         var saved = Game.UI("SaveChangesSuccessfull", root.transform);
@@ -249,7 +257,18 @@ public static class SettingsScreen
     public static void SetBackerButton(GameSettingHandler handler, GameObject button)
     {
         button.SetActive(false);
+        CancelLeaves(button, handler);
         Game.Set(Game.Get<GameObject>(handler, "GameSettingObj").GetComponent<TopTabBarSeting>(), "BackerPasswordButton", button);
+    }
+
+    /// <summary>Cancel on a control of the screen (not a bind button, which takes any key) leaves it as Back does (the
+    /// scene's CustomEventTrigger entries).</summary>
+    static void CancelLeaves(GameObject control, GameSettingHandler handler)
+    {
+        var trigger = control.AddComponent<CustomEventTrigger>();
+        trigger.ChgEventType = BaseEnum.EventType.OnCancel;
+        trigger.Event = new UnityEngine.Events.UnityEvent();
+        trigger.Event.AddListener(handler.Exit);
     }
 
     /// <summary>The battle's key binding panels: a bind button per direction for the keyboard and for the pad.</summary>
@@ -268,6 +287,7 @@ public static class SettingsScreen
             for (int i = 0; i < buttons.Length; i++)
             {
                 var button = Game.Button(Directions[i].ToString(), panel.transform);
+                button.transform.localPosition = new Vector3(0f, -60f * (i + 1), 0f);
                 button.image = button.GetComponent<Image>();
                 Game.Label("Key", button.transform);
                 var bind = buttons[i] = button.gameObject.AddComponent<ButtonBindInput>();

@@ -80,8 +80,14 @@ public class SettingsTests : GameTest
         EventSystem.current.Submit();
         Game.Click(Named("Apply"));
 
-        // Reopened, the screen shows the language chosen, and applying another option keeps it.
-        Game.Click(Named("Back"));
+        // The saved message confirmed (Return), the screen is left with Cancel (Backspace) as with Back, the focus on the
+        // title's Settings button; reopened, it shows the language chosen, and applying another option keeps it.
+        Engine.Step(1);
+        Minigames.Tap(KeyCode.Return);
+        Assert.Same(Named("Apply").gameObject, EventSystem.current.currentSelectedGameObject);
+        Minigames.Tap(KeyCode.Backspace);
+        Assert.False(Panel.activeSelf);
+        Assert.Same(TitleSceneController.Instance.SettingGameButton.gameObject, EventSystem.current.currentSelectedGameObject);
         OpenFromTitle();
         Assert.Equal(Game.Languages.IndexOf(Language.FRENCH), Option<Transform>("Language").GetComponentInChildren<Dropdown>().value);
         Game.Click(Option<Button>("RandomActPosition"));
