@@ -9,7 +9,8 @@
 //   until S    run frames until scene S is active, or until the leader is the player's (S = control)
 //   type TEXT  type TEXT into the focused field (the console's command line)
 //   print      print the scene, the leader's place, the gold and the party
-//   print screen  print the texts shown (their objects' names) and the sound events playing (AkSoundEngine)
+//   print screen  print the texts shown (their objects' names, their fonts), the canvas groups shown, the videos and
+//              the sound events playing (AkSoundEngine)
 using System;
 using System.Collections;
 using System.Linq;
@@ -39,8 +40,10 @@ public class KeyScript : MonoBehaviour
                 yield return null;
             }
             else if (step == "print screen")
-                Console.WriteLine("[keys] print screen: frame " + Time.frameCount + ", shown \"" + string.Join("\", \"", FindObjectsOfType<UnityEngine.UI.Text>().Where(t => t.text != "").Select(t => t.name + ": " + t.text.Trim()))
-                    + "\"; sounds playing " + string.Join(", ", AkSoundEngine.Playing.Select(p => typeof(AK.EVENTS).GetFields().FirstOrDefault(f => (uint)f.GetValue(null) == p.EventId)?.Name)));
+                Console.WriteLine("[keys] print screen: frame " + Time.frameCount + ", shown \"" + string.Join("\", \"", FindObjectsOfType<UnityEngine.UI.Text>().Where(t => t.text != "")
+                    .Select(t => t.name + ": " + t.text.Trim() + (t.font != null ? " [" + t.font.name + "]" : ""))) + "\"; canvas groups shown: " + string.Join(", ", FindObjectsOfType<CanvasGroup>()
+                    .Where(g => g.alpha > 0f).Select(g => g.name)) + "; videos playing: " + string.Join(", ", FindObjectsOfType<RenderHeads.Media.AVProVideo.MediaPlayer>()
+                    .Where(m => m.Control.IsPlaying()).Select(m => m.m_VideoPath + " (subtitles " + m.SubtitlePath + ")")) + "; sounds playing " + string.Join(", ", AkSoundEngine.Playing.Select(p => typeof(AK.EVENTS).GetFields().FirstOrDefault(f => (uint)f.GetValue(null) == p.EventId)?.Name)));
             else if (words[0] == "print")
                 Print(step);
             else

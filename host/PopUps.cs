@@ -1,6 +1,6 @@
 // The pop-up GUI of a scene (CalberixPopUpGUI, on the title's and the world's canvas: its listeners are the scene's,
 // as the world's start empties the event bus) with its pop-up prefabs: a notification (text and an OK button that
-// answers yes) and a choice (text, Yes and No).
+// answers yes) and a choice (text, Yes and No side by side).
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -21,9 +21,11 @@ public static class PopUps
         root.SetActive(false);
         var popUp = root.AddComponent<PopUpObject>();
         Game.Label("Text", root.transform);
-        foreach (string label in buttons)
+        for (int b = 0; b < buttons.Length; b++)
         {
+            string label = buttons[b];
             var button = Game.Button(label, root.transform);
+            button.transform.localPosition = new Vector3(120f * b, -60f, 0f);
             PersistentCall.On(button, popUp, label == "No" ? "ChooseNo" : "ChooseYes");
         }
         return Game.Prefab(root);

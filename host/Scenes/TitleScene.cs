@@ -74,6 +74,8 @@ public static class TitleScene
             slot.Danaar = Game.Label("Danaar", slotObject.transform);
             slot.EmptySlotText = Game.Label("EmptySlot", slotObject.transform);
             slot.CoverImage = Game.UI("Cover", slotObject.transform).AddComponent<Image>();
+            // The labels whose font the slot swaps for the language's (CalberixBackend.FindFont) carry the game's font.
+            slot.Chapter.font = slot.Location.font = slot.EmptySlotText.font = CalberixBackend.Instance.ReferenceDataModel.UI_OptimusPrinceps;
             var button = slotObject.AddComponent<Button>();
             button.onClick.AddListener(slot.SaveLoadAction);
             SavedEntry.On(slotObject, SavedEntry.Kind.Cancel, controller, "OnCancel", false);
