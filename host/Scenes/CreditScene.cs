@@ -8,6 +8,8 @@ public static class CreditScene
 
     public static void Build()
     {
+        // The controller stops what the last scene played before the credits' camera starts their music.
+        new GameObject("CreditSceneController").AddComponent<CreditSceneController>();
         var last = new GameObject("LastCredit");
         last.transform.position = new Vector3(0f, -20f, 0f);
         last.AddComponent<SpriteRenderer>().color = new Color(1f, 1f, 1f, 0f);
@@ -21,7 +23,5 @@ public static class CreditScene
         scroll.fadeSpeed = 1f;
         scroll.BGM = WwiseManager.BGM.Main_Menu;
         cameraObject.SetActive(true);
-
-        new GameObject("CreditSceneController").AddComponent<CreditSceneController>();
     }
 }

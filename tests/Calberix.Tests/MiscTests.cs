@@ -71,6 +71,7 @@ public class MiscTests : GameTest
         Assert.True(Game.RunUntilScene(CreditScene.Name));
         Engine.RunSeconds(1f);
         Assert.True(Camera.main.transform.position.y < 0f);
+        Assert.Contains(AkSoundEngine.Playing, post => post.EventId == AK.EVENTS.PLAY_MAIN_MENU);
         Game.PressAction("Confirm");
         Assert.True(Game.RunUntilScene(TitleScene.Name));
     }
