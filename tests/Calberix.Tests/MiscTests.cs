@@ -147,23 +147,28 @@ public class MiscTests : GameTest
     {
         Game.Click(TitleSceneController.Instance.SettingGameButton);
         Engine.Step(2);
-        Game.Click(Misc.BackerButton);
-        Engine.Step(1);
+        // The button right of the settings' bottom row: Down to the row, Right past Back, Return; the window's fields,
+        // Submit and Close one under another.
+        foreach (KeyCode key in new[] { KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.Return })
+            Minigames.Tap(key);
         var window = Misc.Backer.gameObject;
         Assert.True(window.activeInHierarchy);
 
         Type("backer");
-        Misc.Backer.PasswordInputField.Select();
+        Minigames.Tap(KeyCode.DownArrow);
         Type("a1B2c3D");
         Assert.Equal("backer", Misc.Backer.UsernameInputField.text);
-        Game.Click(window.transform.Find("Submit").GetComponent<Button>());
+        Minigames.Tap(KeyCode.DownArrow);
+        Minigames.Tap(KeyCode.Return);
 
         Assert.True(Misc.Backer.PopupPanel.activeInHierarchy);
         Assert.Equal(CalberixBackend.Instance.GetLanguageData("L_KSInvalid", true), Misc.Backer.PopupMessage.text);
         Assert.Equal(string.Empty, PlayerPrefs.GetString("KickstarterReward"));
 
-        Game.Click(window.transform.Find("Close").GetComponent<Button>());
+        Minigames.Tap(KeyCode.DownArrow);
+        Minigames.Tap(KeyCode.Return);
         Assert.False(window.activeInHierarchy);
+        Assert.Same(Misc.BackerButton.gameObject, EventSystem.current.currentSelectedGameObject);
     }
 
     [Fact]

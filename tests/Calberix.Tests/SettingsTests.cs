@@ -342,8 +342,17 @@ public class SettingsTests : GameTest
         Assert.False(pause.Panel.activeSelf);
         Assert.False(Misc.BackerButton.gameObject.activeInHierarchy);
 
-        Game.Click(Named("Back"));
+        Minigames.Tap(KeyCode.Backspace);
         Assert.True(pause.Panel.activeSelf);
         Assert.Same(pause.SettingsButton.gameObject, EventSystem.current.currentSelectedGameObject);
+
+        // Exit to Title asks first: Right goes to No beside Yes, and Return keeps the game.
+        Minigames.Tap(KeyCode.DownArrow);
+        Minigames.Tap(KeyCode.Return);
+        Assert.True(Engine.RunUntil(() => EventSystem.current.currentSelectedGameObject.name == "Yes", 120));
+        Minigames.Tap(KeyCode.RightArrow);
+        Minigames.Tap(KeyCode.Return);
+        Assert.Same(pause.ExitTitleButton.gameObject, EventSystem.current.currentSelectedGameObject);
+        Assert.Equal(WorldScene.Name, Game.SceneName);
     }
 }
