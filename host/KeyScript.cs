@@ -13,6 +13,8 @@
 //              and stored, the recipes, the quests, the facts and the tutorials seen
 //   print world  also the party's health, the leader's run speed, the items, what the room holds switched off, what
 //              the treasure window and the world map's city info show, the facts
+//   print screen  print the texts shown (their objects' names, their fonts), the canvas groups shown, the videos and
+//              the sound events playing (AkSoundEngine)
 // While the script plays, the leader's trigger messages are sent each frame (LeaderContacts, the physics engine's part).
 using System;
 using System.Collections;
@@ -55,6 +57,11 @@ public class KeyScript : MonoBehaviour
                     + "; quests " + string.Join(", ", QuestManager.Instance.GetActiveQuest().Select(q => q.QuestID)) + "; done " + string.Join(", ", QuestManager.Instance.GetFinishQuest().Select(q => q.QuestID))
                     + "; facts " + string.Join(", ", party.WorldInfo.LatestFacts.Select(f => f.Name + "=" + f.Value)) + "; tutorials seen " + string.Join(", ", party.TutorialProgress.Where(t => t.Value).Select(t => t.Key)));
             }
+            else if (step == "print screen")
+                Console.WriteLine("[keys] print screen: frame " + Time.frameCount + ", shown \"" + string.Join("\", \"", FindObjectsOfType<UnityEngine.UI.Text>().Where(t => t.text != "")
+                    .Select(t => t.name + ": " + t.text.Trim() + (t.font != null ? " [" + t.font.name + "]" : ""))) + "\"; canvas groups shown: " + string.Join(", ", FindObjectsOfType<CanvasGroup>()
+                    .Where(g => g.alpha > 0f).Select(g => g.name)) + "; videos playing: " + string.Join(", ", FindObjectsOfType<RenderHeads.Media.AVProVideo.MediaPlayer>()
+                    .Where(m => m.Control.IsPlaying()).Select(m => m.m_VideoPath + " (subtitles " + m.SubtitlePath + ")")) + "; sounds playing " + string.Join(", ", AkSoundEngine.Playing.Select(p => typeof(AK.EVENTS).GetFields().FirstOrDefault(f => (uint)f.GetValue(null) == p.EventId)?.Name)));
             else if (words[0] == "print")
             {
                 Print(step);

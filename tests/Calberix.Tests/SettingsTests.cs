@@ -80,8 +80,14 @@ public class SettingsTests : GameTest
         EventSystem.current.Submit();
         Game.Click(Named("Apply"));
 
-        // Reopened, the screen shows the language chosen, and applying another option keeps it.
-        Game.Click(Named("Back"));
+        // The saved message confirmed (Return), the screen is left with Cancel (Backspace) as with Back, the focus on the
+        // title's Settings button; reopened, it shows the language chosen, and applying another option keeps it.
+        Engine.Step(1);
+        Minigames.Tap(KeyCode.Return);
+        Assert.Same(Named("Apply").gameObject, EventSystem.current.currentSelectedGameObject);
+        Minigames.Tap(KeyCode.Backspace);
+        Assert.False(Panel.activeSelf);
+        Assert.Same(TitleSceneController.Instance.SettingGameButton.gameObject, EventSystem.current.currentSelectedGameObject);
         OpenFromTitle();
         Assert.Equal(Game.Languages.IndexOf(Language.FRENCH), Option<Transform>("Language").GetComponentInChildren<Dropdown>().value);
         Game.Click(Option<Button>("RandomActPosition"));
@@ -336,8 +342,17 @@ public class SettingsTests : GameTest
         Assert.False(pause.Panel.activeSelf);
         Assert.False(Misc.BackerButton.gameObject.activeInHierarchy);
 
-        Game.Click(Named("Back"));
+        Minigames.Tap(KeyCode.Backspace);
         Assert.True(pause.Panel.activeSelf);
         Assert.Same(pause.SettingsButton.gameObject, EventSystem.current.currentSelectedGameObject);
+
+        // Exit to Title asks first: Right goes to No beside Yes, and Return keeps the game.
+        Minigames.Tap(KeyCode.DownArrow);
+        Minigames.Tap(KeyCode.Return);
+        Assert.True(Engine.RunUntil(() => EventSystem.current.currentSelectedGameObject.name == "Yes", 120));
+        Minigames.Tap(KeyCode.RightArrow);
+        Minigames.Tap(KeyCode.Return);
+        Assert.Same(pause.ExitTitleButton.gameObject, EventSystem.current.currentSelectedGameObject);
+        Assert.Equal(WorldScene.Name, Game.SceneName);
     }
 }
