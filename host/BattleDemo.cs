@@ -157,7 +157,7 @@ public class BattleDemo : MonoBehaviour
     }
 
     /// <summary>An action held through the next frame (a press made during a frame counts from the next one).</summary>
-    static IEnumerator Press(string action)
+    internal static IEnumerator Press(string action)
     {
         ReInput.PressAction(action);
         yield return null;

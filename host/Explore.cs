@@ -309,13 +309,7 @@ public static class Explore
     }
 
     /// <summary>Someone to talk to: the game's standing NPC with its talk reach, saying the dialogue.</summary>
-    static void Npc(GameObject room, string name, Vector3 position, int dialogue)
-    {
-        var npc = Child(room, name);
-        npc.transform.localPosition = position;
-        npc.AddComponent<NormalNPC>().DialogueIdNames.Add(dialogue.ToString());
-        Spot<NPCDialogTriggerEvent>(npc, "TalkTrigger", Vector3.zero);
-    }
+    static void Npc(GameObject room, string name, Vector3 position, int dialogue) => Story.Talker(room.transform, name, position, dialogue);
 
     static GameObject NewRoom(string name)
     {

@@ -237,15 +237,8 @@ public class WarDemo : MonoBehaviour
         yield return Press("Confirm");
     }
 
-    /// <summary>An action held through the next frame (a press made during a frame counts from the next one).</summary>
-    static IEnumerator Press(string action)
-    {
-        ReInput.PressAction(action);
-        yield return null;
-        yield return null;
-        ReInput.ReleaseAction(action);
-        yield return null;
-    }
+    /// <summary>An action held through the next frame, as the battle's demo presses it.</summary>
+    static IEnumerator Press(string action) => BattleDemo.Press(action);
 
     static IEnumerator Push(string axis, float value)
     {

@@ -316,7 +316,7 @@ public static class Story
     }
 
     /// <summary>A standing NPC with his talk reach, saying the dialogue.</summary>
-    static void Talker(Transform parent, string name, Vector3 position, int dialogue)
+    internal static void Talker(Transform parent, string name, Vector3 position, int dialogue)
     {
         var person = Child(name, parent, position);
         person.AddComponent<NormalNPC>().DialogueIdNames.Add(dialogue.ToString());

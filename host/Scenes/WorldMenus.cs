@@ -740,15 +740,7 @@ public static class WorldMenus
         Engine.MakePrefab(room);
     }
 
-    static void Talker(string name, Transform room, Vector3 position, int dialogue)
-    {
-        var person = Story.Child(name, room, position);
-        var npc = person.AddComponent<NormalNPC>();
-        npc.DialogueIdNames = new List<string> { dialogue.ToString() };
-        var talk = Story.Child("TalkTrigger", person.transform, Vector3.zero);
-        talk.AddComponent<BoxCollider>().isTrigger = true;
-        talk.AddComponent<NPCDialogTriggerEvent>();
-    }
+    static void Talker(string name, Transform room, Vector3 position, int dialogue) => Story.Talker(room, name, position, dialogue);
 
     static Button At(Button button, float x, float y)
     {
