@@ -34,6 +34,13 @@ public static partial class GameData
     /// <summary>The arena room that tournament battles and skirmishes return to (TournamentController's default).</summary>
     public const string ArenaArea = "Ostia", ArenaRoom = "Ostia_Maerckall_Back", ArenaPortal = "Portal_trainer";
 
+    /// <summary>
+    /// The scorekeeper's dialogue: the trade-point reward shop (open till the player leaves it, the game's global
+    /// boolean 0, then closed) or the leaderboard of a minigame chosen by MiniGameType (its end button closes it).
+    /// </summary>
+    public const int ScorekeeperTalk = 75;
+    public const string Scorekeeper = "Scorekeeper";
+
     public static void AddMiniGames(Database db)
     {
         foreach (string id in ShoppingItems)
@@ -81,6 +88,19 @@ public static partial class GameData
             new TextPhase { name = "Munerator", text = "The masters will fight you now.", next = 1 },
             new SendMessagePhase { message = "AddFact", metadata = TestCupFact + "|1", next = 2 },
             new EndPhase());
+        var games = (MiniGameType[])System.Enum.GetValues(typeof(MiniGameType));
+        var talk = new List<DialoguePhase>
+        {
+            new TextPhase { name = Scorekeeper, text = "Trade your points, or see the best scores?", choices = new[] { "Rewards", "Scores", "Nothing" }, choiceNext = new[] { 1, 5, -1 } },
+            new SendMessagePhase { message = "OpenMiniGameTradePoint", metadata = string.Empty, next = 2 },
+            new ConditionalPhase { type = DialoguerVariableType.Boolean, variable = 0, value = "true", next = 4, falseNext = 3 },
+            new WaitPhase { type = DialoguerWaitType.Seconds, duration = 0.1f, next = 2 },
+            new SendMessagePhase { message = "CloseMiniGameTradePoint", metadata = string.Empty, next = -1 },
+            new TextPhase { name = Scorekeeper, text = "Of which game?", choices = System.Array.ConvertAll(games, g => g.ToString()), choiceNext = System.Array.ConvertAll(games, g => 6 + (int)g) },
+        };
+        foreach (var game in games)
+            talk.Add(new SendMessagePhase { message = "OpenMiniGameLeaderboard", metadata = ((int)game).ToString(), next = -1 });
+        Dialogue(ScorekeeperTalk, talk.ToArray());
     }
 
     static void AddScore(Database db, string id, float value)

@@ -1,9 +1,10 @@
 // The Database entries that the minigames read (archery, fishing, fencing, the monster arena): the archery round's
 // length, the fencing timings (the values FencingController's own fields carry), the fencers, and each minigame's five
-// rivals on the leaderboard. The game's data asset
+// rivals on the leaderboard, and the dialogue by which each game's host offers it. The game's data asset
 // is not here; these are the few entries their code paths need, named plainly.
 using System.Collections.Generic;
 using Calberix.database;
+using DialoguerCore;
 
 public static partial class GameData
 {
@@ -17,8 +18,21 @@ public static partial class GameData
     /// <summary>The five rivals of each of these minigames' leaderboards, best first.</summary>
     public static readonly int[] MinigameRivalScores = { 1000, 800, 600, 400, 200 };
 
+    /// <summary>
+    /// The dialogue of each minigame's host, by number MinigameOffer + the game's MiniGameType: his offer, and on Yes
+    /// the PlayMiniGame message with the game's number. The hosts by MiniGameType (the challenger offers fencing).
+    /// </summary>
+    public const int MinigameOffer = 70;
+    public static readonly string[] MinigameHosts = { Fencer, "Thrower", "Angler", "Arena Keeper", "Shopper" };
+
     public static void AddMinigames(Database db)
     {
+        foreach (MiniGameType type in System.Enum.GetValues(typeof(MiniGameType)))
+            Dialogue(MinigameOffer + (int)type,
+                new TextPhase { name = MinigameHosts[(int)type], text = "A game of " + type + "?", choices = new[] { "Yes", "No" }, choiceNext = new[] { 1, 2 } },
+                new SendMessagePhase { message = "PlayMiniGame", metadata = ((int)type).ToString(), next = 2 },
+                new EndPhase());
+
         foreach (var type in new[] { MiniGameType.KniveThrowing, MiniGameType.Fishing, MiniGameType.Fencing, MiniGameType.BattleArena })
             for (int i = 0; i < MinigameRivalScores.Length; i++)
                 db.MiniGameLeaderboard.AddValue(new MiniGameData("Rival" + (i + 1), "Rival" + (i + 1), MinigameRivalScores[i], i + 1, type));

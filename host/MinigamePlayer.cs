@@ -24,17 +24,37 @@ public class MinigamePlayer : MonoBehaviour
 
     IEnumerator Start()
     {
-        yield return new WaitUntil(() => MiniGames.StartGame >= 0 && Game.InControl());
+        // The game that a host's dialogue starts (the --minigame option's talk, or the keys').
+        MiniGameType? game = null;
+        EventManager.Instance.AddListener<PlayMiniGameEvent>(e => game = game ?? e.type);
+        yield return new WaitUntil(() => game != null);
         yield return new WaitForSecondsRealtime(3f);
-        switch ((MiniGameType)MiniGames.StartGame)
+        switch (game.Value)
         {
             case MiniGameType.KniveThrowing: yield return Archery(); break;
             case MiniGameType.Fencing: yield return Fencing(); break;
             case MiniGameType.Fishing: yield return Fishing(); break;
             case MiniGameType.BattleArena: yield return Brawl(); break;
             case MiniGameType.BuyThing: yield return Shopping(); break;
-            default: Print("no keyboard player for " + (MiniGameType)MiniGames.StartGame); break;
+            default: Print("no keyboard player for " + game); break;
         }
+        yield return Results();
+    }
+
+    /// <summary>The notes after the game: Return on the result, Return on the high scores, No (Right, Return) to playing again.</summary>
+    IEnumerator Results()
+    {
+        var result = Game.Get<MiniGameResult>(MiniGames.Menu, "Result");
+        yield return new WaitUntil(() => UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject == Game.Get<Button>(result, "ToHighscoreButton").gameObject);
+        yield return Tap(KeyCode.Return, "the result (score " + Game.Get<Text>(result, "ScoreText").text + ", trade points " + Game.Get<Text>(result, "TrainingPointText").text + "): ");
+        var info = Game.Get<MiniGameInfo>(MiniGames.Menu, "Info");
+        yield return new WaitUntil(() => UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject == Game.Get<Button>(info.GetComponent<MiniGameEnd>(), "EndButton").gameObject);
+        var rows = info.GetComponentsInChildren<MiniGameLeaderboardItem>().Select(r => string.Join(" ", new[] { "Rank", "Name", "Score" }.Select(f => Game.Get<Text>(r, f).text)));
+        yield return Tap(KeyCode.Return, "the high scores (" + string.Join(", ", rows) + "): ");
+        yield return new WaitUntil(() => UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject?.GetComponentInParent<PopUpObject>() != null);
+        yield return new WaitForSecondsRealtime(0.5f);
+        yield return Tap(KeyCode.RightArrow, "play again? ");
+        yield return Tap(KeyCode.Return, "No: ");
     }
 
     /// <summary>Throws at the foe's spot while the round waits for a throw; after the good throws, at a bystander's.</summary>

@@ -2,8 +2,9 @@
 // mode) that makes the duel from its prefab (FencingController with the player's three models, the opponent's model,
 // both fencers' bars, move buttons and names, the time bar, the round banner, the score, the clock, the game-over
 // text and the duel's own screen fader), and a fencer in the world who challenges the party leader when bumped
-// into (FencingTrigger, a roaming NPC). The minigame menu starts the endless mode through its fencing event, in front
-// of the NPC registered as "fencingnpc". Each model carries FencerClips, the engine's part of its animator.
+// into (FencingTrigger, a roaming NPC), and who offers the endless mode when talked to. The minigame menu starts the
+// endless mode through its fencing event, in front of the NPC registered as "fencingnpc". Each model carries
+// FencerClips, the engine's part of its animator.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -38,7 +39,7 @@ public static class FencingArena
         return setup;
     }
 
-    /// <summary>The NPC who challenges the leader to a duel (not the endless mode) when they touch.</summary>
+    /// <summary>The NPC who challenges the leader to a duel (not the endless mode) when they touch, and offers the endless mode when talked to.</summary>
     static GameObject Challenger()
     {
         var npc = new GameObject("Fencer");
@@ -51,6 +52,8 @@ public static class FencingArena
         var trigger = npc.AddComponent<FencingTrigger>();
         trigger.npcID = GameData.Fencer;
         npc.AddComponent<FencingEnemyController>().enabled = false;
+        // He talks too: his dialogue offers the endless mode (PlayMiniGame), his talk reach wider than his body.
+        Story.Talks(npc, GameData.MinigameOffer + (int)MiniGameType.Fencing).size = 3f * Vector3.one;
         npc.SetActive(true);
         return npc;
     }

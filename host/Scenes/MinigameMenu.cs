@@ -51,20 +51,35 @@ public static class MiniGames
             new GameObject("ArenaDemo").AddComponent<ArenaDemo>();
     }
 
-    /// <summary>The host's --minigame option: the minigame (MiniGameType number) that a dialogue starts once the world has started.</summary>
+    /// <summary>The host's --minigame option: the minigame (MiniGameType number) whose host the leader talks to once the world has started.</summary>
     public static int StartGame = -1;
 
-    /// <summary>Sends the dialogue's PlayMiniGame message once the player is in control, and prints the scores and the result.</summary>
+    /// <summary>
+    /// Once the player is in control, the game's teleport takes the party to the arena room; the leader is put beside
+    /// the host of the game (Minigames.Host) within his talk reach (the physics sends the trigger), talks to him with
+    /// Return and answers Yes with Return: the host's dialogue starts the game. Prints the scores and the result.
+    /// </summary>
     class PlayAtStart : MonoBehaviour
     {
         System.Collections.IEnumerator Start()
         {
             EventManager.Instance.AddListener<ScoreCountEvent>(e => System.Console.WriteLine("[host] minigame score " + e.Score));
             EventManager.Instance.AddListener<CloseMiniGameScoreEvent>(e => System.Console.WriteLine("[host] minigame " + e.type + " ended with " + e.score +
-                "; trade points before: " + (PartyManager.Instance.WorldInfo.GetFact("TrainingPoint") != null ? PartyManager.Instance.WorldInfo.GetFact("TrainingPoint").Value : 0)));
+                "; trade points now (the game's added): " + (PartyManager.Instance.WorldInfo.GetFact("TrainingPoint") != null ? PartyManager.Instance.WorldInfo.GetFact("TrainingPoint").Value : 0)));
             yield return new WaitUntil(Game.InControl);
-            System.Console.WriteLine("[host] dialogue message PlayMiniGame " + StartGame + " (" + (MiniGameType)StartGame + ")");
-            CalberixSharedEvents.PlayMiniGame(StartGame.ToString());
+            CalberixSharedEvents.Teleport(GameData.ArenaRoom + "," + GameData.ArenaPortal);
+            yield return new WaitUntil(() => AreaController.Instance.CurrSubAreaData.prefabName == GameData.ArenaRoom && Game.InControl());
+            var host = Minigames.Host((MiniGameType)StartGame).transform;
+            var leader = AreaController.Instance.CurrPlayer.transform;
+            leader.position = host.position - (host.Find("TalkTrigger").GetComponent<BoxCollider>().size.z / 2f + 0.3f) * Vector3.forward;
+            yield return new WaitForSeconds(0.2f);
+            System.Console.WriteLine("[host] the leader at " + leader.position + " before " + host.name + ": Return");
+            yield return Minigames.Press(KeyCode.Return);
+            var dialogue = Object.FindObjectOfType<CalberixDialogueGUI>();
+            GameObject focus = null;
+            yield return new WaitUntil(() => (focus = UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject) != null && focus.GetComponent<Calberix.UI.DialogueChoice>() != null);
+            System.Console.WriteLine("[host] " + dialogue.NameText.text + ": \"" + dialogue.DialogueText.text + "\" Return on \"" + focus.GetComponentInChildren<Text>().text + "\"");
+            yield return Minigames.Press(KeyCode.Return);
         }
     }
 
@@ -99,14 +114,13 @@ public static class MiniGames
         root.SetActive(false);
         var menu = root.AddComponent<MiniGameMenu>();
 
-        var leaderboardMenu = Game.UI("LeaderboardMenu", root.transform);
-        Game.Set(menu, "Menu", leaderboardMenu);
-        Game.Set(menu, "Title", new[] { Game.Label("Title", leaderboardMenu.transform) });
-        Game.Set(menu, "GamePreview", Game.UI("Preview", leaderboardMenu.transform).AddComponent<Image>());
-        leaderboardMenu.SetActive(false);
-
         var info = Info(root.transform, menu);
         Game.Set(menu, "Info", info);
+        // The leaderboard menu that a dialogue opens is the high-score panel, with the game's title and picture: its
+        // end button hides it.
+        Game.Set(menu, "Menu", info.gameObject);
+        Game.Set(menu, "Title", new[] { Game.Label("Title", info.transform) });
+        Game.Set(menu, "GamePreview", Game.UI("Preview", info.transform).AddComponent<Image>());
         Game.Set(menu, "Result", Result(root.transform, info));
         Game.Set(menu, "TradeRewardMenu", TradeRewards(root.transform));
 
@@ -191,6 +205,7 @@ public static class MiniGames
         Game.Set(item, "Price", Game.Label("Price", row.transform));
         Game.Set(item, "Weight", Game.Label("Weight", row.transform));
         Game.Set(item, "SoldOut", Game.UI("SoldOut", row.transform));
+        SavedEntry.On(row, SavedEntry.Kind.Cancel, item, "BackToDialogue", false);
         rewards.ButtonPrefab = Engine.MakePrefab(row).GetComponent<Button>();
         rewards.ButtonParent = Game.UI("List", go.transform).transform;
         Game.Set(rewards, "Template", row);
@@ -435,6 +450,8 @@ public static class MiniGames
         controller.Fighter1 = Fighter("Fighter1", duel.transform, new Vector3(-1f, 0f, 0f));
         controller.Fighter2 = Fighter("Fighter2", duel.transform, new Vector3(1f, 0f, 0f));
         WarBoard.Arena(room);
+        Minigames.Hosts(room.transform);
+        Story.Talker(room.transform, GameData.Scorekeeper, new Vector3(0f, 0f, -4f), GameData.ScorekeeperTalk);
         return Engine.MakePrefab(room);
     }
 

@@ -1,8 +1,9 @@
 // The minigames of the world scene (archery, fishing, fencing, the monster arena) as the host holds them, and what the
 // host and tests use to play them. Join adds them to the world's minigame menu (MiniGames.MenuObjects calls it): each
 // minigame's object under the world's "Minigames" holder, listed in the menu's MiniGameObjects as the scene lists
-// them, and the fencing area that the menu's fencing event (the endless mode) and the challenger's duel start. Play starts a minigame as an
-// NPC's dialogue does (its PlayMiniGame metadata); the direction keys are Rewired's Vertical and Horizontal actions
+// them, and the fencing area that the menu's fencing event (the endless mode) and the challenger's duel start; and the
+// games' hosts in the arena room (Hosts), whose dialogues offer them. Play starts a minigame as an NPC's dialogue does
+// (its PlayMiniGame metadata); the direction keys are Rewired's Vertical and Horizontal actions
 // in the keyboard map that Game.Boot lays.
 using System.Collections.Generic;
 using UnityEngine;
@@ -52,11 +53,36 @@ public static class Minigames
         };
     }
 
+    /// <summary>Where the hosts of the games stand in the arena room, by MiniGameType from knife throwing on.</summary>
+    static readonly Vector3[] HostPositions = { new Vector3(-6f, 0f, -4f), new Vector3(-6f, 0f, 4f), new Vector3(6f, 0f, -4f), new Vector3(6f, 0f, 4f) };
+
+    /// <summary>The hosts in the arena room, each offering his game when talked to (the Fencer, in the world, offers fencing).</summary>
+    public static void Hosts(Transform room)
+    {
+        for (var type = MiniGameType.KniveThrowing; type <= MiniGameType.BuyThing; type++)
+            Story.Talker(room, GameData.MinigameHosts[(int)type], HostPositions[(int)type - 1], GameData.MinigameOffer + (int)type);
+    }
+
+    /// <summary>The game's host: the Fencer, or the one in the arena room (the room the leader is in).</summary>
+    public static GameObject Host(MiniGameType type)
+    {
+        return type == MiniGameType.Fencing ? Fencer : AreaController.Instance.CurrRoom.transform.Find(GameData.MinigameHosts[(int)type]).gameObject;
+    }
+
     /// <summary>Starts the minigame as an NPC's dialogue does and waits for the menu to open it (two fades).</summary>
     public static void Play(MiniGameType type)
     {
         CalberixSharedEvents.PlayMiniGame(((int)type).ToString());
         Engine.RunSeconds(2.1f);
+    }
+
+    /// <summary>A key pressed for one frame and let go, on the frame loop.</summary>
+    public static System.Collections.IEnumerator Press(KeyCode key)
+    {
+        Input.Press(key);
+        yield return null;
+        Input.Release(key);
+        yield return null;
     }
 
     /// <summary>A key pressed for one frame and let go.</summary>

@@ -318,11 +318,18 @@ public static class Story
     /// <summary>A standing NPC with his talk reach, saying the dialogue.</summary>
     internal static void Talker(Transform parent, string name, Vector3 position, int dialogue)
     {
-        var person = Child(name, parent, position);
+        Talks(Child(name, parent, position), dialogue);
+    }
+
+    /// <summary>Makes one a standing NPC saying the dialogue, with his talk reach (returned).</summary>
+    internal static BoxCollider Talks(GameObject person, int dialogue)
+    {
         person.AddComponent<NormalNPC>().DialogueIdNames.Add(dialogue.ToString());
         var talk = Child("TalkTrigger", person.transform, Vector3.zero);
-        talk.AddComponent<BoxCollider>().isTrigger = true;
+        var reach = talk.AddComponent<BoxCollider>();
+        reach.isTrigger = true;
         talk.AddComponent<NPCDialogTriggerEvent>();
+        return reach;
     }
 
     // ---- cutscenes ----
