@@ -1,8 +1,9 @@
-// The host's --play option (with --minigame N): a player at the keyboard for the minigames that keys alone play in the
-// host (fencing, knife throwing, fishing, the monster arena, the shopping game; the arena's sword sends its hit box's
-// trigger message, the physics' part, as the player's slash lands). He reads what the screen shows (the foe's spot, the fencer's
-// stance, the item the one to follow held), answers well for a while to score, then badly (or not at all) till the
-// game is lost, and confirms its notes with Return. Each key is printed.
+// The host's --play option: a player at the keyboard for the minigame that a host's dialogue starts (the --minigame N
+// option's talk, or the keys'), for the minigames that keys alone play in the host (fencing, knife throwing, fishing,
+// the monster arena, the shopping game; the arena's sword sends its hit box's trigger message, the physics' part, as
+// the player's slash lands). He reads what the screen shows (the foe's spot, the fencer's stance, the item the one to
+// follow held), answers well for a while to score, then badly (or not at all) till the game is lost, confirms its notes
+// with Return, and after it the result and the high scores with Return, and No to playing again. Each key is printed.
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;

@@ -5,8 +5,10 @@
 //   --load N       open Load Game on the title, Cancel back to the title menu, open it again and load save slot N
 //   --console LINE type LINE into the developer console once the world has started (with --new-game or --load)
 //   --explore      once the world has started, the leader walks from the start room through the market into the cave and on (Explore)
-//   --minigame N   once the world has started, start minigame N (MiniGameType: 4 the shopping game) as a dialogue does
-//   --play         with --minigame N: a player at the keyboard scores, then loses the game (MinigamePlayer)
+//   --minigame N   once the world has started, the leader talks to the host of minigame N (MiniGameType: 4 the shopping
+//                  game) in the arena room and answers Yes: the host's dialogue starts the game
+//   --play         a player at the keyboard scores, then loses the game a host's dialogue starts, and goes through
+//                  its result (MinigamePlayer; with --minigame N or with --keys)
 //   --talk         once the world has started, talk to Finn twice and answer Yes (with --new-game or --load)
 //   --story        once the world has started, the leader steps into the start room's story trigger (with --load)
 //   --shop         once the world has started, buy two potions from the shop keeper and use one from the menu
