@@ -57,10 +57,37 @@ public class MinigameMenuTests : GameTest
     static int Lives { get { return Game.Get<int>(MiniGames.Shopping, "Live"); } }
     static float Score { get { return Game.Get<float>(MiniGames.Shopping, "Score"); } }
 
-    /// <summary>The dialogue's PlayMiniGame message, with the shopping game's number, until the game shows.</summary>
+    /// <summary>The game's teleport into the arena room, unless the party is there.</summary>
+    static void ToArena()
+    {
+        if (AreaController.Instance.CurrSubAreaData.prefabName == GameData.ArenaRoom)
+            return;
+        CalberixSharedEvents.Teleport(GameData.ArenaRoom + "," + GameData.ArenaPortal);
+        Assert.True(Engine.RunUntil(() => AreaController.Instance.CurrSubAreaData.prefabName == GameData.ArenaRoom && Free(), 1200));
+    }
+
+    static CalberixDialogueGUI Dialogue { get { return UnityEngine.Object.FindObjectOfType<CalberixDialogueGUI>(); } }
+
+    /// <summary>
+    /// In the arena room, the leader steps up to the one named till his reach is in the other's talk reach (the physics'
+    /// trigger) and presses Return: the dialogue's first line and its choices, the first in focus.
+    /// </summary>
+    static void StepUpAndTalk(string name)
+    {
+        ToArena();
+        AreaController.Instance.CurrPlayer.transform.position = AreaController.Instance.CurrRoom.transform.Find(name).position - 0.8f * Vector3.forward;
+        Engine.Step(2);
+        Minigames.Tap(KeyCode.Return);
+        Assert.True(Engine.RunUntil(() => EventSystem.current.currentSelectedGameObject != null
+            && EventSystem.current.currentSelectedGameObject.GetComponent<Calberix.UI.DialogueChoice>() != null, 120));
+    }
+
+    /// <summary>Job 27 from the world: the shopper in the arena room, Return, and Return on Yes: his dialogue starts the game.</summary>
     static void StartShopping()
     {
-        CalberixSharedEvents.PlayMiniGame(((int)MiniGameType.BuyThing).ToString());
+        StepUpAndTalk(GameData.MinigameHosts[(int)MiniGameType.BuyThing]);
+        Assert.Equal("A game of BuyThing?", Dialogue.DialogueText.text);
+        Minigames.Tap(KeyCode.Return);
         Assert.True(Engine.RunUntil(() => MiniGames.Shopping.gameObject.activeInHierarchy, 600));
     }
 
@@ -179,7 +206,7 @@ public class MinigameMenuTests : GameTest
     }
 
     [Fact]
-    public void TheLeaderboardOpenedFromADialogueRanksThePlayersSavedBestBehindAnEqualRival()
+    public void TheLeaderboardOpenedByTheScorekeeperRanksThePlayersSavedBestBehindAnEqualRival()
     {
         // Two games scored earlier: only the better one counts, and it is saved with the game.
         int rank;
@@ -189,28 +216,40 @@ public class MinigameMenuTests : GameTest
         Assert.Equal(-1, rank);
         Assert.True(CalberixBackend.Instance.SaveGame("Save 01"));
 
-        // The program starts again and loads that save from the title.
+        // The program starts again and loads that save from the title; the scorekeeper: Down to Scores, Return, Down
+        // to the shopping game (the games in MiniGameType's order), Return.
         LoadFromTitle(1);
-
-        CalberixSharedEvents.OpenMiniGameLeaderboard(((int)MiniGameType.BuyThing).ToString());
-        var menu = Game.Get<GameObject>(MiniGames.Menu, "Menu");
-        Assert.True(menu.activeInHierarchy);
+        StepUpAndTalk(GameData.Scorekeeper);
+        Minigames.Tap(KeyCode.DownArrow);
+        Minigames.Tap(KeyCode.Return);
+        Assert.True(Engine.RunUntil(() => Dialogue.DialogueText.text == "Of which game?" && EventSystem.current.currentSelectedGameObject != null, 60));
+        for (int i = 0; i < (int)MiniGameType.BuyThing; i++)
+            Minigames.Tap(KeyCode.DownArrow);
+        Minigames.Tap(KeyCode.Return);
+        var end = Game.Get<Button>(Info.GetComponent<MiniGameEnd>(), "EndButton").gameObject;
+        Assert.True(Engine.RunUntil(() => EventSystem.current.currentSelectedGameObject == end, 10));
         Assert.Equal("buything", Game.Get<Text[]>(MiniGames.Menu, "Title")[0].text);
-        Assert.True(Engine.RunUntil(() => Info.activeInHierarchy, 10));
         Assert.Equal(new[] { "1 Rival1 2000", "2 Rival2 1500", "3 Rival3 1000", "4 CA-00 1000", "5 Rival4 500", "6 Rival5 200" }, Board());
         Assert.Equal("L_ShoppingGameInfo", Game.Get<Text>(Info.GetComponent<MiniGameInfo>(), "Description").text);
         Assert.True(GlobalGameStatus.Instance.StateStatus[(int)GlobalGameStatus.GameState.IN_GAME_MENU]);
 
-        CalberixSharedEvents.CloseMiniGameLeaderboard(string.Empty);
-        Assert.False(menu.activeInHierarchy);
-        Assert.False(GlobalGameStatus.Instance.StateStatus[(int)GlobalGameStatus.GameState.IN_GAME_MENU]);
+        // Return on its end button hides it and asks to play; No gives the world back.
+        Minigames.Tap(KeyCode.Return);
+        AnswerPopUp("L_MiniGamePlayAgain", false);
+        Assert.False(Info.activeInHierarchy);
+        Assert.True(Engine.RunUntil(Free, 300));
     }
 
+    /// <summary>
+    /// Job 30: the scorekeeper's Rewards (Return, Return) open the trade-point shop; rewards are bought with Return and
+    /// Yes, one too dear is refused; Cancel on a row leaves the shop and the dialogue's closing message hides it.
+    /// </summary>
     [Fact]
     public void TradePointsBuyRewardsUpToTheLastPointAndAKeyItemOnlyOnce()
     {
         PartyManager.Instance.WorldInfo.NewFact("TrainingPoint", 7);
-        CalberixSharedEvents.OpenMiniGameTradePoint(string.Empty);
+        StepUpAndTalk(GameData.Scorekeeper);
+        Minigames.Tap(KeyCode.Return);
         var shop = Game.Get<GameObject>(MiniGames.Menu, "TradeRewardMenu");
         Assert.True(shop.activeInHierarchy);
         var points = Game.Get<Text>(shop.GetComponent<MiniGameRewardMenu>(), "TradePointText");
@@ -221,7 +260,8 @@ public class MinigameMenuTests : GameTest
         Button tonic = rows.GetChild(0).GetComponent<Button>(), badge = rows.GetChild(1).GetComponent<Button>();
         Assert.Equal(GameData.RewardKeyPrice.ToString(), Game.Get<Text>(badge.GetComponent<MiniGameRewardItem>(), "Price").text);
 
-        Game.Click(badge);
+        Minigames.Tap(KeyCode.DownArrow);
+        Minigames.Tap(KeyCode.Return);
         AnswerPopUp("L_TradePointQuestion");
         Assert.Equal("2", points.text);
         Assert.Equal(2, Fact("TrainingPoint"));
@@ -241,11 +281,9 @@ public class MinigameMenuTests : GameTest
         Assert.Equal(0, Fact("TrainingPoint"));
         Assert.Equal(1, PartyManager.Instance.Inventory.GetStackItem(GameData.RewardPotion));
 
-        // Closing lets the dialogue go on; its closing message hides the shop.
-        Game.Click(shop.transform.Find("Close").GetComponent<Button>());
-        Assert.True(Dialoguer.GetGlobalBoolean(0));
-        CalberixSharedEvents.CloseMiniGameTradePoint(string.Empty);
-        Assert.False(shop.activeInHierarchy);
+        Assert.True(Engine.RunUntil(() => EventSystem.current.currentSelectedGameObject == tonic.gameObject, 10));
+        Minigames.Tap(KeyCode.Backspace);
+        Assert.True(Engine.RunUntil(() => !shop.activeInHierarchy && Free(), 300));
     }
 
     /// <summary>Confirms the "are you sure" pop-up.</summary>
