@@ -58,9 +58,9 @@ public class ArenaDemo : MonoBehaviour
         GameObject leader = area.CurrPlayer, board = area.CurrRoom.transform.Find(MiniGames.TournamentBoard).gameObject;
         // The leader steps away from the board and up to it (the physics sends his reach's enter).
         leader.transform.position = board.transform.position - 5 * board.transform.forward;
-        Contacts.Step(leader);
+        yield return null;
         leader.transform.position = board.transform.position - board.transform.forward;
-        Contacts.Step(leader);
+        yield return null;
         yield return Tap(KeyCode.Return);
         var tournament = MiniGames.Tournament;
         yield return new WaitUntil(() => EventSystem.current.currentSelectedGameObject != null

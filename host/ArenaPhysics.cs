@@ -1,6 +1,5 @@
 // The physics engine's part for the bodies under this object: each fixed step it moves every active, non-kinematic
-// Rigidbody by its velocity (no gravity, no collisions). Contacts (trigger and collision messages) are sent by the host
-// or a test, as elsewhere.
+// Rigidbody by its velocity (no gravity, no collisions). The engine's physics step sends the contacts.
 using UnityEngine;
 
 public class ArenaPhysics : MonoBehaviour

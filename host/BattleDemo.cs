@@ -116,17 +116,26 @@ public class BattleDemo : MonoBehaviour
 
     static readonly KeyCode[] Arrows = { KeyCode.UpArrow, KeyCode.RightArrow, KeyCode.DownArrow, KeyCode.LeftArrow };
 
-    /// <summary>The game's teleport to the den; the leader touches the wolf; runs until the first command is asked.</summary>
+    /// <summary>
+    /// The game's teleport to the den; the leader walks into the wolf; runs until the first command is asked. A wolf met
+    /// is gone from the den till the party has been out of it (the game's dungeon rule): from the den, the leader first
+    /// walks out through its door to the start room.
+    /// </summary>
     IEnumerator Meet()
     {
-        CalberixSharedEvents.Teleport(GameData.DenRoom + "," + GameData.DenPortal);
         var area = AreaController.Instance;
+        if (area.CurrPrefab != null && area.CurrPrefab.name == GameData.DenRoom)
+        {
+            yield return new WaitUntil(() => Game.InControl() && GlobalGameStatus.Instance.IsStateNormal());
+            yield return Explore.WalkTo(area.CurrRoom.GetPortalTrigger(GameData.DenPortal).transform.position);
+            yield return new WaitUntil(() => area.CurrPrefab != null && area.CurrPrefab.name == GameData.StartRoom && Game.InControl());
+            Print("the leader walks out of the den's door to " + GameData.StartRoom);
+        }
+        CalberixSharedEvents.Teleport(GameData.DenRoom + "," + GameData.DenPortal);
         yield return new WaitUntil(() => area.CurrPrefab != null && area.CurrPrefab.name == GameData.DenRoom && Game.InControl() && GlobalGameStatus.Instance.IsStateNormal());
         GameObject wolf = area.CurrPrefab.transform.Find(GameData.WolfModel).gameObject, leader = area.CurrPlayer;
-        leader.transform.position = wolf.transform.position + wolf.transform.forward;
-        leader.transform.LookAt(wolf.transform.position);
-        Print("the leader touches the wolf in " + GameData.DenRoom + " at " + leader.transform.position);
-        wolf.SendMessage("OnCollisionEnter", new Collision(leader.GetComponent<Collider>()) { contacts = new[] { new ContactPoint { point = wolf.transform.position } } });
+        yield return Explore.WalkTo(wolf.transform.position);
+        Print("the leader walks into the wolf in " + GameData.DenRoom + " at " + leader.transform.position);
         yield return new WaitUntil(() => Battle.Instance != null && Battle.Instance.Controller != null && Battle.Instance.Controller.phase == BattlePhase.Command);
         controller = Battle.Instance.Controller;
         hero = Battle.Instance.charList[0];

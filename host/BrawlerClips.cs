@@ -2,13 +2,15 @@
 // through its clip's events. A slash (the "Attack" trigger) and a charged blow (the "MAGIC" state) play a swing whose
 // events arm the sword (StartMelee), disarm it (EndMelee) and free the brawler for the next action (EndMeleeAnims),
 // sent as Unity sends animation events (SendMessage); the charged blow then goes back to the battle stance. A new
-// swing drops the events of the one before.
+// swing drops the events of the one before. The clip moves the sword: raised over the head, down in front of him
+// from StartMelee to EndMelee (its hit box sweeps into what stands there).
 using System.Collections.Generic;
 using UnityEngine;
 
 public class BrawlerClips : MonoBehaviour
 {
     public const float SwingLength = 0.4f;
+    public static readonly Vector3 SwordRaised = new Vector3(0f, 3f, 0f), SwordDown = new Vector3(0f, 1.1f, 1.25f);
 
     private Animator _Animator;
     private bool _Charged;
@@ -42,7 +44,12 @@ public class BrawlerClips : MonoBehaviour
             return;
         _Time += Time.deltaTime;
         while (_Events.Count > 0 && _Events.Peek().Key <= _Time)
-            gameObject.SendMessage(_Events.Dequeue().Value, SendMessageOptions.DontRequireReceiver);
+        {
+            string e = _Events.Dequeue().Value;
+            if (e == "StartMelee" || e == "EndMelee")
+                GetComponent<BEU_Player>().MeleeCollider.transform.localPosition = e == "StartMelee" ? SwordDown : SwordRaised;
+            gameObject.SendMessage(e, SendMessageOptions.DontRequireReceiver);
+        }
         if (_Events.Count == 0 && charged)
             _Animator.Play("BATTLESTANCE", 0);
     }

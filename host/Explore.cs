@@ -107,7 +107,6 @@ public static class Explore
     /// </summary>
     class Tourist : MonoBehaviour
     {
-        bool _Walking;
 
         static GameObject Leader { get { return AreaController.Instance.CurrPlayer; } }
 
@@ -142,18 +141,10 @@ public static class Explore
         {
             ReInput.SetActionAxis("Horizontal", horizontal);
             ReInput.SetActionAxis("Vertical", vertical);
-            _Walking = true;
             yield return new WaitUntil(() => Leader.GetComponent<PlayerController>().ControllerState != PlayerController.PlayerControllerState.Normal);
-            _Walking = false;
             ReInput.SetActionAxis("Horizontal", 0f);
             ReInput.SetActionAxis("Vertical", 0f);
             yield return Arrive(room);
-        }
-
-        void LateUpdate()
-        {
-            if (_Walking)
-                Contacts.Step(Leader);
         }
     }
 
@@ -180,16 +171,39 @@ public static class Explore
             + "; facts " + string.Join(", ", PartyManager.Instance.WorldInfo.LatestFacts.ConvertAll(f => f.Name + "=" + f.Value)));
     }
 
+    /// <summary>Walks the leader with the movement axes straight to a point of the floor (at most 10 s, and only while he
+    /// is the player's), the physics sending his contacts on the way.</summary>
+    public static IEnumerator WalkTo(Vector3 point)
+    {
+        var leader = AreaController.Instance.CurrPlayer.transform;
+        for (float until = Time.time + 10f; Time.time < until; )
+        {
+            Vector3 way = point - leader.position;
+            way.y = 0f;
+            if (way.magnitude < 0.15f || !Game.InControl())
+                break;
+            ReInput.SetActionAxis("Horizontal", way.normalized.x);
+            ReInput.SetActionAxis("Vertical", way.normalized.z);
+            yield return null;
+        }
+        ReInput.SetActionAxis("Horizontal", 0f);
+        ReInput.SetActionAxis("Vertical", 0f);
+        yield return null;
+    }
+
+    /// <summary>Walks the leader a few steps south of someone (out of his reach) and then up to him, so that his reach enters anew.</summary>
+    public static IEnumerator WalkUpTo(Transform person)
+    {
+        yield return WalkTo(person.position + new Vector3(0f, 0f, -2.5f));
+        yield return WalkTo(person.position + new Vector3(0f, 0f, -0.7f));
+    }
+
     /// <summary>Walks the leader with the movement axes for some frames, the physics sending its trigger messages.</summary>
     public static void Walk(float horizontal, float vertical, int frames)
     {
         ReInput.SetActionAxis("Horizontal", horizontal);
         ReInput.SetActionAxis("Vertical", vertical);
-        for (int i = 0; i < frames; i++)
-        {
-            Engine.Step(1);
-            Contacts.Step(AreaController.Instance.CurrPlayer);
-        }
+        Engine.Step(frames);
         ReInput.SetActionAxis("Horizontal", 0f);
         ReInput.SetActionAxis("Vertical", 0f);
     }

@@ -15,7 +15,6 @@
 //              the treasure window and the world map's city info show, the facts
 //   print screen  print the texts shown (their objects' names, their fonts), the canvas groups shown, the videos and
 //              the sound events playing (AkSoundEngine)
-// While the script plays, the leader's trigger messages are sent each frame (LeaderContacts, the physics engine's part).
 using System;
 using System.Collections;
 using System.Linq;

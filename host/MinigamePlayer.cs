@@ -1,6 +1,5 @@
 // The host's --play option (with --minigame N): a player at the keyboard for the minigames that keys alone play in the
-// host (fencing, knife throwing, fishing, the monster arena, the shopping game; the arena's sword sends its hit box's
-// trigger message, the physics' part, as the player's slash lands). He reads what the screen shows (the foe's spot, the fencer's
+// host (fencing, knife throwing, fishing, the monster arena, the shopping game). He reads what the screen shows (the foe's spot, the fencer's
 // stance, the item the one to follow held), answers well for a while to score, then badly (or not at all) till the
 // game is lost, and confirms its notes with Return. Each key is printed.
 using System.Collections;
@@ -86,8 +85,8 @@ public class MinigamePlayer : MonoBehaviour
     }
 
     /// <summary>
-    /// Slashes (Space) the monster that comes within reach till it falls, the sword's hit box touching it (the physics'
-    /// trigger message); after the good kills, lays down the sword and the monsters fell the brawler.
+    /// Turns to the monster that comes near (the arrows toward it, stepping up to it) and slashes (Space) till it falls,
+    /// the sword's hit box coming down on it; after the good kills, lays down the sword and the monsters fell the brawler.
     /// </summary>
     IEnumerator Brawl()
     {
@@ -102,12 +101,39 @@ public class MinigamePlayer : MonoBehaviour
                 yield break;
             while (!monster.Dead && !brawler.Dead)
             {
+                yield return Face(brawler, monster.transform);
                 yield return Tap(KeyCode.Space, "a slash at the " + monster.name + ": ");
-                brawler.MeleeCollider.SendMessage("OnTriggerEnter", monster.GetComponentsInChildren<Collider>()[1]);
                 yield return new WaitForSeconds(BrawlerClips.SwingLength);
             }
         }
         Print("lays down the sword");
+    }
+
+    /// <summary>Holds the arrows toward the monster (as the camera shows it) till the brawler faces it within a stride.</summary>
+    static IEnumerator Face(BEU_Player brawler, Transform monster)
+    {
+        var held = new List<KeyCode>();
+        for (int frame = 0; frame < 30; frame++)
+        {
+            Vector3 way = monster.position - brawler.transform.position;
+            way.y = 0f;
+            if (way.magnitude < 1.8f && Vector3.Angle(brawler.transform.forward, way) < 20f)
+                break;
+            Vector3 input = Quaternion.Inverse(Quaternion.LookRotation(brawler.CamLookForward, Vector3.up)) * way.normalized;
+            var keys = new List<KeyCode>();
+            if (input.x > 0.38f) keys.Add(KeyCode.RightArrow);
+            if (input.x < -0.38f) keys.Add(KeyCode.LeftArrow);
+            if (input.z > 0.38f) keys.Add(KeyCode.UpArrow);
+            if (input.z < -0.38f) keys.Add(KeyCode.DownArrow);
+            foreach (var key in held.Except(keys)) Input.Release(key);
+            foreach (var key in keys.Except(held)) Input.Press(key);
+            held = keys;
+            yield return null;
+        }
+        foreach (var key in held) Input.Release(key);
+        if (held.Count > 0)
+            Print("turns to the " + monster.name + ": " + string.Join("+", held));
+        yield return null;
     }
 
     /// <summary>Answers the foe's stance with the move that beats it, later with the one it beats; notes confirmed.</summary>

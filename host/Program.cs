@@ -65,10 +65,7 @@ public static class Program
         System.IO.Directory.CreateDirectory(System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile, Environment.SpecialFolderOption.DoNotVerify), "Documents"));
         Game.Boot();
         if (KeyScript.Script != null)
-        {
             Game.Root.AddComponent<KeyScript>();
-            Game.Root.AddComponent<LeaderContacts>();
-        }
         Game.LoadScene(SplashScene.Name);
         string scene = null;
         bool acted = false;

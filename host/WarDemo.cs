@@ -63,11 +63,10 @@ public class WarDemo : MonoBehaviour
         var area = AreaController.Instance;
         yield return new WaitUntil(() => area.CurrPrefab != null && area.CurrPrefab.name == GameData.ArenaRoom && Game.InControl() && GlobalGameStatus.Instance.IsStateNormal());
         yield return new WaitForSeconds(1f);
-        var reach = area.CurrPlayer.transform.Find("Interaction").GetComponent<Collider>();
         if (Play == "skirmish")
         {
             Print("the leader interacts with the skirmish board in " + GameData.ArenaRoom);
-            area.CurrPrefab.transform.Find("SkirmishBoard").SendMessage("OnTriggerEnter", reach);
+            yield return Explore.WalkUpTo(area.CurrPrefab.transform.Find("SkirmishBoard"));
             yield return Press("Confirm");
             var skirmish = MiniGames.Skirmish;
             yield return new WaitUntil(() => skirmish.SkirmishUI.activeInHierarchy);
@@ -81,7 +80,7 @@ public class WarDemo : MonoBehaviour
         {
             Print("the leader talks to the " + WarBoard.OstiaSoldier + " in " + GameData.ArenaRoom);
             Dialoguer.events.onTextPhase += Said;
-            area.CurrPrefab.transform.Find(WarBoard.OstiaSoldier + "/TalkTrigger").SendMessage("OnTriggerEnter", reach);
+            yield return Explore.WalkUpTo(area.CurrPrefab.transform.Find(WarBoard.OstiaSoldier));
             yield return Press("Confirm");
             yield return new WaitUntil(() => Dialoguer.IsRunning);
             while (Dialoguer.IsRunning)

@@ -2,7 +2,8 @@
 // mode) that makes the duel from its prefab (FencingController with the player's three models, the opponent's model,
 // both fencers' bars, move buttons and names, the time bar, the round banner, the score, the clock, the game-over
 // text and the duel's own screen fader), and a fencer in the world who challenges the party leader when bumped
-// into (FencingTrigger, a roaming NPC). The minigame menu starts the endless mode through its fencing event, in front
+// into (FencingTrigger, a roaming NPC), standing in the arena room at Ostia (RoomPerson: the host's rooms all lie at
+// the origin, so a person of the scene is shown only in his room). The minigame menu starts the endless mode through its fencing event, in front
 // of the NPC registered as "fencingnpc". Each model carries FencerClips, the engine's part of its animator.
 using System.Collections.Generic;
 using UnityEngine;
@@ -12,7 +13,7 @@ public static class FencingArena
 {
     /// <summary>The endless mode's clock (it shows the time; the run ends only when the player falls).</summary>
     public const int EndlessSeconds = 180;
-    /// <summary>Where the challenger stands in the world.</summary>
+    /// <summary>Where the challenger stands in the world (the arena room at Ostia).</summary>
     public static readonly Vector3 FencerPosition = new Vector3(0f, 0f, 6f);
 
     public static FencingSetupArea Build(Transform parent, out GameObject fencer)
@@ -33,6 +34,9 @@ public static class FencingArena
         fencer = Challenger();
         fencer.transform.SetParent(parent, false);
         fencer.transform.localPosition = FencerPosition;
+        var here = area.AddComponent<RoomPerson>();
+        here.Person = fencer;
+        here.Room = GameData.ArenaRoom;
         setup.ListDisabledNPC = new List<GameObject> { fencer };
         area.SetActive(true);
         return setup;
@@ -164,5 +168,23 @@ public static class FencingArena
         model.AddComponent<FencingAnimEventConnector>();
         model.AddComponent<FencerClips>();
         return model;
+    }
+}
+
+/// <summary>Shows a person of the world scene as the party enters his room, and keeps him hidden elsewhere.</summary>
+public class RoomPerson : MonoBehaviour
+{
+    public GameObject Person;
+    public string Room;
+    private string _Shown;
+
+    void LateUpdate()
+    {
+        var room = AreaController.Instance != null && AreaController.Instance.CurrPrefab != null ? AreaController.Instance.CurrPrefab.name : null;
+        if (room != Room && Person.activeSelf)
+            Person.SetActive(false);
+        if (room != _Shown && room == Room)
+            Person.SetActive(true);
+        _Shown = room;
     }
 }

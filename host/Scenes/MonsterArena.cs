@@ -5,7 +5,8 @@
 // with the score, combo, wave, health and AP bars and the key legend. The root is built inactive: the minigame menu
 // shows it, and BEU_Manager ends the run with CloseMiniGameScoreEvent once the brawler has fallen. The hit effects
 // (SlashHit, ImpactHit) are in the particle bundle that the battle pool loads. ArenaPhysics moves the bodies (the
-// physics engine's part) and BrawlerClips plays the brawler's swings; contacts are messages the host or a test sends. Art is blank; the numbers are plain data.
+// physics engine's part) and BrawlerClips plays the brawler's swings, which bring the sword's hit box down in front of
+// him (the engine's physics step sends its contacts). Art is blank; the numbers are plain data.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -126,8 +127,12 @@ public static class MonsterArena
         player.DashDistance = 3f;
         var sword = new GameObject("Sword");
         sword.transform.SetParent(go.transform, false);
-        sword.transform.localPosition = new Vector3(0, 1, 1);
-        sword.AddComponent<BoxCollider>().isTrigger = true;
+        // The blade's reach: the width of the swing, from half a step to two steps ahead, at a monster's body (above its
+        // feet); held up over the head between swings.
+        sword.transform.localPosition = BrawlerClips.SwordRaised;
+        var blade = sword.AddComponent<BoxCollider>();
+        blade.isTrigger = true;
+        blade.size = new Vector3(2f, 1f, 1.5f);
         player.MeleeCollider = sword.AddComponent<ColliderDamager>();
         Game.Add<XftWeapon.XWeaponTrail>(sword, "Trail");
         player.BEU_Channel = Game.Add<ParticleSystem>(go, "Channel");

@@ -480,8 +480,7 @@ public class TalkToFinn : MonoBehaviour
         {
             yield return new WaitUntil(() => Game.InControl() && GlobalGameStatus.Instance.IsStateNormal());
             yield return new WaitForSeconds(1.1f);
-            var finn = AreaController.Instance.CurrRoom.transform.Find(Story.FinnName + "/TalkTrigger");
-            finn.SendMessage("OnTriggerEnter", AreaController.Instance.CurrPlayer.transform.Find("Interaction").GetComponent<Collider>());
+            yield return Explore.WalkUpTo(AreaController.Instance.CurrRoom.transform.Find(Story.FinnName));
             yield return Press();
             yield return new WaitUntil(() => Dialoguer.IsRunning);
             while (Dialoguer.IsRunning)
@@ -525,8 +524,7 @@ public class StepIntoStory : MonoBehaviour
         yield return new WaitUntil(() => Game.InControl() && GlobalGameStatus.Instance.IsStateNormal());
         Print();
         Dialoguer.events.onTextPhase += Line;
-        var leader = AreaController.Instance.CurrPlayer;
-        AreaController.Instance.CurrRoom.transform.Find(Story.StoryTriggerName).SendMessage("OnTriggerEnter", leader.GetComponent<Collider>());
+        StartCoroutine(Explore.WalkTo(AreaController.Instance.CurrRoom.transform.Find(Story.StoryTriggerName).position));
         RenderHeads.Media.AVProVideo.MediaPlayer video = null;
         float until = Time.time + 5f;
         yield return new WaitUntil(() => Time.time > until || Dialoguer.IsRunning || ((video = FindObjectOfType<RenderHeads.Media.AVProVideo.MediaPlayer>()) != null && video.Control.IsPlaying()));

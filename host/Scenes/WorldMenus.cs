@@ -808,8 +808,7 @@ public class Shopper : MonoBehaviour
     {
         yield return new WaitUntil(() => Game.InControl() && GlobalGameStatus.Instance.IsStateNormal());
         yield return new WaitForSeconds(1f);
-        var reach = AreaController.Instance.CurrPlayer.transform.Find("Interaction").GetComponent<Collider>();
-        AreaController.Instance.CurrRoom.transform.Find(WorldMenus.ShopKeeperName + "/TalkTrigger").SendMessage("OnTriggerEnter", reach);
+        yield return Explore.WalkUpTo(AreaController.Instance.CurrRoom.transform.Find(WorldMenus.ShopKeeperName));
         yield return Press("Confirm");
         yield return new WaitForSeconds(0.6f);
         yield return Press("Confirm");
@@ -927,13 +926,9 @@ public class MenuTour : MonoBehaviour
     static System.Collections.IEnumerator TalkTo(string name)
     {
         yield return new WaitUntil(Free);
-        var reach = AreaController.Instance.CurrPlayer.transform.Find("Interaction").GetComponent<Collider>();
-        var trigger = AreaController.Instance.CurrRoom.transform.Find(name + "/TalkTrigger");
-        var npc = trigger.GetComponentInParent<NPCBehaviour>();
-        trigger.SendMessage("OnTriggerExit", reach);
+        var npc = AreaController.Instance.CurrRoom.transform.Find(name).GetComponent<NPCBehaviour>();
         yield return new WaitUntil(() => npc.State != NPC.NPCState.Talking);
-
-        trigger.SendMessage("OnTriggerEnter", reach);
+        yield return Explore.WalkUpTo(npc.transform);
         yield return Press("Confirm");
         yield return new WaitForSeconds(0.6f);
     }
@@ -1054,19 +1049,7 @@ public class MenuTour : MonoBehaviour
         CalberixSharedEvents.Teleport(Explore.Square + "," + Explore.FastTravelPortal);
         yield return new WaitUntil(() => AreaController.Instance.CurrPrefab != null && AreaController.Instance.CurrPrefab.name == Explore.Square && Free());
         var well = AreaController.Instance.CurrRoom.transform.Find("Wishing_Well");
-        var leader = AreaController.Instance.CurrPlayer.transform;
-        Vector3 way = Vector3.one;
-        while (way.magnitude >= 0.15f)
-        {
-            way = well.position + new Vector3(0f, 0f, -1.2f) - leader.position;
-            way.y = 0f;
-            Rewired.ReInput.SetActionAxis("Horizontal", way.normalized.x);
-            Rewired.ReInput.SetActionAxis("Vertical", way.normalized.z);
-            yield return null;
-            Contacts.Step(leader.gameObject);
-        }
-        Rewired.ReInput.SetActionAxis("Horizontal", 0f);
-        Rewired.ReInput.SetActionAxis("Vertical", 0f);
+        yield return Explore.WalkTo(well.position + new Vector3(0f, 0f, -1.2f));
         yield return Press("Confirm");
         var wish = well.Find("Well_Menu").gameObject;
         Print("wishing well: menu shown " + wish.activeSelf + ", focus " + Selected.name + "; Cancel");

@@ -1,5 +1,5 @@
 // Stand-in for the Unity player's loop (not Unity itself): the host and the tests step frames here. Each frame:
-// time advances by a fixed step (scaled by Time.timeScale), Start, FixedUpdate, Update, coroutines and Invoke,
+// time advances by a fixed step (scaled by Time.timeScale), Start, FixedUpdate and the physics' contact messages, Update, coroutines and Invoke,
 // LateUpdate, end-of-frame coroutines, then the destroys and scene loads that the frame asked for.
 using System;
 using System.Collections;
@@ -62,7 +62,7 @@ namespace UnityEngine
             s_Objects.Clear(); s_Behaviours.Clear(); s_Assets.Clear(); s_Coroutines.Clear(); s_Invokes.Clear();
             s_EndOfFrameDestroys.Clear(); s_TimedDestroys.Clear(); s_EndOfFrameActions.Clear(); Exceptions.Clear();
             InFrame = false;
-            Time.Reset(); Input.Reset(); SceneManager.Reset(); PlayerPrefs.Reload(); Application.Reset();
+            Time.Reset(); Input.Reset(); Physics.Reset(); SceneManager.Reset(); PlayerPrefs.Reload(); Application.Reset();
             Random.InitState(0);
             AfterReset?.Invoke();
         }
@@ -78,6 +78,7 @@ namespace UnityEngine
                 {
                     Time.BeginFixed();
                     foreach (var mb in Snapshot()) if (mb.m_Started && mb.isActiveAndEnabled) Call(mb, "FixedUpdate");
+                    Physics.Simulate();
                     RunCoroutines(c => c.m_Wait is WaitForFixedUpdate);
                     Time.EndFixed();
                 }

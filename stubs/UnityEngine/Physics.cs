@@ -1,6 +1,8 @@
 // Stand-in for the Unity engine's physics (not Unity itself). Colliders and rigidbodies keep their values and
-// moving a rigidbody or a CharacterController moves its transform; no collision or trigger message is sent by
-// itself (the host or a test sends it, as the physics engine would). Queries test the colliders' bounds.
+// moving a rigidbody moves its transform; nothing pushes bodies apart. Each physics step (Physics.Simulate, from the
+// frame loop after FixedUpdate) sends the contact messages of overlapping colliders (their bounds) where at least one
+// has a rigidbody: OnTriggerEnter/Stay/Exit when either is a trigger, else OnCollisionEnter/Stay/Exit when a body is
+// not kinematic. Queries test the colliders' bounds.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -18,6 +20,8 @@ namespace UnityEngine
         internal virtual Vector3 LocalCenter { get { return Vector3.zero; } }
         public Bounds bounds { get { return new Bounds(transform.TransformPoint(LocalCenter), Vector3.Scale(transform.lossyScale, LocalSize)); } }
         public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { return Physics.HitBounds(this, ray, maxDistance, out hitInfo); }
+        /// <summary>The rigidbody on the collider's object or the nearest parent that has one.</summary>
+        public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
     }
     public class BoxCollider : Collider
     {
@@ -63,13 +67,14 @@ namespace UnityEngine
     {
         public Vector3 point { get; set; }
     }
-    /// <summary>What a collision message carries; the host or a test builds it when it sends OnCollisionEnter.</summary>
+    /// <summary>What a collision message carries: the other collider, its body (whose object it names) and the contacts.</summary>
     public class Collision
     {
         public Collision() { }
-        public Collision(Collider other) { collider = other; }
+        public Collision(Collider other) { collider = other; rigidbody = other != null ? other.attachedRigidbody : null; }
         public Collider collider { get; set; }
-        public GameObject gameObject { get { return collider != null ? collider.gameObject : null; } }
+        public Rigidbody rigidbody { get; set; }
+        public GameObject gameObject { get { return rigidbody != null ? rigidbody.gameObject : collider != null ? collider.gameObject : null; } }
         public ContactPoint[] contacts { get; set; } = new ContactPoint[0];
     }
     public struct RaycastHit
@@ -134,6 +139,69 @@ namespace UnityEngine
             var end = Math.Abs(a - b) < 1e-4f ? (point1 + point2) / 2f : a > b ? point1 : point2;
             return Raycast(end + d * radius, d, out hitInfo, maxDistance, layerMask, q);
         }
+        // ---- the step's contacts ----
+        // Each pair of overlapping colliders, the moving one first, and whether it is a trigger contact.
+        static Dictionary<(Collider, Collider), bool> s_Contacts = new Dictionary<(Collider, Collider), bool>();
+
+        internal static void Reset() { s_Contacts.Clear(); }
+
+        /// <summary>One physics step's contact messages: a new overlapping pair enters, a kept one stays, a parted one
+        /// exits; a pair whose collider was switched off or whose object went away is dropped without a message.</summary>
+        internal static void Simulate()
+        {
+            var colliders = Object.FindObjectsOfType<Collider>().Where(c => c.enabled).ToArray();
+            var bodies = colliders.ToDictionary(c => c, c => c.attachedRigidbody);
+            var now = new Dictionary<(Collider, Collider), bool>();
+            foreach (var a in colliders)
+            {
+                var body = bodies[a];
+                if (body == null) continue;
+                foreach (var b in colliders)
+                {
+                    var other = bodies[b];
+                    // Two moving bodies make their pair once; a body's own colliders make none.
+                    if (other == body || (other != null && b.GetInstanceID() < a.GetInstanceID())) continue;
+                    bool trigger = a.isTrigger || b.isTrigger;
+                    if (!trigger && body.isKinematic && (other == null || other.isKinematic)) continue;
+                    if (a.bounds.Intersects(b.bounds)) now[(a, b)] = trigger;
+                }
+            }
+            foreach (var pair in s_Contacts)
+                if (!now.ContainsKey(pair.Key) && Live(pair.Key.Item1) && Live(pair.Key.Item2))
+                    Send(pair.Key.Item1, pair.Key.Item2, pair.Value, "Exit");
+            var before = s_Contacts;
+            s_Contacts = now;
+            foreach (var pair in now)
+                Send(pair.Key.Item1, pair.Key.Item2, pair.Value, before.ContainsKey(pair.Key) ? "Stay" : "Enter");
+        }
+
+        static bool Live(Collider c) { return c != null && c.enabled && c.gameObject.activeInHierarchy; }
+
+        static void Send(Collider a, Collider b, bool trigger, string phase)
+        {
+            Tell(a, b, trigger, phase);
+            Tell(b, a, trigger, phase);
+        }
+
+        /// <summary>A collider's object and its body's object (when that is another) hear of the other collider.</summary>
+        static void Tell(Collider to, Collider other, bool trigger, string phase)
+        {
+            if (!Live(to) || !Live(other)) return;
+            object value = other;
+            if (!trigger)
+            {
+                var b = to.bounds; var o = other.bounds;
+                var point = (Vector3.Max(b.min, o.min) + Vector3.Min(b.max, o.max)) / 2f;
+                value = new Collision(other) { contacts = new[] { new ContactPoint { point = point } } };
+            }
+            string message = (trigger ? "OnTrigger" : "OnCollision") + phase;
+            if (phase != "Stay" && System.Environment.GetEnvironmentVariable("PHYSDBG") != null) System.Console.WriteLine("[phys] " + message + " " + to.name + " <- " + other.name);
+            to.gameObject.SendMessage(message, value, SendMessageOptions.DontRequireReceiver);
+            var body = to.attachedRigidbody;
+            if (body != null && body.gameObject != to.gameObject && Live(to))
+                body.gameObject.SendMessage(message, value, SendMessageOptions.DontRequireReceiver);
+        }
+
         public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal)
         {
             return Colliders(layerMask, q).Where(c => c.bounds.SqrDistance(position) <= radius * radius).ToArray();

@@ -11,7 +11,7 @@ using Xunit;
 /// <summary>
 /// The turn-based battle as the player meets it (host/BattleArena.cs, host/DataBattle.cs): encounters and battle (job
 /// 8), the level-up in the results (16) and the game over of a lost battle (35). Each test starts a new game, goes to
-/// the wolf den by the game's teleport and touches the wolf; the battle runs on its own UI with the player's actions.
+/// the wolf den by the game's teleport and walks into the wolf; the battle runs on its own UI with the player's actions.
 /// </summary>
 public class BattleTests : GameTest
 {
@@ -31,8 +31,9 @@ public class BattleTests : GameTest
     }
 
     /// <summary>
-    /// The game's teleport takes the party to the den (as a dialogue sends it); the leader stands before the wolf,
-    /// facing it, and touches it (the physics engine's collision message). Runs until the first command is asked.
+    /// The game's teleport takes the party to the den (as a dialogue sends it); the leader walks into the wolf (the
+    /// stick toward it), whose collision with him (the engine's physics step) starts the battle through its MonsterTrigger.
+    /// Runs until the first command is asked.
     /// </summary>
     static GameObject MeetWolf()
     {
@@ -40,9 +41,14 @@ public class BattleTests : GameTest
         var area = AreaController.Instance;
         Assert.True(Engine.RunUntil(() => area.CurrPrefab != null && area.CurrPrefab.name == GameData.DenRoom && Free(), 3000));
         GameObject wolf = area.CurrPrefab.transform.Find(GameData.WolfModel).gameObject, leader = area.CurrPlayer;
-        leader.transform.position = wolf.transform.position + wolf.transform.forward;
-        leader.transform.LookAt(wolf.transform.position);
-        wolf.SendMessage("OnCollisionEnter", new Collision(leader.GetComponent<Collider>()) { contacts = new[] { new ContactPoint { point = wolf.transform.position } } });
+        Vector3 start = leader.transform.position;
+        Assert.True(Engine.RunUntil(() =>
+        {
+            Vector3 way = (wolf.transform.position - leader.transform.position).normalized;
+            Explore.Walk(way.x, way.z, 1);
+            return !Game.InControl();
+        }, 600), "the wolf not met");
+        Assert.True(Vector3.Distance(start, wolf.transform.position) > 5f);
         Assert.True(Engine.RunUntil(() => Battle != null && Controller != null && Controller.phase == BattlePhase.Command, 3000), "no command asked");
         return wolf;
     }
@@ -147,15 +153,15 @@ public class BattleTests : GameTest
 
     /// <summary>
     /// Job 8, flee: the down panel's right slot. Refused (at odds of none), the battle goes on to the next turn; granted
-    /// (at sure odds), the party is back in the world with nothing won. The wolf met again in the same game is fought in
-    /// the same pooled arena: the camera hands over, the command is asked and the attack (on the main panel, which the
+    /// (at sure odds), the party is back in the world with nothing won, and the wolf is gone from the den till the party
+    /// has been out of it (the game's dungeon rule). The wolf met again in the same game is fought in the same pooled arena: the camera hands over, the command is asked and the attack (on the main panel, which the
     /// flee left off) is taken.
     /// </summary>
     [Fact]
     public void ThePartyRunsFromTheBattleWithTheFleeCommandOnceItIsGrantedAndFightsAgainInTheSameArena()
     {
         NewGame();
-        MeetWolf();
+        GameObject wolf = MeetWolf();
         Battle arena = Battle;
         Assert.Equal(50, Battle.charList[0].FleeChance);
         Battle.charList[0].FleeChance = 0;
@@ -166,7 +172,10 @@ public class BattleTests : GameTest
         Assert.True(Engine.RunUntil(() => Game.InControl(), 3000), "not back in the world");
         Assert.Equal(0.0, PartyManager.Instance.WorldInfo.GetMonsterKillCount(GameData.TestWolf));
         Assert.Equal(1, Hero.Level);
+        Assert.False(wolf.activeSelf);
 
+        CalberixSharedEvents.Teleport(GameData.StartRoom + "," + GameData.StartPortal);
+        Assert.True(Engine.RunUntil(() => AreaController.Instance.CurrPrefab.name == GameData.StartRoom && Free(), 3000));
         MeetWolf();
         Assert.Same(arena, Battle);
         PlayTurns(1, Attack);

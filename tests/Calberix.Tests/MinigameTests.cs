@@ -353,14 +353,23 @@ public class MinigameTests : GameTest
         Assert.Equal(MiniGameType.Fencing, end.type);
         Assert.Equal(afterTwo, end.score);
         BackInTheWorld(duel.gameObject, end.score);
-        Assert.True(Minigames.Fencer.activeSelf);
     }
 
-    /// <summary>The leader bumps into the challenger; after the world's fade the duel (a single fight) begins.</summary>
+    /// <summary>
+    /// In the arena room at Ostia (the game's teleport) the leader walks north (Up held) into the challenger, who is
+    /// only there; their collision (the engine's physics step) and the world's fade begin the duel (a single fight).
+    /// </summary>
     static FencingController Challenge()
     {
-        var leader = AreaController.Instance.CurrPlayer;
-        Minigames.Fencer.SendMessage("OnCollisionEnter", new Collision(leader.GetComponent<Collider>()));
+        Assert.False(Minigames.Fencer.activeSelf);
+        CalberixSharedEvents.Teleport(GameData.ArenaRoom + "," + GameData.ArenaPortal);
+        var area = AreaController.Instance;
+        Assert.True(Engine.RunUntil(() => area.CurrPrefab != null && area.CurrPrefab.name == GameData.ArenaRoom && Game.InControl(), 3000));
+        var leader = area.CurrPlayer;
+        Assert.True(Minigames.Fencer.activeSelf);
+        Input.Press(KeyCode.UpArrow);
+        Assert.True(Engine.RunUntil(() => !Game.InControl(), 600), "the challenger not met");
+        Input.Release(KeyCode.UpArrow);
         Assert.True(Engine.RunUntil(() => Minigames.FencingArea.MinigameBattle.activeSelf, 600));
         var duel = Minigames.Fencing;
         Assert.False(Minigames.Fencer.activeSelf);

@@ -142,7 +142,7 @@ public class SettingsTests : GameTest
         Vector3 start = leader.position;
         Minigames.Hold(KeyCode.LeftArrow, 0.5f);
         Assert.Equal(start, leader.position);
-        Minigames.Hold(KeyCode.A, 0.5f);
+        Minigames.Hold(KeyCode.A, 0.2f);
         Assert.NotEqual(start, leader.position);
 
         // Reset on the pause menu's settings, applied, brings the arrow back to the battle and the world.

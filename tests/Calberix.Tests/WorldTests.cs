@@ -8,14 +8,13 @@ using Xunit;
 /// The world as the player goes through it (host/Explore.cs lays it out): exploring, portals and hazards (job 6), world
 /// map, city map and fast travel (19), heal point, inn and wishing well (20), the altar and mountain pass puzzles (29).
 /// Each test starts a new game and goes where it looks, on foot or by the game's own teleport (as a dialogue sends it);
-/// the trigger messages come from the physics step (Contacts).
+/// the trigger messages come from the engine's physics step.
 /// </summary>
 public class WorldTests : GameTest
 {
     /// <summary>A new game, through its opening sequence back to the start room.</summary>
     public WorldTests()
     {
-        Contacts.Clear();
         NewGame();
         Assert.True(Engine.RunUntil(() => WorldSceneManager._Instance.TransData != null, 600));
         Arrive(GameData.StartRoom);
@@ -183,7 +182,7 @@ public class WorldTests : GameTest
         Assert.True(WalkUntil(1f, -1f, () => Player.OnFly));
         Engine.Step(2);
         Assert.False(Leader.GetComponent<CapsuleCollider>().enabled);
-        Assert.True(Engine.RunUntil(() => { Contacts.Step(Leader); return !Player.OnFly; }, 600));
+        Assert.True(Engine.RunUntil(() => !Player.OnFly, 600));
         Assert.True(Vector3.Distance(landing.position, Leader.transform.position) < 1.5f);
         Assert.True(Leader.GetComponent<CapsuleCollider>().enabled && body.useGravity);
         Assert.False(landing.gameObject.activeSelf);
