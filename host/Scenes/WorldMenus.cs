@@ -135,6 +135,8 @@ public static class WorldMenus
                 slot.gameObject.AddComponent<AssignCommandMagicItemToChar>();
                 slot.gameObject.AddComponent<ActionInventoryButton>();
                 slot.gameObject.AddComponent<CancelInventoryButton>();
+                // Cancel on a slot gives the focus back to its member (the row prefab's saved entry).
+                SavedEntry.On(slot.gameObject, SavedEntry.Kind.Cancel, row, "Select", false);
             }
             preview.PanelCommandItem = slots;
         }
@@ -219,6 +221,8 @@ public static class WorldMenus
         inventory.InventoryBlocker = Game.UI("InventoryBlocker", root.transform);
         inventory.ActionBlocker = Game.UI("ActionBlocker", root.transform);
         inventory.MemberBlocker = Game.UI("MemberBlocker", root.transform);
+        // Cancel on the scroll bar, the focus of an empty tab, goes back to the main page as the item rows' does.
+        SavedEntry.On(list.scrollBarInventory.gameObject, SavedEntry.Kind.Cancel, inventory, "GoToMain", false);
         root.SetActive(true);
         return inventory;
     }

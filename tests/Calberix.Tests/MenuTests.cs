@@ -113,6 +113,44 @@ public class MenuTests : GameTest
     }
 
     [Fact]
+    public void TheLastPotionUsedLeavesTheFocusOnTheEmptyListsScrollBar_CancelThereGoesBackToTheMainPage()
+    {
+        Leader.Health.ChangeCurrentValue(Leader.Health.MaxValue / 2);
+        OpenMenuAt(0);
+        Press("Confirm");
+        Press("Confirm");
+        for (int i = 0; i < GameData.StartItemStack; i++)
+            Press("Confirm");
+        Assert.Equal(0, PartyManager.Instance.Inventory.GetStackItem(GameData.StartItem));
+        Assert.Equal("Scroll", Selected.name);
+
+        Press("Cancel");
+        Assert.Equal(PauseUIController.PauseUIControllerState.MainMenu, Menu.PauseUIState);
+        Assert.Equal("Inventory", Selected.name);
+        Press("Cancel");
+        Assert.False(Menu.gameObject.activeInHierarchy);
+    }
+
+    [Fact]
+    public void CancelOnACommandSlotOfAnAssignGoesBackToTheMember_ThenToTheActions_TheList()
+    {
+        OpenMenuAt(0);
+        Press("Confirm");
+        Move(MoveDirection.Down, 2);
+        Assert.Equal("Assign", Selected.name);
+        Press("Confirm");
+        Press("Confirm");
+        Assert.Equal("Slot0", Selected.name);
+
+        Press("Cancel");
+        Assert.Equal(GameData.Leader, Selected.GetComponent<IDChar>()._ID);
+        Press("Cancel");
+        Assert.Equal("Use", Selected.name);
+        Press("Cancel");
+        Assert.Equal(GameData.StartItem, Selected.name);
+    }
+
+    [Fact]
     public void AttributePointsAreTriedOnTheStatusPageAndSpentOnlyOnceConfirmed_AndTheGrimoireTheyReachIsShownAndLearned()
     {
         Leader.AttributePoint = GameData.GrimoireIntelligence - GameData.LeaderIntelligence;
