@@ -190,7 +190,7 @@ public static class SettingsScreen
             var list = language.transform.Find("Dropdown/Dropdown List/Content");
             list.GetChild(Game.Languages.IndexOf((Language)Enum.Parse(typeof(Language), ChooseLanguage))).GetComponent<Toggle>().Select();
             EventSystem.current.Submit();
-            Game.Click(apply);
+            Apply(apply);
             Console.WriteLine("[host] settings: language " + ChooseLanguage + " chosen, Apply, Back, Settings again");
             Game.Click(back);
             Game.Click(TitleSceneController.Instance.SettingGameButton);
@@ -210,13 +210,13 @@ public static class SettingsScreen
                 ? "refused (" + reserved.GetComponentInChildren<Text>().text + ")" : "bound " + bind.bindInfo.keyCode));
             if (reserved.gameObject.activeSelf)
                 Game.Click(reserved.Find("Ok").GetComponent<Button>());
-            Game.Click(apply);
+            Apply(apply);
             Console.WriteLine("[host] settings: Apply; " + Reads());
         }
         if (ResetAndApply)
         {
             Game.Click(panel.transform.Find("Reset").GetComponent<Button>());
-            Game.Click(apply);
+            Apply(apply);
             Console.WriteLine("[host] settings: Reset, Apply; " + Reads());
         }
         for (int t = 0; t < Tabs.Length; t++)
@@ -234,6 +234,14 @@ public static class SettingsScreen
         Console.WriteLine("[host] settings: language " + GameSetting.Language + "; " + Reads());
         Console.WriteLine("[host] settings: backer reward button " + (Misc.BackerButton.gameObject.activeInHierarchy ? "shown" : "hidden"));
         Game.Click(back);
+    }
+
+    /// <summary>Apply, then Return on the "changes saved" notice's Ok once it has the focus, as a player answers it.</summary>
+    static void Apply(Button apply)
+    {
+        Game.Click(apply);
+        Engine.Step(1);
+        Game.PressAction("Confirm");
     }
 
     /// <summary>The keys the battle reads for the four directions, and the keys on Rewired's keyboard maps that the world's
