@@ -13,7 +13,7 @@
 //              and stored, the recipes, the quests, the facts and the tutorials seen
 //   print world  also the party's health, the leader's run speed, the items, what the room holds switched off, what
 //              the treasure window and the world map's city info show, the facts
-//   print screen  print the texts shown (their objects' names, their fonts), the canvas groups shown, the videos and
+//   print screen  print the texts shown (their objects' names, their fonts), the bars (value of most), the canvas groups shown, the videos and
 //              the sound events playing and the volumes set (AkSoundEngine's game parameters)
 using System;
 using System.Collections;
@@ -58,7 +58,9 @@ public class KeyScript : MonoBehaviour
             }
             else if (step == "print screen")
                 Console.WriteLine("[keys] print screen: frame " + Time.frameCount + ", shown \"" + string.Join("\", \"", FindObjectsOfType<UnityEngine.UI.Text>().Where(t => t.text != "")
-                    .Select(t => t.name + ": " + t.text.Trim() + (t.font != null ? " [" + t.font.name + "]" : ""))) + "\"; canvas groups shown: " + string.Join(", ", FindObjectsOfType<CanvasGroup>()
+                    .Select(t => t.name + ": " + t.text.Trim() + (t.font != null ? " [" + t.font.name + "]" : ""))
+                    .Concat(FindObjectsOfType<TMPro.TMP_Text>().Where(t => !string.IsNullOrEmpty(t.text)).Select(t => t.name + ": " + t.text.Trim()))) + "\"; bars "
+                    + string.Join(", ", FindObjectsOfType<BarScript>().Select(b => b.transform.parent.name + "/" + b.name + " " + b.currValue + "/" + b.maxValue)) + "; canvas groups shown: " + string.Join(", ", FindObjectsOfType<CanvasGroup>()
                     .Where(g => g.alpha > 0f).Select(g => g.name)) + "; videos playing: " + string.Join(", ", FindObjectsOfType<RenderHeads.Media.AVProVideo.MediaPlayer>()
                     .Where(m => m.Control.IsPlaying()).Select(m => m.m_VideoPath + " (subtitles " + m.SubtitlePath + ")")) + "; sounds playing " + string.Join(", ", AkSoundEngine.Playing.Select(p => typeof(AK.EVENTS).GetFields().FirstOrDefault(f => (uint)f.GetValue(null) == p.EventId)?.Name))
                     + "; volumes " + string.Join(", ", Enum.GetNames(typeof(WwiseManager.SoundType)).Select(v => v + " " + AkSoundEngine.RTPCValue(v))));
