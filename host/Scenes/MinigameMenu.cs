@@ -55,9 +55,9 @@ public static class MiniGames
     public static int StartGame = -1;
 
     /// <summary>
-    /// Once the player is in control, the game's teleport takes the party to the arena room; the leader is put beside
-    /// the host of the game (Minigames.Host) within his talk reach (the physics sends the trigger), talks to him with
-    /// Return and answers Yes with Return: the host's dialogue starts the game. Prints the scores and the result.
+    /// Once the player is in control, the game's teleport takes the party to the arena room; the leader walks up to the
+    /// host of the game (Minigames.Host) till his reach is in the host's talk reach (the physics sends the trigger), talks
+    /// to him with Return and answers Yes with Return: the host's dialogue starts the game. Prints the scores and the result.
     /// </summary>
     class PlayAtStart : MonoBehaviour
     {
@@ -70,10 +70,8 @@ public static class MiniGames
             CalberixSharedEvents.Teleport(GameData.ArenaRoom + "," + GameData.ArenaPortal);
             yield return new WaitUntil(() => AreaController.Instance.CurrSubAreaData.prefabName == GameData.ArenaRoom && Game.InControl());
             var host = Minigames.Host((MiniGameType)StartGame).transform;
-            var leader = AreaController.Instance.CurrPlayer.transform;
-            leader.position = host.position - (host.Find("TalkTrigger").GetComponent<BoxCollider>().size.z / 2f + 0.3f) * Vector3.forward;
-            yield return new WaitForSeconds(0.2f);
-            System.Console.WriteLine("[host] the leader at " + leader.position + " before " + host.name + ": Return");
+            yield return Explore.WalkTo(host.position - (host.Find("TalkTrigger").GetComponent<BoxCollider>().size.z / 2f + 0.3f) * Vector3.forward);
+            System.Console.WriteLine("[host] the leader walks to " + AreaController.Instance.CurrPlayer.transform.position + " before " + host.name + ": Return");
             yield return Minigames.Press(KeyCode.Return);
             var dialogue = Object.FindObjectOfType<CalberixDialogueGUI>();
             GameObject focus = null;
