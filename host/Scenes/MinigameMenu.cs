@@ -57,7 +57,8 @@ public static class MiniGames
     /// <summary>
     /// Once the player is in control, the game's teleport takes the party to the arena room; the leader walks up to the
     /// host of the game (Minigames.Host) till his reach is in the host's talk reach (the physics sends the trigger), talks
-    /// to him with Return and answers Yes with Return: the host's dialogue starts the game. Prints the scores and the result.
+    /// to him with Confirm (Return) and answers Yes with Confirm: the host's dialogue starts the game. Prints the scores
+    /// and the result.
     /// </summary>
     class PlayAtStart : MonoBehaviour
     {
@@ -71,13 +72,13 @@ public static class MiniGames
             yield return new WaitUntil(() => AreaController.Instance.CurrSubAreaData.prefabName == GameData.ArenaRoom && Game.InControl());
             var host = Minigames.Host((MiniGameType)StartGame).transform;
             yield return Explore.WalkTo(host.position - (host.Find("TalkTrigger").GetComponent<BoxCollider>().size.z / 2f + 0.3f) * Vector3.forward);
-            System.Console.WriteLine("[host] the leader walks to " + AreaController.Instance.CurrPlayer.transform.position + " before " + host.name + ": Return");
-            yield return Minigames.Press(KeyCode.Return);
+            System.Console.WriteLine("[host] the leader walks to " + AreaController.Instance.CurrPlayer.transform.position + " before " + host.name + ": Confirm (Return)");
+            yield return BattleDemo.Press("Confirm");
             var dialogue = Object.FindObjectOfType<CalberixDialogueGUI>();
             GameObject focus = null;
             yield return new WaitUntil(() => (focus = UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject) != null && focus.GetComponent<Calberix.UI.DialogueChoice>() != null);
-            System.Console.WriteLine("[host] " + dialogue.NameText.text + ": \"" + dialogue.DialogueText.text + "\" Return on \"" + focus.GetComponentInChildren<Text>().text + "\"");
-            yield return Minigames.Press(KeyCode.Return);
+            System.Console.WriteLine("[host] " + dialogue.NameText.text + ": \"" + dialogue.DialogueText.text + "\" Confirm on \"" + focus.GetComponentInChildren<Text>().text + "\"");
+            yield return BattleDemo.Press("Confirm");
         }
     }
 

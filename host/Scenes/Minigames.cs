@@ -56,7 +56,7 @@ public static class Minigames
     /// <summary>Where the hosts of the games stand in the arena room, by MiniGameType from knife throwing on.</summary>
     static readonly Vector3[] HostPositions = { new Vector3(-6f, 0f, -4f), new Vector3(-6f, 0f, 4f), new Vector3(6f, 0f, -4f), new Vector3(6f, 0f, 4f) };
 
-    /// <summary>The hosts in the arena room, each offering his game when talked to (the Fencer, in the world, offers fencing).</summary>
+    /// <summary>The hosts in the arena room, each offering his game when talked to (the Fencer, FencingArena's, offers fencing).</summary>
     public static void Hosts(Transform room)
     {
         for (var type = MiniGameType.KniveThrowing; type <= MiniGameType.BuyThing; type++)
@@ -74,15 +74,6 @@ public static class Minigames
     {
         CalberixSharedEvents.PlayMiniGame(((int)type).ToString());
         Engine.RunSeconds(2.1f);
-    }
-
-    /// <summary>A key pressed for one frame and let go, on the frame loop.</summary>
-    public static System.Collections.IEnumerator Press(KeyCode key)
-    {
-        Input.Press(key);
-        yield return null;
-        Input.Release(key);
-        yield return null;
     }
 
     /// <summary>A key pressed for one frame and let go.</summary>
