@@ -143,8 +143,10 @@ public static class BattleArena
         Fill(panel, true);
         Resources.Register("Battle/BattleUI/StatusPanel", Game.Prefab(status));
 
-        // The command panel: the main panel and the up, right, down and left panels, four slots each. The right
-        // panel's commands (the ultimate, the attack, the enemy info) sit on the main panel itself.
+        // The command panel: the main panel and the up, right, down and left panels (its first five children, in the
+        // order the game reads them), four slots each. Panel 1's commands (the ultimate, the attack, the enemy info) are
+        // confirmed after the game switches the main panel off and are never opened as a panel: they sit on the command
+        // panel itself, beside the five. The main panel holds its four directions and the ultimate's and info's corners.
         var command = new GameObject("CommandPanel");
         command.SetActive(false);
         command.AddComponent<CanvasGroup>();
@@ -155,7 +157,7 @@ public static class BattleArena
         {
             for (int slot = 0; slot < 4; slot++)
             {
-                var b = Child(panelObjects[p == 1 ? 0 : p + 1], "Button" + p + slot);
+                var b = Child(p == 1 ? command : panelObjects[p + 1], "Button" + p + slot);
                 var cb = b.AddComponent<CommandButton>();
                 cb.commandButtonData = new CommandData(p * 4 + slot, "0", (CommandPos)p, (CommandPos)slot);
                 cb.image = Child(b, "Icon").AddComponent<Image>();
@@ -170,7 +172,13 @@ public static class BattleArena
         {
             var mb = Child(panelObjects[0], "Main" + i);
             overlay.MainPanelButton[i] = new MainPanelComponent { button = mb.AddComponent<Button>(), text = Child(mb, "Text").AddComponent<Text>() };
-            Fill(mb.AddComponent<MainPanelDesc>());
+            Fill(mb.AddComponent<MainPanelDesc>()).Index = i;
+        }
+        foreach (int corner in new[] { 7, 8 })
+        {
+            var desc = Fill(Child(panelObjects[0], "Corner" + corner).AddComponent<TopCornerPanelDesc>());
+            desc.Index = corner;
+            desc.Description = corner == 8 ? "L_BInfoI" : null;
         }
         Fill(overlay);
         Resources.Register("Battle/BattleUI/CommandPanel", Game.Prefab(command));
@@ -253,7 +261,7 @@ public static class BattleArena
         character.AddComponent<BattleHelper>();
     }
 
-    /// <summary>A monster's model as the encounter bundle holds it: the Encounter script, its anchors and animator.</summary>
+    /// <summary>A monster's model as the encounter bundle holds it: the Encounter script, its anchors, the camera's place for its info and animator.</summary>
     internal static GameObject Monster(string name)
     {
         var go = new GameObject(name);
@@ -262,7 +270,11 @@ public static class BattleArena
         go.AddComponent<BattleClips>();
         go.AddComponent<Encounter>();
         Anchors(go);
-        go.AddComponent<BattleHelper>();
+        // Where the camera stands to show the monster's info: before it, turned to it.
+        var view = Child(go, "Camera Info").transform;
+        view.localPosition = new Vector3(0, 1.5f, 3);
+        view.localEulerAngles = new Vector3(10, 180, 0);
+        go.AddComponent<BattleHelper>().CameraInfoHelper = view;
         return Game.Prefab(go);
     }
 

@@ -46,12 +46,14 @@ public static partial class GameData
         // The tutorial the battle opens the first time a member's attack is interrupted.
         AddTutorial(db, "Interrupt");
 
-        // The leader's element (the status bar shows it) and command panel: attack on the main panel's right, guard and
-        // flee on the down panel; on the left panel the start item (slot 0) and his first spell (AddLeaderSkills puts two
-        // skills beside them). The companions have an element too, and the attack and the guard.
+        // The leader's element (the status bar shows it) and command panel: attack on the main panel's right, the enemy
+        // info at its corner (panel 1, slot 2), guard and flee on the down panel; on the left panel the start item (slot 0)
+        // and his first spell (AddLeaderSkills puts two skills beside them). The companions have an element too, and the
+        // attack, the info and the guard.
         PartyDataModelTest leader = db.PartyData.Get(0);
         leader.NewGameCharacterElements.Add(new ElementModelTest { Element = Element.Fire });
         leader.NewGameCommands.Add(new CommandDataTest { PanelPos = CommandPos.Right, SlotPos = CommandPos.Right, CommandType = CommandTypes.Attack, CommandValue = 1 });
+        leader.NewGameCommands.Add(new CommandDataTest { PanelPos = CommandPos.Right, SlotPos = CommandPos.Down, CommandType = CommandTypes.Info });
         leader.NewGameCommands.Add(new CommandDataTest { PanelPos = CommandPos.Down, SlotPos = CommandPos.Up, CommandType = CommandTypes.Guard });
         leader.NewGameCommands.Add(new CommandDataTest { PanelPos = CommandPos.Down, SlotPos = CommandPos.Right, CommandType = CommandTypes.Flee });
         leader.NewGameCharacterItems.Add(new CharacterItemModelTest { Index = 0, HealingAndMagicItemID = StartItem, Stack = 0 });
@@ -68,7 +70,7 @@ public static partial class GameData
             PartyDataModelTest member = db.PartyData.Get(i);
             if (member.NewGameCharacterElements.Count == 0)
                 member.NewGameCharacterElements.Add(new ElementModelTest { Element = Element.Water });
-            member.NewGameCommands.AddRange(leader.NewGameCommands.GetRange(0, 2));
+            member.NewGameCommands.AddRange(leader.NewGameCommands.GetRange(0, 3));
         }
 
         var wolf = new EncounterDataModel { ID = TestWolf, Name = TestWolf, PrefabName = WolfModel, baseLevel = 1, BattleGrowth = new List<BattleGrowthDataTest>() };

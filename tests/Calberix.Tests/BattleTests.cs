@@ -126,6 +126,34 @@ public class BattleTests : GameTest
         Assert.False(Battle.Instance != null && Battle.Instance.isActiveAndEnabled);
     }
 
+    /// <summary>
+    /// Job 8, the command panel by the keys: as it opens on the attack, Return takes the attack (the game switches the
+    /// main panel off first) into the target choice, which Backspace leaves for the panel; Q and Return on the enemy
+    /// info's corner show the wolf's bar until Return; Return and Return on the wolf give the attack.
+    /// </summary>
+    [Fact]
+    public void ReturnTakesTheHighlightedAttackAndTheInfoAndBackspaceLeavesTheTargetChoice()
+    {
+        NewGame();
+        MeetWolf();
+        GameObject main = Battle.CommandPanelGroup.transform.GetChild(0).gameObject, bar = Battle.StatusPanelGroup.EncounterBar.gameObject;
+        Engine.RunSeconds(0.5f);
+        Minigames.Tap(KeyCode.Return);
+        Assert.False(main.activeSelf, "no target choice");
+        Minigames.Tap(KeyCode.Backspace);
+        Assert.True(Engine.RunUntil(() => main.activeSelf, 60), "not back on the panel");
+        Minigames.Tap(KeyCode.Q);
+        Minigames.Tap(KeyCode.Return);
+        Assert.True(bar.activeSelf, "no enemy info");
+        Minigames.Tap(KeyCode.Return);
+        Assert.False(bar.activeSelf);
+        Assert.True(Engine.RunUntil(() => main.activeSelf, 60), "not back on the panel");
+        Minigames.Tap(KeyCode.Return);
+        Minigames.Tap(KeyCode.Return);
+        Assert.True(Engine.RunUntil(() => Controller.phase != BattlePhase.Command, 600), "the attack was not taken");
+        Assert.Equal((int)CommandTypes.Attack, Controller.CommandList.Find(c => c.attacker == Battle.charList[0]).commandData.CommandType);
+    }
+
     /// <summary>Job 35: with the leader on its last health point the wolf's first strike ends the game; Confirm goes to the title.</summary>
     [Fact]
     public void WhenThePartyFallsTheGameIsOverAndConfirmGoesBackToTheTitle()
