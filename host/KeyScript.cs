@@ -6,7 +6,8 @@
 //   KEY*N      press it N times
 //   KEY+N      hold it for N frames (walking: UpArrow+120)
 //   wait N     run N frames
-//   until S    run frames until scene S is active, or until the leader is the player's (S = control)
+//   until S    run frames until scene S is active, until the leader is the player's (S = control), or until the
+//              battle asks for a command or is over (S = command)
 //   type TEXT  type TEXT into the focused field (the console's command line)
 //   print      print the scene, the leader's place, the gold and the party
 //   print party  print each member (level, points, attributes, weapon, formation cell, presets) and the items carried
@@ -38,7 +39,7 @@ public class KeyScript : MonoBehaviour
             if (words[0] == "wait")
                 for (int i = int.Parse(words[1]); i > 0; i--) yield return null;
             else if (words[0] == "until")
-                yield return new WaitUntil(() => words[1] == "control" ? Game.InControl() : Game.SceneName == words[1]);
+                yield return new WaitUntil(() => words[1] == "control" ? Game.InControl() : words[1] == "command" ? Asked() : Game.SceneName == words[1]);
             else if (words[0] == "type")
             {
                 Input.Type(words[1]);
@@ -86,6 +87,17 @@ public class KeyScript : MonoBehaviour
         }
     }
 
+    /// <summary>The battle asks for a command (the keys reach its command panel or target choice), or it is over.</summary>
+    static bool Asked()
+    {
+        var battle = Calberix.battle.Battle.Instance;
+        if (battle == null || !battle.isActiveAndEnabled || battle.Controller == null)
+            return false;
+        var phase = battle.Controller.phase;
+        return phase == Calberix.battle.BattlePhase.Command && Game.Get<Delegate>(battle.BattleInputController, "onReqInput") != null
+            || phase >= Calberix.battle.BattlePhase.EndWin && phase <= Calberix.battle.BattlePhase.ForceEnd;
+    }
+
     static void Print(string step)
     {
         GameObject focus = EventSystem.current != null ? EventSystem.current.currentSelectedGameObject : null;
@@ -94,6 +106,9 @@ public class KeyScript : MonoBehaviour
         if (PartyManager.Instance != null && PartyManager.Instance._ReadyToPlay && AreaController.Instance != null && AreaController.Instance.CurrPlayer != null)
             place = "; leader in " + AreaController.Instance.CurrSubAreaData?.prefabName + " at " + AreaController.Instance.CurrPlayer.transform.position
                 + (Game.InControl() ? " (the player's)" : "") + "; gold " + PartyManager.Instance.Inventory.Gold + "; party " + string.Join(", ", PartyManager.Instance.CharacterParty.Select(c => c._ID));
+        var battle = Calberix.battle.Battle.Instance;
+        if (battle != null && battle.isActiveAndEnabled && battle.Controller != null)
+            place += "; battle " + battle.Controller.phase + ": " + string.Join(", ", battle.battlerList.Select(b => b.name + " " + b.Health.Value + " HP"));
         Console.WriteLine("[keys] " + step + ": frame " + Time.frameCount + ", scene " + Game.SceneName + "; focus " + (focus != null ? focus.name : "none")
             + (!string.IsNullOrEmpty(label) ? " \"" + label + "\"" : "") + place);
     }
