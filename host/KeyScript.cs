@@ -9,7 +9,7 @@
 //   until S    run frames until scene S is active, until the leader is the player's (S = control), or until the
 //              battle asks for a command or is over (S = command)
 //   type TEXT  type TEXT into the focused field (the console's command line)
-//   print      print the scene, the leader's place, the gold and the party
+//   print      print the scene, the leader's place, the gold and the party (in a battle, its phase and health)
 //   print party  print each member (level, points, attributes, weapon, formation cell, presets) and the items carried
 //              and stored, the recipes, the quests, the facts and the tutorials seen
 //   print world  also the party's health, the leader's run speed, the items, what the room holds switched off, what
