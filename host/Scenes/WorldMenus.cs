@@ -135,6 +135,8 @@ public static class WorldMenus
                 slot.gameObject.AddComponent<AssignCommandMagicItemToChar>();
                 slot.gameObject.AddComponent<ActionInventoryButton>();
                 slot.gameObject.AddComponent<CancelInventoryButton>();
+                // Cancel on a slot gives the focus back to its member (the row prefab's saved entry).
+                SavedEntry.On(slot.gameObject, SavedEntry.Kind.Cancel, row, "Select", false);
             }
             preview.PanelCommandItem = slots;
         }
@@ -219,6 +221,8 @@ public static class WorldMenus
         inventory.InventoryBlocker = Game.UI("InventoryBlocker", root.transform);
         inventory.ActionBlocker = Game.UI("ActionBlocker", root.transform);
         inventory.MemberBlocker = Game.UI("MemberBlocker", root.transform);
+        // Cancel on the scroll bar, the focus of an empty tab, goes back to the main page as the item rows' does.
+        SavedEntry.On(list.scrollBarInventory.gameObject, SavedEntry.Kind.Cancel, inventory, "GoToMain", false);
         root.SetActive(true);
         return inventory;
     }
@@ -808,8 +812,7 @@ public class Shopper : MonoBehaviour
     {
         yield return new WaitUntil(() => Game.InControl() && GlobalGameStatus.Instance.IsStateNormal());
         yield return new WaitForSeconds(1f);
-        var reach = AreaController.Instance.CurrPlayer.transform.Find("Interaction").GetComponent<Collider>();
-        AreaController.Instance.CurrRoom.transform.Find(WorldMenus.ShopKeeperName + "/TalkTrigger").SendMessage("OnTriggerEnter", reach);
+        yield return Explore.WalkUpTo(AreaController.Instance.CurrRoom.transform.Find(WorldMenus.ShopKeeperName));
         yield return Press("Confirm");
         yield return new WaitForSeconds(0.6f);
         yield return Press("Confirm");
@@ -927,13 +930,9 @@ public class MenuTour : MonoBehaviour
     static System.Collections.IEnumerator TalkTo(string name)
     {
         yield return new WaitUntil(Free);
-        var reach = AreaController.Instance.CurrPlayer.transform.Find("Interaction").GetComponent<Collider>();
-        var trigger = AreaController.Instance.CurrRoom.transform.Find(name + "/TalkTrigger");
-        var npc = trigger.GetComponentInParent<NPCBehaviour>();
-        trigger.SendMessage("OnTriggerExit", reach);
+        var npc = AreaController.Instance.CurrRoom.transform.Find(name).GetComponent<NPCBehaviour>();
         yield return new WaitUntil(() => npc.State != NPC.NPCState.Talking);
-
-        trigger.SendMessage("OnTriggerEnter", reach);
+        yield return Explore.WalkUpTo(npc.transform);
         yield return Press("Confirm");
         yield return new WaitForSeconds(0.6f);
     }
@@ -1054,19 +1053,7 @@ public class MenuTour : MonoBehaviour
         CalberixSharedEvents.Teleport(Explore.Square + "," + Explore.FastTravelPortal);
         yield return new WaitUntil(() => AreaController.Instance.CurrPrefab != null && AreaController.Instance.CurrPrefab.name == Explore.Square && Free());
         var well = AreaController.Instance.CurrRoom.transform.Find("Wishing_Well");
-        var leader = AreaController.Instance.CurrPlayer.transform;
-        Vector3 way = Vector3.one;
-        while (way.magnitude >= 0.15f)
-        {
-            way = well.position + new Vector3(0f, 0f, -1.2f) - leader.position;
-            way.y = 0f;
-            Rewired.ReInput.SetActionAxis("Horizontal", way.normalized.x);
-            Rewired.ReInput.SetActionAxis("Vertical", way.normalized.z);
-            yield return null;
-            Contacts.Step(leader.gameObject);
-        }
-        Rewired.ReInput.SetActionAxis("Horizontal", 0f);
-        Rewired.ReInput.SetActionAxis("Vertical", 0f);
+        yield return Explore.WalkTo(well.position + new Vector3(0f, 0f, -1.2f));
         yield return Press("Confirm");
         var wish = well.Find("Well_Menu").gameObject;
         Print("wishing well: menu shown " + wish.activeSelf + ", focus " + Selected.name + "; Cancel");
