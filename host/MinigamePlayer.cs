@@ -132,7 +132,7 @@ public class MinigamePlayer : MonoBehaviour
     }
 
     /// <summary>Holds the arrows toward the monster (as the camera shows it) till the brawler faces it within a stride.</summary>
-    static IEnumerator Face(BEU_Player brawler, Transform monster)
+    public static IEnumerator Face(BEU_Player brawler, Transform monster)
     {
         var held = new List<KeyCode>();
         for (int frame = 0; frame < 30; frame++)

@@ -440,11 +440,15 @@ public class MinigameTests : GameTest
         return Game.Get<int>(arena, "Points");
     }
 
-    /// <summary>The brawler's slash (Attack, the space bar, pressed and let go) lands on the monster: the sword's hit box touches its model.</summary>
+    /// <summary>
+    /// The brawler turned to the monster with the arrows, as the keyboard player does, and his slash (Attack, the space
+    /// bar, pressed and let go): the swing brings the sword's hit box down on the monster.
+    /// </summary>
     static void Slash(BEU_Manager arena, BEU_Enemy monster)
     {
+        for (var face = MinigamePlayer.Face(Brawler(arena), monster.transform); face.MoveNext(); )
+            Engine.Step(1);
         Minigames.Tap(KeyCode.Space);
-        Brawler(arena).MeleeCollider.SendMessage("OnTriggerEnter", monster.GetComponentsInChildren<Collider>()[1]);
         Engine.RunSeconds(BrawlerClips.SwingLength);
     }
 
@@ -556,15 +560,14 @@ public class MinigameTests : GameTest
         Assert.Equal(golem.MaxHealth, golem.Health);
         Assert.Equal(MonsterArena.MaxAP - 1, brawler.AP, 1);
 
-        // Held 2.5 s (of the 5 that give the full blow), the charge drains 2 AP a second and deals half the damage.
+        // Held 2.5 s (of the 5 that give the full blow), the charge drains 2 AP a second and its swing deals half the damage.
         Engine.RunSeconds(3f);
         Assert.Equal(MonsterArena.MaxAP, brawler.AP);
         Input.Press(KeyCode.Space);
         Engine.RunSeconds(2.5f);
         Assert.InRange(brawler.AP, 4.9f, 5.1f);
         Input.Release(KeyCode.Space);
-        Engine.RunSeconds(0.2f);
-        brawler.MeleeCollider.SendMessage("OnTriggerEnter", golem.GetComponentsInChildren<Collider>()[1]);
+        Engine.RunSeconds(BrawlerClips.SwingLength);
         Assert.InRange(golem.Health, golem.MaxHealth - MonsterArena.ChargeDamage / 2, golem.MaxHealth - MonsterArena.ChargeDamage / 2 + 1);
     }
 
@@ -575,13 +578,11 @@ public class MinigameTests : GameTest
         var arena = Minigames.Arena;
         Engine.Step(2);
         var brawler = Brawler(arena);
-        var body = brawler.GetComponent<Collider>();
 
+        // Each trap is laid under him: the physics step sends its enter.
         arena.CreateTrap(brawler.transform.position, (int)BEU_Trap.TrapType.DMG);
-        Engine.Step(1);
+        Engine.Step(2);
         var spikes = arena._TrapOnField[arena._TrapOnField.Count - 1];
-        spikes.SendMessage("OnTriggerEnter", body);
-        spikes.SendMessage("OnTriggerEnter", body);
         Assert.Equal(MonsterArena.PlayerHealth - 10, brawler.Health);
         Assert.True(spikes.Trigger.activeSelf);
         Engine.RunSeconds(2.1f);
@@ -591,7 +592,6 @@ public class MinigameTests : GameTest
         // A stun trap holds the brawler for its 2 s, with its effect over him; walking works again after.
         arena.CreateTrap(brawler.transform.position, (int)BEU_Trap.TrapType.Stun);
         Engine.Step(1);
-        arena._TrapOnField[arena._TrapOnField.Count - 1].SendMessage("OnTriggerEnter", body);
         Assert.NotNull(brawler.GetComponentInChildren<BEU_RemoveStatusEffect>());
         var start = brawler.transform.position;
         Input.Press(KeyCode.UpArrow);
@@ -605,7 +605,6 @@ public class MinigameTests : GameTest
         // A dark trap empties his AP for its 3 s.
         arena.CreateTrap(brawler.transform.position, (int)BEU_Trap.TrapType.APRemove);
         Engine.Step(1);
-        arena._TrapOnField[arena._TrapOnField.Count - 1].SendMessage("OnTriggerEnter", body);
         Engine.RunSeconds(1f);
         Assert.Equal(0f, brawler.AP);
         Engine.RunSeconds(3f);
@@ -628,13 +627,14 @@ public class MinigameTests : GameTest
         var brawler = Brawler(arena);
         int health = brawler.Health, points = Score(arena) + Game.Get<int>(arena, "PointsAddition");
         brawler.AP = 0;
-        power.SendMessage("OnTriggerEnter", brawler.GetComponent<Collider>());
+        brawler.transform.position = power.transform.position;
+        Engine.Step(1);
         Assert.False(power.gameObject.activeSelf);
         switch (power.Type)
         {
             case BEU_PowerUp.ItemType.HP: Assert.Equal(Mathf.Min(health + power.Value, MonsterArena.PlayerHealth), brawler.Health); break;
-            case BEU_PowerUp.ItemType.AP: Assert.Equal(power.Value, brawler.AP); break;
-            case BEU_PowerUp.ItemType.UAP: Assert.Equal(power.Value, brawler.InfAPTimer); break;
+            case BEU_PowerUp.ItemType.AP: Assert.InRange(brawler.AP, power.Value, power.Value + 0.1f); break;
+            case BEU_PowerUp.ItemType.UAP: Assert.InRange(brawler.InfAPTimer, power.Value - 0.1f, power.Value); break;
             case BEU_PowerUp.ItemType.Timer: Assert.InRange(Game.Get<float>(arena, "_Timer"), 120f - 31f + power.Value, 120f - 30f + power.Value); break;
             case BEU_PowerUp.ItemType.Score: Assert.Equal(points + power.Value, Score(arena) + Game.Get<int>(arena, "PointsAddition")); break;
         }
