@@ -85,17 +85,23 @@ public abstract class GameTest : IDisposable
         return Game.InControl() && GlobalGameStatus.Instance.IsStateNormal();
     }
 
-    /// <summary>The leader's reach: the trigger that meets what he can talk to or use.</summary>
-    protected static Collider Reach => AreaController.Instance.CurrPlayer.transform.Find("Interaction").GetComponent<Collider>();
-
     /// <summary>
-    /// Walks the leader's reach into the one named in the room (into its talk trigger, if it has one; the physics
-    /// engine's message) and presses Confirm there.
+    /// Steps the leader out of every reach and then just before the thing (his reach, a unit box around him, and his
+    /// body meet its trigger): the engine's physics step sends the exits and the enter, as his walk there would.
     /// </summary>
+    protected static void StepUpTo(Transform thing)
+    {
+        var leader = AreaController.Instance.CurrPlayer.transform;
+        leader.position = thing.position + 100f * Vector3.down;
+        Engine.Step(1);
+        leader.position = thing.position - 0.7f * Vector3.forward;
+        Engine.Step(2);
+    }
+
+    /// <summary>Steps up to the one named in the room (StepUpTo) and presses Confirm there.</summary>
     protected static void TalkTo(string name)
     {
-        var person = AreaController.Instance.CurrRoom.transform.Find(name);
-        (person.Find("TalkTrigger") ?? person).SendMessage("OnTriggerEnter", Reach);
+        StepUpTo(AreaController.Instance.CurrRoom.transform.Find(name));
         Game.PressAction("Confirm");
         Engine.RunSeconds(0.6f);
     }

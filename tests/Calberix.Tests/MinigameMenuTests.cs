@@ -309,7 +309,7 @@ public class MinigameMenuTests : GameTest
             CalberixSharedEvents.Teleport(GameData.ArenaRoom + "," + GameData.ArenaPortal);
             Assert.True(Engine.RunUntil(() => AreaController.Instance.CurrSubAreaData.prefabName == GameData.ArenaRoom && Free(), 1200));
         }
-        AreaController.Instance.CurrRoom.transform.Find(MiniGames.TournamentBoard).SendMessage("OnTriggerEnter", Reach);
+        StepUpTo(AreaController.Instance.CurrRoom.transform.Find(MiniGames.TournamentBoard));
         Minigames.Tap(confirm);
         var tournament = MiniGames.Tournament;
         Assert.True(tournament.TournamentUIHolder.activeInHierarchy);

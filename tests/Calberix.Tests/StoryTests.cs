@@ -20,8 +20,6 @@ public class StoryTests : GameTest
 
     static GameObject InRoom(string name) => AreaController.Instance.CurrRoom.transform.Find(name).gameObject;
 
-    static Collider LeaderBody => AreaController.Instance.CurrPlayer.GetComponent<Collider>();
-
     static CalberixDialogueGUI DialogueWindow => UnityEngine.Object.FindObjectOfType<CalberixDialogueGUI>();
 
     static string Shown => DialogueWindow.DialogueWindow.activeInHierarchy ? DialogueWindow.DialogueText.text : null;
@@ -42,7 +40,7 @@ public class StoryTests : GameTest
         Assert.True(questIcon.activeSelf);
 
         // In his reach the talk mark shows over the leader; the talk hides it and his quest mark.
-        finn.transform.Find("TalkTrigger").SendMessage("OnTriggerEnter", Reach);
+        StepUpTo(finn.transform);
         var mark = UnityEngine.Object.FindObjectOfType<DialogueMarkPopUp>();
         Assert.True(mark.BalloonTalk.activeSelf);
         TalkTo(Story.FinnName);
@@ -105,16 +103,14 @@ public class StoryTests : GameTest
         Assert.Equal(wwise.SearchBGM(WwiseManager.BGM.Tel_Harran), wwise.CurrentBGM);
         var gate = InRoom(Story.GateName);
 
-        gate.SendMessage("OnTriggerEnter", LeaderBody);
-        Engine.Step(2);
+        StepUpTo(gate.transform);
         Assert.Null(Shown);
         Assert.True(Free());
 
         TalkTo(Story.FinnName);
         Confirm();
         Assert.True(Engine.RunUntil(Free, 100));
-        gate.SendMessage("OnTriggerEnter", LeaderBody);
-        Engine.Step(2);
+        StepUpTo(gate.transform);
         Assert.Equal("The gate is closed for now.", Shown);
         Assert.False(Free());
         Assert.Equal(1d, PartyManager.Instance.WorldInfo.GetFact(GameData.GateTalked).Value);
@@ -136,8 +132,7 @@ public class StoryTests : GameTest
     {
         var chest = InRoom(Story.ChestName);
 
-        chest.SendMessage("OnTriggerEnter", LeaderBody);
-        Engine.Step(1);
+        StepUpTo(chest.transform);
         Assert.Equal(GameData.StartItemStack, PartyManager.Instance.Inventory.GetStackItem(GameData.StartItem));
         Game.PressAction("Confirm");
         Engine.Step(1);
@@ -225,7 +220,7 @@ public class StoryTests : GameTest
         LoadFromTitle(0);
         Assert.Equal(new[] { GameData.FinnArrivesEvent }, PartyManager.Instance.StoryProgression.ActiveEventID);
 
-        InRoom(Story.StoryTriggerName).SendMessage("OnTriggerEnter", LeaderBody);
+        StepUpTo(InRoom(Story.StoryTriggerName).transform);
         Assert.Contains(GameData.FinnArrivesEvent, PartyManager.Instance.StoryProgression.FinishedEventID);
         Assert.Empty(PartyManager.Instance.StoryProgression.ActiveEventID);
         Assert.True(Engine.RunUntil(() => Video != null && Video.Control.IsPlaying(), 300));
@@ -296,7 +291,7 @@ public class StoryTests : GameTest
     {
         TalkTo(Story.FinnName);
         Confirm();
-        InRoom(Story.ChestName).SendMessage("OnTriggerEnter", LeaderBody);
+        StepUpTo(InRoom(Story.ChestName).transform);
         Game.PressAction("Confirm");
         Confirm();
         Assert.True(Engine.RunUntil(Free, 100));
@@ -320,14 +315,13 @@ public class StoryTests : GameTest
 
         for (int wish = 1; wish <= GameData.Wishes; wish++)
         {
-            well.SendMessage("OnTriggerEnter", LeaderBody);
+            StepUpTo(well.transform);
             Assert.Equal(wish - 1, wishes());
             Game.PressAction("Confirm");
             Assert.Equal(wish, wishes());
-            well.SendMessage("OnTriggerExit", LeaderBody);
         }
 
-        well.SendMessage("OnTriggerEnter", LeaderBody);
+        StepUpTo(well.transform);
         Game.PressAction("Confirm");
         Assert.Equal(GameData.Wishes, wishes());
     }
