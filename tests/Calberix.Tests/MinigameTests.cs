@@ -186,11 +186,22 @@ public class MinigameTests : GameTest
         Assert.True(game.transform.Find("Canvas/TurnBar/Marker").gameObject.activeSelf);
     }
 
-    /// <summary>The marker in the zone (the trigger message its collider gets) and the button pressed: the prompted one or another.</summary>
+    /// <summary>
+    /// The marker swept into the zone on its way to the middle (not yet into the narrower one within it: the game keeps
+    /// the zone last entered, as the bar's contacts tell it) and the button pressed then: the prompted one or another.
+    /// </summary>
     static void Pull(FishingGame game, string zone, bool right = true)
     {
-        var marker = game.transform.Find("Canvas/TurnBar/Marker");
-        marker.SendMessage("OnTriggerEnter2D", game.transform.Find("Canvas/TurnBar/Zones/" + zone).GetComponent<Collider2D>());
+        Transform marker = game.transform.Find("Canvas/TurnBar/Marker"), zones = game.transform.Find("Canvas/TurnBar/Zones");
+        Func<string, bool> inside = z => Mathf.Abs(marker.localPosition.x - zones.Find(z).localPosition.x) <= ((RectTransform)zones.Find(z)).sizeDelta.x / 2f;
+        int narrower = Array.IndexOf(FishingPier.Zones, zone) + 1;
+        float last = float.MaxValue;
+        Assert.True(Engine.RunUntil(() =>
+        {
+            float from = last;
+            last = Mathf.Abs(marker.localPosition.x);
+            return last < from && inside(zone) && (narrower == FishingPier.Zones.Length || !inside(FishingPier.Zones[narrower]));
+        }, 600));
         int button = right ? game.RandomButtonId : (game.RandomButtonId + 1) % 4;
         Minigames.Tap(Minigames.FishingKeys[button]);
     }
