@@ -24,6 +24,16 @@ public class MenuTests : GameTest
 
     static void Press(string action) => Game.PressAction(action);
 
+    /// <summary>Cancel from a page goes back to the main page, the focus on the page's button; Cancel again closes the menu.</summary>
+    static void BackToMainAndClose(string button)
+    {
+        Press("Cancel");
+        Assert.Equal(PauseUIController.PauseUIControllerState.MainMenu, Menu.PauseUIState);
+        Assert.Equal(button, Selected.name);
+        Press("Cancel");
+        Assert.False(Menu.gameObject.activeInHierarchy);
+    }
+
     static void Move(MoveDirection direction, int times = 1)
     {
         for (int i = 0; i < times; i++)
@@ -124,11 +134,7 @@ public class MenuTests : GameTest
         Assert.Equal(0, PartyManager.Instance.Inventory.GetStackItem(GameData.StartItem));
         Assert.Equal("Scroll", Selected.name);
 
-        Press("Cancel");
-        Assert.Equal(PauseUIController.PauseUIControllerState.MainMenu, Menu.PauseUIState);
-        Assert.Equal("Inventory", Selected.name);
-        Press("Cancel");
-        Assert.False(Menu.gameObject.activeInHierarchy);
+        BackToMainAndClose("Inventory");
     }
 
     [Fact]
@@ -233,11 +239,7 @@ public class MenuTests : GameTest
         var log = UnityEngine.Object.FindObjectOfType<GenerateQuestLog>();
         Assert.Equal(new[] { GameData.FirstQuest }, log.GetComponentsInChildren<QuestLogData>().Select(q => q.name).ToArray());
 
-        Press("Cancel");
-        Assert.Equal(PauseUIController.PauseUIControllerState.MainMenu, Menu.PauseUIState);
-        Assert.Equal("Quests", Selected.name);
-        Press("Cancel");
-        Assert.False(Menu.gameObject.activeInHierarchy);
+        BackToMainAndClose("Quests");
     }
 
     [Fact]

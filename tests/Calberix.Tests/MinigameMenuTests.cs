@@ -75,8 +75,7 @@ public class MinigameMenuTests : GameTest
     static void StepUpAndTalk(string name)
     {
         ToArena();
-        AreaController.Instance.CurrPlayer.transform.position = AreaController.Instance.CurrRoom.transform.Find(name).position - 0.8f * Vector3.forward;
-        Engine.Step(2);
+        StepUpTo(AreaController.Instance.CurrRoom.transform.Find(name));
         Minigames.Tap(KeyCode.Return);
         Assert.True(Engine.RunUntil(() => EventSystem.current.currentSelectedGameObject != null
             && EventSystem.current.currentSelectedGameObject.GetComponent<Calberix.UI.DialogueChoice>() != null, 120));
