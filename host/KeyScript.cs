@@ -1,7 +1,9 @@
 // The host's --keys option: the player's keyboard. A script of steps, played from the start (Game.Boot) on the
 // frame loop, presses the keys that Game.Boot maps to the game's actions (Game.Keys: Return confirms, Backspace
 // cancels, the arrows move, Escape pauses, M opens the menu, Space attacks or interacts ...) and prints where the
-// focus and the leader are after each press. Steps are separated by ';' or new lines:
+// focus and the leader are after each press. Steps are separated by ';' or new lines; standard input's script (Script
+// "-") is read a line at a time as it is played, no frame running while the next line is awaited, so a player can type
+// each line after reading what the last printed:
 //   KEY        press and release a key (a Unity KeyCode name: Return, UpArrow, Space, BackQuote, A ...)
 //   KEY*N      press it N times
 //   KEY+N      hold it for N frames (walking: UpArrow+120)
@@ -14,10 +16,12 @@
 //              and stored, the recipes, the quests, the facts and the tutorials seen
 //   print world  also the party's health, the leader's run speed, the items, what the room holds switched off, what
 //              the treasure window and the world map's city info show, the facts
-//   print screen  print the texts shown (their objects' names, their fonts), the bars (value of most), the canvas groups shown, the videos and
-//              the sound events playing and the volumes set (AkSoundEngine's game parameters)
+//   print screen  print the texts shown (their objects' names, their fonts), the bars (value of most), the images shown by
+//              their sprites' names (what they show), the canvas groups shown, the videos and the sound events playing
+//              and the volumes set (AkSoundEngine's game parameters)
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -29,7 +33,7 @@ public class KeyScript : MonoBehaviour
 
     IEnumerator Start()
     {
-        foreach (string raw in Script.Split(new[] { ';', '\n' }, StringSplitOptions.RemoveEmptyEntries))
+        foreach (string raw in Steps())
         {
             string step = raw.Trim();
             if (step.Length == 0)
@@ -61,7 +65,9 @@ public class KeyScript : MonoBehaviour
                 Console.WriteLine("[keys] print screen: frame " + Time.frameCount + ", shown \"" + string.Join("\", \"", FindObjectsOfType<UnityEngine.UI.Text>().Where(t => t.text != "")
                     .Select(t => t.name + ": " + t.text.Trim() + (t.font != null ? " [" + t.font.name + "]" : ""))
                     .Concat(FindObjectsOfType<TMPro.TMP_Text>().Where(t => !string.IsNullOrEmpty(t.text)).Select(t => t.name + ": " + t.text.Trim()))) + "\"; bars "
-                    + string.Join(", ", FindObjectsOfType<BarScript>().Select(b => b.transform.parent.name + "/" + b.name + " " + b.currValue + "/" + b.maxValue)) + "; canvas groups shown: " + string.Join(", ", FindObjectsOfType<CanvasGroup>()
+                    + string.Join(", ", FindObjectsOfType<BarScript>().Select(b => b.transform.parent.name + "/" + b.name + " " + b.currValue + "/" + b.maxValue)) + "; images shown: "
+                    + string.Join(", ", FindObjectsOfType<UnityEngine.UI.Image>().Where(i => i.isActiveAndEnabled && OnScreen(i.transform)).Select(i => Picture(i.transform, i.sprite))
+                    .Concat(FindObjectsOfType<SpriteRenderer>().Where(r => r.enabled).Select(r => Picture(r.transform, r.sprite))).Where(p => p != null)) + "; canvas groups shown: " + string.Join(", ", FindObjectsOfType<CanvasGroup>()
                     .Where(g => g.alpha > 0f).Select(g => g.name)) + "; videos playing: " + string.Join(", ", FindObjectsOfType<RenderHeads.Media.AVProVideo.MediaPlayer>()
                     .Where(m => m.Control.IsPlaying()).Select(m => m.m_VideoPath + " (subtitles " + m.SubtitlePath + ")")) + "; sounds playing " + string.Join(", ", AkSoundEngine.Playing.Select(p => typeof(AK.EVENTS).GetFields().FirstOrDefault(f => (uint)f.GetValue(null) == p.EventId)?.Name))
                     + "; volumes " + string.Join(", ", Enum.GetNames(typeof(WwiseManager.SoundType)).Select(v => v + " " + AkSoundEngine.RTPCValue(v))));
@@ -87,6 +93,28 @@ public class KeyScript : MonoBehaviour
                 Print(step);
             }
         }
+    }
+
+    /// <summary>The script's steps; standard input's a line at a time, read when the steps before it are played.</summary>
+    static IEnumerable<string> Steps()
+    {
+        for (string line = Script == "-" ? Console.ReadLine() : Script; line != null; line = Script == "-" ? Console.ReadLine() : null)
+            foreach (string step in line.Split(new[] { ';', '\n' }, StringSplitOptions.RemoveEmptyEntries))
+                yield return step;
+    }
+
+    /// <summary>What an image shows: its parent's and its own name with its sprite's; null for no sprite or a nameless one.</summary>
+    static string Picture(Transform image, Sprite sprite)
+    {
+        return sprite == null || sprite.name == "" ? null : (image.parent != null ? image.parent.name + "/" : "") + image.name + " " + sprite.name;
+    }
+
+    /// <summary>A UI image within the screen, about its canvas's centre (one slid off it, as the shopping game's flashes, is not shown).</summary>
+    static bool OnScreen(Transform image)
+    {
+        var canvas = image.GetComponentInParent<Canvas>();
+        Vector3 at = image.position - (canvas != null ? canvas.transform.position : Vector3.zero);
+        return Mathf.Abs(at.x) <= Screen.width / 2f && Mathf.Abs(at.y) <= Screen.height / 2f;
     }
 
     /// <summary>The battle asks for a command (the keys reach its command panel or target choice), or it is over.</summary>

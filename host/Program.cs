@@ -18,7 +18,7 @@
 //                  the keyboard panel's direction DIR (Forward, Backward, Left, Right) to KEY and apply; with --reset
 //                  press Reset and apply
 //   --keys SCRIPT  play a script of key presses from the start (KeyScript: steps such as "until TitleScene; Return";
-//                  @FILE reads it from a file, - from standard input)
+//                  @FILE reads it from a file, - from standard input a line at a time, as it is typed)
 //   --battle       a new game; the party meets the wolf in its den and fights it (BattleDemo)
 //   --war NAME     a new game; the war "skirmish" (the arena's board), MW-01 (the soldier at Ostia) or "console" (the
 //                  war a --console line's cutscene starts) is played to its end (WarDemo); with --war-lose the ally
@@ -58,7 +58,7 @@ public static class Program
             else if (args[i] == "--keys" && i + 1 < args.Length)
             {
                 string script = args[++i];
-                KeyScript.Script = script == "-" ? Console.In.ReadToEnd() : script.StartsWith("@") ? System.IO.File.ReadAllText(script.Substring(1)) : script;
+                KeyScript.Script = script.StartsWith("@") ? System.IO.File.ReadAllText(script.Substring(1)) : script;
             }
             else if (args[i] == "--arena") newGame = ArenaDemo.PlayAtStart = true;
         }

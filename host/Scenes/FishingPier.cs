@@ -1,7 +1,7 @@
 // The fishing pier (MiniGameType.Fishing) as its prefab holds it: FishingGame with its FishingUIController on one root,
 // the player's models with their rods and the line, the four fish, the mash meter, the timed bar with the moving
 // marker (MoveBar) over its four zones (Poor, Good, Great, Perfect: 2D trigger colliders named by their zone), the four
-// button prompts, and the canvas with the score, combo, chances and the fish's HP. The root is built inactive: the
+// button prompts (their arrows' pictures), and the canvas with the score, combo, chances and the fish's HP. The root is built inactive: the
 // minigame menu shows it to start, and FishingGame ends with CloseMiniGameScoreEvent. Art is blank; the fish and the
 // zones are plain data.
 using System.Collections.Generic;
@@ -142,14 +142,15 @@ public static class FishingPier
         };
         Game.Set(game, "moveBarScript", moveBar);
 
-        // The four button prompts (up, down, left, right); one shows a turn.
-        var buttons = Game.UI("Buttons", canvas.transform);
+        // The four button prompts (up, down, left, right) on the timed bar, each its arrow's picture; one shows a turn.
+        var buttons = Game.UI("Buttons", turnBar.transform);
         Game.Set(game, "ButtonObjs", buttons);
         game.Buttons = new List<GameObject>();
         foreach (string name in new[] { "Up", "Down", "Left", "Right" })
         {
             var button = Game.UI(name, buttons.transform);
             button.AddComponent<Animator>();
+            button.AddComponent<Image>().sprite = Sprite.Create(new Texture2D(1, 1) { name = name + "Arrow" }, new Rect(0, 0, 1, 1), Vector2.zero);
             button.SetActive(false);
             game.Buttons.Add(button);
         }

@@ -18,6 +18,8 @@ public static class MiniGames
 
     /// <summary>The shopping game's grid templates by name: the one to follow, two strangers and the BauBau.</summary>
     public const string Mother = "Mother", Merchant = "Merchant", Guard = "Guard", BauBau = "BauBau";
+    /// <summary>The shopping game's answer arrows in its input order (Forward, Left, Backward, Right).</summary>
+    static readonly string[] Arrows = { "Up", "Left", "Down", "Right" };
 
     /// <summary>The shopping game's settings as its scene sets them.</summary>
     public const int ShoppingLives = 3, ShoppingRounds = 2;
@@ -262,6 +264,12 @@ public static class MiniGames
         Game.Set(show, "outside", outside);
         Game.Set(game, "ShowImage", show);
 
+        // The items' pictures, which the game's data would hold: each consumable's blank icon is named by its item.
+        foreach (var item in CalberixBackend.Instance.ItemData.Values)
+            if (item is Consumable && item.Icon != null && item.Icon.name == "")
+                item.Icon.name = item._ID;
+
+        // The answer panel: the pictures on its arrows (the directions in ShoppingGame's order), named by them.
         var panel = Game.Add<ShoppingGameInputPanel>(go, "InputPanel");
         var inputs = Game.UI("Inputs", panel.transform);
         var combo = Game.UI("Combo", panel.transform);
@@ -279,7 +287,7 @@ public static class MiniGames
         var images = new Image[4];
         for (int i = 0; i < 4; i++)
         {
-            images[i] = Game.UI("Input" + i, inputs.transform).AddComponent<Image>();
+            images[i] = Game.UI(Arrows[i], inputs.transform).AddComponent<Image>();
             win[i] = Game.Add<ParticleSystem>(images[i].gameObject, "Win");
             lose[i] = Game.Add<ParticleSystem>(images[i].gameObject, "Lose");
         }
