@@ -225,7 +225,6 @@ public static class BattleArena
         {
             var row = Game.Button(WorldMenus.AttributeRows[i].ToString(), levelUpPanel.transform);
             row.transform.localPosition = new Vector3(0f, 200f - 50f * i, 0f);
-            row.navigation = new Navigation { mode = Navigation.Mode.Vertical };
             var distribute = row.gameObject.AddComponent<DistributeExp>();
             distribute.DistributeAtt = WorldMenus.AttributeRows[i];
             Game.Set(distribute, "AttribValueText", Game.Label("Value", row.transform));
@@ -237,10 +236,24 @@ public static class BattleArena
         Game.Set(simulator, "RemainingAtpText", Game.Label("Remaining", levelUpPanel.transform));
         Game.Set(screen, "AttributeSimulator", simulator);
         Game.Set(screen, "CharPreviewer", Child(levelUp, "Preview").AddComponent<CharacterPreview>());
-        // Next: the member is done (the game asks first).
-        var next = Game.Button("Next", Child(levelUpPanel, "Buttons").transform);
+        // Next, under the rows: the member is done (the game asks first).
+        var buttons = Child(levelUpPanel, "Buttons");
+        buttons.transform.localPosition = new Vector3(0f, 200f - 50f * rows.Count, 0f);
+        var next = Game.Button("Next", buttons.transform);
         PersistentCall.On(next, screen, "NextBattler");
         Game.Label("Label", next.transform, "Next");
+        // The prefab's navigation is explicit: each row's up and down lead to its neighbours, the last row's down to Next,
+        // so the arrows stay on the screen (the hidden command panel's buttons keep their places behind it).
+        var order = rows.Select(r => r.GetComponent<Button>()).Append(next).ToArray();
+        for (int i = 0; i < order.Length; i++)
+        {
+            order[i].navigation = new Navigation
+            {
+                mode = Navigation.Mode.Explicit,
+                selectOnUp = i > 0 ? order[i - 1] : null,
+                selectOnDown = i < order.Length - 1 ? order[i + 1] : null
+            };
+        }
         controller.LevelUpController = screen;
         return result;
     }

@@ -85,8 +85,9 @@ public class BattleTests : GameTest
 
     /// <summary>
     /// Jobs 8 and 16: the wolf met in the den is fought through the command panel and the target cursor, and fights
-    /// back on its own; once it falls the results count the experience in, the leader reaches level 2 and spends its
-    /// attribute points on the level-up screen, and the party is back in the den where the battle began, the wolf gone.
+    /// back on its own; once it falls the results count the experience in, the leader reaches level 2 and spends two of
+    /// its attribute points on the level-up screen; Next below the rows asks first and Yes leaves the third point to him,
+    /// and the party is back in the den where the battle began, the wolf gone.
     /// </summary>
     [Fact]
     public void TheWolfMetInTheDenFallsToTheLeadersAttacksAndTheResultsLevelTheLeaderUp()
@@ -109,21 +110,28 @@ public class BattleTests : GameTest
         Assert.Equal(2, Hero.Level);
         Assert.Equal(GameData.Level2Points, Hero.AttributePoint);
 
-        // Confirm opens the level-up screen on the strength row: two pushes right, down to vitality, one push right,
-        // submit, and Yes.
-        int vitality = (int)Hero.BaseBattleAttributes[Calberix.core.Attribute.VIT];
+        // Confirm opens the level-up screen on the strength row: two pushes right, submit, and Yes; a point is left, so
+        // the screen stays. Down past the five rows to Next, submit: the question, and Yes.
         Engine.RunSeconds(0.5f);
         Input("Confirm");
         Assert.True(Engine.RunUntil(() => results.LevelUpController.isActiveAndEnabled && EventSystem.current.currentSelectedGameObject != null
             && EventSystem.current.currentSelectedGameObject.name == "STR", 300));
-        Input("Right", "Right", "Down", "Right");
+        Input("Right", "Right");
         EventSystem.current.Submit();
         Engine.RunSeconds(0.5f);
         EventSystem.current.Submit();
+        Engine.RunSeconds(0.5f);
+        Assert.Equal(strength + 2, (int)Hero.BaseBattleAttributes[Calberix.core.Attribute.STR]);
+        Assert.Equal(GameData.Level2Points - 2, Hero.AttributePoint);
+        Assert.True(results.LevelUpController.isActiveAndEnabled);
+        Input("Down", "Down", "Down", "Down", "Down");
+        Assert.Equal("Next", EventSystem.current.currentSelectedGameObject.name);
+        EventSystem.current.Submit();
+        Engine.RunSeconds(0.5f);
+        Assert.NotNull(ShownPopUp("L_FinishATPPrompt"));
+        EventSystem.current.Submit();
         Engine.Step(2);
-        Assert.Equal(strength + GameData.Level2Points - 1, (int)Hero.BaseBattleAttributes[Calberix.core.Attribute.STR]);
-        Assert.Equal(vitality + 1, (int)Hero.BaseBattleAttributes[Calberix.core.Attribute.VIT]);
-        Assert.Equal(0, Hero.AttributePoint);
+        Assert.Equal(GameData.Level2Points - 2, Hero.AttributePoint);
 
         Assert.True(Engine.RunUntil(Free, 3000), "not back in the world");
         Assert.Equal(GameData.DenRoom, AreaController.Instance.CurrPrefab.name);
