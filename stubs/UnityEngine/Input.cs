@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's Input (not Unity itself): a device with nothing pressed. The host and the tests
 // press keys, buttons and axes (Press, Release, PressButton, ReleaseButton, SetAxis, SetMousePosition); a key
-// pressed between frames is down during the next frame and held until it is released.
+// pressed between frames is down during the next frame and held until it is released; Backspace also types its
+// character ('\b') into that frame's inputString, as a keyboard does.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -25,7 +26,13 @@ namespace UnityEngine
         static int s_InputStringFrame = -1;
 
         // ---- the device's part: pressing ----
-        public static void Press(KeyCode key) { if (!s_KeyDown.ContainsKey(key)) { s_KeyDown[key] = Time.frameCount + 1; s_KeyUp.Remove(key); } }
+        public static void Press(KeyCode key)
+        {
+            if (s_KeyDown.ContainsKey(key)) return;
+            s_KeyDown[key] = Time.frameCount + 1;
+            s_KeyUp.Remove(key);
+            if (key == KeyCode.Backspace) Type((s_InputStringFrame == Time.frameCount + 1 ? s_InputString : "") + "\b");
+        }
         public static void Release(KeyCode key) { if (s_KeyDown.Remove(key)) s_KeyUp[key] = Time.frameCount + 1; }
         public static void PressButton(string button) { if (!s_ButtonDown.ContainsKey(button)) { s_ButtonDown[button] = Time.frameCount + 1; s_ButtonUp.Remove(button); } }
         public static void ReleaseButton(string button) { if (s_ButtonDown.Remove(button)) s_ButtonUp[button] = Time.frameCount + 1; }

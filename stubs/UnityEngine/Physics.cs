@@ -195,7 +195,6 @@ namespace UnityEngine
                 value = new Collision(other) { contacts = new[] { new ContactPoint { point = point } } };
             }
             string message = (trigger ? "OnTrigger" : "OnCollision") + phase;
-            if (phase != "Stay" && System.Environment.GetEnvironmentVariable("PHYSDBG") != null) System.Console.WriteLine("[phys] " + message + " " + to.name + " <- " + other.name);
             to.gameObject.SendMessage(message, value, SendMessageOptions.DontRequireReceiver);
             var body = to.attachedRigidbody;
             if (body != null && body.gameObject != to.gameObject && Live(to))

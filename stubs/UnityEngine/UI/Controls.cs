@@ -2,7 +2,8 @@
 // They keep their values and call their onValueChanged listeners when a value changes. A submit flips a Toggle;
 // a horizontal Slider with automatic navigation takes left/right moves as steps of a tenth of its range (of one
 // with whole numbers). A Dropdown opens on submit: it builds a "Dropdown List" child with one Toggle per option and a "Blocker" under
-// the root Canvas, and closes when an option is submitted (which becomes its value) or on cancel. An InputField
+// the root Canvas, and closes when an option is submitted (which becomes its value) or on cancel (on the dropdown or
+// an option, the focus back on the dropdown). An InputField
 // takes focus when selected and, while focused, takes the typed characters from Input.inputString; a newline or
 // losing focus ends the edit and calls onEndEdit.
 using System;
@@ -167,6 +168,7 @@ namespace UnityEngine.UI
                 label.transform.SetParent(item.transform, false);
                 label.GetComponent<Text>().text = m_Options[i].text;
                 var toggle = item.AddComponent<Toggle>();
+                item.AddComponent<DropdownItem>();
                 toggle.isOn = i == m_Value;
                 int index = i;
                 toggle.onValueChanged.AddListener(on => OnItemChosen(index));
@@ -212,6 +214,12 @@ namespace UnityEngine.UI
 
         public virtual void OnSubmit(BaseEventData eventData) { Show(); }
         public virtual void OnCancel(BaseEventData eventData) { Hide(); }
+
+        /// <summary>An option of the open list: a cancel on it closes the list.</summary>
+        class DropdownItem : MonoBehaviour, ICancelHandler
+        {
+            public void OnCancel(BaseEventData eventData) { GetComponentInParent<Dropdown>().Hide(); }
+        }
     }
 
     public class InputField : Selectable, IUpdateSelectedHandler, ISubmitHandler
