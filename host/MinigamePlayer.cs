@@ -98,7 +98,7 @@ public class MinigamePlayer : MonoBehaviour
             }
             while (marker.gameObject.activeInHierarchy && !game.isGameOver)
             {
-                yield return new WaitUntil(() => !marker.gameObject.activeInHierarchy || Mathf.Abs(marker.localPosition.x - perfect.localPosition.x) <= half);
+                yield return new WaitUntil(() => !marker.gameObject.activeInHierarchy || Mathf.Abs(marker.position.x - perfect.position.x) <= half);
                 if (marker.gameObject.activeInHierarchy)
                     yield return Tap(Minigames.FishingKeys[game.RandomButtonId], "the prompted arrow on the perfect zone: ");
                 yield return new WaitForSeconds(0.4f);

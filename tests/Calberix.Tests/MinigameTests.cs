@@ -193,7 +193,7 @@ public class MinigameTests : GameTest
     static void Pull(FishingGame game, string zone, bool right = true)
     {
         Transform marker = game.transform.Find("Canvas/TurnBar/Marker"), zones = game.transform.Find("Canvas/TurnBar/Zones");
-        Func<string, bool> inside = z => Mathf.Abs(marker.localPosition.x - zones.Find(z).localPosition.x) <= ((RectTransform)zones.Find(z)).sizeDelta.x / 2f;
+        Func<string, bool> inside = z => Mathf.Abs(marker.position.x - zones.Find(z).position.x) <= ((RectTransform)zones.Find(z)).sizeDelta.x / 2f;
         int narrower = Array.IndexOf(FishingPier.Zones, zone) + 1;
         float last = float.MaxValue;
         Assert.True(Engine.RunUntil(() =>
