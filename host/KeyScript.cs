@@ -98,9 +98,14 @@ public class KeyScript : MonoBehaviour
     /// <summary>The script's steps; standard input's a line at a time, read when the steps before it are played.</summary>
     static IEnumerable<string> Steps()
     {
-        for (string line = Script == "-" ? Console.ReadLine() : Script; line != null; line = Script == "-" ? Console.ReadLine() : null)
-            foreach (string step in line.Split(new[] { ';', '\n' }, StringSplitOptions.RemoveEmptyEntries))
-                yield return step;
+        var lines = Script == "-" ? StandardInput() : new[] { Script };
+        return lines.SelectMany(line => line.Split(new[] { ';', '\n' }, StringSplitOptions.RemoveEmptyEntries));
+    }
+
+    static IEnumerable<string> StandardInput()
+    {
+        for (string line; (line = Console.ReadLine()) != null;)
+            yield return line;
     }
 
     /// <summary>What an image shows: its parent's and its own name with its sprite's; null for no sprite or a nameless one.</summary>
