@@ -192,6 +192,7 @@ public static class WorldMenus
         for (int i = 0; i < kinds.Length; i++)
         {
             var action = At(Game.Button(kinds[i].ToString(), actionPanel.transform), 0, -40 * i);
+            action.gameObject.AddComponent<NavigationButtonData>().RefreshNavOnAction = true;
             action.gameObject.AddComponent<ActionInventoryButton>().Action = kinds[i];
             action.gameObject.AddComponent<CancelInventoryButton>();
         }
@@ -575,7 +576,7 @@ public static class WorldMenus
 
         var row = Game.Button("RecipeRow", null);
         row.gameObject.SetActive(false);
-        row.gameObject.AddComponent<NavigationButtonData>();
+        row.gameObject.AddComponent<NavigationButtonData>().RefreshNavOnAction = true;
         var data = row.gameObject.AddComponent<BlueprintData>();
         Game.Set(data, "NameText", Game.Label("Name", row.transform));
         Game.Set(data, "PriceText", Game.Label("Price", row.transform));
@@ -627,12 +628,13 @@ public static class WorldMenus
         return screen;
     }
 
+    /// <summary>A side of storage; its rows read their navigation again at each action (the list rebuilds it).</summary>
     static T StorageList<T>(string name, Transform parent, StorageController storage, float x) where T : AbsObjectListGenerator
     {
         var row = Game.Button(name + "Row", null);
         row.gameObject.SetActive(false);
         ItemTexts(row.gameObject.AddComponent<ItemInventoryData>(), row.transform);
-        row.gameObject.AddComponent<NavigationButtonData>();
+        row.gameObject.AddComponent<NavigationButtonData>().RefreshNavOnAction = true;
         var action = row.gameObject.AddComponent<ActionStorageItem>();
         SavedEntry.On(row.gameObject, SavedEntry.Kind.Select, storage, "SetSelectedItem", true);
         SavedEntry.On(row.gameObject, SavedEntry.Kind.Cancel, action, "OnCancelHandler", false);
@@ -709,7 +711,8 @@ public static class WorldMenus
         return Game.UI(name, root.transform).AddComponent<T>();
     }
 
-    /// <summary>The kept pop-up GUI's amount choice (how many to drop, make or move), if the boot did not give it one.</summary>
+    /// <summary>The kept pop-up GUI's amount choice (how many to drop, make or move), if the boot did not give it one: a
+    /// pop-up as the others, so that PopUpUI.CloseAllPopUp hides it and each opening starts again at 1.</summary>
     static void AmountPopUp()
     {
         var gui = Object.FindObjectOfType<CalberixPopUpGUI>();
@@ -718,6 +721,7 @@ public static class WorldMenus
         var root = Game.UI("AmountSetPopUp", null);
         root.SetActive(false);
         root.AddComponent<CanvasGroup>();
+        root.AddComponent<PopUpObject>();
         var data = root.AddComponent<AmountSetData>();
         data.AmountSetRoot = (RectTransform)Game.UI("Root", root.transform).transform;
         Game.Set(data, "AmountSetText", Game.Label("Amount", data.AmountSetRoot));

@@ -678,6 +678,37 @@ public class MenuTests : GameTest
     }
 
     [Fact]
+    public void StorageSendsTheAmountChosen_ThePopUpClosingAfterEachSend_SoTheNextStartsAtOne_AndACancelledAmountLeavesTheRowsArrows()
+    {
+        var inventory = PartyManager.Instance.Inventory;
+        inventory.AddItems(GameData.Iron, 25);
+        Item iron = CalberixBackend.Instance.ItemData[GameData.Iron];
+        TalkTo(WorldMenus.StorageChestName);
+        Engine.Step(2);
+        Assert.Equal(GameData.StartItem, Selected.name);
+        Press("Confirm");
+        Press("Cancel");
+        Move(MoveDirection.Down);
+        Assert.Equal(GameData.Iron, Selected.name);
+
+        Press("Confirm");
+        Engine.Step(10);
+        var amount = UnityEngine.Object.FindObjectOfType<AmountSetData>();
+        Push("Vertical", 1f);
+        Assert.Equal(11, amount.Amount);
+        Press("Confirm");
+        Assert.Equal(11, PartyManager.Instance.Storage.GetStackItem(iron));
+        Assert.False(amount.gameObject.activeSelf);
+
+        Move(MoveDirection.Down);
+        Assert.Equal(GameData.Iron, Selected.name);
+        Press("Confirm");
+        Engine.Step(3);
+        Press("Confirm");
+        Assert.Equal(12, PartyManager.Instance.Storage.GetStackItem(iron));
+    }
+
+    [Fact]
     public void TheGameIsSavedByHandToTheSlotChosen_OverwritingAsksFirst_LoadsFromThePauseMenuLeavingThePause_AndIsDeleted()
     {
         var pause = UnityEngine.Object.FindObjectOfType<PauseMenuController>();
