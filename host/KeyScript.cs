@@ -122,11 +122,16 @@ public class KeyScript : MonoBehaviour
         return Mathf.Abs(at.x) <= Screen.width / 2f && Mathf.Abs(at.y) <= Screen.height / 2f;
     }
 
-    /// <summary>The battle asks for a command (the keys reach its command panel or target choice), or it is over.</summary>
+    /// <summary>
+    /// The battle asks for a command (the keys reach its command panel or target choice), or it is over: its end phases,
+    /// or no battle on and the leader the player's (a flee ends the battle in the phase it was in).
+    /// </summary>
     static bool Asked()
     {
         var battle = Calberix.battle.Battle.Instance;
-        if (battle == null || !battle.isActiveAndEnabled || battle.Controller == null)
+        if (battle == null || !battle.isActiveAndEnabled)
+            return Game.InControl();
+        if (battle.Controller == null)
             return false;
         var phase = battle.Controller.phase;
         return phase == Calberix.battle.BattlePhase.Command && Game.Get<Delegate>(battle.BattleInputController, "onReqInput") != null

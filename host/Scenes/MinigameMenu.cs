@@ -353,6 +353,7 @@ public static class MiniGames
         data.NameText = Game.Label("Name", row.transform);
         data.IsComplete = Game.UI("Complete", row.transform).AddComponent<Image>();
         PersistentCall.On(button, data, "StartTournament");
+        SavedEntry.On(row, SavedEntry.Kind.Cancel, data, "CloseTournament", false);
         list.ButtonPrefab = Engine.MakePrefab(row).GetComponent<Button>();
         list.ButtonParent = list.transform;
 
@@ -403,6 +404,7 @@ public static class MiniGames
         data.NameText = Game.Label("Name", row.transform);
         data.IsComplete = Game.UI("Complete", row.transform).AddComponent<Image>();
         PersistentCall.On(button, data, "StartSkirmish");
+        SavedEntry.On(row, SavedEntry.Kind.Cancel, data, "CloseSkirmishMenu", false);
         list.ButtonPrefab = Engine.MakePrefab(row).GetComponent<Button>();
         list.ButtonParent = list.transform;
 

@@ -402,6 +402,17 @@ public class MinigameMenuTests : GameTest
         Assert.Equal(GameData.TestCupLocked, rows.GetChild(1).GetComponent<TournamentData>().NameText.text);
     }
 
+    /// <summary>Job 28: Backspace on the tournament list closes it as the game's close does, the leader the player's; the board opens it again.</summary>
+    [Fact]
+    public void BackspaceOnTheTournamentListClosesIt_TheLeaderThePlayersAgain_AndTheBoardOpensItAgain()
+    {
+        var tournament = OpenTournament();
+        Minigames.Tap(KeyCode.Backspace);
+        Assert.False(tournament.TournamentUIHolder.activeInHierarchy);
+        Assert.True(Engine.RunUntil(Free, 60));
+        OpenTournament();
+    }
+
     /// <summary>
     /// Job 28: the masters' cup, open: its first round won in battle, the Munerator calls round 2 and Return starts it
     /// against the bears; the leader comes to it on his last health point and falls: no reward, the player is free.
