@@ -122,6 +122,17 @@ public class KeyScript : MonoBehaviour
         return Mathf.Abs(at.x) <= Screen.width / 2f && Mathf.Abs(at.y) <= Screen.height / 2f;
     }
 
+    /// <summary>The battle last seen on, and its foes' list while the leader is the player's (a battle shown anew keeps it till it starts).</summary>
+    static Calberix.battle.Battle seen;
+    static object left;
+
+    void Update()
+    {
+        seen = Calberix.battle.Battle.Instance ?? seen;
+        if (seen != null && Game.InControl())
+            left = seen.encounterList;
+    }
+
     /// <summary>
     /// The battle asks for a command (the keys reach its command panel or target choice), or it is over: its end phases,
     /// or no battle on and the leader the player's (a flee ends the battle in the phase it was in).
@@ -131,7 +142,8 @@ public class KeyScript : MonoBehaviour
         var battle = Calberix.battle.Battle.Instance;
         if (battle == null || !battle.isActiveAndEnabled)
             return Game.InControl();
-        if (battle.Controller == null)
+        // A battle started anew keeps the last one's phase till its controller takes the new battle's lists.
+        if (battle.Controller == null || battle.encounterList == left || Game.Get<object>(battle.Controller, "encounterList") != battle.encounterList)
             return false;
         var phase = battle.Controller.phase;
         return phase == Calberix.battle.BattlePhase.Command && Game.Get<Delegate>(battle.BattleInputController, "onReqInput") != null
