@@ -137,16 +137,23 @@ public class MenuTests : GameTest
         BackToMainAndClose("Inventory");
     }
 
-    [Fact]
-    public void CancelOnACommandSlotOfAnAssignGoesBackToTheMember_ThenToTheActions_TheList()
+    /// <summary>The inventory's first item, its Assign, the leader: the focus on his first command slot.</summary>
+    void AssignTheFirstItemToTheLeadersFirstSlot()
     {
         OpenMenuAt(0);
         Press("Confirm");
         Move(MoveDirection.Down, 2);
         Assert.Equal("Assign", Selected.name);
         Press("Confirm");
+        Assert.Equal(GameData.Leader, Selected.GetComponent<IDChar>()._ID);
         Press("Confirm");
         Assert.Equal("Slot0", Selected.name);
+    }
+
+    [Fact]
+    public void CancelOnACommandSlotOfAnAssignGoesBackToTheMember_ThenToTheActions_TheList()
+    {
+        AssignTheFirstItemToTheLeadersFirstSlot();
 
         Press("Cancel");
         Assert.Equal(GameData.Leader, Selected.GetComponent<IDChar>()._ID);
@@ -561,14 +568,7 @@ public class MenuTests : GameTest
     public void AnItemIsAssignedToAFreeCommandSlot_AMaterialIsRefused()
     {
         PartyManager.Instance.Inventory.AddItems(GameData.Herb, 1);
-        OpenMenuAt(0);
-        Press("Confirm");
-        Move(MoveDirection.Down, 2);
-        Assert.Equal("Assign", Selected.name);
-        Press("Confirm");
-        Assert.Equal(GameData.Leader, Selected.GetComponent<IDChar>()._ID);
-        Press("Confirm");
-        Assert.Equal("Slot0", Selected.name);
+        AssignTheFirstItemToTheLeadersFirstSlot();
         Press("Confirm");
         CommandData assigned = Leader.GetCommand(CommandPos.Up, CommandPos.Up);
         Assert.Equal((int)CommandTypes.Item, assigned.CommandType);
