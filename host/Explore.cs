@@ -107,7 +107,6 @@ public static class Explore
     /// </summary>
     class Tourist : MonoBehaviour
     {
-
         static GameObject Leader { get { return AreaController.Instance.CurrPlayer; } }
 
         IEnumerator Start()
