@@ -94,7 +94,7 @@ public class AIBehaviour
                     List<object> rngResult = candidates.Execute(1);
                     _BattleAICommand.SelectedTargets.Add(rngResult[0] as Battler);
                 }
-                else
+                else if (TempBattler.Count == 1)
                 {
                     _BattleAICommand.SelectedTargets.Add(TempBattler[0]);
                 }
@@ -118,6 +118,7 @@ public class AIBehaviour
                 // The column, or the row in the next case, is anchored on one random living
                 // candidate. Then every living battler on that side sharing its x, or its y, is
                 // selected.
+                if (TargetList.Count == 0) break;
                 rand = CalberixUtility.Random(0, TargetList.Count);
                 List<Battler> Colounm = GetColoumnTargets(TargetList[rand]);
 
@@ -131,6 +132,7 @@ public class AIBehaviour
                 }
                 break;
             case AttackTarget.ROW_TARGET:
+                if (TargetList.Count == 0) break;
                 rand = CalberixUtility.Random(0, TargetList.Count);
                 List<Battler> Rows = GetRowTargets(TargetList[rand]);
 
@@ -169,7 +171,8 @@ public class AIBehaviour
                         Char.Targeted.Add(battler);
                     }
                     else if (Char.BuffDebuffStat.Any(x => x.StatusType != Calberix.core.StatusType.Debuff) &&
-                            Char.Targeted.Any(x => x.Character._ID != battler.Character._ID))
+                            Char.BattlerState != Calberix.battle.BattlerState.Dead &&
+                            Char.Targeted.All(x => x.Character._ID == battler.Character._ID))
                     {
                         _BattleAICommand.SelectedTargets.Add(Char);
                         Char.Targeted.Add(battler);
@@ -314,7 +317,10 @@ public class AIBehaviour
                         Buff TargetBuff = CurrTarget.BuffDebuffStat[j];
 
                         if (TargetBuff.StatusType == StatusType.Debuff)
+                        {
                             _BattleAICommand.SelectedTargets.Add(CurrTarget);
+                            break;
+                        }
                     }
                 }
                 break;
@@ -385,7 +391,8 @@ public class AIBehaviour
                         CurrTarget.Targeted.Add(enc);
                     }
                     else if (CurrTarget.BuffDebuffStat.Any(x => x.StatusType != Calberix.core.StatusType.Debuff) &&
-                            CurrTarget.Targeted.Any(x => x.Character._ID != enc.Character._ID))
+                            CurrTarget.BattlerState != Calberix.battle.BattlerState.Dead &&
+                            CurrTarget.Targeted.All(x => x.Character._ID == enc.Character._ID))
                     {
                         _BattleAICommand.SelectedTargets.Add(CurrTarget);
                         CurrTarget.Targeted.Add(enc);
@@ -403,7 +410,7 @@ public class AIBehaviour
     {
         bool found = false;
         int i = 0;
-        while (!found)
+        while (!found && i < _BattleAICommand.AiBehaviour.TargetList.Count)
         {
             if (_BattleAICommand.TController.canAttack(enc, _BattleAICommand.AiBehaviour.TargetList[i]))
             {
@@ -416,7 +423,7 @@ public class AIBehaviour
                 // When the walk runs out, the encounter's attackTarget is switched to
                 // RANDOM_TARGET and the selection starts over. The switch is stored on the
                 // Encounter, so later turns of this enemy also choose at random.
-                if (i >= _BattleAICommand.AiBehaviour.TargetList.Count - 1)
+                if (i >= _BattleAICommand.AiBehaviour.TargetList.Count)
                 {
                     found = true;
                     encounter.attackTarget = AttackTarget.RANDOM_TARGET;
