@@ -368,8 +368,8 @@ public class ActionInventoryButton : MonoBehaviour
             else
             {
                 var commandSlotPosition = PanelInventoryController.Instance.AssignCommandToArrange.valueId;
-                // Here a true result from character.UseItem is treated as failure.
-                if (character.UseItem(commandSlotPosition, targetCharacters))
+                // Here a false result from character.UseItem is treated as failure.
+                if (!character.UseItem(commandSlotPosition, targetCharacters))
                 {
                     return false;
                 }
