@@ -146,7 +146,7 @@ public class ArcheryGame : MonoBehaviour
         // The round length comes from the backend constant, so the default of 120 on the field
         // only holds before the first start.
         gameTime = (int)CalberixBackend.Instance.GetConstantValueFormula("KniveThrowingGametime");
-        onInputDelay = false;
+        onInputDelay = true;
         daggerFin.SetActive(true);
         Player.HP = 100; Player.Point = 0;
         isGetInput = false;
@@ -208,6 +208,7 @@ public class ArcheryGame : MonoBehaviour
                     startgame.SetActive(false);
                     if (OnStatusChanged != null) { OnStatusChanged(Player, comboCount); }
                     TargetRandomize(Targets);
+                    onInputDelay = false;
                     StartCoroutine(ComboTimeTick());
                     // The power-up turn is picked once per round; it fires only when gameTurn
                     // reaches this value, unless TestPowerUp is set.
@@ -250,7 +251,7 @@ public class ArcheryGame : MonoBehaviour
                         }
 
                         // This subtraction does not go through OnPlayerSttChanged, so reaching
-                        // zero HP here neither ends the round nor clamps the value.
+                        // zero HP here is checked below and the value is not clamped.
                         Player.HP = Player.HP - 10;
                         OnPopupChanged(-10);
                         playerAnim.CrossFade("PlayerHit", 0.1f);
@@ -259,6 +260,7 @@ public class ArcheryGame : MonoBehaviour
                         comboCount = 0;
                         comboMultiplier = 1f;
                         OnStatusChanged(Player, comboCount);
+                        if (Player.HP <= 0) { phase.PhasesA = PhasesArchery.ONGAMEOVER; Phase_OnPhaseChange(); yield break; }
                     }
 
                     // Passing null sends only the combo count to listeners, without new player
@@ -654,7 +656,7 @@ public class ArcheryGame : MonoBehaviour
             gameTurn++;
             // The power-up check runs after gameTurn is increased, so the first turn that can
             // trigger it is the second one.
-            if (gameTurn == randomPowerUp || TestPowerUp) { PowerUpActivation(); }
+            if ((gameTurn == randomPowerUp || TestPowerUp) && phase.PhasesA != PhasesArchery.ONGAMEOVER) { PowerUpActivation(); }
         }        
     }
 
