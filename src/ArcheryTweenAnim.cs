@@ -48,6 +48,14 @@ public class ArcheryTweenAnim : MonoBehaviour
     }
 
 
+    private void OnDisable()
+    {
+        if(IdNum == 3)
+        {
+            obj.transform.DOKill();
+        }
+    }
+
     private void Popup_2()
     {
         // Restoring the start position in CallBack lets the next enable replay the rise from the
