@@ -195,6 +195,7 @@ public class AreaCollider : MonoBehaviour
 
         coords.RemoveRange(NbCoords - number, number);
         CreateArea(ref mesh, coords);
+        RefreshCollider();
     }
 
     public void AddNewCoords(int number)
@@ -213,7 +214,10 @@ public class AreaCollider : MonoBehaviour
                 coords.Add(latest);
         }
         if (NbCoords > 2)
+        {
             CreateArea(ref mesh, coords);
+            RefreshCollider();
+        }
     }
 
     /// <summary>
@@ -222,16 +226,25 @@ public class AreaCollider : MonoBehaviour
     /// <param name="v">Vector3 of new coord</param>
     public void AddCoord(Vector3 v)
     {
-        v = transform.InverseTransformPoint(v);
         if (ContainsPoint(v))
             return;
+        v = transform.InverseTransformPoint(v);
         coords.Add(v);
         CreateArea(ref mesh, coords);
+        RefreshCollider();
     }
 
     public void UpdateArea()
     {
         CreateArea(ref mesh, coords);
+        RefreshCollider();
+    }
+
+    private void RefreshCollider()
+    {
+        MeshCollider meshCollider = GetComponent<MeshCollider>();
+        meshCollider.sharedMesh = null;
+        meshCollider.sharedMesh = mesh;
     }
 
     public static void CreateArea(ref Mesh mesh, List<Vector3> coords)
@@ -273,9 +286,9 @@ public class AreaCollider : MonoBehaviour
 
         if (nbVertices > 2)
         {
-            // Only the first three coords decide; when they are not clockwise the rings swap
+            // The whole outline decides; when it is not clockwise the rings swap
             // heights so the fixed index order winds the other way.
-            if (Determinant(0, 1, 2, coords.ToArray()) != PolygonOrientation.ClockWise)
+            if (Orientation(nbVertices, coords.ToArray()) != PolygonOrientation.ClockWise)
             {
                 for (int i = 0; i < nbVertices; i++)
                 {
