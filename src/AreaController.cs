@@ -510,9 +510,9 @@ public class AreaController : MonoBehaviour
 			BattlePoolingSystem.Instance.Remove (bundledString);
 		}
 
-		// This opens and unloads the BattleArena bundle, not the Encounter bundle. The Encounter
+		// This opens and unloads the Encounter bundle to clear any copy still loaded. The Encounter
 		// bundle is opened lazily inside the loop.
-		AssetBundleCreateRequest assetbundleRequest = AssetBundleManager.GetBundleAsync (AssetBundleManager.AssetBundleType.BattleArena);
+		AssetBundleCreateRequest assetbundleRequest = AssetBundleManager.GetBundleAsync (AssetBundleManager.AssetBundleType.Encounter);
 		yield return assetbundleRequest;
 
 		AssetBundle monsterBundle = assetbundleRequest.assetBundle;
@@ -656,9 +656,7 @@ public class AreaController : MonoBehaviour
 		Ray ray = new Ray(_currPlayer.transform.position, -_currPlayer.transform.up);
 		RaycastHit hitInfo;
 
-		// The third argument of this Raycast overload is maxDistance, so the Ground layer index is
-		// passed as a distance here, not as a layer mask.
-		if (Physics.Raycast(ray, out hitInfo, LayerMask.NameToLayer("Ground")))
+		if (Physics.Raycast(ray, out hitInfo, Mathf.Infinity, LayerMask.GetMask("Ground")))
 		{
 			if (hitInfo.collider.gameObject.tag != "Moving Ground")
 			{
