@@ -100,11 +100,11 @@ public class AssignItemToList : MonoBehaviour, ICancelHandler, IEventSystemHandl
             slotIndex++;
         }
 
+        // The member's slot is the party inventory's own stack (AddItems points it there), so no
+        // stock leaves the inventory.
         selectedCharacter.AddItems(this.itemData, commandValue);
         // The command type is set to 3 after adding, which marks the slot as an item command.
         selectedCharacter.GetCommand(panelPosition, slotPosition).CommandType = 3;
-        // Stock leaves the party inventory only after the member has received the item.
-        PartyManager.Instance.Inventory.DeleteItemsByItemID(this.itemData._ID, amount);
     }
 
     public void OnCancel(BaseEventData eventData)
