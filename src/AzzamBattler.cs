@@ -149,7 +149,7 @@ public class AzzamBattler : Battler
                 }
                 else
                 {
-                    BossBehaviour();
+                    LastAct(_Encounter);
                 }
                 break;
             case (5):

@@ -350,7 +350,7 @@ public class DumbdiBattler : Battler
 					// Only ultimates reset the turn count.
 					_BattleTurn = 0;
 				}
-				else { BossBehaviour(); }
+				else { _BattleAICommand.EnemyGuard(this); }
 				break;
 
 			case 3:
@@ -363,7 +363,7 @@ public class DumbdiBattler : Battler
 					Act = 1;
 					_BattleTurn = 0;
 				}
-				else { BossBehaviour(); }
+				else { _BattleAICommand.EnemyGuard(this); }
 				break;
 
 			case 4:

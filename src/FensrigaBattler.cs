@@ -218,7 +218,7 @@ public class FensrigaBattler : Battler
 					Act = 1;
 					_BattleTurn = 0;
 				}
-				else { BossBehaviour(); }
+				else { _BattleAICommand.EnemyGuard(this); }
 				break;
 
 			case 3: // Shield Ultimate
@@ -230,7 +230,7 @@ public class FensrigaBattler : Battler
 					SendCommandTarget(1);
 					Act = 1;
 				}
-				else { BossBehaviour(); }
+				else { _BattleAICommand.EnemyGuard(this); }
 				break;
 
 			case 4: // Shield

@@ -300,7 +300,7 @@ public class UwilBattler : Battler
                 }
                 else
                 {
-                    BossBehaviour();
+                    _BattleAICommand.EnemyGuard(this);
                 }
                 break;
 
@@ -318,7 +318,7 @@ public class UwilBattler : Battler
                 }
                 else
                 {
-                    BossBehaviour();
+                    _BattleAICommand.EnemyGuard(this);
                 }
                 break;
 

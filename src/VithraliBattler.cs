@@ -312,7 +312,7 @@ public class VithraliBattler : Battler
                 }
                 else
                 {
-                    BossBehaviour();
+                    LastAct(_Encounter);
                 }
                 break;
             case 5: //thunder break
@@ -327,7 +327,7 @@ public class VithraliBattler : Battler
                 }
                 else
                 {
-                    BossBehaviour();
+                    LastAct(_Encounter);
                 }
                 break;
 
