@@ -128,7 +128,7 @@ using Calberix.core;
 			// does this instead.
 			if (Pooled)
 			{
-				int _taps = oldTrapLocations.Length;
+				int _taps = oldTrapLocations != null ? oldTrapLocations.Length : 0;
 				for (int i = 0; i < _taps; i++)
 				{
 					CreateTrap(oldTrapLocations[i], oldTrapTypes[i]);
