@@ -89,10 +89,7 @@ public class BackendDictionary
             CharacterLevel.Add(level.ID_Character, level);
         }
 
-        // Keys are indexed by enum value into the name array; this matches only while KeyCode
-        // values are consecutive from zero, since GetNames is ordered by value.
-        string[] enumNames = System.Enum.GetNames(typeof(UnityEngine.KeyCode));
-
+        // Keys are named from the enum value itself, since KeyCode values are not consecutive.
         for (int i = 0; i < db.KeyCodeData.Count; i++)
         {
             string codeName;
@@ -103,7 +100,7 @@ public class BackendDictionary
             }
             else
             {
-                codeName = enumNames[(int)db.KeyCodeData.Get(i).KeyCode];
+                codeName = System.Enum.GetName(typeof(UnityEngine.KeyCode), db.KeyCodeData.Get(i).KeyCode);
             }
 
             // Unlike the other tables, a duplicate key binding is logged and skipped instead of
