@@ -105,11 +105,17 @@ public class BattleParticleRangeProjectile : BattleParticle
         yield return new WaitForSeconds(time);
         for (int i = 0; i < ActivateOnHit.Count; i++)
         {
-            ActivateOnHit[i].SetActive(false);
+            if (ActivateOnHit[i])
+            {
+                ActivateOnHit[i].SetActive(false);
+            }
         }
         for (int i = 0; i < DiactivateOnHit.Count; i++)
         {
-            DiactivateOnHit[i].SetActive(true);
+            if (DiactivateOnHit[i])
+            {
+                DiactivateOnHit[i].SetActive(true);
+            }
         }
         this.gameObject.SetActive(false);
     }
