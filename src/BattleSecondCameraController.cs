@@ -39,6 +39,11 @@ public class BattleSecondCameraController : MonoBehaviour {
     {
         // Runs before creating a new texture so the camera is not left pointing at the old one.
         UnloadTargetTexture();
+        if (_CameraRenderTexture != null)
+        {
+            _CameraRenderTexture.Release();
+            Destroy(_CameraRenderTexture);
+        }
         // Sized to the screen at enable time; a resize while enabled does not resize it.
         _CameraRenderTexture = new RenderTexture( Screen.width, Screen.height, 0, RenderTextureFormat.ARGB32 );
         _CameraRenderTexture.Create();

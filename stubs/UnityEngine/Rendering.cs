@@ -203,6 +203,7 @@ namespace UnityEngine
         public int depth { get; set; }
         public RenderTextureFormat format { get; set; }
         public bool Create() { return true; }
+        public void Release() { }
     }
     public sealed class MovieTexture : Texture
     {
