@@ -39,6 +39,7 @@ public class BattleTextPopUpPro : MonoBehaviour
     private void OnEnable()
     {
         _T = new List<Tween>();
+        TextComponent.canvasRenderer.SetAlpha(1f);
         StartCoroutine(DisableObject());
     }
 
