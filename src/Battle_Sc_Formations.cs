@@ -318,8 +318,12 @@ public class BattleFormations
             }
         }
 
-        // If the row is full the list is empty and indexing throws. The return code of
+        // If the row is full nothing is added. The return code of
         // AddFormation is ignored, so a full party adds nothing silently.
+        if ( availablePosX.Count == 0 )
+        {
+            return;
+        }
         AddFormation( newChar, new Vector2( availablePosX[ CalberixUtility.Random( 0, availablePosX.Count ) ], requiredPosY ) );
     }
 }
