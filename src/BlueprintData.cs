@@ -158,10 +158,9 @@ public class BlueprintData : MonoBehaviour, ISelectHandler, IPointerEnterHandler
                 PriceText.text = "-";
             }
         }
-        if (OwnText)
+        if (OwnText && _BluePrint != null)
         {
-            // This reads _BluePrint.ResultItemID directly. It needs a blueprint set, and the
-            // result ID must be a key in ItemData.
+            // Shown only for a blueprint; its result ID must be a key in ItemData.
             OwnText.text = PartyManager.Instance.Inventory.GetStackItem(CalberixBackend.Instance.ItemData[_BluePrint.ResultItemID]).ToString();
         }
         if (AOEText)
