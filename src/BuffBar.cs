@@ -233,6 +233,7 @@ public class BuffBar : MonoBehaviour
         }
 
         _StopBlink = true;
+        BlinkCoroutine = null;
     }
 
     private void KillBuffTween()
