@@ -12,7 +12,7 @@ public class BundleTest : MonoBehaviour
         var myLoadedAssetBundle = AssetBundle.LoadFromFile(Application.streamingAssetsPath + "/AssetBundles/" + BundleName);
  
         GameObject gameobject = (GameObject)Instantiate(myLoadedAssetBundle.LoadAsset<GameObject>(InstantiatedObject));
-        myLoadedAssetBundle.Unload(true); // So we don't keep a double on our game object;
+        myLoadedAssetBundle.Unload(false); // So we don't keep a double on our game object;
  
     }
 }
