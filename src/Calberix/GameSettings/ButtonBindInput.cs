@@ -158,12 +158,12 @@ namespace Calberix.GameSettings
                     {
                         float thisVal = Input.GetAxis(AllAxisData[i].AxisName);
                         // Picks the axis past the dead zone with the largest magnitude;
-                        // HighestFound stores the signed value, so a negative reading does not
-                        // raise the bar.
+                        // HighestFound stores the magnitude, so a negative reading also
+                        // raises the bar.
                         if (Math.Abs(thisVal) > CalberixUtility.DeadZone && Math.Abs(thisVal) > HighestFound)
                         {
                             AllAxisData[i].AxisValue = thisVal;
-                            HighestFound = thisVal;
+                            HighestFound = Math.Abs(thisVal);
                             FoundIndex = i;
                         }
                     }
