@@ -38,10 +38,10 @@ namespace Calberix.GameSettings
         /// </summary>
         private Dictionary<ControlType, BindInfo>[] _activeBinding = new Dictionary<ControlType, BindInfo>[3];
         /// <summary>
-        /// Indexed by (int)ControlType and shared by both controllers, so a ControlType value of 7
-        /// or more throws here.
+        /// Indexed by (int)ControllerFor and (int)ControlType, so each controller keeps its own
+        /// button-down state.
         /// </summary>
-        private bool[] ButtonPressed = new bool[7];
+        private bool[,] ControllerButtonPressed = new bool[3, 7];
 
         /// <summary>
         /// Bindings on this axis name have their sign flipped in GetAxisRaw and GetAxis.
@@ -85,7 +85,7 @@ namespace Calberix.GameSettings
 
             // Broadcasts the current device so every ChangeController listener, including SetMode
             // just added, starts in the right mode.
-            if (InputAdapter.inputDevice == InputDevice.Joystick)
+            if (EventManager.Instance && InputAdapter.inputDevice == InputDevice.Joystick)
             {
                 if (!InputAdapter.IsPs4Controller())
                 {
@@ -96,7 +96,7 @@ namespace Calberix.GameSettings
                     EventManager.Instance.TriggerEvent(new ChangeController(ControllerType.PS4Controller));
                 }
             }
-            else if (InputAdapter.inputDevice == InputDevice.Keyboard)
+            else if (EventManager.Instance && InputAdapter.inputDevice == InputDevice.Keyboard)
             {
                 EventManager.Instance.TriggerEvent(new ChangeController(ControllerType.Keyboard));
             }
@@ -143,12 +143,15 @@ namespace Calberix.GameSettings
             }
             else
             {
-                // Horizontal never returns 0: with nothing held it reports 1.
+                // Horizontal returns 0 when neither Left nor Right is held.
                 if (_activeBinding[(int)controller].ContainsKey(ControlType.Left))
                 {
                     return -1;
                 }
-                return 1;
+                if (_activeBinding[(int)controller].ContainsKey(ControlType.Right))
+                {
+                    return 1;
+                }
             }
 
             return 0;
@@ -166,14 +169,13 @@ namespace Calberix.GameSettings
                     float value1 = 0;
                     if (_activeBinding[(int)controller].ContainsKey(ControlType.Forward))
                     {
+                        value1 = _activeBinding[(int)controller][ControlType.Forward].AxisValue;
                         if (_activeBinding[(int)controller][ControlType.Forward].AxisName.Equals(invertThisAxis))
                         {
-                            // Flips the stored value in place on each call, so two calls within
-                            // one frame return opposite signs until GamepadProcess writes it
-                            // again.
-                            _activeBinding[(int)controller][ControlType.Forward].AxisValue *= -1;
+                            // Flips the local copy, so the stored value stays as GamepadProcess
+                            // wrote it.
+                            value1 *= -1;
                         }
-                        value1 = _activeBinding[(int)controller][ControlType.Forward].AxisValue;
 
                         if (_activeBinding[(int)controller][ControlType.Forward].invertAxis)
                         {
@@ -184,11 +186,11 @@ namespace Calberix.GameSettings
                     float value2 = 0;
                     if (_activeBinding[(int)controller].ContainsKey(ControlType.Backward))
                     {
+                        value2 = _activeBinding[(int)controller][ControlType.Backward].AxisValue;
                         if (_activeBinding[(int)controller][ControlType.Backward].AxisName.Equals(invertThisAxis))
                         {
-                            _activeBinding[(int)controller][ControlType.Backward].AxisValue *= -1;
+                            value2 *= -1;
                         }
-                        value2 = _activeBinding[(int)controller][ControlType.Backward].AxisValue;
 
                         if (_activeBinding[(int)controller][ControlType.Backward].invertAxis)
                         {
@@ -322,24 +324,24 @@ namespace Calberix.GameSettings
 
         public bool GetButton(ControlType button, ControllerFor controller)
         {
-            // Keyboard presses come from Rewired axis deltas, not from _activeBinding, and only on
-            // a frame where some key went down; other ControlTypes return false here.
-            if (activeController == InputMode.KeyboardAndMouse && Input.anyKeyDown)
+            // Keyboard presses come from Rewired axis values, not from _activeBinding, and hold
+            // while the key stays down; other ControlTypes return false here.
+            if (activeController == InputMode.KeyboardAndMouse)
             {
                 
-                if (button == ControlType.Forward && GameSettingHandler.Instance.ControlPlayer.GetAxisDelta("Vertical") > 0)
+                if (button == ControlType.Forward && GameSettingHandler.Instance.ControlPlayer.GetAxis("Vertical") > 0)
                 {
                     return true; 
                 }
-                else if (button == ControlType.Backward && GameSettingHandler.Instance.ControlPlayer.GetAxisDelta("Vertical") < 0)
+                else if (button == ControlType.Backward && GameSettingHandler.Instance.ControlPlayer.GetAxis("Vertical") < 0)
                 {
                     return true;
                 }
-                else if (button == ControlType.Left && GameSettingHandler.Instance.ControlPlayer.GetAxisDelta("Horizontal") < 0)
+                else if (button == ControlType.Left && GameSettingHandler.Instance.ControlPlayer.GetAxis("Horizontal") < 0)
                 {
                     return true; 
                 }
-                else if (button == ControlType.Right && GameSettingHandler.Instance.ControlPlayer.GetAxisDelta("Horizontal") > 0)
+                else if (button == ControlType.Right && GameSettingHandler.Instance.ControlPlayer.GetAxis("Horizontal") > 0)
                 {
                     return true; 
                 }
@@ -379,17 +381,17 @@ namespace Calberix.GameSettings
             {
                 // Edge detection: true only on the first call after the binding appears; the flag
                 // is reset only by a call made while the binding is absent.
-                if (!ButtonPressed[(int)button])
+                if (!ControllerButtonPressed[(int)controller, (int)button])
                 {
-                    ButtonPressed[(int)button] = true;
+                    ControllerButtonPressed[(int)controller, (int)button] = true;
                     return true;
                 }
             }
             else if (activeController == InputMode.Gamepad && !_activeBinding[(int)controller].ContainsKey(button))
             {
-                if (ButtonPressed[(int)button])
+                if (ControllerButtonPressed[(int)controller, (int)button])
                 {
-                    ButtonPressed[(int)button] = false;
+                    ControllerButtonPressed[(int)controller, (int)button] = false;
                 }
             }
 
