@@ -38,7 +38,7 @@ namespace Calberix.War
         /// appears in this class.
         /// </summary>
         private Dictionary<int, int[]> ProximitiesToTargetGrid;
-        private Dictionary<double, int[]> ProximitiesToTargetCharacter;
+        private Dictionary<double, int[]> ProximitiesToTargetCharacter = new Dictionary<double, int[]>();
         #endregion
 
         private AIConstants Constants;
@@ -507,11 +507,12 @@ namespace Calberix.War
                                 if (childGrid != null)
                                 {
                                     // A cheaper route to a known tile swaps in the shorter cost.
-                                    // The stored path becomes the parent path without the tile
+                                    // The stored path becomes the parent path with the tile
                                     // appended, and the tile is not re-queued, so its weight and
                                     // its onward paths keep the old cost.
                                     if (childGrid.moveACCost > (gridMoveCost + curCost))
                                     {
+                                        childPath.Add(gn.NeighborGrid);
                                         childGrid.path = childPath;
                                         childGrid.moveACCost = gridMoveCost + curCost;
                                     }
@@ -903,7 +904,7 @@ namespace Calberix.War
         }
 
         /// <summary>
-        /// Relies on ProximitiesToTargetCharacter, which is never assigned in this class.
+        /// Relies on ProximitiesToTargetCharacter, which is never filled in this class.
         /// </summary>
         public void UpdateCharacterProximityMap(WarCharacter targetChar)
         {
