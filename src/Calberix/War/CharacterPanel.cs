@@ -86,9 +86,8 @@ namespace Calberix.War
         {
             // Buff icon state is kept only when the same character (matched by HashUniqueID) is
             // set again; any other character stops the blink coroutine and hides the icon first.
-            // newCharacter is dereferenced here when a character is already set, so a null
-            // argument reaches this comparison.
-            if (_ThisPanelCharacter != null && _ThisPanelCharacter.HashUniqueID == newCharacter.HashUniqueID)
+            // A null argument counts as a different character.
+            if (_ThisPanelCharacter != null && newCharacter != null && _ThisPanelCharacter.HashUniqueID == newCharacter.HashUniqueID)
             {
             }
             else
@@ -96,11 +95,11 @@ namespace Calberix.War
                 HideBuff();
             }
             _ThisPanelCharacter = newCharacter;
-            // Clear() nulls the panel character, but execution continues below and dereferences
-            // _ThisPanelCharacter, so Set must be given a non-null character.
+            // A null character clears the panel and nothing further is set.
             if (_ThisPanelCharacter == null)
             {
                 Clear();
+                return;
             }
 
             // Fonts are swapped through FindFont once per panel instance; fontSet keeps later Set
@@ -326,9 +325,7 @@ namespace Calberix.War
             var currBuffIdx = 0;
             while (buffBlinking)
             {
-                // When the list is empty the loop has no yield, so while buffBlinking is true it
-                // spins in a single frame and hangs. Callers must stop blinking once the count
-                // drops to 0.
+                // When the list is empty the loop waits a frame and restarts from the first buff.
                 if (AllActiveBuffs.Count > 0)
                 {
                     ShownBuffIcon.sprite = AllActiveBuffs[currBuffIdx].Icon;
@@ -343,6 +340,11 @@ namespace Calberix.War
                     {
                         currBuffIdx = 0;
                     }
+                }
+                else
+                {
+                    currBuffIdx = 0;
+                    yield return null;
                 }
             }
         }
