@@ -28,8 +28,8 @@ namespace Calberix.War
         {
             EventManager.Instance.TriggerEvent(new SetPointerActive(false));
 
-            // Attackers come first in the order; a character in both lists is checked twice.
-            UncheckedCharacter = AttackingCharacter.Concat(AttackedCharacter).ToList();
+            // Attackers come first in the order; a character in both lists is checked once.
+            UncheckedCharacter = AttackingCharacter.Concat(AttackedCharacter).Distinct().ToList();
 
             base.StartState();
 
