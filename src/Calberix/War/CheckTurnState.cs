@@ -55,8 +55,8 @@ namespace Calberix.War
             WarInfo.CharacterPanelController.UpdatePanel(0, highlightedCharacter);
             WarInfo.CharacterPanelController.ShowPanel(highlightedCharacter.FactionType, 0);
             
-            // Only acts if newIdx differs from highlightedIdx, such as an index left over from an
-            // earlier visit.
+            // Only acts if newIdx differs from highlightedIdx, such as a move still pending when
+            // the detail view was opened.
             ChangeHighlightedCard();
 
             base.StartState();
@@ -205,6 +205,7 @@ namespace Calberix.War
 
             // Reset so the next visit starts at the first card.
             highlightedIdx = 0;
+            newIdx = 0;
             Pointer.gameObject.SetActive(false);
             cardController.CurrentTurnCard.gameObject.SetActive(true);
 
