@@ -58,7 +58,8 @@ namespace Calberix.War
                 bool stop = false;
                 for (int i = 0; i < AttackableGrids.Count && !stop; i++)
                 {
-                    if (_currentCharacter.CurrentGrid.ParentGrid.GetGridFromDirection(_currentCharacter.SeeDirection).NeighborGrid.ID == AttackableGrids[i].ID)
+                    Grid facedGrid = _currentCharacter.CurrentGrid.ParentGrid.GetGridFromDirection(_currentCharacter.SeeDirection).NeighborGrid;
+                    if (facedGrid != null && facedGrid.ID == AttackableGrids[i].ID)
                     {
                         lastFocusedGridIdx = i;
                         stop = true;
