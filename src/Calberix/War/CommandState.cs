@@ -152,6 +152,7 @@ namespace Calberix.War
 
 		public override void EndState ()
 		{
+			WarCommandController.WarCommandSelected -= SelectCommand;
 			WarCommandController.SetActive(false);
 			objectivePanel.Close();
 			objectiveShowing = false;
