@@ -278,8 +278,8 @@ namespace Calberix.War
                 {
                     WarArcanaEffect multiGrid = ArcanaInUse.Effects.Find(x => x.type == WarArcanaEffectType.MultiGrid);
                     particleType = ArcanaParticleTrigger.Multihit;
-                    // Extra grids are hit only while the walk is still at the target, and each
-                    // such pass spends one power.
+                    // Each pass made while the walk is still at the target spends one power. The
+                    // extra grids collected by the walk are hit once the walk ends.
                     if (currGrid == target)
                     {
                         for (int i = 0; i < remainingTargets.Count; i++)
@@ -321,7 +321,19 @@ namespace Calberix.War
                             currGrid = neighborGrid;
                         }
                     }
+                    else
+                    {
+                        break;
+                    }
                     nextDirection = InverseWarDirectionFunctions.NextClockwise(nextDirection);
+                }
+                for (int i = 0; i < remainingTargets.Count; i++)
+                {
+                    PutParticleAndPlay(ArcanaInUse.ParticleName, remainingTargets[i].transform);
+                    if (UnitOn(remainingTargets[i]) != null)
+                    {
+                        yield return DealArcanaToCharacter(UnitOn(remainingTargets[i]), remainingTargets.Count + 1);
+                    }
                 }
             }
         }
