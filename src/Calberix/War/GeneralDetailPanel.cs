@@ -229,6 +229,7 @@ namespace Calberix.War
                 
                 KillBuffTween();
 
+                HideBuff();
                 if (AllActiveBuffs.Count > 0)
                 {
                     // A single buff is shown steadily rather than cycled.
