@@ -48,7 +48,7 @@ namespace Calberix.War
 
         void Awake()
         {
-            _GridImage = GetComponent<Sprite>(); 
+            _GridImage = GetComponent<SpriteRenderer>().sprite; 
             if (isHidden)
             {
                 GetComponent<SpriteRenderer>().enabled = false;
@@ -182,10 +182,9 @@ namespace Calberix.War
             // ArgumentOutOfRangeException when the tile has no neighbours reachable by a normal
             // road.
             Grid currentCheckedGrid = gridsToRun[0];
-            // Breadth-first search that keeps expanding only through Special tiles; the first tile
-            // that is not Special, or that has a free slot, is returned even when it is full or
-            // blocked.
-            while (currentCheckedGrid.SearchFillable(character) == null && currentCheckedGrid.Type == GridTypeEnum.Special)
+            // Breadth-first search that keeps expanding until a tile with a free slot is found;
+            // that tile is returned.
+            while (currentCheckedGrid.SearchFillable(character) == null)
             {
                 foreach(var gn in currentCheckedGrid.Neighbors)
                 {
@@ -389,9 +388,10 @@ namespace Calberix.War
                     {
                         if(AttackableGrids[i].Neighbors[j].Line.RoadStatus == ConnectionStatus.Normal)
                         { 
-                                 // A neighbour in the second ring may be this tile itself, since
-                                 // no check excludes it; with includeMid it can then appear twice.
-                                 if (AttackableGrids.Find(x => x.ID == AttackableGrids[i].Neighbors[j].NeighborGrid.ID) == null &&
+                                 // This tile itself is excluded from the second ring; includeMid
+                                 // adds it once at the end.
+                                 if (AttackableGrids[i].Neighbors[j].NeighborGrid.ID != ID &&
+                                     AttackableGrids.Find(x => x.ID == AttackableGrids[i].Neighbors[j].NeighborGrid.ID) == null &&
                         AttackableHiddenGrids.Find(x => x.ID == AttackableGrids[i].Neighbors[j].NeighborGrid.ID) == null)
                         {
                             AttackableHiddenGrids.Add(AttackableGrids[i].Neighbors[j].NeighborGrid);
