@@ -324,6 +324,8 @@ namespace Calberix.War
                 }
                 else
                 {
+                    if (!DrawnConnections.Contains(rootGrid.Neighbors[i].Line))
+                        DrawnConnections.Add(rootGrid.Neighbors[i].Line);
                     neighbors.Add(rootGrid.Neighbors[i]);
                 }
             }
@@ -337,7 +339,7 @@ namespace Calberix.War
         {
             // Straight directions get one-fifth of deltaCoord; diagonals are 1.5 times longer to
             // cover the diagonal gap.
-            if (direction == WarDirection.None || direction == WarDirection.East || direction == WarDirection.South || direction == WarDirection.West)
+            if (direction == WarDirection.None || direction == WarDirection.North || direction == WarDirection.East || direction == WarDirection.South || direction == WarDirection.West)
                 return deltaCoord / 5;
             else
                 return (deltaCoord / 5 * 1.5f);
