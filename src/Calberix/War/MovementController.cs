@@ -150,8 +150,8 @@ namespace Calberix.War
 
         public void KnockCharacterBack(WarCharacter movedCharacter, Grid grid)
         {
-            // Only one knocked-back unit is tracked at a time; a second knockback before the jump
-            // ends replaces the first, so that one keeps FogUpdating switched on.
+            // movingFogCharacter holds the latest knocked-back unit; each jump switches
+            // FogUpdating off for its own unit when it ends.
             movingFogCharacter = movedCharacter;
             if (movingFogCharacter.VisionHandler != null) movedCharacter.VisionHandler.FogUpdating = true;
 
@@ -162,7 +162,11 @@ namespace Calberix.War
                                           movedCharacter.CurrentGrid.Location.z);
 
             movedCharacter.transform.DOJump(toPosition, 2f, 1, 0.5f)
-                .OnComplete(disableFogUpdate);
+                .OnComplete(() =>
+                {
+                    if (movedCharacter.VisionHandler != null) movedCharacter.VisionHandler.FogUpdating = false;
+                    if (movingFogCharacter == movedCharacter) movingFogCharacter = null;
+                });
         }
 
         public void InstantMove(WarCharacter movedCharacter, GridLocalPosition localgrid)
