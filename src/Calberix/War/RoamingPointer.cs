@@ -26,10 +26,11 @@ namespace Calberix.War
 
         private void OnTriggerExit(Collider other)
         {
-            if (IsRoaming)
+            Grid grid = other.GetComponent<Grid>();
+
+            if (IsRoaming && grid != null && grid == RoamingState._currentGrid)
             {
-                // Any exit clears the current grid, even if the pointer has already entered a
-                // neighbouring tile, which can undo that tile's entry.
+                // Only leaving the current grid clears it, so a neighbouring tile's entry is kept.
                 RoamingState._currentGrid = null;
                 WarInfo.CharacterPanelController.HideEnemyPanel();
                 WarInfo.CharacterPanelController.HideAllyPanel();
