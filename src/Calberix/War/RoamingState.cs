@@ -219,9 +219,10 @@ namespace Calberix.War {
             SearchNearbyFocuseable(roamingPointer.transform);
             if (_FocusedTarget != null && _FocusedTarget.GetComponent<Grid>() != null) {
                 flickReady = true;
-                // Nothing happens when the pointer is already on the current grid, which keeps the
-                // pointer from being set again every idle frame.
-                if (_currentGrid != null && _FocusedTarget.GetComponent<Grid>().ID == _currentGrid.ID) {
+                // Nothing happens when the pointer is already at the centre of the current grid,
+                // which keeps the pointer from being set again every idle frame.
+                if (_currentGrid != null && _FocusedTarget.GetComponent<Grid>().ID == _currentGrid.ID
+                    && roamingPointer.transform.position == _FocusedTarget.transform.position) {
                     return;
                 }
 
@@ -279,7 +280,8 @@ namespace Calberix.War {
             if (objectiveShowing) {
                 objectivePanel.Close();
                 objectiveShowing = false;
-                ShowCharacterPanel();
+                if (_currentGrid != null)
+                    ShowCharacterPanel();
             }
             else {
                 WarInfo.CharacterPanelController.HideEnemyPanel();
