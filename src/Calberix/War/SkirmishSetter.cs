@@ -119,9 +119,9 @@ namespace Calberix.War
 
             for (int i = 0; i < Exceptions.Count; i++)
             {
-                // Remove drops only the first match, so a grid shared by two centers still
-                // survives once.
-                temporaryGrids.Remove(Exceptions[i]);
+                // RemoveAll drops every match, so a grid shared by two centers is excluded too.
+                Grid exception = Exceptions[i];
+                temporaryGrids.RemoveAll(g => Equals(g, exception));
             }
 
             List<int> returnGrids = new List<int>();
