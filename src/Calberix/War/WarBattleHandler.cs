@@ -102,6 +102,7 @@ namespace Calberix.War
         public IEnumerator AnimateBattle()
         {
             bool[] hit = new bool[attackTargets.Length];
+            WarFaction firstTargetFaction = attackTargets[0].FactionType;
             attackAnimationFinished = false;
 
             if (WarInfo.StateController.isFasten)
@@ -177,7 +178,7 @@ namespace Calberix.War
             int myTroopDamageTaken = attackingTroopDamage - counterAttackTroopDamage;
             float moraleChange = myTroopDamageTaken * 0.1f;
             WarInfo.CharacterPanelController.ClearBattleEffects();
-            WarInfo.WarParticipant.Morale.AttackMoraleModify(WarInfo.TurnController.PlayedCharacter.FactionType, attackTargets[0].FactionType, moraleChange, true);
+            WarInfo.WarParticipant.Morale.AttackMoraleModify(WarInfo.TurnController.PlayedCharacter.FactionType, firstTargetFaction, moraleChange, true);
         }
 
         /// <summary>
@@ -339,6 +340,8 @@ namespace Calberix.War
             WarAttackData[] attackDatas = new WarAttackData[1];
 
             attackerMod = new WarAttackerModifier(1f, 1f, 0, false);
+            isPierce = false;
+            isTrample = false;
             
             int troopsBeforeCounter = target.Troops;
             attackDatas[0] = Attack(target, 1);
