@@ -118,6 +118,7 @@ namespace Calberix.War
 			// Icon is copied as a reference. popupColor is copied directly, but the three _R, _G
 			// and _B fields are not. Calling Init on the copy would rebuild popupColor from zeros.
 			ID = wb.ID;
+			HashID = wb.HashID;
 			Name = wb.Name;
 			Type = wb.Type;
 			IsBuff = wb.IsBuff;
