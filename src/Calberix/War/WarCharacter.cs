@@ -138,8 +138,8 @@ namespace Calberix.War {
 				MaxAC = model.MaxAC;
 				AC = 0;
 
-				// This write is lost when Attributes is rebuilt below; the class value or the
-				// model value sets ACRegen instead.
+				// This write is lost when Attributes is rebuilt below; the default below, the class
+				// value or the model value sets ACRegen instead.
 				Attributes[core.WarAttribute.ACRegen] = 3;
 
 				MaxAP = model.MaxAP;
@@ -157,6 +157,7 @@ namespace Calberix.War {
 				Attributes[core.WarAttribute.DEF] = 1;
 				Attributes[core.WarAttribute.AGI] = 1;
 				Attributes[core.WarAttribute.HIT] = 1;
+				Attributes[core.WarAttribute.ACRegen] = 3;
 				
 				// clear attributes changes (buff)
 				AttributeChanges = new Dictionary<core.WarAttribute, object>();
@@ -555,8 +556,8 @@ namespace Calberix.War {
 		}
 
 		public void AttackedArcanaAPCharge (WarCharacter attacker, int targetNum, float multiplier) {
-			ModifyAP (Mathf.RoundToInt((CalculateArcanaTroopDamage (this, targetNum, multiplier) * 100 / 120)));
-			ModifyAP(Mathf.RoundToInt((CalculateArcanaDamage (this, targetNum, multiplier) * 100 / 160)));
+			ModifyAP (Mathf.RoundToInt((attacker.CalculateArcanaTroopDamage (this, targetNum, multiplier) * 100 / 160)));
+			ModifyAP(Mathf.RoundToInt((attacker.CalculateArcanaDamage (this, targetNum, multiplier) * 100 / 120)));
 		}
 
 		public WarAttackData [] DealArcanaDamage (float multiplier, WarCharacter [] targets) {
