@@ -163,6 +163,12 @@ namespace Calberix.War
                 }
             }
 
+            List<WarBuff> secondaryBuff = ActiveBuffs.FindAll(x => x.Type == WarBuffType.SecondaryStatModifier && x.triggerType == WarBuffTriggerType.Ongoing && x.duration == 0);
+            for (int i = 0; i < secondaryBuff.Count; i++)
+            {
+                RemoveBuff(secondaryBuff[i]);
+            }
+
             // Non-stat buffs at zero are removed without undoing anything; this is correct only
             // for types that change no stored stats.
             ActiveBuffs.RemoveAll(x => x.duration == 0);
