@@ -96,9 +96,8 @@ namespace Calberix.War
             tdef = Mathf.RoundToInt(statMod * character.GetDEF()) + defchange + character.GetDEF() ;
             tagi = Mathf.RoundToInt(statMod * character.GetAGI()) + agichange + character.GetAGI();
 
-            // Only STR decides whether an animation starts, so a change in DEF or AGI alone is not
-            // animated.
-            if (str != tstr)
+            // A change in any of STR, DEF or AGI starts an animation.
+            if (str != tstr || def != tdef || agi != tagi)
             {
                 progress = 0;
                 isUpdating = true;
