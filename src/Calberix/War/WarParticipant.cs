@@ -505,8 +505,8 @@ namespace Calberix.War
 
             for (int i = 0; i < models.Length; i++)
             {
-                SetActiveUnit(faction, models[i].UniqueID, models[i].GridID);
-                WarInfo.TurnController.NewCharacterDeployed(models[i].ParticipantObject.GetComponent<WarCharacter>());
+                if (SetActiveUnit(faction, models[i].UniqueID, models[i].GridID))
+                    WarInfo.TurnController.NewCharacterDeployed(models[i].ParticipantObject.GetComponent<WarCharacter>());
             }
         }
         #endregion

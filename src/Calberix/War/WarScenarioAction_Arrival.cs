@@ -81,9 +81,12 @@ namespace Calberix.War {
                 if((int)CharactersInBatch[i].Faction == (int)WarFaction.Ally && WarInfo.WarParticipant.ParticipantCondition.AllyCondition.ActiveUnits.Count >= MaxAllyUnitLimit) {
                     continue;
                 }
-                // The unit must be made active before the turn controller is told about it. This
-                // also makes the cap check for the next ally in the batch see the updated count.
-                WarInfo.WarParticipant.SetActiveUnit(CharactersInBatch[i]);
+                // The unit must be made active before the turn controller is told about it; one
+                // that could not be placed does not arrive. This also makes the cap check for the
+                // next ally in the batch see the updated count.
+                if (!WarInfo.WarParticipant.SetActiveUnit(CharactersInBatch[i])) {
+                    continue;
+                }
                 WarCharacter arrivingCharacter = CharactersInBatch[i].ParticipantObject.GetComponent<WarCharacter>();
                 WarInfo.TurnController.NewCharacterDeployed(arrivingCharacter);
 
