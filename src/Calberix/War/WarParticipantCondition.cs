@@ -149,21 +149,21 @@ namespace Calberix.War
         }
 
         /// <summary>
-        /// This reads ActiveUnits, so it returns the same units as GetAllAliveEnemies.
+        /// This reads NonActiveUnits, so it returns the enemies held in reserve.
         /// </summary>
         public List<WarCharacter> GetAllReservedEnemies()
         {
             List<WarCharacter> allReservedCharacters = new List<WarCharacter>();
-            allReservedCharacters.AddRange(UnitsCondition[WarFaction.Enemy1].ActiveUnits);
+            allReservedCharacters.AddRange(UnitsCondition[WarFaction.Enemy1].NonActiveUnits);
 
             if (numberOfFactions > 2)
             {
-                allReservedCharacters.AddRange(UnitsCondition[WarFaction.Enemy2].ActiveUnits);
+                allReservedCharacters.AddRange(UnitsCondition[WarFaction.Enemy2].NonActiveUnits);
             }
 
             if (numberOfFactions > 3)
             {
-                allReservedCharacters.AddRange(UnitsCondition[WarFaction.Enemy3].ActiveUnits);
+                allReservedCharacters.AddRange(UnitsCondition[WarFaction.Enemy3].NonActiveUnits);
             }
 
             return allReservedCharacters;
