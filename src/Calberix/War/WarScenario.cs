@@ -100,13 +100,16 @@ namespace Calberix.War {
                         }
                     }
 
-                    // Every marker is destroyed, but the map is not cleared here.
-                    // DisableAllMarkers at the end of DoAllActions removes only the entries whose
-                    // keys are still in ScenarioTriggers.
+                    // Every marker is destroyed and the map is cleared here. The triggers are
+                    // reset so that a repeat needs them all to hold again.
                     if (result) {
                         foreach (KeyValuePair<WarScenarioTrigger, WarCharacterVisionHandler> item in ActiveMarkers) {
                             WarInfo.WarVisionController.UnregisterMarker(item.Value);
                             BattlePoolingSystem.DestroyAPS(item.Value.gameObject);
+                        }
+                        ActiveMarkers.Clear();
+                        for (int i = 0; i < ScenarioTriggers.Count; ++i) {
+                            ScenarioTriggers[i].Completed = false;
                         }
                     }
                 } else {
