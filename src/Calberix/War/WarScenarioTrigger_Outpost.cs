@@ -40,7 +40,7 @@ namespace Calberix.War {
 		void SetPositionAndRadius(WarCharacterVisionHandler markerVision) {
 			// The marker is centred on the bounding box of the outpost grids. The ±999 starting
 			// bounds assume grid positions lie within that range.
-			List<Grid> grids = WarInfo.GridController.OutpostController.Outposts[OutpostIdx].Grids;
+			List<Grid> grids = OutpostIdx == -1 ? WarInfo.GridController.OutpostController.Outposts.SelectMany(o => o.Grids).ToList() : WarInfo.GridController.OutpostController.Outposts[OutpostIdx].Grids;
 
 			Vector3 GridMin = new Vector3(999, 0, 999);
 			Vector3 GridMax = new Vector3(-999, 0, -999);
