@@ -226,6 +226,10 @@ namespace Calberix.War
 		//Unfogger to follow character around the map during event
 		public void AttachUnfoggerToCharacter(WarCharacter attachedCharacter)
 		{
+			if (EventUnfogger != null)
+			{
+				DetachUnfoggerAndDestroy();
+			}
 			EventUnfogger = BattlePoolingSystem.Instance.InstantiateAPS("VisionSphere");
 
 			WarCharacterVisionHandler eventVision = EventUnfogger.GetComponent<WarCharacterVisionHandler>();
@@ -347,6 +351,7 @@ namespace Calberix.War
 			if (AllyVisibleObjects.Contains(hidObject))
 			{
 				hidObject.layer = LayerMask.NameToLayer("InvisibleWarObject");
+				AllyVisibleObjects.Remove(hidObject);
 			}
 		}
 
