@@ -157,6 +157,10 @@ namespace Calberix.battle
 			initCamera( );
 
             UnloadTargetTexture();
+            if( _CameraRenderTexture != null ){
+                _CameraRenderTexture.Release();
+                Destroy( _CameraRenderTexture );
+            }
 
             // Allocated at screen size on every enable. LoadTargetTexture routes the main camera
             // into it.
@@ -577,10 +581,9 @@ namespace Calberix.battle
 			}
 
 			if( cameraPosition.IsRotationLocal ){
-				// In this branch the stored rotation is passed through TransformPoint as if it
-				// were a point, so the battler's position, rotation and scale all change the
-				// angles. Roll is then forced to zero.
-				_SecondCamera.transform.eulerAngles = battler.transform.TransformPoint(new Vector3(cameraPosition.Rotation.x, cameraPosition.Rotation.y, cameraPosition.Rotation.z));
+				// In this branch the stored rotation is applied relative to the battler's
+				// rotation. Roll is then forced to zero.
+				_SecondCamera.transform.eulerAngles = (battler.transform.rotation * Quaternion.Euler(cameraPosition.Rotation.x, cameraPosition.Rotation.y, cameraPosition.Rotation.z)).eulerAngles;
 				_SecondCamera.transform.eulerAngles = new Vector3( _SecondCamera.transform.eulerAngles.x, _SecondCamera.transform.eulerAngles.y, 0f );
 			}else{
 				_SecondCamera.transform.eulerAngles = new Vector3(cameraPosition.Rotation.x, cameraPosition.Rotation.y, cameraPosition.Rotation.z);
@@ -694,14 +697,14 @@ namespace Calberix.battle
 				if(_PartyType == 0){
 
 					Vector3 offset = new Vector3( -0.25f, 1.5f, -3f );
-					// The target's world position is used as Euler angles to turn the offset. This
-					// means the push direction changes as the target moves.
-					Quaternion rotation = Quaternion.Euler( targetPos.position );
+					// The target's rotation turns the offset, so the push direction follows the
+					// way the target faces.
+					Quaternion rotation = Quaternion.Euler( targetPos.eulerAngles );
 					Vector3 pushedPosition = rotation * offset;
 					camTrans.DOMove(targetPos.position + pushedPosition , 0.5f, false).SetUpdate(true);
 				}else{
 					Vector3 offset = new Vector3( 0.25f, 1.5f, -4f );
-					Quaternion rotation = Quaternion.Euler( targetPos.position );
+					Quaternion rotation = Quaternion.Euler( targetPos.eulerAngles );
 					Vector3 pushedPosition = rotation * offset;
 					camTrans.DOMove(targetPos.position + pushedPosition , 0.5f, false).SetUpdate(true);
 				}
