@@ -14,6 +14,8 @@ namespace Calberix.battle
 
         public ErisFinalBattler ErisBattler;
 
+        private bool speedRegenStarted;
+
         public override void initBattle()
         {
             base.initBattle();
@@ -87,6 +89,7 @@ namespace Calberix.battle
         /// </summary>
         protected override void EndBattlePhase()
         {
+            speedRegenStarted = false;
             phase = BattlePhase.ErisAttack;
         }
 
@@ -116,7 +119,7 @@ namespace Calberix.battle
         /// </summary>
         public void ErisAttackHandler()
         {
-            if ( !ErisBattler.OnAttack )
+            if ( !ErisBattler.OnAttack && !speedRegenStarted )
             {
                 if ( ErisBattler.EnergyBar.Value >= 100f )
                 {
@@ -125,6 +128,7 @@ namespace Calberix.battle
                 }
                 else
                 {
+                    speedRegenStarted = true;
                     turnController.regenerateSpeed ( battlerList );
                     // Subscribed after the call, so reInitSpeed depends on onDone firing later,
                     // not inside regenerateSpeed.
@@ -137,6 +141,7 @@ namespace Calberix.battle
         {
             // Unsubscribe before regenerating so repeated attacks do not stack handlers.
             ErisBattler.AttackFinish -= ErisAttackFinish;
+            speedRegenStarted = true;
             turnController.regenerateSpeed ( battlerList );
             turnController.onDone += reInitSpeed;
         }
