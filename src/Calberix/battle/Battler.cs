@@ -183,7 +183,7 @@ namespace Calberix.battle
         {
             get
             {
-                return _BaseAgro;
+                return _FinalAgro;
             }
         }
 
@@ -1208,6 +1208,7 @@ namespace Calberix.battle
                                 magdmg *= damageModifier;
 
                                 float trueDamage = magdmg;
+                                targetModifier = 100f;
 
                                 if (temp.TimedHit != null && temp.BattlerState == BattlerState.Guard)
                                 {
