@@ -31,7 +31,7 @@ namespace DG.Tweening
         internal bool unscaled;
         internal bool autoKill = true;
         internal TweenCallback onUpdate;
-        internal TweenCallback onComplete;
+        public TweenCallback onComplete;
 
         internal bool active = true;      // false once killed
         internal bool playing = true;

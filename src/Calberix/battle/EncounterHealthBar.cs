@@ -71,6 +71,7 @@ public class EncounterHealthBar : MonoBehaviour{
 			// Completing the previous tween first jumps it to its end value before the new one
 			// starts from there.
 			if(_TweenHelathPopUp!=null){
+				_TweenHelathPopUp.onComplete = null;
 				_TweenHelathPopUp.Kill(true);
 			}
 
