@@ -222,9 +222,10 @@ namespace Calberix.battle
 
                 if (existedBuff != null)
                 {
-                    // Only the statChange flags from the last buff in the list survive the loop,
-                    // since each call overwrites them.
-                    RemoveBuffAction(target, buff, out statChange2);
+                    // The statChange flags are accumulated across every buff in the list.
+                    bool removedChange;
+                    RemoveBuffAction(target, buff, out removedChange);
+                    statChange2 |= removedChange;
                     target.BuffDebuffStat.Remove(existedBuff);
                 }
 
@@ -233,9 +234,10 @@ namespace Calberix.battle
                 if (buff.Turns < 1)
                     buff.Turns = 2;
                 target.BuffDebuffStat.Add(buff);
-                // Same as above: statChange holds only the last buff's result, so an earlier stat
-                // buff followed by a non-stat buff may skip the recalculation below.
-                SearchBuffAction(target, buff,out statChange);
+                // Same as above: statChange accumulates the result of every buff in the list.
+                bool appliedChange;
+                SearchBuffAction(target, buff,out appliedChange);
+                statChange |= appliedChange;
             }
             if (statChange || statChange2)
             {
@@ -601,8 +603,9 @@ namespace Calberix.battle
                     for (int i = 0; i < buff.BuffSecondary.Count; i++)
                     {
                         AttributeValue _AttriBuff = buff.BuffSecondary[i];
-                        // Unlike the primary branch, this indexer throws if the attribute key is
-                        // absent, so every secondary removal must follow a matching add.
+                        // Entries never added on apply, such as status resistance, are skipped.
+                        if (!target.SecondaryBuff.ContainsKey(_AttriBuff.AttributeType))
+                            continue;
                         target.SecondaryBuff[_AttriBuff.AttributeType] -= _AttriBuff.value;
 
                         if(target.SecondaryBuff[_AttriBuff.AttributeType] == 0)
