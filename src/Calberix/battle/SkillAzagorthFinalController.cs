@@ -24,7 +24,7 @@ namespace Calberix.battle
             eris.transform.localPosition = new Vector3(0, 0, 0);
             // Pushes Eris along local z by the offset between her hit area and the slot so her hit
             // area lands on the slot.
-            eris.transform.Translate(0f, 0f, eris.BattleHelper.HitArea.position.z - TargetPositions[1].position.z, Space.Self);
+            eris.transform.Translate(0f, 0f, TargetPositions[1].position.z - eris.BattleHelper.HitArea.position.z, Space.Self);
 
             PlayFlux();
         }
