@@ -105,6 +105,8 @@ namespace Calberix.battle
             {
                 for (int i = 0; i < battlerList.Count; i++)
                 {
+                    if (battlerList[i].BattlerState == BattlerState.Dead)
+                        continue;
                     int AGI = battlerList[i].Character.GetAttribute(core.Attribute.AGI);
                     battlerList[i].ReactSpeed += AGI;
 
