@@ -694,7 +694,8 @@ namespace Calberix.core
 
             foreach (object obj in choosenloot)
             {
-                // Casting a null pick gives null, and the next line then throws.
+                // A null pick stands for no drop and is skipped.
+                if (obj == null) continue;
                 Loot loot = (Loot)obj;
                 PartyManager.Instance.Inventory.AddItems(loot.ItemLoot, loot.Amount);
                 VectorStringInteger previousLoot = retrievedlLoots.Find(existLoots => existLoots.x == loot.ItemLoot.GetName());
