@@ -464,15 +464,14 @@ namespace Calberix.core
         }
 
         /// <summary>
-        /// Returns 1 when the attribute is missing; the cast throws if the stored value is not a
-        /// boxed float.
+        /// Returns 1 when the attribute is missing.
         /// </summary>
         public override float GetSecondaryAtt(Attribute attribute)
         {
             float percentage = 1f;
             if (_BattleAttributes.ContainsKey(attribute))
             {
-                percentage = (float)_BattleAttributes[attribute];
+                percentage = System.Convert.ToSingle(_BattleAttributes[attribute]);
             }
             return percentage;
         }

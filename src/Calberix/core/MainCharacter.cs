@@ -729,7 +729,7 @@ namespace Calberix.core
             float value = 1f;
             if (_BattleAttributes.ContainsKey(attribute))
             {
-                value = (float)_BattleAttributes[attribute];
+                value = System.Convert.ToSingle(_BattleAttributes[attribute]);
             }
             return value;
         }
