@@ -126,6 +126,7 @@ namespace Calberix.database
         private void Query<T>(IList Data, string[] fieldName, int index, Condition condition, object where, ref List<T> result)
         {
             index++;
+            if (index >= fieldName.Length) return;
             foreach (var item in Data)
             {
                 // Reads the item's fields whether public, private, static or instance.
