@@ -404,8 +404,11 @@ public class CalberixAchivementClient
 	{
 		if (!Active)
 			return;
-		// Unlike the other methods, this does not check that the stats instance exists.
-		SteamStatsAndAchievements.Instance.UnlockAchievement(SteamStatsAndAchievements.Achievement.All_Bosses_Defeated);
+		// Like the other methods, this checks that the stats instance exists.
+		if (SteamStatsAndAchievements.Instance != null)
+		{
+			SteamStatsAndAchievements.Instance.UnlockAchievement(SteamStatsAndAchievements.Achievement.All_Bosses_Defeated);
+		}
 	}
 
 	public void AddPerfectCount(int newPerfectCount, bool checkAchievement = true)
