@@ -320,6 +320,7 @@ public class CalberixPopUpGUI : MonoBehaviour {
 	/// active are kept for that speaker.
 	/// </summary>
 	GameObject FindUnUsedDialogue(bool forMainDialogue){
+		_Balloons.RemoveAll(b => b == null);
 		for(int i = 0; i < _Balloons.Count; i++){
 			if(!_Balloons[i].activeInHierarchy){
 				if(_Balloons[i].GetComponent<DialoguePopUp>().IsDieByTime)
@@ -341,6 +342,7 @@ public class CalberixPopUpGUI : MonoBehaviour {
 	/// A speaker reuses its own timed balloon, so repeated shouts replace text instead of stacking.
 	/// </summary>
 	GameObject FindShoutDialogue(GameObject talkingObj){
+		_Balloons.RemoveAll(b => b == null);
 		for(int i = 0; i < _Balloons.Count; i++){
 			if(_Balloons[i].GetComponent<DialoguePopUp>().IsDieByTime)
 				if (_Balloons[i].GetComponent<DialoguePopUp>().TalkingObj1 == talkingObj)
