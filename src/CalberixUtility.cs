@@ -217,7 +217,7 @@ public static class CalberixUtility
         Renderer[] r = root.GetComponentsInChildren<Renderer>(true);
         foreach (Renderer ren in r)
         {
-            if (!affectParent && ren == root)
+            if (!affectParent && ren.gameObject == root)
             {
                 continue;
             }
@@ -235,7 +235,7 @@ public static class CalberixUtility
         Renderer[] r = root.GetComponentsInChildren<Renderer>(true);
         foreach (Renderer ren in r)
         {
-            if (!affectParent && ren == root)
+            if (!affectParent && ren.gameObject == root)
             {
                 continue;
             }
@@ -391,7 +391,7 @@ public static class CalberixUtility
             index++;
         }
 
-        if(buttonSet.Count > 1 && firstButtonIndex >= 0)
+        if(lastButtonIndex > firstButtonIndex && firstButtonIndex >= 0)
         {
             // Indices here point into buttonSet itself, so the links from each middle button go to
             // the entries just before and after it in buttonSet. The first and last chosen buttons
@@ -418,7 +418,7 @@ public static class CalberixUtility
             navigation.selectOnDown = buttonSet[firstButtonIndex];
             buttonSet[lastButtonIndex].navigation = navigation;
         }
-        else if(buttonSet.Count == 1 && firstButtonIndex >= 0)
+        else if(firstButtonIndex >= 0)
         {
             navigation = buttonSet[firstButtonIndex].navigation;
             navigation.mode = Navigation.Mode.None;
@@ -486,6 +486,10 @@ public static class CalberixUtility
                 navigation.selectOnLeft = interactableButtons[lastButtonIndex];
                 navigation.selectOnRight = interactableButtons[firstButtonIndex + 1];
             }
+            else if (orientation == BaseEnum.Orientation.Both)
+            {
+                navigation.mode = Navigation.Mode.Automatic;
+            }
             interactableButtons[firstButtonIndex].navigation = navigation;
 
             index = firstButtonIndex + 1;
@@ -510,6 +514,10 @@ public static class CalberixUtility
                 {
                     navigation.selectOnLeft = interactableButtons[index - 1];
                     navigation.selectOnRight = interactableButtons[index + 1];
+                }
+                else if (orientation == BaseEnum.Orientation.Both)
+                {
+                    navigation.mode = Navigation.Mode.Automatic;
                 }
                 interactableButtons[index].navigation = navigation;
             }
