@@ -40,10 +40,14 @@ public class CameraController : MonoBehaviour {
                 RotateSpeed = 0;
             }
             RotateSpeed += (RotateCamDir * CamSensitivity * Time.deltaTime);
-            // Only the positive side is capped; turning the other way has no limit.
+            // Speed is capped in both directions.
             if (RotateSpeed > maxRotateSpeed)
             {
                 RotateSpeed = maxRotateSpeed;
+            }
+            else if (RotateSpeed < -maxRotateSpeed)
+            {
+                RotateSpeed = -maxRotateSpeed;
             }
             if (!thePlayer)
             {
