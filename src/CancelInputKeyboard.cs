@@ -29,7 +29,10 @@ public class CancelInputKeyboard : MonoBehaviour
     {
         // Clears the typed text and restores the keyboard before the panel is hidden.
         this.GetComponent<InputFieldCaret>().BackToDefaultKeyboard();
-        this.lastButton.Select();
+        if (this.lastButton != null)
+        {
+            this.lastButton.Select();
+        }
         this.gameObject.SetActive(false);
     }
 
