@@ -222,8 +222,8 @@ public class ChangeInteractableObject
     }
 
     /// <summary>
-    /// This variant sets enabled false on each Selectable, unlike
-    /// DisableAllInteractableObjectInParent, which changes interactable.
+    /// This variant sets interactable false on each Selectable, like
+    /// DisableAllInteractableObjectInParent.
     /// </summary>
     public static void DisableAllInteractableObjectInParentExcept(GameObject targetParent, GameObject exception)
     {
@@ -236,7 +236,7 @@ public class ChangeInteractableObject
                 continue;
             }
 
-            btn.enabled = false;
+            btn.interactable = false;
         }
     }
 
