@@ -46,8 +46,7 @@ public class ChangeableKeySprite : KeySpriteHandler {
                     _Text.text = CalberixBackend.Instance.GetKeyName(AxisMap.elementIdentifierName) + ((PrintKeyName) ? CalberixBackend.Instance.GetLanguageData(KeyName) : string.Empty);
                 }
             }
-            else {
-                // ButtonMap must not be null here, or this line throws.
+            else if (ButtonMap != null) {
                 Debug.Log(InputName + " , " + IsPositive.ToString() + " , " + ButtonMap.keyCode.ToString() + " , " + ButtonMap.elementIdentifierName);
                 if (_Img) {
                     _Img.sprite = CalberixBackend.Instance.GetSpriteFromName(ButtonMap.elementIdentifierName);
@@ -58,7 +57,7 @@ public class ChangeableKeySprite : KeySpriteHandler {
             }
         }
 
-        else if (ButtonMap.keyCode == KeyCode.None && ButtonMap.elementIdentifierName != string.Empty) {
+        else if (ButtonMap != null && ButtonMap.keyCode == KeyCode.None && ButtonMap.elementIdentifierName != string.Empty) {
 
             if (KeyboardTextDisplay) KeyboardTextDisplay.gameObject.SetActive(false);
 
@@ -118,7 +117,7 @@ public class ChangeableKeySprite : KeySpriteHandler {
             
         }
 
-        else if (_Text) {
+        else if (_Text && ButtonMap != null) {
             _Text.text = CalberixBackend.Instance.GetKeyName(ButtonMap.keyCode.ToString()) + ((PrintKeyName) ? CalberixBackend.Instance.GetLanguageData(KeyName) : string.Empty);
         }
     }
