@@ -8,8 +8,8 @@ public class ColliderToMesh : MonoBehaviour {
 
 	void Start () {
 		PolygonCollider2D poly2D = gameObject.GetComponent<PolygonCollider2D>();
-		// Starts at 1, so path 0 of the collider never gets a mesh.
-		for (int i = 1; i < poly2D.pathCount; i++)
+		// Starts at 0, so every path of the collider gets a mesh.
+		for (int i = 0; i < poly2D.pathCount; i++)
 		{
 			Mesh m = new Mesh();
 			Vector2[] p = poly2D.GetPath(i);
@@ -29,9 +29,9 @@ public class ColliderToMesh : MonoBehaviour {
 			m.vertices = Position;
 			m.triangles = triangles;
 			GameObject go = new GameObject("Polygon Mesh "+i);
-			// The world position is kept when parenting, then the local scale is replaced by
+			// The local position is kept when parenting, then the local scale is replaced by
 			// Scale.
-			go.transform.SetParent(transform,true);
+			go.transform.SetParent(transform,false);
 			go.transform.localScale = Scale;
 			MeshFilter filter = go.AddComponent<MeshFilter>();
 			MeshRenderer render = go.AddComponent<MeshRenderer>();
