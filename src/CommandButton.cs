@@ -27,6 +27,11 @@ public class CommandButton : MonoBehaviour
 	    }
 	}
 
+	private void OnDisable()
+	{
+	    OnDisabled();
+	}
+
 	private void OnDisabled()
 	{
         // Only buttons in panel position 3 with a default icon get their sprite reset.
