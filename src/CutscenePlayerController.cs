@@ -154,7 +154,7 @@ public class CutscenePlayerController : MonoBehaviour
 
 			// Against a wall the body gets a velocity instead of MovePosition, so physics resolves
 			// the contact rather than pushing through.
-			if (MoveAgainstWall(
+			if (_BIP != null && MoveAgainstWall(
 				_BIP.position,
 				new Vector3(_targetMovement.x, 0f, _targetMovement.z), 1f))
 			{
