@@ -121,7 +121,7 @@ public class DataTweakMagic : MonoBehaviour {
 			} else if (Calberix.GameSettings.GameSettingHandler.Instance.ControlPlayer.GetButtonDown("ChangeTabL")) {
 				ShiftMagicElementIcon(magicElementIndex - 1);
 			}
-		} else if((bool)EventSystem.current && EventSystem.current.currentSelectedGameObject.GetComponent<MagicSetButton>() == null){
+		} else if((bool)EventSystem.current && EventSystem.current.currentSelectedGameObject != null && EventSystem.current.currentSelectedGameObject.GetComponent<MagicSetButton>() == null){
 			this.gameObject.SetActive(false);
 		}
 
@@ -291,8 +291,8 @@ public class DataTweakMagic : MonoBehaviour {
 			activeMagicCount++;
 		}
 
-		// UpdateMagicIconBoxPosition compares this index with each icon's element enum value.
-		this.magicElementIndex = (int)this.tweakedSelectedMagic.Element;
+		// The index is a position in the character's element list, as in ShiftMagicElementIcon.
+		this.magicElementIndex = PartyManager.Instance.GetCharacter(PauseUIController.Instance.selectedCharId).CharacterElements.Elements.IndexOf(this.tweakedSelectedMagic.Element);
 		this.updateElementIcon = true;
 	}
 
@@ -301,7 +301,7 @@ public class DataTweakMagic : MonoBehaviour {
 		RefreshMagicIconList(false);
 		for (int i = 0; i < magicElementList.Length; i++) {
 
-			if( (int)(magicElementList[i].magicElement) == this.magicElementIndex) {
+			if(magicElementList[i].magicElement == this.tweakedSelectedMagic.Element) {
 				this.magicIconBoxSelect.transform.position = magicElementList[i].gameObject.transform.position;
 			}
 		}
@@ -314,13 +314,14 @@ public class DataTweakMagic : MonoBehaviour {
 		this._idMagicPreset = idMagic;
 		this.nameMagicText.text = _selectedCharMagicpreset.MagicPreset.Name;
 		this._previousName = _selectedCharMagicpreset.MagicPreset.Name;
-		// The loaded damage is truncated to a whole number, so 2.7 becomes 2.
-		this._DamageMagicBar = (int)_selectedCharMagicpreset.MagicPreset.MagicDamageModifier;
+		// The loaded damage is kept as stored, so 2.7 stays 2.7.
+		this._DamageMagicBar = _selectedCharMagicpreset.MagicPreset.MagicDamageModifier;
 
 		// Edits go to a copy, so the stored preset is unchanged until SaveData.
 		var copyMagic = new Magic();
 		copyMagic.MagicDamageModifier = this._DamageMagicBar;
 		copyMagic.Name = _selectedCharMagicpreset.MagicPreset.Name;
+		copyMagic.Description = _selectedCharMagicpreset.MagicPreset.Description;
 		copyMagic.Element = _selectedCharMagicpreset.MagicPreset.Element;
 		copyMagic.MagicTargetType = _selectedCharMagicpreset.MagicPreset.MagicTargetType;
 
