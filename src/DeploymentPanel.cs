@@ -13,7 +13,7 @@ public class DeploymentPanel : MonoBehaviour
     {
         DeployedCount = 0;
         // The sequence is built once and played again on each blink.
-        blink = DOTween.Sequence();
+        blink = DOTween.Sequence().SetAutoKill(false).Pause();
         blink.Append(CountText.DOColor(Color.red, 0.05f));
         blink.Append(CountText.DOColor(Color.white, 0.05f));
     }
@@ -33,6 +33,6 @@ public class DeploymentPanel : MonoBehaviour
 
     public void Redblink()
     {
-        blink.Play();
+        blink.Restart();
     }
 }

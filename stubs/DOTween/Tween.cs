@@ -176,6 +176,13 @@ namespace DG.Tweening
             t.active = false;
             t.OnKilled();
         }
+
+        /// <summary>Pauses the tween where it is; Play or Restart plays it again.</summary>
+        public static T Pause<T>(this T t) where T : Tween
+        {
+            if (t != null && t.active) t.playing = false;
+            return t;
+        }
     }
 
     /// <summary>A tween of one value between a start and an end.</summary>

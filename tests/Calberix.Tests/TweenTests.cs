@@ -165,7 +165,10 @@ public class TweenTests : GameTest
         panel.CountText = new GameObject("Count", typeof(RectTransform)).AddComponent<Text>();
         panel.CountText.color = Color.white;
 
-        Engine.Step(1 + 2); // Start builds the blink; two frames into the red leg
+        Engine.Step(1 + 2); // Start builds the blink, which waits for a call
+        Assert.Equal(Color.white, panel.CountText.color);
+        panel.Redblink();
+        Engine.Step(2); // two frames into the red leg
         Color mid = panel.CountText.color;
         Assert.Equal(1f, mid.r);
         Assert.InRange(mid.g, 0.01f, 0.99f);
