@@ -19,6 +19,7 @@ public class Depop : MonoBehaviour
     public Camera                   BurnFaderCamera;
 
     private Material                mat;
+    private RenderTexture           currentRender;
     public Screenshot               SC;
     private float                   _SliceValue = 0.0f;
     public RawImage                 FaderImage;
@@ -36,11 +37,19 @@ public class Depop : MonoBehaviour
     {
         RenderTexture   tempRender;
 
+        if (currentRender != null)
+        {
+            BurnFaderCamera.targetTexture = null;
+            currentRender.Release();
+            Destroy(currentRender);
+        }
+
         // Sized to the current screen; a new texture is created for every transition.
         tempRender = new RenderTexture(Screen.width, Screen.height, 0, RenderTextureFormat.ARGB32);
         tempRender.Create();
         BurnFaderCamera.targetTexture = tempRender;
         FaderImage.texture = tempRender;
+        currentRender = tempRender;
     }
 
     void     OnDestroy()
