@@ -143,6 +143,7 @@ public class DialoguePopUp : PopUpObject
             NameText.gameObject.SetActive(false);
         }
 
+        PopUpUI.OnEndPopUp -= ClosePopUpObject;
         PopUpUI.OnEndPopUp += ClosePopUpObject;
         SetAsNormal();
 
@@ -151,6 +152,7 @@ public class DialoguePopUp : PopUpObject
     void OnDestroy()
     {
         removeDialoguerEvents();
+        PopUpUI.OnEndPopUp -= ClosePopUpObject;
 
         if (EventManager.Instance)
         {
