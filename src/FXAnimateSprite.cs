@@ -44,14 +44,14 @@ public class FXAnimateSprite : MonoBehaviour
     {
         if (animateSprite)
         {
-            currentRow += Time.deltaTime * FPS;
+            currentRow = Mathf.Min(currentRow + Time.deltaTime * FPS, RowCount);
 
             // Ceil moves to the next row at once, so the first frame shows row 2. At 30 fps with 4
             // rows the run lasts about 4 frames.
             uvOffset = new Vector2(0f, 1f - Mathf.Ceil(currentRow) * uvSizeY);
             rend.material.SetTextureOffset("_MainTex", uvOffset);
-            // An exact equality check: a large deltaTime can skip past RowCount, so the row
-            // counter keeps climbing.
+            // An exact equality check: the row counter is held at RowCount, so a large deltaTime
+            // still ends on the last row.
             if (Mathf.Ceil(currentRow) == RowCount)
             {
                 animateSprite = false;
