@@ -26,7 +26,7 @@ public class FencingTrigger : WorldTrigger
 		{
 			_ObjectOnTrigger = coll.gameObject;
 
-			// Listeners are added on every enter and removed on exit.
+			// Listeners are added on every enter and removed on exit or when the battle starts.
 			if (NeedActivate) {
 				EventManager.Instance.AddListener<EnterTrigger> (EnterBattle);
 				EventManager.Instance.AddListener<ExitTrigger> (DeactivateBattleTrainerUI);
@@ -65,6 +65,8 @@ public class FencingTrigger : WorldTrigger
 	/// </summary>
 	private void EnterBattle(EnterTrigger e)
 	{
+		EventManager.Instance.RemoveListener<EnterTrigger> (EnterBattle);
+		EventManager.Instance.RemoveListener<ExitTrigger> (DeactivateBattleTrainerUI);
 		EventManager.Instance.TriggerEvent(new FencingGameEvent(npcID, true, TeleLocation == null?transform:TeleLocation));
 	}
 
