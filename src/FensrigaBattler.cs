@@ -158,9 +158,9 @@ public class FensrigaBattler : Battler
 			if (!isAttack)
 			{
 				int hpRoll = RollChance();
-				if (hpRoll < 60)
+				if (hpRoll < 20)
 					BossAiDecision(7);
-				else if (hpRoll < 20)
+				else if (hpRoll < 60)
 					BossAiDecision(8);
 				else
 					BossAiDecision(9);
@@ -178,7 +178,7 @@ public class FensrigaBattler : Battler
 				int hpRoll = RollChance();
 				if (hpRoll < 30)
 					BossAiDecision(7);
-				else if (hpRoll < 30)
+				else if (hpRoll < 60)
 					BossAiDecision(8);
 				else
 					BossAiDecision(9);

@@ -194,8 +194,8 @@ public class LuciaBattler : Battler
             else if (HpPercentage() >= 50f)
             {
                 // Above half health, roughly 40% of turns fall back to a plain attack. Of the
-                // rest, a second roll below 40 casts magic command 1, and otherwise magic command
-                // 3.
+                // rest, a second roll below 15 casts magic command 1, below 40 magic command 2 or
+                // 4, and otherwise magic command 3.
                 if (RollChance() < 40)
                 {
                     LastAct(_Encounter);
@@ -203,11 +203,11 @@ public class LuciaBattler : Battler
                 else
                 {
                     int randomCalc = RollChance();
-                    if (randomCalc < 40)
+                    if (randomCalc < 15)
                     {
                         BossAiDecision(3);
                     }
-                    else if (randomCalc < 15)
+                    else if (randomCalc < 40)
                     {
                         if (RollChance() < 50)
                         {
