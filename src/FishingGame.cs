@@ -331,6 +331,10 @@ public class FishingGame : MonoBehaviour
 
     void OnHitFish(FishingArea e)
     {
+        if (isGameOver)
+        {
+            return;
+        }
         // Only hits while the bar is in FishingBarTimed score; any other state is a miss.
         if (BarAnim.GetCurrentAnimatorStateInfo(0).IsName("FishingComboBarEnd"))
         {
@@ -351,9 +355,10 @@ public class FishingGame : MonoBehaviour
             }
             else if (e.TypeArea == AreaType.None)
             {
-                // FailBarHit already ended the game, yet scoring and DamageFish below still run
+                // FailBarHit already ended the game, so scoring and DamageFish below are skipped
                 // for this hit.
                 FailBarHit();
+                return;
             }
             else
             {
