@@ -18,8 +18,7 @@ public class FishingTrigger : MonoBehaviour {
     {
         foreach (FishingArea area in Areas)
         {
-            // Fires every frame while areaHit matches, not once per entry, because areaHit is
-            // never cleared.
+            // Fires once per entry, because areaHit is cleared after each check.
             if (area.TypeArea.ToString() == areaHit)
             {
                 currHittedArea = new FishingArea(area);
@@ -28,6 +27,7 @@ public class FishingTrigger : MonoBehaviour {
                     OnHitted.Invoke(area);
             }
         }
+        areaHit = null;
     }
 
     void OnTriggerEnter(Collider coll)
