@@ -17,6 +17,7 @@ public class FlashingText : MonoBehaviour {
 	}
 	void OnEnable () {
 		// The coroutine stops when the object is disabled, so it is restarted on each enable.
+		if (text == null) text = GetComponent<UnityEngine.UI.Text>();
 		StartCoroutine(DoFlashing());
 	}
 	IEnumerator DoFlashing () {
