@@ -350,7 +350,7 @@ public class GenerateCharacterSelection : MonoBehaviour{
 
     int a = 0;
     //Count current button:
-    this.listButtonCharSel = GetComponentsInChildren<Button>();
+    this.listButtonCharSel = GetComponentsInChildren<Button>(true);
     foreach (MainCharacter mainChar in PartyManager.Instance.CharacterParty){
 
       // If still have button, check compare ID from existing char:
@@ -358,6 +358,12 @@ public class GenerateCharacterSelection : MonoBehaviour{
 
         // check compare ID from existing char:
         if(this.listButtonCharSel[a].GetComponent<IDChar>()._ID != mainChar._ID){
+          string oldID = this.listButtonCharSel[a].GetComponent<IDChar>()._ID;
+          if(oldID != null && this._DictObjectChar.ContainsKey(oldID) &&
+          this._DictObjectChar[oldID] == this.listButtonCharSel[a].gameObject){
+            this._DictObjectChar.Remove(oldID);
+          }
+          this._DictObjectChar[mainChar._ID] = this.listButtonCharSel[a].gameObject;
           this.listButtonCharSel[a].GetComponent<IDChar>()._ID = mainChar._ID;
           this.listButtonCharSel[a].GetComponent<IDChar>().Name = mainChar.GetName();
           this.listButtonCharSel[a].GetComponent<Image>().sprite =
@@ -381,6 +387,11 @@ public class GenerateCharacterSelection : MonoBehaviour{
       if(!PauseUIController.Instance.AvailableCharName.ContainsKey(this.listButtonCharSel[i].GetComponent<IDChar>()._ID)){
         // Destroy is deferred to the end of the frame, so the destroyed buttons are still in
         // listButtonCharSel and also receive the action below.
+        string destroyedID = this.listButtonCharSel[i].GetComponent<IDChar>()._ID;
+        if(destroyedID != null && this._DictObjectChar.ContainsKey(destroyedID) &&
+        this._DictObjectChar[destroyedID] == this.listButtonCharSel[i].gameObject){
+          this._DictObjectChar.Remove(destroyedID);
+        }
         Destroy(this.listButtonCharSel[i].gameObject);
       }
     }
