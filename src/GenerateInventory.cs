@@ -87,6 +87,7 @@ public class GenerateInventory : MonoBehaviour {
 
       // SetName:
       itemButtonClone.name = currItemMaster.GetName();
+      itemButtonClone.GetComponent<ItemInventoryData>().ItemSlotData = itemSlot;
 
       this.listItemButtons.Add(itemButtonClone);
 
