@@ -54,11 +54,12 @@ public class GenerateShopItemList : AbsObjectListGenerator
             foreach (ItemSlot item in PartyManager.Instance.Inventory.Items[slot])
             {
                 Item currentItem = item.ItemMaster;
-                // Key items are still added to the ID list even though CheckConditionPreUpdate
+                // Key items are left out of the ID list, as CheckConditionPreUpdate
                 // refuses their button when selling.
                 UpdateEachButton(currentItem);
 
-                sellItemID.Add(currentItem._ID);
+                if (CheckConditionPreUpdate(currentItem))
+                    sellItemID.Add(currentItem._ID);
             }
         }
 
