@@ -91,7 +91,7 @@ public class GladiatorBattler : Battler
 					SendCommandTarget(0);
 					Act = 1;
 				}
-				else { BossBehaviour(); }
+				else { LastAct(_Encounter); }
 				break;
 
 		}
