@@ -53,6 +53,7 @@ public class HandsAreaTrigger : MonoBehaviour {
 	void StopSpawnOnExit()
 	{
 		CancelInvoke("SpawnHands");
+		StopAllCoroutines();
 		for (int i = 0; i < transform.childCount; i++) {
 			if(transform.GetChild(i).gameObject.activeInHierarchy)
 				transform.GetChild(i).gameObject.GetComponent<HandsTrigger>().HideHand();
@@ -133,7 +134,7 @@ public class HandsAreaTrigger : MonoBehaviour {
 		Ray ray = new Ray(hand.transform.position,down? -hand.transform.up: hand.transform.up);
 		RaycastHit hit;
 
-		if(Physics.Raycast(ray, out hit, LayerMask.NameToLayer("Ground")))
+		if(Physics.Raycast(ray, out hit, Mathf.Infinity, LayerMask.GetMask("Ground")))
 		{
 			hand.transform.position = new Vector3(hand.transform.position.x,hit.point.y,hand.transform.position.z);
 			return true;
