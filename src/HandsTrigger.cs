@@ -38,6 +38,7 @@ public class HandsTrigger : MonoBehaviour {
 	}
 	public void HideHand()
 	{
+		StopCoroutine("Hide");
 		StartCoroutine("Hide");
 		FollowPlayer = false;
 	}
