@@ -80,6 +80,7 @@ public class IdleUIController : MonoBehaviour {
                 if (ForceVisibleCoroutine != null)
                 {
                     StopCoroutine(ForceVisibleCoroutine);
+                    ForceVisibleCoroutine = null;
                 }
                 IdleMoneyUI.Activate(new SetVisisibleWorldMoneyUIEvent(false));
                 AreaNameUI.SetActive(false);
