@@ -113,6 +113,7 @@ public class InputTimer
 		}
 		else
 		{
+			_Allow = false;
 			ResetTime();
 		}
 	}
