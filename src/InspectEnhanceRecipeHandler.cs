@@ -114,13 +114,12 @@ public class InspectEnhanceRecipeHandler : MonoBehaviour
 
             Color color;
             // Blueprint levels are treated as 1-based here: level 1 uses LevelColor[0]. With 4
-            // colours, level 7 falls back to LevelColor[3], and a negative level to LevelColor[0].
-            // Level 0 reaches the last branch and reads index -1.
+            // colours, level 7 falls back to LevelColor[3], and a level below 1 to LevelColor[0].
             if (e.Blueprint.Level > LevelColor.Length)
             {
                 color = LevelColor[LevelColor.Length - 1];
             }
-            else if (e.Blueprint.Level < 0)
+            else if (e.Blueprint.Level < 1)
             {
                 color = LevelColor[0];
             }
@@ -258,10 +257,13 @@ public class InspectEnhanceRecipeHandler : MonoBehaviour
                 }
                 else
                 {
-                    // With no change the projected text is hidden. The arrow is left as it was, so
-                    // it can still show the previous entry's direction.
+                    // With no change the projected text and the arrow are hidden.
                     oa.SimulateValueText.gameObject.SetActive(false);
                     oa.SimulateValueText.color = DefaultColor;
+                    if (oa.SimulateArrow)
+                    {
+                        oa.SimulateArrow.gameObject.SetActive(false);
+                    }
                 }
                 
             }
@@ -287,6 +289,10 @@ public class InspectEnhanceRecipeHandler : MonoBehaviour
                 else
                 {
                     oa.ValueText.color = DefaultColor;
+                    if (oa.SimulateArrow)
+                    {
+                        oa.SimulateArrow.gameObject.SetActive(false);
+                    }
                 }
             }
         }
