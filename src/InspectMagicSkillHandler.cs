@@ -235,8 +235,8 @@ public class InspectMagicSkillHandler : MonoBehaviour
                 else if(skill != null)
 				{
                     // A skill's hit chance is the chance of its first buff. A skill with no buffs
-                    // throws here.
-                    HitText.text = skill.BuffsChance[0].Chance.ToString();
+                    // shows "-".
+                    HitText.text = skill.BuffsChance.Count > 0 ? skill.BuffsChance[0].Chance.ToString() : "-";
 				}
             }
 
