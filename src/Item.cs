@@ -74,6 +74,8 @@ public class Item
     public Item(Item item)
     {
         Clone(item);
+        this.Usability = item.Usability;
+        this.RareType = item.RareType;
     }
 
     /// <summary>

@@ -222,6 +222,8 @@ public class ConsumableAttribute : Consumable
     public ConsumableAttribute(ConsumableAttribute item)
 	{
 		Clone(item);
+		this.Usability = item.Usability;
+		this.RareType = item.RareType;
 	}
 
 	/// <summary>
