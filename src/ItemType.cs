@@ -57,9 +57,9 @@ public class Armor
                             }
                             else
                             {
-                                // Summing casts the stored value to int, so fractions already held
-                                // from secondary buffs are dropped when a primary adds to them.
-                                this._ArmorBuff[av.AttributeType] = (int)this._ArmorBuff[av.AttributeType] + (int)av.value;
+                                // The primary value is cut to int; fractions already held from
+                                // secondary buffs are kept.
+                                this._ArmorBuff[av.AttributeType] = this._ArmorBuff[av.AttributeType] + (int)av.value;
                             }
                         }
                     }
@@ -73,9 +73,9 @@ public class Armor
                             }
                             else
                             {
-                                // Adding a secondary value here truncates the earlier total, e.g.
-                                // 1.5 then 0.25 gives 1.25, not 1.75.
-                                this._ArmorBuff[av.AttributeType] = (int)this._ArmorBuff[av.AttributeType] + av.value;
+                                // Adding a secondary value here keeps the earlier total's fraction, e.g.
+                                // 1.5 then 0.25 gives 1.75.
+                                this._ArmorBuff[av.AttributeType] = this._ArmorBuff[av.AttributeType] + av.value;
                             }
                         }
                     }
@@ -227,14 +227,14 @@ public class ConsumableAttribute : Consumable
 	}
 
 	/// <summary>
-	/// Copies only base fields plus type and target; RaisedAttributes is not copied and stays null
-	/// when built from the copy constructor.
+	/// Copies base fields plus type, target and a new list holding the RaisedAttributes entries.
 	/// </summary>
 	public void Clone(ConsumableAttribute item)
 	{
 		base.Clone(item);
 		this.ConsumableType = item.ConsumableType;
 		this.Target = item.Target;
+		this.RaisedAttributes = item.RaisedAttributes != null ? new List<RaisedAttribute>(item.RaisedAttributes) : new List<RaisedAttribute>();
 	}
 }
 
