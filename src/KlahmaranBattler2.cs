@@ -69,8 +69,8 @@ public class KlahmaranBattler2 : Battler
     }
     /// <summary>
     /// The branches are checked in priority order: the one-time heal, then skills, then the debuff,
-    /// then the health-based attack or magic rolls. A decision that finds no targets calls back
-    /// into this method and picks again.
+    /// then the health-based attack or magic rolls. An attack or debuff decision that finds no
+    /// targets calls back into this method and picks again.
     /// </summary>
     public override void BossBehaviour()
     {
@@ -180,9 +180,9 @@ public class KlahmaranBattler2 : Battler
     }
 
     /// <summary>
-    /// Maps a decision id to a command type, a target mode and a command index. Ids 2 to 5 re-enter
-    /// BossBehaviour when filtering finds no target. Ids 6 to 8 drop to LastAct, which ends in a
-    /// guard, so they cannot recurse.
+    /// Maps a decision id to a command type, a target mode and a command index. Ids 4 and 5 re-enter
+    /// BossBehaviour when filtering finds no target. Ids 2, 3 and 6 to 8 drop to LastAct, which ends
+    /// in a guard, so they cannot recurse.
     /// </summary>
     private void BossAiDecision(int id)
     {
@@ -209,7 +209,7 @@ public class KlahmaranBattler2 : Battler
                 }
                 else
                 {
-                    BossBehaviour();
+                    LastAct(_Encounter);
                 }
                 break;
 
@@ -224,7 +224,7 @@ public class KlahmaranBattler2 : Battler
                 }
                 else
                 {
-                    BossBehaviour();
+                    LastAct(_Encounter);
                 }
                 break;
 
@@ -314,7 +314,7 @@ public class KlahmaranBattler2 : Battler
     }
 
     /// <summary>
-    /// Fallback when magic has no target: attack all filtered targets, or guard if none remain. The
+    /// Fallback when magic or a skill has no target: attack all filtered targets, or guard if none remain. The
     /// boss therefore always issues an action.
     /// </summary>
     private void LastAct(Encounter encounter)
