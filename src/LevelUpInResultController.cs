@@ -281,11 +281,11 @@ public class LevelUpInResultController : MonoBehaviour {
             Ray camRay = new Ray(_CameraHolder.position, rayDirection); // Tentukan jalur ray
 
             RaycastHit hit; // Menentukan hasil raycast
-            // Anything hit on the straight path makes the camera orbit instead of moving straight
-            // through it; a clear hit still orbits 20% of the time for variety.
+            // Anything other than the battler hit on the straight path makes the camera orbit instead
+            // of moving straight through it; a clear hit still orbits 20% of the time for variety.
             if (Physics.Raycast(camRay, out hit, cameraDistance))
             {
-                if (hit.transform.gameObject.GetComponentInParent<Calberix.battle.Battle>() != LeveledUpBattlers[0])
+                if (hit.transform.gameObject.GetComponentInParent<Calberix.battle.Battler>() != LeveledUpBattlers[0].Char.GetComponent<Calberix.battle.Battler>())
                 {
                     StartCoroutine(SpecialMoveCamera());
                 }
