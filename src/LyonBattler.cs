@@ -174,7 +174,7 @@ public class LyonBattler : Battler
 				{
 					physicalMultiplier = Formula.GetConstant ("TimedDefPerfectDamage");
 				}
-				else if (target.TimedHit.DefendHitState == TimedHitState.Miss)
+				else if (target.TimedHit.DefendHitState == TimedHitState.Good)
 				{
 					physicalMultiplier = Formula.GetConstant ("TimedDefGoodDamage");
 				}
