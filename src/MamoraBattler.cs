@@ -80,8 +80,8 @@ public class MamoraBattler : Battler
         if (!_CalledOnce) MamoraTentacle = Battle.Instance.encounterList.Find(x => x != this);
 
         // The heal only runs from the second call on, once the tentacle reference exists. It needs
-        // this boss at or below zero health and the tentacle not broken.
-        if (_CalledOnce && !MamoraTentacle.MamoraTentacleBreak() && Health.Value <= 0)
+        // this boss alive and the tentacle not broken.
+        if (_CalledOnce && !MamoraTentacle.MamoraTentacleBreak() && Health.Value > 0)
             PoolingHeal();
 
         _CalledOnce = true;
@@ -165,6 +165,10 @@ public class MamoraBattler : Battler
         {
             Act++;
             BossAiDecision(3);
+        }
+        else if (Act > 3)
+        {
+            LastAct(_Encounter);
         }
         else
         {
