@@ -241,7 +241,7 @@ public class MamoraTentacleBattler : Battler
                     SendCommandTarget(1);
                     Act = 1;
                 }
-                else BossBehaviour();
+                else BossAiDecision(4);
 
                 break;
             case 4:
