@@ -33,11 +33,11 @@ public class MountainPassPuzzle : MonoBehaviour {
 	{
 		// Pads with empty entries so the stone lands at its saved index; saved indices 0 and 2
 		// give [a, "", c].
-		while(index > Progress.Count)
+		while(index >= Progress.Count)
 		{
 			Progress.Add(string.Empty);
 		}
-		Progress.Add(stoneId);
+		Progress[index] = stoneId;
 	}
 	public void AddProgress(string stoneId)
 	{
