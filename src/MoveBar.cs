@@ -33,8 +33,9 @@ public class MoveBar : MonoBehaviour
 	void Start () 
 	{
 		SetKeyCode (new ChangeController (ControllerType.Keyboard));
-		xFirst = transform.localPosition.x;
+		xFirst = xfirst.transform.localPosition.x;
 		xLast = xFirst;
+		StopAllCoroutines ();
 		StartCoroutine (StartMove ());
 	}
 	void OnEnable()
@@ -100,12 +101,12 @@ public class MoveBar : MonoBehaviour
 				if (xFirst > xlast.transform.localPosition.x) 
 				{
 					xFirst = xlast.transform.localPosition.x;
-					StopCoroutine (StartMove ());
+					StopAllCoroutines ();
 					StartCoroutine (BackMove ());
 				} else if (xFirst < xfirst.transform.localPosition.x) 
 				{
 					xFirst = xfirst.transform.localPosition.x;
-					StopCoroutine (BackMove ());
+					StopAllCoroutines ();
 					StartCoroutine (StartMove ());
 				}
 
