@@ -27,10 +27,10 @@ public class MoveToPos : BaseAction
         base.initAction(com, speed);
         this.battler = com.attacker;
         this.speed = speed;
-        // OriPos and OriRot are given their own values, so the rotation set on arrival is whatever
-        // they already hold.
-        this.OriPos = OriPos;
-        this.OriRot = OriRot;
+        // OriPos and OriRot hold the attacker's starting position and rotation, so the rotation set
+        // on arrival is the one it had before moving.
+        this.OriPos = com.attacker.transform.position;
+        this.OriRot = com.attacker.transform.rotation;
         trans = com.attacker.transform;
         target = com.targetPos.transform;
         targetPlane = com.targetPos;
