@@ -238,7 +238,10 @@ public class MovingEncounterBehavior : EncounterBehavior
     {
         yield return new WaitForSeconds(time);
 
-		Rest(CalberixUtility.Random(2f,3f));
+		if (_State != MovingEncounterState.ExclamationAnimation)
+		{
+			Rest(CalberixUtility.Random(2f,3f));
+		}
     }
 
     IEnumerator WaitToRestFromFollow(float time)
