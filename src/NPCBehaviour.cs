@@ -25,6 +25,8 @@ public class NPCBehaviour : NPC
     protected bool _IsWaitIdle;
     
     protected bool isMoveableNPC = true;
+    
+    private Coroutine _ShoutRoutine;
 
     /// <summary>
     /// Setting the same state again does nothing, so TalkingEvent runs once per entry into Talking.
@@ -91,16 +93,15 @@ public class NPCBehaviour : NPC
     protected virtual void OnEnable()
     {
         if(IsShoutNPC && ShoutsDialogue.Count > 0) {
-            StartCoroutine(Shouting());
+            _ShoutRoutine = StartCoroutine(Shouting());
         }
         
         //GROUND FINDER
         if (OnEnableToGround) {
             // The ray starts 0.1 above the pivot so a pivot resting on the ground still hits it.
-            // The third Raycast argument is the max distance, and here it holds the layer index.
             Ray groundray = new Ray(transform.position + new Vector3(0, 0.1f, 0), -transform.up);
             RaycastHit ceking;
-            if (Physics.Raycast(groundray, out ceking, LayerMask.NameToLayer("Ground")) &&
+            if (Physics.Raycast(groundray, out ceking, Mathf.Infinity, LayerMask.GetMask("Ground")) &&
                 ceking.collider.gameObject.tag != "Moving Ground") {
                 transform.position = new Vector3(transform.position.x, ceking.point.y, transform.position.z);
             }
@@ -188,7 +189,7 @@ public class NPCBehaviour : NPC
             EventManager.Instance.TriggerEvent(new CloseShoutPopUpEvent(_SelectedShout));
         }
         
-        bool isBalloonShowed = true;
+        bool isBalloonShowed = false;
         // List mode. Spaces are turned into underscores so the names match dialogue IDs.
         if (DialogueIdNames.Count > 0 && !DialogByQuery)
         {
@@ -273,7 +274,7 @@ public class NPCBehaviour : NPC
                 _ChoosenDialogueId = CalberixUtility.GetDialogueID(DialogueIdNames[idx]);
             }
 
-            // With no match and an empty list, nothing starts and the NPC stays in Talking.
+            // With no match and an empty list, nothing starts and the NPC goes back to Idle below.
             if (_ChoosenDialogueId >= 0)
             {
                 isBalloonShowed = true;
@@ -392,7 +393,11 @@ public class NPCBehaviour : NPC
     {       
         // Unaffected by Time.timeScale, unlike the waits inside Shouting.
         yield return WaitFor.RealTime(time);
-        StartCoroutine(Shouting());
+        if (_ShoutRoutine != null)
+        {
+            StopCoroutine(_ShoutRoutine);
+        }
+        _ShoutRoutine = StartCoroutine(Shouting());
     }
     
     IEnumerator Shouting()
