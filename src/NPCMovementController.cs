@@ -132,8 +132,9 @@ public class NPCMovementController : MonoBehaviour
 
 		if (Done != null)
 		{
-			Done();
+			MoveDone done = Done;
 			Done = null;
+			done();
 		}
 	}
 
