@@ -117,10 +117,10 @@ public class NewMamoraBattler : Battler
                 else
                 {
                     var rollDiaGI = RollChance();
-                    if (rollDiaGI < 60)
-                        BossAiDecision(5);
-                    else if (rollDiaGI < 20)
+                    if (rollDiaGI < 20)
                         BossAiDecision(6);
+                    else if (rollDiaGI < 60)
+                        BossAiDecision(5);
                     else
                         BossAiDecision(7);
                 }
@@ -147,8 +147,13 @@ public class NewMamoraBattler : Battler
 
     private void BossAiDecision(int id)
     {
-        // Act is raised before dispatch and reset to 1 only when a command actually finds targets.
+        // Act is raised before dispatch and reset to 1 when a command finds targets or the fallback runs.
         Act++;
+        if (Act > 7)
+        {
+            LastAct(_Encounter);
+            return;
+        }
         switch (id)
         {
             case 1:
