@@ -37,7 +37,7 @@ public class OtherObjectFact : MonoBehaviour
 
     void OnEnable()
     {
-        // The state is read now but applied one frame later, after this frame's activation
+        // The state is read and applied one frame later, after this frame's activation
         // changes.
         StartCoroutine(Enable(Reference.activeInHierarchy));
     }
@@ -54,6 +54,7 @@ public class OtherObjectFact : MonoBehaviour
     IEnumerator Enable(bool enable)
     {
         yield return null;
+        enable = Reference.activeInHierarchy;
         foreach (Monster m in Monsters)
         {
             m.Collider.enabled = enable;
