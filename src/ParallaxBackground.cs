@@ -44,7 +44,7 @@ public class ParallaxBackground : MonoBehaviour {
 		playerOnScreenPosX = cam.WorldToScreenPoint(player.transform.position).x/Screen.width;
 		playerOnScreenPosY = cam.WorldToScreenPoint(player.transform.position).y/Screen.height;
 
-		x = ((playerOnScreenPosY - minMaxScreenVertical.x)/rangeVertical) * rangeOffsetX + minMaxOffsetX.x;
+		x = ((playerOnScreenPosX - minMaxScreenHorizontal.x)/rangeHorizontal) * rangeOffsetX + minMaxOffsetX.x;
 		y = ((playerOnScreenPosY - minMaxScreenVertical.x)/rangeVertical) * rangeOffsetY + minMaxOffsetY.x;
 
 		// Clamped so positions outside the screen band hold the end offsets.
