@@ -4,6 +4,7 @@
 // recipes he teaches (one above his level), the alchemist's level with the recipe she teaches, two companions who can
 // join the party (with their character prefabs), and the dialogues of the start room's merchants. Named plainly;
 // nothing else is made up.
+using System.Linq;
 using System.Collections.Generic;
 using Calberix.core;
 using Calberix.database;
@@ -92,13 +93,13 @@ public static partial class GameData
 
     /// <summary>
     /// The battle formations on the backend: one a member's class (BattleFormation.FormationClass), handed out in
-    /// their order (label 1) when a game is loaded, and the chapters' lists of formations a loaded game leaves out.
+    /// their order (label 1) when a game is loaded, and the chapters' lists (0 to the 8th) of formations a loaded game leaves out.
     /// </summary>
     public static void BuildFormations(CalberixBackend backend)
     {
         foreach (BattleFormation.FormationClass formationClass in System.Enum.GetValues(typeof(BattleFormation.FormationClass)))
             backend.FormationTemplates.Add(new BattleFormationModel { Index = backend.FormationTemplates.Count, Name = formationClass + " Line", FormationLabel = 1 });
-        backend.Formations = new[] { new List<string>(), new List<string>() };
+        backend.Formations = Enumerable.Range(0, 9).Select(chapter => new List<string>()).ToArray();
     }
 
     static BluePrint Recipe(string id, BluePrint.Type type, string result, int price, string material, int amount, string member)

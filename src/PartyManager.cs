@@ -609,6 +609,7 @@ public class PartyManager : MonoBehaviour
             savedValue.Index = index;
             battleFormationData[i] = savedValue;
         }
+        CalberixBackend.Instance.CalberixDatabase.storyProgress.CopyTo(StoryProgression);
         // For each chapter from the current one down to 1, removes the first saved formation whose
         // name is listed for that chapter. At most one is removed per chapter.
         for (int i = (int)StoryProgression.Chapter; i > 0; i--)
@@ -703,19 +704,19 @@ public class PartyManager : MonoBehaviour
                     // while 25 is kept.
                     if (cachedMaxAttr <= 10)
                     {
-                        CharacterParty[i].SetMaxAttribute(temp, CharacterParty[0].BaseStats[j]);
-                        CharacterParty[i].StatModModel.SetAttributeBaseValue(temp, CharacterParty[0].StatModModel.GetBaseValue(temp));
+                        CharacterParty[i].SetMaxAttribute(temp, CharacterParty[i].BaseStats[j]);
+                        CharacterParty[i].StatModModel.SetAttributeBaseValue(temp, CharacterParty[i].StatModModel.GetBaseValue(temp));
                     }
                     else
                     {
                         CharacterParty[i].SetMaxAttribute(temp, cachedMaxAttr);
-                        CharacterParty[i].StatModModel.SetAttributeBaseValue(temp, CharacterParty[0].StatModModel.GetBaseValue(temp));
+                        CharacterParty[i].StatModModel.SetAttributeBaseValue(temp, CharacterParty[i].StatModModel.GetBaseValue(temp));
                     }
                 }
-                // Level 0 or below means unset, so the level at index 0 is copied.
+                // Level 0 or below means unset, so the player's current level is kept.
                 if (charData.Level <= 0)
                 {
-                    CharacterParty[i].SetLevel(CharacterParty[0].Level);
+                    CharacterParty[i].SetLevel(CharacterParty[i].Level);
                 }
                 else
                 {
@@ -732,14 +733,14 @@ public class PartyManager : MonoBehaviour
                     }
                     playerIsFront = !playerIsFront;
                 }
-                if (!BattleFormations.IsExist(CharacterParty[0]._ID, playerIsFront, 0))
+                if (!BattleFormations.IsExist(CharacterParty[i]._ID, playerIsFront, 0))
                 {
-                    BattleFormations.AddFormation(CharacterParty[0], new Vector2(playerIsFront ? BattleFormation.FrontRow : BattleFormation.BackRow, charData.PlayerFormationPosY));
+                    BattleFormations.AddFormation(CharacterParty[i], new Vector2(playerIsFront ? BattleFormation.FrontRow : BattleFormation.BackRow, charData.PlayerFormationPosY));
                     playerIsFront = !playerIsFront;
                 }
                 // The attack type is the char code of the ID's first character. For "0" that is
                 // 48.
-                CharacterParty[0].CharacterAttackType = (CharacterAttackType)CharacterParty[0]._ID.ToCharArray()[0];
+                CharacterParty[i].CharacterAttackType = (CharacterAttackType)CharacterParty[i]._ID.ToCharArray()[0];
             }
             if (CharacterParty[i].GetWeapon() is LimiterWeapon)
             {
