@@ -16,6 +16,8 @@ public class PlayPlayerAnimationEvent : USEventBase
     {
         // GameObject.Find returns only active objects, so an inactive target is not found.
         GameObject GO = GameObject.Find(TimelineContainer.AffectedObjectPath);
+        if (GO == null)
+            return;
         PlayerAnimation = GO.GetComponent<PlayerAnimation>();
         PlayerAnimation.PlayAnimation(Animation,Crossfade,false);
     }
