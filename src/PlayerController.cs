@@ -322,7 +322,7 @@ public class PlayerController : MonoBehaviour {
             float desireMoveDistance = Vector3.Distance(transform.position + desireMoveDirection * Time.fixedDeltaTime, transform.position);
             if (CapsuleCheckHitCollider(new Vector3(_targetMovement.x, 0, _targetMovement.z), _capsuleCollider.radius, desireMoveDistance, "Wall", out hit)) {
                 RaycastHit hitCenter;
-                CheckHitCollider(transform.position, hit.point, Vector3.Distance(hit.point, transform.position), "Wall", out hitCenter);
+                CheckHitCollider(transform.position, hit.point - transform.position, Vector3.Distance(hit.point, transform.position), "Wall", out hitCenter);
                 Vector3 collisionNormal;
                 // The capsule hit normal is used if it differs from the centre ray's normal by
                 // over 5 degrees, as on corners; otherwise the centre normal is steadier on flat
@@ -379,6 +379,7 @@ public class PlayerController : MonoBehaviour {
             if (this.CapsuleCheckHitCollider(_BIP.position, -_BIP.up, this._capsuleCollider.radius, 1.0f, "Ground", out hit)) {
                 _LastOnGroundPosition = this.transform.position;
                 _HadTouchGround = true;
+                _NotOnGroundTime = 0.0f;
             }
             else {
                 _NotOnGroundTime += Time.fixedDeltaTime;
