@@ -53,13 +53,13 @@ public class RoomController : SubAreaController
 		}
 		#endregion
 
-		// The Search result is dereferenced before the check, so a missing name throws before the
-		// null test can run.
+		// A name that Search cannot find under the room is skipped.
 		_worldMapCityInfo = CalberixUtility.GetComponentInChildren<WorldCityInfo>(gameObject, -1, 0);
 
 		foreach (string dynamicObjectName in subArea.dynamicObjectsName)
 		{
-			GameObject go = transform.Search(dynamicObjectName).gameObject;
+			Transform found = transform.Search(dynamicObjectName);
+			GameObject go = found ? found.gameObject : null;
 			if (go && !_dynamicGameObjects.Contains(go))
 				_dynamicGameObjects.Add(go);
 		}
