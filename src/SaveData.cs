@@ -74,6 +74,7 @@ public class SaveData
         TotalEXP = 0;
         WorldInfo = new WorldInfoModel();
         QuestProgress = new List<SavedQuest>();
+        TaskProgress = new List<SavedTask>();
         TutorialCompleted = new List<string>();
         MiniGameData = new List<MiniGameData>();
         // Carries over the Active flag of the old achievement client, so clearing a save keeps
