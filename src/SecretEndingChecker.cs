@@ -43,6 +43,8 @@ public class SecretEndingChecker : InspectorCutsceneEvent
         if (CheckMaterial) CombinedFacts.AddRange(PartyManager.Instance.Inventory.GetInventoryFacts(Item.Type.CraftingMaterial));
         if (CheckKey) CombinedFacts.AddRange(PartyManager.Instance.Inventory.GetInventoryFacts(Item.Type.Key));
 
+        bool AllPassed = true;
+
         for (int i = 0; i < RequiredFact.Length; i++)
         {
             CriterionStatic validator = RequiredFact[i];
@@ -66,15 +68,20 @@ public class SecretEndingChecker : InspectorCutsceneEvent
                 }
             }
 
-            if (!FailStatus)
+            if (FailStatus)
             {
-                PartyManager.Instance.AchievementData.BeatAllBoss(true);
-                WorldSceneManager.TransNonWorldToSequence(SecretEndingPath);
+                AllPassed = false;
             }
-            else
-            {
-                WorldSceneManager.TransNonWorldToSequence(CreditPath);
-            }
+        }
+
+        if (AllPassed)
+        {
+            PartyManager.Instance.AchievementData.BeatAllBoss(true);
+            WorldSceneManager.TransNonWorldToSequence(SecretEndingPath);
+        }
+        else
+        {
+            WorldSceneManager.TransNonWorldToSequence(CreditPath);
         }
     }
 }
