@@ -22,9 +22,9 @@ public class SequencePlayer : MonoBehaviour
     {
         foreach(string path in ActivateObjectPathsAtStart)
         {
-            // GameObject.Find only finds active objects, so each path must be active at this
-            // point.
-            GameObject Activator = GameObject.Find(path);
+            // GameObject.Find only finds active objects, so inactive ones are looked up from the
+            // loaded scenes' root objects.
+            GameObject Activator = FindIncludingInactive(path);
 
             Activator.SetActive(true);
         }
@@ -51,6 +51,36 @@ public class SequencePlayer : MonoBehaviour
         yield return new WaitForSeconds(delay);
 
         SequenceToPlay.Play();
+    }
+
+    private static GameObject FindIncludingInactive(string path)
+    {
+        GameObject found = GameObject.Find(path);
+        if (found != null)
+            return found;
+
+        string trimmed = path.TrimStart('/');
+        int slash = trimmed.IndexOf('/');
+        string rootName = slash < 0 ? trimmed : trimmed.Substring(0, slash);
+        string rest = slash < 0 ? null : trimmed.Substring(slash + 1);
+
+        for (int i = 0; i < UnityEngine.SceneManagement.SceneManager.sceneCount; i++)
+        {
+            UnityEngine.SceneManagement.Scene scene = UnityEngine.SceneManagement.SceneManager.GetSceneAt(i);
+            if (!scene.isLoaded)
+                continue;
+            foreach (GameObject root in scene.GetRootGameObjects())
+            {
+                if (root.name != rootName)
+                    continue;
+                if (rest == null)
+                    return root;
+                Transform child = root.transform.Find(rest);
+                if (child != null)
+                    return child.gameObject;
+            }
+        }
+        return null;
     }
 
 }
