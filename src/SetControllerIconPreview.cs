@@ -45,7 +45,11 @@ public class SetControllerIconPreview : MonoBehaviour
             {
                 // These keys have their own sprites. Any other key shows a generic key sprite with
                 // the key name drawn over it as text.
-                if(isButton.keyCode == KeyCode.Return ||
+                if (isButton == null)
+                {
+                    icons[i].SetText(string.Empty);
+                }
+                else if(isButton.keyCode == KeyCode.Return ||
                     isButton.keyCode == KeyCode.Backspace ||
                     isButton.keyCode == KeyCode.RightAlt ||
                     isButton.keyCode == KeyCode.LeftAlt ||
@@ -73,7 +77,7 @@ public class SetControllerIconPreview : MonoBehaviour
                 {
                     iconSprite = CalberixBackend.Instance.GetKeyIcon(TranslateAxis(icons[i].AxisName, icons[i].Positive), false);
                 }
-                else
+                else if (isButton != null)
                 {
                         iconSprite = CalberixBackend.Instance.GetSpriteFromName(isButton.elementIdentifierName);
                 }
