@@ -65,9 +65,6 @@ public class SettingController : MonoBehaviour
         // Nothing is applied when the choice equals the current index.
         if (_NewResolutionIndex != _CurrentResolutionIndex)
         {
-            // All stored PlayerPrefs are erased before the resolution changes, not only resolution
-            // keys.
-            PlayerPrefs.DeleteAll();
             // Always full screen; the refresh rate of the entry is not used.
             Screen.SetResolution(_Resolutions[_NewResolutionIndex].width, _Resolutions[_NewResolutionIndex].height, true);
             _CurrentResolutionIndex = _NewResolutionIndex;
