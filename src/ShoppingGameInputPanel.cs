@@ -46,6 +46,13 @@ public class ShoppingGameInputPanel : MonoBehaviour
 
 	private Coroutine hideComboRoutine;
 
+	private Vector3 comboRestPosition;
+
+	private void Awake()
+	{
+		this.comboRestPosition = this.Combo.transform.localPosition;
+	}
+
 	private void OnEnable()
 	{
 		this.HideCombo();
@@ -84,6 +91,7 @@ public class ShoppingGameInputPanel : MonoBehaviour
 		}
 		this.Combo.transform.localScale = new Vector3(1f, 1f, 1f);
 		this.Combo.transform.DOKill(false);
+		this.Combo.transform.localPosition = this.comboRestPosition;
 		this.Combo.SetActive(true);
 		this.Combo.transform.DOShakePosition(this.ShakeTime, this.ShakeStrength, 10, 90f, false, true).OnComplete(delegate
 		{
