@@ -103,15 +103,20 @@ public class ShowCharacterAttribute : MonoBehaviour
 
         ShowCharRemainingExp();
         GetCharAtrributes();
-        ShowCharacterAttributes();
+        if (RadarGraph)
+            StartCoroutine(WaitRadarGraphReady());
+        else
+            ShowCharacterAttributes();
     }
 
     private void ShowCharRemainingExp()
     {
-        // Throws when the id is not in a non-empty party, because GetCharacter's result is used
-        // without a null check.
+        // Shows 0 when the id is not in the party.
         if(CharRemainExpText)
-            CharRemainExpText.text = PartyManager.Instance.CharacterParty.Count > 0 ? PartyManager.Instance.GetCharacter(currSelectedCharId).StoredExperience.ToString() : "0";
+        {
+            MainCharacter activeChar = PartyManager.Instance.CharacterParty.Count > 0 ? PartyManager.Instance.GetCharacter(currSelectedCharId) : null;
+            CharRemainExpText.text = activeChar != null ? activeChar.StoredExperience.ToString() : "0";
+        }
     }
 
     private void GetCharAtrributes()
