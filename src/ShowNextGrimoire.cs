@@ -45,10 +45,14 @@ public class ShowNextGrimoire : AbsObjectListGenerator {
 
     void OnDisable()
     {
-        // Only the inspect listener is removed here; the ChangeUICharSelectedID listener added
-        // when HandleChangeChar is set stays registered.
-        if (EventManager.Instance)
+        // Removes the inspect listener and, when HandleChangeChar is set, the
+        // ChangeUICharSelectedID listener added in OnEnable.
+        if (EventManager.Instance) {
 			EventManager.Instance.RemoveListener<InspectAttributeEvent>(InspectAttributeEventHandler);
+			if (HandleChangeChar) {
+				EventManager.Instance.RemoveListener<ChangeUICharSelectedID> (ChangeCharUIEventHandler);
+			}
+		}
     }
 
 	private void ResetChoosenGrimoire() {
