@@ -121,6 +121,13 @@ public class SimulateAttribUpController : MonoBehaviour {
     /// applied to the wrong character.
     /// </summary>
     void ChangeCharSelectedIdHandler(ChangeUICharSelectedID c) {
+        if (!_ConfirmedSimulationCompleted && !_IsHaltProcess) {
+            PopUpUI.CallChoicePopUp(CalberixBackend.Instance.GetLanguageData("L_CancelATPPrompt", true), () => { _CharId = c.Id; Refresh(); }, EnableShifter);
+            if (Shifter) {
+                Shifter.SetInteractable(false);
+            }
+            return;
+        }
         _CharId = c.Id;
         CancelSimulation();
     }
@@ -263,9 +270,8 @@ public class SimulateAttribUpController : MonoBehaviour {
     void ChangeAttributeRadar() {
         if (RadarGraph == null)
             return;
-        // This lookup always uses the pause menu's selected id, without the active check the other
-        // lookups make.
-        Calberix.core.MainCharacter CurrChara = PartyManager.Instance.GetCharacter(PauseUIController.Instance.selectedCharId);
+        // This lookup uses the same active check as the other lookups.
+        Calberix.core.MainCharacter CurrChara = PartyManager.Instance.GetCharacter((PauseUIController.Instance && PauseUIController.Instance.isActiveAndEnabled) ? PauseUIController.Instance.selectedCharId : _CharId);
         // The axis order is fixed at AGI, INT, LUCK, VIT, STR, and it has to match the radar's
         // district layout.
         RadarGraph.districtValue[0] = (int)CurrChara.BaseBattleAttributes[Calberix.core.Attribute.AGI] + SimulatedLevel[Calberix.core.Attribute.AGI];
