@@ -125,8 +125,8 @@ public class SirCallahanBattler : Battler
         else
         {
           // No valid target re-enters BossBehaviour with Act already raised, so the retry falls to
-          // a later branch and cannot loop on this one.
-          BossBehaviour();
+          // a later branch and cannot loop on this one; test mode falls to LastAct instead.
+          if (TestAI) LastAct(_Encounter); else BossBehaviour();
         }
         break;
       case 2:
@@ -142,7 +142,7 @@ public class SirCallahanBattler : Battler
         }
         else
         {
-          BossBehaviour();
+          if (TestAI) LastAct(_Encounter); else BossBehaviour();
         }
         break;
       case 3:
@@ -157,7 +157,7 @@ public class SirCallahanBattler : Battler
         }
         else
         {
-          BossBehaviour();
+          if (TestAI) LastAct(_Encounter); else BossBehaviour();
         }
         break;
       case 4:
