@@ -80,6 +80,7 @@ public class SizeProsentaseWidth : MonoBehaviour
         // With PreferredLayout set, the ratio is taken against its preferred width but applied to
         // the real parent width.
         _ProsentaseWidth = thisWidth / oriParWidth;
+        if (float.IsNaN(_ProsentaseWidth)) _ProsentaseWidth = Mathf.Infinity;
     }
 
     /// <summary>
