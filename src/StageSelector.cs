@@ -75,7 +75,7 @@ public class StageSelector : MonoBehaviour {
     public void StartBattle(string partyID, string area)
     {       
         BattleParty = partyID;
-        BattleArea = BattleAreaData.GetBattleAreaName(Arena);
+        BattleArea = area;
 
         _Panel.SetActive(false);
         _EditorPanel.gameObject.SetActive(true);
