@@ -113,7 +113,8 @@ public class SteamStatsAndAchievements : MonoBehaviour {
     //Did we get the stats from Steam?
     private bool m_bRequestedStats;
     /// <summary>
-    /// Set when stats arrive or when a stored stat change is reported. Cleared at the end of every
+    /// Set when stats arrive, when a stored stat change is reported or when an achievement is
+    /// unlocked. Cleared at the end of every
     /// Update that gets past the check, so stats are written only in the frame after such an event.
     /// </summary>
     private bool m_bStatsValid;
@@ -209,8 +210,8 @@ public class SteamStatsAndAchievements : MonoBehaviour {
     }
 
     /// <summary>
-    /// SetAchievement changes only the client-side state. The flag makes a later Update push it to
-    /// the server, but only in a frame where m_bStatsValid is set.
+    /// SetAchievement changes only the client-side state. The flags make the next Update push it to
+    /// the server.
     /// </summary>
     void UnlockAchievement(Achievement_t achievement)
     {
@@ -221,6 +222,7 @@ public class SteamStatsAndAchievements : MonoBehaviour {
         
         // Store stats end of frame
         m_bStoreStats= true;
+        m_bStatsValid = true;
     }
 
     public void UnlockAchievement(Achievement achievement)
