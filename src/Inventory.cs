@@ -441,7 +441,7 @@ public class Inventory
     }
 
     /// <summary>
-    /// InventoryFacs is left as is, so facts keep their last stack values after this.
+    /// The "Has Item" facts drop to 0 with the items.
     /// </summary>
     public void DeleteAll()
     {
@@ -449,6 +449,10 @@ public class Inventory
         for (int i = 0; i < this.Items.Length; i++)
         {
             this.Items[i].Clear();
+            foreach (Fact fact in this.InventoryFacs[i])
+            {
+                fact.Value = 0;
+            }
         }
     }
 

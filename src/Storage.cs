@@ -143,6 +143,9 @@ public class Storage {
 	public void DeleteAll() {
 		for(int i = 0; i < Items.Length; i++) {
 			Items[i].Clear();
+			foreach (Fact fact in Facts[i]) {
+				fact.Value = 0;
+			}
 		}
 	}
 
