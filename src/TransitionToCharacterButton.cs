@@ -56,6 +56,8 @@ public class TransitionToCharacterButton : MonoBehaviour
     private int StateTransition = -1;
 
     private GameObject lastSelectedObj;
+
+    private Coroutine focusRoutine;
     
 	void OnEnable ()
     {
@@ -101,7 +103,7 @@ public class TransitionToCharacterButton : MonoBehaviour
 
     private void FadeIn()
     {
-        StartCoroutine(WaitFocusToLastObject());
+        focusRoutine = StartCoroutine(WaitFocusToLastObject());
         // Running tweens are killed without completing, so a new fade does not fight an older one
         // on alpha or scale.
         if (Trans.Count > 0)
@@ -145,6 +147,14 @@ public class TransitionToCharacterButton : MonoBehaviour
 
     private void FadeOut()
     {
+        if (focusRoutine != null)
+        {
+            StopCoroutine(focusRoutine);
+            focusRoutine = null;
+            if (IsReselectTarget && EventSystem.current.currentSelectedGameObject == gameObject)
+                EventSystem.current.SetSelectedGameObject(lastSelectedObj);
+            IsReselectTarget = false;
+        }
         if (Trans.Count > 0)
         {
             for (int i = 0; i < Trans.Count; i++)
