@@ -292,10 +292,18 @@ public class AzgarothKaelBattler : Battler
     }
     /// <summary>
     /// For cases that filter targets, an empty selection calls BossBehaviour again to re-decide.
-    /// This recursion ends only if some branch finds a target.
+    /// This recursion ends when some branch finds a target, or in a guard once the tries run out.
     /// </summary>
     public void BossAiDecision(int id)
     {
+        // Each try raises Act and a sent command resets it; a turn without a target ends in a guard.
+        Act++;
+        if (Act > 7)
+        {
+            Act = 1;
+            _BattleAICommand.EnemyGuard(this);
+            return;
+        }
         switch (id)
         {
             case (1):

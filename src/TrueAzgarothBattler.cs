@@ -94,6 +94,7 @@ public class TrueAzgarothBattler : Battler
     }
     else if (_BattleTurn >= FatalSpiralTurn)
     {
+      _BattleTurn = 0;
       BossAiDecision(3);
       // Resets the spiral counter only on this path; the 25% spiral leaves _BattleTurn running.
       _BattleTurn = 0;
@@ -215,6 +216,14 @@ public class TrueAzgarothBattler : Battler
 
   public void BossAiDecision(int id)
   {
+    // Each try raises Act and a sent command resets it; a turn without a target ends in a guard.
+    Act++;
+    if (Act > 7)
+    {
+      Act = 1;
+      _BattleAICommand.EnemyGuard(this);
+      return;
+    }
     switch (id)
     {
       case 1:
@@ -229,8 +238,8 @@ public class TrueAzgarothBattler : Battler
         }
         else
         {
-          // With no valid target, every case calls BossBehaviour again. It re-rolls, but the fixed
-          // branches can pick the same case again.
+          // With no valid target, every case calls BossBehaviour again. It re-rolls, and the fixed
+          // branches can pick the same case again until the try count in Act runs out.
           BossBehaviour();
         }
         break;
