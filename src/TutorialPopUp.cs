@@ -395,7 +395,7 @@ public class TutorialPopUp : MonoBehaviour {
             Time.timeScale = currTimeScale;
         }
 
-        SelectedGameObjectModule.current.ShowMarkObject();
+        if (SelectedGameObjectModule.current) SelectedGameObjectModule.current.ShowMarkObject();
     }
 
 }
