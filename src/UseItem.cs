@@ -71,7 +71,7 @@ public class UseItem : BaseAction
             onExecuted = true;
             // ItemParticle is split on '/', and index 3 is always the particle used. The string
             // needs at least four segments unless it is empty.
-            string[] particle = item.ItemParticle.Split('/');
+            string[] particle = item.ItemParticle == string.Empty ? new string[4] : item.ItemParticle.Split('/');
             List<Battler> tempTargetColumn = new List<Battler>();
 
             // A Character attacker uses area targeting. Any other attacker only acts when no
@@ -93,7 +93,7 @@ public class UseItem : BaseAction
                         }
                         else
                         {
-                            battlerTarget = Battle.Instance.charList[TargetBattler.BattleID];
+                            battlerTarget = listOfTarget[TargetBattler.BattleID];
                         }
 
                         FixTarget.Add(battlerTarget);
@@ -178,6 +178,10 @@ public class UseItem : BaseAction
 
                         }
                         break;
+                }
+                if (FixTarget.Count == 0)
+                {
+                    onDone = true;
                 }
                 attacker.BattlerState = BattlerState.UseItem;
             }
