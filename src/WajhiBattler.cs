@@ -147,13 +147,14 @@ public class WajhiBattler : Battler
                     // Only the first selected target is kept, though deathTarget is not read in
                     // this class.
                     deathTarget = _BattleAICommand.SelectedTargets[0];
-                    // A listener is added each time Death Blessing is sent, so repeated casts can
-                    // stack listeners until one DeathEvent removes one of them.
+                    // Any earlier listener is removed before adding, so repeated casts keep a
+                    // single listener until a DeathEvent removes it.
+                    EventManager.Instance.RemoveListener<DeathEvent>(Death);
                     EventManager.Instance.AddListener<DeathEvent>(Death); // register to a specific event (ForceDeath)
                 }
                 else
                 {
-                    BossBehaviour();
+                    LastAct(_Encounter);
                 }
                 break;
 
@@ -217,6 +218,11 @@ public class WajhiBattler : Battler
             health.Decrease(health.MaxValue);
             EventManager.Instance.RemoveListener<DeathEvent>(Death); // unregister to a specific event (ForceDeath)
         }
+    }
+    private void OnDestroy()
+    { // a listener whose death event never came goes with the boss
+        if (EventManager.Instance != null)
+            EventManager.Instance.RemoveListener<DeathEvent>(Death);
     }
 }
 
