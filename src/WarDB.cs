@@ -87,9 +87,8 @@ public class WarDB : MonoBehaviour
         for (int i = 0; i < WarbuffDB.Count; i++)
         {
             Warbuffs.Add(WarbuffDB.Get(i));
-            // Indexing by i assumes Warbuffs was empty before the loop; otherwise Init runs on the
-            // wrong entry.
-            Warbuffs[i].Init();
+            // Init runs on the entry just appended, whatever the list held before the loop.
+            Warbuffs[Warbuffs.Count - 1].Init();
         }
 
         for (int i = 0; i < WarClassDB.Count; i++)
