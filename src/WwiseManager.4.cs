@@ -105,7 +105,7 @@ public partial class WwiseManager : MonoBehaviour
             case BattleFX.Kalkkhukka_Scream: return AK.EVENTS.KALKKHUKKA_SCREAM;
             case BattleFX.Dorkadhour_Attack: return AK.EVENTS.DORKADHOUR_ATTACK;
             case BattleFX.Dorkadhour_Hit: return AK.EVENTS.DORKADHOUR_HIT;
-            case BattleFX.Dorkadhour_Intro: return AK.EVENTS.DORKADHOUR_HIT;
+            case BattleFX.Dorkadhour_Intro: return AK.EVENTS.DORKADHOUR_INTRO;
             case BattleFX.Dorkadhour_Scream: return AK.EVENTS.DORKADHOUR_SCREAM;
             case BattleFX.Flurdiaanum_Attack: return AK.EVENTS.FLURDIAANUM_ATTACK;
             case BattleFX.Flurdiaanum_Hit: return AK.EVENTS.FLURDIAANUM_HIT;

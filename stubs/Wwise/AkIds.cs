@@ -490,6 +490,7 @@ namespace AK
         public const uint DORKADHOUR_CAST_MAGIC = 907311052U;
         public const uint DORKADHOUR_CHANNELING = 2915008518U;
         public const uint DORKADHOUR_HIT = 1958083136U;
+        public const uint DORKADHOUR_INTRO = 2346425961U;
         public const uint DORKADHOUR_RUN_STEP = 2848621877U;
         public const uint DORKADHOUR_SCREAM = 3941712302U;
         public const uint DORKADHOUR_USING_ITEM = 2148833003U;
