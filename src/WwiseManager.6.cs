@@ -882,7 +882,7 @@ public partial class WwiseManager : MonoBehaviour
 		case ArcanaFX.Klahmaran_Skill1_Hand8_Move1:
 			return AK.EVENTS.KLAHMARAN_SKILL1_HAND8_MOVE1;
 		case ArcanaFX.Klahmaran_Skill1_Scream_Attack2:
-			return AK.EVENTS.KLAHMARAN_SKILL1_SCREAM_ATTACK1;
+			return AK.EVENTS.KLAHMARAN_SKILL1_SCREAM_ATTACK2;
 		case ArcanaFX.Klahmaran_Skill1_Hand1_Move2:
 			return AK.EVENTS.KLAHMARAN_SKILL1_HAND1_MOVE2;
 		case ArcanaFX.Klahmaran_Skill1_Hand2_Move2:
