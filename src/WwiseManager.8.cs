@@ -257,7 +257,7 @@ public partial class WwiseManager : MonoBehaviour
 		case WwiseManager.AmbienceFX.Murias_Forest_Ambience:
 			return EVENTS.MURIAS_FOREST_AMBIENCE_STOP;
 		case WwiseManager.AmbienceFX.Inside_Murias_Castle_Ambience:
-			return EVENTS.MURIAS_FOREST_AMBIENCE_STOP;
+			return EVENTS.INSIDE_MURIAS_CASTLE_AMBIENCE_STOP;
 		case WwiseManager.AmbienceFX.Dark_Energy_Blessed_by_the_Flame:
 			return EVENTS.DARK_ENERGY_BLESSED_BY_THE_FLAME_STOP;
 		case WwiseManager.AmbienceFX.Heart_in_Exchange_Ambience:

@@ -884,6 +884,7 @@ namespace AK
         public const uint ICE_BREAK_STOP = 623678045U;
         public const uint IDENTITY_CRISIS_BGM_PLAY = 2830744667U;
         public const uint INSIDE_MURIAS_CASTLE_AMBIENCE_PLAY = 4147318712U;
+        public const uint INSIDE_MURIAS_CASTLE_AMBIENCE_STOP = 2224798730U;
         public const uint INSIDE_MURIAS_CASTLE_BGM_PLAY = 1380522044U;
         public const uint INSIDE_RAHAS_CAVE_CUTSCENE_BGM_PLAY = 4162455118U;
         public const uint INSIDE_THE_MIST_BGM_PLAY = 291929313U;
