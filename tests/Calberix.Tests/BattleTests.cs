@@ -437,4 +437,40 @@ public class BattleTests : GameTest
         hero.ReceiveDamage(new Damage(false, 20), wolf, false);
         Assert.Equal(before - 30, hero.Health.Value);
     }
+
+    /// <summary>
+    /// Job 8, the damage numbers: a pop-up fades its text out before it goes back to the pool, and each showing, of a
+    /// pooled pop-up used again too, starts with its text seen.
+    /// </summary>
+    [Fact]
+    public void EachDamagePopUpStartsWithItsTextSeenThoughThePooledOneFadedOut()
+    {
+        NewGame(db => WolfPack(db).Formations[0].HealthMonster = 1000);
+        MeetWolf();
+        var shown = new HashSet<BattleTextPopUpPro>();
+        var ever = new HashSet<BattleTextPopUpPro>();
+        var alphas = new List<float>();
+        int again = 0;
+        Func<bool, bool> look = done =>
+        {
+            var now = UnityEngine.Object.FindObjectsOfType<BattleTextPopUpPro>();
+            foreach (var popUp in now.Where(shown.Add))
+            {
+                if (!ever.Add(popUp))
+                    again++;
+                alphas.Add(popUp.GetComponentInChildren<TMPro.TextMeshProUGUI>().canvasRenderer.GetAlpha());
+            }
+            shown.IntersectWith(now);
+            return done;
+        };
+        for (int turn = 0; turn < 4 && again == 0; turn++)
+        {
+            Assert.True(Engine.RunUntil(() => look(Controller.phase == BattlePhase.Command), 5000), "no command asked");
+            Engine.RunSeconds(0.5f);
+            Input(Attack);
+            Assert.True(Engine.RunUntil(() => look(Controller.phase != BattlePhase.Command), 600), "the command was not taken");
+        }
+        Assert.True(again > 0, "no pop-up shown again");
+        Assert.All(alphas, alpha => Assert.Equal(1f, alpha));
+    }
 }
