@@ -473,4 +473,31 @@ public class BattleTests : GameTest
         Assert.True(again > 0, "no pop-up shown again");
         Assert.All(alphas, alpha => Assert.Equal(1f, alpha));
     }
+
+    /// <summary>
+    /// Job 8, guards against a spell on the whole party: a good guard halves the spell for the member who guards, and
+    /// the member hit after him takes the spell's plain damage.
+    /// </summary>
+    [Fact]
+    public void AGoodGuardSoftensASpellOnThePartyOnlyForTheMemberWhoGuards()
+    {
+        NewGame(db => WolfPack(db).Formations[0].Monster.EncounterMagics.Add(Bolt(db, Element.None)));
+        PartyManager.Instance.AddNewCharacter(GameData.Companion);
+        MeetWolf();
+        Battler guard = Battle.charList.First(b => b.TimedHit != null), other = Battle.charList.First(b => b != guard);
+        Battler wolf = Battle.encounterList[0];
+        var party = new List<Battler> { guard, other };
+        var damage = new List<float>();
+        foreach (bool guarding in new[] { false, true })
+        {
+            guard.BattlerState = guarding ? BattlerState.Guard : BattlerState.Idle;
+            guard.TimedHit.DefendHitState = TimedHitState.Good;
+            party.ForEach(b => b.Health.Increase(1000));
+            float before = other.Health.Value;
+            wolf.MagicAttack(7, party);
+            damage.Add(before - other.Health.Value);
+        }
+        Assert.True(damage[0] > 0);
+        Assert.Equal(damage[0], damage[1]);
+    }
 }
