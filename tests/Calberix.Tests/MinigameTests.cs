@@ -171,6 +171,24 @@ public class MinigameTests : GameTest
         Assert.Equal(0, Assert.Single(scores).score);
     }
 
+    [Fact]
+    public void ArcheryRoundEndsWhenABarRunningOutLeavesNoHP()
+    {
+        var game = StartArchery();
+        for (int i = 0; i < 4; i++)
+        {
+            Minigames.Tap(Minigames.ArcheryKeys[Spot(game, false)]);
+            Engine.RunSeconds(1.3f);
+        }
+        Assert.Equal(20, Thrower(game).HP);
+        // Two bars left to run out take the last 20 HP: the round ends there, long before the clock.
+        Assert.True(Engine.RunUntil(() => Thrower(game).HP <= 0, 60 * 2 * (int)(ArcheryGround.ComboBarSeconds + 2)));
+        Assert.Equal(0, Thrower(game).HP);
+        Assert.True(game.isGameover);
+        Engine.RunSeconds(8.5f);
+        Assert.Equal(0, Assert.Single(scores).score);
+    }
+
     // ---- fishing ----
 
     /// <summary>Waits for the mash meter, presses up the times given while it runs (3 s), and waits for the bar.</summary>
