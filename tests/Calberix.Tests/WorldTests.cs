@@ -300,6 +300,24 @@ public class WorldTests : GameTest
     }
 
     [Fact]
+    public void TheMountainPassStonesLitOutOfOrderStayLitInALoadedGame()
+    {
+        Teleport(Explore.CaveIce, "Portal_south");
+        Touch("MountainPass/Stone_2");
+        Touch("MountainPass/Stone_1");
+        Assert.True(CalberixBackend.Instance.SaveGame("Save 01"));
+        LoadFromTitle(1);
+        Arrive(Explore.CaveIce);
+        var info = PartyManager.Instance.WorldInfo;
+        Engine.RunSeconds(1f);
+        Assert.True(Find("MountainPass/Stone_2/Lit").gameObject.activeSelf);
+        Assert.True(Find("MountainPass/Stone_1/Lit").gameObject.activeSelf);
+        Assert.False(Find("MountainPass/Stone_3/Lit").gameObject.activeSelf);
+        Assert.Equal(0, info.GetFact("Pass_Stone_2").Value);
+        Assert.Equal(1, info.GetFact("Pass_Stone_1").Value);
+    }
+
+    [Fact]
     public void TheAltarStonesTouchedInTheirOrderEitherWayShowTheRewardOnReturn_TheAltarResetsThem()
     {
         Teleport(Explore.CaveAltar, "Portal_south");
