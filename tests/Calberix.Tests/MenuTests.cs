@@ -448,6 +448,32 @@ public class MenuTests : GameTest
         Assert.Equal(PauseUIController.PauseUIControllerState.MainMenu, Menu.PauseUIState);
     }
 
+    /// <summary>Job 11: a preset saved from the tweaker with only its target changed keeps its damage, fraction and all, and its description.</summary>
+    [Fact]
+    public void APresetWhoseTargetIsTweakedKeepsItsFractionalDamageAndItsDescription()
+    {
+        Magic preset = Leader.Magics.GetMagicPreset(GameData.FirstMagic).MagicPreset;
+        preset.MagicDamageModifier = 2.5f;
+        preset.Description = "L_SparkDescription";
+        OpenLeadersPages();
+        Move(MoveDirection.Up);
+        Move(MoveDirection.Right, 2);
+        Move(MoveDirection.Down, 2);
+        Assert.Equal(GameData.FirstMagicName, Selected.GetComponentInChildren<Text>().text);
+        Press("Confirm");
+        Assert.Equal("Damage", Selected.name);
+        Move(MoveDirection.Down, 3);
+        Assert.Equal("Single", Selected.name);
+        Move(MoveDirection.Right);
+        Press("Confirm");
+
+        Assert.Equal(PauseUIController.PauseUIControllerState.MagicPreset, Menu.PauseUIState);
+        Magic tweaked = Leader.Magics.GetMagicPreset(GameData.FirstMagic).MagicPreset;
+        Assert.Equal(TargetType.All, tweaked.MagicTargetType);
+        Assert.Equal(2.5f, tweaked.MagicDamageModifier);
+        Assert.Equal("L_SparkDescription", tweaked.Description);
+    }
+
     [Fact]
     public void TheShopSellsWhatIsPutInTheCart_AndBuysBackFromTheSellTab()
     {
