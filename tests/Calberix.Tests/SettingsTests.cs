@@ -222,6 +222,15 @@ public class SettingsTests : GameTest
     }
 
     [Fact]
+    public void ABoundKeyShowsTheNameTheKeyTableGivesIt()
+    {
+        StartAtTitle(db => db.KeyCodeData.AddValue(new KeyCodeTranslate { KeyCode = KeyCode.UpArrow, KeyName = "Up" }));
+        OpenFromTitle();
+        NextTab(3);
+        Assert.Equal("Up", BindButtons(false)[0].GetComponentInChildren<Text>().text);
+    }
+
+    [Fact]
     public void WithThePadUsedLastThePadBindingsShowAndTakeOnlyPadInputs()
     {
         StartAtTitle();
