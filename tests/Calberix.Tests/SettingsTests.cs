@@ -277,6 +277,25 @@ public class SettingsTests : GameTest
     }
 
     [Fact]
+    public void APadBindingTakesTheAxisPushedFurthestWhateverItsSign()
+    {
+        StartAtTitle();
+        UsePad();
+        OpenFromTitle();
+        NextTab(3);
+        var buttons = BindButtons(true);
+        Game.Click(buttons[0].GetComponent<Button>());
+        Engine.Step(1);
+        UnityEngine.Input.SetAxis("joy_0_axis_0", -0.9f);
+        UnityEngine.Input.SetAxis("joy_0_axis_1", 0.5f);
+        Engine.Step(2);
+        UnityEngine.Input.SetAxis("joy_0_axis_0", 0f);
+        UnityEngine.Input.SetAxis("joy_0_axis_1", 0f);
+        Assert.Equal("joy_0_axis_0", buttons[0].bindInfo.AxisName);
+        Assert.False(buttons[0].bindInfo.isPositive);
+    }
+
+    [Fact]
     public void ABattleDirectionIsDownOnlyOnItsFirstFrameOnTheKeyboardAndOnThePad()
     {
         StartAtTitle();
