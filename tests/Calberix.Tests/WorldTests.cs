@@ -167,6 +167,21 @@ public class WorldTests : GameTest
         Assert.True(WalkUntil(-1f, 0f, () => Leader.transform.position == Arrival("Portal_south"), 200));
     }
 
+    /// <summary>Each step off the edge is short, and he stands on ground between them: the 2 s of a fall start again.</summary>
+    [Fact]
+    public void ShortStepsOffTheGroundWithGroundBetweenDoNotAddUpToAFall()
+    {
+        Teleport(Explore.CaveEntrance, "Portal_south");
+        Vector3 door = Arrival("Portal_south");
+        Explore.Walk(-1f, 0f, 10);
+        for (int i = 0; i < 4; i++)
+        {
+            Assert.True(WalkUntil(-1f, 0f, () => Leader.transform.position.x < -7.5f || Leader.transform.position == door));
+            Assert.True(WalkUntil(1f, 0f, () => Leader.transform.position.x > -4f || Leader.transform.position == door));
+            Assert.NotEqual(door, Leader.transform.position);
+        }
+    }
+
     [Fact]
     public void QuicksandPullsTheLeaderDownAndTheCliffDropsHimToItsLanding()
     {
