@@ -215,6 +215,41 @@ public class WarTests : GameTest
     }
 
     /// <summary>
+    /// A look round the field (Menu, then Cancel) gives the command menu back as it was: Defend chosen after it is
+    /// carried out once, one point of morale from the enemy to the ally.
+    /// </summary>
+    [Fact]
+    public void ACommandChosenAfterALookRoundTheFieldIsCarriedOutOnce()
+    {
+        NewGame();
+        StartWar();
+        WarCharacter ally = Unit(GameData.WarAllyUnit);
+        Assert.Same(ally, Playing);
+        // A step to the free grid and its facing first, so that Defend asks for none.
+        Engine.RunSeconds(0.5f);
+        Game.PressAction("Confirm");
+        Engine.RunSeconds(0.5f);
+        Push("Horizontal", -1f, 2);
+        Game.PressAction("Confirm");
+        Assert.True(Engine.RunUntil(() => State is RotationState, 600), "no facing asked");
+        Engine.RunSeconds(0.5f);
+        Game.PressAction("Confirm");
+        TurnBegun();
+
+        Game.PressAction("Menu");
+        Assert.True(Engine.RunUntil(() => State is RoamingState, 60), "no look round the field");
+        Game.PressAction("Cancel");
+        TurnBegun();
+        var morale = WarInfo.WarParticipant.Morale.Morale;
+        float allyMorale = morale[WarFaction.Ally], enemyMorale = morale[WarFaction.Enemy1];
+        Game.Click(UnityEngine.Object.FindObjectOfType<WarCommandController>().CommandButton[(int)WarCommand.Defend].CommandButton);
+        Assert.True(Engine.RunUntil(() => State is DefendState, 60), "no defence");
+        Engine.Step(2);
+        Assert.Equal(allyMorale + 1, morale[WarFaction.Ally]);
+        Assert.Equal(enemyMorale - 1, morale[WarFaction.Enemy1]);
+    }
+
+    /// <summary>
     /// The fastest general acts first, an ally before an enemy of the same speed; a general that has acted waits for
     /// the next round, where the ones whose actions cost least go first whatever their speed.
     /// </summary>
