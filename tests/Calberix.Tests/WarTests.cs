@@ -300,6 +300,26 @@ public class WarTests : GameTest
     }
 
     /// <summary>
+    /// A general whose grid is full at the start stands on the nearest grid it can enter: not the enemy's next to it,
+    /// the free one beyond.
+    /// </summary>
+    [Fact]
+    public void AGeneralWhoseGridIsFullStartsOnTheNearestGridItCanEnter()
+    {
+        NewGame();
+        // A longer field: five grids in a row; the ally on the middle one, four enemies asked for on the next.
+        Resources.Register("wararena/War Table " + WarBoard.MainWar, Engine.MakePrefab(WarBoard.Table(WarBoard.MainWar, 5, false)));
+        Generals.AllyParticipants[0].GridID = 2;
+        Generals.EnemyParticipants[0].GridID = 3;
+        Generals.EnemyParticipants = Generals.EnemyParticipants.Concat(new[] { 2, 3, 4 }
+            .Select(i => WarBoard.General("ENEMY-" + i, GameData.WarEnemy, WarFaction.Enemy1, 3, WarDirection.West))).ToArray();
+        StartWar();
+        Assert.Equal(3, Unit("ENEMY-1").CurrentGrid.ParentGrid.GetCharacterInsideGrid().Count);
+        Assert.Equal(2, Unit("ALLY-1").CurrentGrid.ParentGrid.ID);
+        Assert.Equal(4, Unit("ENEMY-4").CurrentGrid.ParentGrid.ID);
+    }
+
+    /// <summary>
     /// The ground changes a general's STR, DEF and AGI by its class (cavalry gains a fifth on open plain, a tenth in
     /// forest); a base gives its owner a fifth more and anyone else a fifth less. Moving replaces the bonus of the
     /// grid left behind.
