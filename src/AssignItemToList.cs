@@ -103,8 +103,8 @@ public class AssignItemToList : MonoBehaviour, ICancelHandler, IEventSystemHandl
         // The member's slot is the party inventory's own stack (AddItems points it there), so no
         // stock leaves the inventory.
         selectedCharacter.AddItems(this.itemData, commandValue);
-        // The command type is set to 3 after adding, which marks the slot as an item command.
-        selectedCharacter.GetCommand(panelPosition, slotPosition).CommandType = 3;
+        // The command type is set after adding, which marks the slot as an item command.
+        selectedCharacter.GetCommand(panelPosition, slotPosition).CommandType = (int)CommandTypes.Item;
     }
 
     public void OnCancel(BaseEventData eventData)

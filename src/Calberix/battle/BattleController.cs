@@ -486,7 +486,7 @@ namespace Calberix.battle
                 // before its command would be replaced.
                 for(int i = 0; i < commandList.Count; i++)
                 {
-                    if(commandList[i].commandData.CommandType == 3)
+                    if(commandList[i].commandData.CommandType == (int)CommandTypes.Item)
                     {
                         commandList[i].attacker.isConfuse = false;
                         Consumable p = commandList[i].attacker.GetItem(commandList[i].commandData.CommandValue) as Consumable;
@@ -1227,9 +1227,9 @@ namespace Calberix.battle
             if(bc!=null)
             {
                 // When a character's command is re-entered, the item reserved by their earlier
-                // Item command (type 3) is given back to the local stack count.
+                // Item command is given back to the local stack count.
                 // HandleOnItemSelected took it away.
-                if(bc.commandData.CommandType == 3) {
+                if(bc.commandData.CommandType == (int)CommandTypes.Item) {
                     string itemID = bc.attacker.GetItem(bc.commandData.CommandValue)._ID;
                     _PlayersItems[itemID]++;
                 }
@@ -1277,9 +1277,9 @@ namespace Calberix.battle
             checkCurrentCommands();
         }
         void checkShiftedCommands() {
-            // The turn only moves on once every magic command (type 2) in the list is casting, so
+            // The turn only moves on once every magic command in the list is casting, so
             // all casters have shifted to their later slots before slot 2 is left.
-            if(commandList.Where(x => x.commandData.CommandType == 2).All(x => x.isCasting)) {
+            if(commandList.Where(x => x.commandData.CommandType == (int)CommandTypes.Magic).All(x => x.isCasting)) {
                 nextCommand();
                 onPrep = true;
                 onBattle = false;

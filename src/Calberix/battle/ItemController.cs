@@ -919,7 +919,7 @@ namespace Calberix.battle
             com.CommandName = "Attack Confuse"; 
             com.PanelPos = 1;
             com.SlotPos = 1;
-            com.CommandType = 0; // CommandTypes attack
+            com.CommandType = (int)CommandTypes.Attack;
             com.CommandValue = 1;
             
             return com;
