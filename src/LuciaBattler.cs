@@ -126,7 +126,7 @@ public class LuciaBattler : Battler
             {
                 // Item and weapon procs use the rounded damage after guard halving. For example,
                 // 37.5 rounds to 38.
-                ItemController._Instance.ExecBuffOnHittedAndAttack(this, attacker, (int)Mathf.RoundToInt(damage.BaseDamage), (int)Mathf.RoundToInt(trueDamage), AttackType.Range);
+                ItemController._Instance.ExecBuffOnHittedAndAttack(this, attacker, Mathf.RoundToInt(damage.BaseDamage), Mathf.RoundToInt(trueDamage), AttackType.Range);
             }
 
 

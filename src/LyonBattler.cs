@@ -288,7 +288,7 @@ public class LyonBattler : Battler
                 {
                     // Item Check
                     // Weapon Check
-                    ItemController._Instance.ExecBuffOnHittedAndAttack(this, attacker, (int)Mathf.RoundToInt(damage.BaseDamage), (int)Mathf.RoundToInt(trueDamage), AttackType.Range);
+                    ItemController._Instance.ExecBuffOnHittedAndAttack(this, attacker, Mathf.RoundToInt(damage.BaseDamage), Mathf.RoundToInt(trueDamage), AttackType.Range);
                 }
 
 

@@ -40,7 +40,7 @@ public class ResponseDatabase : MonoBehaviour
 			hasParameter = true;
 			string[] names = responseName.Split(' ');
 			methodName = names[0].Remove(0, 1);
-			parameters = new object[] { (System.Object)names[1] };
+			parameters = new object[] { names[1] };
 		}
 		else
 			methodName = responseName;

@@ -139,7 +139,7 @@ public class WorldSceneController : MonoBehaviour
 		// fade-in finishes.
 		if(PartyManager.Instance.State.currPhase == 0)
 		{
-			((Graphic)WorldScreenFaderImage).color = Color.black;
+			WorldScreenFaderImage.color = Color.black;
 			AreaController.Instance.ScreenFader.OnFadeIn += WaitWorldCreated;
 			AreaController.Instance.StartWorld();
 		}

@@ -950,7 +950,7 @@ namespace Calberix.War
             int[] proximities = new int[maximumID];
             // Creating proximity weights
             for (int j = 0; j < proximities.Length; j++)
-                proximities[j] = (int)-1;
+                proximities[j] = -1;
 
             List<Grid> gridsProcessed = new List<Grid>();
             gridsProcessed.Add(targetGrid);

@@ -825,7 +825,7 @@ namespace Calberix.battle
             if (TimedHit != null)
             {
                 int chance = CalberixCheat.Instance != null && CalberixCheat.Instance.AlwaysInterrupt ? 100 : (int)Formula.CalculateInterrupt(this, encounter);
-                int random = (int)CalberixUtility.Random(0, 100);
+                int random = CalberixUtility.Random(0, 100);
 
                 // The sign of the chance says who may be interrupted. A positive chance risks the
                 // encounter, a negative one risks this battler. Its absolute value is the percent
