@@ -1,4 +1,4 @@
-// What the first scene keeps for achievements (33), the backer reward code (34) and the developer console (36), built
+// What the first scene keeps for achievements, the backer reward code and the developer console, built
 // from the game's own classes and wired as their code expects:
 // - SteamManager, SteamStatsAndAchievements (the stat cache and the achievement list) and SteamScript. Steam is not
 //   running (stubs/Steamworks), so the game keeps its progress locally and sends nothing.

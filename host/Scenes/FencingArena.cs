@@ -1,4 +1,4 @@
-// Fencing (job 25) as the world holds it: the fencing area (FencingSetupArea with its round controller for the endless
+// Fencing as the world holds it: the fencing area (FencingSetupArea with its round controller for the endless
 // mode) that makes the duel from its prefab (FencingController with the player's three models, the opponent's model,
 // both fencers' bars, move buttons and names, the time bar, the round banner, the score, the clock, the game-over
 // text and the duel's own screen fader), and a fencer in the world who challenges the party leader when bumped

@@ -9,8 +9,8 @@ using UnityEngine.EventSystems;
 using Xunit;
 
 /// <summary>
-/// The turn-based battle as the player meets it (host/BattleArena.cs, host/DataBattle.cs): encounters and battle (job
-/// 8), the level-up in the results (16) and the game over of a lost battle (35). Each test starts a new game, goes to
+/// The turn-based battle as the player meets it (host/BattleArena.cs, host/DataBattle.cs): encounters and battle,
+/// the level-up in the results and the game over of a lost battle. Each test starts a new game, goes to
 /// the wolf den by the game's teleport and walks into the wolf; the battle runs on its own UI with the player's actions.
 /// </summary>
 public class BattleTests : GameTest
@@ -84,7 +84,7 @@ public class BattleTests : GameTest
     }
 
     /// <summary>
-    /// Jobs 8 and 16: the wolf met in the den is fought through the command panel and the target cursor, and fights
+    /// The wolf met in the den is fought through the command panel and the target cursor, and fights
     /// back on its own; once it falls the results count the experience in, the leader reaches level 2 and spends two of
     /// its attribute points on the level-up screen; Next below the rows asks first and Yes leaves the third point to him,
     /// and the party is back in the den where the battle began, the wolf gone.
@@ -141,7 +141,7 @@ public class BattleTests : GameTest
     }
 
     /// <summary>
-    /// Job 8, the command panel by the keys: as it opens on the attack, Return takes the attack (the game switches the
+    /// The command panel by the keys: as it opens on the attack, Return takes the attack (the game switches the
     /// main panel off first) into the target choice, which Backspace leaves for the panel; Q and Return on the enemy
     /// info's corner show the wolf's bar until Return; Return and Return on the wolf give the attack.
     /// </summary>
@@ -168,7 +168,7 @@ public class BattleTests : GameTest
         Assert.Equal((int)CommandTypes.Attack, Controller.CommandList.Find(c => c.attacker == Battle.charList[0]).commandData.CommandType);
     }
 
-    /// <summary>Job 35: with the leader on its last health point the wolf's first strike ends the game; Confirm goes to the title.</summary>
+    /// <summary>With the leader on its last health point the wolf's first strike ends the game; Confirm goes to the title.</summary>
     [Fact]
     public void WhenThePartyFallsTheGameIsOverAndConfirmGoesBackToTheTitle()
     {
@@ -188,7 +188,7 @@ public class BattleTests : GameTest
     }
 
     /// <summary>
-    /// Job 8, flee: the down panel's right slot. Refused (at odds of none), the battle goes on to the next turn; granted
+    /// Flee: the down panel's right slot. Refused (at odds of none), the battle goes on to the next turn; granted
     /// (at sure odds), the party is back in the world with nothing won, and the wolf is gone from the den till the party
     /// has been out of it (the game's dungeon rule). The wolf met again in the same game is fought in the same pooled arena: the camera hands over, the command is asked and the attack (on the main panel, which the
     /// flee left off) is taken.
@@ -219,7 +219,7 @@ public class BattleTests : GameTest
     }
 
     /// <summary>
-    /// Job 8, magic and the enemy's AI: a spell is only readied in the magic slot (2); it moves to the later slot of its
+    /// Magic and the enemy's AI: a spell is only readied in the magic slot (2); it moves to the later slot of its
     /// shape (a single target goes to 4), so the leader's attack (slot 3) comes first, and then the spell lands.
     /// </summary>
     [Fact]
@@ -255,7 +255,7 @@ public class BattleTests : GameTest
     }
 
     /// <summary>
-    /// Job 8, items, spells and skills from the leader's left panel (the host's data): the start item on himself (the
+    /// Items, spells and skills from the leader's left panel (the host's data): the start item on himself (the
     /// cursor starts on him) gives him its share of health and leaves the bag; the spell hurts the wolf; the bite takes
     /// its share of the wolf's most health and the strike its set damage, and after each the battle asks the next command.
     /// </summary>
@@ -301,7 +301,7 @@ public class BattleTests : GameTest
     }
 
     /// <summary>
-    /// Job 8, timed hits and guards: on the leader's attack a ring turns once; let go round it is a miss, and the
+    /// Timed hits and guards: on the leader's attack a ring turns once; let go round it is a miss, and the
     /// button it shows pressed while the marker is in a good band makes a good hit. A guard's ring, pressed so, makes a
     /// good guard.
     /// </summary>
@@ -439,7 +439,7 @@ public class BattleTests : GameTest
     }
 
     /// <summary>
-    /// Job 8, the damage numbers: a pop-up fades its text out before it goes back to the pool, and each showing, of a
+    /// The damage numbers: a pop-up fades its text out before it goes back to the pool, and each showing, of a
     /// pooled pop-up used again too, starts with its text seen.
     /// </summary>
     [Fact]
@@ -475,7 +475,7 @@ public class BattleTests : GameTest
     }
 
     /// <summary>
-    /// Job 8, guards against a spell on the whole party: a good guard halves the spell for the member who guards, and
+    /// Guards against a spell on the whole party: a good guard halves the spell for the member who guards, and
     /// the member hit after him takes the spell's plain damage.
     /// </summary>
     [Fact]

@@ -4,8 +4,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The start and what rests on it, through Game.Boot and the game's own scenes: boot (job 1), new game (2),
-/// save and load (3), language and fonts (5).
+/// The start and what rests on it, through Game.Boot and the game's own scenes: boot, new game,
+/// save and load, language and fonts.
 /// </summary>
 public class BootTests : GameTest
 {

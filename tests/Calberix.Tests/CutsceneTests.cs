@@ -3,7 +3,7 @@ using RenderHeads.Media.AVProVideo;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Cutscene and video scripts of the game (job 31) whose rules the host's story does not reach: a Flux event
+/// <summary>Cutscene and video scripts of the game whose rules the host's story does not reach: a Flux event
 /// that hides meshes for its length, and the looping video.</summary>
 public class CutsceneTests : GameTest
 {

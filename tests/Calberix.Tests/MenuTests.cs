@@ -7,9 +7,9 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The menu jobs in the world a new game reaches, through the controls the player uses: inventory and items (9),
-/// equipment (10), magic presets (11), shops (12), crafting and alchemy (13), storage (14), party and formation (15),
-/// attribute points (16), quests (17), fast travel (19), saving by hand (3) and the pause menu (35).
+/// The menu jobs in the world a new game reaches, through the controls the player uses: inventory and items,
+/// equipment, magic presets, shops, crafting and alchemy, storage, party and formation,
+/// attribute points, quests, fast travel, saving by hand and the pause menu.
 /// </summary>
 public class MenuTests : GameTest
 {
@@ -389,7 +389,7 @@ public class MenuTests : GameTest
     }
 
     /// <summary>
-    /// Job 11: the leader's two skills have rows before his spell's, and show no tweaker (Confirm does nothing); a preset
+    /// The leader's two skills have rows before his spell's, and show no tweaker (Confirm does nothing); a preset
     /// tweaked or made keeps its own row (one row each), which takes the focus back.
     /// </summary>
     [Fact]
@@ -448,7 +448,7 @@ public class MenuTests : GameTest
         Assert.Equal(PauseUIController.PauseUIControllerState.MainMenu, Menu.PauseUIState);
     }
 
-    /// <summary>Job 11: a preset saved from the tweaker with only its target changed keeps its damage, fraction and all, and its description.</summary>
+    /// <summary>A preset saved from the tweaker with only its target changed keeps its damage, fraction and all, and its description.</summary>
     [Fact]
     public void APresetWhoseTargetIsTweakedKeepsItsFractionalDamageAndItsDescription()
     {

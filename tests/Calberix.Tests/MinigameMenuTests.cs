@@ -8,8 +8,8 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The shopping game (job 27), the NPC duel, the tournament fought in battle and a lost skirmish up to the war hand-over and back (28), and
-/// the minigame menu with its rewards and leaderboard (30), in the world of a new game started from the title.
+/// The shopping game, the NPC duel, the tournament fought in battle and a lost skirmish up to the war hand-over and back, and
+/// the minigame menu with its rewards and leaderboard, in the world of a new game started from the title.
 /// </summary>
 public class MinigameMenuTests : GameTest
 {
@@ -240,7 +240,7 @@ public class MinigameMenuTests : GameTest
     }
 
     /// <summary>
-    /// Job 30: the scorekeeper's Rewards (Return, Return) open the trade-point shop; rewards are bought with Return and
+    /// The scorekeeper's Rewards (Return, Return) open the trade-point shop; rewards are bought with Return and
     /// Yes, one too dear is refused; Cancel on a row leaves the shop and the dialogue's closing message hides it.
     /// </summary>
     [Fact]
@@ -364,7 +364,7 @@ public class MinigameMenuTests : GameTest
     }
 
     /// <summary>
-    /// Job 28: at the arena's board the one open tournament is entered; its round is the real battle against the wolf
+    /// At the arena's board the one open tournament is entered; its round is the real battle against the wolf
     /// pack, won; back in the arena the Munerator's words open the masters' cup, the reward is paid and Return closes it,
     /// and the board lists both cups, the first one done.
     /// </summary>
@@ -402,7 +402,7 @@ public class MinigameMenuTests : GameTest
         Assert.Equal(GameData.TestCupLocked, rows.GetChild(1).GetComponent<TournamentData>().NameText.text);
     }
 
-    /// <summary>Job 28: Backspace on the tournament list closes it as the game's close does, the leader the player's; the board opens it again.</summary>
+    /// <summary>Backspace on the tournament list closes it as the game's close does, the leader the player's; the board opens it again.</summary>
     [Fact]
     public void BackspaceOnTheTournamentListClosesIt_TheLeaderThePlayersAgain_AndTheBoardOpensItAgain()
     {
@@ -414,7 +414,7 @@ public class MinigameMenuTests : GameTest
     }
 
     /// <summary>
-    /// Job 28: the masters' cup, open: its first round won in battle, the Munerator calls round 2 and Return starts it
+    /// The masters' cup, open: its first round won in battle, the Munerator calls round 2 and Return starts it
     /// against the bears; the leader comes to it on his last health point and falls: no reward, the player is free.
     /// The board is opened with a pad's A button (Confirm in the pad's map).
     /// </summary>
@@ -449,7 +449,7 @@ public class MinigameMenuTests : GameTest
     // ---- the NPC duel in the arena ----
 
     /// <summary>
-    /// Job 28: two NPCs duel in the arena room, played by their clips' events: each turn the moves clash, the winner's
+    /// Two NPCs duel in the arena room, played by their clips' events: each turn the moves clash, the winner's
     /// strike hits the other (a lower move beats the next, the last beats the first), both go back to rest and duel on.
     /// </summary>
     [Fact]

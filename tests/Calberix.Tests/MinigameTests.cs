@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The minigames through their own code: archery (job 23), fishing (24), fencing (25) and the monster arena (26), in
+/// The minigames through their own code: archery, fishing, fencing and the monster arena, in
 /// the world of a new game started from the title. Each is started as an NPC's offer starts it (through the minigame
 /// menu), played with the keys and ended by the game's own rules, back to the world.
 /// </summary>

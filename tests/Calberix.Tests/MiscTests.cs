@@ -5,8 +5,8 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Achievements and stats (job 33), the backer reward code (34), the developer console (36) and the ending it plays
-/// into the credits (35), through Game.Boot and the objects the first scene keeps, driven as the player does. Files go
+/// Achievements and stats, the backer reward code, the developer console and the ending it plays
+/// into the credits, through Game.Boot and the objects the first scene keeps, driven as the player does. Files go
 /// under a temporary HOME.
 /// </summary>
 public class MiscTests : GameTest

@@ -9,7 +9,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Settings and key binding (job 4): the settings screen that Game.Boot keeps, opened as the player opens it (the
+/// Settings and key binding: the settings screen that Game.Boot keeps, opened as the player opens it (the
 /// title's Settings button, the pause menu's).
 /// </summary>
 public class SettingsTests : GameTest

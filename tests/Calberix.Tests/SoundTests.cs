@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 32: music and sound requests through WwiseManager reach the sound engine.</summary>
+/// <summary>Music and sound requests through WwiseManager reach the sound engine.</summary>
 public class SoundTests : GameTest
 {
     static WwiseManager NewManager()

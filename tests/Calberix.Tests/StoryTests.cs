@@ -6,8 +6,8 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The story jobs in the world a new game reaches: NPCs and dialogue (7), quests, tasks and facts (17), treasure
-/// chests (18), tutorials (21), cutscenes, videos, subtitles and skipping (31), music requests (32).
+/// The story jobs in the world a new game reaches: NPCs and dialogue, quests, tasks and facts, treasure
+/// chests, tutorials, cutscenes, videos, subtitles and skipping, music requests.
 /// </summary>
 public class StoryTests : GameTest
 {

@@ -8,7 +8,7 @@ using Xunit;
 using Grid = Calberix.War.Grid;
 
 /// <summary>
-/// The war, grid tactical battles (job 22; host/WarBoard.cs), and the game over of a lost war (35), reached from play in
+/// The war, grid tactical battles (host/WarBoard.cs), and the game over of a lost war, reached from play in
 /// a new game: a skirmish from the arena's board, and the war at Ostia from its cutscene (played by the soldier's
 /// dialogue there, or by the developer console's `cutscene`), each played with the host's --war option (WarDemo, the
 /// player's keys); the war's table is the one the war arena bundle holds, changed by a test where its rule needs it.
@@ -89,7 +89,7 @@ public class WarTests : GameTest
     }
 
     /// <summary>
-    /// Job 22: the leader interacts with the arena's skirmish board, picks the skirmish in its menu and plays it on its
+    /// The leader interacts with the arena's skirmish board, picks the skirmish in its menu and plays it on its
     /// war table: the ally casts his arcana, moves off and back, defends and attacks over several turns while the
     /// enemy's AI attacks and defends on its own; the enemy falls, and the party is back in the arena with the
     /// skirmish's reward.
@@ -114,7 +114,7 @@ public class WarTests : GameTest
     }
 
     /// <summary>
-    /// Jobs 22 and 35, from the story: the soldier at Ostia's dialogue plays the war's cutscene, which starts the war;
+    /// From the story: the soldier at Ostia's dialogue plays the war's cutscene, which starts the war;
     /// the ally holds back (moves and defends) and falls. Retry's Yes starts the same war again on the board the pool
     /// gives back, and No then goes back to the title.
     /// </summary>
@@ -145,7 +145,7 @@ public class WarTests : GameTest
     }
 
     /// <summary>
-    /// Job 22, the enemy's side: on the faster enemy's turn the AI attacks the ally next to it and, with no action
+    /// The enemy's side: on the faster enemy's turn the AI attacks the ally next to it and, with no action
     /// points left, ends its turn; then the ally's command menu opens.
     /// </summary>
     [Fact]

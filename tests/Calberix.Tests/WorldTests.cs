@@ -5,8 +5,8 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The world as the player goes through it (host/Explore.cs lays it out): exploring, portals and hazards (job 6), world
-/// map, city map and fast travel (19), heal point, inn and wishing well (20), the altar and mountain pass puzzles (29).
+/// The world as the player goes through it (host/Explore.cs lays it out): exploring, portals and hazards, world
+/// map, city map and fast travel, heal point, inn and wishing well, the altar and mountain pass puzzles.
 /// Each test starts a new game and goes where it looks, on foot or by the game's own teleport (as a dialogue sends it);
 /// the trigger messages come from the engine's physics step.
 /// </summary>
