@@ -81,7 +81,7 @@ public class MinigameMenuTests : GameTest
             && EventSystem.current.currentSelectedGameObject.GetComponent<Calberix.UI.DialogueChoice>() != null, 120));
     }
 
-    /// <summary>Job 27 from the world: the shopper in the arena room, Return, and Return on Yes: his dialogue starts the game.</summary>
+    /// <summary>The shopping game from the world: the shopper in the arena room, Return, and Return on Yes: his dialogue starts the game.</summary>
     static void StartShopping()
     {
         StepUpAndTalk(GameData.MinigameHosts[(int)MiniGameType.BuyThing]);
