@@ -53,7 +53,7 @@ public class SequencePlayer : MonoBehaviour
         SequenceToPlay.Play();
     }
 
-    private static GameObject FindIncludingInactive(string path)
+    internal static GameObject FindIncludingInactive(string path)
     {
         GameObject found = GameObject.Find(path);
         if (found != null)

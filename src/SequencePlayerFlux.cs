@@ -1,7 +1,6 @@
 using System.Collections;
 using Flux;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 
 /// <summary>
 /// Flux version of SequencePlayer. It can also hand the new sequence to a FluxResume on this object
@@ -28,7 +27,7 @@ public class SequencePlayerFlux : MonoBehaviour
     {
         foreach (string path in ActivateObjectPathsAtStart)
         {
-            GameObject Activator = FindIncludingInactive(path);
+            GameObject Activator = SequencePlayer.FindIncludingInactive(path);
 
             Activator.SetActive(true);
         }
@@ -66,29 +65,6 @@ public class SequencePlayerFlux : MonoBehaviour
         {
             Destroy(_SequencerGameObject);
         }
-    }
-
-    private static GameObject FindIncludingInactive(string path)
-    {
-        GameObject found = GameObject.Find(path);
-        if (found) return found;
-
-        string trimmed = path.TrimStart('/');
-        int slash = trimmed.IndexOf('/');
-        string rootName = slash < 0 ? trimmed : trimmed.Substring(0, slash);
-        for (int i = 0; i < UnityEngine.SceneManagement.SceneManager.sceneCount; i++)
-        {
-            Scene scene = UnityEngine.SceneManagement.SceneManager.GetSceneAt(i);
-            if (!scene.isLoaded) continue;
-            foreach (GameObject root in scene.GetRootGameObjects())
-            {
-                if (root.name != rootName) continue;
-                if (slash < 0) return root;
-                Transform child = root.transform.Find(trimmed.Substring(slash + 1));
-                if (child) return child.gameObject;
-            }
-        }
-        return null;
     }
 
     IEnumerator PlayScene(FSequence SequenceToPlay)
