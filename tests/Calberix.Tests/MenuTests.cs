@@ -77,6 +77,20 @@ public class MenuTests : GameTest
         Engine.Step(2);
     }
 
+    /// <summary>In the tweaker: Down to the target's Single, Right to All, Confirm saves; the first magic's preset as saved.</summary>
+    static Magic SaveTheTargetAsAll()
+    {
+        Move(MoveDirection.Down, 3);
+        Assert.Equal("Single", Selected.name);
+        Move(MoveDirection.Right);
+        Press("Confirm");
+
+        Assert.Equal(PauseUIController.PauseUIControllerState.MagicPreset, Menu.PauseUIState);
+        Magic tweaked = Leader.Magics.GetMagicPreset(GameData.FirstMagic).MagicPreset;
+        Assert.Equal(TargetType.All, tweaked.MagicTargetType);
+        return tweaked;
+    }
+
     /// <summary>The character pages of the leader: Character, then the first member.</summary>
     static void OpenLeadersPages()
     {
@@ -411,14 +425,7 @@ public class MenuTests : GameTest
         Assert.Equal(PauseUIController.PauseUIControllerState.MagicTweaker, Menu.PauseUIState);
         Assert.Equal("Damage", Selected.name);
         Move(MoveDirection.Left);
-        Move(MoveDirection.Down, 3);
-        Assert.Equal("Single", Selected.name);
-        Move(MoveDirection.Right);
-        Press("Confirm");
-
-        Assert.Equal(PauseUIController.PauseUIControllerState.MagicPreset, Menu.PauseUIState);
-        Magic tweaked = Leader.Magics.GetMagicPreset(GameData.FirstMagic).MagicPreset;
-        Assert.Equal(TargetType.All, tweaked.MagicTargetType);
+        Magic tweaked = SaveTheTargetAsAll();
         Assert.Equal(GameData.SpellPower - 1f, tweaked.MagicDamageModifier);
         Assert.Same(tweaked, Selected.GetComponent<MagicSkillData>().MagicPreset);
 
@@ -462,14 +469,7 @@ public class MenuTests : GameTest
         Assert.Equal(GameData.FirstMagicName, Selected.GetComponentInChildren<Text>().text);
         Press("Confirm");
         Assert.Equal("Damage", Selected.name);
-        Move(MoveDirection.Down, 3);
-        Assert.Equal("Single", Selected.name);
-        Move(MoveDirection.Right);
-        Press("Confirm");
-
-        Assert.Equal(PauseUIController.PauseUIControllerState.MagicPreset, Menu.PauseUIState);
-        Magic tweaked = Leader.Magics.GetMagicPreset(GameData.FirstMagic).MagicPreset;
-        Assert.Equal(TargetType.All, tweaked.MagicTargetType);
+        Magic tweaked = SaveTheTargetAsAll();
         Assert.Equal(2.5f, tweaked.MagicDamageModifier);
         Assert.Equal("L_SparkDescription", tweaked.Description);
     }

@@ -45,6 +45,16 @@ public class MinigameTests : GameTest
         return Field(game).FindIndex(t => (t.Dis >= 0) == foe);
     }
 
+    /// <summary>Bystanders hit one after another, each with the time for the next turn: 20 HP each.</summary>
+    static void HitBystanders(ArcheryGame game, int times)
+    {
+        for (int i = 0; i < times; i++)
+        {
+            Minigames.Tap(Minigames.ArcheryKeys[Spot(game, false)]);
+            Engine.RunSeconds(1.3f);
+        }
+    }
+
     /// <summary>Starts a round and waits out its opening (4.5 s of intro, 2 s of the start board).</summary>
     static ArcheryGame StartArchery()
     {
@@ -160,11 +170,7 @@ public class MinigameTests : GameTest
     public void ArcheryRoundEndsWhenByStanderHitsLeaveNoHP()
     {
         var game = StartArchery();
-        for (int i = 0; i < 5; i++)
-        {
-            Minigames.Tap(Minigames.ArcheryKeys[Spot(game, false)]);
-            Engine.RunSeconds(1.3f);
-        }
+        HitBystanders(game, 5);
         Assert.Equal(0, Thrower(game).HP);
         Assert.True(game.isGameover);
         Engine.RunSeconds(8.5f);
@@ -175,11 +181,7 @@ public class MinigameTests : GameTest
     public void ArcheryRoundEndsWhenABarRunningOutLeavesNoHP()
     {
         var game = StartArchery();
-        for (int i = 0; i < 4; i++)
-        {
-            Minigames.Tap(Minigames.ArcheryKeys[Spot(game, false)]);
-            Engine.RunSeconds(1.3f);
-        }
+        HitBystanders(game, 4);
         Assert.Equal(20, Thrower(game).HP);
         // Two bars left to run out take the last 20 HP: the round ends there, long before the clock.
         Assert.True(Engine.RunUntil(() => Thrower(game).HP <= 0, 60 * 2 * (int)(ArcheryGround.ComboBarSeconds + 2)));

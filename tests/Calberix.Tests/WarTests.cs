@@ -37,6 +37,17 @@ public class WarTests : GameTest
         return WarInfo.WarParticipant.Participants.Values.SelectMany(m => m).First(m => m.UniqueID == uniqueID).ParticipantObject.GetComponent<WarCharacter>();
     }
 
+    /// <summary>On the ally's turn: Move (Confirm on the command menu), the stick pushed towards x, Confirm.</summary>
+    static void MoveTowards(float x)
+    {
+        Engine.RunSeconds(0.5f);
+        Game.PressAction("Confirm");
+        Assert.Equal(WarStateEnum.ChooseMove, WarInfo.StateController.CurrentState.StateEnum);
+        Engine.RunSeconds(0.5f);
+        Push("Horizontal", x, 2);
+        Game.PressAction("Confirm");
+    }
+
     /// <summary>Runs until the first general's turn has begun (for an ally, its command menu is up).</summary>
     static void TurnBegun()
     {
@@ -180,22 +191,6 @@ public class WarTests : GameTest
         WarCharacter ally = Unit(GameData.WarAllyUnit);
         Assert.Same(ally, Playing);
         int ac = ally.AC;
-        void Push(float x)
-        {
-            Rewired.ReInput.SetActionAxis("Horizontal", x);
-            Engine.Step(2);
-            Rewired.ReInput.SetActionAxis("Horizontal", 0f);
-            Engine.Step(1);
-        }
-        void MoveTowards(float x)
-        {
-            Engine.RunSeconds(0.5f);
-            Game.PressAction("Confirm");
-            Assert.Equal(WarStateEnum.ChooseMove, WarInfo.StateController.CurrentState.StateEnum);
-            Engine.RunSeconds(0.5f);
-            Push(x);
-            Game.PressAction("Confirm");
-        }
 
         MoveTowards(1f);
         Engine.RunSeconds(0.5f);
@@ -226,11 +221,7 @@ public class WarTests : GameTest
         WarCharacter ally = Unit(GameData.WarAllyUnit);
         Assert.Same(ally, Playing);
         // A step to the free grid and its facing first, so that Defend asks for none.
-        Engine.RunSeconds(0.5f);
-        Game.PressAction("Confirm");
-        Engine.RunSeconds(0.5f);
-        Push("Horizontal", -1f, 2);
-        Game.PressAction("Confirm");
+        MoveTowards(-1f);
         Assert.True(Engine.RunUntil(() => State is RotationState, 600), "no facing asked");
         Engine.RunSeconds(0.5f);
         Game.PressAction("Confirm");
