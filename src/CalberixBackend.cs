@@ -877,7 +877,7 @@ public class CalberixBackend : MonoBehaviour
     public bool GetSaveGameData(string saveName, out WorldState state, out List<CharacterModel> characters)
     {
         //treat this as read only
-        BinaryFormatter _formatter = new BinaryFormatter();
+        BinaryFormatter _formatter = new BinaryFormatter { Binder = new SaveTypeBinder() };
 
         state = null;
         characters = null;
@@ -932,7 +932,7 @@ public class CalberixBackend : MonoBehaviour
     bool UpdateDataFromFile(string FileLocation)
     {
         //treat this as read only
-        BinaryFormatter _formatter = new BinaryFormatter();
+        BinaryFormatter _formatter = new BinaryFormatter { Binder = new SaveTypeBinder() };
 
         //chance that user has not saved on his/her data
         if (File.Exists(SavePath + "/" + FileLocation + "/Save.gd"))
@@ -1025,7 +1025,7 @@ public class CalberixBackend : MonoBehaviour
 
     public string LoadSetting(string FolderName, string FileName)
     {
-        BinaryFormatter _formatter = new BinaryFormatter();
+        BinaryFormatter _formatter = new BinaryFormatter { Binder = new SaveTypeBinder() };
         string returnValue = string.Empty;
 
         //chance that user has not saved on his/her data
@@ -1053,7 +1053,7 @@ public class CalberixBackend : MonoBehaviour
 
     public ControllerSaveClass LoadController(string FolderName, string FileName)
     {
-        BinaryFormatter _formatter = new BinaryFormatter();
+        BinaryFormatter _formatter = new BinaryFormatter { Binder = new SaveTypeBinder() };
         ControllerSaveClass returnValue = new ControllerSaveClass();
 
         //chance that user has not saved on his/her data
