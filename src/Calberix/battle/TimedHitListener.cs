@@ -14,6 +14,9 @@ namespace Calberix.battle
         private List<BattleCommand> timeHitCommands = new List<BattleCommand>();
         List<Battler> timedDefBattler = new List<Battler>();
         private bool onTimeHit = false;
+        private bool onTimeDef = false;
+        // Each queue's running loop or delay, so one queue stops its own and not the other's.
+        private Coroutine hitRoutine, defRoutine;
         public BattleCameraController battleCam;
 
         void Start()
@@ -55,10 +58,10 @@ namespace Calberix.battle
             timedDefBattler.Add(evt.Defender);
 
             // Only the first event starts the update loop; later ones wait in the queue.
-            if (!onTimeHit)
+            if (!onTimeDef)
             {
-                onTimeHit = true;
-                StartCoroutine(CoUpdateDef());
+                onTimeDef = true;
+                defRoutine = StartCoroutine(CoUpdateDef());
             }
         }
 
@@ -75,24 +78,23 @@ namespace Calberix.battle
                 battlerItem.StopShaderSequence();
             }
 
-            onTimeHit = false;
-            // Stopping all coroutines halts the running update loop before the delay coroutine
-            // begins.
-            StopAllCoroutines();
+            onTimeDef = false;
+            // Stops the running update loop before the delay coroutine begins.
+            StopCoroutine(defRoutine);
             timedDefBattler.Remove(battler);
 
-            StartCoroutine(DelayNextDef());
+            defRoutine = StartCoroutine(DelayNextDef());
         }
 
         private void nextBattlerDef()
         {
-            // Also ends the DelayNextDef loop, so it runs only once after each result.
-            StopAllCoroutines();
+            // Ends the DelayNextDef loop, so it runs only once after each result.
+            StopCoroutine(defRoutine);
             //NextBattlerDef
             if (timedDefBattler.Count > 0)
             {
-                onTimeHit = true;
-                StartCoroutine(CoUpdateDef());
+                onTimeDef = true;
+                defRoutine = StartCoroutine(CoUpdateDef());
             }
             else
             {
@@ -117,7 +119,7 @@ namespace Calberix.battle
         /// </summary>
         IEnumerator CoUpdateDef()
         {
-            while (onTimeHit)
+            while (onTimeDef)
             {
                 if (!timedDefBattler.First().TimedHit.OnTimed)
                 {
@@ -147,7 +149,7 @@ namespace Calberix.battle
             if (!onTimeHit)
             {
                 onTimeHit = true;
-                StartCoroutine(CoUpdateHit());
+                hitRoutine = StartCoroutine(CoUpdateHit());
             }
         }
 
@@ -156,20 +158,20 @@ namespace Calberix.battle
             command.attacker.TimedHit.OnTimedHit -= HandleOntimedHit;
             command.attacker.TimedHit.OnTimed = false;
             onTimeHit = false;
-            StopAllCoroutines();
+            StopCoroutine(hitRoutine);
             timeHitCommands.Remove(command);
 
-            StartCoroutine(DelayNextHit());
+            hitRoutine = StartCoroutine(DelayNextHit());
         }
 
         private void nextCommandHit()
         {
-            StopAllCoroutines();
+            StopCoroutine(hitRoutine);
             //NextBattlerHit
             if (timeHitCommands.Count > 0)
             {
                 onTimeHit = true;
-                StartCoroutine(CoUpdateHit());
+                hitRoutine = StartCoroutine(CoUpdateHit());
             }
             else
             {
