@@ -41,7 +41,6 @@ namespace Calberix.core
             {
                 this.PartyModels.Add(anotherClass.PartyModels[x]);
             }
-            this.PartyModels = anotherClass.PartyModels;
             this.Chapter = anotherClass.Chapter;
             // Only ActiveEventID is checked; when it is null, both event lists start empty.
             // Otherwise the lists are copied into new instances, so later event changes on either
