@@ -137,11 +137,11 @@ namespace Calberix.database{
         }
 
         /// <summary>
-        /// Any direction other than the two exact strings replaces the list with an empty one.
+        /// Any direction other than the two exact strings leaves the list in its order.
         /// </summary>
         private void Sort_List(string sortDirection, string sortExpression, List<T> data)
         {
-            List<T> SortedList = new List<T>();
+            List<T> SortedList = data;
             if (sortDirection == "Ascending"){
                 SortedList = data.OrderBy(n => this.GetDynamicSortProperty(n, sortExpression)).ToList();
             }else if (sortDirection == "Descending") {
