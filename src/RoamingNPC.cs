@@ -56,6 +56,8 @@ public class RoamingNPC : NPC
             }
             else
             {
+                // One timer at a time: OnEnable and Start both set Move on a first enable.
+                StopAllCoroutines();
                 StartCoroutine(NewHeading());
             }
         }
