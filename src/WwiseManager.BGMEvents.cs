@@ -798,11 +798,11 @@ public partial class WwiseManager : MonoBehaviour
 			}
 			case WwiseManager.BGM.The_Protege_1:
 			{
-				return AK.EVENTS.THE_PROTEGE_2_BGM_PLAY;
+				return AK.EVENTS.THE_PROTEGE_1_BGM_PLAY;
 			}
 			case WwiseManager.BGM.The_Protege_2:
 			{
-				return AK.EVENTS.THE_PROTEGE_1_BGM_PLAY;
+				return AK.EVENTS.THE_PROTEGE_2_BGM_PLAY;
 			}
 			case WwiseManager.BGM.Take_Form:
 			{

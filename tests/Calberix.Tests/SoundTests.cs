@@ -56,6 +56,12 @@ public class SoundTests : GameTest
 
         manager.PlayBG(WwiseManager.BGM.War_BGM);
         Assert.Equal(2, AkSoundEngine.Posts.Count);
+
+        // Each of a piece's numbered tracks plays its own event.
+        manager.PlayBG(WwiseManager.BGM.The_Protege_1);
+        Assert.Equal(AK.EVENTS.THE_PROTEGE_1_BGM_PLAY, LastPost.EventId);
+        manager.PlayBG(WwiseManager.BGM.The_Protege_2);
+        Assert.Equal(AK.EVENTS.THE_PROTEGE_2_BGM_PLAY, LastPost.EventId);
     }
 
     [Fact]
