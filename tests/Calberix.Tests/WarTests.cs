@@ -180,6 +180,31 @@ public class WarTests : GameTest
     }
 
     /// <summary>
+    /// A general with the AP Drain passive, attacked, takes a tenth of its most AP from the attacker: the ally, whose
+    /// AP the attack keeps full, ends it with that much less.
+    /// </summary>
+    [Fact]
+    public void AnAttackedGeneralsAPDrainTakesAPFromTheAttacker()
+    {
+        NewGame();
+        StartWar();
+        WarCharacter ally = Unit(GameData.WarAllyUnit), enemy = Unit(GameData.WarEnemyUnit);
+        Assert.Same(ally, Playing);
+        // Sure to fire: the roll, 0 to 99, must be above 100 less the chance.
+        enemy.Passive[0] = new PassiveTypeAndChance { Name = "D", Type = PassiveSkillType.APDrain, Chance = 101 };
+        ally.AP = ally.MaxAP;
+
+        Engine.RunSeconds(0.5f);
+        Game.Click(UnityEngine.Object.FindObjectOfType<WarCommandController>().CommandButton[(int)WarCommand.Attack].CommandButton);
+        Assert.True(Engine.RunUntil(() => State is ChooseAttackState, 60), "no target asked");
+        Engine.RunSeconds(0.5f);
+        Game.PressAction("Confirm");
+        Assert.True(Engine.RunUntil(() => State is BattleState, 600), "no attack");
+        TurnBegun();
+        Assert.Equal(ally.MaxAP - Mathf.RoundToInt(0.1f * enemy.MaxAP), ally.AP);
+    }
+
+    /// <summary>
     /// Move's path is chosen with the keys: a step onto the enemy's grid cannot be confirmed, Cancel goes back to the
     /// command menu with nothing spent, and a step onto a free grid walks there for its cost and asks for a facing.
     /// </summary>

@@ -894,9 +894,9 @@ namespace Calberix.War
         private void APDrain(WarCharacter triggeredCharacter)
         {
             passiveSkillsTriggered.Add(PassiveSkillType.APDrain);
-            // Uses ModifyAP's return value as the amount transferred to the drainer.
-            int drainAmount = attacker.ModifyAP(Mathf.RoundToInt(0.1f * triggeredCharacter.MaxAP));
-            triggeredCharacter.ModifyAP(drainAmount);
+            // ModifyAP returns the change, so the drainer gains what the attacker lost.
+            int drainAmount = attacker.ModifyAP(-Mathf.RoundToInt(0.1f * triggeredCharacter.MaxAP));
+            triggeredCharacter.ModifyAP(-drainAmount);
             WarInfo.CharacterPanelController.CharacterCharged(triggeredCharacter, false);
             WarInfo.CharacterPanelController.CharacterCharged(attacker, false);
         }

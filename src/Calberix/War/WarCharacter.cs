@@ -432,7 +432,7 @@ namespace Calberix.War {
 
 			if (AP < 0) {
 				AP = 0;
-				return before;
+				return -before;
 			}
 
 			return AP - before;
