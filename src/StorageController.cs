@@ -211,7 +211,7 @@ public class StorageController : MonoBehaviour
 			PartyManager.Instance.Inventory.AddItems(e.Item, e.Amount);
 			PartyManager.Instance.Storage.DeleteItemsByItemID(e.Item._ID, e.Amount);
 			// Null after the delete means the whole stack left, so the item's button is gone.
-			bool checkDeleted = PartyManager.Instance.Storage.GetItem(e.Item._ID) == null ? true : false;
+			bool checkDeleted = PartyManager.Instance.Storage.GetItem(e.Item._ID, e.Item.ItemType) == null ? true : false;
 			// The selected index is only needed when the item disappears; otherwise focus returns
 			// to the same item.
 			int selectedIndex = checkDeleted ? StorageGenerator.GetSelectedIndex() : 0;
@@ -257,7 +257,7 @@ public class StorageController : MonoBehaviour
 			
 			PartyManager.Instance.Storage.AddItems(e.Item, e.Amount);
 			PartyManager.Instance.Inventory.DeleteItemsByItemID(e.Item._ID, e.Amount);
-			bool checkDeleted = PartyManager.Instance.Inventory.GetItem(e.Item._ID) == null ? true : false;
+			bool checkDeleted = PartyManager.Instance.Inventory.GetItem(e.Item._ID, e.Item.ItemType) == null ? true : false;
 			int selectedIndex = checkDeleted ? InventoryGenerator.GetSelectedIndex() : 0;
 
 			RefreshStorage();

@@ -726,12 +726,35 @@ public class MenuTests : GameTest
         Assert.Equal(11, PartyManager.Instance.Storage.GetStackItem(iron));
         Assert.False(amount.gameObject.activeSelf);
 
-        Move(MoveDirection.Down);
+        // The focus stays on the irons left in the inventory.
         Assert.Equal(GameData.Iron, Selected.name);
         Press("Confirm");
         Engine.Step(3);
         Press("Confirm");
         Assert.Equal(12, PartyManager.Instance.Storage.GetStackItem(iron));
+    }
+
+    /// <summary>Part of a stack of materials taken out of the storage leaves the focus on what stays there.</summary>
+    [Fact]
+    public void PartOfAStackTakenOutOfTheStorageKeepsTheFocusOnWhatStays()
+    {
+        Item iron = CalberixBackend.Instance.ItemData[GameData.Iron];
+        PartyManager.Instance.Storage.AddItems(CalberixBackend.Instance.ItemData[GameData.StartItem], 1);
+        PartyManager.Instance.Storage.AddItems(iron, 25);
+        TalkTo(WorldMenus.StorageChestName);
+        Engine.Step(2);
+        Press("ChangeTabR");
+        Engine.Step(1);
+        Move(MoveDirection.Down);
+        Assert.Equal(GameData.Iron, Selected.name);
+
+        Press("Confirm");
+        Engine.Step(10);
+        Push("Vertical", 1f);
+        Press("Confirm");
+        Assert.Equal(14, PartyManager.Instance.Storage.GetStackItem(iron));
+        Assert.True(Screen("StorageUI").GetComponent<StorageController>().InStorage);
+        Assert.Equal(GameData.Iron, Selected.name);
     }
 
     [Fact]
