@@ -240,8 +240,8 @@ namespace Calberix.GameSettings
 
         public void ApplyLanguageFirstTime()
         {
-            // Key 11 is also read as the mouse support bool in LoadDataFromUI.
-            GameSetting.Language = (Language)componentHandler.getValueInt(componentHandler.Keys[11]);
+            // Key 10 holds the language dropdown, whose value is an index into AvailableLanguages.
+            GameSetting.Language = languageHandler.AvailableLanguages[componentHandler.getValueInt(componentHandler.Keys[10])];
             WwiseManager.Instance.PlaySFX(WwiseManager.UIFX.Confirm);
         }
 
