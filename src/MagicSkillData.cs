@@ -261,11 +261,11 @@ public class MagicSkillData : MonoBehaviour, ISelectHandler, IPointerEnterHandle
 	/// </summary>
 	private void SendSimulateAttributeEventHandler(SendSimulateAttributeEvent e)
 	{
+		_SimulateAttribReceived = true;
 		if (e.Chara == null)
 		{
 			return;
 		}
-		_SimulateAttribReceived = true;
 
 		// Every base attribute key must exist in SimulateAttrib, or the indexer throws.
 		Dictionary<Attribute, object> simulatedBaseAttribute = new Dictionary<Attribute, object>();
