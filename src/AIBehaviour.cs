@@ -153,24 +153,23 @@ public class AIBehaviour
                 }
 
                 break;
-            // This branch reads BattleAICommand.CharList instead of the filtered TargetList. A
-            // battler with no statuses at all fails the Any check and is never picked here.
+            // This branch reads BattleAICommand.CharList instead of the filtered TargetList.
             case AttackTarget.NON_DEBUFFED_TARGET:
                 for (int i = 0; i < _BattleAICommand.CharList.Count; i++)
                 {
 
                     Battler Char = _BattleAICommand.CharList[i];
-                    // Needs at least one status that is not a debuff, and no one else may have
+                    // Needs no debuff among its statuses, and no one else may have
                     // claimed this battler. Claiming it adds the attacker to Targeted, so later
                     // enemies see it as taken.
-                    if (Char.BuffDebuffStat.Any(x => x.StatusType != Calberix.core.StatusType.Debuff) &&
+                    if (!Char.BuffDebuffStat.Any(x => x.StatusType == Calberix.core.StatusType.Debuff) &&
                             Char.BattlerState != Calberix.battle.BattlerState.Dead &&
                             Char.Targeted.Count == 0)
                     {
                         _BattleAICommand.SelectedTargets.Add(Char);
                         Char.Targeted.Add(battler);
                     }
-                    else if (Char.BuffDebuffStat.Any(x => x.StatusType != Calberix.core.StatusType.Debuff) &&
+                    else if (!Char.BuffDebuffStat.Any(x => x.StatusType == Calberix.core.StatusType.Debuff) &&
                             Char.BattlerState != Calberix.battle.BattlerState.Dead &&
                             Char.Targeted.All(x => x.Character._ID == battler.Character._ID))
                     {
@@ -383,14 +382,14 @@ public class AIBehaviour
                 for (int i = 0; i < _BattleAICommand.CharList.Count; i++)
                 {
                     Battler CurrTarget = _BattleAICommand.CharList[i];
-                    if (CurrTarget.BuffDebuffStat.Any(x => x.StatusType != Calberix.core.StatusType.Debuff) &&
+                    if (!CurrTarget.BuffDebuffStat.Any(x => x.StatusType == Calberix.core.StatusType.Debuff) &&
                             CurrTarget.BattlerState != Calberix.battle.BattlerState.Dead &&
                             CurrTarget.Targeted.Count == 0)
                     {
                         _BattleAICommand.SelectedTargets.Add(CurrTarget);
                         CurrTarget.Targeted.Add(enc);
                     }
-                    else if (CurrTarget.BuffDebuffStat.Any(x => x.StatusType != Calberix.core.StatusType.Debuff) &&
+                    else if (!CurrTarget.BuffDebuffStat.Any(x => x.StatusType == Calberix.core.StatusType.Debuff) &&
                             CurrTarget.BattlerState != Calberix.battle.BattlerState.Dead &&
                             CurrTarget.Targeted.All(x => x.Character._ID == enc.Character._ID))
                     {

@@ -413,6 +413,22 @@ public class BattleTests : GameTest
         Assert.True(ai.TController.canAttack(wolf, back));
     }
 
+    /// <summary>A foe whose rule is the members without a debuff picks the one with none and not the one with a debuff.</summary>
+    [Fact]
+    public void AFoeWhoseRuleIsTheMembersWithoutADebuffPicksTheOneWithNone()
+    {
+        NewGame();
+        PartyManager.Instance.AddNewCharacter(GameData.Companion);
+        MeetWolf();
+        Battler debuffed = Battle.charList[0], clear = Battle.charList[1], wolf = Battle.encounterList[0];
+        debuffed.BuffDebuffStat.Add(new Buff { StatusType = StatusType.Debuff });
+        ((Encounter)wolf.Character).attackTarget = AttackTarget.NON_DEBUFFED_TARGET;
+        BattleAICommand ai = Battle.battleAICommand;
+        ai.SelectedTargets = new List<Battler>();
+        ai.AiBehaviour.FilteringTarget(wolf, Battle.charList);
+        Assert.Equal(new[] { clear }, ai.SelectedTargets);
+    }
+
     [Fact]
     public void PhysicalDamageIsRolledAroundTheAttackMinusDefenceButNeverBelowATenth()
     {
